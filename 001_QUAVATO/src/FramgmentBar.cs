@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// This empty component is separate from FragmentBar; note the different spelling.
+/// </summary>
+public class FramgmentBar : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,85 @@
+using UnityEngine;
+
+namespace JallaNia
+{
+    /// <summary>
+    /// Cannon skin driven by an Animator: plays a normal or rage-mode shot clip and flashes a
+    /// muzzle sparkle object on each shot.
+    /// </summary>
+    public class GunDestroyerManager : GunManager
+    {
+        [SerializeField]
+        public Animator m_Animator;
+        [SerializeField]
+        private GameObject m_ShotSparkle;
+
+        [SerializeField]
+        private string m_sShotAnimName = "Gun_Destroyer_N_Shot";
+        [SerializeField]
+        private string m_sViolentShotAnimName = "Gun_Destroyer_V_Shot";
+        [SerializeField]
+        private string m_sViolentShotEngAnimName = "Gun_Destroyer_V_EngLoop";
+        public bool m_IsViolentState = false;
+
+        public override void Init()
+        {
+            if(m_Animator != null)
+            {
+                // Every appearance starts in normal mode; the "IsViolent" parameter must exist in
+                // the controller or Unity logs a warning.
+                m_Animator.SetBool("IsViolent", false);
+            }
+        }
+
+        public override void Shoot()
+        {
+            // Effect first, sparkles second: ShootEffect hides the sparkle so the following
+            // SetActive(true) re-enables it and restarts its particles on every shot.
+            ShootEffect();
+            ShootSparkles();
+        }
+
+        public override void ShootEffect()
+        {
+            if(m_Animator != null)
+            {
+                if(m_IsViolentState)
+                {
+                    // Fixed time 0 on the default layer restarts the shot clip even if the
+                    // previous shot is still playing, so rapid fire replays from the first frame.
+                    m_Animator.PlayInFixedTime(m_sViolentShotAnimName, -1, 0);
+                    // The energy loop goes on layer 1, so it runs alongside the shot clip on the
+                    // base layer instead of replacing it.
+                    m_Animator.Play(m_sViolentShotEngAnimName, 1);
+                }
+                else
+                {
+                    m_Animator.PlayInFixedTime(m_sShotAnimName, -1, 0);
+                }
+            }
+
+            if(m_ShotSparkle != null)
+            {
+                m_ShotSparkle.SetActive(false);
+            }
+        }
+
+        private void ShootSparkles()
+        {
+            if(m_ShotSparkle != null)
+            {
+                m_ShotSparkle.SetActive(true);
+            }
+        }
+
+        public override void DestoryGun()
+        {
+            Debug.LogError("DestoryGun !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");
+            // References are dropped before the base class destroys the object so no later call
+            // here touches the destroyed components.
+            m_Animator = null;
+            m_ShotSparkle = null;
+            base.DestoryGun();
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using Ark;
+using UnityEngine;
+
+/// <summary>
+/// Singleton that fetches random players and passes the parsed list to subscribers of
+/// OnGetRandomUser.
+/// </summary>
+public class SearchPlayerMessageCtrl
+{
+	public delegate void GetRandomUser(List<FriendData> _FriendDataList);
+
+	private static SearchPlayerMessageCtrl _Instance = new SearchPlayerMessageCtrl();
+
+	public SearchPlayerMessageCtrl.GetRandomUser OnGetRandomUser;
+
+	private int m_iFriendsCount;
+
+	private int m_iMaxFriends;
+
+	public List<FriendData> m_RandomFriendDataList = new List<FriendData>();
+
+	private NetCnct m_NetCnct = NetCnct.Instance;
+
+	public static SearchPlayerMessageCtrl Instance
+	{
+		get
+		{
+			return SearchPlayerMessageCtrl._Instance;
+		}
+	}
+
+	public int iFriendsCount
+	{
+		get
+		{
+			return this.m_iFriendsCount;
+		}
+	}
+
+	public int iMaxFriends
+	{
+		get
+		{
+			return this.m_iMaxFriends;
+		}
+	}
+
+	public void SendGetRandomUser()
+	{
+		this.m_NetCnct.SendCmd(CMD.GET_RANDOM_USER, null, new ArkClient.ArkCallback(this.GetRandomUserCallback), CmdData.LEVEL.NOMRAL, 0f);
+	}
+
+	/// <summary>
+	/// On a failed status this only logs, so listeners are never called and any loading screen
+	/// stays up. A parse error is caught after the list has been cleared, which can leave it partly
+	/// filled.
+	/// </summary>
+	public void GetRandomUserCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
+	{
+		if (status != ArkClient.ResultStatus.OK)
+		{
+			ArkDebug.LogError(string.Concat(new object[]
+			{
+				"GetRandomUserCallback callback: sArkType=",
+				sArkType,
+				" arkStatus=",
+				status.ToString(),
+				" error=",
+				www.error
+			}));
+			return;
+		}
+		try
+		{
+			this.m_RandomFriendDataList.Clear();
+			JSON dictionary = (JSON)cmdData["data"];
+			foreach (JSON item in dictionary.ToArray<JSON>("user_list"))
+			{
+				FriendData friendData = new FriendData();
+				friendData.m_sName = Convert.ToString(item["nickname"]);
+				friendData.m_iLv = Convert.ToInt32(item["game_level"]);
+				friendData.m_sFriendCode = Convert.ToString(item["user_id"]);
+				// An unrecognised login type is treated as GUEST. Only twitter, qq and wechat
+				// carry a picture URL.
+				JSON json = item.ToJSON("third_party_info");
+				friendData.m_sThirdPartyID = json.ToString("id");
+				string text = json.ToString("type");
+				if (text == "facebook")
+				{
+					friendData.m_ThirdPartyType = ThirdPartyType.FACEBOOK;
+				}
+				else if (text == "twitter")
+				{
+					friendData.m_ThirdPartyType = ThirdPartyType.TWITTER;
+					friendData.m_sPicUrl = Convert.ToString(json["pic_url"]);
+				}
+				else if (text == "guest")
+				{
+					friendData.m_ThirdPartyType = ThirdPartyType.GUEST;
+				}
+				else if (text == "qq")
+				{
+					friendData.m_ThirdPartyType = ThirdPartyType.QQ;
+					friendData.m_sPicUrl = Convert.ToString(json["pic_url"]);
+				}
+				else if (text == "wechat")
+				{
+					friendData.m_ThirdPartyType = ThirdPartyType.WECHAT;
+					friendData.m_sPicUrl = Convert.ToString(json["pic_url"]);
+				}
+				else if (text == "dalverex")
+				{
+					friendData.m_ThirdPartyType = ThirdPartyType.DALVEREX;
+				}
+				else
+				{
+					friendData.m_ThirdPartyType = ThirdPartyType.GUEST;
+				}
+				this.m_RandomFriendDataList.Add(friendData);
+			}
+			if (this.OnGetRandomUser != null)
+			{
+				this.OnGetRandomUser(this.m_RandomFriendDataList);
+			}
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError(ex.ToString());
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+namespace SolleZa
+{
+    /// <summary>
+    /// Overlay for one reward slot showing its collected or locked state.
+    /// </summary>
+    public class EventSystem_BattlePassActivityMissionRewardItemDeco : MonoBehaviour
+    {
+        [SerializeField]
+        private Transform m_CollectedTf;
+        [SerializeField]
+        private Transform m_LockTf;
+
+        /// <summary>
+        /// 0 or any unknown value hides both overlays, 1 shows collected, 2 shows locked.
+        /// </summary>
+        public void SetStatus(int _iStatus)
+        {
+            switch (_iStatus)
+            {
+                case 0:
+                    m_CollectedTf.gameObject.SetActive(false);
+                    m_LockTf.gameObject.SetActive(false);
+                    break;
+                case 1:
+                    m_CollectedTf.gameObject.SetActive(true);
+                    m_LockTf.gameObject.SetActive(false);
+                    break;
+                case 2:
+                    m_CollectedTf.gameObject.SetActive(false);
+                    m_LockTf.gameObject.SetActive(true);
+                    break;
+                default:
+                    m_CollectedTf.gameObject.SetActive(false);
+                    m_LockTf.gameObject.SetActive(false);
+                    break;
+            }
+        }
+    }
+}

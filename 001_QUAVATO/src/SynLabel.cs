@@ -1,0 +1,39 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Copies the first label's text and font style to every other label each frame.
+/// </summary>
+public class SynLabel : MonoBehaviour 
+{
+	public List<UILabel> m_LabelList;
+
+	private void Update()
+	{
+		if (m_LabelList == null || m_LabelList.Count == 0)
+		{
+			return;
+		}
+
+		string text = m_LabelList[0].text;
+        for (int i = 1; i < m_LabelList.Count; ++i)
+		{
+			if (m_LabelList[i].text != text)
+			{
+				// Assigns only on change, so unchanged labels are not rebuilt.
+				m_LabelList[i].text = text;
+			}
+		}
+
+
+        FontStyle style = m_LabelList[0].fontStyle;
+        for (int i = 1; i < m_LabelList.Count; ++i)
+        {
+            if (m_LabelList[i].fontStyle != style)
+            {
+                m_LabelList[i].fontStyle = style;
+            }
+        }
+	}
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace TournamentCenter
+{
+    /// <summary>
+    /// Empty component; its Start and Update hooks do nothing.
+    /// </summary>
+    public class TournamentJackpotWinner : MonoBehaviour
+    {
+        void Start()
+        {
+
+        }
+
+        void Update()
+        {
+
+        }
+    }
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace TournamentCenter
+{
+    /// <summary>
+    /// Empty component; its Start and Update hooks do nothing.
+    /// </summary>
+    public class TournamentWinner : MonoBehaviour
+    {
+        void Start()
+        {
+
+        }
+
+        void Update()
+        {
+
+        }
+
+    }
+}
