@@ -20,8 +20,8 @@ public class AndroidStub : MonoBehaviour
     #region Android Function
     #region public variable
     /// <summary>
-    /// Set once Initialize has reached the activity and queried the CPU type. It stays false off
-    /// Android because Initialize returns early.
+    /// Set once Initialize has reached the activity and queried the CPU type. Off Android there is
+    /// no activity to reach, so Initialize sets it at once.
     /// </summary>
     public static bool IsAndroidInitFinished = false;
 	/// <summary>
@@ -131,6 +131,7 @@ public class AndroidStub : MonoBehaviour
         Debug.Log("AndroidStub Initialize init", Debug.PrintLevel.all);
         if (Application.platform != RuntimePlatform.Android)
         {
+            IsAndroidInitFinished = true;
             return;
         }
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))

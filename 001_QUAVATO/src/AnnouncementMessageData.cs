@@ -1,7 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
-using DoozyUI;
-using UnityUtility;
 
 public class AnnouncementMessageData {
 	/// <summary>

@@ -266,7 +266,7 @@ public class ArkSystem_Handler : MonoBehaviour {
 	private void ArkLogin() {
 		arkclient.Login(DeviceLogincallback,ServerUrl,Ark.ArkClient.LoginType.Device);
 	}
-	private void DeviceLogincallback(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, WWW www, JSON extraLocalData){
+	private void DeviceLogincallback(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, ArkConnModule www, JSON extraLocalData){
 		if (status != Ark.ArkClient.ResultStatus.SUCCESS) {
 			Debug.LogError("裝置登入失敗 從這實作失敗後的動作    arkType=" + arkType + " arkStatus=" + status.ToString() + " error=" + (www != null ? www.error : "www null"));
 			this.SocketServerReturnError(-1);
@@ -292,7 +292,7 @@ public class ArkSystem_Handler : MonoBehaviour {
 		install_source = LogCtrl.Instance.AddSessionActiveData (install_source);
 		arkclient.SendCmd ("game", "LOGIN", install_source, GameServerLoginCallback,"1");
 	}
-	private void GameServerLoginCallback(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, WWW www, JSON extraLocalData)
+	private void GameServerLoginCallback(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
 	{
 		if(status != Ark.ArkClient.ResultStatus.SUCCESS)
 		{
@@ -320,7 +320,7 @@ public class ArkSystem_Handler : MonoBehaviour {
 	}
 
 	//第一次登入資料callback
-	void sendCreateAccountCallback(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, WWW www, JSON extraLocalData)
+	void sendCreateAccountCallback(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, ArkConnModule www, JSON extraLocalData)
 	{
 		if(status != Ark.ArkClient.ResultStatus.SUCCESS)
 		{
@@ -1471,7 +1471,7 @@ public class ArkSystem_Handler : MonoBehaviour {
 		this.m_NetCnct.SendCmd (CMD.GET_USER_DISPLAY_INFO, objData, GetUserDisplayCallback, CmdData.LEVEL.NOMRAL);//加NOMRAL是確保有加data進cmddata
 	}
 
-	public void GetUserDisplayCallback(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, WWW www, JSON extraLocalData){
+	public void GetUserDisplayCallback(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData){
 		// Any missing piece (non-success status, null data, or no "data" field) is logged and then
 		// dropped.
 		if (status != Ark.ArkClient.ResultStatus.SUCCESS || cmdData == null || !cmdData.fields.ContainsKey ("data")) {//先判斷臨界狀況 無此data 等
@@ -1532,14 +1532,14 @@ public class ArkSystem_Handler : MonoBehaviour {
 		}
 	}
 
-	private void EchoCallback(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, WWW www, JSON extraLocalData) {
+	private void EchoCallback(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData) {
 		Debug.Log ("EchoCallback: sArkType=" + sArkType + " arkStatus=" + status.ToString() + " arkData=" + cmdData.serialized + " sn=" + sSN);
 	}
 
 	/// <summary>
 	/// Reports 902 when the ark keep-alive fails.
 	/// </summary>
-	private void KeepGameServerAlive(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, WWW www, JSON extraLocalData)
+	private void KeepGameServerAlive(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, ArkConnModule www, JSON extraLocalData)
 	{
 		if (status != Ark.ArkClient.ResultStatus.SUCCESS) {
 			Debug.LogError ("KeepGameServerAlive error=" + (www != null ? www.error : "www null"));

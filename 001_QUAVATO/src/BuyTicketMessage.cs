@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SlotSiExpress;
 using PKTournament;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DragonU3DSDK.Network.API;
-using DragonU3DSDK;
 
 //多一個控制 AudioCtrlManager
 public class CommSound : PrefabSingleton<CommSound>

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using DragonU3DSDK.Network.API.ILProtocol;
-using DragonU3DSDK.Network.API;
 using Ark;
 
 /// <summary>
@@ -82,7 +80,7 @@ public class DownBarAnnouncementCtrl
         sendData["scene"] = sReqScene;
         sendData["lang"] = LanguageCtrl.Instance.GetAnnounceLangCodeForServer();
 
-        m_NetCnct.SendCmd(CMD.GET_ACT_BOARD_INFO, sendData, GetDownBarAnnounceDataCallback, ILProtocol.CmdData.LEVEL.NOMRAL);
+        m_NetCnct.SendCmd(CMD.GET_ACT_BOARD_INFO, sendData, GetDownBarAnnounceDataCallback, CmdData.LEVEL.NOMRAL);
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using DragonU3DSDK.Network.API.ILProtocol;
-using DragonU3DSDK;
 
 /// <summary>
 /// 底下公告

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using DragonU3DSDK.Network.API.ILProtocol;
-using FenvoVan;
 
 
 

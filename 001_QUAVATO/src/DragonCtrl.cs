@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using System.Collections.Generic;
 using System;
 using System.IO;

@@ -1,4 +1,3 @@
-using ObviLia.Asset;
 using UnityEngine;
 
 /// <summary>

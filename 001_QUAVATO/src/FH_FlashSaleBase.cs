@@ -1,5 +1,4 @@
 using UnityEngine;
-using DragonU3DSDK;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Ark;
 using System.Collections.Generic;
-using DeviceScreen;
 using Items;
 /// <summary>
 /// 排行榜資料

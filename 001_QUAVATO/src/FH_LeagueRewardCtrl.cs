@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DragonU3DSDK;
 
 /// <summary>
 /// Reward popup for a finished contest; credits the coin prize once, by whichever button is pressed

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenvoVan.Config;
 
 public class FH_LobbyTutorialReward : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using OceanKing;
-using OceanKing_Utility;
 
 /// <summary>
 /// Base for feature fish: keeps the trigger seat, the win and odds totals and the feature ID.

@@ -1,6 +1,3 @@
-using Firebase.Analytics;
-using Fish;
-using Fish.JSON;
 using JallaNia;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,4 +1,3 @@
-using DragonU3DSDK.Network.API.ILProtocol;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

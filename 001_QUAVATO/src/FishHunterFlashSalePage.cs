@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
-using Cyravan.Utility;
 using Items;
 
 //////////////////////////////////////////////////////////////////////////////////////////

@@ -1,8 +1,4 @@
 using Ark;
-using DragonU3DSDK;
-using DragonU3DSDK.Asset;
-using DragonU3DSDK.Network.API.ILProtocol;
-using DragonU3DSDK.Storage;
 using Items;
 using System;
 using System.Collections;

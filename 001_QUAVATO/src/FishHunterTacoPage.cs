@@ -1,4 +1,3 @@
-using DragonU3DSDK;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -103,7 +103,7 @@ public class FishMaskStatusHandler : MonoBehaviour
         }
         else
         {
-            AudioManager.Instance.PlayOneShot("Thunder_numb", 1f);
+            JallaNia.AudioManager.Instance.PlayOneShot("Thunder_numb", 1f);
         }
 
         AttachParalysisEffect();

@@ -8,7 +8,6 @@ using Debug = DALVEREXModule.Debug;
 using System;
 using System.Linq;
 using InGameCommunity;
-using UnityEngine.Service;
 
 public delegate void VoidJSONCallBack(JSON _dataJS);
 public delegate void VoidCallBack();

@@ -1,4 +1,3 @@
-using gcf;
 using System.Collections.Generic;
 using Items;
 //取得商品時的資料紀錄

@@ -226,7 +226,7 @@ public class GroupcometitionRewardMessage : PopUpMessageBase
         if (jsAry[i].fields.ContainsKey("leader_third_party_info"))
         {
           JSON jThirdPartyJSon = jsAry[i].ToJSON("leader_third_party_info");
-          BaseFunc.ThirdPartyDataParse(jThirdPartyJSon, out newData.m_ThirdPartyType, out newData.m_sThirdPartyID, out newData.m_sThirdPartyPicUrl);
+          BaseFunc.ThirdPartyDataParse(jThirdPartyJSon, ref newData.m_ThirdPartyType, ref newData.m_sThirdPartyID, ref newData.m_sThirdPartyPicUrl);
         }
 
         m_LeaderDataAry[i] = newData;
@@ -248,7 +248,7 @@ public class GroupcometitionRewardMessage : PopUpMessageBase
 
     //自己的三方
     JSON jMyThirdPartyJSon = _DataJS.ToJSON("my_third_party_info");
-    BaseFunc.ThirdPartyDataParse(jMyThirdPartyJSon, out m_MyThirdPartyType, out m_sMyThirdPartyID, out m_sMyThirdPartyPicUrl);
+    BaseFunc.ThirdPartyDataParse(jMyThirdPartyJSon, ref m_MyThirdPartyType, ref m_sMyThirdPartyID, ref m_sMyThirdPartyPicUrl);
 
     return true;
   }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using solvonix.Lobby;
 
 /// <summary>
 /// 管理所有子HUD的控制器，用來註冊子HUD，決定子HUD是否播放

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using DG.Tweening.Core;
 
 /// <summary>
 /// Rolls the number shown on the Text of this object from the current value to a target value over

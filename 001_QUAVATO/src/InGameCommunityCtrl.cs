@@ -1,5 +1,4 @@
 using UnityEngine;
-using FISHGAME;
 
 public class InGameCommunityCtrl
 {

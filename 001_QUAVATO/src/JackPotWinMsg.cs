@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ObviLia;
 
 /// <summary>
 /// 如果從固定 JACKPOT 玩法進來

@@ -1,4 +1,3 @@
-using ExtraLog;
 using League;
 using UnityEngine;
 

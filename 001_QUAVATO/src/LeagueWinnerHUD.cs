@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bingo;
 using System;
 
 /// <summary>

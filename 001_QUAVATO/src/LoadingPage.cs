@@ -1,4 +1,3 @@
-using DragonU3DSDK.Network.API.ILProtocol;
 using System;
 using UnityEngine;
 

@@ -11,7 +11,6 @@ using UnityTwitter;
 using System.Text;
 using GroupCompetition;
 using UnityEngine.Networking;
-using UnityItems;
 using SolleZa;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using FenvoVan;
 using UnityEngine;
 
 /// <summary>

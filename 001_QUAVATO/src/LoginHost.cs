@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using ALLAVEX;
-using LevelUp;
 using Ark;
-using Share;
 using BeginnersGuide;
 using Facebook.Unity;
 
@@ -417,7 +415,7 @@ public class LoginHost : MonoBehaviour
 
         if (bSave == false)
         {
-            PrefabSingleton<ALLAVEX.CommSound>.Instance.setup();
+            PrefabSingleton<CommSound>.Instance.setup();
 
             NotificationCtrl.Instance.SoundSwitch = true;
             SoundCtrl.Instance.SoundSwitch = true;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Protocol;
 
 /// <summary>
 /// 機檯資訊

@@ -923,7 +923,7 @@ public class MachineHostEx : MonoBehaviour {
         }
         m_InputCtrlEx.ForceStopWinAnim();
 
-        if(SlotGDK.Instance.GetPlayMode() == SlotGameBase.PlayMode.ManPlayMode) {
+        if(SlotGDK.Instance.GetPlayMode() == QUAVATO.SlotGameEx.GamePlayMode.Normal) {
             m_InputCtrlEx.DelayToResetWinNum(1.0f);
         }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DarkTonic.MasterAudio;
 
 /*蓮哈域 JP*/
 public class MachineJackpotCounter_Atlantis : MachineJackpotCounter_Base

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Shared base for jackpot icons: polls one jackpot value every UPDATEUI_DELAY seconds and destroys

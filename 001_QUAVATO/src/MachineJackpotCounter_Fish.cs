@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// 捕魚機 JP 數字控制

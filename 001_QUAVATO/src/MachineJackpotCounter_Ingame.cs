@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 /*人在遊戲中JP*/
 public class MachineJackpotCounter_Ingame : MachineJackpotCounter_Base {

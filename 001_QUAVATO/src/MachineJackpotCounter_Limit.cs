@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 /*只有台灣地區會有這功能 一個全服 限量的JP*/
 public class MachineJackpotCounter_Limit : MachineJackpotCounter_Base 

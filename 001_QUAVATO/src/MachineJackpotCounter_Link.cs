@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 // 連線JP圖示
 public class MachineJackpotCounter_Link : MachineJackpotCounter_Base

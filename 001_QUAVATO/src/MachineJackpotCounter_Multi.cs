@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DarkTonic.MasterAudio;
 
 /*頂部四種jp*/
 public class MachineJackpotCounter_Multi : MachineJackpotCounter_Base

@@ -48,7 +48,7 @@ public class MailBoxMessageCtrl
                                     ArkClient.ResultStatus status,
                                     JSON cmdData,
                                     string sSN,
-                                    WWW www,
+                                    ArkConnModule www,
                                     JSON extraLocalData)
     {
         // On failure the previous list stays as it was and no listener is notified.
@@ -153,7 +153,7 @@ public class MailBoxMessageCtrl
                                     ArkClient.ResultStatus status,
                                     JSON cmdData,
                                     string sSN,
-                                    WWW www,
+                                    ArkConnModule www,
                                     JSON extraLocalData)
     {
         Debug.Log("SeneDelMsgCallback( " + sArkType + ", " + status + ", " + cmdData.serialized + ", " + sSN + ") ");

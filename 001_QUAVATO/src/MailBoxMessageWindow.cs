@@ -81,7 +81,7 @@ public class MailBoxMessageWindow : PopUpMessageBase
                                         ArkClient.ResultStatus status,
                                         JSON cmdData,
                                         string sSN,
-                                        WWW www,
+                                        ArkConnModule www,
                                         JSON extraLocalData)
     {
        

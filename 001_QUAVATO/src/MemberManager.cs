@@ -2,7 +2,6 @@ using FishCore;
 using UnityEngine;
 using Ark;
 using UnityEngine.UI;
-using Firebase.Messaging;
 
 public class MemberManager : MonoBehaviour
 

@@ -1,4 +1,3 @@
-using Torbedex.Util;
 using System;
 using System.Security.Cryptography;
 using UnityEngine;

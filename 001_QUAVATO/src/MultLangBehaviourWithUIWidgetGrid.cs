@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UILabelEX;
 
 // 使用MultLang時，Label或Sprite有兩個以上有用到UIWidgetGrid且兩個以上的陣列大小不一樣時
 // 有使用到此功能的表格直接客製處理

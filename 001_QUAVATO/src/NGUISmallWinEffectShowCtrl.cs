@@ -7,14 +7,14 @@ using UnityEngine;
 /// Small-win celebration. It picks a random title sprite, stretches the ribbon to fit it, and
 /// finishes either when the win text is assigned or after a short delay.
 /// </summary>
-public class NGUISmallWinEffectShowCtrl : ALLAVEX_EX.WinEffectBase
+public class NGUISmallWinEffectShowCtrl : QUAVATO.WinEffectBase
 {
     [SerializeField]
     private UISprite            m_RibbonSprite;
     [SerializeField]
     private NGUISpriteChange    m_TitleChanger;
     [SerializeField]
-    private ALLAVEX_EX.PanelRedepthTool      m_RedepthTool;
+    private QUAVATO.PanelRedepthTool      m_RedepthTool;
 
     private Coroutine           m_StopEffectCor;
 
@@ -22,9 +22,9 @@ public class NGUISmallWinEffectShowCtrl : ALLAVEX_EX.WinEffectBase
     {
         // Redepth only happens when a positive platform depth is configured. At zero or below, the
         // prefab keeps its own panel depths.
-        if (m_RedepthTool != null && ALLAVEX_EX.CustomSettingData.s_PlatformUIDepthSettingData.m_iDepth > 0)
+        if (m_RedepthTool != null && QUAVATO.CustomSettingData.s_PlatformUIDepthSettingData.m_iDepth > 0)
         {
-            m_RedepthTool.ReDepth(ALLAVEX_EX.CustomSettingData.s_PlatformUIDepthSettingData.m_iDepth);
+            m_RedepthTool.ReDepth(QUAVATO.CustomSettingData.s_PlatformUIDepthSettingData.m_iDepth);
         }
     }
     protected override void CustomDisable()
@@ -47,7 +47,7 @@ public class NGUISmallWinEffectShowCtrl : ALLAVEX_EX.WinEffectBase
         SlotGDK.Instance.Event_AssignWinEffectTextFinish -= OnAssignWinTextFinish;
     }
 
-    public override void PlayEffect(double WinNum, float WinLabelAniTime, float DelayStopEffectDuration, ALLAVEX_EX.SlotGameEx.WinType winType, bool IsSpecialMode)
+    public override void PlayEffect(double WinNum, float WinLabelAniTime, float DelayStopEffectDuration, QUAVATO.SlotGameEx.WinType winType, bool IsSpecialMode)
     {
         if (m_TitleChanger != null)
         {

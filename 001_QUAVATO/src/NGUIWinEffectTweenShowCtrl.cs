@@ -1,5 +1,6 @@
 using UnityEngine;
-using ALLAVEX_EX;
+using QUAVATO;
+using SlotGameEx = QUAVATO.SlotGameEx;
 
 /// <summary>
 /// Tweened win effect driven by an Animator. The "End" trigger plays the outro, and particles are
@@ -12,7 +13,7 @@ public class NGUIWinEffectTweenShowCtrl : WinEffectBase
     [SerializeField]
     protected Animator m_Animator;
     [SerializeField]
-    private ALLAVEX_EX.PanelRedepthTool m_RedepthTool;
+    private QUAVATO.PanelRedepthTool m_RedepthTool;
     protected override void CustomEnable()
     {
         SlotGDK.Instance.Event_AssignWinEffectText += OnAssignWinText;

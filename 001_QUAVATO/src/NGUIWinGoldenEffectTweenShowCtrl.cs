@@ -1,5 +1,6 @@
 using UnityEngine;
-using ALLAVEX_EX;
+using QUAVATO;
+using SlotGameEx = QUAVATO.SlotGameEx;
 
 /// <summary>
 /// Golden variant. It always arms the delayed stop, 0.4 s early, and shows an extra frame that is

@@ -1,9 +1,4 @@
 using UnityEngine;
-using Fish;
-using Product;
-using PokerOwner;
-using Service;
-using Message;
 
 /// <summary>
 /// Empty MonoBehaviour with no members beyond a constructor.

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
 using Ark;
+using ALLAVEX;
 using PKTournament;
 
 

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System;
-using DragonU3DSDK;
-using DragonU3DSDK.Asset;
-using DragonU3DSDK.Network.API.Protocol;
 using Items;
-using PBDef;
-using DragonU3DSDK.Debug;
 
 /// <summary>
 /// 教學控制物件 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Drives two tutorial flows: the linear Step chain walked by index, and the server-driven

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
 using System.Collections;
 
 /// <summary>
@@ -373,7 +372,7 @@ public class OceanKing_UIPlayerInfos : MonoBehaviour
         btn.GetComponent<UIButton>( ).isEnabled = false;
     }
 
-    public void AddFriendCallback( string sArkType , Ark.ArkClient.ResultStatus status , JSON cmdData , string sSN , WWW www , JSON extraLocalData )
+    public void AddFriendCallback( string sArkType , Ark.ArkClient.ResultStatus status , JSON cmdData , string sSN , Ark.ArkConnModule www , JSON extraLocalData )
     {
         Debug.Log( "AddFriendCallback( " + sArkType + ", " + status + ", " + cmdData.serialized + ", " + sSN + ") " , Debug.PrintLevel.all );
     }
@@ -389,7 +388,7 @@ public class OceanKing_UIPlayerInfos : MonoBehaviour
         btn.GetComponent<UIButton>( ).isEnabled = false;
     }
 
-    public void RemoveFriendCallback( string sArkType , Ark.ArkClient.ResultStatus status , JSON cmdData , string sSN , WWW www , JSON extraLocalData )
+    public void RemoveFriendCallback( string sArkType , Ark.ArkClient.ResultStatus status , JSON cmdData , string sSN , Ark.ArkConnModule www , JSON extraLocalData )
     {
         Debug.Log( "RemoveFriendCallback( " + sArkType + ", " + status + ", " + cmdData.serialized + ", " + sSN + ") " , Debug.PrintLevel.all );
     }

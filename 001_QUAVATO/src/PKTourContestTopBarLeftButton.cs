@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DefaultTable;
-using DragonU3DSDK.Network.API;
-using FenvoVan;
-using FenvoVan.Network.API;
-using FenvoVan.Network.API.ProtoData;
 
 /// <summary>
 /// Widens the left button background to fit a second, finish button, then pops that button in and

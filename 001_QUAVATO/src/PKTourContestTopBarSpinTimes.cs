@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DefaultTable;
-using FenvoVan;
-using DragonU3DSDK.Network.API;
-using FenvoVan.Network.API;
-using FenvoVan.Network.API.ProtoData;
 
 /// <summary>
 /// Remaining-spins counter; plays a bump, icon spin and one second background light on each change

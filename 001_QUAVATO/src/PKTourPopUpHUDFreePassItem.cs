@@ -1,9 +1,5 @@
 using UnityEngine;
-using DefaultTable;
 using System;
-using FenvoVan.Config;
-using DragonU3DSDK.Network.API;
-using FenvoVan.Network.API;
 
 /// <summary>
 /// Free-pass pop-up; shows an expiry date when the message holds a positive final date, otherwise

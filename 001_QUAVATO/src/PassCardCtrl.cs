@@ -1,6 +1,4 @@
 using UnityEngine;
-using FenvoVan;
-using DragonU3DSDK.Network.API.ILProtocol;
 using System;
 using System.Collections.Generic;
 

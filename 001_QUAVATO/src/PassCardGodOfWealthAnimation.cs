@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenvoVan;
 
 public class PassCardGodOfWealthAnimation : MonoBehaviour
 {

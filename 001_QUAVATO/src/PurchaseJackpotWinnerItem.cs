@@ -1,4 +1,3 @@
-using ObdeBex.Utill;
 
 using UnityEngine;
 

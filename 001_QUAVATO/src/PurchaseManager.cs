@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BaseLocationDefine;
-using DailyTasks;
 
 /// <summary>
 /// Static state machine that runs the popups following a purchase. Each time it enters Idle, it

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DragonU3DSDK.Network.API.ILProtocol;
 
 /// <summary>
 /// Popup telling the player whether the fever state was recovered.

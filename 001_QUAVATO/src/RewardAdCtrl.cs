@@ -1,6 +1,5 @@
 using System;
 using Ark;
-using MelreRia.JSON;
 using UnityEngine;
 
 /// <summary>

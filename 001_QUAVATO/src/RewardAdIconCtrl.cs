@@ -1,4 +1,3 @@
-using MelreRia.JSON;
 using UnityEngine;
 
 public class RewardAdIconCtrl : MonoBehaviour {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Ark;
-using UnityEngine.Serialization;
 using GroupCompetition;
-using Firebase.Analytics;
 
 /// <summary>
 /// Lobby controller that runs queued start-up tasks one at a time; each task's finish callback

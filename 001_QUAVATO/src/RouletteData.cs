@@ -1,6 +1,4 @@
 using UnityEngine;
-using DragonU3DSDK.Network.API.ILProtocol;
-using DragonU3DSDK.Network.API;
 using System.Collections.Generic;
 
 public class RouletteData

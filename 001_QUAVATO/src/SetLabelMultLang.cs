@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UILabelEX;
 using System.Collections.Generic;
 
 public class SetLabelMultLang : MonoBehaviour {

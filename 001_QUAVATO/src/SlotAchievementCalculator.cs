@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DragonU3DSDK.Network.API.ILProtocol;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DragonU3DSDK.Network.API.ILProtocol;
 
 public class SlotAchievementCalculatorMonoTimer : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using PathologicalGames;
-using ALLAVEX_EX;
+using SlotGameEx = QUAVATO.SlotGameEx;
 using UnityEngine;
 
 /// <summary>
@@ -62,7 +62,7 @@ public class SlotAwardManager : MonoBehaviour
         {    float.MaxValue,    "golden_win"   },
     };
 
-    ALLAVEX_EX.WinEffectBase    m_WinEffectCtrl;
+    QUAVATO.WinEffectBase    m_WinEffectCtrl;
     private SlotGameEx.WinType      m_WinType;
     private bool                    m_bIsSpecailGame;
     private Coroutine               m_DespawnAllEffectCor;
@@ -91,7 +91,7 @@ public class SlotAwardManager : MonoBehaviour
         return m_fBigWinFinishStayDuration;
     }
 
-    public void PlayEffect(ALLAVEX_EX.AwardControllerEx.AwardData AwardData)
+    public void PlayEffect(QUAVATO.AwardControllerEx.AwardData AwardData)
     {
         m_bIsSpecailGame = AwardData.m_bIsSpecialGame;
         m_WinType = AwardData.m_WinType;
@@ -151,7 +151,7 @@ public class SlotAwardManager : MonoBehaviour
                 Transform root = pool.Spawn(obj.m_rootObj, transform);
                 root.localPosition = obj.m_rootObj.transform.localPosition + new Vector3(SlotGameEx.SlotGameDataEx.s_ScreenOffsetV2.x, SlotGameEx.SlotGameDataEx.s_ScreenOffsetV2.y, 0);
                 root.localScale = obj.m_rootObj.transform.localScale;
-                m_WinEffectCtrl = root.gameObject.GetComponent<ALLAVEX_EX.WinEffectBase>();
+                m_WinEffectCtrl = root.gameObject.GetComponent<QUAVATO.WinEffectBase>();
                 // This is assigned, not added, so only this manager hears the finish of a reused
                 // pooled instance.
                 m_WinEffectCtrl.Event_WinNumberAnimFinish = OnWinAwardCountFinished;
@@ -411,7 +411,7 @@ public class SlotAwardManager : MonoBehaviour
         SendFinishEvent();
     }
     #region Event assign/ trigger
-    void OnWinAwardCountFinished(ALLAVEX_EX.WinEffectBase WinEffect)
+    void OnWinAwardCountFinished(QUAVATO.WinEffectBase WinEffect)
     {
         StopEffect();
     }

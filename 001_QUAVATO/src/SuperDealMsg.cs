@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Items;
-using fastJSON;
 using DG.Tweening;
 
 public class SuperDealMsg : MonoBehaviour {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Ark;
 using System;
-using DragonJusticeLitJson;
 
 /// <summary>
 /// Pop-up carousel of sale banners taken from SuperDealCtrl.Instance; it loads every banner texture

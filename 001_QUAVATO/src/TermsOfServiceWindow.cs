@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DragonJusticeLitJson;
 
 /// <summary>
 /// Sends the accepted terms version to the server. The global agreement flag is set in the callback

@@ -24,7 +24,7 @@ public class Timer {
 	}
 
 
-    public bool IsAbove(float seconds, bool autoReset)
+    public bool IsAbove(float seconds, bool autoReset = false)
     {
         // Resetting here restarts from the current time, so any overshoot is dropped.
         if (GetTime() >= seconds) { if (autoReset) Reset(); return true; }

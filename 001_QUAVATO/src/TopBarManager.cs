@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Facebook.Unity;
 using System.Collections.Generic;
 using PKTournament;
 

@@ -1,5 +1,3 @@
-using DragonU3DSDK.Asset;
-using GameDataEditor;
 using System;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using SimpleJSON;
 
 public class TutorialDefine {
     /// <summary>

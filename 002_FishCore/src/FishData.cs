@@ -95,10 +95,8 @@ namespace FishCore
 									fishTime+=delay2+j*(core.fishGroup[i].absoluteEndTime+delay1);
 								}
 
-								if(l==0)
-									fishTime+=delay4;
-								else
-									fishTime+=delay3+l*core.fishGroup[i].fishPaths[k].absoluteTime;
+								// Repeat l starts after l runs (absoluteTime less the delay) and l gaps.
+								fishTime+=delay4+l*(core.fishGroup[i].fishPaths[k].absoluteTime-delay4+delay3);
 									
 								fishTime+=m*core.fishGroup[i].fishPaths[k].fishIntervalTime;
 								// Disappear time is start plus the path's run time
@@ -133,13 +131,13 @@ namespace FishCore
 			return fishDataList;
 		}
 		/// <summary>
-		/// Returns the dispearTime of the latest record whose delayTime beats the running max, plus
-		/// one second, truncated to int. It returns 1 for an empty list.
+		/// Returns the latest dispearTime plus one second, truncated to int. It returns 1 for an
+		/// empty list.
 		/// </summary>
 		public static int GetFishTideTime(List<FishPathData> fishData){
 			var max=0.0f;
 			for(int i=0;i<fishData.Count;i++)
-				if(fishData[i].delayTime>max)
+				if(fishData[i].dispearTime>max)
 					max=fishData[i].dispearTime;
 			return (int)max+1;
 		}

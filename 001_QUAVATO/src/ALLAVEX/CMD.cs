@@ -3,8 +3,6 @@
 /// </summary>
 using UnityEngine;
 
-namespace ALLAVEX
-{
     /// <summary>
     /// The values are the command codes exchanged with the game server, so each number must stay as
     /// it is. Renaming or moving a member is harmless, but renumbering one changes the request
@@ -16,7 +14,7 @@ namespace ALLAVEX
 
         /// <summary>
         /// Marks where the game command range begins, and it is itself value 0. Real game commands
-        /// run from 1 up to GET_MAIL_PROMPT (203).
+        /// run from 1 up to 699.
         /// </summary>
         GAME_TYPE_START = 0,            // 遊戲指令, 由此開始
         LOGIN = 1,                      // 登入
@@ -336,9 +334,114 @@ namespace ALLAVEX
         GET_TS_CONTEST_RANK=201,//AP:最高贏分排行榜
         GET_TS_LAST_CONTEST_WINNER=202,//AP:取得上一次的比賽結果，跑馬燈用
         GET_MAIL_PROMPT=203,//AP: 取得mail是否有新信件 
+        // Commands the game calls that were missing here; game commands stay below 700.
+        ACCEPT_TERMS_OF_SERVICE = 204,
+        ARENA_ENTER_FEVER_GAME = 205,
+        ARENA_ENTER_FEVER_NEXT_LEVEL = 206,
+        ARENA_NEXT_FEVER_EX = 207,
+        ARENA_SPIN = 208,
+        ARENA_SPIN_EX = 209,
+        ARENA_START_GAME = 210,
+        ARENA_START_GAME_EX = 211,
+        BIND_LEADER = 212,
+        BUY_ACTIVITY_STORE_PRODUCT = 213,
+        BUY_GASHAPON = 214,
+        BUY_SL_CARD = 215,
+        BUY_STORE_ITEM = 216,
+        CHANGE_USER_BIRTHDAY = 217,
+        CHANGE_USER_NICKNAME = 218,
+        COLLECT_ACTIVITY_MISSION_BATTLE_PASS_REWARD = 219,
+        COLLECT_ACTIVITY_MISSION_REWARD = 220,
+        COLLECT_COIN_EVERYWHERE = 221,
+        COLLECT_DAILY_MISSION_REWARD = 222,
+        COLLECT_MEMBER_REWARD = 223,
+        COLLECT_MYSTERY_ITEM_IN_USED = 224,
+        CREATE_CAT_SHOP_PRODUCT = 225,
+        ENTER_ARENA_ROOM = 226,
+        ENTER_BONUS_NEXT_LEVEL = 227,
+        ENTER_MARIO_GAME_V2 = 228,
+        FIFA_WORLD_CUP_PLACE_BET = 229,
+        FISH_PK_BACK_TO_LOBBY = 230,
+        FORCE_LOGOUT_ALL_DEVICE = 231,
+        GET_ACHIEVEMENT_DATA = 232,
+        GET_ACHIEVEMENT_REWARD = 233,
+        GET_ACHIEVEMENT_SUMMARY = 234,
+        GET_ACT_BOARD_INFO = 235,
+        GET_ANNOUNCEMENT = 236,
+        GET_ARENA_LIVE_INFO = 237,
+        GET_BAG_ITEMS = 238,
+        GET_BIRTHDAY_STATUS = 239,
+        GET_CAT_SHOP_INFO = 240,
+        GET_DAILY_SICBO_INFO = 241,
+        GET_FH_ACTIVITY_HAVE_REWARD_LIST = 242,
+        GET_FH_LOADING_PICTURE = 243,
+        GET_FH_PLAYER_COUNT = 244,
+        GET_FH_TOP3 = 245,
+        GET_FISHING_BOAT_INFO = 246,
+        GET_FISHING_BOAT_STATUS = 247,
+        GET_FISH_JP_INFO = 248,
+        GET_FISH_REWARD = 249,
+        GET_FREE_RED_ENVELOPE = 250,
+        GET_FUSE_GAME_LIST = 251,
+        GET_GASHAPON_INFO = 252,
+        GET_GASHAPON_MACHINES = 253,
+        GET_GROUP_COMPETITION_RANK = 254,
+        GET_GROUP_COMPETITION_RESULT = 255,
+        GET_JP_INFO = 256,
+        GET_LEADER_REWARD_LIST = 257,
+        GET_LEADER_USER_INFO = 258,
+        GET_LG_FINAL_RANK = 259,
+        GET_LG_RESULT_LIST = 260,
+        GET_MYSTERY_ITEM = 261,
+        GET_MYSTERY_ITEM_IN_USED = 262,
+        GET_MY_CAT_SHOP_INFO = 263,
+        GET_PK_FREEPASS_REWARD = 264,
+        GET_QUESTIONNAIRE = 265,
+        GET_RECOMMEND_INFO = 266,
+        GET_RED_ENVELOPE = 267,
+        GET_REWARD_AD_INFO = 268,
+        GET_REWARD_AD_REWARD = 269,
+        GET_TERMS_OF_SERVICE = 270,
+        GET_TREASURE_BOWL_INFO = 271,
+        GET_USER_LG_LIST = 272,
+        GG_PROCESS = 273,
+        GG_START_GAME = 274,
+        GROUP_COMPETITION_FAKE_SPIN = 275,
+        GROUP_COMPETITION_GET_CONTRIBUTION_RANK = 276,
+        GROUP_COMPETITION_INGAME_ICON = 277,
+        GUESS_CAT_SHOP_PRODUCT = 278,
+        MONOPOLY_GET_JACKPOT_INFO = 279,
+        MONOPOLY_ROLL_DICE = 280,
+        NEXT_FEVER_EX = 281,
+        OCEAN_KING = 282,
+        PASS_CARD = 283,
+        PK_ENTER_FEVER_GAME = 284,
+        PK_ENTER_FEVER_NEXT_LEVEL = 285,
+        PK_NEXT_FEVER_EX = 286,
+        PK_SPIN = 287,
+        PK_SPIN_EX = 288,
+        PK_START_GAME = 289,
+        PK_START_GAME_EX = 290,
+        PLAYING_TOGETHER_SWITCH = 291,
+        PLAY_DAILY_SICBO = 292,
+        PULL_GIFT_BOX = 293,
+        REFRESH_ACTIVITY_STORE_PAGE = 294,
+        REFRESH_STORE_ITEM = 295,
+        REMOVE_CAT_SHOP_PRODUCT = 296,
+        SEARCH_CAT_SHOP_PRODUCT = 297,
+        SPIN_EX = 298,
+        START_GAME_EX = 299,
+        START_MARIO_GAME_V2 = 300,
+        SUBMIT_QUESTIONNAIRE = 301,
+        TAKE_TREASURE_MAP_REWARD = 302,
+        TEST_REVOKE_PASS_CARD = 303,
+        TUTORIAL = 304,
+        UPDATE_ACHIEVEMENT_SCORE = 305,
+        UPDATE_ACHIEVEMENT_SCORE_ON_GENERAL = 306,
+        USE_ITEM = 307,
         /// <summary>
-        /// Store and payment commands form a separate block starting at 700. Codes 204–699 are
-        /// unused here, which leaves room for game commands to grow without colliding with the
+        /// Store and payment commands form a separate block starting at 700. Codes below 700 are
+        /// game commands, which leaves room for game commands to grow without colliding with the
         /// store block.
         /// </summary>
         STORE_TYPE_START=700,
@@ -366,5 +469,13 @@ namespace ALLAVEX
         GET_NEW_JP_STATUS=714,              // 取得遊戲內獎池
         GET_NEW_JP_WINNER=715,              // 取得Super Jackpot獲獎者
         GET_IN_GAME_JP_IN_LOBBY=716,        // 取得遊戲內獎池於大廳
+        GET_CHEER_ON_SALE = 717,
+        GET_FISH_HUNTER_LAYERED_SALE = 718,
+        GET_FISH_HUNTER_PACKAGE_SALE = 719,
+        GET_SALE_GAME_INFO = 720,
+        GET_SUPER_DEAL = 721,
+        MYSTERY_STORE_POP_UP = 722,
+        PASS_CARD_POP_UP = 723,
+        SALE_GAME_POP_UP = 724,
+        SUPER_DEAL_POP_UP = 725,
     }
-}

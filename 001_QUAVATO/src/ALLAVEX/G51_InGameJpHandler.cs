@@ -1,12 +1,8 @@
 using UnityEngine;
-using DALVEREX.Socket;
 using ALLAVEX;
-using DALVEREX.Audio;
 using DG.Tweening;
 using System;
 using UnityEngine.UI;
-using DALVEREX.Scene;
-using DALVEREX.UI;
 
 namespace ALLAVEX
 {

@@ -1,4 +1,3 @@
-using Product;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

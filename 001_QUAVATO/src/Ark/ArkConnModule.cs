@@ -10,6 +10,7 @@ namespace Ark
 	/// </summary>
 	public class ArkConnModule 
 	{
+		public enum NetworkStatusEnum { NotReady, Ready }
 		protected UnityWebRequest wr;
 
 		public ArkConnModule(string gameUrl)

@@ -81,6 +81,7 @@ namespace Ark
             }
         }
 
+        public string ConnectionIP { get { return m_ip; } }
         protected Dictionary<IPEndPoint, IPEndPoint> DictIPMap { get { return m_dictIPMap; } set { m_dictIPMap = value; } }
 
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Ark;
 using Items;
-using DashUtils;
 
 namespace Cachapon
 {

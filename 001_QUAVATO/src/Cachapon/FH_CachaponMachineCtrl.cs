@@ -7,7 +7,6 @@ using System;
 
 using Items;
 using Ark;
-using PopDialog;
 
 namespace Cachapon
 {

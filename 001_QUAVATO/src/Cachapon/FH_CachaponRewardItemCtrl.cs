@@ -1,6 +1,5 @@
 using UnityEngine;
 using Items;
-using PopDialog;
 
 namespace Cachapon
 {

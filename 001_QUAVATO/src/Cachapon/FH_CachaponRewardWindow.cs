@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FH_Model;
 using UnityEngine;
 
 namespace Cachapon

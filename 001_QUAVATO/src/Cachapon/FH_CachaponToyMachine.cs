@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FH_Model;
 
 namespace Cachapon
 {

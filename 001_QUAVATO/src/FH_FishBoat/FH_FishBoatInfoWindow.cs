@@ -1,6 +1,5 @@
 using System;
 using Ark;
-using BirdSong;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FishAdLocalization;
 
 namespace GroupCompetition
 {

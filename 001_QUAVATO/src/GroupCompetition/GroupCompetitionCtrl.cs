@@ -53,7 +53,7 @@ namespace GroupCompetition
 				return;
 			}
 
-			JSON subJson = cmdData[ "data" ];
+			JSON subJson = cmdData.ToJSON( "data" );
 			if( subJson == null )
 				return;
 			var strID = subJson.ToString("event_id");
@@ -107,7 +107,7 @@ namespace GroupCompetition
 				return;
 			}
 
-			JSON subJson = cmdData[ "data" ];
+			JSON subJson = cmdData.ToJSON( "data" );
 			if( subJson != null )
 			{
 				var _bIsActivityStart = subJson.ToBoolean( "is_activity_start" );
@@ -170,7 +170,7 @@ namespace GroupCompetition
 				return;
 			}
 
-			JSON subJson = cmdData[ "data" ];
+			JSON subJson = cmdData.ToJSON( "data" );
 			if( subJson != null )
 			{
 				if( OnGetRankListData != null )

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using InGameChat;
 using Ark;
 
 namespace InGameCommunity

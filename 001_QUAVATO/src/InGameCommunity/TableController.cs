@@ -1,11 +1,9 @@
 namespace InGameCommunity
 {
     using System;
-    using U17Audio;
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using TORRIREN;
     using TorvoVel;
 
     /// <summary>

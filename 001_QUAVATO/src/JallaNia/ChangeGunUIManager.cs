@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataCenter.DynamicConfig;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using JallaNia.ClientTable;
-using JallaNia.NetMessage;
 
 namespace JallaNia
 {

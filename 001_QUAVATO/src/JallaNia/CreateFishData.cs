@@ -1,4 +1,3 @@
-using Fish.JSON;
 using UnityEngine;
 
 namespace JallaNia

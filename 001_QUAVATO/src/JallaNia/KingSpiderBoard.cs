@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Prironia.NetProtocol;
 
 namespace JallaNia 
 {

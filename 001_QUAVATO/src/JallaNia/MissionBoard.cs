@@ -1,6 +1,5 @@
 using ValriZo;
 using DG.Tweening;
-using FishEvent;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using ValriZo;
-using ArkUtility;
 using ALLAVEX;
 
 namespace JallaNia

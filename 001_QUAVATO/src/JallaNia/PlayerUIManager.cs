@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnitySteer2D.Behaviors.Fish2D;
 using DG.Tweening;
-using Facebook.Unity;
 using UnityEngine.UI;
 using ValriZo;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using ArkCrossEngine;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,9 +1,6 @@
-using dalverex;
-using dalverex.config;
 using System.Collections.Generic;
 using UnityEngine;
 using UnitySteer2D.Behaviors;
-using IG003;
 using DG.Tweening;
 using System.Linq;
 using ALLAVEX;

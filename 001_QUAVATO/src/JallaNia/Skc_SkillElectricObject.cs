@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ValriZo;
-using ValriZo.Message;
 using DG.Tweening;
 
 namespace JallaNia

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Multiplayer;
 using UnitySteer2D.Behaviors;
 
 namespace JallaNia

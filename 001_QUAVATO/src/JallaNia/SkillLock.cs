@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using DALVEREX_AUDIO;
 
 namespace JallaNia
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ValriZo;
 using DG.Tweening;
-using SWS;
 using UnityEngine;
 using UnitySteer2D.Behaviors;
 

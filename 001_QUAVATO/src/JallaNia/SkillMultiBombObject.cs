@@ -3,7 +3,6 @@ using ValriZo;
 using UnityEngine;
 using UnitySteer2D.Behaviors;
 using ALLAVEX;
-using SimpleJSON;
 
 namespace JallaNia
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ValriZo;
-using ArkCrossEngine;
 using System;
 using UnitySteer2D.Behaviors;
 

@@ -2,7 +2,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnitySteer2D.Behaviors;
 using ValriZo;
-using DALVEREXDevelopmentTool;
 
 
 namespace JallaNia

@@ -3,7 +3,6 @@ using Spine;
 using Spine.Unity;
 using UnitySteer2D.Behaviors;
 using UnityEngine;
-using UnityEngine.Rendering;
 using ValriZo;
 
 namespace JallaNia

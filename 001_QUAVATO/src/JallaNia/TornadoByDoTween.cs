@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ValriZo;
-using ArkLobby;
 using DG.Tweening;
 using UnityEngine;
 using Random = System.Random;

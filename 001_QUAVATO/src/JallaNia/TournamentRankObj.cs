@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
 using ValriZo;
 

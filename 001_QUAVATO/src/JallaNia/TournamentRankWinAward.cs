@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValriZo;
-using SimpleJSON;
-using DarkTonic.MasterAudio;
 using System;
 namespace JallaNia
 {

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ValriZo;
 using EntityLibrary;
-using Facebook.WitMiniJSON;
-using GameDataLibrary;
 using UnitySteer2D.Behaviors;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArkCrossEngine;
 using System;
 using System.Collections.Generic;
 using UnitySteer2D.Behaviors;

@@ -1,4 +1,3 @@
-using MiniJSON;
 using Ark;
 using System;
 using System.Collections.Generic;

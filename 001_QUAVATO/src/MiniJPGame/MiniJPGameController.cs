@@ -1,4 +1,3 @@
-using FISKframework;
 using System;
 using System.Collections;
 using System.Collections.Generic;

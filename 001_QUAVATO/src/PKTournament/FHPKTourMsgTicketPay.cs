@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using FishCore;
 using System;
 using System.Collections;

@@ -1,8 +1,4 @@
 using UnityEngine;
-using DefaultTable;
-using FenvoVan.Config;
-using DragonU3DSDK.Network.API;
-using FenvoVan.Network.API;
 
 namespace PKTournament
 {

@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using JallaNia;
 using System;
 using System.Collections;

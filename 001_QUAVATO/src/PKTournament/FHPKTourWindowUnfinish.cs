@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using DG.Tweening;
-using Share.MiniTools;
 
 namespace PKTournament
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System.Collections;
 using DG.Tweening;
-using Share.MiniTools;
 
 namespace PKTournament
 {

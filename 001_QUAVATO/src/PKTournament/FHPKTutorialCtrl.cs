@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using FishHunterPK.PKTournament.Base;
 
 namespace PKTournament
 {

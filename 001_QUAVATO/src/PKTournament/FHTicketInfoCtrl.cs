@@ -2,7 +2,6 @@ using Ark;
 using System;
 using UnityEngine;
 
-using Share.MiniTools;
 
 namespace PKTournament
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenvoVan.Config;
 using System.Collections.Generic;
 
 namespace PKTournament

@@ -1,8 +1,5 @@
 using UnityEngine;
-using DefaultTable;
 using System;
-using FenvoVan.Config;
-using FenvoVan;
 namespace PKTournament
 {
 	/// <summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DotWeb;
-using Mimevel;
 using GameDataEditor;
 using System;
 

@@ -1,7 +1,4 @@
 using UnityEngine;
-using DotWeb;
-using Mimevel;
-using GameDataEditor;
 
 namespace PKTournament
 {

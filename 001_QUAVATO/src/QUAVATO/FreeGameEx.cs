@@ -1,7 +1,6 @@
 using UnityEngine;
 using QUAVATO;
 using UnityEngine.UI;
-using TMPro;
 
 namespace QUAVATO
 {

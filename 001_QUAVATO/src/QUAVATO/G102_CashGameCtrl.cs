@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using BestHTTP.JSON;
 using QUAVATO.SlotGameEx;
 using UnityEngine;
 using UnityEngine.UI;
@@ -391,7 +390,6 @@ namespace QUAVATO
                 case CashAwardState.ADDPICK:
                     // An ADDPICK amount comes as a double and is truncated to whole picks, so 2.0
                     // becomes 2.
-                    m_BanknoteObj[m_iDisappearBanknoteNumber].GetComponent<G102_BanknoteCtrl>().m_iAddPickValue = (int)m_dBanknoteValue;
                     m_BanknoteObj[m_iDisappearBanknoteNumber].GetComponent<G102_BanknoteCtrl>().ShowAddPickAnima(m_dBanknoteValue);
                     break;
                 case CashAwardState.DOUBLEWIN:
@@ -400,7 +398,7 @@ namespace QUAVATO
                     break;
                 case CashAwardState.GETMONEY:
                     m_CashBonusValue.text = m_dCashBonusValue.ToString("N0");
-                    m_BanknoteObj[m_iDisappearBanknoteNumber].GetComponent<G102_BanknoteCtrl>().ShowGetMoneyAnima(m_dBanknoteValue);
+                    m_BanknoteObj[m_iDisappearBanknoteNumber].GetComponent<G102_BanknoteCtrl>().ShowGetJinEAnima(m_dBanknoteValue);
                     break;
                 default:
                     break;
@@ -436,6 +434,30 @@ namespace QUAVATO
             {
                 m_SpecialCanvas.SetActive(false);
             }
+        }
+
+        /// <summary>True from a banknote's click until its reward has been shown and it is removed.</summary>
+        [System.NonSerialized] public bool m_bBanknoteExecuting;
+
+        /// <summary>Shows the cash bonus once a double-win banknote has flown to it.</summary>
+        public void UpdatePickBonusValue()
+        {
+            m_CashBonusValue.text = m_dCashBonusValue.ToString("N0");
+        }
+
+        /// <summary>Removes a banknote that fell out or finished its reward; a picked one frees the next pick.</summary>
+        public void RemoveTargetBanknote(G102_BanknoteCtrl _banknote)
+        {
+            int _index = _banknote.m_iCurrentBanknoteNumber;
+            if (m_BanknoteObj[_index] == _banknote.transform)
+            {
+                m_BanknoteObj[_index] = null;
+            }
+            if (_index == m_iDisappearBanknoteNumber)
+            {
+                m_bBanknoteExecuting = false;
+            }
+            Destroy(_banknote.gameObject);
         }
 
         #endregion

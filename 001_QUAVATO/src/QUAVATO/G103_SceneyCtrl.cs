@@ -1,9 +1,6 @@
 using UnityEngine;
-using CommonDefine;
 using DG.Tweening;
-using FireFishSlotSystem;
 using UnityEngine.UI;
-using GameSystem;
 
 namespace QUAVATO
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using UBasic;
 using UnityEngine;
 using UnityEngine.UI;
 namespace QUAVATO

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 using DG.Tweening;
 using System;
 namespace QUAVATO

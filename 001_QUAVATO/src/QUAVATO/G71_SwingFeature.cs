@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
-using Fish.Json;
 using DG.Tweening;
 using PathologicalGames;
 using Spine;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Slot;
 using UnityEngine;
 using UnityEngine.UI;
 

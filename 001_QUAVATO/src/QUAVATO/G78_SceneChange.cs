@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using QUAVATO.GameCommon;
 using QUAVATO.SlotGameEx;
 using DG.Tweening;
 

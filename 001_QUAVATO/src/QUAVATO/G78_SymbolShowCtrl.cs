@@ -1,4 +1,3 @@
-using QUAVATO.GameCommon;
 using QUAVATO.SlotGameEx;
 using System.Collections.Generic;
 using UnityEngine;

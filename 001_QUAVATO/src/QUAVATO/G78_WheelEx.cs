@@ -1,5 +1,4 @@
 using DG.Tweening;
-using QUAVATO.GameCommon;
 using QUAVATO.SlotGameEx;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using QUAVATO.GameCommon;
 using UnityEngine;
 
 namespace QUAVATO

@@ -4,7 +4,6 @@ using System;
 using DG.Tweening;
 using PathologicalGames;
 using UnityEngine;
-using SlotGame.Framework.Foundation;
 using QUAVATO;
 
 namespace QUAVATO

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using SlotGame.Framework.Foundation;
 using System;
 using UnityEngine;
 

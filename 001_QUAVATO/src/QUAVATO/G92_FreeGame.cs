@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Fish;
 using QUAVATO.SlotGameEx;
 using System;
 using System.Collections;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Playables;
 using QUAVATO;
 using QUAVATO.SlotGameEx;
 using DG.Tweening;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DALVEREX_Tools;
 
 namespace QUAVATO {
     /// <summary>

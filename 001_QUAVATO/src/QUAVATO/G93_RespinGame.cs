@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using DALVEREX_Tools;
 using PathologicalGames;
 using UnityEngine;
 

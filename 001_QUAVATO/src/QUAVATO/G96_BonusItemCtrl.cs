@@ -1,6 +1,5 @@
 namespace QUAVATO
 {
-    using AllaVexFramework;
 	using System;
 	using UnityEngine.UI;
 	using UnityEngine;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections;
 using System;
-using GAME;
 using System.Collections.Generic;
 namespace QUAVATO
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DALVEREX;
 using PathologicalGames;
 using System;
 using System.Collections;

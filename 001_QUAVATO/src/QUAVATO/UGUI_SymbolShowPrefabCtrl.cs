@@ -4,7 +4,6 @@ using System;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Facebook.Unity;
 using DG.Tweening;
 using PathologicalGames;
 using QUAVATO;

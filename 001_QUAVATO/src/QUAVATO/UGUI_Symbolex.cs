@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 
 namespace QUAVATO 
 {

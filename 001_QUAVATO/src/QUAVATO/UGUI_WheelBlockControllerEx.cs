@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 using DG.Tweening;
 using QUAVATO.SlotGameEx;
 using UnityEngine.Events;

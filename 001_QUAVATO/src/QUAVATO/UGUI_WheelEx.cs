@@ -50,6 +50,8 @@ namespace QUAVATO
             Stopping,
             BreakToBound,
             Stop,
+            StandBy = Idle,
+            Wait = Idle,
         }
 
         protected int m_iWheelIndex;

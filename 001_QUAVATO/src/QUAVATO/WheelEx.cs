@@ -25,6 +25,7 @@ namespace QUAVATO
             Stopping,
             BreakToBound,
             Stop,
+            Uninit = Idle,
         }
 
         public Action<int, int, SymbolEx> Event_SymbolChanged;

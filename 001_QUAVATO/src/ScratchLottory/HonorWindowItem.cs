@@ -30,7 +30,7 @@ namespace ScratchLottory
 			m_strUserName = UserJson.ToString("nickname");
 			m_NameLabel.text = m_strUserName;
 			my_third_party_info = UserJson.ToJSON("third_party_info");
-            BaseFunc.ThirdPartyDataParse(my_third_party_info, out m_MyThirdPartyType, out m_strMyThirdPartyID, out m_strMyThirdPartyPicUrl);
+            BaseFunc.ThirdPartyDataParse(my_third_party_info, ref m_MyThirdPartyType, ref m_strMyThirdPartyID, ref m_strMyThirdPartyPicUrl);
             if (m_MyThirdPartyType != ThirdPartyType.NONE) {
 				m_UserFBPic.SetUserPic(m_strMyThirdPartyID, m_MyThirdPartyType, m_strMyThirdPartyPicUrl);
 			}

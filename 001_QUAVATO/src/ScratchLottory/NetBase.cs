@@ -1,8 +1,5 @@
 using Ark;
-using DragonU3DSDK;
-using DragonU3DSDK.Network.API.ILProtocol;
 using UnityEngine;
-using DragonU3DSDK.Network.API;
 
 namespace ScratchLottory
 {

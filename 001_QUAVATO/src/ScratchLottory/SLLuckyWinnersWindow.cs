@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using LitJson;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using LitJson;
 using System.Collections;
 
 namespace ScratchLottory

@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DragonU3DSDK;
-using DragonU3DSDK.Network.API.ILProtocol;
-using DragonU3DSDK.Network.API;
 using UnityEngine.Networking;
 
 namespace ScratchLottory

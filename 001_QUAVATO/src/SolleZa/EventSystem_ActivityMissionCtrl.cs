@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using Ark;
-using Lanvelor.Unity.Core.Events;
 using DG.Tweening;
-using Lanvelor.Unity.UiComponent;
 
 
 namespace SolleZa

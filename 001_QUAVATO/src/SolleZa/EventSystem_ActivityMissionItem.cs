@@ -5,11 +5,8 @@ using System.Collections.Generic;
 
 using System.Text;
 
-using Lanvelor.Unity.Core; 
-using Lanvelor.Unity.UiComponent;
 using Items;
 using UnityEngine;
-using Lanvelor.Unity.Slot.Lobby;
 
 namespace SolleZa
 {

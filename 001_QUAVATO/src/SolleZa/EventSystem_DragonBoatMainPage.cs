@@ -2,8 +2,6 @@ using Ark;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PopUpMessage;
-using JetBrains.Annotations;
 
 namespace SolleZa
 {

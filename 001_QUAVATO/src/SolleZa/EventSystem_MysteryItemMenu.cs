@@ -1,4 +1,3 @@
-using Fish;
 using System;
 using System.Collections;
 using System.Collections.Generic;

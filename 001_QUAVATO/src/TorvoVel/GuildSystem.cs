@@ -1,8 +1,6 @@
 namespace TorvoVel
 {
-    using MiniJSON;
     using Ark;
-    using Lib;
     using System;
     using System.Collections.Generic;
 

@@ -5,12 +5,7 @@ using System;
 using System.Linq;
 using Ark;
 using DG.Tweening;
-using Anima2D;
-using I17StoreItem;
-using I17Language;
-using I17GameRecord;
 using LanlaRia;
-using I17Numbers;
 
 namespace TorvoVel
 {

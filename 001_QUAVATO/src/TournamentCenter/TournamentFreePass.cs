@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PKTournament;
-using PBDef;
-using CoreLib;
 using GoogleMobileAds.Api;
 
 namespace TournamentCenter

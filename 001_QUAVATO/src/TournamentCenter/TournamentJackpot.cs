@@ -1,6 +1,4 @@
 using UnityEngine;
-using FenvoVan;
-using CoreLib;
 using TournamentCenter;
 using PKTournament;
 

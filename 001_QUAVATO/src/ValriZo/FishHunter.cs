@@ -5,12 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using ValriZo;
 using JallaNia;
-using Entity = Ark.Entity;
 
-using DragonBones;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
-using JallaNia.Authentication;
 
 namespace ValriZo
 {

@@ -444,7 +444,7 @@ namespace ValriZo
 				
 				if (odds >= 3 && !bFortuneGodSeat) 
 				{
-						AudioManager.Instance.PlaySoundTreasureBowls (1f);
+						JallaNia.AudioManager.Instance.PlaySoundTreasureBowls (1f);
 				}
 				
 				ShowAwardsManager.Instance.ShowMoneyAward (e, bFortuneGodSeat, false, true);

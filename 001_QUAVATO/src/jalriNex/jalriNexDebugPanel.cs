@@ -1,6 +1,5 @@
 using UnityEngine;
 using LanlaRia;
-using solvonix.Lobby;
 using TorvoVel;
 
 namespace jalriNex

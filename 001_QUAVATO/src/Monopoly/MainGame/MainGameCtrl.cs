@@ -1,4 +1,3 @@
-using Monopoly.Data;
 using UnityEngine;
 
 namespace Monopoly.MainGame

@@ -4,17 +4,15 @@ using UnityEngine;
 using ValriZo;
 using UnityEngine.UI;
 
-using TaldaRia.Huaji;
-using DG;
 using DG.Tweening;
 using FishCore;
 using JallaNia;
-using ValriZo.OceanGame;
-using FireVisual;
 
 
 namespace UnitySteer2D.Behaviors
 {
+    using AudioManager = JallaNia.AudioManager; // the fish sounds are JallaNia's, not the global slot AudioManager
+    using FishRbDll_Wrapper = global::FishRbDLL; // managed stand-in for the native library (stubs/FishRbDll)
     public partial class Fish2D : MonoBehaviour
     {
 

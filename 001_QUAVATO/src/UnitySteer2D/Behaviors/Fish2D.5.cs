@@ -7,6 +7,7 @@ using System.Collections.Generic;
 
 namespace UnitySteer2D.Behaviors
 {
+    using AudioManager = JallaNia.AudioManager; // the fish sounds are JallaNia's, not the global slot AudioManager
     public partial class Fish2D : MonoBehaviour
     { 
         public void OnTacoAnimStart(TrackEntry T)

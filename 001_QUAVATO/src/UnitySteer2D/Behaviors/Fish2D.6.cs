@@ -397,7 +397,8 @@ namespace UnitySteer2D.Behaviors
 			enumType_ZombieFish,
 			enumType_SerialDrillCrab,
 			enumType_Pixie,
-			enumLineOff_Leave
+			enumLineOff_Leave,
+			enumType_Dragon = enumType_FireDragon
 		}
 
 		/// <summary>
@@ -531,7 +532,9 @@ namespace UnitySteer2D.Behaviors
 			enumFishLocked,
 			enumFishCatched,
 			enumFishCatching,
-			enumTotalFishState
+			enumTotalFishState,
+			enumFishSpawn,
+			enumFishDie
 		}
 
 		public enum enumFishSubType
@@ -550,7 +553,9 @@ namespace UnitySteer2D.Behaviors
 			/// </summary>
 			SpecialFish_MultiBomb = 10,
 			specialFish_SerialDrill,
-			SpecialFish_Total
+			SpecialFish_Total,
+			None = SpecialFish_None,
+			enumFish = SpecialFish_None
 		}
 
 		public enum enumZombieState

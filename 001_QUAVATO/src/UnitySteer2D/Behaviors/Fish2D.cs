@@ -3,13 +3,13 @@ using UnityEngine;
 
 using UnitySteer2D.Behaviors;
 using UnitySteer2D;
-using Stateless;
-using ArkCrossEngine;
 using JallaNia;
 using DG.Tweening;
 
 namespace UnitySteer2D.Behaviors
 {
+    using AudioManager = JallaNia.AudioManager; // the fish sounds are JallaNia's, not the global slot AudioManager
+    using FishRbDll_Wrapper = global::FishRbDLL; // managed stand-in for the native library (stubs/FishRbDll)
     public partial class Fish2D : MonoBehaviour
     {
         private IntPtr _pNativeObject;
@@ -175,23 +175,6 @@ namespace UnitySteer2D.Behaviors
 
         public bool isBurn { get; private set; }
 
-        public enum enumZombieState
-        {
-            Idle,
-            CalmDown,
-            Moving,
-        }
-        public enum enumFishUpdateType
-        {
-            enumFishUpdateType_None,
-            enumFishUpdateType_Backswim = 1,
-            enumFishUpdateType_Move = 2,
-
-            enumFishUpdateType_Attract = 4,
-            enumFishUpdateType_MoveForce = 8,
-
-            enumFishUpdateType_End = 255,
-        }
         public enumFishUpdateType m_enumFishUpdateType;
         public Vector3 vMove;
         public bool isKilled;

@@ -4,6 +4,7 @@ using ValriZo;
 
 namespace UnitySteer2D.Behaviors
 {
+    using FishRbDll_Wrapper = global::FishRbDLL; // managed stand-in for the native library (stubs/FishRbDll)
     /// <summary>
     /// Owns one native rigid body created in Awake and freed on destroy; properties read and write
     /// that native state, with the private fields caching the last value only.

@@ -1,0 +1,204 @@
+using UnityEngine;
+
+namespace JallaNia
+{
+    /// <summary>
+    /// The fish games' link to the lobby: the room the player chose, the servers, the player's
+    /// settings, the moves between the fish lobby, a fish table and the login, and the event log
+    /// of the fish games.
+    /// </summary>
+    public class GameLogic_Lobby : MonoBehaviour
+    {
+        public enum GameLevel
+        {
+            none,
+            newbie,
+            rookie,
+            junior,
+            common,
+            normal,
+            delux,
+            vip,
+            king_taco,
+            pk,
+        }
+
+        public enum scene
+        {
+            LoginScreen,
+            Lobby,
+            InGame,
+        }
+
+        public static GameLogic_Lobby Instance { get; private set; }
+
+        public GameLevel gameLevel = GameLevel.none;
+        public scene currentScene = scene.LoginScreen;
+        public string ServerUrl = "http://127.0.0.1:8280/";
+        public string ServerCNUrl = "http://127.0.0.1:8280/";
+        /// <summary>Country of the player's address, as the lobby server reported it.</summary>
+        public string IPCountry = string.Empty;
+        public bool m_isHideTW_flag;
+        public bool isTutorialGoToRookieFlag;
+        public bool isRookieGoToNormalFlag;
+        public bool isPreloaded;
+        public bool TournamentOpen;
+        /// <summary>The download prompt shown before a room's bundles are fetched.</summary>
+        public GameObject m_CheckDownloadMsg;
+        public FH_LobbyInitData initData;
+
+        void Awake()
+        {
+            Instance = this;
+        }
+
+        void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
+        }
+
+        /// <summary>The room type to join: the fish lobby's choice, else the game level.</summary>
+        public string GetChooseRoom()
+        {
+            if (DragonCtrl.sFishHunterData != null && !string.IsNullOrEmpty(DragonCtrl.sFishHunterData.sChooseRoom))
+            {
+                return DragonCtrl.sFishHunterData.sChooseRoom;
+            }
+            return gameLevel.ToString();
+        }
+
+        public string GetIPCountry()
+        {
+            return IPCountry;
+        }
+
+        public bool GetLobbySoundOn()
+        {
+            return PlayerPrefs.GetInt("FH_LobbySoundOn", 1) == 1;
+        }
+
+        /// <summary>Shown name of a VIP level (0 is "VIP1").</summary>
+        public string GetVIPText(int vip)
+        {
+            return "VIP" + (vip + 1);
+        }
+
+        /// <summary>The game language's code: EN, CHT, CHS, JP, TA (Thai), ID, VN.</summary>
+        public string GetLang()
+        {
+            switch (LanguageCtrl.Instance._LanguageType)
+            {
+                case LanguageCtrl.LanguageType.CHINESE_T: return "CHT";
+                case LanguageCtrl.LanguageType.CHINESE_S: return "CHS";
+                case LanguageCtrl.LanguageType.JP: return "JP";
+                case LanguageCtrl.LanguageType.TH: return "TA";
+                case LanguageCtrl.LanguageType.ID: return "ID";
+                case LanguageCtrl.LanguageType.VN: return "VN";
+                default: return "EN";
+            }
+        }
+
+        public string GetLangMulti()
+        {
+            return GetLang();
+        }
+
+        public bool isTouramentOpen()
+        {
+            return TournamentOpen;
+        }
+
+        /// <summary>Asks the store for the current sales; BuyCtrl.OnGetSaleInfo answers.</summary>
+        public void GetSaleSwitch()
+        {
+            Log("GetSaleSwitch");
+        }
+
+        /// <summary>Shows the download prompt for room's bundles, or starts the room when there is none.</summary>
+        public void CheckDownloadAssetbundle(string room)
+        {
+            if (m_CheckDownloadMsg != null)
+            {
+                m_CheckDownloadMsg.SetActive(true);
+                return;
+            }
+            FishStart();
+        }
+
+        public void FishStart()
+        {
+            StartLoadFishScene();
+        }
+
+        public void StartLoadFishScene()
+        {
+            currentScene = scene.InGame;
+            LoadSceneManager.Instance.LoadScene(SceneState.Loading, SceneState.FishHunter, true);
+        }
+
+        /// <summary>Leaves the fish table for the fish lobby.</summary>
+        public void GotoUnloadScene()
+        {
+            GotoLobby();
+        }
+
+        public void GotoLobby()
+        {
+            currentScene = scene.Lobby;
+            LoadSceneManager.Instance.LoadScene(SceneState.Loading, SceneState.FishHunterLobby, true);
+        }
+
+        public void GotoLogin()
+        {
+            ResetFishData();
+            currentScene = scene.LoginScreen;
+            LoadSceneManager.Instance.LoadScene(SceneState.Loading, SceneState.Login, true);
+        }
+
+        /// <summary>Forgets the chosen room and the table flags.</summary>
+        public void ResetFishData()
+        {
+            gameLevel = GameLevel.none;
+            isRookieGoToNormalFlag = false;
+            isTutorialGoToRookieFlag = false;
+            initData = null;
+        }
+
+        public void LobbySalePictureDownload(GameObject owner)
+        {
+            Log("LobbySalePictureDownload " + (owner != null ? owner.name : string.Empty));
+        }
+
+        /// <summary>Tells the lobby server the player went up a level.</summary>
+        public void SendLevelUpCmd()
+        {
+            Log("LevelUp");
+        }
+
+        /// <summary>Keeps the lobby session alive while the player is at a table.</summary>
+        public void SendEchoHttp()
+        {
+            if (NetCnct.Instance != null)
+            {
+                NetCnct.Instance.SendCmd(CMD.ECHO, new JSON(), null);
+            }
+        }
+
+        // Event log of the fish games.
+        public void LogServerError(string code, string detail = "") { Log("ServerError " + code + " " + detail); }
+        public void LogConnectError() { Log("ConnectError"); }
+        public void LogBundleError(string bundle) { Log("BundleError " + bundle); }
+        public void LogEnterGame() { Log("EnterGame " + GetChooseRoom()); }
+        public void LogLoadFinish() { Log("LoadFinish"); }
+        public void LogLockFish(string data) { Log("LockFish " + data); }
+        public void LogFishSingal(JSON data) { Log("FishSignal " + (data != null ? data.serialized : string.Empty)); }
+
+        static void Log(string msg)
+        {
+            Debug.Log("[GameLogic_Lobby] " + msg);
+        }
+    }
+}

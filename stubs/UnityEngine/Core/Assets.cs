@@ -1,0 +1,102 @@
+// Stand-in for the Unity engine: Resources (no art here), ScriptableObject, TextAsset, JsonUtility,
+// AnimationCurve/Keyframe.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, GameObject> s_Placeholders = new Dictionary<string, GameObject>();
+
+        /// <summary>No assets ship here: a GameObject (or untyped) load gets a blank prefab named after the
+        /// path (kept out of the scene, the same one per path); any other type gets null.</summary>
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (systemTypeInstance != typeof(Object) && systemTypeInstance != typeof(GameObject)) return null;
+            if (s_Placeholders.TryGetValue(path, out var go) && !go.m_Destroyed) return go;
+            go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+            Engine.Unregister(go);
+            return s_Placeholders[path] = go;
+        }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+        internal static void Reset() => s_Placeholders.Clear();
+    }
+
+    public class ScriptableObject : Object { }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        public string text => System.Text.Encoding.UTF8.GetString(m_Bytes);
+        public byte[] bytes => m_Bytes;
+        public override string ToString() => text;
+    }
+
+    /// <summary>Unity's JSON rules (public or [SerializeField] fields, no properties), parsed by Newtonsoft.Json.</summary>
+    public static class JsonUtility
+    {
+        sealed class FieldsOnly : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                var l = new List<MemberInfo>();
+                for (var t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) l.Add(f);
+                return l;
+            }
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+        static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly(), MissingMemberHandling = MissingMemberHandling.Ignore };
+        public static T FromJson<T>(string json) => string.IsNullOrEmpty(json) ? default : JsonConvert.DeserializeObject<T>(json, s_Settings);
+    }
+
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+    }
+
+    /// <summary>Cubic Hermite curve through its keys, clamped outside them.</summary>
+    [Serializable]
+    public class AnimationCurve
+    {
+        Keyframe[] m_Keys;
+        public AnimationCurve(params Keyframe[] keys) { m_Keys = (keys ?? new Keyframe[0]).Clone() as Keyframe[]; Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
+        public int length => m_Keys.Length;
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            var s = timeEnd == timeStart ? 0 : (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, s), new Keyframe(timeEnd, valueEnd, s, 0));
+        }
+        public float Evaluate(float time)
+        {
+            var k = m_Keys;
+            if (k.Length == 0) return 0;
+            if (time <= k[0].time) return k[0].value;
+            if (time >= k[k.Length - 1].time) return k[k.Length - 1].value;
+            int i = 0;
+            while (time > k[i + 1].time) i++;
+            Keyframe a = k[i], b = k[i + 1];
+            float dt = b.time - a.time;
+            if (dt <= 0) return b.value;
+            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
+            float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the Unity engine: the host's handle on the player loop (not a Unity API). The start program
+// and the tests drive frames with it.
+using System;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        /// <summary>Simulated seconds per frame.</summary>
+        public static float FrameTime { get; set; } = 1f / 60f;
+        /// <summary>Raised at the start of every frame, before FixedUpdate.</summary>
+        public static event Action FrameStarted;
+        /// <summary>Raised by Reset before objects are destroyed (scene builders clear themselves).</summary>
+        public static event Action Resetting;
+
+        public static void RunFrame() => Engine.RunFrame(FrameTime, FrameStarted);
+        public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }
+        /// <summary>Runs frames until done() holds (checked before each frame) or maxFrames ran; returns done().</summary>
+        public static bool RunUntil(Func<bool> done, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (done()) return true;
+                RunFrame();
+            }
+            return done();
+        }
+        /// <summary>Destroys every object, clears time, PlayerPrefs in memory and pending work.</summary>
+        public static void Reset()
+        {
+            try { Resetting?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+            Engine.Reset();
+            Time.Reset();
+            PlayerPrefs.ResetMemory();
+            Resources.Reset();
+            FrameTime = 1f / 60f;
+        }
+    }
+}
