@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debug = DATracer;
 
 public class AristoEnterHost : MonoBehaviour {
 	// Use this for initialization

@@ -275,7 +275,7 @@ public class AudioCtrlManager : MonoBehaviour
             m_MusicAudioCtrls[index].Stop();
     }
 
-    public void FadeInMusic(string name , float duration, float from, float to, bool loop = false)
+    public void FadeInMusic(string name , float duration, float from, float to = 1f, bool loop = false)
     {
         int index = m_MusicNames.IndexOf(name);
 

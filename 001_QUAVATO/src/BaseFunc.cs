@@ -395,10 +395,20 @@ public static class BaseFunc
 
     // ---- files ----
 
-    public static void SaveFileToDevice(byte[] data, string sFolder, string sFileName)
+    /// <summary>Writes the file (making its folder); false when it could not be written.</summary>
+    public static bool SaveFileToDevice(byte[] data, string sFolder, string sFileName)
     {
-        Directory.CreateDirectory(sFolder);
-        File.WriteAllBytes(Path.Combine(sFolder, sFileName), data);
+        try
+        {
+            Directory.CreateDirectory(sFolder);
+            File.WriteAllBytes(Path.Combine(sFolder, sFileName), data);
+            return true;
+        }
+        catch (Exception e)
+        {
+            Debug.LogError("SaveFileToDevice: " + e.Message);
+            return false;
+        }
     }
 
     /// <summary>Deletes a file, or a folder with all it holds; false when nothing was there or it

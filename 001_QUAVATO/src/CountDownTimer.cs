@@ -130,7 +130,7 @@ public class CountDownTimer : MonoBehaviour {
     /// </summary>
     /// <param name="_seconds"></param>
     /// <param name="_callbackFunc"></param>
-    public void SetCountDownTime(double _seconds, TimeUpCallBack _callbackFunc)
+    public void SetCountDownTime(double _seconds, TimeUpCallBack _callbackFunc = null)
     {
         m_dCDTime = _seconds;
         TimeUpCallBackAction = _callbackFunc;
@@ -221,9 +221,10 @@ public class CountDownTimer : MonoBehaviour {
     /// <summary>
     /// 清除function
     /// </summary>
-    public void CleanCallback(TimeUpCallBack _callbackFunc)
+    public void CleanCallback(TimeUpCallBack _callbackFunc = null)
     {
-        // Removes only the given delegate; any other subscribers stay.
+        // Removes only the given delegate; any other subscribers stay. Without one, all are cleared.
+        if (_callbackFunc == null) TimeUpCallBackAction = null; else
         TimeUpCallBackAction -= _callbackFunc;
     }
 

@@ -36,3 +36,4 @@ public static class Debug
         UnityEngine.Debug.LogError(message);
     }
 }
+

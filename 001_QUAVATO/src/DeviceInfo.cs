@@ -55,13 +55,31 @@ public static class DeviceInfo
     public static string LocaleCountry()
     {
         string s = Stub != null ? Stub.getCountryByJava() : string.Empty;
-        return string.IsNullOrEmpty(s) ? new RegionInfo(CultureInfo.CurrentCulture.Name.Length > 0 ? CultureInfo.CurrentCulture.Name : "en-US").TwoLetterISORegionName : s;
+        if (!string.IsNullOrEmpty(s))
+        {
+            return s;
+        }
+        try
+        {
+            return new RegionInfo(CultureInfo.CurrentCulture.Name).TwoLetterISORegionName;
+        }
+        catch (System.ArgumentException)
+        {
+            // The invariant culture names no region.
+            return "US";
+        }
     }
 
     public static string LocaleLanguage()
     {
         string s = Stub != null ? Stub.getLanguageByJava() : string.Empty;
-        return string.IsNullOrEmpty(s) ? CultureInfo.CurrentCulture.TwoLetterISOLanguageName : s;
+        if (!string.IsNullOrEmpty(s))
+        {
+            return s;
+        }
+        string sLang = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+        // The invariant culture's code is "iv".
+        return sLang == "iv" ? "en" : sLang;
     }
 
     public static string GetDevicePushID()

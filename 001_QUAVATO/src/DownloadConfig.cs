@@ -11,6 +11,9 @@
 // The config base URL is a setting: DownloadConfig.s_sConfigBaseUrl, or else the PlayerPrefs key
 // "CONFIG_BASE_URL". There is no built-in address: with neither set, no config is fetched and the
 // login waits.
+// The region: the proxy the last successful login went through (Local CNCT_PROXY, saved by NetCnct:
+// "AWS" global, "SH" China) is taken at start, so LoginHost skips the region ping; a failed login
+// clears it (ClearCnctData) and the next start pings again.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -39,6 +42,9 @@ public class DownloadConfig : MonoBehaviour
         {
             s_monoRef = this;
             DontDestroyOnLoad(gameObject);
+            string sProxy = Local.GetString(SaveType.CNCT_PROXY);
+            m_bIsStableGlobal = sProxy == "AWS";
+            m_bIsCN = sProxy == "SH";
         }
         else
         {

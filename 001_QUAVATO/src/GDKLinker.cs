@@ -4,7 +4,6 @@ using UnityEngine;
 using FishCore;
 using ALLAVEX;
 using Ark;
-using Debug = DALVEREXModule.Debug;
 using System;
 using System.Linq;
 using InGameCommunity;

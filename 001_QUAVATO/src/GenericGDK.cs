@@ -104,7 +104,7 @@ public class GenericGDK
     public void SetMultLang(string _sLang)
     {
         // Same effect as SlotGDK.SetUsingLanguage; both go straight to MultLang.SetNowLang.
-        MultLang.SetNowLang(_sLang);
+        QUAVATO.MultLang.SetNowLang(_sLang);
     }
 
     /// <summary>

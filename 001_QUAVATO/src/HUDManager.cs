@@ -20,7 +20,7 @@ public class HUDManager : MonoBehaviour
 		public HUD_MSG_PRIORITY_SEQUENCE m_HUDPrioritySequence = HUD_MSG_PRIORITY_SEQUENCE.LOW;  //HUD撥放優先序，越上面越優先撥放
 
         public HUDMsgInfo() { }
-        public HUDMsgInfo(HUD_MSG_GOBJ_NAME _HUDName, JSON _Data,HUD_MSG_PRIORITY_SEQUENCE _HUDSquence, bool _bInsertFirst)
+        public HUDMsgInfo(HUD_MSG_GOBJ_NAME _HUDName, JSON _Data,HUD_MSG_PRIORITY_SEQUENCE _HUDSquence, bool _bInsertFirst = false)
         {
             m_HUDName = _HUDName;
             m_Data = _Data;

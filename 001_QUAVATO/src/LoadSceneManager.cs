@@ -308,7 +308,7 @@ public class LoadSceneManager
         return true;
     }
 
-    public bool LoadScene(SceneState gotoScene, SceneState targetScene, bool bAsync, string sMachineID = "")
+    public bool LoadScene(SceneState gotoScene, SceneState targetScene, bool bAsync = true, string sMachineID = "")
     {
         // 若即將載入的場景是Loading畫面的話, 一律先延遲0.1秒 讓一切有時間收尾然後Fade Out
         if (gotoScene == SceneState.Loading)

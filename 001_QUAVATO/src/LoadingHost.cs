@@ -391,11 +391,11 @@ public class LoadingHost : MonoBehaviour
         // from ordinary waiting.
         if (!m_BundleDownloader.IsAllCommonAstDownload())
         {
-            WaitCtrl.MonoRef.StartWait(CLIENT_PROTECT_TYPE.WAIT_DOWNLOAD_AND_UNZIP, null);
+            WaitCtrl.MonoRef.StartWait(ALLAVEX.CLIENT_PROTECT_TYPE.WAIT_DOWNLOAD_AND_UNZIP, null);
         }
         else
         {
-            WaitCtrl.MonoRef.StartWait(CLIENT_PROTECT_TYPE.WAIT_NORMAL, null);
+            WaitCtrl.MonoRef.StartWait(ALLAVEX.CLIENT_PROTECT_TYPE.WAIT_NORMAL, null);
         }
 
         if (!bIsAllCommonAstDownload && s_bIsLoadBundleDataDone && !m_bSwitchLoadBundle)

@@ -393,10 +393,16 @@ public class LogCtrl
         AddEvent("session_end", string.Empty, m_lLoginTimeStamp.ToString(), string.Empty);
     }
 
-    /// <summary>The login request's device data goes with the session log.</summary>
-    public void AddSessionActiveData(object data)
+    private readonly string m_sSessionID = Guid.NewGuid().ToString("N");
+
+    /// <summary>Marks a login request with this install and app session (udid, session_id) and
+    /// keeps its device data for the session log; returns the same request.</summary>
+    public JSON AddSessionActiveData(JSON loginData)
     {
-        m_SessionData["data"] = data is JSON ? (object)data : Convert.ToString(data);
+        loginData["udid"] = GetUDID();
+        loginData["session_id"] = m_sSessionID;
+        m_SessionData = loginData;
+        return loginData;
     }
 
     // ---- event time log ----

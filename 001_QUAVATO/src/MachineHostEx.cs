@@ -475,7 +475,7 @@ public class MachineHostEx : MonoBehaviour {
             }
         }
         else if(DragonCtrl.MachineState == DragonCtrl.DragonState.PK_TOURNAMENT_LOBBY) {
-            if(PKTourCtrl.Instance.ReceiveMainGameRoundPresend()) {
+            if(PKTourCtrl.Instance.ReceiveMainGameRoundPresend(null)) {
                 m_InputCtrlEx.BlockSpinButton(true);
                 return;
             }
@@ -2697,7 +2697,7 @@ public class MachineHostEx : MonoBehaviour {
                         // 134 to 147 go to the arena handler. Both return without the generic
                         // error popup.
                         if(iStatusID >= 800 && iStatusID < 900) {
-                            PKTourCtrl.Instance.HandleErrorStatus(iStatusID);
+                            PKTourCtrl.Instance.HandleErrorStatus(iStatusID, string.Empty);
                             return true;
                         }
                         else if((iStatusID >= 800 && iStatusID < 900) || ((int)cmdName >= 134 && (int)cmdName <= 147)) {

@@ -20,7 +20,7 @@ using UnityEngine.UI;
 /// 
 /// 
 /// </summary>
-public class NumberAnimation : MonoBehaviour {
+public partial class NumberAnimation : MonoBehaviour {
 	
 	/// <summary>
 	/// If left unassigned, Init looks for a UILabel on the same GameObject and disables this

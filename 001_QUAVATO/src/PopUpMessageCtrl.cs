@@ -139,10 +139,16 @@ public static class PopUpMessageCtrl
     private static List<GameObject> s_PopUpMessageObjList = new List<GameObject>();
     private static List<GameObject> s_StringMessageQueue = new List<GameObject>();
 
+    /// <summary>Drops windows destroyed by their own code; the next queued string message shows
+    /// when the one before it is gone.</summary>
     private static void Purge()
     {
         s_PopUpMessageObjList.RemoveAll(go => go == null);
         s_StringMessageQueue.RemoveAll(go => go == null);
+        if (s_StringMessageQueue.Count > 0 && !s_StringMessageQueue[0].activeSelf)
+        {
+            s_StringMessageQueue[0].SetActive(true);
+        }
     }
 
     public static int PopUpMessageObjListCount
@@ -216,7 +222,9 @@ public static class PopUpMessageCtrl
         return go;
     }
 
-    /// <summary>Calls the window's init method that takes the most of the given data.</summary>
+    /// <summary>Calls the window's init method that takes the most of the given data (the
+    /// caller's trailing flags may be left over; parameters the caller did not give get their
+    /// default, or null/false/0), preferring the one that needs the fewest such defaults.</summary>
     private static void HandData(GameObject go, object[] data)
     {
         if (data == null)
@@ -225,18 +233,24 @@ public static class PopUpMessageCtrl
         }
         MethodInfo best = null;
         MonoBehaviour bestTarget = null;
+        int iBestUsed = 0, iBestFilled = 0;
         foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
         {
             foreach (MethodInfo mi in mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (Array.IndexOf(s_InitMethodNames, mi.Name) < 0 || !Fits(mi.GetParameters(), data))
+                if (Array.IndexOf(s_InitMethodNames, mi.Name) < 0)
                 {
                     continue;
                 }
-                if (best == null || mi.GetParameters().Length > best.GetParameters().Length)
+                ParameterInfo[] ps = mi.GetParameters();
+                int iUsed = Fits(ps, data);
+                int iFilled = ps.Length - iUsed;
+                if (iUsed > iBestUsed || (iUsed == iBestUsed && iUsed > 0 && iFilled < iBestFilled))
                 {
                     best = mi;
                     bestTarget = mb;
+                    iBestUsed = iUsed;
+                    iBestFilled = iFilled;
                 }
             }
         }
@@ -244,11 +258,12 @@ public static class PopUpMessageCtrl
         {
             return;
         }
-        ParameterInfo[] ps = best.GetParameters();
-        object[] args = new object[ps.Length];
-        for (int i = 0; i < ps.Length; i++)
+        ParameterInfo[] bestPs = best.GetParameters();
+        object[] args = new object[bestPs.Length];
+        for (int i = 0; i < bestPs.Length; i++)
         {
-            args[i] = i < data.Length ? data[i] : ps[i].DefaultValue;
+            Type t = bestPs[i].ParameterType;
+            args[i] = i < data.Length ? data[i] : (bestPs[i].IsOptional ? bestPs[i].DefaultValue : (t.IsValueType ? Activator.CreateInstance(t) : null));
         }
         try
         {
@@ -260,26 +275,20 @@ public static class PopUpMessageCtrl
         }
     }
 
-    private static bool Fits(ParameterInfo[] ps, object[] data)
+    /// <summary>How many of the given data the parameters take in order (0: they do not fit).</summary>
+    private static int Fits(ParameterInfo[] ps, object[] data)
     {
-        if (ps.Length == 0)
+        int iUsed = Math.Min(ps.Length, data.Length);
+        for (int i = 0; i < iUsed; i++)
         {
-            return false;
-        }
-        for (int i = 0; i < ps.Length; i++)
-        {
-            if (i >= data.Length)
-            {
-                if (!ps[i].IsOptional) return false;
-                continue;
-            }
             object o = data[i];
-            if (o == null ? ps[i].ParameterType.IsValueType : !ps[i].ParameterType.IsInstanceOfType(o))
+            Type t = ps[i].ParameterType;
+            if (o == null ? (t.IsValueType && Nullable.GetUnderlyingType(t) == null) : !t.IsInstanceOfType(o))
             {
-                return false;
+                return 0;
             }
         }
-        return true;
+        return iUsed;
     }
 
     // ---- closing ----
@@ -291,14 +300,9 @@ public static class PopUpMessageCtrl
             return;
         }
         s_PopUpMessageObjList.Remove(go);
-        bool bWasFirstString = s_StringMessageQueue.Count > 0 && s_StringMessageQueue[0] == go;
         s_StringMessageQueue.Remove(go);
         UnityEngine.Object.Destroy(go);
         Purge();
-        if (bWasFirstString && s_StringMessageQueue.Count > 0)
-        {
-            s_StringMessageQueue[0].SetActive(true);
-        }
         if (s_OnPopupMessage != null)
         {
             s_OnPopupMessage(s_PopUpMessageObjList.Count > 0);

@@ -55,17 +55,17 @@ public class ScreenCtrl
         }
     }
 
-    /// <summary>Puts the screen in the orientation of the scene about to run: every scene but a
-    /// machine is landscape; a machine keeps the orientation its loader chose.</summary>
-    public void CheckScreenForce(SceneState state, string sMachineID = "")
+    /// <summary>Puts the screen in the orientation of the scene about to run and returns it: every
+    /// scene but a machine is landscape; a machine keeps the orientation its loader chose.</summary>
+    public ScreenOrientation CheckScreenForce(SceneState state, string sMachineID = "")
     {
-        if (state == SceneState.Machine && !string.IsNullOrEmpty(sMachineID))
+        if (state != SceneState.Machine || string.IsNullOrEmpty(sMachineID))
         {
-            return;
+            if (IsScreenPortrait)
+            {
+                ScreenLandscape(true);
+            }
         }
-        if (IsScreenPortrait)
-        {
-            ScreenLandscape(true);
-        }
+        return m_AppOrientation;
     }
 }

@@ -7,6 +7,7 @@ public class SliceInputHandler : MonoBehaviour
     /// Static, so subscribers hear every handler instance.
     /// </summary>
     public static event VoidEmptyCallBack s_SliceCallback;
+    public event VoidEmptyCallBack OnSliceTrigger;
     #endregion
 
     bool m_bIsSlice = false;
@@ -16,6 +17,22 @@ public class SliceInputHandler : MonoBehaviour
     public void SetEnable(bool bEnable)
     {
         m_bIsEnable = bEnable;
+    }
+
+    public bool IsEnable
+    {
+        get { return m_bIsEnable; }
+        set { m_bIsEnable = value; }
+    }
+
+    public void AddToParentAndSetTransform(Transform parent, int depth)
+    {
+        transform.parent = parent;
+        transform.localPosition = Vector3.zero;
+        transform.localScale = Vector3.one;
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget != null)
+            widget.depth = depth;
     }
 
     void OnDrag(Vector2 delta)
@@ -28,6 +45,10 @@ public class SliceInputHandler : MonoBehaviour
             if (SliceInputHandler.s_SliceCallback != null)
             {
                 SliceInputHandler.s_SliceCallback();
+            }
+            if (OnSliceTrigger != null)
+            {
+                OnSliceTrigger();
             }
         }
         else

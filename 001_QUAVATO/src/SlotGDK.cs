@@ -122,7 +122,7 @@ public class SlotGDK
     /// <param name="_sLang">語系名稱</param>
     public void SetUsingLanguage(string _sLang)
     {
-        MultLang.SetNowLang(_sLang);
+        QUAVATO.MultLang.SetNowLang(_sLang);
     }
 
     /// <summary>

@@ -205,7 +205,7 @@ public class TreasureBowlCtrl
 	/// <summary>
 	/// 發送寶盒
 	/// </summary>
-	public void SendGetTreasureBowl(bool _isAutoPopUp, bool _isCallAfterBuying)
+	public void SendGetTreasureBowl(bool _isAutoPopUp = false, bool _isCallAfterBuying = false)
 	{
 		m_isAutoPopUp = _isAutoPopUp;
 		// Once set, the after-buying flag stays true across repeated fetches until

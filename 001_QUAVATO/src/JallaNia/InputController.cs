@@ -4,9 +4,9 @@ using UnityEngine;
 namespace JallaNia
 {
     /// <summary>
-    /// The fish table's pointer input: raises the button events each frame the left or right mouse
-    /// button goes down or up, and tells whether the left button is held and where the pointer is
-    /// (in world coordinates of the main camera).
+    /// The fish table's pointer input: raises the button events when the left or right mouse button
+    /// goes down and, one frame later, up (each press is taken as a click), tells whether the left
+    /// button is pressed and where the pointer is (in world coordinates of the main camera).
     /// </summary>
     public class InputController : MonoBehaviour
     {
@@ -30,12 +30,17 @@ namespace JallaNia
             }
         }
 
+        bool m_LeftDown;
+        bool m_RightDown;
+
         void Update()
         {
-            Raise(Input.GetMouseButtonDown(0), MouseLeftBtnDown);
-            Raise(Input.GetMouseButtonUp(0), MouseLeftBtnUp);
-            Raise(Input.GetMouseButtonDown(1), MouseRightBtnDown);
-            Raise(Input.GetMouseButtonUp(1), MouseRightBtnUp);
+            Raise(m_LeftDown, MouseLeftBtnUp);
+            Raise(m_RightDown, MouseRightBtnUp);
+            m_LeftDown = Input.GetMouseButtonDown(0);
+            m_RightDown = Input.GetMouseButtonDown(1);
+            Raise(m_LeftDown, MouseLeftBtnDown);
+            Raise(m_RightDown, MouseRightBtnDown);
         }
 
         static void Raise(bool happened, Action handler)
@@ -48,7 +53,7 @@ namespace JallaNia
 
         public bool GetMouseLeftBtnPress()
         {
-            return Input.GetMouseButton(0);
+            return m_LeftDown;
         }
 
         public Vector2 GetMousePos()

@@ -203,7 +203,7 @@ namespace PKTournament
             // retuning if the intro timing changes.
             yield return new WaitForSeconds(5.5f);
             PKTutorialCtrl.Instance.iSpinTime = iLeftSpin;
-            PKTutorialCtrl.Instance.GoToStep((int)PKTutorialCtrl.PK_TUTORIAL_STEP.FEATURE_GAME_FIRST_START_SPIN);
+            PKTutorialCtrl.Instance.GoToStep((int)PK_TUTORIAL_STEP.FEATURE_GAME_FIRST_START_SPIN);
         }
 
         private IEnumerator PlayBattleBGM(int round)

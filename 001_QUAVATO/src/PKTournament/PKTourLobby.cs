@@ -160,7 +160,7 @@ namespace PKTournament
                 PKTutorialCtrl.Instance.iFreePassRoomID = m_iShowTutorialJoinRoomID;
                 PKTutorialCtrl.Instance.iLeftTimeRoomID = m_iShowTutorialLeftTimeRoomID;
                 
-                PKTutorialCtrl.Instance.GoToStep(PKTutorialCtrl.Step.INTRO);
+                PKTutorialCtrl.Instance.GoToStep((int)PK_TUTORIAL_STEP.PK_HOW_TO_PLAY);
             }
         }
 

@@ -352,7 +352,7 @@ namespace QUAVATO
             double ThisWin,
             double TotalWin,
             WinType ThisWinType,
-            List<WheelBlockResultArgs> WheelBlockResultArgsList,
+            List<WheelBlockResultArgs> WheelBlockResultArgsList = null,
             GameStatusArgs StatusArgs = null,
             float fBingoFrameStayTime = 2.0f)
         {
@@ -632,7 +632,7 @@ namespace QUAVATO
                 if (_BingoData.m_SpSymbolBingoList != null && _BingoData.m_SpSymbolBingoList.Count > 0)
                 {
                     m_ShowFrameObj[_BingoData.m_iWheelBlockIndex].m_FrameControllerEx.ShowSymbolAnim(_BingoData.m_SpSymbolBingoList,
-                        m_ShowFrameObj[_BingoData.m_iWheelBlockIndex].m_WheelBlockControllerEx);
+                        m_ShowFrameObj[_BingoData.m_iWheelBlockIndex].m_WheelBlockControllerEx, true);
                 }
             }
 
@@ -652,7 +652,7 @@ namespace QUAVATO
 
                     if (_BingoData.m_SpSymbolBingoList != null && _BingoData.m_SpSymbolBingoList.Count > 0)
                     {
-                        m_ShowFrameObj[_BingoData.m_iWheelBlockIndex].m_FrameControllerEx.StopSymbolAnim(_BingoData.m_SpSymbolBingoList);
+                        m_ShowFrameObj[_BingoData.m_iWheelBlockIndex].m_FrameControllerEx.StopSymbolAnim(_BingoData.m_SpSymbolBingoList, true);
                     }
                 }
             }

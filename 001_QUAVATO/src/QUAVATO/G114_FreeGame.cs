@@ -16,16 +16,10 @@ namespace QUAVATO
 
         [NonSerialized] public double m_dTotalWinValue;
         [NonSerialized] public List<short> m_sMonsterData = new List<short>();
-        private double[] m_MonsterOdds = new double[10];
 
         /// <summary>Puts monster _symbol with _odds at place _index of the monster row.</summary>
         public void RemakeMonsterListSwitch(int _index, short _symbol, double _odds)
         {
-            if (_index >= m_MonsterOdds.Length)
-            {
-                Array.Resize(ref m_MonsterOdds, _index + 1);
-            }
-            m_MonsterOdds[_index] = _odds;
             if (m_MonsterOddsTexts != null && _index < m_MonsterOddsTexts.Length)
             {
                 m_MonsterOddsTexts[_index].text = "x" + _odds;

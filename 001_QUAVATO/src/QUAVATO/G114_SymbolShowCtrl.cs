@@ -325,7 +325,7 @@ namespace QUAVATO
             m_bFireWild = false;
             m_bIceWild = false;
             
-            G114_SpecialGameState _SGState = G114_GameManager.Instance.FeatureCtrl.m_SGState;
+            SlotGameEx.SpecialGameState _SGState = G114_GameManager.Instance.FeatureCtrl.m_SGState;
 
             for (int i = 0; i < m_bPlayStopAudio.Length; i++)
             {
@@ -337,7 +337,7 @@ namespace QUAVATO
 
             // In the normal state with effects spawned, every special rule is marked broken and
             // rechecked.
-            if(_SGState == G114_SpecialGameState.Normal && m_SymbolShowSpawnPool.Count > 0)
+            if(_SGState == SlotGameEx.SpecialGameState.NO_SG && m_SymbolShowSpawnPool.Count > 0)
             {
                 SymbolShowPrefabRule _SymbolShowPrefabRule = G114_GameManager.Instance.SymbolShowPrefabRule;
                 for (int i = 0; i < _SymbolShowPrefabRule.SpecialSymbolRuleList.Count; i++)

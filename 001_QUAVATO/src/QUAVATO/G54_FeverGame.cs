@@ -6,6 +6,7 @@ namespace QUAVATO
     using System;
     using System.Collections;
     using UnityEngine;
+    using DG.Tweening;
 
     #endregion
 

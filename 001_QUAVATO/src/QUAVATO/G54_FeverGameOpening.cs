@@ -5,6 +5,7 @@ namespace QUAVATO
     using System;
     using System.Collections;
     using UnityEngine;
+    using DG.Tweening;
 
     #endregion
 

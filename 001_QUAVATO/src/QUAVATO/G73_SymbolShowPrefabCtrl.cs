@@ -274,7 +274,7 @@ namespace QUAVATO
             m_bFirstBingo = true;
             m_bPlayScatterLoopAnima = false;
 
-            if (MainGameHostEx.MonoRef.GetNowPlayMode() != GamePlayMode.SpecialGame)
+            if (MainGameHostEx.MonoRef.GetNowPlayMode() != SlotGameEx.GamePlayMode.SpecialGame)
             {
                 m_ZeusBigWildAnimaManager.DespawnAllZeusBigWild();
             }

@@ -2,6 +2,7 @@ namespace QUAVATO
 {
     using System;
     using UnityEngine;
+    using Debug = global::Debug;
     using UnityEngine.UI;
     using DG.Tweening;
 

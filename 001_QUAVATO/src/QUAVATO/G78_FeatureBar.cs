@@ -413,7 +413,7 @@ namespace QUAVATO
         /// </summary>
         private void StartJPShow(NextFeatureInfo _NextFeatureInfo)
         {
-            if (MainGameHostEx.MonoRef.GetNowPlayMode() == PlayMode.单一模式)
+            if (MainGameHostEx.MonoRef.GetNowPlayMode() == SlotGameEx.GamePlayMode.Normal)
             {
                 MainGameHostEx.MonoRef.SetMainGameBGMPause(0.5f);
             }
@@ -711,7 +711,7 @@ namespace QUAVATO
             m_bIsClickJPCollectBtn = true;
             m_InGameJackpotCtrl.AllPoolCounter();
             m_JackpotTitleAnimator.Rebind();
-            if (MainGameHostEx.MonoRef.GetNowPlayMode() == PlayMode.单一模式)
+            if (MainGameHostEx.MonoRef.GetNowPlayMode() == SlotGameEx.GamePlayMode.Normal)
             {
                 MainGameHostEx.MonoRef.PlayMainGameBGM();
             }

@@ -68,7 +68,7 @@ namespace QUAVATO
         {
             if (m_NowFeatureLevelIndex > -1)
             {
-                if (MainGameHostEx.MonoRef.GetNowPlayMode() == EGamePlayMode.EGPM_BaseGame)
+                if (MainGameHostEx.MonoRef.GetNowPlayMode() == SlotGameEx.GamePlayMode.Normal)
                 {
                     // Random.Range with int arguments excludes the upper bound, so x always
                     // indexes inside the tier's array.
@@ -141,7 +141,7 @@ namespace QUAVATO
 
         void SetWheelOtherData(SlotGameEx.StartGameExArgs StartArgs)
         {
-            if (StartArgs.GameStatusData.SGState == ESlotGameMode.ENM_Base)
+            if (StartArgs.GameStatusData.SGState == SlotGameEx.SpecialGameState.NO_SG)
             {
                 for (int r = 0; r < m_WheelCtrl.WheelAmount; r++)
                 {

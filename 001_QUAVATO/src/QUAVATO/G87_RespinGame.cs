@@ -508,7 +508,7 @@ namespace QUAVATO
         {
             DOVirtual.DelayedCall(1.5f, FirstWheelReadyToStop).SetId(c_DelayProcessTweenKey);
         }
-        private void OnWheelStopped(int WheelIndex, SlotGameEx.UGUI_SymbolEx[] ResultSymAry)
+        private void OnWheelStopped(int WheelIndex, UGUI_SymbolEx[] ResultSymAry)
         {
             m_WheelCtrl.WheelAry[WheelIndex].Event_WheelStopped -= OnWheelStopped;
             OneWheelStopped(WheelIndex, ResultSymAry);

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ALLAVEX;
 using QUAVATO.GenericGameDataSet;
-using QUAVATO.GenericGameDataSet.G94_Define;
+using static QUAVATO.GenericGameDataSet.G94_Define;
 
 namespace QUAVATO
 {

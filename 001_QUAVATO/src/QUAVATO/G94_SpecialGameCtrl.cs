@@ -2,9 +2,8 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ALLAVEX;
 using QUAVATO.GenericGameDataSet;
-using QUAVATO.GenericGameDataSet.G94_Define;
+using static QUAVATO.GenericGameDataSet.G94_Define;
 
 namespace QUAVATO
 {

@@ -135,7 +135,7 @@ namespace QUAVATO
         /// </summary>
         public void BrakeAnimaEnd()
         {
-            if (m_SymbolInfo != null && m_SymbolInfo.SymbolID == 2 && m_FallParam.m_FallType == M3G_Symbol.eFallType.Normal)
+            if (m_SymbolInfo != null && m_SymbolInfo.SymbolID == 2 && m_FallParam.m_FallType == GenericGameDataSet.M3G_FallingParam.FallType.SpinFall)
             {
                 m_Anime.Play("DiamondStop");
                 SlotAudioManager.Instance.PlayOnce("special_stop", null, true);

@@ -5,6 +5,7 @@ namespace QUAVATO
 	using System.Collections.Generic;
 
 	using UnityEngine;
+	using Debug = global::Debug;
 	using UnityEngine.UI;
 
 	using DG.Tweening;

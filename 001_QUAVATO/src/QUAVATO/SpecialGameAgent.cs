@@ -46,6 +46,8 @@ namespace QUAVATO
         private bool m_IsRetriggerAlarm;
         private bool m_IsRetriggerClickStart;
         private SpecialGameBase m_AwardGame;
+        //等待按下開始鈕後進入
+        private Action m_WaitStartAction;
 
         /// <summary>
         /// True while a special game runs.
@@ -167,7 +169,11 @@ namespace QUAVATO
         /// </summary>
         public void OnWhenSpecialAlarm()
         {
+            // A retrigger that asks for the start button shows it with its alarm.
+            if (m_IsRetriggerAlarm && m_IsRetriggerClickStart)
+                ShowStartSpecialGameMessage();
             m_IsRetriggerAlarm = false;
+            m_IsRetriggerClickStart = false;
             if (m_WaitList.Count > 0)
             {
                 SpecialGameBase Game = FindGame(m_WaitList[0].Args.SpecialGameID);
@@ -180,7 +186,8 @@ namespace QUAVATO
         #region 進入
         /// <summary>
         /// Starts the first waiting game that enters at this timing. Returns false when none
-        /// waits; otherwise EnterCallBack(true) runs once the game actually starts.
+        /// waits; otherwise EnterCallBack runs once the game actually starts (after the start
+        /// button when one is needed), with true when it starts from the main game.
         /// </summary>
         public bool EnterSpecialGameMessage(SpecialGameEnterTiming Timing, Action<bool> EnterCallBack)
         {
@@ -210,8 +217,6 @@ namespace QUAVATO
                 SlotGDK.Instance.Event_ShowEnterSpecialGameBtn();
         }
 
-        private Action m_WaitStartAction;
-
         private void EnterGame(SGRequest Request, Action OnStarted)
         {
             m_WaitList.Remove(Request);
@@ -240,9 +245,8 @@ namespace QUAVATO
             {
                 s_CustomEnterSGMessage(Game.SpecialGameID, Data, Start);
             }
-            else if (!Request.IsRecovery && (Game.IsClickStartButtonToEnterGame || m_IsRetriggerClickStart))
+            else if (!Request.IsRecovery && Game.IsClickStartButtonToEnterGame)
             {
-                m_IsRetriggerClickStart = false;
                 m_WaitStartAction = Start;
                 SlotGDK.Instance.Event_ClickSpGameStartBtn -= OnClickStart;
                 SlotGDK.Instance.Event_ClickSpGameStartBtn += OnClickStart;

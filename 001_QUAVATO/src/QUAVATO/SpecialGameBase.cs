@@ -39,7 +39,9 @@ namespace QUAVATO
         public abstract void EnterSpecialGameOpening(JSON JsonData);
         public abstract void Recovery(JSON JsonData);
         public abstract void DoProcess();
-        public abstract void GetRequest(JSON JsonData);
+        public virtual void GetRequest(JSON JsonData)
+        {
+        }
         public abstract void DoAfterShowAward();
 
         //中獎警示時，準備進入特殊遊戲

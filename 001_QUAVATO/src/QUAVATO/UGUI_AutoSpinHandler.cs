@@ -64,7 +64,7 @@ namespace QUAVATO
                 if (InGameCommunityCtrl.Instance.InGameCommunitySwitch)
                 {
                     if (InGameCommunity.InGameRoomSystem.Instance != null && InGameCommunity.InGameRoomSystem.Instance.GetTableController() != null)
-                        InGameCommunity.InGameRoomSystem.Instance.HandleTableSlideOut(false);
+                        InGameCommunity.InGameRoomSystem.Instance.HandleTableSlideOut(false, false);
                 }
             }
         }
@@ -74,7 +74,7 @@ namespace QUAVATO
             if (InGameCommunityCtrl.Instance.InGameCommunitySwitch)
             {
                 if (InGameCommunity.InGameRoomSystem.Instance != null && InGameCommunity.InGameRoomSystem.Instance.GetTableController() != null)
-                    InGameCommunity.InGameRoomSystem.Instance.HandleTableSlideOut(true);
+                    InGameCommunity.InGameRoomSystem.Instance.HandleTableSlideOut(true, false);
             }
         }
 

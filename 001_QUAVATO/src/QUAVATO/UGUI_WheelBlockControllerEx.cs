@@ -332,6 +332,14 @@ namespace QUAVATO
         }
 
         /// <summary>
+        /// Spins one wheel with the rotate info of the last spin (Normal before any spin).
+        /// </summary>
+        public void SpinSingle(int WheelIndex)
+        {
+            SpinSingle(WheelIndex, NowRotateInfo ?? GetRotateInfo(GamePlayMode.Normal));
+        }
+
+        /// <summary>
         /// 一鍵轉動某顆轉輪指定轉速項目
         /// </summary>
         /// <param name="WheelIndex">第幾顆轉輪</param>
@@ -1114,7 +1122,7 @@ namespace QUAVATO
             if (CheckHaveFeature(FeatureType.SingleEnd)
                  || CheckHaveFeaturePlaying(FeatureType.SingleEnd))
             {
-                m_FeatureController.PlaySingleEndFeature(!m_IsWheelStartToStopped, WheelIndex, FeatureType.SingleEnd);
+                m_FeatureController.PlaySingleEndFeature(!m_IsWheelStartToStopped, WheelIndex, FeatureType.SingleEnd, m_ResultAry);
             }
 
             // Only the first wheel to stop in this spin raises Event_FirstWheelStopped. The flag

@@ -208,7 +208,7 @@ namespace QUAVATO
             //method for sub-class
         }
 
-        public virtual void Spin(SlotGameEx.WheelRotateInfo _info, UGUI_WheelFakeRotControllerEx _fakeCtrl)
+        public virtual void Spin(SlotGameEx.WheelRotateInfo _info, UGUI_WheelFakeRotControllerEx _fakeCtrl = null)
         {
             // A spin request during any other state is ignored, so a wheel cannot have two
             // rotation coroutines at once.

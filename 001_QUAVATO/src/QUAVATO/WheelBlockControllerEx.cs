@@ -351,6 +351,14 @@ namespace QUAVATO
         }
 
         /// <summary>
+        /// Spins one wheel with the rotate info of the last spin (Normal before any spin).
+        /// </summary>
+        public void SpinSingle(int WheelIndex)
+        {
+            SpinSingle(WheelIndex, NowRotateInfo ?? GetRotateInfo(GamePlayMode.Normal));
+        }
+
+        /// <summary>
         /// 由遊戲模式轉單一轉輪
         /// </summary>
         public void SpinSingle(int WheelIndex, GamePlayMode PlayModeName)

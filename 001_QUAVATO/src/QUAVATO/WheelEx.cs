@@ -438,7 +438,7 @@ namespace QUAVATO
         /// </summary>
         /// <param name="Info">Info.</param>
         /// <param name="FakeCtrl">FakeCtrl.</param>
-        public virtual void Spin(WheelRotateInfo Info, WheelFakeRotControllerEx FakeCtrl)
+        public virtual void Spin(WheelRotateInfo Info, WheelFakeRotControllerEx FakeCtrl = null)
         {
             if (m_WheelStatus != Status.Idle && m_WheelStatus != Status.Stop) { return; }
             m_WheelStatus = Status.Rotating;

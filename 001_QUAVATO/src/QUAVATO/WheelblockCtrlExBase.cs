@@ -47,6 +47,11 @@ namespace QUAVATO
 
         public abstract void SetWheelData(List<Int16[]> FakeWheelResultAry, List<Int16[]> NowResultAry);
 
+        public void SetWheelData(List<Int16[]> FakeWheelResultAry)
+        {
+            SetWheelData(FakeWheelResultAry, null);
+        }
+
         /// <summary>
         /// 一般聲轉
         /// </summary>

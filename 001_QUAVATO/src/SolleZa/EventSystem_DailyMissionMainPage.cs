@@ -3,6 +3,7 @@ namespace SolleZa
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
+    using Debug = global::Debug;
     using BeginnersGuide;
 
     /// <summary>

@@ -106,6 +106,16 @@ namespace QUAVATO.SlotGameEx
         KillFeature = 1,
     }
 
+    /// <summary>
+    /// Symbol ids of G98 (wild 1 and scatter 2 as in the other games; the bonus id is assumed).
+    /// </summary>
+    public enum SymbolID
+    {
+        MermaidPoseidon = 1,
+        Scatter = 2,
+        MermaidBonus = 3,
+    }
+
     public class Symbol
     {
         public enum SymbolBombStatus

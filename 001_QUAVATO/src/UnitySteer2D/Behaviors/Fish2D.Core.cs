@@ -52,6 +52,29 @@ namespace UnitySteer2D.Behaviors
             return types;
         }
 
+        // OceanKing table: the hint shown over a special fish, the bet it was caught with, the
+        // cameras its win coins are placed with, and the coin burst of its catch.
+        public GameObject specialHint;
+        public int nBet;
+        public Camera m_WorldCam;
+        public Camera m_UiCam;
+        public GameObject m_ExplosionCoinPrefab;
+
+        /// <summary>A new coin burst for this fish's catch, or null when it has none.</summary>
+        public GameObject CreateExplosionCoin()
+        {
+            return m_ExplosionCoinPrefab != null ? Instantiate(m_ExplosionCoinPrefab) : null;
+        }
+
+        /// <summary>A lightning pulled this fish in: it stops, can no longer be hit and dies.</summary>
+        public void CatchByLightning()
+        {
+            CatchByLightningStopMove();
+            state = enumFishState.enumFishCatched;
+            EnableCollider(false);
+            DeadAnimation();
+        }
+
         /// <summary>Edge check that ends (or turns back) a fish leaving the ocean.</summary>
         public bool EdgeCheck(float SizeFactor)
         {

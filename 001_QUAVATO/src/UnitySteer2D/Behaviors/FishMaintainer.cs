@@ -483,6 +483,7 @@ namespace UnitySteer2D.Behaviors
                 return;
             }
             fish.FishWin = data.Wins;
+            fish.nBet = bet;
             fish.Kill(seat, true, GetFishStayTime((int)fish.kind, kind != OceanKing.OceanKing_FeatureKind.NON, FishRules.IsWinningsFish(fish.kind), data.Odds));
         }
 

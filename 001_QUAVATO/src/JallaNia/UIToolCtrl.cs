@@ -1,0 +1,6 @@
+using UnityEngine;
+namespace JallaNia
+{
+    public class UIToolCtrl : MonoBehaviour { }
+    public class PoolObjecAssistant : MonoBehaviour { }
+}

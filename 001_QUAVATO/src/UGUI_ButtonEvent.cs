@@ -1,0 +1,49 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Press state of a UGUI button: a press held for m_fLongPressTime seconds raises
+/// OnDownLongEvent once (the spin button opens the auto play menu this way).
+/// </summary>
+public class UGUI_ButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+{
+	public Action OnDownLongEvent;
+
+	[SerializeField]
+	protected float m_fLongPressTime = 1f;
+
+	protected bool isDown;
+	private float m_fDownTime;
+	private bool m_bLongPressed;
+
+	public virtual void OnPointerDown(PointerEventData eventData)
+	{
+		isDown = true;
+		m_bLongPressed = false;
+		m_fDownTime = 0f;
+	}
+
+	public virtual void OnPointerUp(PointerEventData eventData)
+	{
+		isDown = false;
+	}
+
+	public virtual void OnPointerExit(PointerEventData eventData)
+	{
+		isDown = false;
+	}
+
+	protected virtual void Update()
+	{
+		if (!isDown || m_bLongPressed)
+			return;
+		m_fDownTime += Time.deltaTime;
+		if (m_fDownTime >= m_fLongPressTime)
+		{
+			m_bLongPressed = true;
+			if (OnDownLongEvent != null)
+				OnDownLongEvent();
+		}
+	}
+}
