@@ -45,7 +45,7 @@ public partial class MultLang
         m_PicDataDic = new IDictionary[2];
     }
 
-    private static LangType st_UsingLangType = LangType.Default;
+    private static LangType st_UsingLangType { get { return NowLangType; } }
     /// <summary>
     /// Created eagerly when the type loads, so Instance is never null.
     /// </summary>
@@ -131,9 +131,6 @@ public partial class MultLang
     }
     #endregion IsXXXReady
 
-    /// <summary>
-    /// Reads st_UsingLangType, which this class only ever initialises to Default, not NowLangType.
-    /// </summary>
     public static bool IsChinese()
     {
         return st_UsingLangType == LangType.zh_Hant || st_UsingLangType == LangType.zh_Hans;

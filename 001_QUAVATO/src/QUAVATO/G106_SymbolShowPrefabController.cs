@@ -385,7 +385,7 @@ namespace QUAVATO
 
                 if (_SymbolShowSetting != null)
                 {
-                    m_SymbolShowPrefabRule.GetReplaceSymbolData(_SymbolShowSetting.m_iSymbolID, out _bIsNeedReplace, out _iReplaceSymbolId);
+                    m_SymbolShowPrefabRule.GetReplaceSymbolData(_SymbolShowSetting.m_iSymbolID, ref _bIsNeedReplace, ref _iReplaceSymbolId);
                     if (_bIsNeedReplace)
                     {
                         SymbolShowSetting _ReplaceSymbolShowSetting = m_SymbolShowSettingList.Find((_SearchSymbolShowSetting) =>

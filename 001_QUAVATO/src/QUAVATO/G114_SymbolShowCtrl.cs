@@ -184,7 +184,7 @@ namespace QUAVATO
                 SymbolShowSetting _SymbolShowSetting = m_SymbolShowSettingList.Find((_SearchSymbolShowSetting) => _SearchSymbolShowSetting.m_iSymbolID == _SymbolEx.m_SymbolInfo.SymbolID);
                 if (_SymbolShowSetting != null)
                 {
-                    m_SymbolShowPrefabRule.GetReplaceSymbolData(_SymbolShowSetting.m_iSymbolID, out _bIsHaveReplaceSymbol, out _iReplaceSymbolId);
+                    m_SymbolShowPrefabRule.GetReplaceSymbolData(_SymbolShowSetting.m_iSymbolID, ref _bIsHaveReplaceSymbol, ref _iReplaceSymbolId);
                     if(_bIsHaveReplaceSymbol)
                     {
                         SymbolShowSetting _ReplaceSymbolShowSetting = m_SymbolShowSettingList.Find((_SearchSymbolShowSetting) => _SearchSymbolShowSetting.m_iSymbolID == _iReplaceSymbolId);

@@ -199,8 +199,7 @@ namespace QUAVATO
         {
             SlotAudioManager.Instance.PlayOnce(
                 "02.Symbol_Fall",
-                null,
-                clampTime: true);
+                null);
         }
     }
 }

@@ -544,8 +544,7 @@ namespace QUAVATO
             {
                 m_FlySymbolAudio = SlotAudioManager.Instance.PlayOnce(
                     "14_Feature_blow",
-                    stopCallBack: StopFlySymbolAudio,
-                    clampTime: false);
+                    StopFlySymbolAudio);
             }
         }
 
@@ -555,8 +554,7 @@ namespace QUAVATO
             {
                 m_FlyWildAudio = SlotAudioManager.Instance.PlayOnce(
                     "16_Feature_Wild",
-                    stopCallBack: StopFlyWildAudio,
-                    clampTime: false);
+                    StopFlyWildAudio);
             }
         }
 
@@ -566,8 +564,7 @@ namespace QUAVATO
             {
                 m_KillAudio = SlotAudioManager.Instance.PlayOnce(
                     "03.Symbol_Erase",
-                    stopCallBack: StopKillAudio,
-                    clampTime: false);
+                    StopKillAudio);
             }
         }
 

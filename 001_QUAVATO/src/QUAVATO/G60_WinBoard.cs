@@ -253,7 +253,7 @@ namespace QUAVATO
         /// </summary>
         private void PlayBoardShowAudio()
         {
-            SlotAudioManager.Instance.PlayOnce("monkey_fg_result", isPlayDuringFreeGame: true);
+            SlotAudioManager.Instance.PlayOnce("monkey_fg_result");
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace QUAVATO
         private void TweenStopBoardBGM()
         {
             // The volume target is 1 and the music is stopped only when that move completes.
-            SlotAudioManager.Instance.VolumeMoveTowards(m_BoardBGM, 1f, volumeChange: 0.1f, timeInterval: 0.3f, onComplete: () =>
+            SlotAudioManager.Instance.VolumeMoveTowards(m_BoardBGM, m_BoardBGM.volume, 1f, 0.3f, () =>
             {
                 StopBoardBGM();
             });

@@ -140,7 +140,7 @@ namespace QUAVATO
         /// </summary>
         public void onMystery()
         {
-            SlotAudioManager.Instance.PlayOnce("61_mg_probe", isPlayDuringFreeGame: true);
+            SlotAudioManager.Instance.PlayOnce("61_mg_probe");
             m_FeatureObj.transform.position = new Vector2(m_MysteryPosition.position.x, m_MysteryPosition.position.y);
 
             if (!m_FeatureObj.activeInHierarchy)
@@ -232,7 +232,7 @@ namespace QUAVATO
             }
             else if( e.Data.Name == "headback")
             {
-                SlotAudioManager.Instance.PlayOnce("61_mg_retract", isPlayDuringFreeGame: true);
+                SlotAudioManager.Instance.PlayOnce("61_mg_retract");
             }
             else if( e.Data.Name == "FrameOut")
             {
@@ -242,7 +242,7 @@ namespace QUAVATO
                 m_gCurrentWheelBlock = m_WheelBlocks[m_iLastIndex];
                 m_gCurrentWheelBlock.SetActive(true);
                 m_SH_3x3Box.SetActive(true);
-                SlotAudioManager.Instance.PlayOnce("61_feature_frame", isPlayDuringFreeGame: true);
+                SlotAudioManager.Instance.PlayOnce("61_feature_frame");
             }
         }
         #endregion
@@ -306,7 +306,7 @@ namespace QUAVATO
                 m_bIsFreatureing = true;
                 if (m_FeatureSkeletionAimation.Skeleton.Data.FindAnimation("EnterA") != null)
                 {
-                    SlotAudioManager.Instance.PlayOnce("61_mg_probe", isPlayDuringFreeGame: true);
+                    SlotAudioManager.Instance.PlayOnce("61_mg_probe");
                     m_FeatureSkeletionAimation.state.SetAnimation(0, "EnterA", false);
                 }
                 else
@@ -415,7 +415,7 @@ namespace QUAVATO
             SymbolEx _SymbolEx = null;
             List<short[]> _wheels = m_CurrentFeature.Wilds;
             SlotGameEx.SymbolInfomation _info = new SlotGameEx.SymbolInfomation(SlotGameEx.SymbolType.Wild, 10, 1, 0);
-            SlotAudioManager.Instance.PlayOnce("61_mg_wild2", isPlayDuringFreeGame: true);
+            SlotAudioManager.Instance.PlayOnce("61_mg_wild2");
             for (int i = 0; i < _wheels.Count; i++)
             {
                 for (int j = 0; j < _wheels[i].Length; ++j)

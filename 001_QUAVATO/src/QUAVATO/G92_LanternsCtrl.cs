@@ -758,12 +758,12 @@ namespace QUAVATO
 
         private void PlayFlyAudio()
         {
-            SlotAudioManager.Instance.PlayOnce("92_Skylight_Move", followTarget: null, onlyPlayOneInFrame: true);
+            SlotAudioManager.Instance.PlayOnce("92_Skylight_Move");
         }
 
         private void PlayFlyLoopAudio()
         {
-            m_FlyLoopAudio = SlotAudioManager.Instance.PlayOnce("92_Free_Skylight_In", followTarget: null, onlyPlayOneInFrame: false);
+            m_FlyLoopAudio = SlotAudioManager.Instance.PlayOnce("92_Free_Skylight_In");
         }
 
         private void StopFlyLoopAudio()
@@ -777,12 +777,12 @@ namespace QUAVATO
 
         private void PlayDisappearAudio()
         {
-            SlotAudioManager.Instance.PlayOnce("92_Skylight_Fire", followTarget: null, onlyPlayOneInFrame: true);
+            SlotAudioManager.Instance.PlayOnce("92_Skylight_Fire");
         }
 
         public void PlayTriggerFireAudio()
         {
-            SlotAudioManager.Instance.PlayOnce("92_Feature_Trigger", followTarget: null, onlyPlayOneInFrame: true);
+            SlotAudioManager.Instance.PlayOnce("92_Feature_Trigger");
         }
 
         private void PlayKindleAudio()
@@ -797,7 +797,7 @@ namespace QUAVATO
                 SlotAudioManager.Instance.Stop(m_PrepareBoomStayAudio);
                 m_PrepareBoomStayAudio = null;
             }
-            SlotAudioManager.Instance.PlayOnce("92_Feature_Bomb", followTarget: null, onlyPlayOneInFrame: true);
+            SlotAudioManager.Instance.PlayOnce("92_Feature_Bomb");
         }
 
         #endregion Audio

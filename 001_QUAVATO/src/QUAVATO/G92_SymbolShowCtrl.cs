@@ -221,7 +221,7 @@ namespace QUAVATO
 
                 if (setting != null)
                 {
-                    m_SymbolShowPrefabRule.GetReplaceSymbolData(setting.m_iSymbolID, out _bIsReplaceSymbol, out _iReplaceSymbolId);
+                    m_SymbolShowPrefabRule.GetReplaceSymbolData(setting.m_iSymbolID, ref _bIsReplaceSymbol, ref _iReplaceSymbolId);
 
                     //檢查目前的Symbol和將生成的Symbol ID 是不是一樣，如果是重複的Symbol則後面的SymbolShowSetting會被覆蓋，導致撥放時間異常。
                     if (_bIsReplaceSymbol)
