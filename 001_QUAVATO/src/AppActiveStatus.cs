@@ -80,8 +80,9 @@ public class AppActiveStatus : MonoBehaviour
         m_bPassCardNotification = bOn;
     }
 
-    public GameObject InstantiateRes(GameObject prefab)
+    /// <summary>A copy of a loaded resource; null when the resource is no GameObject.</summary>
+    public GameObject InstantiateRes(UnityEngine.Object prefab)
     {
-        return Instantiate(prefab);
+        return prefab is GameObject ? (GameObject)Instantiate(prefab) : null;
     }
 }

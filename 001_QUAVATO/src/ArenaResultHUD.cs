@@ -1,4 +1,4 @@
-using HUDManager;
+using static HUDManager;
 
 public class ArenaResultHUD : HUDBase
 {

@@ -1,4 +1,4 @@
-using HUDManager;
+using static HUDManager;
 using UnityEngine;
 
 public class ArenaWinnerHUD : HUDBase

@@ -58,7 +58,7 @@ public class AudioCtrlManager : MonoBehaviour
         }
     }
     
-    public void PlaySound(string name, bool play, bool loop = false)
+    public void PlaySound(string name, bool play = true, bool loop = false)
     {
         if (m_AudioMute)
             return;
@@ -108,7 +108,7 @@ public class AudioCtrlManager : MonoBehaviour
         PlaySound(0, true, false, volume, pitch);
     }
 
-    public void PlaySound(int index, bool play)
+    public void PlaySound(int index, bool play = true)
     {
         PlaySound(index, play, false, 1.0f, 1.0f);
     }
@@ -185,7 +185,7 @@ public class AudioCtrlManager : MonoBehaviour
         m_SoundAudioCtrls[index].Pause();
     }
     
-    public void PlayMusic(string name, bool play, bool loop=false)
+    public void PlayMusic(string name, bool play = true, bool loop=false)
     {
         int index = m_MusicNames.IndexOf(name);
 
@@ -254,7 +254,7 @@ public class AudioCtrlManager : MonoBehaviour
             m_MusicAudioCtrls[index].Stop();
     }
 
-    public void PlayMusic(int index, bool play, float volume, float pitch, bool loop = false)
+    public void PlayMusic(int index, bool play, float volume, float pitch = 1f, bool loop = false)
     {
         if (index == -1 || index >= m_MusicAudioCtrls.Count)
         {

@@ -108,7 +108,7 @@ public class BuyGemWindow : MonoBehaviour
 
             // Chinese (Traditional) inserts a space between tier name and offer text; other
             // languages join them directly.
-            string _VipLabelString = MultLang.GetText(MultLangSet.Comm, VIPInfoMono.GetVipLabel(vGetProductData.m_nowVIP.m_iVIPLv)) + (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageEnum.zh_tw ? " " : string.Empty) + MultLang.GetText(MultLangSet.Comm, Txt.BUY_COIN_SPEC_OFFER);
+            string _VipLabelString = MultLang.GetText(MultLangSet.Comm, VIPInfoMono.GetVipLabel(vGetProductData.m_nowVIP.m_iVIPLv)) + (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.CHINESE_T ? " " : string.Empty) + MultLang.GetText(MultLangSet.Comm, Txt.BUY_COIN_SPEC_OFFER);
 
             m_VIPSpecOffer.ChangeVipLabel(_VipLabelString);
         }
@@ -190,7 +190,7 @@ public class BuyGemWindow : MonoBehaviour
         {
             m_VIPSpecOffer.ChangeVIPLv(userData.m_iVIPLv);
 
-            string _VipLabelString = MultLang.GetText(MultLangSet.Comm, VIPInfoMono.GetVipLabel(userData.m_iVIPLv)) + (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageEnum.zh_tw ? " " : string.Empty) + MultLang.GetText(MultLangSet.Comm, Txt.BUY_COIN_SPEC_OFFER);
+            string _VipLabelString = MultLang.GetText(MultLangSet.Comm, VIPInfoMono.GetVipLabel(userData.m_iVIPLv)) + (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.CHINESE_T ? " " : string.Empty) + MultLang.GetText(MultLangSet.Comm, Txt.BUY_COIN_SPEC_OFFER);
             
             m_VIPSpecOffer.ChangeVipLabel(_VipLabelString);
         }

@@ -38,7 +38,8 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
         BIGWIN,
         RESULT3,
         SHOWDICEBTN,
-        FIREWORK
+        FIREWORK,
+        TOUCH
     }
 
     public class GiftData
@@ -506,7 +507,7 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
 
                 if (m_isGoldType == false)
                 {
-                    m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.ROLL, isInterruptOther: true, _isLoop: true);
+                    m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.ROLL, true, true);
                     m_DailyBonusVer2DiceHost.SetDiceAndGODAnimatorTrigger(DailyBonusVer2DiceHost.DICE_ANIMATIONE_STATE.SHAKE, DailyBonusVer2DiceHost.GOD_ANIMATION_STATE.RunDice);
                     m_DailyBonusVer2DiceHost.RandomShowDiceTexture();
                     StartCoroutine(SicboShakeResult());
@@ -544,7 +545,7 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
 
     private void SicboShakeResultGoldType()
     {
-        m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.ROLL, isInterruptOther: true, _isLoop: true);
+        m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.ROLL, true, true);
         m_DailyBonusVer2DiceHost.SetDiceAndGODAnimatorTrigger(DailyBonusVer2DiceHost.DICE_ANIMATIONE_STATE.SHAKE, DailyBonusVer2DiceHost.GOD_ANIMATION_STATE.RunDice);
         m_DailyBonusVer2DiceHost.RandomShowDiceTexture();
 
@@ -629,7 +630,7 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
         if (m_bIsReadyHand == false)
         {
             m_AudioCtrlManager.PauseSound((int)AUDIO_SEQUENCE.ROLL);
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.ROLLEND, isInterruptOther: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.ROLLEND, true);
         }
         m_DailyBonusVer2DiceHost.SetGODAnimatorTrigger(DailyBonusVer2DiceHost.GOD_ANIMATION_STATE.RunIdle);
         float[] _fSicboResultDelayTimeAry = m_DailyBonusVer2DiceHost.SicboAnimationDealyTime(m_iReadyHandDiceIndex, m_bIsPushAnimation).m_fSicboUIResultDelayTimeAry;
@@ -653,11 +654,11 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
 
         if (m_bIsReadyHand)
         {
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.RESULT2, isInterruptOther: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.RESULT2, true);
         }
         else
         {
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.RESULT1, isInterruptOther: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.RESULT1, true);
         }
 
         //下面UIbox Mecanism
@@ -681,12 +682,12 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
 
         if (m_bIsTriple == true)
         {
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.BIGWIN, isInterruptOther: true);
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.FIREWORK, isInterruptOther: true, _isLoop: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.BIGWIN, true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.FIREWORK, true, true);
         }
         else
         {
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.WIN, isInterruptOther: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.WIN, true);
         }
     }
 
@@ -699,7 +700,7 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
         if (m_bIsClickDiceBtn == false)
         {
             m_bIsClickDiceBtn = true;
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.DICEBTNCLICK, isInterruptOther: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.DICEBTNCLICK, true);
             m_DailyBonusVer2LoginCombo.SetDiceBtnActive(false);
 
             // Subscribing before sending ensures the reply is not missed; OnDisable removes the
@@ -998,12 +999,12 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
         {
             m_DailyBonusVer2DiceHost.TripleEffect(true);
             SetBigWinEffectActive(true);
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.BIGWIN, isInterruptOther: true);
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.FIREWORK, isInterruptOther: true, _isLoop: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.BIGWIN, true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.FIREWORK, true, true);
         }
         else
         {
-            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.WIN, isInterruptOther: true);
+            m_AudioCtrlManager.PlaySound((int)AUDIO_SEQUENCE.WIN, true);
         }
 
         StartCoroutine(DelayShowCollectBtn());

@@ -91,7 +91,7 @@ public class FlagCtrl
             if (_iIndex == System.Convert.ToInt32(d["no"]))
             {
                 // Languages other than the three handled fall back to English.
-                if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.EN)
+                if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH)
                 {
                     return System.Convert.ToString(d["en"]);
                 }
@@ -211,7 +211,7 @@ public class FlagCtrl
                 JSON json = (JSON)m_FlagDataDic[_sKey];
                 Dictionary<string, object> d = json.fields;
 
-                if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.EN)
+                if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH)
                 {
                     return json["en"].ToString();
                 }

@@ -37,7 +37,7 @@ public class FlashSaleInfo : EventArgs
     /// Stays null until filled; ToString reports a product count only when it is set.
     /// </summary>
     public ProductInfo[] product_content = null;
-    public ProductInfo.EventKind m_EventType = ProductInfo.EventKind.NONE;
+    public ProductInfo.EventKind m_EventType = ProductInfo.EventKind.None;
 
     public RouletteData m_RouletteInfo = null;
     public GetProductData m_ProductInfo = null;

@@ -383,7 +383,7 @@ public class FriendListWindow : MonoBehaviour
                     
 					// Only Afrikaans uses the dedicated friend-full popup. Other languages use the
 					// formatted string.
-					if ( LanguageCtrl.Instance._LanguageType != SystemLanguage.Afrikaans )
+					if ( LanguageCtrl.Instance._LanguageType.ToString() != SystemLanguage.Afrikaans.ToString() )
 					{
 						string str = string.Format( MultLang.GetText( Txt.OTHER_SIDE_FRIEND_FULL ), sOther );
 						PopUpMessageCtrl.ShowStringPopUpMessage( PopUpMessageCtrl.StringMessageType.STRING_MESSAGE,

@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using InGameCommunity;
 
-public delegate void VoidJSONCallBack(JSON _dataJS);
 public delegate void VoidCallBack();
 public delegate bool BoolJSONCallBack(JSON _dataJS);
 

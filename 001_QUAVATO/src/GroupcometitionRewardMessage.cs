@@ -411,7 +411,7 @@ public class GroupcometitionRewardMessage : PopUpMessageBase
       MultLang.LangType type = MultLang.NowLangType;
       // Ordinal suffixes are only used for English, and only for ranks 1 to 3. Other ranks show
       // the plain number.
-      if (type == MultLang.LangType.en_us)
+      if (type == MultLang.LangType.en)
       {
         if (m_iMyGroupRank == 1)
           g = "1st";
@@ -433,7 +433,7 @@ public class GroupcometitionRewardMessage : PopUpMessageBase
 
       string g = m_iMyGroupRank.ToString();
       MultLang.LangType type = MultLang.NowLangType;
-      if (type == MultLang.LangType.en_us)
+      if (type == MultLang.LangType.en)
       {
         if (m_iMyGroupRank == 1)
           g = "1st";

@@ -29,6 +29,7 @@ public class LanguageCtrl
 
     public enum LanguageType
     {
+        NONE = -1,
         ENGLISH = 0x00,
         CHINESE_T = 0x01,
         CHINESE_S = 0x02,

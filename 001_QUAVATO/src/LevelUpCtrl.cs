@@ -1,7 +1,4 @@
 using UnityEngine;
-using DragonU3DSDK;
-using DragonU3DSDK.Network.API.ILProtocol;
-using DragonU3DSDK.Network.API.ILProtocol.Lobby;
 using System;
 using Ark;
 using System.Collections;
@@ -164,7 +161,7 @@ public class LevelUpCtrl
     {
         JSON param = new JSON();
         param["game_id"] = 304;
-        m_NetCnct.SendCmd(Ark.CMD.RESOLVE_TABLE_GAME, param, GetTigerSharkLevelUpCallBack, Ark.CmdData.LEVEL.IGNORE);
+        m_NetCnct.SendCmd(CMD.RESOLVE_TABLE_GAME, param, GetTigerSharkLevelUpCallBack, CmdData.LEVEL.IGNORE);
     }
 
     private void GetTigerSharkLevelUpCallBack(string sArkType, Ark.ArkClient.ResultStatus status,

@@ -209,7 +209,7 @@ public class LobbyLeftPinWindow : MonoBehaviour
 			m_OceanKingOpenAllGobj.SetActive(ArgsCtrl.Instance.m_bFishHunterOpenAll);
 			m_OceanKingMissionGobj.SetActive(ArgsCtrl.Instance.m_bFishHunterMission);
 
-			if (LanguageCtrl.Instance._LanguageType == Language.LanguageType.EN && m_OceanKingName != null)
+			if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH && m_OceanKingName != null)
             {
                 m_OceanKingName.gameObject.SetActive(false);
             }
@@ -218,7 +218,7 @@ public class LobbyLeftPinWindow : MonoBehaviour
     }
     void SetGemCenterUI()
     {
-        if (LanguageCtrl.Instance._LanguageType == Language.LanguageType.EN)
+        if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH)
         {
             m_GemCenterName.gameObject.SetActive(false);
         }
@@ -226,7 +226,7 @@ public class LobbyLeftPinWindow : MonoBehaviour
 
     void SetTournamentUI()
     {
-        if (LanguageCtrl.Instance._LanguageType == Language.LanguageType.EN)
+        if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH)
         {
             m_TournamentName.gameObject.SetActive(false);
         }

@@ -198,7 +198,7 @@ public class MachineIcon : MonoBehaviour
     {
         // 日文、泰文、越南文、使用外部 OpenSprite
         if (LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.JP
-            || LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.EN
+            || LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH
             || LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.TH
             || LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.VN)
         {

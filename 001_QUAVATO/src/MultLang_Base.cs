@@ -9,8 +9,6 @@ public partial class MultLang
     {
         Default = -1,
         en = 0,
-        en_us = en,
-        EN = en,
         zh_Hant,
         zh_Hans,
         JA,

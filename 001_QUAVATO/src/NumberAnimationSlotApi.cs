@@ -66,7 +66,7 @@ public partial class NumberAnimation
     }
 
     /// <summary>A time of zero or less shows the target at once.</summary>
-    public void SetTargetNumber(double _dTargetNumber, float _fTotalTime, bool _isContinue)
+    public void SetTargetNumber(double _dTargetNumber, float _fTotalTime, bool _isContinue = false)
     {
         if (_fTotalTime <= 0f)
         {

@@ -174,6 +174,7 @@ public class PopUpMessageBase : MonoBehaviour {
 public class PopUpMessageBaseData : PopUpMessageBase {
 
     protected JSON m_JSONData;
+    protected JSON ebg { get { return m_JSONData; } set { m_JSONData = value; } }
 
     public PopUpMessageBaseData() : base() {
     }

@@ -620,7 +620,7 @@ public class ProfileMessageWindow : PopUpMessageBase
                 BaseFunc.SetButtonEnble(m_AddFriendButton, true);
                 // In English a dedicated friend-full pop-up is used; other languages format the
                 // localized text with the player's name.
-                if (LanguageCtrl.Instance._LanguageType != LanguageCtrl.LanguageType.EN)
+                if (LanguageCtrl.Instance._LanguageType != LanguageCtrl.LanguageType.ENGLISH)
                 {
                     string sMsg = string.Format(MultLang.GetText(Txt.OTHER_SIDE_FRIEND_FULL), m_Data.m_sName);
                     PopUpMessageCtrl.ShowStringPopUpMessage(PopUpMessageCtrl.StringMessageType.STRING_MESSAGE, sMsg, null, null, false, true);

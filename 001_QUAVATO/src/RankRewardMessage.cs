@@ -40,13 +40,13 @@ public class RankRewardMessage : PopUpRewardMessageBase
         // English gets an ordinal suffix, other languages the bare number; rank 11 prints "11th"
         // and rank 22 prints "22th", since only 1 to 3 have their own suffixes.
         if (vData.m_iRank == 1)
-            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.EN ? "1st" : "1";
+            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH ? "1st" : "1";
         else if (vData.m_iRank == 2)
-            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.EN ? "2nd" : "2";
+            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH ? "2nd" : "2";
         else if (vData.m_iRank == 3)
-            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.EN ? "3rd" : "3";
+            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH ? "3rd" : "3";
         else
-            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.EN ? vData.m_iRank + "th" : vData.m_iRank.ToString();
+            iRank = LanguageCtrl.Instance._LanguageType == LanguageCtrl.LanguageType.ENGLISH ? vData.m_iRank + "th" : vData.m_iRank.ToString();
 
         string strTitle = MultLang.GetText(MultLangSet.Comm, Txt.APP_RANK_AWARD_BOARD);
 

@@ -38,8 +38,8 @@ public class Render : MonoBehaviour
 
 		// Both roots are static and are read later by HandleStartGame to build the engine's search
 		// paths.
-		m_sAssetsRootPath = Downloader.GetLocalPath( Downloader.FileType.AristocratZip, "" );
-        m_sUpzipAssetsRootPath = Downloader.GetLocalPath(Downloader.FileType.Aristocrat, "");
+		m_sAssetsRootPath = Downloader.GetLocalPath( Downloader.FileType.AllaVexsZip, "" );
+        m_sUpzipAssetsRootPath = Downloader.GetLocalPath(Downloader.FileType.AllaVexs, "");
 
         Screen.fullScreen = true;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Ark;
+using Items;
 
 /// <summary>
 /// Singleton that fetches pending rewards from the server, queues them in m_AwardList and shows
@@ -102,7 +103,7 @@ public class RewardMessageCtrl
 		{
 			m_LevelUpData = null;
 			m_UserStatusForLevelUp = null;
-			LoadSceneManager.Instance.LoadScene(SceneState.Login, SceneState.Login, _bIsNeedLoading: true);
+			LoadSceneManager.Instance.LoadScene(SceneState.Login, SceneState.Login);
 		}
 		else if (OnAwardInfo != null)
 		{

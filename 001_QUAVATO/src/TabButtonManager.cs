@@ -14,6 +14,13 @@ public class TabButtonManager : MonoBehaviour
         SELECT_ALWAYS_ON_TOP        // 選中的永遠在最上層，其他依照設定好的順序
     };
 
+    // 開關型的兩個分頁: 開 / 關
+    public enum TabType
+    {
+        TAB_ON = 0,
+        TAB_OFF = 1,
+    };
+
     public bool m_isCanReclick = false;
     public m_LayerType m_SortType = m_LayerType.NONE;
     public GameObject m_TargetObj;

@@ -87,6 +87,12 @@ public class UIGridWrapContent : UIWrapContent {
 		}
 	}
 
+	/// <summary>Lays the items out from the first place again and refreshes their data.</summary>
+	public void ReSortData() {
+		SortBasedOnScrollMovement();
+		WrapContent();
+	}
+
 	protected override void UpdateItem(Transform item, int index) {
 		if(onInitializeItem != null) {
 			// Slot is distance from the origin in item sizes, e.g. y -240 with size 80 gives 3.

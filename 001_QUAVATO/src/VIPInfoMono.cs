@@ -53,7 +53,7 @@ public class VIPInfoMono : MonoBehaviour
 		// The effect shows only for the top tier and is hidden for every other level.
 		if (m_Effect != null)
 		{
-			m_Effect.SetActive(iLv == (int)VIPLv.VIPType_6);
+			m_Effect.SetActive(iLv == (int)VIPLv.Diamond);
 		}
 	}
 	public void ChangeVipLabel(string strContent)
@@ -128,12 +128,12 @@ public class VIPInfoMono : MonoBehaviour
         Txt eTxt = Txt.VIP_LEVEL_1;
         switch (_iVipLv)
         {
-            case (int)VIPLv.VIPType_1: eTxt = Txt.VIP_LEVEL_1;     break;
-            case (int)VIPLv.VIPType_2: eTxt = Txt.VIP_LEVEL_2;      break;
-            case (int)VIPLv.VIPType_3: eTxt = Txt.VIP_LEVEL_3;      break;
-            case (int)VIPLv.VIPType_4: eTxt = Txt.VIP_LEVEL_4;      break;
-            case (int)VIPLv.VIPType_5: eTxt = Txt.VIP_LEVEL_5;      break;
-            case (int)VIPLv.VIPType_6: eTxt = Txt.VIP_LEVEL_6;      break;
+            case (int)VIPLv.Bronze: eTxt = Txt.VIP_LEVEL_1;     break;
+            case (int)VIPLv.Silver: eTxt = Txt.VIP_LEVEL_2;      break;
+            case (int)VIPLv.Gold: eTxt = Txt.VIP_LEVEL_3;      break;
+            case (int)VIPLv.Ruby: eTxt = Txt.VIP_LEVEL_4;      break;
+            case (int)VIPLv.Emerald: eTxt = Txt.VIP_LEVEL_5;      break;
+            case (int)VIPLv.Diamond: eTxt = Txt.VIP_LEVEL_6;      break;
             default: break;
         }
         return eTxt;

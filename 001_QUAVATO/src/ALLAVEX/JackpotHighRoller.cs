@@ -18,7 +18,7 @@ namespace ALLAVEX
 		private JackpotWinnerItem m_NewWinnerBoard;
 
         protected TweenPosition WinnerTweener;
-		protected JackpotWinnerItem.ShowStatus BoardShowStatus;
+		protected JackpotWinnerBase.ShowStatus BoardShowStatus;
 
 		protected Timer m_Timer;
 		
@@ -41,7 +41,7 @@ namespace ALLAVEX
 			base.OnUpdate();
 
 			// The banner stays fully shown for 3 seconds after its slide-in ends, then slides out.
-			if (BoardShowStatus == JackpotWinnerItem.ShowStatus.Show && m_Timer.IsAbove(3f, true))
+			if (BoardShowStatus == JackpotWinnerBase.ShowStatus.Show && m_Timer.IsAbove(3f, true))
 			{
 				_HideNewWinner();
 			}
@@ -174,7 +174,7 @@ namespace ALLAVEX
 
 			// A winner that arrives while the banner is showing or moving is dropped, and
 			// m_LastWinnerData keeps the old one, so the next poll tries it again.
-			if (BoardShowStatus == JackpotWinnerItem.ShowStatus.Hide)
+			if (BoardShowStatus == JackpotWinnerBase.ShowStatus.Hide)
 			{
 				m_NewWinnerBoard.gameObject.SetActive(true);
 			
@@ -182,7 +182,7 @@ namespace ALLAVEX
 				m_NewWinnerBoard.Init(m_JackpotWinnerData);
 				m_NewWinnerBoard.ReloadUserPic();
 
-				BoardShowStatus = JackpotWinnerItem.ShowStatus.Tweening;
+				BoardShowStatus = JackpotWinnerBase.ShowStatus.Tweening;
 				// Slides from y = 350 to 0.
 				_DoTweening(m_NewWinnerBoard.gameObject, 350, 0, new EventDelegate(_OnBoardFinished), 2f);
 			}
@@ -199,11 +199,11 @@ namespace ALLAVEX
 			// The end position tells a finished show (y = 0) from a finished hide (y = 350).
 			if (m_NewWinnerBoard.transform.localPosition.y == 0)
 			{
-				BoardShowStatus = JackpotWinnerItem.ShowStatus.Show;
+				BoardShowStatus = JackpotWinnerBase.ShowStatus.Show;
 			}
 			else
 			{
-				BoardShowStatus = JackpotWinnerItem.ShowStatus.Hide;
+				BoardShowStatus = JackpotWinnerBase.ShowStatus.Hide;
 				m_NewWinnerBoard.UnInit();
 				m_NewWinnerBoard.gameObject.SetActive(false);
 			}
@@ -214,9 +214,9 @@ namespace ALLAVEX
 		
 		private void _HideNewWinner()
 		{
-			if (BoardShowStatus != JackpotWinnerItem.ShowStatus.Tweening)
+			if (BoardShowStatus != JackpotWinnerBase.ShowStatus.Tweening)
 			{
-				BoardShowStatus = JackpotWinnerItem.ShowStatus.Tweening;
+				BoardShowStatus = JackpotWinnerBase.ShowStatus.Tweening;
 				_DoTweening(m_NewWinnerBoard.gameObject, 0, 350, new EventDelegate(_OnBoardFinished));
 			}
 		}

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using DG.Tweening;
 using Arena;
+using UIComboButton = QUAVATO.UIComboButton;
 
 namespace ALLAVEX
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System;
-using HUDManager;
+using static HUDManager;
 
 namespace Arena
 {

@@ -397,7 +397,7 @@ namespace JallaNia
         /// Does nothing while the keyed source is already playing, so a looping sound is not
         /// restarted.
         /// </summary>
-        public void PlaySoundNoOverlapping(string sKey, bool bLoop, float fVolume = 1)
+        public void PlaySoundNoOverlapping(string sKey, bool bLoop = false, float fVolume = 1)
         {
             if (m_bSoundIsMute || !m_bAudioLoaded) { return; }
             if (m_bTempSoundIsMute)
@@ -416,7 +416,7 @@ namespace JallaNia
             }
         }
 
-        public void PlaySound(string sKey, bool bLoop, float fVolume = 1)
+        public void PlaySound(string sKey, bool bLoop = false, float fVolume = 1)
         {
             if (m_bSoundIsMute || !m_bAudioLoaded) { return; }
             if (m_bTempSoundIsMute)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnitySteer2D.Behaviors;
-using UnitySteer2D.Behaviors.Components.Extensions;
 using ValriZo;
 
 namespace JallaNia

@@ -55,7 +55,7 @@ namespace JallaNia
         /// Coins for a win of odds times the bet at pos, flying to seat: one coin per 10 odds, at
         /// least one and at most m_MaxCoins, after delay seconds.
         /// </summary>
-        public void DropCoins(int odds, double win, int winType, int seat, Vector3 pos, int gem = -1, int ticket = -1, int itemID = 0, float delay = 0f, int crabID = -1)
+        public void DropCoins(int odds, double win, int winType, int seat, Vector3 pos = default(Vector3), int gem = -1, int ticket = -1, int itemID = 0, float delay = 0f, int crabID = -1)
         {
             if (m_CoinPrefab == null || PlayerUIManager.Instance == null)
             {
@@ -125,14 +125,14 @@ namespace JallaNia
         }
 
         /// <summary>A fire-storm pick-up: seconds (time) or a multiplier (multi) flying to target.</summary>
-        public void GetItem(int time, int multi, Vector3 pos, int seat, Vector3 target)
+        public void GetItem(float time, int multi, Vector3 pos, int seat, Vector3 target)
         {
             if (m_ItemPrefab == null)
             {
                 return;
             }
             bool isTime = time > 0;
-            Instantiate(m_ItemPrefab, transform).Trigger(GetItemSprite(isTime ? "Time" : "Multi"), 0, pos, target, isTime ? time : multi, IsSelf(seat), m_FlyTime);
+            Instantiate(m_ItemPrefab, transform).Trigger(GetItemSprite(isTime ? "Time" : "Multi"), 0, pos, target, isTime ? Mathf.RoundToInt(time) : multi, IsSelf(seat), m_FlyTime);
         }
 
         void Drop(Sprite icon, int id, Vector3 pos, int seat, int value)

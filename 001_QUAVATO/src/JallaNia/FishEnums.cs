@@ -43,4 +43,17 @@ namespace JallaNia
         VIP,
         Skill,
     }
+
+    /// <summary>Result of a weapon-card request; anything else is a refusal.</summary>
+    public enum ServerReturnStatus
+    {
+        Succeeded = 0,
+    }
+
+    /// <summary>The drill card's "switch": put away or equipped.</summary>
+    public enum DrillSwitch
+    {
+        CloseDrill = 0,
+        OpenDrill = 1,
+    }
 }

@@ -1424,7 +1424,7 @@ namespace JallaNia
             }
 
             JSON _json = new JSON();
-            _json["lang"] = ValriZo.LanguageCtrl.Instance.GetDeviceLangCodeForServer(string.Empty);
+            _json["lang"] = LanguageCtrl.Instance.GetDeviceLangCodeForServer(string.Empty);
             _json["reason_id"] = 0;
 
             NetCnct.Instance.SendCmd(CMD.GET_FISH_REWARD, _json, this.GetRewardCMDCallBack);

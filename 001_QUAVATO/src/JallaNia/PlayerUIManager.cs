@@ -4,7 +4,7 @@ using JallaNia;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnitySteer2D.Behaviors.Fish2D;
+using static UnitySteer2D.Behaviors.Fish2D;
 using DG.Tweening;
 using UnityEngine.UI;
 using ValriZo;

@@ -92,6 +92,13 @@ namespace JallaNia
             }
         }
 
+        /// <summary>Despawns after Seconds (only while this object stays active).</summary>
+        protected IEnumerator DespawnTimerCoroutine(float Seconds, bool ReturnPool)
+        {
+            yield return new WaitForSeconds(Seconds);
+            Despawn(ReturnPool);
+        }
+
         public virtual void DespawnTimer(float Seconds, bool ReturnPool = false)
         {
             if (m_SpawnPool != null)

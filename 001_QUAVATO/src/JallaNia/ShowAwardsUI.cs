@@ -1,7 +1,7 @@
 using ValriZo;
 using EntityLibrary;
 using System.Collections;
-using UnitySteer2D.Behaviors.Fish2D;
+using static UnitySteer2D.Behaviors.Fish2D;
 using UnityEngine;
 using UnityEngine.UI;
 

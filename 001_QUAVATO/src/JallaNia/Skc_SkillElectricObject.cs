@@ -52,7 +52,7 @@ namespace JallaNia
         }
 
         //開啟卡片
-        public void SendSwitchWeapon(string Skc_Leavel, int Switch, int Use = 0)
+        public void SendSwitchWeapon(string Skc_Leavel, int Switch = 0, int Use = 0)
         {
             JSON JsonData = new JSON();
             JsonData["level"] = Skc_Leavel;

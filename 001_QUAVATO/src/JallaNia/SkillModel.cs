@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ValriZo;
 using UnityEngine;
-using UnitySteer2D.Agents;
 using UnitySteer2D.Behaviors;
 
 

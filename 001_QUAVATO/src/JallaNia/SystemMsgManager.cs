@@ -201,7 +201,7 @@ namespace JallaNia
         /// Looks up the localized text for the key and queues it with its type; requires the tables
         /// to be loaded and silently ignores a text already waiting or showing.
         /// </summary>
-        public void UpdateSystemMsg(string KeyWorld, ESystemMsgType Type)
+        public void UpdateSystemMsg(string KeyWorld, ESystemMsgType Type = ESystemMsgType.NormaldMsg)
         {
             if (!TableLoader.Instance.IsTableReady)
             {

@@ -104,7 +104,7 @@ namespace JallaNia
             m_ThunderLine.transform.localScale = new Vector3(1, Rate, 1);
         }
 
-        public void PlayThunder(GameObject From, GameObject To, bool Trace)
+        public void PlayThunder(GameObject From, GameObject To, bool Trace = false)
         {
             FromObj = From;
             ToObj = To;

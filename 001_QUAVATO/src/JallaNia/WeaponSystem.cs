@@ -620,7 +620,7 @@ namespace JallaNia
 			player.gem = gem;
 
 			uint iKey = (uint)bet;
-			int iAddCWin = JallaNia.EntityLibrary.TableManager.GetBetLevel (iKey).RewardGold;
+			int iAddCWin = EntityLibrary.TableManager.GetBetLevel (iKey).RewardGold;
 			m_GameSystem.AddMoneyToList (iAddCWin, false, ValriZo.CreditType.None, 0);
 			
 			if (BetUpgradeEvent != null)

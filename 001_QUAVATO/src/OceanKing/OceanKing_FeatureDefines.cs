@@ -39,6 +39,8 @@ namespace OceanKing
         /// MAX equals the number of weapon kinds (5) and can serve as a bound.
         /// </summary>
         MAX,
+        AutoWeapon = ELETRIC,
+        MultiplyWeapon = DRILL,
     }
 
 
@@ -54,5 +56,7 @@ namespace OceanKing
         ELETRIC,
         DRILL,
         MAX,
+        Drill = DRILL,
+        BigBoss = ELETRIC,
     }
 }

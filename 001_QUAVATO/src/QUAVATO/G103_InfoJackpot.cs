@@ -69,7 +69,7 @@ namespace QUAVATO
                 JPValue = m_InGameJPCtrl.GetJackpotPoolValueAry();
                 for (int j = 0; j < m_PoolLength; j++)
                 {
-                    m_JackpotPoolAry[j].SetAward(JPValue[j]);
+                    m_JackpotPoolAry[j].SetAward(JPValue[j], false);
                 }
                 yield return m_WaitForEndOfFrame;
             }

@@ -126,7 +126,7 @@ namespace QUAVATO
             m_TweenScale.enabled = false;
 			m_Collider.enabled = false;
 
-			m_BagSkin.GetComponent<AnimationEvents>().OnStart();
+			m_BagSkin.GetComponent<ALLAVEX.AnimationEvents>().OnStart();
 			m_TweenScale.transform.localScale = new Vector3(1f, 1f, 1f);
 
 			Event_OpenFinishedCallback = null;
@@ -148,9 +148,9 @@ namespace QUAVATO
 				PrizeIndex = PrizeID;
 
 				m_BagSkin.gameObject.SetActive(false);
-				m_BagSkin.GetComponent<AnimationEvents>().OnStart();
+				m_BagSkin.GetComponent<ALLAVEX.AnimationEvents>().OnStart();
 				m_TweenScale.gameObject.SetActive(true);
-				m_TweenScale.GetComponent<AnimationEvents>().OnStart();
+				m_TweenScale.GetComponent<ALLAVEX.AnimationEvents>().OnStart();
 
 				SetPrize(PrizeID);
 				SetChooseEnable(false);

@@ -159,7 +159,7 @@ namespace QUAVATO
                 {
                     m_JackpotPoolAry[i].SetBase(nowPool);
                 }
-                m_JackpotPoolAry[i].SetAward(targetPool);
+                m_JackpotPoolAry[i].SetAward(targetPool, true);
             }
             // Fires on every bet change, even when eligibility is unchanged.
             m_JpChangeAnimator.SetTrigger("PlayEffect");

@@ -504,7 +504,7 @@ namespace QUAVATO
                 // hidden. Otherwise each set row gets its own wild.
                 if (multiAry[0] > 0 && multiAry[1] > 0 && multiAry[2] > 0)
                 {
-                    ctrl = m_SymbolShowCtrl.AddWildChild(i, 2, multiAry[0]);
+                    ctrl = m_SymbolShowCtrl.AddWildChild(i, 2, multiAry[0], true);
                     Vector3 nowPos = ctrl.transform.localPosition;
                     ctrl.transform.localPosition = m_FakePos;
                     ctrl.Event_PlayIntoFinished = OnWildIntoFinished;

@@ -191,7 +191,7 @@ namespace QUAVATO
 
             public void SetMultiBoardTextAndOpen(double wins)
             {
-                m_MultipBoardText.text = wins.ScoreAbbr(1);
+                m_MultipBoardText.text = SlotBaseFunc.ScoreAbbr(wins, 1);
                 m_MultipBoard.SetActive(true);
             }
 

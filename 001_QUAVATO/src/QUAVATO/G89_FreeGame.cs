@@ -282,7 +282,7 @@ namespace QUAVATO
         private void AfterShowOpening()
         {
             // G89
-            G89_GameManager.Instance.SceneryCtrl.ShowFreeGameScenery();
+            G89_GameManager.Instance.SceneryCtrl.ShowFreeGameScenery(true);
 
             this.FinishEnterGameOpening();
         }

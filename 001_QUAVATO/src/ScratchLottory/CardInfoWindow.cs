@@ -492,7 +492,7 @@ namespace ScratchLottory
         /// </summary>
         private void PlayBuyCardMusicClip()
         {
-            SLCtrl.Instance.AudioManager.PlaySound(SLMusicType.BUY, true);
+            SLCtrl.Instance.AudioManager.PlaySound((int)SLMusicType.BUY, true);
         }
 
         private void PlayCardNumMusicClip(int iNum)
@@ -504,11 +504,11 @@ namespace ScratchLottory
             }
             else if(iNum == -1)
             {
-                SLCtrl.Instance.AudioManager.PlaySound(SLMusicType.MINUS, true);
+                SLCtrl.Instance.AudioManager.PlaySound((int)SLMusicType.MINUS, true);
             }
             else
             {
-                SLCtrl.Instance.AudioManager.PlaySound(SLMusicType.ADD, true);
+                SLCtrl.Instance.AudioManager.PlaySound((int)SLMusicType.ADD, true);
             }
         }
 

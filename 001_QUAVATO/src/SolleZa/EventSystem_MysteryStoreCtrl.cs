@@ -336,7 +336,7 @@ namespace SolleZa
             {
                 GetProductData _Temp = new GetProductData();
                 _RewardInfo.m_MysteryProductType = _Temp.ParserMysteryProductType(_Data.ToString("mystery_product_type"));
-                if (_RewardInfo.m_MysteryProductType != MysteryProductType.NONE)
+                if (_RewardInfo.m_MysteryProductType != GetProductData.MYSTERY_PRODUCT_TYPE.UNKNOW)
                 {
                     _RewardInfo.m_bIsMysteryProduct = true;
                 }

@@ -168,7 +168,7 @@ namespace UnitySteer2D.Behaviors
         /// Tears a fish down when it leaves or dies. The idle check makes a second call do nothing,
         /// so edge checks and catch paths can each call End safely.
         /// </summary>
-        private void End()
+        public void End()
         {
             if (state == enumFishState.enumFishIdle) return;
 

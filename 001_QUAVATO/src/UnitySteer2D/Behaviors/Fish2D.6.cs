@@ -398,7 +398,8 @@ namespace UnitySteer2D.Behaviors
 			enumType_SerialDrillCrab,
 			enumType_Pixie,
 			enumLineOff_Leave,
-			enumType_Dragon = enumType_FireDragon
+			enumType_Dragon = enumType_FireDragon,
+			FISH_10_FIRE_DRAGON = enumType_FireDragon
 		}
 
 		/// <summary>

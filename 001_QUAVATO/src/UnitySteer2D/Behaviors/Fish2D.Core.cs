@@ -75,6 +75,28 @@ namespace UnitySteer2D.Behaviors
             DeadAnimation();
         }
 
+        /// <summary>Seconds the vortex holds a fish it caught (OceanKing table).</summary>
+        public static float VortexDuration = 2f;
+
+        /// <summary>The OceanKing vortex caught this fish for seat, worth win at odds.</summary>
+        public void CatchByVortexEffect(int seat, int odds, int win)
+        {
+            FishWin = win;
+            CatchByVortexEffect(seat, VortexDuration);
+        }
+
+        /// <summary>Plays State, looping.</summary>
+        public void SetAnimationState(EFishAnimaitonState State)
+        {
+            SetAnimationState(State, true);
+        }
+
+        /// <summary>Plays State at Speed, looping.</summary>
+        public void SetAnimationState(EFishAnimaitonState State, float Speed)
+        {
+            SetAnimationState(State, Speed, true);
+        }
+
         /// <summary>Edge check that ends (or turns back) a fish leaving the ocean.</summary>
         public bool EdgeCheck(float SizeFactor)
         {

@@ -1,0 +1,217 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace ALLAVEX
+{
+    /// <summary>
+    /// The older framework's main game host (the plain version; the Plus, Ver2 and Grid hosts
+    /// build on it). It runs the round: a spin asks GDKLinker for the result, the result's state
+    /// (scatter, fever, bonus) and win are taken from NetworkConnt, the win effect plays, and the
+    /// round is reported ended and presented. The reels themselves are drawn by each machine's
+    /// own wheel objects, which are not part of this host.
+    /// </summary>
+    public class MainGameHost : MonoBehaviour, IMainGameHost
+    {
+        protected enum RoundState
+        {
+            ReadyToSpin,
+            WaitSpinResult,
+            ShowResult,
+            FeverGame,
+        }
+
+        public event EventHandler StartShowAwardEvent;
+        public event EventHandler OpenShareAwardEvent;
+        public event EventHandler CloseShareAwardEvent;
+        public event EventHandler ShowWinEffectEvent;
+
+        [SerializeField] protected EffectManager m_EffectManager;
+        [SerializeField] protected FeatureRemote m_FeatureRemote;
+        [SerializeField] protected FreeGameBase m_FreeGame;
+        [SerializeField] protected GameObject m_FreeGameBar;
+        [SerializeField] protected UILabel m_FreeGameTimesLabel;
+        [SerializeField] protected GameObject m_MsgShowPanel;
+        [SerializeField] protected UILabel m_WinLabel;
+
+        protected RoundState m_State = RoundState.ReadyToSpin;
+        protected NetworkConnt.GameStateArgs m_GameState = new NetworkConnt.GameStateArgs();
+        protected bool m_IsStopOnTime;
+
+        public bool ShareLuck { get; set; }
+        public bool FreeSpinFinishedShow { get; set; }
+        public bool IsFirstPlayAward { get; set; }
+        public bool IsScatter { get; set; }
+        public bool IsFever { get; set; }
+        public bool IsBonus { get; set; }
+        public FeatureRemote featureRemote { get { return m_FeatureRemote; } }
+        public EffectManager GetEffectController { get { return m_EffectManager; } }
+
+        protected virtual void Awake()
+        {
+            NetworkConnt.Instance.ReceiveStartGameDataEvent += OnReceiveStartGameData;
+            NetworkConnt.Instance.ReceiveSpinDataEvent += OnReceiveSpinData;
+            EffectManager.FinishPlayEffectEvent += OnWinEffectFinished;
+        }
+
+        protected virtual void OnDestroy()
+        {
+            NetworkConnt.Instance.ReceiveStartGameDataEvent -= OnReceiveStartGameData;
+            NetworkConnt.Instance.ReceiveSpinDataEvent -= OnReceiveSpinData;
+            EffectManager.FinishPlayEffectEvent -= OnWinEffectFinished;
+        }
+
+        public bool IsReadyToSpin() { return m_State == RoundState.ReadyToSpin; }
+        public bool IsShowSpinResult() { return m_State == RoundState.ShowResult; }
+        public bool IsFeverProccess() { return m_State == RoundState.FeverGame; }
+        public bool IsMsgInfront() { return PopUpMessageCtrl.IsNowShowMessage(); }
+        public GameObject getMsgShowPanel() { return m_MsgShowPanel; }
+
+        /// <summary>Free spins are over when the server's count has reached its total.</summary>
+        public bool CheckFreeSpinFinished()
+        {
+            return m_GameState.m_iTotalFreeSpins > 0 && m_GameState.m_iCurrentFreeSpin >= m_GameState.m_iTotalFreeSpins;
+        }
+
+        public virtual void spinWheelRequest()
+        {
+            if (!IsReadyToSpin())
+            {
+                return;
+            }
+            m_State = RoundState.WaitSpinResult;
+            m_IsStopOnTime = false;
+            SetWinNumToZero();
+            GameData.SceneData _scene = GameData.Instance.sceneData;
+            double _bet = _scene.BetIndex >= 0 && _scene.BetIndex < _scene.BetList.Length ? _scene.BetList[_scene.BetIndex] : 0;
+            GDKLinker.Instance.RoundStarted(_scene.BetIndex, _bet, _scene.Lines, _bet * _scene.Lines, IsScatter ? 1 : 0);
+            JSON _spin = new JSON();
+            _spin["bet_index"] = _scene.BetIndex;
+            GDKLinker.Instance.SendSpinData(_spin);
+        }
+
+        public void stopWheelRequest() { m_IsStopOnTime = true; }
+        public void stopWheelOnTime() { m_IsStopOnTime = true; }
+        public void CheckChangeFakeWheel(bool _isNeed) { }
+
+        public void SetWinNumToZero()
+        {
+            GameData.Instance.ThisWinNum = 0;
+            if (m_WinLabel != null)
+            {
+                m_WinLabel.text = "0";
+            }
+        }
+
+        public void forceWinNumAnimStop()
+        {
+            if (m_WinLabel != null)
+            {
+                m_WinLabel.text = GameData.Instance.ThisWinNum.ToString("N0");
+            }
+        }
+
+        public void showFreeGameBar(bool bVisible, int iTimes, int iTotalTimes = -1)
+        {
+            m_FreeGameBar.SetActive(bVisible);
+            m_FreeGameTimesLabel.text = iTotalTimes > 0 ? iTimes + "/" + iTotalTimes : iTimes.ToString();
+        }
+
+        public void ShowScatterAward() { StartShowAward(); }
+        public void ShowGameResultUI(bool isBonusEnd, bool isFreeSpinEnd) { FreeSpinFinishedShow = isFreeSpinEnd; }
+        public void SetMaxlineStatus() { GameData.Instance.sceneData.Lines = GameData.Instance.sceneData.LinesMax; }
+        public void showResultMsg(int[] resultBuffer) { }
+        public void stopShowBingoLine() { }
+        public void ShowBuyCoinsMsg() { TopBarMainRoot.MonoRef.TriggerBuyCoin(); }
+        public void ShowBonusAwardAndGotoBonus() { BonusGameManager.Instance.setPotocol(); }
+        public void closePropsWindow() { }
+        public void chooseProps(PropsInfo.PropsType chooseProps) { }
+        public void HideSymbolByWheelIndex(int iWheel, int iRow) { }
+        public void ShowSymbolByWheelIndex(int iWheel, int iRow) { }
+        public void TutorialNext() { }
+        public void SetRoundPresented() { GDKLinker.Instance.RoundPresent(GameData.Instance.m_iAutoPlayTImes > 0, IsScatter ? 1 : 0); }
+        public void SendShowWinEffectEvent() { ShowWinEffectEvent?.Invoke(this, EventArgs.Empty); }
+
+        public void OpenShareAwardPanel(NewAwardProcessData.ShareAwardArgs args)
+        {
+            OpenShareAwardEvent?.Invoke(this, args);
+        }
+
+        public IEnumerator FeverGameShowAward(float waitingTime)
+        {
+            yield return new WaitForSeconds(waitingTime);
+            StartShowAward();
+        }
+
+        /// <summary>The start game reply: the round state it resumes (free spins, fever, bonus).</summary>
+        protected virtual void OnReceiveStartGameData(object sender, EventArgs e)
+        {
+            m_GameState = ((NetworkConnt.ReceiveStartGameArgs)e).m_gameStateArgs;
+            IsScatter = m_GameState.m_bIsScatter;
+            IsFever = m_GameState.m_bIsFever;
+            IsBonus = m_GameState.m_bIsBonus;
+            m_State = IsFever ? RoundState.FeverGame : RoundState.ReadyToSpin;
+        }
+
+        /// <summary>A spin's result: its state and win, then the win's show.</summary>
+        protected virtual void OnReceiveSpinData(object sender, EventArgs e)
+        {
+            var _args = (NetworkConnt.ReceiveStartGameArgs)e;
+            bool _wasScatter = IsScatter;
+            m_GameState = _args.m_gameStateArgs;
+            IsScatter = m_GameState.m_bIsScatter;
+            IsFever = m_GameState.m_bIsFever;
+            IsBonus = m_GameState.m_bIsBonus;
+            GameData _data = GameData.Instance;
+            _data.FreeSpinTimes = m_GameState.m_iCurrentFreeSpin;
+            _data.FreeTotalTimes = m_GameState.m_iTotalFreeSpins;
+            _data.ThisWinNum = _args.m_GameJson.ToDouble("win_amount");
+            _data.m_WinType = _args.m_GameJson.fields.ContainsKey("win_type") ? (GameData.WIN_TYPE)_args.m_GameJson.ToInt("win_type")
+                : _data.ThisWinNum > 0 ? GameData.WIN_TYPE.NormalWin : GameData.WIN_TYPE.NoWin;
+            _data.WinTimes = _data.CurrentTotalBet > 0 ? _data.ThisWinNum / _data.CurrentTotalBet : 0;
+            if (IsScatter)
+            {
+                showFreeGameBar(true, _data.FreeTotalTimes - _data.FreeSpinTimes, _data.FreeTotalTimes);
+            }
+            if (m_FreeGame != null)
+            {
+                // Free spins starting or used up switch the free game's show. The older replies'
+                // reel result is not named anywhere in this code, so no result is handed on.
+                m_FreeGame.IsStarted |= IsScatter && !_wasScatter;
+                m_FreeGame.IsEnding |= _wasScatter && !IsScatter;
+                m_FreeGame.PlayPerform(new int[0]);
+            }
+            m_State = RoundState.ShowResult;
+            StartShowAward();
+        }
+
+        protected void StartShowAward()
+        {
+            StartShowAwardEvent?.Invoke(this, EventArgs.Empty);
+            GameData _data = GameData.Instance;
+            forceWinNumAnimStop();
+            if (_data.IsWinTypeAbove(GameData.WIN_TYPE.NormalWin) && m_EffectManager != null)
+            {
+                SendShowWinEffectEvent();
+                m_EffectManager.PlayEffect((EffectManager.EffectID)Mathf.Clamp((int)_data.m_WinType - (int)GameData.WIN_TYPE.LightWin, 0, (int)EffectManager.EffectID.SuperWin), _data.ThisWinNum, _data.WinTimes);
+                return;
+            }
+            EndRound();
+        }
+
+        private void OnWinEffectFinished(object sender, EventArgs e)
+        {
+            if (m_State == RoundState.ShowResult)
+            {
+                EndRound();
+            }
+        }
+
+        protected virtual void EndRound()
+        {
+            m_State = IsFever ? RoundState.FeverGame : RoundState.ReadyToSpin;
+            GDKLinker.Instance.RoundEnded(GameData.Instance.m_iAutoPlayTImes > 0, IsScatter ? 1 : 0);
+            SetRoundPresented();
+        }
+    }
+}

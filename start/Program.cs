@@ -1,0 +1,361 @@
+// The start: the host's part, i.e. what Unity's player and the scene files do for this game. It starts the
+// game-server stand-in, points the game's settings at it, builds each scene's objects when the game loads
+// that scene (the hosts, plus blank placeholders for their serialized fields: no art), and runs frames,
+// printing the game's log and one "[start]" line per step reached.
+//   dotnet run --project start -- [login|loading|lobby|slot|fish] [--seconds N] [--fast]
+// login: guest login (Login scene); loading: on to the lobby (Loading scene); lobby: the lobby's start-up;
+// slot: enter a slot machine and spin once; fish: enter a fish table and shoot once. Exit code 0 when the
+// run is reached, 1 when not (time limit: --seconds of wall time, default 180). Frames run at most as fast
+// as real time (the game's timeouts are in simulated seconds), or freely with --fast.
+// The game's classes are looked up by name, so the start builds whatever is in the game's build; a class
+// a run needs that is not in the build is named in the output.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UObject = UnityEngine.Object;
+
+namespace Start
+{
+    public static class Program
+    {
+        static readonly string[] Runs = { "login", "loading", "lobby", "slot", "fish" };
+
+        // Scene objects (type names) of each scene; the Login ones keep themselves (DontDestroyOnLoad).
+        // The first five are named by LoginHost; the others are kept-alive singletons that no code creates.
+        static readonly string[] LoginObjects = { "AndroidStub", "PingHost", "DownloadConfig", "StatusCtrl", "WaitCtrl", "LoginHost",
+            "MonitorSys", "AppActiveStatus", "AdBanner", "Arena.ArenaCtrl", "League.LGCtrl" };
+        static readonly string[] LobbyObjects = { "TopBarManager", "DownBarManager", "MachineIconMenuManager" };
+        // Scene objects a run can't go without (the rest are left out with a note when not in the build).
+        static readonly Dictionary<string, string[]> Needs = new Dictionary<string, string[]>
+        {
+            { "login", new[] { "LoadSceneManager", "LoginHost", "AndroidStub", "PingHost", "DownloadConfig", "StatusCtrl", "WaitCtrl", "NetCnct" } },
+            { "loading", new[] { "LoadingHost" } },
+            { "lobby", new[] { "LobbyHost", "MonitorSys", "MachineIconMenuManager", "TopBarManager", "DownBarManager" } },
+            { "slot", new[] { "MachineHostEx", "DragonCtrl" } },
+            { "fish", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.WeaponManager", "DragonCtrl", "FishHunterData" } },
+        };
+        const int FillDepth = 1; // placeholders' own fields are filled too, theirs are not
+
+        static Assembly s_Game;
+        static StandInServer s_Server;
+        static readonly ConcurrentDictionary<string, int> s_Seen = new ConcurrentDictionary<string, int>();
+        static readonly Dictionary<Type, Component> s_SceneObjects = new Dictionary<Type, Component>();
+        static readonly Stopwatch s_Clock = new Stopwatch();
+        static double s_Seconds = 180;
+        static bool s_Fast;
+        static int s_Frames;
+
+        public static int Main(string[] args)
+        {
+            string run = "lobby";
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--seconds" && i + 1 < args.Length) s_Seconds = double.Parse(args[++i]);
+                else if (args[i] == "--fast") s_Fast = true;
+                else if (Runs.Contains(args[i])) run = args[i];
+                else { Console.WriteLine("usage: start [" + string.Join("|", Runs) + "] [--seconds N] [--fast]"); return 2; }
+            }
+            // A fresh working folder per run: PlayerPrefs.json and the download folders live there.
+            string dir = Path.Combine(Path.GetTempPath(), "quavato-start-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Directory.CreateDirectory(dir);
+            Directory.SetCurrentDirectory(dir);
+            s_Game = Assembly.Load("Game");
+
+            int upTo = Array.IndexOf(Runs, run);
+            List<string> missing = Runs.Take(upTo + 1).SelectMany(r => Needs[r]).Where(n => T(n) == null).Distinct().ToList();
+            if (missing.Count > 0)
+            {
+                Say("run '" + run + "' needs classes not in the game's build: " + string.Join(", ", missing));
+                return 1;
+            }
+
+            using (s_Server = new StandInServer())
+            {
+                s_Server.Start();
+                foreach (string cmd in new[] { "LOGIN", "ENTER_MAIN_LOBBY", "START_GAME_EX", "SPIN_EX" }) WatchCmd(cmd);
+                WatchSocket("table/any");
+                WatchSocket("weapon/w1");
+                Say("game-server stand-in at " + s_Server.HttpBaseUrl + ", table socket 127.0.0.1:" + s_Server.SocketPort + ", data in " + dir);
+                PointSettings();
+                RegisterScenes();
+                s_Clock.Start();
+                bool ok = Login()
+                    && (upTo < 1 || Loading())
+                    && (upTo < 2 || Lobby())
+                    && (upTo < 3 || (run == "slot" ? Slot() : Fish()));
+                Say(ok ? "run '" + run + "' reached" : "run '" + run + "' NOT reached");
+                return ok ? 0 : 1;
+            }
+        }
+
+        // ---- settings: every address the game calls comes from here ----
+        static void PointSettings()
+        {
+            SetStatic("DownloadConfig", "s_sConfigBaseUrl", s_Server.HttpBaseUrl);
+            // LoginHost's region detection reads these Local (PlayerPrefs) keys.
+            string detect = s_Server.HttpBaseUrl + "/services/region/detect";
+            PlayerPrefs.SetString("CNCT_NORMAL_SITE", detect);
+            PlayerPrefs.SetString("CNCT_CN_SITE", detect);
+            PlayerPrefs.Save();
+        }
+
+        // ---- scenes ----
+        static void RegisterScenes()
+        {
+            foreach (string name in Enum.GetNames(T("SceneState"))) SceneManager.RegisterBuilder(name, () => Build(name));
+            SceneManager.RegisterBuilder("Login", () => Build("Login", LoginObjects));
+            SceneManager.RegisterBuilder("Loading", () => Build("Loading", "LoadingHost"));
+            SceneManager.RegisterBuilder("Lobby", () => Build("Lobby", LobbyObjects.Prepend("LobbyHost").ToArray()));
+            SceneManager.RegisterBuilder("RichLobby", () => Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()));
+            SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", "JallaNia.SceneLoading"));
+            SceneManager.RegisterBuilder("FishHunter", () => Build("FishHunter", "ValriZo.FishHunter", "JallaNia.WeaponManager"));
+        }
+
+        /// <summary>
+        /// One scene: a camera tagged MainCamera, an EventSystem, a MessageRoot, and one root object per listed class (named
+        /// as the class, as GameObject.Find looks it up), its serialized fields filled with placeholders. All
+        /// are built inactive and then woken together, as a loaded scene is.
+        /// </summary>
+        static void Build(string scene, params string[] objects)
+        {
+            Say("scene " + scene + " built");
+            foreach (Type t in s_SceneObjects.Keys.ToList())
+                if (s_SceneObjects[t] == null) s_SceneObjects.Remove(t);
+            var roots = new List<GameObject>();
+            GameObject cam = NewObject("Main Camera", null);
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            roots.Add(cam);
+            GameObject events = NewObject("EventSystem", null);
+            events.AddComponent<UnityEngine.EventSystems.EventSystem>();
+            roots.Add(events);
+            GameObject messages = NewObject("MessageRoot", null); // where pop-ups and flying coins go
+            messages.tag = "MessageRoot";
+            roots.Add(messages);
+            var built = new List<Component>();
+            foreach (string name in objects)
+            {
+                Type t = T(name);
+                if (t == null) { Say("scene " + scene + ": " + name + " is not in the build; left out"); continue; }
+                if (s_SceneObjects.ContainsKey(t)) continue; // a kept singleton of an earlier scene
+                GameObject go = NewObject(t.Name, null);
+                Component c = go.AddComponent(t);
+                s_SceneObjects[t] = c;
+                built.Add(c);
+                roots.Add(go);
+            }
+            foreach (Component c in built) Fill(c, 0);
+            foreach (GameObject go in roots) go.SetActive(true);
+        }
+
+        static GameObject NewObject(string name, Transform parent)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            else go.SetActive(false);
+            return go;
+        }
+
+        /// <summary>
+        /// Gives each empty serialized field (public, or [SerializeField]) what Unity's scene would: an empty
+        /// string, array or list; for a GameObject or component, a blank child object named as the field (or the
+        /// scene object of that class, if the scene has one).
+        /// </summary>
+        static void Fill(Component host, int depth)
+        {
+            for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.GetValue(host) != null) continue;
+                    object v = Placeholder(f.FieldType, f.Name, host.transform, depth);
+                    if (v != null) f.SetValue(host, v);
+                }
+        }
+
+        static object Placeholder(Type type, string name, Transform parent, int depth)
+        {
+            if (type == typeof(string)) return string.Empty;
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type == typeof(GameObject)) return NewObject(name, parent);
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            Component c;
+            if (s_SceneObjects.TryGetValue(type, out c) && c != null) return c;
+            c = NewObject(name, parent).AddComponent(type);
+            if (c != null && depth < FillDepth) Fill(c, depth + 1);
+            return c;
+        }
+
+        // ---- the runs ----
+        static bool Login()
+        {
+            SceneManager.LoadScene("Login");
+            bool tapped = false;
+            bool ok = Frames("guest login", () =>
+            {
+                if (!tapped && Field(Get("LoginHost"), "m_LoginPageObj") is GameObject page && page.activeSelf)
+                {
+                    tapped = true;
+                    Say("login page shown: tap Guest");
+                    Call(Get("LoginHost"), "GuestOrDeviceLogin");
+                }
+                return s_Seen.ContainsKey("LOGIN") && Scene() == "Loading";
+            });
+            if (ok) Say("logged in as ark id " + PlayerPrefs.GetString("ARK_ID", "?"));
+            return ok;
+        }
+
+        static bool Loading()
+        {
+            return Frames("loading scene to the lobby", () => s_Seen.ContainsKey("ENTER_MAIN_LOBBY") && (Scene() == "Lobby" || Scene() == "RichLobby"));
+        }
+
+        static bool Lobby()
+        {
+            // The lobby's start-up (LobbyHost.Co_Start) ends by starting the device-status record.
+            return Frames("lobby start-up", () => Field(Get("MonitorSys"), "m_bIsRecording") is bool b && b);
+        }
+
+        static bool Slot()
+        {
+            object menu = Get("MachineIconMenuManager");
+            var list = Field(Field(menu, "m_MachineCtrl"), "m_MachineDataList") as System.Collections.IEnumerable;
+            object machine = list?.Cast<object>().FirstOrDefault(m => Field(m, "m_MachineEnteranceType")?.ToString() == "SLOT" && Field(m, "m_isMachineEnable") is bool e && e);
+            if (machine == null) { Say("no enabled SLOT machine in the lobby's machine list"); return false; }
+            string id = (string)Field(machine, "m_sMachineID");
+            string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { id });
+            SceneManager.RegisterBuilder(scene, () => Build(scene, "MachineHostEx"));
+            Say("tap machine " + id + " (scene " + scene + ")");
+            Call(menu, "RemoteStartMachine", machine);
+            if (!Frames("machine " + id + " started", () => s_Seen.ContainsKey("START_GAME_EX") && Scene() == scene)) return false;
+            return Frames("one spin", Every(2f, () =>
+            {
+                Say("tap Spin");
+                Call(Field(Get("MachineHostEx"), "m_InputCtrlEx"), "OnClickSpinButton");
+            }, () => s_Seen.ContainsKey("SPIN_EX")));
+        }
+
+        static bool Fish()
+        {
+            // What a rookie room's button does (FishHunterRoomMenuItem): choose the room and bet, open the table.
+            object data = Activator.CreateInstance(T("FishHunterData"));
+            SetField(data, "sChooseRoom", "rookie");
+            SetField(data, "iChooseBet", 50);
+            SetStatic("DragonCtrl", "sFishHunterData", data);
+            Say("tap rookie fish room");
+            Call(T("LoadSceneManager").GetProperty("Instance").GetValue(null), "LoadScene", "FishHunter_Init", false);
+            if (!Frames("fish table joined", () => s_Seen.ContainsKey("table/any") && Scene() == "FishHunter")) return false;
+            return Frames("one shot", Every(1f, () =>
+            {
+                Say("tap the sea: shoot");
+                Call(T("JallaNia.WeaponManager").GetField("Instance").GetValue(null), "PlayerShoot", new Vector2(640f, 400f), -1);
+            }, () => s_Seen.ContainsKey("weapon/w1")));
+        }
+
+        /// <summary>Runs frames until done() holds; each try of act() is followed by `seconds` of frames.</summary>
+        static Func<bool> Every(float seconds, Action act, Func<bool> done)
+        {
+            double next = 0;
+            return () =>
+            {
+                if (done()) return true;
+                if (Time.time >= next) { next = Time.time + seconds; act(); }
+                return false;
+            };
+        }
+
+        /// <summary>Runs frames (paced to real time unless --fast) until done() holds or the time limit passes.</summary>
+        static bool Frames(string step, Func<bool> done)
+        {
+            while (s_Clock.Elapsed.TotalSeconds < s_Seconds)
+            {
+                bool reached;
+                try { reached = done(); }
+                catch (Exception e) { Say("step check failed: " + (e.InnerException ?? e).Message); reached = false; }
+                if (reached)
+                {
+                    Say("step reached: " + step + " (frame " + s_Frames + ", " + Time.time.ToString("0.0") + " s game time)");
+                    return true;
+                }
+                EngineHost.RunFrame();
+                s_Frames++;
+                double ahead = s_Frames * EngineHost.FrameTime - s_Clock.Elapsed.TotalSeconds;
+                if (!s_Fast && ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
+            Say("step NOT reached: " + step + " (time limit " + s_Seconds + " s; scene " + Scene() + ")");
+            return false;
+        }
+
+        // ---- the server: which commands it answered (the handlers are wrapped, not changed) ----
+        static void WatchCmd(string cmd)
+        {
+            Func<StandInServer.Player, JsonObject, JsonObject> h;
+            s_Server.CmdHandlers.TryGetValue(cmd, out h);
+            s_Server.CmdHandlers[cmd] = (p, d) => { JsonObject r = h != null ? h(p, d) : null; Seen(cmd); return r; };
+        }
+
+        static void WatchSocket(string key)
+        {
+            Func<StandInServer.Session, JsonObject, JsonObject> h;
+            s_Server.SocketHandlers.TryGetValue(key, out h);
+            s_Server.SocketHandlers[key] = (s, d) => { JsonObject r = h != null ? h(s, d) : new JsonObject { ["status"] = 0 }; Seen(key); return r; };
+        }
+
+        static void Seen(string what)
+        {
+            if (s_Seen.AddOrUpdate(what, 1, (k, n) => n + 1) == 1) Say("server answered " + what);
+        }
+
+        // ---- helpers ----
+        static void Say(string line) { Console.WriteLine("[start] " + line); }
+        static string Scene() { return SceneManager.GetActiveScene().name; }
+        static Type T(string name) { return s_Game.GetType(name); }
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+
+        /// <summary>The live scene object of a class, or null.</summary>
+        static object Get(string type)
+        {
+            Component c;
+            return s_SceneObjects.TryGetValue(T(type), out c) && c != null ? c : null;
+        }
+
+        static FieldInfo FieldOf(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Any);
+                if (f != null) return f;
+            }
+            return null;
+        }
+
+        static object Field(object target, string name)
+        {
+            if (target == null) return null;
+            FieldInfo f = FieldOf(target.GetType(), name);
+            if (f != null) return f.GetValue(target);
+            PropertyInfo p = target.GetType().GetProperty(name, Any);
+            return p != null ? p.GetValue(target) : null;
+        }
+
+        static void SetField(object target, string name, object value) { FieldOf(target.GetType(), name).SetValue(target, value); }
+        static void SetStatic(string type, string name, object value) { FieldOf(T(type), name).SetValue(null, value); }
+
+        static object Call(object target, string method, params object[] args)
+        {
+            MethodInfo m = target.GetType().GetMethods(Any).First(x => x.Name == method && x.GetParameters().Length == args.Length);
+            try { return m.Invoke(target, args); }
+            catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); return null; }
+        }
+    }
+}
