@@ -71,7 +71,7 @@ namespace Start
             s_Game = Assembly.Load("Game");
 
             int upTo = Array.IndexOf(Runs, run);
-            List<string> missing = Runs.Take(upTo + 1).SelectMany(r => Needs[r]).Where(n => T(n) == null).Distinct().ToList();
+            List<string> missing = Runs.Take(Math.Min(upTo, 2) + 1).Append(run).SelectMany(r => Needs[r]).Where(n => T(n) == null).Distinct().ToList();
             if (missing.Count > 0)
             {
                 Say("run '" + run + "' needs classes not in the game's build: " + string.Join(", ", missing));

@@ -377,7 +377,7 @@ public class AchievementDataCenter
         // Reads characters 8 and 9 of the sprite name, so names must be at least 10 characters
         // long.
         string key = _sSpriteName.Substring(8, 2);
-        if (key.isIntegerNumber())
+        if (BaseFunc.isIntegerNumber(key))
         {
             int iKey = System.Convert.ToInt32(key);
             int iAc = iKey;

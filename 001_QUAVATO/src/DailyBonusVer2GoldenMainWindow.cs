@@ -4,6 +4,9 @@ using System.Collections.Generic;
 
 public class DailyBonusVer2GoldenMainWindow : PopUpMessageBaseData
 {
+	// m_UIPanelSortList 的順序: 主面板, 動畫面板
+	enum UI_SORT { MAIN = 0, ANIMATION = 1 }
+
 	// 歷史Replay時，呼叫的 GoldenSicbo Reson Ld file
 	[SerializeField]
 	public TextAsset m_TestInitData = null;

@@ -8,7 +8,7 @@ public class FH_LeagueRewardItem : MonoBehaviour
 	private UILabel m_NameLabel;
 
 	private JSON							my_third_party_info;
-	private ThirdPartyType					m_MyThirdPartyType				= ThirdPartyType.NONE;
+	private ThirdPartyType					m_MyThirdPartyType				= ThirdPartyType.GUEST;
 	private string							m_strMyThirdPartyID				= string.Empty;
 	private string							m_strMyThirdPartyPicUrl			= string.Empty;
 
@@ -27,7 +27,7 @@ public class FH_LeagueRewardItem : MonoBehaviour
 			BaseFunc.ThirdPartyDataParse(this.my_third_party_info, ref m_MyThirdPartyType, ref m_strMyThirdPartyID, ref m_strMyThirdPartyPicUrl);//user圖片後放
 
 			// The picture is set only when the third-party info resolves to a known type.
-			if (m_MyThirdPartyType != ThirdPartyType.NONE)
+			if (m_MyThirdPartyType != ThirdPartyType.GUEST)
 			{
 				m_UserFBPic.SetUserPic(m_strMyThirdPartyID, m_MyThirdPartyType, m_strMyThirdPartyPicUrl, true, false, null);
 			}

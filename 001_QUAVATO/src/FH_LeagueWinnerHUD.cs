@@ -65,7 +65,7 @@ public class FH_LeagueWinnerHUD : HUDBase
 			// default picture stays.
 			BaseFunc.ThirdPartyDataParse(my_third_party_info, ref m_MyThirdPartyType, ref m_strMyThirdPartyID, ref m_strMyThirdPartyPicUrl);
 			//	FB picture load
-			if (m_MyThirdPartyType != ThirdPartyType.THIRDPARTY_NONE)
+			if (m_MyThirdPartyType != ThirdPartyType.GUEST)
 				m_UserFBPic.SetUserPic (m_strMyThirdPartyID, m_MyThirdPartyType, m_strMyThirdPartyPicUrl);
 		}
 	}

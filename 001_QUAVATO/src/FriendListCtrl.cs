@@ -138,7 +138,7 @@ public class FriendListCtrl
                 }
                 else if ( _3ThirdPartyString == "igs" )
                 {
-                    m_FriendData.m_ThirdPartyType = ThirdPartyType.IGS;
+                    m_FriendData.m_ThirdPartyType = ThirdPartyType.DALVEREX;
                 }
                 else if ( _3ThirdPartyString == "wechat" )
                 {

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameBuffer;
-using Protocol;
 using UnityEngine;
 
 /// <summary>
@@ -369,7 +367,7 @@ public class LobbyLeftPinWindow : MonoBehaviour
     void SendGetFhPlayerCount()
     {
         JSON cmdT = new JSON();
-        NetCnct.Instance.SendCmd(Protocol.CMD.GET_FH_PLAYER_COUNT, cmdT, GetFhPlayerCountCallback, CmdData.LEVEL.IGNORE_BUT_RETRY);
+        NetCnct.Instance.SendCmd(CMD.GET_FH_PLAYER_COUNT, cmdT, GetFhPlayerCountCallback, CmdData.LEVEL.IGNORE_BUT_RETRY);
     }
 
     /// <summary>
@@ -444,7 +442,7 @@ public class LobbyLeftPinWindow : MonoBehaviour
         {
             JSON cmdJson = new JSON();
             cmdJson["channel"] = (int)UserData.Instance.m_Channel;
-            NetCnct.Instance.SendCmd(Protocol.CMD.GET_PK_INFO, cmdJson, GetBattleTourInfoCallback, CmdData.LEVEL.IGNORE_BUT_RETRY);
+            NetCnct.Instance.SendCmd(CMD.GET_PK_INFO, cmdJson, GetBattleTourInfoCallback, CmdData.LEVEL.IGNORE_BUT_RETRY);
         }
     }
 

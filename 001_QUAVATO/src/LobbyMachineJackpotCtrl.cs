@@ -627,7 +627,7 @@ public class LobbyMachineJackpotCtrl
         }
         else if (t_sBindType == "igs")
         {
-            t_JPWinnerHistoryData.m_ThirdPartyType = ThirdPartyType.IGS;
+            t_JPWinnerHistoryData.m_ThirdPartyType = ThirdPartyType.DALVEREX;
         }
         else if (t_sBindType == "twitter")
         {

@@ -299,8 +299,8 @@ public class LoginHost : MonoBehaviour
         else
         {
             Debug.Log("Do need to ping", Debug.PrintLevel.all);
-            string strNet = string.Empty;
-            string strCNNet = string.Empty;
+            string strNet = Local.GetString(SaveType.CNCT_NORMAL_SITE);
+            string strCNNet = Local.GetString(SaveType.CNCT_CN_SITE);
 
             m_sNormalSite = strNet == string.Empty ? m_sNormalSite : strNet;
             m_sCNSite = strCNNet == string.Empty ? m_sCNSite : strCNNet;

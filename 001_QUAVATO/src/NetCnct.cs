@@ -1532,7 +1532,7 @@ public class NetCnct
         }
     }
 
-	public void SendCmd(CMD cmdName, JSON cmdData, ArkClient.ArkCallback callback, CmdData.LEVEL lvl = CmdData.LEVEL.NOMRAL, float fDelayTime = 0)
+	public void SendCmd(CMD cmdName, JSON cmdData, ArkClient.ArkCallback callback = null, CmdData.LEVEL lvl = CmdData.LEVEL.NOMRAL, float fDelayTime = 0)
 	{
         if (m_ArkClient.NetworkStatus != ArkConnModule.NetworkStatusEnum.Ready)
         {

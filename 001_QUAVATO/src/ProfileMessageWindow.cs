@@ -358,7 +358,7 @@ public class ProfileMessageWindow : PopUpMessageBase
 		// m_iLastVisitDate is a Unix timestamp in seconds.
 		System.DateTime timeConvert	= BaseFunc.UnixTimeStampToDateTime(_FriendData.m_iLastVisitDate);
 		m_LastLoginDateLabel.text	= BaseFunc.GetDateString(timeConvert);
-		if (_FriendData.m_ThirdPartyType != ThirdPartyType.None)
+		if (_FriendData.m_ThirdPartyType != ThirdPartyType.GUEST)
 		{
 			_FBPic.SetUserPic(_FriendData.m_sThirdPartyID, _FriendData.m_ThirdPartyType, _FriendData.m_sPicUrl);
 		}

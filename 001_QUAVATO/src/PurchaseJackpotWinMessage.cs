@@ -23,7 +23,7 @@ public class PurchaseJackpotWinMessage : PopUpMessageBaseData {
 
     private double m_TargetValue;
 
-    public void SetJackpotWinValue(double _dValue, System.Action _CallbackFunc) {
+    public void SetJackpotWinValue(double _dValue, System.Action _CallbackFunc = null) {
 
         m_AudioCtrl.PlayMusic(0, true, 0.8f, 1.0f, true);
         m_AudioCtrl.PlaySound(0, true, false);

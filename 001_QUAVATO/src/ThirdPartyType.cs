@@ -32,4 +32,5 @@ public enum ThirdPartyType
         /// 微信
         /// </summary>
         WECHAT = 6,
+        GOOGLE = 7,
 }

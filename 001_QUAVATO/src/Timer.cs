@@ -24,6 +24,11 @@ public class Timer {
 	}
 
 
+	/// <summary>Counts seconds more (or fewer, when negative) as already passed.</summary>
+	public void AddTime(float seconds) {
+		_last -= seconds;
+	}
+
     public bool IsAbove(float seconds, bool autoReset = false)
     {
         // Resetting here restarts from the current time, so any overshoot is dropped.

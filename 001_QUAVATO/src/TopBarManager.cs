@@ -333,7 +333,7 @@ public class TopBarManager : MonoBehaviour {
         m_CoinBank.UpdateCoin(dTarget, isAnimation);
     }
 
-    public void UpdateCoinAdd(double dAdd, bool isAnimation) {
+    public void UpdateCoinAdd(double dAdd, bool isAnimation = true) {
         m_CoinBank.UpdateCoinAdd(dAdd, isAnimation);
     }
 

@@ -19,7 +19,7 @@ namespace JallaNia
         /// <summary>
         /// The music source last started by PlayBGM or SwitchBGM. SetBGMMute pauses and resumes it.
         /// </summary>
-        private AudioSource m_PlayingBGM = null;
+        protected AudioSource m_PlayingBGM = null;
         /// <summary>
         /// Set when PlayBGM is called before loading finishes, so the load callback can replay the
         /// saved key, volume and loop.

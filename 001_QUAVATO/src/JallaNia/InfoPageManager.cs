@@ -32,7 +32,7 @@ namespace JallaNia
 
         [Header("Text")]
         [SerializeField]
-        TextContent[] m_TextContentAry;
+        FH_TutorialUI.TextContent[] m_TextContentAry;
         List<string> m_TextContextList = new List<string>();
 
         [Header("Other")]
@@ -125,7 +125,7 @@ namespace JallaNia
         {
             if (LanguageManager.Instance != null && m_TextContentAry != null && m_TextContentAry.Length > 0)
             {
-                TextContent textContent;
+                FH_TutorialUI.TextContent textContent;
                 for (int i = 0; i < m_TextContentAry.Length; ++i)
                 {
                     textContent = m_TextContentAry[i];

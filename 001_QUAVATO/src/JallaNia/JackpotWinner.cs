@@ -1,5 +1,4 @@
 using DG.Tweening;
-using FishEvent;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -194,7 +194,7 @@ namespace OceanKing
 		/// cutting a sound off. A looping sound is not started twice: it is skipped when the same
 		/// clip is already playing.
 		/// </summary>
-		public void Play(Sound id, float volume, bool loop = false)
+		public void Play(Sound id, float volume = 1f, bool loop = false)
 		{
 			if (m_bIsMute)
 				return;

@@ -10,6 +10,7 @@ namespace OceanKing
         EN,
         ZH_HANT,
         ZH_HANS,
+        English = EN,
     }
 
     //特效種類

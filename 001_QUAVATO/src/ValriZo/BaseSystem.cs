@@ -4,8 +4,9 @@ namespace ValriZo
 {
     /// <summary>
     /// Base of the table's socket systems: each system registers under its name ("fish", "weapon"...)
-    /// with the GameClient, which hands it every push tagged with that "sys"; the push's "cmd" picks
-    /// the handler registered here, which receives the push's "data".
+    /// with the GameClient, which hands it every message tagged with that "sys"; the message's "cmd"
+    /// (a push) or "ret" (the reply to a command sent) picks the handler registered here, which
+    /// receives the message's "data".
     /// </summary>
     public abstract class BaseSystem
     {
@@ -40,11 +41,12 @@ namespace ValriZo
             return m_GameClient.Send(cmd, json, m_SysName);
         }
 
-        /// <summary>Pushes whose cmd has no handler are dropped.</summary>
+        /// <summary>Messages whose cmd (or ret) has no handler are dropped.</summary>
         public void onMessqge(JSON json)
         {
+            string cmd = json.fields.ContainsKey("cmd") ? json.ToString("cmd") : json.ToString("ret");
             Callback callback;
-            if (m_Handlers.TryGetValue(json.ToString("cmd"), out callback) && callback != null)
+            if (m_Handlers.TryGetValue(cmd, out callback) && callback != null)
             {
                 callback(json.ToJSON("data"));
             }

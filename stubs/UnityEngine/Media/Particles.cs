@@ -21,7 +21,8 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public ShapeModule shape { get { return new ShapeModule(this); } }
 
-        public void Play(bool withChildren = true) { playing = true; if (withChildren) ForChildren(p => p.playing = true); }
+        public void Play() { Play(true); }
+        public void Play(bool withChildren) { playing = true; if (withChildren) ForChildren(p => p.playing = true); }
         public void Stop(bool withChildren = true) { playing = false; if (withChildren) ForChildren(p => p.playing = false); }
         public void Clear(bool withChildren = true) { }
         public bool IsAlive(bool withChildren = true) { return isPlaying; }

@@ -1,0 +1,72 @@
+using UnityEngine;
+
+/// <summary>
+/// One achievement row on the detail page: picture, title, text, progress and reward, with a
+/// collect button while the reward can be collected (COLLECT_ACHIEVEMENT_REWARD through
+/// AchievementMessageCtrl). A click on the picture enlarges it; PicScale(false) puts it back.
+/// </summary>
+public class AchievementDetail : MonoBehaviour
+{
+    [SerializeField] public AchievementPic m_Pic = null;
+    [SerializeField] public UILabel m_TitleLabel = null;
+    [SerializeField] public UILabel m_ContentLabel = null;
+    [SerializeField] public UILabel m_ProgressLabel = null;
+    [SerializeField] public UILabel m_RewardLabel = null;
+    [SerializeField] public GameObject m_CollectButton = null;
+    [SerializeField] public GameObject m_RewardEffect = null;
+    [SerializeField] public float m_fFocusScale = 1.5f;
+
+    public AchievementDetailData m_Data = null;
+
+    public void InitUI(AchievementDetailData _Data)
+    {
+        m_Data = _Data;
+        if (_Data == null)
+            return;
+        if (m_Pic != null)
+            m_Pic.SetPic(_Data.m_PicData);
+        if (m_TitleLabel != null)
+            m_TitleLabel.text = _Data.m_sTitle;
+        if (m_ContentLabel != null)
+            m_ContentLabel.text = _Data.m_sContent;
+        if (m_ProgressLabel != null)
+            m_ProgressLabel.text = _Data.m_dMax > 0 ? _Data.m_dCurrent.ToString("N0") + "/" + _Data.m_dMax.ToString("N0") : string.Empty;
+        if (m_RewardLabel != null)
+            m_RewardLabel.text = _Data.m_iReward > 0 ? _Data.m_iReward.ToString("N0") : string.Empty;
+        if (m_CollectButton != null)
+            m_CollectButton.SetActive(_Data.m_isCanCollect);
+        if (m_RewardEffect != null)
+            m_RewardEffect.SetActive(false);
+    }
+
+    public void OnClickCollect()
+    {
+        if (m_Data != null && m_Data.m_isCanCollect)
+            AchievementMessageCtrl.Instance.SendCollectAcReward(m_Data.m_sID);
+    }
+
+    /// <summary>The reward was collected: the button goes and the reward effect plays.</summary>
+    public void PlayRewardEffect()
+    {
+        if (m_Data != null)
+            m_Data.m_isCanCollect = false;
+        if (m_CollectButton != null)
+            m_CollectButton.SetActive(false);
+        if (m_RewardEffect != null)
+        {
+            m_RewardEffect.SetActive(false);
+            m_RewardEffect.SetActive(true);
+        }
+    }
+
+    public void PicOnClick()
+    {
+        PicScale(true);
+    }
+
+    public void PicScale(bool _isFocus)
+    {
+        if (m_Pic != null)
+            m_Pic.transform.localScale = Vector3.one * (_isFocus ? m_fFocusScale : 1f);
+    }
+}
