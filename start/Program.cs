@@ -82,7 +82,6 @@ namespace Start
             {
                 s_Server.Start();
                 foreach (string cmd in new[] { "LOGIN", "ENTER_MAIN_LOBBY", "START_GAME_EX", "SPIN_EX" }) WatchCmd(cmd);
-                WatchSocket("table/any");
                 WatchSocket("weapon/w1");
                 Say("game-server stand-in at " + s_Server.HttpBaseUrl + ", table socket 127.0.0.1:" + s_Server.SocketPort + ", data in " + dir);
                 PointSettings();
@@ -203,11 +202,14 @@ namespace Start
             bool tapped = false;
             bool ok = Frames("guest login", () =>
             {
-                if (!tapped && Field(Get("LoginHost"), "m_LoginPageObj") is GameObject page && page.activeSelf)
+                // The login page is up (LoginHost.ShowLoading(false)): tap Guest.
+                object host = Get("LoginHost");
+                if (!tapped && Field(host, "m_LoginPageObj") is GameObject page && page.activeSelf
+                    && Field(host, "m_LoadingPageObj") is GameObject loading && !loading.activeSelf)
                 {
                     tapped = true;
                     Say("login page shown: tap Guest");
-                    Call(Get("LoginHost"), "GuestOrDeviceLogin");
+                    Call(host, "GuestOrDeviceLogin");
                 }
                 return s_Seen.ContainsKey("LOGIN") && Scene() == "Loading";
             });
@@ -234,6 +236,7 @@ namespace Start
             if (machine == null) { Say("no enabled SLOT machine in the lobby's machine list"); return false; }
             string id = (string)Field(machine, "m_sMachineID");
             string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { id });
+            if (string.IsNullOrEmpty(scene)) { Say("DragonCtrl.GetMachineSceneName knows no scene for machine " + id); return false; }
             SceneManager.RegisterBuilder(scene, () => Build(scene, "MachineHostEx"));
             Say("tap machine " + id + " (scene " + scene + ")");
             Call(menu, "RemoteStartMachine", machine);
@@ -254,7 +257,7 @@ namespace Start
             SetStatic("DragonCtrl", "sFishHunterData", data);
             Say("tap rookie fish room");
             Call(T("LoadSceneManager").GetProperty("Instance").GetValue(null), "LoadScene", "FishHunter_Init", false);
-            if (!Frames("fish table joined", () => s_Seen.ContainsKey("table/any") && Scene() == "FishHunter")) return false;
+            if (!Frames("fish table joined", () => s_Server.FindPlayer(PlayerPrefs.GetString("ARK_ID", ""))?.TableId != null && Scene() == "FishHunter")) return false;
             return Frames("one shot", Every(1f, () =>
             {
                 Say("tap the sea: shoot");

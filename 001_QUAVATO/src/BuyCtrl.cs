@@ -24,7 +24,7 @@ public class BuyCtrl
     {
         public int left_number = 0;
         public int total_number = 0;
-        public float update_frequency = 0;
+        public int update_frequency = 0;
     }
 
     private static BuyCtrl s_Instance = null;
@@ -544,7 +544,7 @@ public class BuyCtrl
             AskFlashSaleLeftNumArgs args = new AskFlashSaleLeftNumArgs();
             args.left_number = d.ToInt("left_number");
             args.total_number = d.ToInt("total_number");
-            args.update_frequency = d.ToFloat("update_frequency");
+            args.update_frequency = d.ToInt("update_frequency");
             s_FlashSaleNumCallback(null, args);
         });
     }

@@ -216,7 +216,6 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
     #region goldType
     [Header("黃金版UI")]
     [SerializeField]
-    [SerializeField]
     private Transform m_TitleBarArrowEffect;
     [SerializeField]
     private Transform m_GoldRewardTipTf;

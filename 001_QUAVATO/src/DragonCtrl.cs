@@ -50,6 +50,7 @@ public class DragonCtrl {
     public static string s_sDALVEREXSessionID = string.Empty;
     public static int s_iDALVEREXInitToken = 0;
     public static LobbyDataWithFishHonter s_LobbyDataWithFishHonter = null;
+    public static LobbyDataWithOceanKing s_LobbyDataWithOceanKing = null;
     public static FH_LobbyInitData s_FH_LobbyInitData = null;
     public static JSON s_FH_EnterLobbyData = null;
     public static FishHunterData sFishHunterData = null;

@@ -25,7 +25,7 @@ public class PopUpMessageBase : MonoBehaviour {
     /// Scale and collider size are set before showing, so they follow the current orientation
     /// whether the backdrop is shown or hidden.
     /// </summary>
-    protected void ShowBlackScreenBlock(bool _isShow) {
+    protected void ShowBlackScreenBlock(bool _isShow = true) {
         if (m_BlackScreenBlock != null) {
             if (ScreenCtrl.Instance.IsScreenLandscape) {
                 m_BlackScreenBlock.transform.localScale = new Vector3(2.5f, 2.5f, 1);

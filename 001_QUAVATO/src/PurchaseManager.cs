@@ -18,6 +18,7 @@ public class PurchaseManager
     public enum State
     {
         None = 0,
+        Ready = None,
         Idle,
         WaitForDiscountBuyOrClose,
         WaitForCloseRoulette,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObviLia;
 
 /// <summary>
 /// Top bar that cycles between the jackpot winner history and the live jackpot amount. A freeze
@@ -106,7 +105,7 @@ public class TopbarJackpotScreen : MonoBehaviour
             m_FBPic.SetDefaultPictureVisible(true);
             m_FBPic.SetUserPictureVisible(false);
 
-            if (_Data.m_ThirdPartyType != Ark.ArkClient.LoginType.None)
+            if (_Data.m_ThirdPartyType != ThirdPartyType.GUEST)
             {
                 m_FBPic.SetUserPic(_Data.m_sThirdPartyID, _Data.m_ThirdPartyType, _Data.m_sThirdPartyPicUrl);
             }

@@ -340,10 +340,10 @@ namespace DG.Tweening
 
     public static class DOVirtual
     {
-        /// <summary>Calls callback after delay seconds (unscaled time unless ignoreTimeScale is false).</summary>
-        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
+        /// <summary>Calls callback after delay seconds (unscaled time unless isTimeScaleIndependent is false).</summary>
+        public static Tween DelayedCall(float delay, TweenCallback callback, bool isTimeScaleIndependent = true)
         {
-            var t = new Tweener(delay) { easeType = Ease.Linear, isIndependentUpdate = ignoreTimeScale };
+            var t = new Tweener(delay) { easeType = Ease.Linear, isIndependentUpdate = isTimeScaleIndependent };
             t.onStepComplete = callback;
             return t;
         }

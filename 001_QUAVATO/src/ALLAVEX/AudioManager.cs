@@ -6,14 +6,5 @@ namespace ALLAVEX
     /// </summary>
     public class AudioManager : JallaNia.AudioManager
     {
-        /// <summary>Stops the music that is playing; the next PlayBGM starts it again.</summary>
-        public void StopMusic()
-        {
-            if (m_PlayingBGM != null)
-            {
-                m_PlayingBGM.Stop();
-                m_PlayingBGM = null;
-            }
-        }
     }
 }

@@ -19,7 +19,7 @@ namespace JallaNia
         /// <summary>
         /// The music source last started by PlayBGM or SwitchBGM. SetBGMMute pauses and resumes it.
         /// </summary>
-        protected AudioSource m_PlayingBGM = null;
+        private AudioSource m_PlayingBGM = null;
         /// <summary>
         /// Set when PlayBGM is called before loading finishes, so the load callback can replay the
         /// saved key, volume and loop.
@@ -554,6 +554,15 @@ namespace JallaNia
             if (m_BGMSource.TryGetValue(sKey, out _Source) && _Source.isPlaying)
             {
                 _Source.Stop();
+            }
+        }
+        /// <summary>Stops the music that is playing; the next PlayBGM starts it again.</summary>
+        public void StopMusic()
+        {
+            if (m_PlayingBGM != null)
+            {
+                m_PlayingBGM.Stop();
+                m_PlayingBGM = null;
             }
         }
         /// <summary>

@@ -10,20 +10,7 @@ namespace JallaNia
     {
         public static void ShowGameObjectWithX(GameObject go, bool show, float offset)
         {
-            if (go == null)
-            {
-                return;
-            }
-            Vector3 p = go.transform.localPosition;
-            bool hidden = p.x >= offset / 2f;
-            if (show && hidden)
-            {
-                go.transform.localPosition = new Vector3(p.x - offset, p.y, p.z);
-            }
-            else if (!show && !hidden)
-            {
-                go.transform.localPosition = new Vector3(p.x + offset, p.y, p.z);
-            }
+            TigerCtrl.ShowGameObject(go, show, offset);
         }
     }
 

@@ -1,5 +1,4 @@
 using Ark;
-using Fish;
 using System;
 using UnityEngine;
 
