@@ -211,7 +211,7 @@ public class DialogBox : MonoBehaviour
         // for English.
         if (_width > MAX_WIDTH)
         {
-            if(OceanKingGameData.MultLang == OceanKingGameData._mult_lang.English) 
+            if(OceanKingGameData.MultLang == OC_MultLang.English) 
             m_Text.spacingX = 1;
             else
             m_Text.spacingX = 3;

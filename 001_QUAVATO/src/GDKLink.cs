@@ -276,7 +276,7 @@ public class GDKLink
         }
         else
         {
-            sessionID = DragonCtrl.s_sIGSSessionID;
+            sessionID = DragonCtrl.s_sDALVEREXSessionID;
 
             // betIndex points at the entry whose ID matches the initial bet ID, and stays 0 when
             // none matches.
@@ -300,7 +300,7 @@ public class GDKLink
         json += "\"bets\":["+ bets + "],";
         json += "\"betIndex\":" + betIndex + ",";
         json += "\"sessionId\":\"" + sessionID + "\",";
-        json += "\"initialRoundToken\":" + DragonCtrl.s_iIGSInitToken + string.Empty;
+        json += "\"initialRoundToken\":" + DragonCtrl.s_iDALVEREXInitToken + string.Empty;
 
 		// Native createGame expects an array that holds one object, so the object is wrapped as
 		// [{...}].

@@ -608,7 +608,7 @@ public class LeaderBoardMessageWindow : PopUpMessageBase
         // An empty name falls back to the local user's name.
         this.m_YourNormalName.text = (_Data.m_sName == string.Empty) ? UserData.Instance.sName : _Data.sName;
         // The avatar is set only for third-party accounts. Otherwise the previous picture stays.
-        if(_Data.m_ThirdPartyType != ArkSpace.SYSDEF.AuthThirdPartyType.Unknown)
+        if(_Data.m_ThirdPartyType != ThirdPartyType.GUEST)
             this.m_YourNormalFBPic.SetUserPic(_Data.m_sThirdPartyID, _Data.m_ThirdPartyType, _Data.m_sThirdPartyPicUrl, true);
         this.m_YourNormalReward.text = (_Data.m_dAward == 0) ? " - " : _Data.m_dAward.ToString("N0");
         this.m_YourNormalLevel.text = _Data.m_iLevel.ToString();

@@ -4,6 +4,12 @@ using UnityEngine;
 
 public class LittleMarioGameResultWindow : MonoBehaviour
 {
+    /// <summary>Indexes of this window's sounds in m_AudioCtrlManager.</summary>
+    private enum AudioType
+    {
+        CrazyCountEnd,
+    }
+
     public Action<double> OnCollectBtnClick;
 
     #region Variables

@@ -323,7 +323,7 @@ public class LoadSceneManager
     }
 
     // Lobby
-    public bool LoadScene(string sTargetScene, bool bAsync)
+    public bool LoadScene(string sTargetScene, bool bAsync = false)
     {
         if (UnityEngine.Application.isLoadingLevel)
             return false;

@@ -41,8 +41,8 @@ public class MailBoxMessageWindow : PopUpMessageBase
     {
         Debug.LogError("NewsPageNewsPageNewsPageNewsPageNewsPageNewsPageNewsPage");
         m_MessageGridListView.RemoveAllListItems();
-        m_MessageGridListView. m_MaskPanel.transform.localPosition = Vector3.zero;
-        m_MessageGridListView.m_MaskPanel.clipOffset = Vector2.zero;
+        m_MessageGridListView.m_Panel.transform.localPosition = Vector3.zero;
+        m_MessageGridListView.m_Panel.clipOffset = Vector2.zero;
         NewsWeb newsWebObj = m_NewsRoot.GetComponent<NewsWeb>();
         if (newsWebObj != null)
         {

@@ -26,7 +26,7 @@ public class RankRewardLeaderBlock : MonoBehaviour
 
         // Only third-party accounts get a picture request; accounts with no third-party type keep
         // the block's existing picture.
-        if (_Data.m_ThirdPartyType != FB_TYPE.FB_TYPE_NONE)
+        if (_Data.m_ThirdPartyType != ThirdPartyType.GUEST)
         {
             m_FBPic.SetUserPic(_Data.m_sThirdPartyID,_Data.m_ThirdPartyType, _Data.m_sPicUrl);
         }

@@ -46,7 +46,7 @@ public class SetRenderQDynamic : MonoBehaviour
         }
         else
         {
-            Core.Debug.Log("MonoUpdater 不存在，請找Client！", Core.Debug.PrintLevel.all);
+            Debug.Log("MonoUpdater 不存在，請找Client！", Debug.PrintLevel.all);
         }
 	}
 
@@ -58,7 +58,7 @@ public class SetRenderQDynamic : MonoBehaviour
         }
         else
         {
-            Core.Debug.Log("MonoUpdater 不存在，請找Client！", Core.Debug.PrintLevel.all);
+            Debug.Log("MonoUpdater 不存在，請找Client！", Debug.PrintLevel.all);
         }
     }
 

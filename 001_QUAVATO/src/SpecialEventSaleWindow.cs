@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 /// <summary>
-/// Limited-time offer popup. It builds one offer from m_JSData, shows its banner, and places the
+/// Limited-time offer popup. It builds one offer from m_JSONData, shows its banner, and places the
 /// order for the chosen product.
 /// </summary>
 public class SpecialEventSaleWindow : PopUpMessageBaseData
@@ -32,7 +32,7 @@ public class SpecialEventSaleWindow : PopUpMessageBaseData
     }
     private void InitUI()        
     {
-        ParserData(m_JSData);
+        ParserData(m_JSONData);
     }
 
     void ParserData(JSON _DataJson)

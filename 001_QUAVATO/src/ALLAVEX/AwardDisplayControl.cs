@@ -17,6 +17,8 @@ namespace ALLAVEX
 
         public static event EventHandler UpdateWinNumberEvent;
         public static event EventHandler ForceStopWinNumberEvent;
+        /// <summary>Raised when a round's scatter award (free spins won) is shown.</summary>
+        public event Action Event_ShowScatterAward;
 
         public NumberAnimation WinNumber;
         [SerializeField] private float m_fWinTime = 1f;
@@ -40,6 +42,11 @@ namespace ALLAVEX
                 }
             }
             UpdateWinNumberEvent?.Invoke(this, _args);
+        }
+
+        public void ShowScatterAward()
+        {
+            Event_ShowScatterAward?.Invoke();
         }
 
         public void ForceStopWinNumber()

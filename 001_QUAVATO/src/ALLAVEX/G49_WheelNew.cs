@@ -19,7 +19,7 @@ namespace ALLAVEX
 		public int m_BigSymbolIndex = -1;
 		int FrameMax = 20;
 
-		public override void Stop(Symbol.Infomation[] changeSymbolInfo, WheelNew.StopType type)
+		public override void Stop(Symbol.Infomation[] changeSymbolInfo, SlotGame.StopType type)
 		{
             m_BottomBigSymCount = 0;
 			m_BigSymbolIndex = -1;

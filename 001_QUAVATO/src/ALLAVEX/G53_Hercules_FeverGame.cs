@@ -722,7 +722,7 @@ namespace ALLAVEX
                     m_sFrameSoundCount++;
 
                     m_sFrameSoundCount %= 4;
-                    m_SymbolLockCtrl.ActiveLockSymbol(m_OneRoundResult[i][1], i, true);
+                    m_SymbolLockCtrl.ActiveLockSymbol(m_OneRoundResult[i][1], i, true, _fWait);
                     m_FakeWheelCtrl.ActiveSingleWheel(i, false);
                     m_LockSymType[i] = m_OneRoundResult[i][1];
                     _fWait += m_fLightningIntervals;

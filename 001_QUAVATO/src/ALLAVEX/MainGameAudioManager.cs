@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace ALLAVEX
@@ -18,6 +19,10 @@ namespace ALLAVEX
         [SerializeField] private AudioSource m_CoinCountMusic;
         [SerializeField] private AudioSource m_GeneralWinSound;
         [SerializeField] private AudioSource[] m_Sounds;
+        [SerializeField] private AudioSource m_PrewinMusic;
+
+        public static event EventHandler PlayPrewinMusicEvent;
+        public static event EventHandler StopPrewinMusicEvent;
 
         private void Awake()
         {
@@ -34,6 +39,9 @@ namespace ALLAVEX
 
         public void PlayGeneralWinSound() { Play(m_GeneralWinSound); }
         public void PlayFeverGameBGMusic() { Play(m_FeverGameBGMusic); }
+        public void PlayFeverGameBGMusic(float fVolume) { if (m_FeverGameBGMusic != null) { m_FeverGameBGMusic.volume = fVolume; } Play(m_FeverGameBGMusic); }
+        public void PlayPrewinMusic() { Play(m_PrewinMusic); PlayPrewinMusicEvent?.Invoke(this, EventArgs.Empty); }
+        public void StopPrewinMusic() { Stop(m_PrewinMusic); StopPrewinMusicEvent?.Invoke(this, EventArgs.Empty); }
         public void StopFeverGameBGMusic() { Stop(m_FeverGameBGMusic); }
         public void StopNormalSpinMusic() { Stop(m_NormalSpinMusic); }
         public void StopFreeSpinMusic() { Stop(m_FreeSpinMusic); }

@@ -8,8 +8,8 @@ namespace ALLAVEX
     /// The older framework's main game host (the plain version; the Plus, Ver2 and Grid hosts
     /// build on it). It runs the round: a spin asks GDKLinker for the result, the result's state
     /// (scatter, fever, bonus) and win are taken from NetworkConnt, the win effect plays, and the
-    /// round is reported ended and presented. The reels themselves are drawn by each machine's
-    /// own wheel objects, which are not part of this host.
+    /// round is reported ended and presented. The machine's reels (m_WheelManager) spin with the
+    /// request and stop on the reply's view_reels before the win shows.
     /// </summary>
     public class MainGameHost : MonoBehaviour, IMainGameHost
     {
@@ -33,10 +33,14 @@ namespace ALLAVEX
         [SerializeField] protected UILabel m_FreeGameTimesLabel;
         [SerializeField] protected GameObject m_MsgShowPanel;
         [SerializeField] protected UILabel m_WinLabel;
+        [SerializeField] protected WheelManager m_WheelManager;
+        [SerializeField] protected AwardDisplayControl m_AwardDisplay;
 
         protected RoundState m_State = RoundState.ReadyToSpin;
         protected NetworkConnt.GameStateArgs m_GameState = new NetworkConnt.GameStateArgs();
         protected bool m_IsStopOnTime;
+        private bool m_bScatterStarted;
+        private int[] m_Result = new int[0];
 
         public bool ShareLuck { get; set; }
         public bool FreeSpinFinishedShow { get; set; }
@@ -52,6 +56,10 @@ namespace ALLAVEX
             NetworkConnt.Instance.ReceiveStartGameDataEvent += OnReceiveStartGameData;
             NetworkConnt.Instance.ReceiveSpinDataEvent += OnReceiveSpinData;
             EffectManager.FinishPlayEffectEvent += OnWinEffectFinished;
+            if (m_WheelManager != null)
+            {
+                m_WheelManager.Event_StopAllWheel += OnAllWheelStopped;
+            }
         }
 
         protected virtual void OnDestroy()
@@ -82,6 +90,10 @@ namespace ALLAVEX
             m_State = RoundState.WaitSpinResult;
             m_IsStopOnTime = false;
             SetWinNumToZero();
+            if (m_WheelManager != null)
+            {
+                m_WheelManager.SpinAll();
+            }
             GameData.SceneData _scene = GameData.Instance.sceneData;
             double _bet = _scene.BetIndex >= 0 && _scene.BetIndex < _scene.BetList.Length ? _scene.BetList[_scene.BetIndex] : 0;
             GDKLinker.Instance.RoundStarted(_scene.BetIndex, _bet, _scene.Lines, _bet * _scene.Lines, IsScatter ? 1 : 0);
@@ -90,8 +102,17 @@ namespace ALLAVEX
             GDKLinker.Instance.SendSpinData(_spin);
         }
 
-        public void stopWheelRequest() { m_IsStopOnTime = true; }
-        public void stopWheelOnTime() { m_IsStopOnTime = true; }
+        public void stopWheelRequest() { stopWheelOnTime(); }
+
+        public void stopWheelOnTime()
+        {
+            m_IsStopOnTime = true;
+            if (m_WheelManager != null)
+            {
+                m_WheelManager.QuickStop();
+            }
+        }
+
         public void CheckChangeFakeWheel(bool _isNeed) { }
 
         public void SetWinNumToZero()
@@ -117,7 +138,15 @@ namespace ALLAVEX
             m_FreeGameTimesLabel.text = iTotalTimes > 0 ? iTimes + "/" + iTotalTimes : iTimes.ToString();
         }
 
-        public void ShowScatterAward() { StartShowAward(); }
+        public void ShowScatterAward()
+        {
+            if (m_AwardDisplay != null)
+            {
+                m_AwardDisplay.ShowScatterAward();
+            }
+            StartShowAward();
+        }
+
         public void ShowGameResultUI(bool isBonusEnd, bool isFreeSpinEnd) { FreeSpinFinishedShow = isFreeSpinEnd; }
         public void SetMaxlineStatus() { GameData.Instance.sceneData.Lines = GameData.Instance.sceneData.LinesMax; }
         public void showResultMsg(int[] resultBuffer) { }
@@ -151,6 +180,13 @@ namespace ALLAVEX
             IsFever = m_GameState.m_bIsFever;
             IsBonus = m_GameState.m_bIsBonus;
             m_State = IsFever ? RoundState.FeverGame : RoundState.ReadyToSpin;
+            if (m_WheelManager != null && ((NetworkConnt.ReceiveStartGameArgs)e).m_iViewReels.Length > 0)
+            {
+                for (int i = 0; i < m_WheelManager.TOTAL_REEL_AMOUNT; i++)
+                {
+                    m_WheelManager.StopSingle(i, ((NetworkConnt.ReceiveStartGameArgs)e).m_iViewReels, SlotGame.GamePlayMode.Normal);
+                }
+            }
         }
 
         /// <summary>A spin's result: its state and win, then the win's show.</summary>
@@ -173,15 +209,40 @@ namespace ALLAVEX
             {
                 showFreeGameBar(true, _data.FreeTotalTimes - _data.FreeSpinTimes, _data.FreeTotalTimes);
             }
+            m_Result = _args.m_iViewReels;
+            m_bScatterStarted = IsScatter && !_wasScatter;
             if (m_FreeGame != null)
             {
-                // Free spins starting or used up switch the free game's show. The older replies'
-                // reel result is not named anywhere in this code, so no result is handed on.
-                m_FreeGame.IsStarted |= IsScatter && !_wasScatter;
+                // Free spins starting or used up switch the free game's show.
+                m_FreeGame.IsStarted |= m_bScatterStarted;
                 m_FreeGame.IsEnding |= _wasScatter && !IsScatter;
-                m_FreeGame.PlayPerform(new int[0]);
+                m_FreeGame.PlayPerform(m_Result);
             }
             m_State = RoundState.ShowResult;
+            if (m_WheelManager == null || m_Result.Length == 0)
+            {
+                OnReelsStopped(m_Result);
+                return;
+            }
+            m_WheelManager.StopAll(m_Result, _args.m_GameJson.ToArray<int>("pre_win_wheels"));
+        }
+
+        private void OnAllWheelStopped()
+        {
+            if (m_State == RoundState.ShowResult)
+            {
+                OnReelsStopped(m_Result);
+            }
+        }
+
+        /// <summary>The reels stand on the result: free spins starting show as a scatter award.</summary>
+        protected virtual void OnReelsStopped(int[] Result)
+        {
+            if (m_bScatterStarted)
+            {
+                ShowScatterAward();
+                return;
+            }
             StartShowAward();
         }
 

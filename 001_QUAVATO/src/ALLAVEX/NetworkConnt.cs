@@ -29,7 +29,7 @@ namespace ALLAVEX
             public void Parse(JSON GameJson)
             {
                 JSON _state = GameJson.fields.ContainsKey("game_state") ? GameJson.ToJSON("game_state") : new JSON();
-                m_DataDic = _state.fields;
+                m_DataDic = (IDictionary)MiniJSON.Json.Deserialize(_state.serialized);
                 m_bIsFever = _state.ToInt("is_fever") > 0;
                 m_bIsBonus = _state.ToInt("is_bonus") > 0;
                 m_iTotalFreeSpins = _state.ToInt("total_free_spins");
@@ -38,15 +38,17 @@ namespace ALLAVEX
             }
         }
 
-        /// <summary>A start game (or spin) reply's game block and state.</summary>
+        /// <summary>A start game (or spin) reply's game block and state, and the reels it shows (view_reels: each reel's rows top to bottom, reel after reel).</summary>
         public class ReceiveStartGameArgs : EventArgs
         {
             public GameStateArgs m_gameStateArgs = new GameStateArgs();
             public JSON m_GameJson = new JSON();
+            public int[] m_iViewReels = new int[0];
 
             public void Parse(JSON GameJson)
             {
                 m_GameJson = GameJson;
+                m_iViewReels = GameJson.ToArray<int>("view_reels");
                 m_gameStateArgs.Parse(GameJson);
             }
         }
@@ -55,7 +57,11 @@ namespace ALLAVEX
         public class ReceiveTourStartGameArgs : ReceiveStartGameArgs { }
         public class ReceiveTourVer2StartGameArgs : ReceiveStartGameArgs { }
         public class ReceiveTourGridStartGameArgs : ReceiveStartGameArgs { }
-        public class ReceiveFeverNextLevelArgs : ReceiveStartGameArgs { }
+        public class ReceiveFeverNextLevelArgs : ReceiveStartGameArgs
+        {
+            /// <summary>The level's game block as plain dictionaries and lists (fever_id, fever_map).</summary>
+            public IDictionary m_FeverData { get { return (IDictionary)MiniJSON.Json.Deserialize(m_GameJson.serialized); } }
+        }
 
         public event EventHandler ReceiveStartGameDataEvent;
         public event EventHandler ReceiveSpinDataEvent;

@@ -38,7 +38,7 @@ namespace Arena
 			string rankValue = m_iRank.ToString();
 			//檢查是否為英文狀態
 			MultLang.LangType nowLangType = MultLang.NowLangType;
-			if (nowLangType == MultLang.LangType.EN)
+			if (nowLangType == MultLang.LangType.en)
 			{
 				if (m_iRank == 1)
 				{

@@ -42,6 +42,7 @@ namespace Arena {
     public enum RankItemType{
         TOP,
         CURRENT,
+        BESTRANK = TOP,
     }
     
     public enum RankOwnedType{

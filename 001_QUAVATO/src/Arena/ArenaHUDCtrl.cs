@@ -151,7 +151,7 @@ namespace Arena
 			
 			// RESULT passes null data; only the winner HUD reads the JSON.
 			HUDMsgInfo _HUDMsgInfo = new HUDMsgInfo(_HUDMSG, _DataJS, HUD_MSG_PRIORITY_SEQUENCE.ARENA, false);
-			HUDManager.HUDManager.Instance.AddHUDMsg(_HUDMsgInfo, false);
+			HUDManager.Instance.AddHUDMsg(_HUDMsgInfo, false);
 		}
 	}
 }

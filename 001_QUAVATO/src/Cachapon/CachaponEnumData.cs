@@ -3,6 +3,7 @@ namespace Cachapon
     public enum SetBoolType
     {
         WINLIST,
+        AVOID_CANCEL,
     }
     /// <summary>
     /// End equals 2, one past the last particle kind.

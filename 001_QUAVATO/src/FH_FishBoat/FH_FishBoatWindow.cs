@@ -1142,7 +1142,7 @@ namespace FH_FishBoat
             DragonCtrl.sFishHunterData.iChooseBet = 500;
             DragonCtrl.sFishHunterData.m_bCollectFishBoatReward = true;
 
-            LoadSceneManager.Instance.LoadScene("FishHunter_Init");
+            LoadSceneManager.Instance.LoadScene("FishHunter_Init", false);
             ClickXButton();
         }
 

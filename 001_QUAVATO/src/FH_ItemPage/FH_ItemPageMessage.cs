@@ -997,7 +997,7 @@ namespace FH_ItemPage
             if (m_AudioCtrlManager != null)
             {
                 // m_fVoluemAry is indexed by SoundIndex, so it needs one entry per enum value.
-                m_AudioCtrlManager.PlaySound((int)_SoundIndex, true, false, m_fVoluemAry[(int)_SoundIndex]);
+                m_AudioCtrlManager.PlaySound((int)_SoundIndex, true, false, m_fVoluemAry[(int)_SoundIndex], 1f);
             }
         }
 

@@ -310,7 +310,7 @@ namespace JallaNia
                 }
                 else
                 {
-                    pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, isWidth: false);
+                    pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, IsMoney: false);
                 }
                 FishDataList[i].Pos = pos;
                 // Started once per fish while the whole arg is passed, so with several fish the
@@ -361,8 +361,8 @@ namespace JallaNia
                 else//Other
                 {
                     int PullBackPos = -1;
-                    arg.DieFishDataList[i].Pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, isWidth: false);
-                    StartCoroutine(MoveFishToPerson(MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, isWidth: false), arg.DieFishDataList[i], _Angle, arg.PlaySeat, PullBackPos));
+                    arg.DieFishDataList[i].Pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, IsMoney: false);
+                    StartCoroutine(MoveFishToPerson(MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, IsMoney: false), arg.DieFishDataList[i], _Angle, arg.PlaySeat, PullBackPos));
                 }
             }
 
@@ -747,7 +747,7 @@ namespace JallaNia
             }
             else
             {
-                pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, isWidth: false);
+                pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, IsMoney: false);
             }
             DieFishData.Pos = pos;
 
@@ -793,7 +793,7 @@ namespace JallaNia
             }
             else
             {
-                pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, isWidth: false);
+                pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, IsMoney: false);
             }
             DieFishData.Pos = pos;
             StartCoroutine(DelayShowMoneyAward(arg, IsOtherPlayer));
@@ -1282,7 +1282,7 @@ namespace JallaNia
                 if (_Args.IsShowMoney)
                 {
                     m_DeclaredBoard.SetDeclaredBoardFinalCoin(_Args.TotalWin, _Args.TotalOdds, _Args.TotalWin * 0.6f);
-                    m_DeclaredBoard.AddUpdateMoneyToList(_Args.TotalWin, coinType: 0, delayTime: _Args.ScrollingDelay);
+                    m_DeclaredBoard.AddUpdateMoneyToList(_Args.TotalWin, 0, _Args.ScrollingDelay);
 
                 }
                 m_SpecialDeclareBoardList.Add(m_DeclaredBoard);
@@ -1328,7 +1328,7 @@ namespace JallaNia
                 if (_Args.IsShowMoney)
                 {
                     m_DeclaredBoard.SetDeclaredBoardFinalCoin(_Args.TotalWin, _Args.TotalOdds, 0);
-                    m_DeclaredBoard.AddUpdateMoneyToList(_Args.TotalWin, coinType: 0, delayTime: _Args.ScrollingDelay);
+                    m_DeclaredBoard.AddUpdateMoneyToList(_Args.TotalWin, 0, _Args.ScrollingDelay);
 
                 }
                 m_SpecialDeclareBoardList.Add(m_DeclaredBoard);
@@ -1370,7 +1370,7 @@ namespace JallaNia
                 if (_Args.IsShowMoney)
                 {
                     m_DeclaredBoard.SetDeclaredBoardFinalCoin(_Args.TotalWin, _Args.TotalOdds, 0);
-                    m_DeclaredBoard.AddUpdateMoneyToList(_Args.TotalWin, coinType: 0, delayTime: _Args.ScrollingDelay);
+                    m_DeclaredBoard.AddUpdateMoneyToList(_Args.TotalWin, 0, _Args.ScrollingDelay);
 
                 }
                 m_SpecialDeclareBoardList.Add(m_DeclaredBoard);

@@ -317,13 +317,13 @@ namespace JallaNia
                     iVipLevel = GameLogic_Lobby.Instance.GetVIPText(Icon.m_VIP);
 
                 PopWindow_Global.Instance.MSGPanel.UpdateMSG(string.Format(LanguageManager.Instance.GetStaticString("SKILL_VIP_LOCK_MSG"),iVipLevel),
-                    Msg_behavior_advance.TMsgType.Normal, p_yes_callback: (obj) =>
+                    Msg_behavior_advance.TMsgType.Normal, AfterFunc: (obj) =>
                     {
                         //按下 關閉 VIP鎖定訊息
                         PopWindow_Global.Instance.MSGPanel.CloseWindow(null);
                         //按下 OK 開啟 VIP商城
                         PlayerUIManager.Instance.OnOpenFlashSale();
-                    }, p_show_BG: true, p_message_parm3: string.Empty, p_text_size: 20, p_yes_word: LanguageManager.Instance.GetStaticString("SKILL_VIP_LOCK_BTN"));
+                    }, BtnText: LanguageManager.Instance.GetStaticString("SKILL_VIP_LOCK_BTN"));
                 return;
             }
 

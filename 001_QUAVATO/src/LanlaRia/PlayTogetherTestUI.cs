@@ -226,7 +226,7 @@ namespace LanlaRia
 
         public void UpdateGiftList()
         {
-            GameClient.Instance.CollaborativeSystem.UpdateGiftList();
+            GameClient.Instance.CollaborativeSystem.UpdateGiftList(string.Empty);
         }
         public void UpdateEmoticonsList()
         {

@@ -42,6 +42,8 @@ namespace OceanKing
         MAX,
         AutoWeapon = ELETRIC,
         MultiplyWeapon = DRILL,
+        ELEC = ELETRIC,
+        DRILLCRAB = DRILL,
     }
 
 

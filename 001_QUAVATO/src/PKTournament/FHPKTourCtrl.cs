@@ -1214,7 +1214,7 @@ namespace PKTournament
             dataJSON["battle_type"] = "fish";
             dataJSON["battle_id"] = m_strBattleID;
             // Sent without a callback or the request watchdog, so no reply is handled.
-            Send(CMD.FISH_PK_BACK_TO_LOBBY, dataJSON);
+            Send(CMD.FISH_PK_BACK_TO_LOBBY, dataJSON, CmdData.LEVEL.NOMRAL);
 
             Debug.LogError("ReqBackToLobby");
         }

@@ -18,7 +18,7 @@ namespace PKTournament
             StartCoroutine(DelayTweenScale());
             // English, Japanese and Thai share one artwork; every other language uses the other
             // one.
-            if (MultLang.NowLangType == MultLang.LangType.EN || MultLang.NowLangType == MultLang.LangType.JA || MultLang.NowLangType == MultLang.LangType.TH)
+            if (MultLang.NowLangType == MultLang.LangType.en || MultLang.NowLangType == MultLang.LangType.JA || MultLang.NowLangType == MultLang.LangType.TH)
             {
                 m_RunOut_En.SetActive(true);
                 m_RunOut.SetActive(false);

@@ -189,7 +189,7 @@ namespace PKTournament {
 		/// The tip label only changes when the loading object switches state, so a second call with
 		/// the same active value keeps the old tip. A null tip hides the label.
 		/// </summary>
-		public void ShowLoadingCircle(bool active, bool showTips, string strTip = "") {
+		public void ShowLoadingCircle(bool active = true, bool showTips = false, string strTip = "") {
 			if (m_Loading == null)
 			{
 				GameObject loadingPrefab = BundleCtrl.Instance.GetResObject("PKLoadingWithTip") as GameObject;

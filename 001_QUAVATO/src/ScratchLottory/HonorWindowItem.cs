@@ -31,7 +31,7 @@ namespace ScratchLottory
 			m_NameLabel.text = m_strUserName;
 			my_third_party_info = UserJson.ToJSON("third_party_info");
             BaseFunc.ThirdPartyDataParse(my_third_party_info, ref m_MyThirdPartyType, ref m_strMyThirdPartyID, ref m_strMyThirdPartyPicUrl);
-            if (m_MyThirdPartyType != ThirdPartyType.NONE) {
+            if (m_MyThirdPartyType != ThirdPartyType.GUEST) {
 				m_UserFBPic.SetUserPic(m_strMyThirdPartyID, m_MyThirdPartyType, m_strMyThirdPartyPicUrl);
 			}
 		}

@@ -420,7 +420,7 @@ namespace ScratchLottory
 
       if(_NeedDownload)
       {
-        DownloadTextureData loadInfo = new DownloadTextureData(sPicUrl, _TextureType, onFinish, DownloadTextureData.Status.Base);
+        DownloadTextureData loadInfo = new DownloadTextureData(sPicUrl, _TextureType, onFinish);
         StartCoroutine(SLCtrl.Instance.LoadTextureByNetURL(loadInfo));
       }
       else
@@ -429,7 +429,7 @@ namespace ScratchLottory
         // Only the local URL form is used; the local path result is replaced on the next line.
         sFullPath = Downloader.GetLocalURL(Downloader.FileType.CRMPic, sPicFileName);
 
-        DownloadTextureData loadInfo = new DownloadTextureData(sFullPath, _TextureType, onFinish, DownloadTextureData.Status.Local);
+        DownloadTextureData loadInfo = new DownloadTextureData(sFullPath, _TextureType, onFinish);
         StartCoroutine(SLCtrl.Instance.LoadTextureByNetURL(loadInfo));
       }
     }

@@ -126,7 +126,7 @@ namespace SolleZa
         }
 
         /// <summary>
-        /// Only CANT_COLLECT rows show progress. Whole numbers print without decimals and others
+        /// Only CAN_NOT_COLLECT rows show progress. Whole numbers print without decimals and others
         /// with two, so 2.5 of 10 prints "(2.50/10)". "N" adds group separators for the current
         /// culture, so 12000 can print as "12,000".
         /// </summary>
@@ -134,7 +134,7 @@ namespace SolleZa
         {
             string missionName = string.Empty;
 
-            if (m_Data._Status == ActivityMissionItemData.Status.CANT_COLLECT)
+            if (m_Data._Status == ActivityMissionItemData.Status.CAN_NOT_COLLECT)
             {
                 StringBuilder sb = new StringBuilder(m_Data.sMisstionName);
                 sb.Append("(");
@@ -214,11 +214,11 @@ namespace SolleZa
 
         /// <summary>
         /// Only the can-collect and collected panels are toggled, so both are hidden for
-        /// CANT_COLLECT. The collect button's enabled state is not touched.
+        /// CAN_NOT_COLLECT. The collect button's enabled state is not touched.
         /// </summary>
         private void SetStatus(ActivityMissionItemData.Status _Status)
         {
-            if (_Status == ActivityMissionItemData.Status.CANT_COLLECT)
+            if (_Status == ActivityMissionItemData.Status.CAN_NOT_COLLECT)
             {
                 m_CanCollectUiTf.gameObject.SetActive(false);
                 m_CollectedUiTf.gameObject.SetActive(false);
@@ -242,7 +242,7 @@ namespace SolleZa
         /// </summary>
         private void SetActionBtn(ActivityMissionItemData _Data)
         {
-            if (_Data._Status == ActivityMissionItemData.Status.CANT_COLLECT)
+            if (_Data._Status == ActivityMissionItemData.Status.CAN_NOT_COLLECT)
             {
                 if (string.IsNullOrEmpty(_Data.sAction) == false)
                 {

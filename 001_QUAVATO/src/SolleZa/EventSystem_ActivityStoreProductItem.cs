@@ -1,8 +1,5 @@
-using Buy;
-using ObviLia.Network.API.GAME;
 using Items;
 using UnityEngine;
-using Utility;
 
 namespace SolleZa
 {
@@ -196,7 +193,7 @@ namespace SolleZa
         {
             // The lock shows only when the required level is above the player's; sprite index is
             // level minus one, so level 1 uses index 0.
-            if (m_Data.iVipLock > ObviLia.Storage.UserData.Instance.m_iVIPLv)
+            if (m_Data.iVipLock > UserData.Instance.m_iVIPLv)
             {
                 m_VipLock.gameObject.SetActive(true);
                 m_VipSymbol.ChangeSprite(m_Data.iVipLock - 1);

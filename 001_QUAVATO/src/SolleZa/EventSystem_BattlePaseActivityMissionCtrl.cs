@@ -59,7 +59,7 @@ namespace SolleZa {
 
                 // isBattlePassActivity can stay false even on SUCCESS when the game data has no
                 // battle_pass_sale_data block.
-                if (iStatusID == (int)CMD.STATUS_CODE.SUCCESS) {
+                if (iStatusID == (int)ErrorCode.SUCCESS) {
                     //解析是否為BP改返回的JData
                     var dataToJson = cmdData.ToJSON("data").ToJSON("game");
                     if (dataToJson.fields.ContainsKey("battle_pass_sale_data")) {

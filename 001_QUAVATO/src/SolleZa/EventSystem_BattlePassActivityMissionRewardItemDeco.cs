@@ -7,6 +7,9 @@ namespace SolleZa
     /// </summary>
     public class EventSystem_BattlePassActivityMissionRewardItemDeco : MonoBehaviour
     {
+        /// <summary>SetStatus values: not collected (no overlay), collected, blocked without the pass (lock).</summary>
+        public enum Status { Locked = 0, Unlock = 1, IsBlocked = 2 }
+
         [SerializeField]
         private Transform m_CollectedTf;
         [SerializeField]

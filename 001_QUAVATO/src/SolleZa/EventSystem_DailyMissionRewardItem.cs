@@ -100,7 +100,7 @@ namespace SolleZa
                 this.m_CollectedBtnTf.gameObject.SetActive(false);
                 SetBlackBlockEnable(false);
             }
-            else if (m_Data._Status == DailyMissionRewardData.Status.FINISH )
+            else if (m_Data._Status == DailyMissionRewardData.Status.CAN_NOT_COLLECT)
             {
                 this.m_CollectBtnTf.gameObject.SetActive(false);
                 this.m_CollectedBtnTf.gameObject.SetActive(false);

@@ -6,7 +6,7 @@ namespace Machine.JP
     /// <summary>
     /// Start and end value of one rolling jackpot figure.
     /// </summary>
-    [SerializeField]
+    [System.Serializable]
     public class AccJpData
     {
         public double startPrice;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace JallaNia
+{
+    /// <summary>The system message panel's handler of request messages; SystemMsgManager holds it.</summary>
+    public class RequestMsgHandler : MonoBehaviour
+    {
+    }
+}
