@@ -21,8 +21,23 @@ public class FishHunterLobbyMain : MonoBehaviour
     [SerializeField]
     private string m_sBGMName = "bgm";
 
-    /// <summary>Raised with the lobby data; listeners read "act_board_info".</summary>
-    public event Action<JSON> ActBoardUpdateEvent;
+    /// <summary>
+    /// Raised with the lobby data (listeners read "act_board_info"); a listener that subscribes
+    /// after the data is in gets it at once, whichever Start runs first.
+    /// </summary>
+    public event Action<JSON> ActBoardUpdateEvent
+    {
+        add
+        {
+            m_ActBoardUpdate += value;
+            if (m_LobbyData != null && value != null)
+                value(m_LobbyData);
+        }
+        remove { m_ActBoardUpdate -= value; }
+    }
+
+    private Action<JSON> m_ActBoardUpdate;
+    private JSON m_LobbyData;
 
     private List<FishHunterRoomInfo> m_RoomInfoList = new List<FishHunterRoomInfo>();
     private bool m_bStartUpDone = false;
@@ -49,10 +64,11 @@ public class FishHunterLobbyMain : MonoBehaviour
         JSON data = DragonCtrl.s_FH_EnterLobbyData;
         if (data != null)
         {
+            m_LobbyData = data;
             if (m_Tutorial != null)
                 m_Tutorial.SetData(data);
-            if (ActBoardUpdateEvent != null)
-                ActBoardUpdateEvent(data);
+            if (m_ActBoardUpdate != null)
+                m_ActBoardUpdate(data);
             m_RoomInfoList = ParseRoomList(data);
             if (m_RoomMenu != null)
                 m_RoomMenu.BuildMenu(m_RoomInfoList, data.ToInt("vip_open_all"));

@@ -20,6 +20,10 @@ public class MultLanPicManager : MonoBehaviour
         COMMON_3_LIGHT,//ATLAS_COMMON_3_LIGHT
         FH_LOBBY,//ATLAS_FH_LOBBY
         LOBBY_MACHINE_LOGO_3, //ATLAS_LOBBY_MACHINE_LOGO_3
+        Lobby_IconLogo,//Lobby_ICONLogo_Atlas (machine tile titles)
+        Lobby_IconLogo_Full,//the other machine tile title atlases
+        MachineLogoV1 = Lobby_IconLogo,
+        MachineLogoV2 = Lobby_IconLogo_Full,
     }
 
     /// <summary>

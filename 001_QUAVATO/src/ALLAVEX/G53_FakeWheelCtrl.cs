@@ -6,9 +6,9 @@ namespace ALLAVEX
 {
     /// <summary>
     /// The respin board of machine 53's fever game: one single-row reel per cell, four columns
-    /// of four (cell = column * 4 + row). Locked cells stay still while the others spin; they
-    /// stop column by column on the level's result (each cell's first value is its symbol),
-    /// announcing each column and then the whole board.
+    /// of four (cell = column * 4 + row). Locked cells stay still while the others spin; the
+    /// cells take the level's result column by column (each cell's first value is its symbol),
+    /// announcing each column once its reels stand, and then the whole board.
     /// </summary>
     public class G53_FakeWheelCtrl : MonoBehaviour
     {
@@ -28,7 +28,16 @@ namespace ALLAVEX
 
         /// <summary>Each cell's strip of symbols, as the server sends them.</summary>
         public void SetFakeWheel(short[][] FakeWheelAry) { m_FakeWheelAry = FakeWheelAry; }
-        public void ActiveFakeWheel(bool bActive) { m_Root.SetActive(bActive); }
+        /// <summary>Shows or hides the board; a board shown again has every cell back.</summary>
+        public void ActiveFakeWheel(bool bActive)
+        {
+            m_Root.SetActive(bActive);
+            for (int i = 0; bActive && i < m_Wheels.Length; i++)
+            {
+                m_Wheels[i].gameObject.SetActive(true);
+            }
+        }
+
         public void ActiveSingleWheel(int iIndex, bool bActive) { m_Wheels[iIndex].gameObject.SetActive(bActive); }
 
         /// <summary>Every cell shows the first symbol of its strip.</summary>
@@ -48,7 +57,7 @@ namespace ALLAVEX
         {
             for (int i = 0; i < m_Wheels.Length; i++)
             {
-                if ((LockSymType == null || LockSymType[i] <= 0) && m_Wheels[i].gameObject.activeInHierarchy)
+                if (LockSymType == null || LockSymType[i] <= 0)
                 {
                     m_Wheels[i].Spin();
                 }
@@ -66,7 +75,7 @@ namespace ALLAVEX
             {
                 for (int i = _col * c_iCellsPerColumn; i < (_col + 1) * c_iCellsPerColumn && i < m_Wheels.Length; i++)
                 {
-                    if (m_Wheels[i].Status != Wheel_Grid.State.Stop && OneRoundResult[i] != null)
+                    if (OneRoundResult[i] != null)
                     {
                         m_Wheels[i].Stop(new[] { SlotGame.SlotGameData.GetSymbolInfo(OneRoundResult[i][0]) }, SlotGame.StopType.Special);
                     }

@@ -172,7 +172,7 @@ namespace ALLAVEX
             StartShowAward();
         }
 
-        /// <summary>The start game reply: the round state it resumes (free spins, fever, bonus).</summary>
+        /// <summary>The start game reply: the round state it resumes (free spins, fever, bonus) and its board.</summary>
         protected virtual void OnReceiveStartGameData(object sender, EventArgs e)
         {
             m_GameState = ((NetworkConnt.ReceiveStartGameArgs)e).m_gameStateArgs;
@@ -180,16 +180,15 @@ namespace ALLAVEX
             IsFever = m_GameState.m_bIsFever;
             IsBonus = m_GameState.m_bIsBonus;
             m_State = IsFever ? RoundState.FeverGame : RoundState.ReadyToSpin;
-            if (m_WheelManager != null && ((NetworkConnt.ReceiveStartGameArgs)e).m_iViewReels.Length > 0)
+            // The reels take the start board at once.
+            int[] _view = ((NetworkConnt.ReceiveStartGameArgs)e).m_iViewReels;
+            for (int i = 0; m_WheelManager != null && _view.Length > 0 && i < m_WheelManager.TOTAL_REEL_AMOUNT; i++)
             {
-                for (int i = 0; i < m_WheelManager.TOTAL_REEL_AMOUNT; i++)
-                {
-                    m_WheelManager.StopSingle(i, ((NetworkConnt.ReceiveStartGameArgs)e).m_iViewReels, SlotGame.GamePlayMode.Normal);
-                }
+                m_WheelManager.StopSingle(i, _view, SlotGame.GamePlayMode.Normal);
             }
         }
 
-        /// <summary>A spin's result: its state and win, then the win's show.</summary>
+        /// <summary>A spin's result: its state and win; the reels stop on it, then the win's show.</summary>
         protected virtual void OnReceiveSpinData(object sender, EventArgs e)
         {
             var _args = (NetworkConnt.ReceiveStartGameArgs)e;

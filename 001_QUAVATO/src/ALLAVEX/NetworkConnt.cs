@@ -56,7 +56,7 @@ namespace ALLAVEX
         public class ReceiveGridStartGameArgs : ReceiveStartGameArgs { }
         public class ReceiveTourStartGameArgs : ReceiveStartGameArgs { }
         public class ReceiveTourVer2StartGameArgs : ReceiveStartGameArgs { }
-        public class ReceiveTourGridStartGameArgs : ReceiveStartGameArgs { }
+        public class ReceiveTourGridStartGameArgs : ReceiveGridStartGameArgs { }
         public class ReceiveFeverNextLevelArgs : ReceiveStartGameArgs
         {
             /// <summary>The level's game block as plain dictionaries and lists (fever_id, fever_map).</summary>

@@ -775,7 +775,7 @@ namespace ALLAVEX
 
         public System.Action m_OpenAction = null;
         public System.Action m_CloseAction = null;
-        public GameObject OnOpenUI(UIManager.UIList ShowUI, UILayerType LayerType, UIColliderType ColliderType, UICloseType CloseType = UICloseType.DestroyThisWindow, UIOtherType OtherType = UIOtherType.DoNothing, UITweenType TweenType = UITweenType.None, GameObject PrefabUI = null)
+        public GameObject OnOpenUI(UIManager.UIList ShowUI, UILayerType LayerType = UILayerType.Normal, UIColliderType ColliderType = UIColliderType.WithBg, UICloseType CloseType = UICloseType.DestroyThisWindow, UIOtherType OtherType = UIOtherType.DoNothing, UITweenType TweenType = UITweenType.None, GameObject PrefabUI = null)
         {
             if (UIManager.Instance.m_UIRootCamera == null)
             {

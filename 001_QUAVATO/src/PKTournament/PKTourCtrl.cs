@@ -1976,7 +1976,7 @@ public class PKTourCtrl : PKTourBase
 
     #region Handle Error Status
 
-    public void HandleErrorStatus(int iCode, string sErrorMsg)
+    public void HandleErrorStatus(int iCode, string sErrorMsg = "")
     {
         string displayMessage = string.Empty;
 

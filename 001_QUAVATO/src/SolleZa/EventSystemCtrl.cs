@@ -8,9 +8,9 @@ namespace SolleZa
     /// <summary>
     /// Hub of the event window: asks for the event menu (GET_EVENT_PANEL_INFO: data.user_info
     /// {coin, ticket, gem}, data.event_list[{event_cmd, event_name, new_tag}], data.special_bg) and
-    /// for one event's page, sending the event's own command (its "event_cmd", a CMD name) and handing
-    /// the reply's data (with "page") to the window. The page controllers send their commands through
-    /// CmdSender. One shared instance.
+    /// for one event's page by its event name (the menu item's event_cmd, e.g. "group_competition"),
+    /// handing the reply's data (with "page") to the window. The page controllers send their commands
+    /// through CmdSender. One shared instance.
     /// </summary>
     public class EventSystemCtrl
     {
@@ -58,17 +58,12 @@ namespace SolleZa
             });
         }
 
-        /// <summary>Sends the event's command; an unknown command name answers null.</summary>
-        public void SendGetSpecialEventInfo(string _sCmd)
+        /// <summary>One event's page (GET_SPECIAL_EVENT_INFO {event}); the reply's data names its "page".</summary>
+        public void SendGetSpecialEventInfo(string _sEvent)
         {
-            CMD cmd;
-            if (!Enum.TryParse(_sCmd, out cmd))
-            {
-                Debug.LogError("[EventSystemCtrl] unknown event command " + _sCmd);
-                Call(null);
-                return;
-            }
-            CmdSender.Send(cmd, new JSON(), CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) => Call(GetData(s, d)));
+            JSON req = new JSON();
+            req["event"] = _sEvent;
+            CmdSender.Send(CMD.GET_SPECIAL_EVENT_INFO, req, CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) => Call(GetData(s, d)));
         }
 
         /// <summary>The window closed: its listeners go.</summary>

@@ -45,6 +45,7 @@ namespace UnitySteer2D.Behaviors
         float m_DialogHitChance;
         bool m_IsVoiceDialogOn = true;
         readonly List<Fish2D> m_Fishes = new List<Fish2D>();
+        readonly List<Fish2D> m_LateFishes = new List<Fish2D>();
 
         void Awake()
         {
@@ -77,6 +78,14 @@ namespace UnitySteer2D.Behaviors
 
         void Update()
         {
+            // Late fish are caught up one frame after their spawn, when the fish script has set
+            // m_NeedSyncCount (FishSystem.InitFishScript sets it after spawning the whole script).
+            for (int i = 0; i < m_LateFishes.Count; i++)
+            {
+                CatchUp(m_LateFishes[i]);
+            }
+            m_LateFishes.Clear();
+
             float ti = Time.deltaTime;
             for (int i = m_Fishes.Count - 1; i >= 0; i--)
             {
@@ -170,7 +179,7 @@ namespace UnitySteer2D.Behaviors
                 fish.Init(type, pos, o, subType, groupType);
                 if (syncTime > 0f)
                 {
-                    CatchUp(fish, syncTime / ServerFPS);
+                    m_LateFishes.Add(fish);
                 }
             };
             string asset = type.ToString().Replace("enumType_", string.Empty);
@@ -188,9 +197,10 @@ namespace UnitySteer2D.Behaviors
             }
         }
 
-        /// <summary>Steps a late fish over the seconds it missed, then counts it off the sync.</summary>
-        void CatchUp(Fish2D fish, float seconds)
+        /// <summary>Steps a late fish over the seconds it missed (syncTime server frames), then counts it off the sync.</summary>
+        void CatchUp(Fish2D fish)
         {
+            float seconds = fish != null ? fish.syncTime / ServerFPS : 0f;
             for (float t = 0f; t < seconds && fish.state != Fish2D.enumFishState.enumFishIdle; t += SyncStep)
             {
                 fish.vProcess(Mathf.Min(SyncStep, seconds - t));
@@ -256,6 +266,7 @@ namespace UnitySteer2D.Behaviors
                 }
             }
             m_Fishes.Clear();
+            m_LateFishes.Clear();
             FishObjs.Clear();
             FishServerIDs.Clear();
             FishIDtoFeatureFishID.Clear();
