@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The marketing attribution SDK's ids for the login request, and the player id handed to it.
 /// There is no such SDK here: its ids are empty and the customer id is only kept.
@@ -11,8 +9,6 @@ public static class AppsFlyerInfoCtrl
     public static string GetAppsFlyerID { get { return string.Empty; } }
 
     public static string GetAndroidAdvertisingID { get { return string.Empty; } }
-
-    public static string CustomerID { get { return s_sCustomerID; } }
 
     public static void SetCustomerID(string sID)
     {

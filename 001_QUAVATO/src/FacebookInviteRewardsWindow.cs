@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
-using CommandPacket;
 
 public class FacebookInviteRewardsWindow : MonoBehaviour {
 
@@ -18,7 +17,6 @@ public class FacebookInviteRewardsWindow : MonoBehaviour {
 
 	public ScrollBarManager		m_ScrollBarManager;
 
-    public FaceBookInviteRewardsList				m_ItemList;
     public FaceBookInviteRewardsBlock[]				m_RewardBlock = new FaceBookInviteRewardsBlock[3];
     public MultLangBehaviourWithUIWidgetGrid		m_ResetTime;
     public UILabel									m_FBPlayGameFriendCountUILabel;   

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Schedules the device's local notifications by key (a key scheduled again replaces the old one).

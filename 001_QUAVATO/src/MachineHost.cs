@@ -89,7 +89,7 @@ public class MachineHost : MonoBehaviour
     private bool m_isAchievementThisSpin = false;
     private double m_dAchievementWin = 0;
     private double m_dAchievementBet = 0;
-    private TopBarJP multiJPTopBar = null;
+    private Machine.JP.TopBarJP multiJPTopBar = null;
     private double m_dLastTotalBet = 0;
     private bool m_bCleanRecovery = true;
     private Timer m_PushTimer = new Timer();
@@ -433,7 +433,7 @@ public class MachineHost : MonoBehaviour
                 go.transform.parent = m_MultiJPRoot;
                 go.transform.localScale = Vector3.one;
                 go.transform.localPosition = new Vector3(0, -153f, 0);
-                multiJPTopBar = go.GetComponent<TopBarJP>();
+                multiJPTopBar = go.GetComponent<Machine.JP.TopBarJP>();
 
                 int minBetRequired = (int)JackpotNumberCount.MonoRef.GetMinBet(DragonCtrl.s_sNowMachineID);
                 if (multiJPTopBar != null)
@@ -1619,7 +1619,7 @@ public class MachineHost : MonoBehaviour
         m_isJpMiniGaming = false;
         JackpotFinish();
         StartCoroutine(StartMultiJPRolling());
-        TopBarJP.Instance.ForcedShowFinish();
+        Machine.JP.TopBarJP.Instance.ForcedShowFinish();
     }
 
     /// <summary>

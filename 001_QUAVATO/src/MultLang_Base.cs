@@ -16,6 +16,8 @@ public partial class MultLang
         ID,
         VN,
         Max,
+        /// <summary>A language the special-bonus buff names; this version has no table for it.</summary>
+        PS,
     }
 
     public enum VectorType

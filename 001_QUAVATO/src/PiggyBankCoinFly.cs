@@ -61,7 +61,7 @@ public class PiggyBankCoinFly : MonoBehaviour
             DOVirtual.Float(0, 1, 0.8f + _index * m_fWaitTime,
                 (t) =>
                 {
-                    var pos = QUAVATO.SlotBaseFunc.SquareBezier(t, start, top, end);
+                    var pos = SlotBaseFunc.SquareBezier(t, start, top, end);
                     _coin.transform.position = pos;
                 })
                 .OnComplete(() =>

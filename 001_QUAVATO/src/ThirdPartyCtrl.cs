@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The game's door to the third-party social services (sign-in, sharing). No such service is
 /// reachable here: the player is never signed in to one, so a post is refused and only logged.
@@ -11,7 +9,8 @@ public class ThirdPartyCtrl
 
     private bool m_bIsInited = false;
 
-    public bool IsSignedIn { get { return false; } }
+    /// <summary>No third-party service signs the player in here.</summary>
+    private const bool IS_SIGNED_IN = false;
 
     public void Init()
     {
@@ -26,7 +25,7 @@ public class ThirdPartyCtrl
     /// <summary>Shares a post (text, link, title, caption, picture and the button's action name).</summary>
     public void PostMessage(string sContent, string sURL, string sTitle, string sCaption, string sPictureURL, string sActionName)
     {
-        if (!IsSignedIn)
+        if (!IS_SIGNED_IN)
         {
             Debug.LogWarning("ThirdPartyCtrl: not signed in, nothing posted: " + sTitle + " " + sURL);
         }

@@ -370,8 +370,8 @@ public enum Txt
     FH_FISH_BOAT_NAME_DEFAULT =              633,
     FH_FISH_BOAT_TIPS =                      634,//"You still need to accumulate 100 <color=#00ffffff> ship cores </color> to complete this ship. Keep accumulating the ship life to level up the ship.
     /// <summary>
-    /// The nickname run counts 635 up to MYSTERY_BOX_CANT_USE at 647, leaving 648 to 650 free
-    /// before RECOMMEND_REWARD_TITLE.
+    /// The nickname run counts 635 up to MYSTERY_BOX_CANT_USE at 647, then ITEM_GONE 648, leaving
+    /// 649 and 650 free before RECOMMEND_REWARD_TITLE.
     /// </summary>
     CHANGE_NICK_NAME					=	635	,
     NCIK_NAME							,
@@ -387,6 +387,7 @@ public enum Txt
     NICK_NAME_ILLEGAL                	,
     EXTRA_USE_TIP                     	,//	Do you want to use <b>"{0} 道具卡"</b>?
     MYSTERY_BOX_CANT_USE                ,//QQ:confirm to use the selected item
+    ITEM_GONE                         = 648,// label before the items a synthesis uses up; key taken from the free slots
 	RECOMMEND_REWARD_TITLE			  = 651,
 	RECOMMEND_ALREADY_BIND			  = 653,
 	RECOMMEND_REWARD_LIMIT            = 654,

@@ -81,6 +81,7 @@ namespace FortuneWheel
         float m_fAccelInterval = 1.5f;
         [SerializeField]
         float m_fConstantSpeedInterval = 1f;
+        private float m_fBaseConstantSpeedInterval = -1f;
         [SerializeField]
         float m_fDecelFirstInterval = 2f;
         [SerializeField]
@@ -299,9 +300,10 @@ namespace FortuneWheel
             {
                 resultAngle += m_fOffSetAngle;
             }
-            // The extra angle is absorbed by a longer constant-speed phase. This adds onto the
-            // serialized interval, so each spin makes the next one longer.
-            m_fConstantSpeedInterval += (resultAngle / m_fMaxVelocity);
+            // The extra angle is absorbed by a longer constant-speed phase, added to the
+            // serialized interval as it was before the first spin.
+            if (m_fBaseConstantSpeedInterval < 0f) m_fBaseConstantSpeedInterval = m_fConstantSpeedInterval;
+            m_fConstantSpeedInterval = m_fBaseConstantSpeedInterval + (resultAngle / m_fMaxVelocity);
             m_fStageFinishTotalAngleAry[1] = m_fStageFinishTotalAngleAry[0] + m_fConstantSpeedInterval * m_fMaxVelocity;
 
             m_fStageFinishTotalAngleAry[2] = m_fStageFinishTotalAngleAry[1] + (m_fMidVelocity + m_fMaxVelocity) * m_fDecelFirstInterval * 0.5f;

@@ -57,6 +57,7 @@ namespace League
 			}
 			s_monoRef = this;
 			DontDestroyOnLoad(gameObject);
+			gameObject.AddComponent<LGResultHandler>();
 		}
 
 		void OnDestroy()
@@ -154,7 +155,7 @@ namespace League
 			});
 		}
 
-		/// <summary>status (offline/ready/coming/contest/end), left_time, player_lg_level, level_prize[master, elite].</summary>
+		/// <summary>status (offline/ready/coming/contest/end), left_time, player_lg_level, level_prize[master, elite], result_list[] of finished rounds.</summary>
 		private void ReadTip(JSON _data)
 		{
 			string strState = _data.ToString("status");
@@ -171,6 +172,11 @@ namespace League
 			if (_data.fields.ContainsKey("total_player_num"))
 			{
 				TotalPlayerNum = _data.ToInt("total_player_num");
+			}
+			JSON[] results = _data.ToArray<JSON>("result_list");
+			for (int i = 0; results != null && i < results.Length; i++)
+			{
+				LGResultHandler.s_monoRef.AddResult(results[i]);
 			}
 		}
 

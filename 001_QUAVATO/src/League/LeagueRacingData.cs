@@ -73,7 +73,7 @@ namespace League
 
 		public override string ToString ()
 		{
-			return string.Format ("[RacingPlayerData] m_sFriendCode:{0}, m_sPlayerNickName:{1}, m_iRank:{2}, m_dScore:{3}, m_dScore:{7}, m_sCountryCode:{4}, m_ThirdPartyType:{5}, m_sThirdPartyID:{6}, m_sThirdPartyPicUrl:{7}", m_sFriendCode, m_sPlayerNickName, m_iRank, m_dScore, m_sCountryCode, m_ThirdPartyType, m_sThirdPartyID, m_sThirdPartyPicUrl, m_dCoinPrize);
+			return string.Format ("[RacingPlayerData] m_sFriendCode:{0}, m_sPlayerNickName:{1}, m_iRank:{2}, m_dScore:{3}, m_dCoinPrize:{8}, m_sCountryCode:{4}, m_ThirdPartyType:{5}, m_sThirdPartyID:{6}, m_sThirdPartyPicUrl:{7}", m_sFriendCode, m_sPlayerNickName, m_iRank, m_dScore, m_sCountryCode, m_ThirdPartyType, m_sThirdPartyID, m_sThirdPartyPicUrl, m_dCoinPrize);
 		}
 	}
 
@@ -196,10 +196,8 @@ namespace League
 
 			m_iRank = dataJS.ToInt("rank");
 			m_iRankDelta = dataJS.ToInt("rank_delta");
-			// Points are read with ToInt, so any fractional part is not kept even though the
-			// fields are doubles.
-			m_dLGPoint = dataJS.ToInt("point");
-			m_dLGPointDelta = dataJS.ToInt("point_delta");
+			m_dLGPoint = dataJS.ToDouble("point");
+			m_dLGPointDelta = dataJS.ToDouble("point_delta");
 			m_iRemainGames = dataJS.ToInt("remain_games");
 		}
 

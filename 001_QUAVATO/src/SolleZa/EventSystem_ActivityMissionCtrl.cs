@@ -112,7 +112,7 @@ namespace SolleZa
 							if(isSetComplete == true)
 							{
 								_GetTopUpData.m_sEventName = dataArkData.ToString("event");
-								PiggyBankRouletteMono tempScript = PopUpMessageCtrl.ShowPiggyBankRouletteMessage(_GetTopUpData);
+								PiggyBankRouletteMono tempScript = PopUpMessageCtrl.ShowPiggyBankRouletteMessage(_GetTopUpData).GetComponent<PiggyBankRouletteMono>();
 								if(tempScript != null)
 								{
 									// ShowNextReward is not called on this path. The pop-up

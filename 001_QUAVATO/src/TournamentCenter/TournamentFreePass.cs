@@ -240,8 +240,8 @@ namespace TournamentCenter
         {
             if (bEnable && !AdBanner.Instance.IsAdLoaded())//保護作用
             {
-                StopCoroutine(CheckVideoReadyRepeat());
-                StartCoroutine(CheckVideoReadyRepeat(bGetMore));
+                if (m_CheckVideoReadyCo != null) StopCoroutine(m_CheckVideoReadyCo);
+                m_CheckVideoReadyCo = StartCoroutine(CheckVideoReadyRepeat(bGetMore));
             }
 
             if (bEnable && m_RewardAdCtrl.m_bIsEnable 
@@ -326,7 +326,8 @@ namespace TournamentCenter
                 {
                     m_bIsVideoClosedCallback = false;
                     bIsVideoClosed = true;
-                    StartCoroutine(CheckVideoReadyRepeat());
+                    if (m_CheckVideoReadyCo != null) StopCoroutine(m_CheckVideoReadyCo);
+                    m_CheckVideoReadyCo = StartCoroutine(CheckVideoReadyRepeat());
                 }
 
                 if (m_bIsFreePassBoost && bIsVideoClosed)
@@ -376,6 +377,7 @@ namespace TournamentCenter
             m_AdBoostTipMulti.gameObject.SetActive(false);
         }
 
+        private Coroutine m_CheckVideoReadyCo;
         private IEnumerator CheckVideoReadyRepeat(bool bMoreBtnOpen = false)
         {
             WaitForSeconds _Wait = new WaitForSeconds(1.0f);

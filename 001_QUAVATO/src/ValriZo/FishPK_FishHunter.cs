@@ -126,7 +126,8 @@ namespace ValriZo
             GameClient.Instance.getPlayerSystem().OnUpdateTableAction -= OnUpdateTableAction;
             GameClient.Instance.getWeaponSystem().NetworkErrorEvent -= OnNetworkErrorEvent;
             GameClient.Instance.getGameSystem().OnJoinTableFail -= OnJoinTableFail;
-            UnitySteer2D.Behaviors.FishMaintainer.Instance.InitFishScripDone -= OnFishsyncProcess;
+            if (UnitySteer2D.Behaviors.FishMaintainer.Instance != null)
+                UnitySteer2D.Behaviors.FishMaintainer.Instance.InitFishScripDone -= OnFishsyncProcess;
             preloadhandler.OnPreloadFinish -= OnPreloadFinish;
             GameClient.Instance.getWeaponSystem().ClearTimeoutMap();
             Time.fixedDeltaTime = m_Original_fixedDeltatime;

@@ -166,7 +166,7 @@ namespace Monopoly.MainGame
                 return _idx % m_SpaceLocationList.Count;
 
             // 如果是負數的話
-            return m_SpaceLocationList.Count - Mathf.Abs(_idx) % m_SpaceLocationList.Count;
+            return (m_SpaceLocationList.Count - Mathf.Abs(_idx) % m_SpaceLocationList.Count) % m_SpaceLocationList.Count;
         }
         #endregion Pos handling
 
