@@ -30,8 +30,8 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         // Prefab data is not loaded here, so every box has Unity's default size.
-        internal Vector2 offset;
-        internal Vector2 size = Vector2.one;
+        public Vector2 offset;
+        public Vector2 size = Vector2.one;
         public override Bounds bounds { get { return Box(offset, size); } }
     }
 
