@@ -101,6 +101,8 @@ namespace GameServer
 			CmdHandlers["ECHO"] = (p, d) => new JsonObject();
 			AddFishHandlers();
 			AddSlotHandlers();
+			AddLobbyHandlers();
+			AddFeatureHandlers();
 		}
 
 		/// <summary>
@@ -114,6 +116,16 @@ namespace GameServer
 		/// class (CmdHandlers["SPIN_EX"] = ...).
 		/// </summary>
 		partial void AddSlotHandlers();
+
+		/// <summary>
+		/// The lobby's windows (daily bonus, shop, mail, friends, VIP ...), in another file of this class.
+		/// </summary>
+		partial void AddLobbyHandlers();
+
+		/// <summary>
+		/// Tournaments, event pages and mini games, in another file of this class.
+		/// </summary>
+		partial void AddFeatureHandlers();
 
 		public void Start()
 		{
