@@ -23,7 +23,7 @@ namespace Game.Tests
             server.Dispose();
         }
 
-        static bool Wait(Func<bool> done) => EngineHost.RunUntil(() => { System.Threading.Thread.Sleep(1); return done(); }, 5000);
+        static bool Wait(Func<bool> done) => TestHost.Wait(done);
 
         ArkClient LoggedIn()
         {

@@ -182,18 +182,15 @@ namespace UnitySteer2D.Behaviors
                     m_LateFishes.Add(fish);
                 }
             };
-            string asset = type.ToString().Replace("enumType_", string.Empty);
-            if (JallaNia.SourceManager.Instance != null)
-            {
-                JallaNia.SourceManager.Instance.SpawnFish(asset, ready);
-            }
-            else if (_FishPrefab != null)
+            // The OceanKing table loads one generic prefab (CorutineSetup); the fish-hunter table
+            // leaves it unset and spawns each type from its bundle through SourceManager.
+            if (_FishPrefab != null)
             {
                 ready(Instantiate(_FishPrefab, transform));
             }
             else
             {
-                Debug.LogError("FishMaintainer: no prefab for " + asset);
+                JallaNia.SourceManager.Instance.SpawnFish(type.ToString().Replace("enumType_", string.Empty), ready);
             }
         }
 
