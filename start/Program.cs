@@ -32,7 +32,10 @@ namespace Start
         // Scene objects (type names) of each scene; the Login ones keep themselves (DontDestroyOnLoad).
         // The first five are named by LoginHost; the others are kept-alive singletons that no code creates.
         static readonly string[] LoginObjects = { "AndroidStub", "PingHost", "DownloadConfig", "StatusCtrl", "WaitCtrl", "LoginHost",
-            "MonitorSys", "AppActiveStatus", "AdBanner", "Arena.ArenaCtrl", "League.LGCtrl" };
+            "MonitorSys", "AppActiveStatus", "AdBanner", "Arena.ArenaCtrl", "League.LGCtrl", "CommSound", "IEnumeraterQueue" };
+        // Of those, kept by the start: CommSound is the prefab PrefabSingleton would load and keep (it takes a
+        // live one first); IEnumeraterQueue must be up (Start run) before LoadingHost.Awake uses it.
+        static readonly string[] Kept = { "CommSound", "IEnumeraterQueue" };
         static readonly string[] LobbyObjects = { "TopBarManager", "DownBarManager", "MachineIconMenuManager" };
         // Scene objects a run can't go without (the rest are left out with a note when not in the build).
         static readonly Dictionary<string, string[]> Needs = new Dictionary<string, string[]>
@@ -149,6 +152,7 @@ namespace Start
                 GameObject go = NewObject(t.Name, null);
                 Component c = go.AddComponent(t);
                 s_SceneObjects[t] = c;
+                if (Kept.Contains(name)) UObject.DontDestroyOnLoad(go);
                 built.Add(c);
                 roots.Add(go);
             }

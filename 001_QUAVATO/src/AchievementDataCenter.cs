@@ -296,6 +296,23 @@ public class AchievementDataCenter
     }
 
     /// <summary>
+    /// Title, content and picture of the ID for a HUD banner; null when the data is not ready or the
+    /// ID is unknown.
+    /// </summary>
+    public AchievementHUDData GetHUDData(string _sID, AchievementHUDData _Data)
+    {
+        AchievementDetailData _Detail = GetDetailData(_sID, new AchievementDetailData());
+        if (_Detail == null)
+        {
+            return null;
+        }
+        _Data.m_sTitle = _Detail.m_sTitle;
+        _Data.m_sContent = _Detail.m_sContent;
+        _Data.m_PicData = _Detail.m_PicData;
+        return _Data;
+    }
+
+    /// <summary>
     /// 取得 對應ID 的圖片相關資料
     /// </summary>
     /// <param name="_sID"></param>

@@ -53,6 +53,14 @@ public class AchievementHUD : HUDBase
         }
     }
 
+    /// <summary>Fills the banner from data an older HUD manager has already looked up.</summary>
+    public void SetUI(AchievementHUDData _Data)
+    {
+        MultLang.SetLabel(m_Title, _Data.m_sTitle);
+        MultLang.SetLabel(m_Content, _Data.m_sContent);
+        m_AchievementPic.SetPic(_Data.m_PicData);
+    }
+
     public void OnClick()
     {
         PlayHUDExitToClose();

@@ -11,6 +11,10 @@ public class ArgsCtrl
     public float m_fLobbyAchievementHUDDisappearTime;
     public float m_fMachineAchievementHUDSpacingTime;
     public float m_fMachineAchievementHUDDisappearTime;
+    public bool m_isDisplayAchievement = false;
+    /// <summary>Where videos and other patch files are downloaded from: TS for players in CN, S3 for the rest.</summary>
+    public string m_sPatchUrl_TS = string.Empty;
+    public string m_sPatchUrl_S3 = string.Empty;
     public bool m_isPostDialog = false;
     public bool m_isShowRankingLimit = false;
     public bool m_isCNMustGoProxy = false;
@@ -353,6 +357,9 @@ public class ArgsCtrl
 
             m_fMachineAchievementHUDSpacingTime = argsJS.ToFloat("machine_achievement_hud_space_time");
             m_fMachineAchievementHUDDisappearTime = argsJS.ToFloat("machine_achievement_hud_disappear_time");
+            m_isDisplayAchievement = argsJS.ToBoolean("is_display_achievement");
+            m_sPatchUrl_TS = argsJS.ToString("patch_url_ts");
+            m_sPatchUrl_S3 = argsJS.ToString("patch_url_s3");
 
             m_dDeleteADPicTime = argsJS.ToDouble("delete_ad_pic_time");
             m_isCNMustGoProxy = argsJS.ToBoolean("cn_must_go_proxy");

@@ -228,6 +228,15 @@ public abstract class HUDBase : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// For older HUD managers that place the banner themselves: it is destroyed _fTime seconds
+    /// from now.
+    /// </summary>
+    public void SetDestroyTime(float _fTime)
+    {
+        Destroy(gameObject, _fTime);
+    }
+
     protected void PlayHUDExitToClose()
     {
         if (m_bPlayExitAnima == true)

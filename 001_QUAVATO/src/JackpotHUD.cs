@@ -144,6 +144,27 @@ public class JackpotHUD : HUDBase
     }
 
     /// <summary>
+    /// Older HUD managers hand over the winner already parsed: it is put back into the message form
+    /// ReceiveHUDMsg reads.
+    /// </summary>
+    public void SetUI(JackpotWinnerHUDData _Data)
+    {
+        JSON _ThirdParty = new JSON();
+        _ThirdParty["type"] = _Data.m_ThirdPartyType.ToString().ToLower();
+        _ThirdParty["id"] = _Data.m_sThirdPartyID;
+        _ThirdParty["pic_url"] = _Data.m_sThirdPartyPicUrl;
+
+        JSON _Msg = new JSON();
+        _Msg["jp_coin"] = _Data.m_dWinScore;
+        _Msg["nickname"] = _Data.sName;
+        _Msg["user_id"] = _Data.m_sFriendCode;
+        _Msg["game_id"] = _Data.m_sMachineName;
+        _Msg["jp_type"] = _Data.m_JpType.ToString();
+        _Msg["third_party_info"] = _ThirdParty;
+        ReceiveHUDMsg(_Msg);
+    }
+
+    /// <summary>
     /// 初始化
     /// </summary>
     private void Init()

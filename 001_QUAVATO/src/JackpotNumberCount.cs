@@ -171,6 +171,13 @@ public class JackpotNumberCount : MonoBehaviour
         return GetCoin(TOPBAR_ID, type);
     }
 
+    /// <summary>The top bar pool named "HRC_" + its JackpotType, e.g. "HRC_HRC_LAYER_A" (0 when unknown).</summary>
+    public double GetTopbarCoin(string sPoolName)
+    {
+        const string HRC_PREFIX = "HRC_";
+        return GetCoin(TOPBAR_ID + "_" + (sPoolName.StartsWith(HRC_PREFIX) ? sPoolName.Substring(HRC_PREFIX.Length) : sPoolName));
+    }
+
     public double GetFishJpCoin()
     {
         foreach (JackPotCoin coin in m_CoinDic.Values)

@@ -6,11 +6,12 @@ namespace ALLAVEX
 {
     /// <summary>
     /// Receives an animation's events: a clip calls OnAnimationCenter(i) at its key frames, which
-    /// raises the i-th event of AnimationCenter, and OnAnimationEnd at its end.
+    /// raises the i-th event of AnimationCenter, OnStart at its start, and OnAnimationEnd at its end.
     /// </summary>
     public class AnimationEvents : MonoBehaviour
     {
         public List<UnityEvent> AnimationCenter = new List<UnityEvent>();
+        public UnityEvent AnimationStart = new UnityEvent();
         public UnityEvent AnimationEnd = new UnityEvent();
 
         /// <summary>Adds a key event (the next index of AnimationCenter) calling action.</summary>
@@ -19,6 +20,11 @@ namespace ALLAVEX
             UnityEvent keyEvent = new UnityEvent();
             keyEvent.AddListener(action);
             AnimationCenter.Add(keyEvent);
+        }
+
+        public void OnStart()
+        {
+            AnimationStart.Invoke();
         }
 
         public void OnAnimationCenter(int index)

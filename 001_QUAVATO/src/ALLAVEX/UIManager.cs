@@ -177,7 +177,7 @@ namespace ALLAVEX
             UIRoot.transform.localPosition = UnityEngine.Vector3.zero;
             UIRoot.transform.localScale = UnityEngine.Vector3.one;
             //放置UI管理腳本
-            UIRoot.AddComponent<UniformScreenControl>();
+            UIRoot.AddComponent<ScreenControl>();
             //初始化
             DataList.Clear();
 
