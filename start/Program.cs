@@ -29,14 +29,15 @@ namespace Start
     {
         static readonly string[] Runs = { "login", "loading", "lobby", "slot", "fish" };
 
-        // Scene objects (type names) of each scene; the Login ones keep themselves (DontDestroyOnLoad).
-        // The first five are named by LoginHost; the others are kept-alive singletons that no code creates.
+        // Scene objects (class names) of each scene. The Login ones keep themselves (DontDestroyOnLoad): the
+        // first five are named by LoginHost, the others are kept singletons that no code creates.
         static readonly string[] LoginObjects = { "AndroidStub", "PingHost", "DownloadConfig", "StatusCtrl", "WaitCtrl", "LoginHost",
-            "MonitorSys", "AppActiveStatus", "AdBanner", "Arena.ArenaCtrl", "League.LGCtrl", "CommSound", "IEnumeraterQueue" };
-        // Of those, kept by the start: CommSound is the prefab PrefabSingleton would load and keep (it takes a
-        // live one first); IEnumeraterQueue must be up (Start run) before LoadingHost.Awake uses it.
-        static readonly string[] Kept = { "CommSound", "IEnumeraterQueue" };
-        static readonly string[] LobbyObjects = { "TopBarManager", "DownBarManager", "MachineIconMenuManager" };
+            "MonitorSys", "AppActiveStatus", "AdBanner", "Arena.ArenaCtrl", "League.LGCtrl" };
+        // Singletons that set their Instance in Awake/Start, live across scenes and don't keep themselves: children
+        // of a Login root carrying the game's DontDestroyOnLoad component. CommSound is also the prefab
+        // PrefabSingleton would load (it takes a live one first).
+        static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl" };
+        static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager" };
         // Scene objects a run can't go without (the rest are left out with a note when not in the build).
         static readonly Dictionary<string, string[]> Needs = new Dictionary<string, string[]>
         {
@@ -46,7 +47,7 @@ namespace Start
             { "slot", new[] { "MachineHostEx", "DragonCtrl" } },
             { "fish", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.WeaponManager", "DragonCtrl", "FishHunterData" } },
         };
-        const int FillDepth = 1; // placeholders' own fields are filled too, theirs are not
+        const int FillDepth = 1; // placeholder objects go this deep (the hosts' fields and theirs)
 
         static Assembly s_Game;
         static StandInServer s_Server;
@@ -113,21 +114,22 @@ namespace Start
         // ---- scenes ----
         static void RegisterScenes()
         {
-            foreach (string name in Enum.GetNames(T("SceneState"))) SceneManager.RegisterBuilder(name, () => Build(name));
-            SceneManager.RegisterBuilder("Login", () => Build("Login", LoginObjects));
-            SceneManager.RegisterBuilder("Loading", () => Build("Loading", "LoadingHost"));
+            foreach (string name in Enum.GetNames(T("SceneState"))) SceneManager.RegisterBuilder(name, () => Build(name, new string[0]));
+            SceneManager.RegisterBuilder("Login", () => Build("Login", LoginObjects, LoginKept));
+            SceneManager.RegisterBuilder("Loading", () => Build("Loading", new[] { "LoadingHost" }));
             SceneManager.RegisterBuilder("Lobby", () => Build("Lobby", LobbyObjects.Prepend("LobbyHost").ToArray()));
             SceneManager.RegisterBuilder("RichLobby", () => Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()));
-            SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", "JallaNia.SceneLoading"));
-            SceneManager.RegisterBuilder("FishHunter", () => Build("FishHunter", "ValriZo.FishHunter", "JallaNia.WeaponManager"));
+            SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", new[] { "JallaNia.SceneLoading" }));
+            SceneManager.RegisterBuilder("FishHunter", () => Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.WeaponManager" }));
         }
 
         /// <summary>
-        /// One scene: a camera tagged MainCamera, an EventSystem, a MessageRoot, and one root object per listed class (named
-        /// as the class, as GameObject.Find looks it up), its serialized fields filled with placeholders. All
-        /// are built inactive and then woken together, as a loaded scene is.
+        /// One scene: a camera tagged MainCamera, an EventSystem, a MessageRoot, one root object per listed class
+        /// (named as the class, as GameObject.Find looks it up) and the kept ones under a DontDestroyOnLoad root,
+        /// their serialized fields filled with placeholders. All are built inactive and woken together, as a
+        /// loaded scene is.
         /// </summary>
-        static void Build(string scene, params string[] objects)
+        static void Build(string scene, string[] objects, string[] kept = null)
         {
             Say("scene " + scene + " built");
             foreach (Type t in s_SceneObjects.Keys.ToList())
@@ -143,18 +145,26 @@ namespace Start
             GameObject messages = NewObject("MessageRoot", null); // where pop-ups and flying coins go
             messages.tag = "MessageRoot";
             roots.Add(messages);
+            GameObject managers = null;
+            if (kept != null)
+            {
+                managers = NewObject("Managers", null);
+                if (T("DontDestroyOnLoad") != null) managers.AddComponent(T("DontDestroyOnLoad"));
+                else UObject.DontDestroyOnLoad(managers);
+                roots.Add(managers);
+            }
             var built = new List<Component>();
-            foreach (string name in objects)
+            foreach (string name in objects.Concat(kept ?? new string[0]))
             {
                 Type t = T(name);
                 if (t == null) { Say("scene " + scene + ": " + name + " is not in the build; left out"); continue; }
                 if (s_SceneObjects.ContainsKey(t)) continue; // a kept singleton of an earlier scene
-                GameObject go = NewObject(t.Name, null);
+                bool child = kept != null && kept.Contains(name);
+                GameObject go = NewObject(t.Name, child ? managers.transform : null);
                 Component c = go.AddComponent(t);
                 s_SceneObjects[t] = c;
-                if (Kept.Contains(name)) UObject.DontDestroyOnLoad(go);
                 built.Add(c);
-                roots.Add(go);
+                if (!child) roots.Add(go);
             }
             foreach (Component c in built) Fill(c, 0);
             foreach (GameObject go in roots) go.SetActive(true);
@@ -170,8 +180,8 @@ namespace Start
 
         /// <summary>
         /// Gives each empty serialized field (public, or [SerializeField]) what Unity's scene would: an empty
-        /// string, array or list; for a GameObject or component, a blank child object named as the field (or the
-        /// scene object of that class, if the scene has one).
+        /// string, array or list; for a GameObject or component (down to FillDepth), a blank child object named
+        /// as the field, or the scene object of that class if the scene has one.
         /// </summary>
         static void Fill(Component host, int depth)
         {
@@ -190,12 +200,13 @@ namespace Start
             if (type == typeof(string)) return string.Empty;
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (depth > FillDepth) return null;
             if (type == typeof(GameObject)) return NewObject(name, parent);
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
             Component c;
             if (s_SceneObjects.TryGetValue(type, out c) && c != null) return c;
             c = NewObject(name, parent).AddComponent(type);
-            if (c != null && depth < FillDepth) Fill(c, depth + 1);
+            if (c != null) Fill(c, depth + 1);
             return c;
         }
 
@@ -241,7 +252,7 @@ namespace Start
             string id = (string)Field(machine, "m_sMachineID");
             string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { id });
             if (string.IsNullOrEmpty(scene)) { Say("DragonCtrl.GetMachineSceneName knows no scene for machine " + id); return false; }
-            SceneManager.RegisterBuilder(scene, () => Build(scene, "MachineHostEx"));
+            SceneManager.RegisterBuilder(scene, () => Build(scene, new[] { "MachineHostEx" }));
             Say("tap machine " + id + " (scene " + scene + ")");
             Call(menu, "RemoteStartMachine", machine);
             if (!Frames("machine " + id + " started", () => s_Seen.ContainsKey("START_GAME_EX") && Scene() == scene)) return false;

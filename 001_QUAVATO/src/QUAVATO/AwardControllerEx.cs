@@ -611,7 +611,7 @@ namespace QUAVATO
 
             ResetWinEffect();
 
-            AudioSource _as = SlotAudioManager.Instance.PlayOnce("bingo_alarm");
+            AudioSource _as = SlotAudioManager.Instance.PlayOnce("bingo_alarm", null, false);
             // Waits for the full clip so the next state never overlaps the alarm.
             yield return new WaitForSeconds(_as.clip.length);
 

@@ -1,0 +1,114 @@
+// The lobby's commands of the game-server stand-in: the daily dice bonus and the shop's orders.
+//   GET_DAILY_SICBO_INFO -> {enable (not rolled today), point_multiple (by level), day_count (login
+//        streak), extra_bonus[7] (gift days), login_day_odds[7], special_award[6] (triple odds per face),
+//        vip_bonus_odds[] (per VIP level, %)}
+//   PLAY_DAILY_SICBO {pay_type} -> three dice; basic_award = point_multiple * sum (a triple: * its
+//        special_award), login_bonus and vip_level_bonus are % of it, total_award their sum (credited),
+//        sicbo_result[3], extra_bonus[] (gifts), day_count, user_info. Once a day.
+//   MAKE_ORDER {pay_id, product_id} -> {order_id} for a product of GET_PRODUCT_LIST.
+//   COMMIT_PURCHASE / COMMIT_RECEIPT {order_id?, receipt} -> credits the order's total_item once, for a
+//        receipt of that order: {total_item, user_info, event}; otherwise {error} and nothing credited.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer
+	{
+		static readonly int[] s_loginDayOdds = { 0, 10, 20, 30, 40, 50, 100 };
+		static readonly int[] s_giftDays = { 0, 0, 1, 0, 0, 0, 1 };
+		static readonly int[] s_tripleOdds = { 10, 12, 14, 16, 18, 30 };
+
+		readonly Dictionary<Player, DateTime> m_sicboDay = new Dictionary<Player, DateTime>();
+		readonly Dictionary<string, (Player player, JsonObject product, bool paid)> m_orders = new Dictionary<string, (Player, JsonObject, bool)>();
+		int m_nextOrder = 1;
+
+		partial void AddLobbyHandlers()
+		{
+			CmdHandlers["GET_DAILY_SICBO_INFO"] = DailySicboInfo;
+			CmdHandlers["PLAY_DAILY_SICBO"] = PlayDailySicbo;
+			CmdHandlers["MAKE_ORDER"] = MakeOrder;
+			CmdHandlers["COMMIT_PURCHASE"] = CommitPurchase;
+			CmdHandlers["COMMIT_RECEIPT"] = CommitPurchase;
+		}
+
+		static int PointMultiple(Player p) { return 100 * p.Level; }
+
+		static int[] VipBonusOdds() { return Enumerable.Range(0, 10).Select(v => v * 10).ToArray(); }
+
+		static JsonArray Ints(IEnumerable<int> values) { return new JsonArray(values.Select(v => (JsonNode)v).ToArray()); }
+
+		int DayCount(Player p)
+		{
+			// The streak counts the days since the account was made (the stand-in keeps no login history).
+			return (int)((DateTimeOffset.UtcNow.ToUnixTimeSeconds() - p.CreateTime) / 86400) + 1;
+		}
+
+		JsonObject DailySicboInfo(Player p, JsonObject data)
+		{
+			DateTime last;
+			bool enable = !m_sicboDay.TryGetValue(p, out last) || last != DateTime.UtcNow.Date;
+			return new JsonObject
+			{
+				["enable"] = enable, ["point_multiple"] = PointMultiple(p), ["day_count"] = DayCount(p),
+				["extra_bonus"] = Ints(s_giftDays), ["login_day_odds"] = Ints(s_loginDayOdds),
+				["special_award"] = Ints(s_tripleOdds), ["vip_bonus_odds"] = Ints(VipBonusOdds()),
+			};
+		}
+
+		JsonObject PlayDailySicbo(Player p, JsonObject data)
+		{
+			DateTime last;
+			if (m_sicboDay.TryGetValue(p, out last) && last == DateTime.UtcNow.Date)
+				return new JsonObject { ["error"] = "already rolled today", ["user_info"] = UserStatus(p) };
+			m_sicboDay[p] = DateTime.UtcNow.Date;
+			int[] dice = { m_random.Next(1, 7), m_random.Next(1, 7), m_random.Next(1, 7) };
+			bool triple = dice[0] == dice[1] && dice[1] == dice[2];
+			int basic = PointMultiple(p) * (triple ? s_tripleOdds[dice[0] - 1] : dice.Sum());
+			int day = DayCount(p);
+			int login = basic * s_loginDayOdds[Math.Min(day, 7) - 1] / 100;
+			int vip = basic * VipBonusOdds()[Math.Min(p.VipLevel, 9)] / 100;
+			int total = basic + login + vip;
+			p.Coin += total;
+			JsonArray gifts = new JsonArray();
+			if (s_giftDays[(day - 1) % 7] != 0) gifts.Add(new JsonObject { ["item_type"] = "coin", ["amount"] = PointMultiple(p) * 10 });
+			return new JsonObject
+			{
+				["basic_award"] = basic, ["login_bonus"] = login, ["vip_level_bonus"] = vip, ["total_award"] = total,
+				["sicbo_result"] = Ints(dice), ["extra_bonus"] = gifts, ["day_count"] = day, ["user_info"] = UserStatus(p),
+			};
+		}
+
+		JsonObject MakeOrder(Player p, JsonObject data)
+		{
+			string payId = (string)data["pay_id"];
+			JsonObject product = GetProductList(p, data)["product_list"].AsArray().Select(x => x.AsObject()).FirstOrDefault(x => (string)x["pay_id"] == payId);
+			if (product == null) return new JsonObject { ["error"] = "no product " + payId };
+			string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
+			m_orders[orderId] = (p, product, false);
+			return new JsonObject { ["order_id"] = orderId, ["pay_id"] = payId };
+		}
+
+		/// <summary>
+		/// Credits an order once, only for its own player and a receipt naming it.
+		/// </summary>
+		JsonObject CommitPurchase(Player p, JsonObject data)
+		{
+			JsonObject receipt;
+			try { receipt = JsonNode.Parse((string)data["receipt"] ?? "null") as JsonObject; }
+			catch (System.Text.Json.JsonException) { receipt = null; }
+			string orderId = receipt != null ? (string)receipt["order_id"] : null;
+			if (orderId == null || (data["order_id"] != null && (string)data["order_id"] != orderId)
+				|| !m_orders.TryGetValue(orderId, out var order) || order.player != p || order.paid)
+				return new JsonObject { ["error"] = "receipt not accepted", ["user_info"] = UserStatus(p) };
+			m_orders[orderId] = (p, order.product, true);
+			JsonObject total = order.product["total_item"].AsObject();
+			p.Coin += total["coin"].GetValue<long>();
+			p.VipPoint += (int)total["vip_point"];
+			while (p.VipPoint >= p.VipLevel * 550) p.VipLevel++;
+			return new JsonObject { ["order_id"] = orderId, ["event"] = string.Empty, ["total_item"] = total.DeepClone(), ["user_info"] = UserStatus(p) };
+		}
+	}
+}

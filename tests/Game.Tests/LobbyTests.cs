@@ -1,0 +1,159 @@
+using System;
+using Ark;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 7, 13, 14: the lobby's start-up queue, the shop's purchases and the daily dice bonus, through
+    // the game's own controllers, NetCnct and the server stand-in.
+    public class LobbyTests : IDisposable
+    {
+        readonly StandInServer server = TestHost.StartServer();
+        readonly System.IO.StringWriter log = new System.IO.StringWriter();
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
+        /// <summary>A device login through NetCnct, as the Login scene does it; returns the server's player.</summary>
+        StandInServer.Player LogIn()
+        {
+            new GameObject("PingHost").AddComponent<PingHost>(); // the Login scene's, kept alive
+            Local.SetString(SaveType.MACIDFV, "lobby-device-" + Guid.NewGuid().ToString("N"));
+            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
+            Console.SetOut(log);
+            bool done = false;
+            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
+            NetCnct.s_LoginCallback += loggedIn;
+            NetCnct.Instance.Login(ArkClient.LoginType.Device);
+            Assert.True(TestHost.Wait(() => done), log.ToString());
+            NetCnct.s_LoginCallback -= loggedIn;
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        [Fact]
+        public void DailyDiceBonusShowsTheServersOffersAndItsRollOnce()
+        {
+            var player = LogIn();
+            var ctrl = DailyBonusVer2Ctrl.Instance;
+            bool? enabled = null;
+            ctrl.OnGetDailySicboInitData = on => enabled = on;
+            ctrl.SendDailySicboInitDataCmd();
+            Assert.True(TestHost.Wait(() => enabled != null));
+            Assert.True(enabled);
+            Assert.Equal(100 * player.Level, ctrl.m_DailyBonusVer2InitData.m_iPointAward);
+            Assert.Equal(new[] { 10, 12, 14, 16, 18, 30 }, ctrl.m_DailyBonusVer2InitData.m_iTripleBonusAry);
+
+            double before = player.Coin;
+            int? id = null;
+            ctrl.OnGetDailyPlaySicboData = i => id = i;
+            ctrl.SendPlaySicboDataCmd("0");
+            Assert.True(TestHost.Wait(() => id != null));
+            var result = ctrl.m_DailyBonusVer2GameResultData;
+            Assert.Equal(0, id);
+            Assert.Equal(3, result.m_iDiceAry.Length);
+            Assert.Equal(result.m_iBasicAward + result.m_iLoginComboBonus + result.m_iVIPBonus, result.m_iGetTotalCoin);
+            Assert.Equal(before + result.m_iGetTotalCoin, player.Coin);
+
+            // Rolled today: the next offer is off.
+            enabled = null;
+            ctrl.SendDailySicboInitDataCmd();
+            Assert.True(TestHost.Wait(() => enabled != null));
+            Assert.False(enabled);
+        }
+
+        [Fact]
+        public void LobbyQueueHoldsForTheDailyBonusWindowAndGoesOnWhenTheBonusIsOff()
+        {
+            LogIn();
+            ArgsCtrl.Instance.m_isDailyBounsVer2 = true; // ENTER_MAIN_LOBBY's new_daily_bonus
+            int asked = 0;
+            var info = server.CmdHandlers["GET_DAILY_SICBO_INFO"];
+            server.CmdHandlers["GET_DAILY_SICBO_INFO"] = (p, d) => { asked++; return info(p, d); };
+            var queue = WorkOrderCtrl.Instance.m_LoadingOrder;
+            Func<LobbyHost> enterLobby = () =>
+            {
+                DailyBonusVer2Ctrl.Instance.OnGetDailySicboInitData = null;
+                queue.Clear();
+                queue.AddRange(new[] { WorkOrderCtrl.WorkName.DAILY_BONUS, WorkOrderCtrl.WorkName.WEB_VIEW }); // as LoadingHost reads loading_order
+                return new GameObject("LobbyHost").AddComponent<LobbyHost>();
+            };
+
+            // The bonus is on: its window opens and the rest of the queue waits for it.
+            var lobby = enterLobby();
+            Assert.True(TestHost.Wait(() => asked == 1));
+            EngineHost.RunFrames(30);
+            Assert.Equal(LobbyHost.LobbyState.DAILY_BONUS, lobby.GetLobbyState());
+            Assert.Equal(new[] { WorkOrderCtrl.WorkName.WEB_VIEW }, queue);
+            Assert.NotNull(GameObject.Find("DAILY_BONUS_MESSAGE_VER2"));
+            UnityEngine.Object.Destroy(lobby.gameObject);
+            PopUpMessageCtrl.DestroyAllPopUpMessage();
+            EngineHost.RunFrame();
+
+            // Rolled today: the server says off and the queue runs to its end.
+            int? rolled = null;
+            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData = id => rolled = id;
+            DailyBonusVer2Ctrl.Instance.SendPlaySicboDataCmd("0");
+            Assert.True(TestHost.Wait(() => rolled != null));
+            lobby = enterLobby();
+            Assert.True(TestHost.Wait(() => lobby.GetLobbyState() == LobbyHost.LobbyState.IDLE, 600));
+            Assert.Equal(2, asked);
+            Assert.Empty(queue);
+        }
+
+        [Fact]
+        public void DiceHostPutsThePairFirst()
+        {
+            var dice = new GameObject("dice").AddComponent<DailyBonusVer2DiceHost>();
+            Assert.False(dice.IsReadyHand(new[] { 1, 2, 3 }));
+            Assert.True(dice.IsReadyHand(new[] { 3, 5, 3 }));
+            Assert.Equal(2, dice.ReadyHandDiceIndex(new[] { 3, 5, 3 }));
+            Assert.Equal(new[] { 3, 3, 5 }, dice.SequenceiDiceArray(new[] { 3, 5, 3 }));
+            Assert.True(dice.IsReadyHand(new[] { 4, 4, 4 }));
+            Assert.True(dice.Isleopard(new[] { 4, 4, 4 }));
+            Assert.Equal(new[] { 4, 4, 4 }, dice.SequenceiDiceArray(new[] { 4, 4, 4 }));
+        }
+
+        [Fact]
+        public void ShopOrderUnpaidCreditsNothingAndAPaidOneOnlyThroughTheServer()
+        {
+            bool listed = false;
+            BuyCtrl.s_ProductListCallback = (t, s, data, sn, www, extra) => listed = true;
+            var player = LogIn();
+            var buy = BuyCtrl.Instance;
+            buy.Init();
+            Assert.True(TestHost.Wait(() => listed)); // the login's GET_PRODUCT_LIST
+            ProductInfo product = BuyCtrl.s_CoinProductList[1];
+            Assert.Equal(4.99, product.m_dPrice);
+
+            int commits = 0;
+            var commit = server.CmdHandlers["COMMIT_PURCHASE"];
+            server.CmdHandlers["COMMIT_PURCHASE"] = (p, d) => { commits++; return commit(p, d); };
+            ArkClient.ResultStatus? status = null;
+            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
+            double coins = UserData.Instance.m_dCoinNum;
+
+            buy.SendMakeOrder(ProductInfo.Type.Coin, 1);
+            Assert.True(TestHost.Wait(() => status != null), log.ToString());
+            Assert.Equal(ArkClient.ResultStatus.ThirdPartyCancel, status);
+            Assert.Equal(0, commits);
+            Assert.Equal(coins, UserData.Instance.m_dCoinNum);
+            Assert.Equal(100000, player.Coin);
+
+            PlatformStore.SetNextPurchasePaidForTest();
+            status = null;
+            buy.SendMakeOrder(ProductInfo.Type.Coin, 1);
+            Assert.True(TestHost.Wait(() => status != null));
+            Assert.Equal(ArkClient.ResultStatus.Success, status);
+            Assert.True(1 == commits, log.ToString());
+            Assert.Equal(product.m_dTotalCoins, buy.ObtainProductData.m_dCoin);
+            Assert.Equal(100000 + product.m_dTotalCoins, player.Coin);
+            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+            Assert.Empty(PlatformStore.GetUnfinishedReceipts());
+        }
+    }
+}
