@@ -56,7 +56,7 @@ namespace Start
         static readonly Stopwatch s_Clock = new Stopwatch();
         static double s_Seconds = 180;
         static bool s_Fast;
-        static int s_Frames;
+        static int s_Frames, s_Built;
 
         public static int Main(string[] args)
         {
@@ -131,7 +131,6 @@ namespace Start
         /// </summary>
         static void Build(string scene, string[] objects, string[] kept = null)
         {
-            Say("scene " + scene + " built");
             foreach (Type t in s_SceneObjects.Keys.ToList())
                 if (s_SceneObjects[t] == null) s_SceneObjects.Remove(t);
             var roots = new List<GameObject>();
@@ -166,7 +165,9 @@ namespace Start
                 built.Add(c);
                 if (!child) roots.Add(go);
             }
+            s_Built = 0;
             foreach (Component c in built) Fill(c, 0);
+            Say("scene " + scene + " built: " + string.Join(", ", built.Select(c => c.GetType().Name)) + " (+" + s_Built + " placeholders)");
             foreach (GameObject go in roots) go.SetActive(true);
         }
 
@@ -201,12 +202,16 @@ namespace Start
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (depth > FillDepth) return null;
-            if (type == typeof(GameObject)) return NewObject(name, parent);
+            if (type == typeof(GameObject)) { s_Built++; return NewObject(name, parent); }
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
             Component c;
             if (s_SceneObjects.TryGetValue(type, out c) && c != null) return c;
             c = NewObject(name, parent).AddComponent(type);
-            if (c != null) Fill(c, depth + 1);
+            if (c == null) return null;
+            s_Built++;
+            // A class that keeps a static reference to itself is one per scene: every field shares it.
+            if (type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == type)) s_SceneObjects[type] = c;
+            Fill(c, depth + 1);
             return c;
         }
 

@@ -8,6 +8,12 @@
 //   MAKE_ORDER {pay_id, product_id} -> {order_id} for a product of GET_PRODUCT_LIST.
 //   COMMIT_PURCHASE / COMMIT_RECEIPT {order_id?, receipt} -> credits the order's total_item once, for a
 //        receipt of that order: {total_item, user_info, event}; otherwise {error} and nothing credited.
+//   PUSH_MSG {user_id, msg} -> a message to that player's mailbox ({error} for no such player).
+//   PULL_MAILBOX {start_idx} -> {mail_list: one entry per sender from start_idx, newest first: user_id,
+//        nickname, game_level, custom_country, msg (the last), timestamp, unread, index,
+//        send_msg_enable, third_party_info{type, id}}
+//   PULL_MSG {user_id} -> {msg_list: the talk with that player: msg, timestamp, is_self}; marks it read.
+//   DELETE_MSG {contact_id} -> drops the talk with that player from the mailbox.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +30,7 @@ namespace GameServer
 		readonly Dictionary<Player, DateTime> m_sicboDay = new Dictionary<Player, DateTime>();
 		readonly Dictionary<string, (Player player, JsonObject product, bool paid)> m_orders = new Dictionary<string, (Player, JsonObject, bool)>();
 		int m_nextOrder = 1;
+		readonly List<(Player from, Player to, string msg, long time, bool read)> m_mails = new List<(Player, Player, string, long, bool)>();
 
 		partial void AddLobbyHandlers()
 		{
@@ -32,6 +39,10 @@ namespace GameServer
 			CmdHandlers["MAKE_ORDER"] = MakeOrder;
 			CmdHandlers["COMMIT_PURCHASE"] = CommitPurchase;
 			CmdHandlers["COMMIT_RECEIPT"] = CommitPurchase;
+			CmdHandlers["PUSH_MSG"] = PushMsg;
+			CmdHandlers["PULL_MAILBOX"] = PullMailBox;
+			CmdHandlers["PULL_MSG"] = PullMsg;
+			CmdHandlers["DELETE_MSG"] = (p, d) => { m_mails.RemoveAll(m => m.to == p && m.from.ArkId == (string)d["contact_id"]); return new JsonObject(); };
 		}
 
 		static int PointMultiple(Player p) { return 100 * p.Level; }
@@ -109,6 +120,50 @@ namespace GameServer
 			p.VipPoint += (int)total["vip_point"];
 			while (p.VipPoint >= p.VipLevel * 550) p.VipLevel++;
 			return new JsonObject { ["order_id"] = orderId, ["event"] = string.Empty, ["total_item"] = total.DeepClone(), ["user_info"] = UserStatus(p) };
+		}
+
+		JsonObject PushMsg(Player p, JsonObject data)
+		{
+			Player to;
+			string msg = (string)data["msg"];
+			if (!m_byArkId.TryGetValue((string)data["user_id"] ?? string.Empty, out to) || to == p || string.IsNullOrEmpty(msg))
+				return new JsonObject { ["error"] = "no such player" };
+			m_mails.Add((p, to, msg, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), false));
+			return new JsonObject();
+		}
+
+		JsonObject PullMailBox(Player p, JsonObject data)
+		{
+			int start = data["start_idx"] != null ? (int)data["start_idx"] : 0;
+			JsonArray list = new JsonArray();
+			var threads = m_mails.Where(m => m.to == p).GroupBy(m => m.from).OrderByDescending(g => g.Max(m => m.time)).ToList();
+			for (int i = start; i < threads.Count; i++)
+			{
+				Player from = threads[i].Key;
+				var last = threads[i].Last();
+				list.Add(new JsonObject
+				{
+					["user_id"] = from.ArkId, ["nickname"] = from.Nickname, ["game_level"] = from.Level, ["custom_country"] = "US",
+					["msg"] = last.msg, ["timestamp"] = last.time, ["unread"] = threads[i].Count(m => !m.read), ["index"] = i,
+					["send_msg_enable"] = 1, ["third_party_info"] = new JsonObject { ["type"] = "GUEST", ["id"] = string.Empty },
+				});
+			}
+			return new JsonObject { ["mail_list"] = list };
+		}
+
+		JsonObject PullMsg(Player p, JsonObject data)
+		{
+			string other = (string)data["user_id"];
+			JsonArray list = new JsonArray();
+			for (int i = 0; i < m_mails.Count; i++)
+			{
+				var m = m_mails[i];
+				bool mine = m.from == p && m.to.ArkId == other;
+				if (!mine && !(m.to == p && m.from.ArkId == other)) continue;
+				if (!mine) m_mails[i] = (m.from, m.to, m.msg, m.time, true);
+				list.Add(new JsonObject { ["msg"] = m.msg, ["timestamp"] = m.time, ["is_self"] = mine });
+			}
+			return new JsonObject { ["msg_list"] = list };
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api), the classes the first commit lacks: no ad
-// ever loads. A load request raises OnAdFailedToLoad; IsLoaded is always false, so Show has nothing to show.
+// ever loads. A load request raises OnAdFailedToLoad at the next frame (the plug-in answers a load later, never
+// inside the call); IsLoaded is always false, so Show has nothing to show.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -39,7 +40,13 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
+            Action fail = null;
+            fail = () =>
+            {
+                UnityEngine.EngineHost.FrameStarted -= fail;
+                if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
+            };
+            UnityEngine.EngineHost.FrameStarted += fail;
         }
 
         public bool IsLoaded() { return false; }

@@ -20,10 +20,10 @@ namespace Game.Tests
         }
 
         /// <summary>A device login through NetCnct, as the Login scene does it; returns the server's player.</summary>
-        StandInServer.Player LogIn()
+        StandInServer.Player LogIn(string device = null)
         {
             new GameObject("PingHost").AddComponent<PingHost>(); // the Login scene's, kept alive
-            Local.SetString(SaveType.MACIDFV, "lobby-device-" + Guid.NewGuid().ToString("N"));
+            Local.SetString(SaveType.MACIDFV, device ?? "lobby-device-" + Guid.NewGuid().ToString("N"));
             NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
             Console.SetOut(log);
             bool done = false;
@@ -103,6 +103,79 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => lobby.GetLobbyState() == LobbyHost.LobbyState.IDLE, 600));
             Assert.Equal(2, asked);
             Assert.Empty(queue);
+        }
+
+        [Fact]
+        public void MessageFromAChatReachesTheOtherPlayersMailBoxUntilDeleted()
+        {
+            string reader = LogIn("mail-reader").ArkId;
+            string writer = LogIn("mail-writer").ArkId;
+            int pushed = 0, deleted = 0;
+            var push = server.CmdHandlers["PUSH_MSG"];
+            var delete = server.CmdHandlers["DELETE_MSG"];
+            server.CmdHandlers["PUSH_MSG"] = (p, d) => { pushed++; return push(p, d); };
+            server.CmdHandlers["DELETE_MSG"] = (p, d) => { deleted++; return delete(p, d); };
+            var chat = new GameObject("CHAT_ROOM_MESSAGE").AddComponent<ChatRoomMessageWindow>();
+            chat.m_Input = new GameObject("m_Input").AddComponent<UIInput>();
+            chat.InitData(new PlayerMessageListData { m_sFriendCode = reader, m_iSendStatus = 1 });
+            chat.m_Input.value = "see you at the slots";
+            chat.ClickSendButton();
+            Assert.True(TestHost.Wait(() => pushed == 1));
+
+            LogIn("mail-reader");
+            var mail = new MailBoxPageCtrl();
+            bool pulled = false;
+            mail.OnSendPullMailBoxCallback = () => pulled = true;
+            mail.SendPullMailBox(0);
+            Assert.True(TestHost.Wait(() => pulled));
+            var entry = Assert.Single(mail.m_MessageListDataList);
+            Assert.Equal(writer, entry.m_sFriendCode);
+            Assert.Equal("see you at the slots", entry.m_sMessage);
+            Assert.Equal(1, entry.m_iUnread);
+            Assert.Equal(ThirdPartyType.GUEST, entry.m_ThirdPartyType);
+
+            mail.DelMessageItemByFriendCode(writer);
+            mail.SendDelMsg(writer);
+            Assert.True(TestHost.Wait(() => deleted == 1));
+            pulled = false;
+            mail.SendPullMailBox(0);
+            Assert.True(TestHost.Wait(() => pulled));
+            Assert.Empty(mail.m_MessageListDataList);
+        }
+
+        [Fact]
+        public void RewardedVideoNeverLoadsAndIsAskedForAgainOnlyAfterTheDelay()
+        {
+            new GameObject("DownloadConfig").AddComponent<DownloadConfig>();
+            var ads = new GameObject("AdBanner").AddComponent<AdBanner>();
+            EngineHost.RunFrame();
+            int failed = 0;
+            GoogleMobileAds.Api.RewardBasedVideoAd.Instance.OnAdFailedToLoad += (sender, e) => failed++;
+            ArgsCtrl.Instance.m_fGetAdsDelayTime = 10f;
+            ads.RequestRewardBasedVideo(AdBanner.UnitKind.Taco);
+            EngineHost.RunFrame();
+            Assert.Equal(1, failed);
+            Assert.False(ads.IsAdLoaded());
+
+            // The failure is handled (retry 2 s later), but the retry waits for the end of the delay window.
+            Assert.False(TestHost.Wait(() => failed > 1, 60 * 5));
+            Assert.Equal(AdBanner.Status.Idle, ads.AdBannerStatus);
+            Assert.True(TestHost.Wait(() => failed == 2, 60 * 10));
+            Assert.True(Time.time >= 10f);
+        }
+
+        [Fact]
+        public void DeviceLanguageChoosesTheGameLanguageAndItsServerCode()
+        {
+            var lang = LanguageCtrl.Instance;
+            lang._LanguageType = LanguageCtrl.LanguageType.ENGLISH;
+            lang.DeviceLangToGameLang("fr");
+            Assert.Equal(LanguageCtrl.LanguageType.ENGLISH, lang._LanguageType);
+            lang.DeviceLangToGameLang("zh_HK");
+            Assert.Equal(LanguageCtrl.LanguageType.CHINESE_T, lang._LanguageType);
+            Assert.Equal((int)LanguageCtrl.LanguageType.CHINESE_T, Local.GetInt(SaveType.LANGUAGE));
+            Assert.Equal("zh_Hant", lang.Get_MultlangString);
+            Assert.Equal("zh-Hant", lang.GetDeviceLangCodeForServer());
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace Game.Tests
     // has done something (with a short real-time pause per frame, so network replies can arrive).
     public static class TestHost
     {
-        public static bool Wait(Func<bool> done, int maxFrames = 5000)
+        public static bool Wait(Func<bool> done, int maxFrames = 20000)
         {
             return EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, maxFrames);
         }

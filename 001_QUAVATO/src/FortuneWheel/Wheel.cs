@@ -262,10 +262,13 @@ namespace FortuneWheel
             }
 
             m_bIsRollback = _isRollback;
+            // Every spin measures from the serialized constant-speed interval as it was before the
+            // first spin, so the extra angle below is added to that base.
+            if (m_fBaseConstantSpeedInterval < 0f) m_fBaseConstantSpeedInterval = m_fConstantSpeedInterval;
             
             //stage angle
             m_fStageFinishTotalAngleAry[0] = m_fAccelInterval * m_fMaxVelocity * 0.5f;
-            m_fStageFinishTotalAngleAry[1] = m_fStageFinishTotalAngleAry[0] + m_fConstantSpeedInterval * m_fMaxVelocity;
+            m_fStageFinishTotalAngleAry[1] = m_fStageFinishTotalAngleAry[0] + m_fBaseConstantSpeedInterval * m_fMaxVelocity;
             m_fStageFinishTotalAngleAry[2] = m_fStageFinishTotalAngleAry[1] + (m_fMidVelocity + m_fMaxVelocity) * m_fDecelFirstInterval * 0.5f;
             m_fStageFinishTotalAngleAry[3] = m_fStageFinishTotalAngleAry[2] + m_fDecelSecondInterval * m_fMidVelocity * 0.5f;
 
@@ -300,9 +303,7 @@ namespace FortuneWheel
             {
                 resultAngle += m_fOffSetAngle;
             }
-            // The extra angle is absorbed by a longer constant-speed phase, added to the
-            // serialized interval as it was before the first spin.
-            if (m_fBaseConstantSpeedInterval < 0f) m_fBaseConstantSpeedInterval = m_fConstantSpeedInterval;
+            // The extra angle is absorbed by a longer constant-speed phase.
             m_fConstantSpeedInterval = m_fBaseConstantSpeedInterval + (resultAngle / m_fMaxVelocity);
             m_fStageFinishTotalAngleAry[1] = m_fStageFinishTotalAngleAry[0] + m_fConstantSpeedInterval * m_fMaxVelocity;
 

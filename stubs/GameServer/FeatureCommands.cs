@@ -1,0 +1,260 @@
+// Stand-in for the game server's tournament, event-page and mini-game commands: PK rooms and battles
+// (the opponent plays one random spin for each of the player's, the result comes from the scores),
+// the daily-mission event page (missions read the player's spins and level) and the gashapon machine
+// (draws paid in gems). Tickets, battles and collected rewards are kept per player in this file.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer
+	{
+		sealed class PkBattle
+		{
+			public string Id, Room, GameId;
+			public int Round, LeftSpin, OppLeftSpin, LineBet;
+			public double Score, OppScore;
+			public long End;
+			public bool Prized;
+		}
+
+		sealed class FeatureState
+		{
+			public double Ticket = 10;
+			public PkBattle Battle;
+			public readonly HashSet<int> Collected = new HashSet<int>();
+		}
+
+		// PK rooms: type, ticket, line bet, prize of a won round.
+		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000 }, new object[] { "mid", 3, 25, 80000 }, new object[] { "high", 5, 100, 300000 } };
+		const int PkSpins = 10, PkSeconds = 180;
+		// Daily missions: name, target, what it counts (spins or level); rewards: coin, missions needed.
+		static readonly object[][] s_missions = { new object[] { "Spin 5 times", 5, "spin" }, new object[] { "Spin 20 times", 20, "spin" }, new object[] { "Reach level 3", 3, "level" } };
+		static readonly int[][] s_dailyRewards = { new[] { 5000, 1 }, new[] { 20000, 2 }, new[] { 50000, 3 } };
+		// Gashapon prices (draws, gems) and prizes (coins) a draw picks from.
+		static readonly int[][] s_gashaponPrices = { new[] { 1, 10 }, new[] { 10, 90 } };
+		static readonly int[] s_gashaponPrizes = { 1000, 2000, 5000, 10000, 100000 };
+
+		readonly Dictionary<Player, FeatureState> m_features = new Dictionary<Player, FeatureState>();
+		int m_nextBattle = 1;
+
+		FeatureState Feature(Player p)
+		{
+			if (!m_features.TryGetValue(p, out FeatureState f)) m_features[p] = f = new FeatureState();
+			return f;
+		}
+
+		static string FeatStr(JsonObject d, string key) { return d[key] != null ? d[key].ToString() : string.Empty; }
+		static int FeatInt(JsonObject d, string key) { return d[key] != null && int.TryParse(d[key].ToString(), out int v) ? v : 0; }
+
+		partial void AddFeatureHandlers()
+		{
+			CmdHandlers["PK_GET_LOBBY_INFO"] = (p, d) => new JsonObject
+			{
+				["user_info"] = new JsonObject { ["coin"] = p.Coin, ["ticket"] = Feature(p).Ticket }, ["enable_version"] = "0.0.0",
+				["game_list"] = new JsonArray(s_games.Select(g => (JsonNode)g[0]).ToArray()), ["tip_list"] = new JsonArray(), ["is_special_sale"] = false,
+			};
+			CmdHandlers["PK_UPDATE_ROOM_INFO"] = (p, d) => new JsonObject
+			{
+				["update_frequency"] = 1, ["cur_battle_type"] = "slots",
+				["room_list"] = new JsonArray(s_pkRooms.Select(r => (JsonNode)new JsonObject
+				{
+					["room_id"] = (string)r[0], ["room_type"] = (string)r[0], ["basic_ticket"] = (int)r[1], ["prize_pool"] = (int)r[3] * 10,
+					["prize_list"] = new JsonArray(Enumerable.Range(1, 5).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(),
+					["combine_fee"] = 0, ["begin_round"] = 1, ["freepass"] = 0, ["take_interval"] = 0, ["pkpass_left_time"] = 0,
+					["max_pkpass_limit"] = 0, ["pkpass_final_date"] = string.Empty, ["free_pass_run_out"] = true,
+				}).ToArray()),
+			};
+			// The room picks the machine: low, mid, high play the first, second, third game.
+			CmdHandlers["PK_ASK_JOIN_ROUND"] = (p, d) =>
+			{
+				int room = Array.FindIndex(s_pkRooms, r => (string)r[0] == FeatStr(d, "room_id"));
+				if (room < 0 || Feature(p).Ticket < (int)s_pkRooms[room][1]) return null;
+				return new JsonObject { ["game_id"] = s_games[room][0], ["game_name"] = s_games[room][1] };
+			};
+			CmdHandlers["PK_JOIN_ROUND"] = (p, d) =>
+			{
+				FeatureState f = Feature(p);
+				object[] room = s_pkRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
+				if (room == null || f.Ticket < (int)room[1]) return null;
+				f.Ticket -= (int)room[1];
+				f.Battle = new PkBattle
+				{
+					Id = "B" + m_nextBattle++, Room = (string)room[0], GameId = FeatStr(d, "game_id"), Round = Math.Max(1, FeatInt(d, "begin_round")),
+					LeftSpin = PkSpins, OppLeftSpin = PkSpins, LineBet = (int)room[2], End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds,
+				};
+				return new JsonObject { ["battle_id"] = f.Battle.Id };
+			};
+			CmdHandlers["PK_START_GAME"] = (p, d) =>
+			{
+				JsonObject reply = StartGame(p, d);
+				PkBattle b = PkFind(p, FeatStr(d, "pk_battle_id"));
+				if (b != null) reply["pk_data"] = new JsonObject { ["pk_battle_begin_left_time"] = 0, ["pk_battle_line_bet_value"] = b.LineBet, ["pk_player_left_spin"] = b.LeftSpin, ["pk_player_left_time"] = PkLeftTime(b) };
+				return reply;
+			};
+			CmdHandlers["PK_SPIN"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "pk_battle_id"));
+				if (b == null || b.LeftSpin <= 0 || PkLeftTime(b) <= 0) return null;
+				double win = PkWin(b);
+				b.Score += win;
+				b.LeftSpin--;
+				b.OppScore += PkWin(b);
+				b.OppLeftSpin--;
+				return new JsonObject { ["win"] = win, ["pk_data"] = new JsonObject { ["pk_player_score"] = b.Score, ["pk_player_left_spin"] = b.LeftSpin, ["pk_player_left_time"] = PkLeftTime(b) } };
+			};
+			CmdHandlers["PK_GET_BATTLE_STATUS"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				if (b == null) return null;
+				return new JsonObject
+				{
+					["battle_begin_left_time"] = 0, ["update_frequency"] = 1, ["round_no"] = b.Round,
+					["user_info"] = PkUser(p.ArkId, p.Nickname), ["player_score"] = b.Score, ["player_left_spin"] = b.LeftSpin, ["player_left_time"] = PkLeftTime(b),
+					["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"), ["opponent_score"] = b.OppScore, ["opponent_left_spin"] = b.OppLeftSpin,
+					["opponent_left_time"] = PkLeftTime(b), ["opponent_game_status"] = b.OppLeftSpin > 0 ? 1 : 2, ["opponent_win_status"] = PkResult(b),
+					["player_can_finish"] = b.LeftSpin > 0 && PkLeftTime(b) <= 0,
+				};
+			};
+			// Giving up: the player's remaining spins are lost, the opponent plays out its own.
+			CmdHandlers["PK_FINISH_BATTLE"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				if (b == null) return null;
+				b.LeftSpin = 0;
+				for (; b.OppLeftSpin > 0; b.OppLeftSpin--) b.OppScore += PkWin(b);
+				return new JsonObject { ["battle_id"] = b.Id };
+			};
+			CmdHandlers["PK_GET_BATTLE_RESULT"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				if (b == null) return null;
+				int result = PkResult(b);
+				double prize = result == 1 ? PkPrize(b) : 0;
+				return new JsonObject
+				{
+					["opponent_done"] = b.OppLeftSpin <= 0, ["player_win_result"] = result, ["round_no"] = b.Round, ["battle_id"] = b.Id,
+					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = PkUser(p.ArkId, p.Nickname), ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
+					["pre_prize"] = 0, ["cur_prize"] = prize, ["total_prize"] = prize, ["can_next_round"] = result == 1, ["can_get_prize"] = result == 1 && !b.Prized,
+					["can_retry"] = result != 1,
+				};
+			};
+			CmdHandlers["PK_GET_PRIZE"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				if (b == null) return null;
+				if (PkResult(b) == 1 && !b.Prized)
+				{
+					b.Prized = true;
+					p.Coin += PkPrize(b);
+				}
+				return new JsonObject { ["user_info"] = new JsonObject { ["coin"] = p.Coin, ["ticket"] = Feature(p).Ticket } };
+			};
+
+			CmdHandlers["GET_EVENT_PANEL_INFO"] = (p, d) => new JsonObject
+			{
+				["user_info"] = new JsonObject { ["coin"] = p.Coin, ["ticket"] = Feature(p).Ticket, ["gem"] = p.Gem },
+				["event_list"] = new JsonArray(new JsonObject { ["event_cmd"] = "daily_mission", ["event_name"] = "Daily Mission", ["new_tag"] = Enumerable.Range(1, s_dailyRewards.Length).Any(n => DailyRewardStatus(p, n) == 1) }),
+				["special_bg"] = false,
+			};
+			CmdHandlers["GET_SPECIAL_EVENT_INFO"] = (p, d) =>
+			{
+				if (FeatStr(d, "event") != "daily_mission") return null;
+				DateTime now = DateTime.UtcNow;
+				return new JsonObject
+				{
+					["page"] = "DailyMission", ["event"] = "daily_mission", ["count_down_time"] = (int)(now.Date.AddDays(1) - now).TotalSeconds,
+					["reward_list"] = new JsonArray(Enumerable.Range(1, s_dailyRewards.Length).Select(n => (JsonNode)DailyRewardInfo(p, n)).ToArray()),
+					["mission_list"] = new JsonArray(Enumerable.Range(0, s_missions.Length).Select(i => (JsonNode)new JsonObject
+					{
+						["mission_no"] = i + 1, ["name"] = (string)s_missions[i][0], ["finish"] = DailyMissionDone(p, i), ["target_times"] = (int)s_missions[i][1], ["current_times"] = Math.Min(DailyMissionCount(p, i), (int)s_missions[i][1]),
+					}).ToArray()),
+				};
+			};
+			// A reward not yet earned, or already collected, answers error 2 (ParserError: unexpected).
+			CmdHandlers["COLLECT_DAILY_MISSION_REWARD"] = (p, d) =>
+			{
+				int no = FeatInt(d, "reward_no");
+				if (DailyRewardStatus(p, no) != 1) return new JsonObject { ["error"] = 2 };
+				Feature(p).Collected.Add(no);
+				p.Coin += s_dailyRewards[no - 1][0];
+				return new JsonObject
+				{
+					["reward_info"] = DailyRewardInfo(p, no),
+					["delta_balance"] = new JsonObject { ["coin"] = s_dailyRewards[no - 1][0], ["gem"] = 0, ["ticket"] = 0, ["bag_item"] = new JsonObject() },
+				};
+			};
+
+			CmdHandlers["GET_GASHAPON_MACHINES"] = (p, d) => new JsonObject
+			{
+				["enable"] = true,
+				["machine_list"] = new JsonArray(new JsonObject
+				{
+					["machine_id"] = "gem_machine", ["user_currency_value"] = p.Gem, ["currency_type"] = "gem", ["bg_effect"] = 0, ["pic_url"] = string.Empty, ["currency_pic_url"] = string.Empty,
+					["price_list"] = new JsonArray(s_gashaponPrices.Select(x => (JsonNode)new JsonObject { ["draw_count"] = x[0], ["amount"] = x[1], ["free_draw_count"] = 0 }).ToArray()),
+					["super_win_list"] = new JsonArray(new JsonObject { ["named"] = "coin", ["amount"] = s_gashaponPrizes.Max() }),
+				}),
+			};
+			// Each draw pays one prize at random; short of gems, nothing is drawn (the game's status 352).
+			CmdHandlers["BUY_GASHAPON"] = (p, d) =>
+			{
+				int id = FeatInt(d, "price_id");
+				if (FeatStr(d, "machine_id") != "gem_machine" || id < 0 || id >= s_gashaponPrices.Length || p.Gem < s_gashaponPrices[id][1]) return null;
+				p.Gem -= s_gashaponPrices[id][1];
+				JsonArray rewards = new JsonArray();
+				for (int i = 0; i < s_gashaponPrices[id][0]; i++)
+				{
+					int prize = s_gashaponPrizes[m_random.Next(s_gashaponPrizes.Length)];
+					p.Coin += prize;
+					rewards.Add(new JsonObject { ["named"] = "coin", ["amount"] = prize });
+				}
+				return new JsonObject { ["currency_type"] = "gem", ["after_buy_currency_value"] = p.Gem, ["reward_list"] = rewards };
+			};
+		}
+
+		PkBattle PkFind(Player p, string id)
+		{
+			PkBattle b = Feature(p).Battle;
+			return b != null && b.Id == id ? b : null;
+		}
+
+		static int PkLeftTime(PkBattle b) { return (int)Math.Max(0, b.End - DateTimeOffset.UtcNow.ToUnixTimeSeconds()); }
+
+		static JsonObject PkUser(string id, string name) { return new JsonObject { ["user_id"] = id, ["nickname"] = name, ["country"] = "US", ["third_party_info"] = new JsonObject() }; }
+
+		/// <summary>One spin's score: the battle's line bet times the lines of its game times a random multiple (mostly 0).</summary>
+		double PkWin(PkBattle b)
+		{
+			int roll = m_random.Next(100);
+			return (double)b.LineBet * Lines(b.GameId) * (roll < 60 ? 0 : roll < 90 ? 1 : roll < 98 ? 5 : 20);
+		}
+
+		/// <summary>0 lose, 1 win, 2 tie, once both sides are out of spins (or time); 0 before.</summary>
+		static int PkResult(PkBattle b)
+		{
+			bool done = (b.LeftSpin <= 0 || PkLeftTime(b) <= 0) && (b.OppLeftSpin <= 0 || PkLeftTime(b) <= 0);
+			return !done ? 0 : b.Score > b.OppScore ? 1 : b.Score == b.OppScore ? 2 : 0;
+		}
+
+		static double PkPrize(PkBattle b) { return (int)s_pkRooms.First(r => (string)r[0] == b.Room)[3] * b.Round; }
+
+		static int DailyMissionCount(Player p, int i) { return (string)s_missions[i][2] == "spin" ? p.Spins : p.Level; }
+
+		static bool DailyMissionDone(Player p, int i) { return DailyMissionCount(p, i) >= (int)s_missions[i][1]; }
+
+		/// <summary>0 not earned yet, 1 can collect, 2 collected; -1 no such reward.</summary>
+		int DailyRewardStatus(Player p, int no)
+		{
+			if (no < 1 || no > s_dailyRewards.Length) return -1;
+			if (Feature(p).Collected.Contains(no)) return 2;
+			return Enumerable.Range(0, s_missions.Length).Count(i => DailyMissionDone(p, i)) >= s_dailyRewards[no - 1][1] ? 1 : 0;
+		}
+
+		JsonObject DailyRewardInfo(Player p, int no)
+		{
+			return new JsonObject { ["reward_no"] = no, ["type"] = "coin", ["status"] = DailyRewardStatus(p, no), ["value"] = s_dailyRewards[no - 1][0].ToString(), ["tag"] = string.Empty };
+		}
+	}
+}

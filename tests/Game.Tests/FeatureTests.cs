@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using Ark;
+using FortuneWheel;
+using GameServer;
+using PKTournament;
+using SolleZa;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 17-19: a PK round, the daily-mission event page, and the rules under the fortune wheel and
+    // the monopoly board.
+    public class FeatureTests : IDisposable
+    {
+        readonly StandInServer server = TestHost.StartServer();
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
+        // Replies can wait on a busy thread pool; network waits allow about 20 s.
+        static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
+
+        /// <summary>The program's own login (device), through NetCnct to the server stand-in.</summary>
+        StandInServer.Player Login()
+        {
+            new GameObject("PingHost").AddComponent<PingHost>();
+            Local.SetString(SaveType.MACIDFV, "features-device");
+            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
+            NetCnct.Instance.Login(ArkClient.LoginType.Device);
+            Assert.True(Wait(() => server.FindPlayer(NetCnct.Instance.ArkID)?.Cookie is string c && c == NetCnct.Instance.DALVEREXCookie));
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        static JSON Send(CMD cmd, JSON data)
+        {
+            JSON reply = null;
+            NetCnct.Instance.SendCmd(cmd, data, (t, s, d, sn, w, e) => reply = d ?? new JSON());
+            Assert.True(Wait(() => reply != null));
+            return reply.ToJSON("data");
+        }
+
+        [Fact]
+        public void PkRoundGoesFromJoinToAResultFromTheScores()
+        {
+            StandInServer.Player player = Login();
+            var go = new GameObject("PKTourCtrl");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            PKTourCtrl ctrl = go.AddComponent<PKTourCtrl>();
+            DragonCtrl.s_sNowMachineID = string.Empty;
+
+            // Join the mid room (3 tickets): the server names the machine, the game enters it and joins the round.
+            ctrl.JoinGame(BattleType.SLOTS, "mid", 1, 3);
+            Assert.True(Wait(() => DragonCtrl.s_sNowMachineID != string.Empty));
+            Assert.Equal("Normal_50Dragons", DragonCtrl.s_sNowMachineID);
+            bool joined = false;
+            ctrl.ReqJoinRound((t, s, d, sn, w, e) => joined = true);
+            Assert.True(Wait(() => joined));
+            string battle = ctrl.GetBattleID();
+            Assert.False(string.IsNullOrEmpty(battle));
+            Assert.Equal(7, Send(CMD.PK_GET_LOBBY_INFO, new JSON()).ToJSON("user_info").ToDouble("ticket"));
+
+            // The machine spins until no spins are left; each reply carries the running score.
+            JSON pk = null;
+            for (int i = 0; i < 10; i++)
+            {
+                var spin = new JSON();
+                spin["pk_battle_id"] = battle;
+                spin["pk_battle_line_bet_value"] = ctrl.GetBattleBet();
+                pk = Send(CMD.PK_SPIN, spin).ToJSON("pk_data");
+                Assert.Equal(9 - i, pk.ToInt("pk_player_left_spin"));
+            }
+
+            var req = new JSON();
+            req["battle_id"] = battle;
+            JSON result = Send(CMD.PK_GET_BATTLE_RESULT, req);
+            double mine = result.ToDouble("player_score"), theirs = result.ToDouble("opponent_score");
+            Assert.Equal(pk.ToDouble("pk_player_score"), mine);
+            Assert.True(result.ToBoolean("opponent_done"));
+            Assert.Equal(mine > theirs ? 1 : mine == theirs ? 2 : 0, result.ToInt("player_win_result"));
+
+            // The prize is paid once, and only for a win.
+            double before = player.Coin;
+            double coin = Send(CMD.PK_GET_PRIZE, req).ToJSON("user_info").ToDouble("coin");
+            Assert.Equal(before + (mine > theirs ? 80000 : 0), coin);
+            Assert.Equal(coin, Send(CMD.PK_GET_PRIZE, req).ToJSON("user_info").ToDouble("coin"));
+        }
+
+        [Fact]
+        public void DailyMissionRewardIsCollectedOnceItsMissionIsDone()
+        {
+            StandInServer.Player player = Login();
+            EventSystemCtrl events = EventSystemCtrl.Instance;
+            events.Clean();
+            bool? menu = null;
+            JSON page = null;
+            events.m_OnGetEventPanelInfoCallback = ok => menu = ok;
+            events.m_OnGetSpecialEventInfoCallback = d => page = d;
+            events.SendGetEventPanelInfo();
+            Assert.True(Wait(() => menu != null));
+            Assert.True(menu);
+            Assert.Equal("daily_mission", events.EventMenuDataList[0].sCmd);
+
+            Func<DailyMissionRewardData> firstReward = () =>
+            {
+                page = null;
+                events.SendGetSpecialEventInfo(events.EventMenuDataList[0].sCmd);
+                Assert.True(Wait(() => page != null));
+                Assert.Equal("DailyMission", page.ToString("page"));
+                return new DailyMissionRewardData(page.ToArray<JSON>("reward_list")[0]);
+            };
+            var mission = new EventSystem_DailyMissionCtrl();
+            DailyMissionRewardData collected = null;
+            JSON delta = null;
+            bool answered = false;
+            Action<int> collect = no =>
+            {
+                answered = false;
+                mission.m_OnCollectDailyMissionReward = (r, d) => { collected = r; delta = d; answered = true; };
+                mission.SendCollectDailyMissionReward(no, "daily_mission");
+                Assert.True(Wait(() => answered));
+            };
+
+            // Not earned yet: the server refuses and the page's listener gets nothing.
+            Assert.Equal(DailyMissionRewardData.Status.CAN_NOT_COLLECT, firstReward()._Status);
+            collect(1);
+            Assert.Null(collected);
+
+            // Five spins finish the first mission; the reward can be collected, once.
+            for (int i = 0; i < 5; i++) Send(CMD.SPIN, new JSON());
+            Assert.Equal(DailyMissionRewardData.Status.CAN_COLLECT, firstReward()._Status);
+            double before = player.Coin;
+            collect(1);
+            Assert.Equal(DailyMissionRewardData.Status.COLLECTED, collected._Status);
+            Assert.Equal(5000, delta.ToJSON("delta_balance").ToDouble("coin"));
+            Assert.Equal(before + 5000, player.Coin);
+            collect(1);
+            Assert.Null(collected);
+            Assert.Equal(DailyMissionRewardData.Status.COLLECTED, firstReward()._Status);
+        }
+
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+        }
+
+        /// <summary>Spins to the target and runs frames until the wheel stops; returns the frames taken.</summary>
+        static int SpinTo(FortuneWheel.Wheel wheel, int target)
+        {
+            bool done = false;
+            wheel.RegisterResultCallbackFunction(() => done = true);
+            wheel.ResetWheel();
+            wheel.Spin(target);
+            int frames = 0;
+            Assert.True(EngineHost.RunUntil(() => { frames++; return done; }, 5000));
+            return frames;
+        }
+
+        static FortuneWheel.Wheel NewWheel()
+        {
+            FortuneWheel.Wheel wheel = new GameObject("Wheel").AddComponent<FortuneWheel.Wheel>();
+            SetField(wheel, "m_SegmentAry", new Segment[0]);
+            return wheel;
+        }
+
+        [Fact]
+        public void WheelStopsOnTheTargetSegmentEverySpinInTheSameTime()
+        {
+            // 18 segments of 20 degrees, clockwise: segment t stops at (18 - t) * 20 degrees.
+            FortuneWheel.Wheel wheel = NewWheel();
+            SpinTo(wheel, 3);
+            Assert.Equal(60f, wheel.transform.localEulerAngles.z, 1);
+            int second = SpinTo(wheel, 0);
+            Assert.Equal(0f, Mathf.DeltaAngle(0f, wheel.transform.localEulerAngles.z), 1);
+            Assert.Equal(SpinTo(NewWheel(), 0), second);
+        }
+
+        [Fact]
+        public void MonopolyTokenIndexWrapsAroundTheBoard()
+        {
+            var go = new GameObject("Token");
+            go.SetActive(false);
+            var token = go.AddComponent<Monopoly.MainGame.Token>();
+            token.m_JumpGO = new GameObject("Jump");
+            var spaces = new List<Transform>();
+            for (int i = 0; i < 20; i++) spaces.Add(new GameObject("Space" + i).transform);
+            go.SetActive(true);
+            token.InitToken(spaces, 0);
+            Assert.Equal(0, token.GetIndexNormalized(20));
+            Assert.Equal(3, token.GetIndexNormalized(23));
+            Assert.Equal(19, token.GetIndexNormalized(-1));
+            Assert.Equal(0, token.GetIndexNormalized(-20));
+        }
+
+        [Fact]
+        public void LeaguePointsKeepTheirFractions()
+        {
+            var json = new JSON();
+            json.serialized = "{\"rank\":4,\"rank_delta\":-1,\"point\":12.5,\"point_delta\":0.25,\"remain_games\":3}";
+            var data = new League.LeaguePointRankData(json);
+            Assert.Equal(12.5, data.m_dLGPoint);
+            Assert.Equal(0.25, data.m_dLGPointDelta);
+        }
+    }
+}
