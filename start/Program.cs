@@ -44,10 +44,18 @@ namespace Start
             { "login", new[] { "LoadSceneManager", "LoginHost", "AndroidStub", "PingHost", "DownloadConfig", "StatusCtrl", "WaitCtrl", "NetCnct" } },
             { "loading", new[] { "LoadingHost" } },
             { "lobby", new[] { "LobbyHost", "MonitorSys", "MachineIconMenuManager", "TopBarManager", "DownBarManager" } },
-            { "slot", new[] { "MachineHostEx", "DragonCtrl" } },
+            { "slot", new[] { "MachineHostEx", "QUAVATO.MainGameHostEx", "DragonCtrl" } },
             { "fish", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.WeaponManager", "DragonCtrl", "FishHunterData" } },
         };
-        const int FillDepth = 1; // placeholder objects go this deep (the hosts' fields and theirs)
+        // What the scenes' prefab fields hold, where the code takes a component from them ("Class.field": classes).
+        static readonly Dictionary<string, string[]> FieldContents = new Dictionary<string, string[]>
+        {
+            { "MachineIconBuilder.m_MachineIconPrefab_Full", new[] { "MachineIcon" } },
+            { "MachineIconBuilder.m_MachineIconPrefab_Half", new[] { "MachineIcon" } },
+            { "MachineIconBuilder.m_MachineIconPrefab_Large", new[] { "MachineIcon" } },
+            { "MachineIconBuilder.m_HrcRootIconTf", new[] { "HRCIcon" } },
+        };
+        const int FillDepth = 2; // placeholder objects go this deep (the hosts' fields and theirs)
 
         static Assembly s_Game;
         static StandInServer s_Server;
@@ -193,6 +201,13 @@ namespace Start
                     if (f.GetValue(host) != null) continue;
                     object v = Placeholder(f.FieldType, f.Name, host.transform, depth);
                     if (v != null) f.SetValue(host, v);
+                    string[] contents;
+                    if (FieldContents.TryGetValue(t.Name + "." + f.Name, out contents) && v != null)
+                        foreach (string name in contents)
+                        {
+                            Component c = ((v as GameObject) ?? ((Component)v).gameObject).AddComponent(T(name));
+                            if (c != null) Fill(c, depth + 1);
+                        }
                 }
         }
 
@@ -257,14 +272,15 @@ namespace Start
             string id = (string)Field(machine, "m_sMachineID");
             string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { id });
             if (string.IsNullOrEmpty(scene)) { Say("DragonCtrl.GetMachineSceneName knows no scene for machine " + id); return false; }
-            SceneManager.RegisterBuilder(scene, () => Build(scene, new[] { "MachineHostEx" }));
+            // The machine scene holds MainGameHostEx; MachineHostEx makes itself (MachineHostEx.Instance).
+            SceneManager.RegisterBuilder(scene, () => Build(scene, new[] { "QUAVATO.MainGameHostEx" }));
             Say("tap machine " + id + " (scene " + scene + ")");
             Call(menu, "RemoteStartMachine", machine);
             if (!Frames("machine " + id + " started", () => s_Seen.ContainsKey("START_GAME_EX") && Scene() == scene)) return false;
             return Frames("one spin", Every(2f, () =>
             {
                 Say("tap Spin");
-                Call(Field(Get("MachineHostEx"), "m_InputCtrlEx"), "OnClickSpinButton");
+                Call(FieldOf(T("MachineHostEx"), "m_InputCtrlEx").GetValue(null), "OnClickSpinButton");
             }, () => s_Seen.ContainsKey("SPIN_EX")));
         }
 

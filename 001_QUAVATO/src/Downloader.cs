@@ -167,6 +167,7 @@ public class Downloader
         if(m_iTryTime > 1)
         {
             for (int i = 0; i < m_iTryTime; ++i ) {
+                if (i > 0) { m_www.Dispose(); m_www = new WWW(m_sWebSite); }
                 yield return m_www;
                 if( m_www.error == null )
                     break;

@@ -1,8 +1,8 @@
 // Stand-in for the native FishRbDLL library behind FishRbDll_Wrapper: the same entry points, managed.
 // Each instance is a 2D rigid body (body frame: +y is the fish's head). A step sums, in the body
 // frame, the thrust along +y (applied at CT), the water drag against the motion (at CD) and the
-// steering force Fa (at Pa), damps the turning, then integrates velocity, position, turn rate and
-// orientation (degrees, counter-clockwise) with explicit Euler.
+// steering force Fa (at Pa), then integrates velocity, position, turn rate and
+// orientation (degrees, counter-clockwise) with Euler steps, the turning damped implicitly.
 using System;
 using System.Runtime.InteropServices;
 using UnityEngine;
@@ -99,7 +99,6 @@ public static class FishRbDLL
         moment += Cross(b.CT, thrust);
         force += b.Fa;
         moment += Cross(b.Pa, b.Fa);
-        moment -= AngularDrag * b.vAngularVelocity.z * b.fInertia;
         b.vForces = Rotate(b.fOrientation, force);
         b.vMoment = new Vector3(0f, 0f, moment);
     }
@@ -116,7 +115,7 @@ public static class FishRbDLL
         }
         b.vPosition += b.vVelocity * t;
         float inverse = b.fInertiaInverse != 0f ? b.fInertiaInverse : (b.fInertia != 0f ? 1f / b.fInertia : 0f);
-        b.vAngularVelocity.z += b.vMoment.z * inverse * t;
+        b.vAngularVelocity.z = (b.vAngularVelocity.z + b.vMoment.z * inverse * t) / (1f + AngularDrag * t); // turn damping, implicit: stable at any step
         b.fOrientation += b.vAngularVelocity.z * Mathf.Rad2Deg * t;
         b.fSpeed = b.vVelocity.magnitude;
     }

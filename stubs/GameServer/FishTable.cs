@@ -1,6 +1,13 @@
-// Stand-in for the game server (continued): the fish table's "player", "dailyrank" and "fish"
-// socket commands, on the session's player (seat 0, alone at the table).
+// Stand-in for the game server (continued): the fish table's "player", "dailyrank", "fish" and
+// "weapon" socket commands, on the session's player (seat 0, alone at the table). The systems send
+// these without "sn", so the answers go out as pushes {"sys","cmd","data"}.
+// Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
+// second) and pushes fish_create; fish_script sends every live fish with the current frame.
+// Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w2 adds the bet
+// to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -10,13 +17,52 @@ namespace GameServer
 		/// <summary>The table's bets; update_bet's "bet_type" indexes it.</summary>
 		public int[] FishBetList = { 100, 200, 500, 1000 };
 
+		/// <summary>A fish on the table: its record as sent, its odds and the bets shot into it.</summary>
+		sealed class TableFish { public JsonObject Data; public int Odds; public double Pot; }
+
+		readonly Dictionary<int, TableFish> m_tableFish = new Dictionary<int, TableFish>();
+		readonly Dictionary<Player, int> m_fishBetType = new Dictionary<Player, int>();
+		readonly List<Session> m_fishSessions = new List<Session>();
+		readonly DateTime m_tableStart = DateTime.UtcNow;
+		int m_nextFishId = 1;
+
+		int FishFrame() { return (int)((DateTime.UtcNow - m_tableStart).TotalSeconds * 30); }
+
+		static void Push(Session s, string sys, string cmd, JsonObject data)
+		{
+			try { s.Send(new JsonObject { ["sys"] = sys, ["cmd"] = cmd, ["data"] = data }); } catch (Exception) { } // a closed session
+		}
+
+		/// <summary>Puts a fish of type at (x, y) percent, heading o, on the table; tells seated clients. Returns its id.</summary>
+		public int SpawnFish(int type, int x, int y, int o, int odds)
+		{
+			List<Session> seated;
+			JsonObject fish;
+			lock (m_lock)
+			{
+				int id = m_nextFishId++;
+				fish = new JsonObject { ["id"] = id, ["type"] = type, ["x"] = x, ["y"] = y, ["o"] = o, ["size"] = 1, ["frame"] = FishFrame() };
+				m_tableFish[id] = new TableFish { Data = fish, Odds = odds };
+				seated = m_fishSessions.ToList();
+			}
+			foreach (Session s in seated) Push(s, "fish", "fish_create", new JsonObject { ["script_type"] = "fish", ["fish"] = fish.DeepClone() });
+			return (int)fish["id"];
+		}
+
+		int FishBet(Player p)
+		{
+			return FishBetList[m_fishBetType.TryGetValue(p, out int type) ? type : 0];
+		}
+
 		partial void AddFishHandlers()
 		{
 			SocketHandlers["player/init_player"] = (s, d) => new JsonObject { ["players"] = new JsonArray(FishPlayer(s.Player)) };
 			SocketHandlers["player/update_bet"] = (s, d) =>
 			{
 				int type = Math.Max(0, Math.Min(FishBetList.Length - 1, (int?)d["bet_type"] ?? 0));
-				return new JsonObject { ["seat"] = 0, ["bet"] = FishBetList[type] };
+				lock (m_lock) m_fishBetType[s.Player] = type;
+				Push(s, "player", "update_bet", new JsonObject { ["seat"] = 0, ["bet"] = FishBetList[type] });
+				return null;
 			};
 			SocketHandlers["player/get_weapon_skins"] = (s, d) => new JsonObject { ["skins"] = new JsonObject { ["0"] = 1 } };
 			SocketHandlers["player/change_weapon_skin"] = (s, d) => new JsonObject { ["status"] = 0, ["weapon"] = (int?)d["weapon"] ?? 0 };
@@ -36,8 +82,67 @@ namespace GameServer
 			};
 			SocketHandlers["dailyrank/now"] = (s, d) => FishRanking(s.Player);
 			SocketHandlers["dailyrank/last"] = (s, d) => FishRanking(s.Player);
-			SocketHandlers["fish/fish_script"] = (s, d) => new JsonObject { ["current"] = 0, ["scene"] = 0, ["fish_group"] = new JsonArray() };
-			SocketHandlers["fish/fish_script_time"] = (s, d) => new JsonObject { ["current"] = 0 };
+			SocketHandlers["fish/fish_script"] = (s, d) =>
+			{
+				JsonObject script;
+				lock (m_lock)
+				{
+					if (!m_fishSessions.Contains(s)) m_fishSessions.Add(s);
+					script = new JsonObject { ["current"] = FishFrame(), ["scene"] = 0, ["fish_group"] = new JsonArray(m_tableFish.Values.Select(f => f.Data.DeepClone()).ToArray()) };
+				}
+				Push(s, "fish", "fish_script", script);
+				return null;
+			};
+			SocketHandlers["fish/fish_script_time"] = (s, d) =>
+			{
+				Push(s, "fish", "fish_script_time", new JsonObject { ["current"] = FishFrame() });
+				return null;
+			};
+			SocketHandlers["weapon/w1"] = (s, d) =>
+			{
+				JsonObject shot = (JsonObject)d.DeepClone();
+				lock (m_lock)
+				{
+					double bet = FishBet(s.Player);
+					if (s.Player.Coin >= bet) s.Player.Coin -= bet;
+					shot["3"] = s.Player.Coin;
+				}
+				Push(s, "weapon", "w1", shot);
+				return null;
+			};
+			SocketHandlers["weapon/w2"] = (s, d) =>
+			{
+				JsonObject dead = new JsonObject();
+				JsonObject blast;
+				lock (m_lock)
+				{
+					int bet = FishBet(s.Player);
+					foreach (JsonNode n in d["7"] as JsonArray ?? new JsonArray())
+					{
+						if (!m_tableFish.TryGetValue((int)n, out TableFish f)) continue;
+						f.Pot += bet;
+						if (f.Pot < (double)f.Odds * bet) continue;
+						m_tableFish.Remove((int)n);
+						s.Player.Coin += (double)f.Odds * bet;
+						dead[((int)n).ToString()] = new JsonObject { ["10"] = f.Odds, ["11"] = (double)f.Odds * bet, ["12"] = 0, ["14"] = 0, ["13"] = new JsonObject() };
+					}
+					blast = new JsonObject { ["1"] = d["1"]?.DeepClone(), ["2"] = d["2"]?.DeepClone(), ["9"] = bet, ["3"] = s.Player.Coin, ["15"] = 0, ["8"] = dead };
+				}
+				Push(s, "weapon", "w2", blast);
+				return null;
+			};
+			// The player and rank systems send without "sn" too: their answers go out as pushes.
+			foreach (string key in SocketHandlers.Keys.Where(k => k.StartsWith("player/") || k.StartsWith("dailyrank/")).ToList())
+			{
+				Func<Session, JsonObject, JsonObject> answer = SocketHandlers[key];
+				string[] sysCmd = key.Split('/');
+				SocketHandlers[key] = (s, d) =>
+				{
+					JsonObject data = answer(s, d);
+					if (data != null) Push(s, sysCmd[0], sysCmd[1], data);
+					return null;
+				};
+			}
 		}
 
 		static JsonObject FishPlayer(Player p)

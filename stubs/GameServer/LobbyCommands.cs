@@ -14,6 +14,10 @@
 //        send_msg_enable, third_party_info{type, id}}
 //   PULL_MSG {user_id} -> {msg_list: the talk with that player: msg, timestamp, is_self}; marks it read.
 //   DELETE_MSG {contact_id} -> drops the talk with that player from the mailbox.
+//   GET_JP_INFO {game_id} -> {vip_limit, can_jackpot (the player's VIP level reaches it), jp_info: a linked
+//        GRAND pool per slot game {game_id, jp_type, jp_frame, linking_id, jp_coin (seed by lines, grown by
+//        the spins played), jp_event: the first game MUST_HIT {must_hit_by}, the others LIMIT (end_time)},
+//        ingame_jp: the last game's own INGAME pool}
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,6 +46,7 @@ namespace GameServer
 			CmdHandlers["PUSH_MSG"] = PushMsg;
 			CmdHandlers["PULL_MAILBOX"] = PullMailBox;
 			CmdHandlers["PULL_MSG"] = PullMsg;
+			CmdHandlers["GET_JP_INFO"] = JackpotInfo;
 			CmdHandlers["DELETE_MSG"] = (p, d) => { m_mails.RemoveAll(m => m.to == p && m.from.ArkId == (string)d["contact_id"]); return new JsonObject(); };
 		}
 
@@ -164,6 +169,30 @@ namespace GameServer
 				list.Add(new JsonObject { ["msg"] = m.msg, ["timestamp"] = m.time, ["is_self"] = mine });
 			}
 			return new JsonObject { ["msg_list"] = list };
+		}
+
+		JsonObject JackpotInfo(Player p, JsonObject data)
+		{
+			const int vipLimit = 1;
+			long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			int spins = m_byArkId.Values.Sum(x => x.Spins);
+			JsonArray linked = new JsonArray();
+			for (int i = 0; i < s_games.Length; i++)
+			{
+				long coin = 20000L * int.Parse(s_games[i][2]) + 500L * spins;
+				linked.Add(new JsonObject
+				{
+					["game_id"] = s_games[i][0], ["jp_type"] = "grand", ["jp_frame"] = "default", ["linking_id"] = "link_" + s_games[i][1], ["jp_coin"] = coin,
+					["jp_event"] = i == 0 ? new JsonObject { ["event"] = "must_hit", ["must_hit_by"] = coin * 2 } : new JsonObject { ["event"] = "limit" },
+					["end_time"] = end,
+				});
+			}
+			string last = s_games[s_games.Length - 1][0];
+			return new JsonObject
+			{
+				["vip_limit"] = vipLimit, ["can_jackpot"] = p.VipLevel >= vipLimit, ["jp_info"] = linked,
+				["ingame_jp"] = new JsonArray(new JsonObject { ["game_id"] = last, ["jp_type"] = "ingame", ["jp_frame"] = "golden_reel", ["jp_coin"] = 1000L * int.Parse(s_games[s_games.Length - 1][2]) }),
+			};
 		}
 	}
 }

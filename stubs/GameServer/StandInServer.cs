@@ -8,9 +8,11 @@
 //        (maintenance false) and the addresses "server_url", "cn_server_url", "social_server_url",
 //        "cn_social_server_url" (all HttpBaseUrl), "backup_host_urls" [HttpBaseUrl],
 //        "asset_config": "asset.sc".
-//   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": []}
+//   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": [{id, type, kb,
+//        files: [{name, md5}]}]}, one asset per entry of Bundles; GET /bundle/<name> -> its bytes.
+//   FailNext > 0: that many next requests get HTTP 503 (an outage).
 //   POST /ark/login    from_type, from_id, from_token, device_id
-//                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new}
+//                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new, block (Player.Blocked)}
 //   POST /ark/bind     ark_id, ark_token, from_type, from_id, from_token -> {auto_id, invite_code}
 //   POST /ark/register account, password, device_id -> {registerStatus: 0 new, 1 exists}
 //   POST /cmd/<sys>    ark_id, ark_token, cmd, sn, data (base64 of the JSON), sign (hex
@@ -51,6 +53,7 @@ namespace GameServer
 			public int Level = 1, Exp = 0, VipLevel = 1, VipPoint = 0, Spins = 0;
 			public string Nickname = string.Empty, GameId = string.Empty;
 			public long CreateTime;
+			public bool Blocked;
 		}
 
 		/// <summary>
@@ -77,6 +80,16 @@ namespace GameServer
 		/// </summary>
 		public readonly Dictionary<string, Func<Session, JsonObject, JsonObject>> SocketHandlers = new Dictionary<string, Func<Session, JsonObject, JsonObject>>();
 
+		/// <summary>
+		/// Bundles the catalogue lists and /bundle/ serves: name -> (AstData type name, bytes).
+		/// </summary>
+		public readonly Dictionary<string, (string Type, byte[] Data)> Bundles = new Dictionary<string, (string Type, byte[] Data)>();
+
+		/// <summary>
+		/// How many of the next HTTP requests to refuse with 503.
+		/// </summary>
+		public int FailNext;
+
 		public string HttpBaseUrl { get; private set; }
 		public int SocketPort { get; private set; }
 
@@ -99,6 +112,7 @@ namespace GameServer
 			CmdHandlers["START_GAME"] = StartGame;
 			CmdHandlers["SPIN"] = Spin;
 			CmdHandlers["ECHO"] = (p, d) => new JsonObject();
+			CmdHandlers["GET_ARK_USER_DATA"] = GetArkUserData;
 			AddFishHandlers();
 			AddSlotHandlers();
 			AddLobbyHandlers();
@@ -186,13 +200,30 @@ namespace GameServer
 		void Serve(HttpListenerContext ctx)
 		{
 			string body;
+			byte[] raw = null;
 			int code = 200;
 			try
 			{
 				string path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
 				Dictionary<string, string> form = ReadForm(ctx.Request);
 				JsonNode reply;
-				if (path.EndsWith("/services/region/detect"))
+				bool outage;
+				lock (m_lock) { outage = FailNext > 0; if (outage) FailNext--; }
+				if (outage)
+				{
+					code = 503;
+					reply = new JsonObject { ["error"] = "unavailable" };
+				}
+				else if (path.StartsWith("/bundle/"))
+				{
+					lock (m_lock)
+					{
+						if (Bundles.TryGetValue(Uri.UnescapeDataString(path.Substring(8)), out var bundle)) raw = bundle.Data;
+						else code = 404;
+					}
+					reply = new JsonObject { ["error"] = "not found" };
+				}
+				else if (path.EndsWith("/services/region/detect"))
 					reply = new JsonObject { ["country"] = "US", ["ip"] = "127.0.0.1", ["region"] = "US" };
 				else if (path.EndsWith("/config/asset.sc"))
 					reply = AssetCatalogue();
@@ -216,9 +247,9 @@ namespace GameServer
 			}
 			try
 			{
-				byte[] bytes = Encoding.UTF8.GetBytes(body);
+				byte[] bytes = raw ?? Encoding.UTF8.GetBytes(body);
 				ctx.Response.StatusCode = code;
-				ctx.Response.ContentType = "application/json; charset=utf-8";
+				ctx.Response.ContentType = raw != null ? "application/octet-stream" : "application/json; charset=utf-8";
 				ctx.Response.ContentLength64 = bytes.Length;
 				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				ctx.Response.Close();
@@ -267,17 +298,30 @@ namespace GameServer
 				["resend_during_base"] = 2, ["resend_during_extra_max"] = 2,
 				["resend_times_max"] = 3, ["resend_total_during_max"] = 45,
 				["resend_ncube_during"] = 0.1, ["resend_ncube_during_max"] = 20,
-				["errormsg_times_max"] = 3,
+				["errormsg_times_max"] = 3, ["ban_cmd_fail_threshold"] = 4,
 				["no_show_logo_area"] = new JsonArray(),
 			};
 		}
 
 		/// <summary>
-		/// The bundle catalogue (AstHandler's format): no bundles to download.
+		/// The bundle catalogue (AstHandler's format), one single-file asset per bundle.
 		/// </summary>
 		JsonObject AssetCatalogue()
 		{
-			return new JsonObject { ["bundle_url"] = HttpBaseUrl + "/bundle", ["assets"] = new JsonArray() };
+			JsonArray assets = new JsonArray();
+			lock (m_lock)
+			{
+				foreach (var b in Bundles)
+				{
+					string md5 = string.Concat(MD5.HashData(b.Value.Data).Select(x => x.ToString("x2")));
+					assets.Add(new JsonObject
+					{
+						["id"] = b.Key, ["type"] = b.Value.Type, ["kb"] = b.Value.Data.Length / 1024f,
+						["files"] = new JsonArray(new JsonObject { ["name"] = b.Key, ["md5"] = md5 }),
+					});
+				}
+			}
+			return new JsonObject { ["bundle_url"] = HttpBaseUrl + "/bundle", ["assets"] = assets };
 		}
 		#endregion
 
@@ -323,7 +367,7 @@ namespace GameServer
 						return new JsonObject
 						{
 							["ark_id"] = p.ArkId, ["ark_token"] = p.ArkToken, ["auto_id"] = p.ArkId,
-							["from_id"] = p.FromId, ["from_token"] = p.FromToken, ["is_new"] = isNew,
+							["from_id"] = p.FromId, ["from_token"] = p.FromToken, ["is_new"] = isNew, ["block"] = p.Blocked,
 						};
 					}
 					case "bind":
@@ -465,6 +509,15 @@ namespace GameServer
 				["user_status"] = UserStatus(p), ["server_time"] = Micros().ToString(), ["dalverex_cookie"] = p.Cookie,
 				["need_clear_login_data"] = false, ["enable_force_logout"] = false,
 			};
+		}
+
+		/// <summary>
+		/// The account a sign-in (from_type, from_id) already belongs to, for the switch-account
+		/// question; no user_id when it is free to bind.
+		/// </summary>
+		JsonObject GetArkUserData(Player p, JsonObject data)
+		{
+			return m_byFrom.TryGetValue((string)data["from_type"] + ":" + (string)data["from_id"], out Player owner) ? UserStatus(owner) : new JsonObject();
 		}
 
 		JsonObject EnterMainLobby(Player p, JsonObject data)

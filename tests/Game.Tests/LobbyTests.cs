@@ -6,22 +6,31 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs 7, 13, 14: the lobby's start-up queue, the shop's purchases and the daily dice bonus, through
-    // the game's own controllers, NetCnct and the server stand-in.
+    // The lobby's jobs through the game's own controllers, NetCnct and the server stand-in: the start-up
+    // queue and language (7), shop purchases (13), the daily dice bonus (14), mail (15), machine jackpots
+    // (16) and rewarded ads (20).
     public class LobbyTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
-        readonly System.IO.StringWriter log = new System.IO.StringWriter();
+        readonly System.IO.StringWriter log = new System.IO.StringWriter(); // the game's log, shown on a failed login or purchase
+        readonly System.IO.TextWriter console = Console.Out;
 
         public void Dispose()
         {
+            Console.SetOut(console);
             EngineHost.Reset();
             server.Dispose();
         }
 
-        /// <summary>A device login through NetCnct, as the Login scene does it; returns the server's player.</summary>
+        /// <summary>In the lobby (the scene state other tests may have left elsewhere), a device login through
+        /// NetCnct, as the Login scene does it; returns the server's player.</summary>
         StandInServer.Player LogIn(string device = null)
         {
+            if (LoadSceneManager.Instance.NowState != SceneState.Lobby)
+            {
+                LoadSceneManager.Instance.LoadScene(SceneState.Lobby, SceneState.Lobby, false);
+                Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby));
+            }
             new GameObject("PingHost").AddComponent<PingHost>(); // the Login scene's, kept alive
             Local.SetString(SaveType.MACIDFV, device ?? "lobby-device-" + Guid.NewGuid().ToString("N"));
             NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
@@ -179,6 +188,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MachineJackpotsAreReadFromTheServersPools()
+        {
+            LogIn();
+            var jp = LobbyMachineJackpotCtrl.Instance;
+            bool told = false;
+            jp.OnGetMachineJpInfo = () => told = true;
+            jp.SendGetJPInfo("Normal_50Dragons");
+            Assert.True(TestHost.Wait(() => told));
+            Assert.True(jp.isCanJackpot);
+
+            var mustHit = jp.GetJackpotInfoBysMachineID("Normal_DoubleHappiness");
+            Assert.Equal(JackpotType.GRAND, mustHit.m_Type);
+            Assert.Equal(JackpotEvent.MUST_HIT, mustHit.m_EventType);
+            Assert.Equal(2 * 20000 * 25, mustHit.m_dMustHitBy);
+            Assert.Equal(0.8f, mustHit.m_fMustHitRate); // none sent: the default
+            var limit = jp.GetJackpotInfoBysMachineID("Normal_50Dragons");
+            Assert.Equal(JackpotEvent.LIMIT, limit.m_EventType);
+            Assert.True(limit.m_iEndTime > 0);
+            // The machine's linked GRAND pool is found before its own INGAME one.
+            Assert.Equal(JackpotType.GRAND, jp.GetJackpotInfoBysMachineID("Normal_MoonFestival").m_Type);
+            Assert.Equal(JackpotFrame.GOLDEN_REEL, jp.GetMachineIconSingleJPDataAry[0].m_Frame);
+            Assert.Null(jp.GetJackpotInfoBysMachineID("Normal_Unknown"));
+        }
+
+        [Fact]
         public void DiceHostPutsThePairFirst()
         {
             var dice = new GameObject("dice").AddComponent<DailyBonusVer2DiceHost>();
@@ -222,7 +256,7 @@ namespace Game.Tests
             buy.SendMakeOrder(ProductInfo.Type.Coin, 1);
             Assert.True(TestHost.Wait(() => status != null));
             Assert.Equal(ArkClient.ResultStatus.Success, status);
-            Assert.True(1 == commits, log.ToString());
+            Assert.Equal(1, commits);
             Assert.Equal(product.m_dTotalCoins, buy.ObtainProductData.m_dCoin);
             Assert.Equal(100000 + product.m_dTotalCoins, player.Coin);
             Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);

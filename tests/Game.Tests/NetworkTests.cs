@@ -1,4 +1,6 @@
 using System;
+using System.Text.Json.Nodes;
+using System.Threading;
 using Ark;
 using GameServer;
 using UnityEngine;
@@ -6,16 +8,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 4: server commands through the Ark client, the table socket, and request signing.
+    // Job 4: server commands through NetCnct (resend, ban, token gate), the table socket, and request signing.
     public class NetworkTests : IDisposable
     {
-        readonly StandInServer server = new StandInServer();
-
-        public NetworkTests()
-        {
-            EngineHost.Reset();
-            server.Start();
-        }
+        readonly StandInServer server = TestHost.StartServer();
+        int calls;
 
         public void Dispose()
         {
@@ -36,6 +33,29 @@ namespace Game.Tests
             return client;
         }
 
+        /// <summary>
+        /// The game logged in as a guest through the Login scene's config and NetCnct.
+        /// </summary>
+        StandInServer.Player GameLoggedIn()
+        {
+            LoginTests.LoadConfig(server);
+            Assert.NotNull(LoginTests.Login(ArkClient.LoginType.Guest));
+            NetCnct.Instance.ClearBanCMDDic(); // as the lobby does on entering
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        /// <summary>
+        /// The server answers cmd with an HTTP 500 the first `failures` times, then with the call count.
+        /// </summary>
+        void Failing(string cmd, int failures)
+        {
+            server.CmdHandlers[cmd] = (p, d) =>
+            {
+                if (Interlocked.Increment(ref calls) <= failures) throw new InvalidOperationException("server down");
+                return new JsonObject { ["calls"] = calls };
+            };
+        }
+
         [Fact]
         public void SignsRequestsWithHmacSha1OfTheBase64Text()
         {
@@ -46,23 +66,81 @@ namespace Game.Tests
         [Fact]
         public void CommandRepliesReachTheCallbackWithTheirData()
         {
-            var client = LoggedIn();
+            GameLoggedIn();
             JSON reply = null;
-            ArkClient.ResultStatus status = ArkClient.ResultStatus.NetworkError;
             var data = new JSON();
-            data["device"] = "test";
-            client.SendCmd("game", "LOGIN", data, (type, s, cmdData, sn, www, extra) => { status = s; reply = cmdData; }, "7");
+            data["game_id"] = "Normal_50Dragons";
+            NetCnct.Instance.SendCmd(CMD.START_GAME, data, (type, s, cmdData, sn, www, extra) => reply = cmdData);
             Assert.True(Wait(() => reply != null));
-            Assert.Equal(ArkClient.ResultStatus.Success, status);
             Assert.Equal(0, reply.ToJSON("status").ToInt("id"));
-            Assert.True(reply.ToJSON("data").ToJSON("user_status").ToDouble("coin") > 0);
+            Assert.Equal(50, reply.ToJSON("data").ToJSON("game").ToInt("max_lines"));
+        }
 
-            // A session whose token the server no longer knows is told so, not answered.
-            client.ArkToken = "stale";
-            reply = null;
-            client.SendCmd("game", "LOGIN", data, (type, s, cmdData, sn, www, extra) => { status = s; reply = cmdData ?? new JSON(); }, "8");
+        [Fact]
+        public void FailedCommandsAreResentWithBackoffThenReportedAsANetworkError()
+        {
+            GameLoggedIn();
+            Failing("GET_VIP_INFO", 2);
+            JSON reply = null;
+            float sentAt = Time.time;
+            NetCnct.Instance.SendCmd(CMD.GET_VIP_INFO, null, (type, s, cmdData, sn, www, extra) => reply = cmdData);
             Assert.True(Wait(() => reply != null));
-            Assert.Equal(ArkClient.ResultStatus.InvalidToken, status);
+            Assert.Equal(3, reply.ToJSON("data").ToInt("calls"));
+            // Backoff from args.sc: 0.5 s + up to 0.5 s, then 1 s + up to 1 s.
+            Assert.InRange(Time.time - sentAt, 1.5f, 3.1f);
+
+            // One that keeps failing is sent 1 + resend_times_max + 1 times, then the error window opens.
+            calls = 0;
+            Failing("GET_VIP_INFO", int.MaxValue);
+            reply = null;
+            NetCnct.Instance.SendCmd(CMD.GET_VIP_INFO, null, (type, s, cmdData, sn, www, extra) => reply = cmdData);
+            Assert.True(Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
+            Assert.Equal(5, calls);
+            Assert.Null(reply);
+        }
+
+        [Fact]
+        public void IgnoredCommandsThatKeepFailingAreBannedUntilCleared()
+        {
+            GameLoggedIn();
+            Failing("ECHO", int.MaxValue);
+            for (int i = 1; i <= 4; i++)
+            {
+                NetCnct.Instance.SendCmd(CMD.ECHO, null, null, CmdData.LEVEL.IGNORE);
+                Assert.True(Wait(() => calls == i));
+                TestHost.Wait(() => false, 100); // the failure reaches NetCnct
+            }
+            NetCnct.Instance.SendCmd(CMD.ECHO, null, null, CmdData.LEVEL.IGNORE);
+            EngineHost.RunFrames(120);
+            Assert.Equal(4, calls);
+
+            NetCnct.Instance.ClearBanCMDDic();
+            NetCnct.Instance.SendCmd(CMD.ECHO, null, null, CmdData.LEVEL.IGNORE);
+            Assert.True(Wait(() => calls == 5));
+        }
+
+        [Fact]
+        public void ASessionTakenOverElsewhereClosesTheTokenGateUntilTheNextLogin()
+        {
+            StandInServer.Player player = GameLoggedIn();
+            Failing("ECHO", 0);
+            string cookie = player.Cookie;
+            player.Cookie = "another device";
+            NetCnct.Instance.SendCmd(CMD.ECHO, null);
+            Assert.True(Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
+            Assert.Equal(0, calls);
+
+            // Refused at the gate, even once the server would take it; ignorable commands still go.
+            player.Cookie = cookie;
+            NetCnct.Instance.SendCmd(CMD.ECHO, null);
+            EngineHost.RunFrames(120);
+            Assert.Equal(0, calls);
+            NetCnct.Instance.SendCmd(CMD.ECHO, null, null, CmdData.LEVEL.IGNORE);
+            Assert.True(Wait(() => calls == 1));
+
+            Assert.NotNull(LoginTests.Login(ArkClient.LoginType.Guest));
+            NetCnct.Instance.SendCmd(CMD.ECHO, null);
+            Assert.True(Wait(() => calls == 2));
         }
 
         [Fact]

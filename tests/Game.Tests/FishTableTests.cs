@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using Ark;
+using GameServer;
+using JallaNia;
+using UnitySteer2D.Behaviors;
+using UnityEngine;
+using ValriZo;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 11: a fish table's systems over the table socket: server fish into FishMaintainer, a shot
+    // withheld until the server echoes it, and a catch paid from the fish's odds and the bet.
+    public class FishTableTests : IDisposable
+    {
+        readonly StandInServer server;
+        readonly GameClient client;
+
+        public FishTableTests()
+        {
+            server = TestHost.StartServer();
+            GameClient.Instance.CloseGameClient();
+            client = GameClient.Instance;
+        }
+
+        public void Dispose()
+        {
+            client.CloseGameClient();
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
+        /// <summary>The table scene's parts the systems reach: the fish pool (a prefab as the table loads it) and the seat UI.</summary>
+        internal static FishMaintainer BuildTable()
+        {
+            var fishMaintainer = new GameObject("FishMaintainer").AddComponent<FishMaintainer>();
+            fishMaintainer._FishPrefab = FishTests.FishPrefab();
+            new GameObject("PlayerUIManager").AddComponent<PlayerUIManager>().m_PlayerUI = new PlayerUICtrl[0];
+            return fishMaintainer;
+        }
+
+        /// <summary>Logs in and joins the table socket the way the lobby does (GameClient.EnterGame).</summary>
+        void EnterTable()
+        {
+            var ark = new ArkClient();
+            ArkClient.ResultStatus? status = null;
+            ark.Login((type, s, data, sn, www, extra) => status = s, server.HttpBaseUrl, ArkClient.LoginType.Device, 10, null, "", "", "fish-1");
+            Assert.True(TestHost.Wait(() => status != null));
+            bool open = false;
+            client.EnterGame(ark, "normal", json => open |= json.ToInt("callback") == (int)GameClientCallBack.SOCKET_OPEN_SUCCESS);
+            Assert.True(TestHost.Wait(() => open));
+        }
+
+        [Fact]
+        public void ServerFishReachTheMaintainerAndLateOnesCatchUp()
+        {
+            var fishes = BuildTable();
+            EnterTable();
+            int early = server.SpawnFish(0, 50, 50, 90, 2);
+            System.Threading.Thread.Sleep(200); // the script then lags it by 6 or so server frames
+            bool synced = false;
+            fishes.InitFishScripDone += () => synced = true;
+
+            client.getFishSystem().FishScriptRequest();
+            Assert.True(TestHost.Wait(() => synced));
+            // Caught up by its lag at once (a frame or two of play would be 1/60 s each).
+            Assert.InRange(fishes.GetFishBySID(early).lifeTick, 5f / 30, 5f);
+            Assert.True(fishes.GetFishBySID(early).craft.vPosition.x < 666f); // spawned at 50% (x 666), then swum on
+
+            int late = server.SpawnFish(5, 100, 0, 0, 3);
+            Assert.True(TestHost.Wait(() => fishes.GetFishBySID(late) != null));
+            Fish2D fish = fishes.GetFishBySID(late);
+            Assert.Equal(Fish2D.enumFishType.enumType_FlatFish, fish.type);
+            Assert.Equal(new Vector3(852, 270, 0), fish.craft.vPosition); // x 100%, y 0% of the table's box
+        }
+
+        [Fact]
+        public void ShotIsWithheldUntilEchoedAndACatchPaysOddsTimesTheBet()
+        {
+            var fishes = BuildTable();
+            EnterTable();
+            client.getFishSystem().FishScriptRequest();
+            int sid = server.SpawnFish(0, 50, 50, 90, 2);
+            Assert.True(TestHost.Wait(() => fishes.GetFishBySID(sid) != null));
+            GameSystem game = client.getGameSystem();
+            Player me = client.getPlayerSystem().createPlayer(game.getMainPlayerSeat()); // the seat init_player fills
+            me.coin = 100000;
+            FishDieEventArgs caught = null;
+            client.getWeaponSystem().FishDieEvent = e => caught = e;
+
+            client.getPlayerSystem().sendUpdateBetRequest(1);
+            Assert.True(TestHost.Wait(() => me.bet_value == 200));
+
+            // The bet is held back until the server echoes the shot, then taken from the coin.
+            client.getWeaponSystem().Shoot(300, 200, "0_1");
+            Assert.Single(game.m_CreditListQueue);
+            Assert.Equal(100000, me.coin);
+            Assert.True(TestHost.Wait(() => game.m_CreditListQueue.Count == 0));
+            Assert.Equal(99800, me.coin);
+
+            // Odds 2: the first hit only adds to the fish's pot, the second catches it for 2 x 200.
+            client.getWeaponSystem().Blast("0_1", new List<int> { sid });
+            Assert.True(TestHost.Wait(() => me.credit == 99800));
+            Assert.Null(caught);
+            client.getWeaponSystem().Shoot(300, 200, "0_2");
+            client.getWeaponSystem().Blast("0_2", new List<int> { sid });
+            Assert.True(TestHost.Wait(() => caught != null));
+            Assert.Equal(400, caught.DieFishDataList[0].Wins);
+            Assert.Equal(2, caught.DieFishDataList[0].Odds);
+            Assert.Equal(100000, me.coin);
+            Assert.Equal(server.FindPlayer("1").Coin, me.coin);
+            Assert.True(fishes.GetFishBySID(sid).isKilled);
+        }
+
+        [Fact]
+        public void SkillItemSpendsTrialsFirstAndExcludesClashingSkills()
+        {
+            var lockItem = new SkillIconData(new JSON { serialized = "{\"item_id\":30001,\"qty\":0,\"test_qty\":2,\"buy\":10}" });
+            Assert.Equal(1f, lockItem.ColdDownTime);
+            Assert.Equal(new[] { ESkillType.Violent, ESkillType.Thunder, ESkillType.ThunderTwo }, lockItem.RejectList);
+            Assert.Equal(-1, lockItem.Cost(3));
+            Assert.Equal(0, lockItem.NormalQuantity);
+            Assert.False(lockItem.IsCostDiamond);
+            Assert.True(new SkillIconData(new JSON { serialized = "{\"item_id\":30004,\"qty\":0,\"test_qty\":0}" }).IsCostDiamond);
+            Assert.Null(SkillRules.GetRejectList(ESkillType.Freeze));
+            Assert.Equal("SkillLock2", SkillSystem.GetObjectName("Lock", 2));
+        }
+    }
+}

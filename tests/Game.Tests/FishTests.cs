@@ -1,0 +1,77 @@
+using TrackPathEditor;
+using UnitySteer2D.Behaviors;
+using UnityEngine;
+using Xunit;
+using Kind = UnitySteer2D.Behaviors.Fish2D.enumFishKind;
+
+namespace Game.Tests
+{
+    // Job 12: fish rules, path curves, room records, and a fish swimming on its own.
+    public class FishTests : System.IDisposable
+    {
+        public FishTests() { EngineHost.Reset(); }
+
+        public void Dispose() { EngineHost.Reset(); }
+
+        /// <summary>A fish prefab as the table's bundle holds it: body, steering and the fish on top, a child sprite.</summary>
+        internal static GameObject FishPrefab()
+        {
+            var go = new GameObject("Fish2D");
+            var sprite = new GameObject("Sprite");
+            sprite.transform.SetParent(go.transform);
+            sprite.AddComponent<SpriteLayerHandler>();
+            go.AddComponent<FishRigidBody2D>();
+            go.AddComponent<SteerForOceanKing2D>();
+            go.AddComponent<Fish2D>();
+            return go;
+        }
+
+        [Fact]
+        public void RulesSortKindsAndNameEvents()
+        {
+            Assert.True(FishRules.IsBossFish(Kind.enumFishHumpbackWhale));
+            Assert.False(FishRules.IsElecticBossFish(Kind.enumFishHumpbackWhale));
+            Assert.True(FishRules.IsOceanKing(Kind.enumFishKingTaco03));
+            Assert.False(FishRules.IsKingTaco(Kind.enumFishKingAnglerFish));
+            Assert.Equal("Twister", FishRules.GetSubTypeKey(Fish2D.enumFishSubType.SpecialFish_Wind));
+            Assert.Equal(string.Empty, FishRules.GetSubTypeKey(Fish2D.enumFishSubType.SpecialFish_None));
+            Assert.Equal(510, (int)FishRules.EFishEventType.DRAGON_TURTLE_LEAVE);
+            Assert.Equal(1008, (int)FishRules.EFishEventType.KING_ANGLER_LEAVE);
+        }
+
+        [Fact]
+        public void BezierPointAndSlope()
+        {
+            Vector3 p0 = Vector3.zero, p1 = new Vector3(0, 1, 0), p2 = new Vector3(1, 1, 0), p3 = new Vector3(1, 0, 0);
+            Assert.Equal(new Vector3(0.5f, 0.75f, 0), Bezier.GetPoint(p0, p1, p2, p3, 0.5f));
+            Assert.Equal(p3, Bezier.GetPoint(p0, p1, p2, p3, 2f));
+            Assert.Equal(new Vector3(0, 3, 0), Bezier.GetFirstDerivative(p0, p1, p2, p3, 0f));
+            Assert.Equal(new Vector3(1.5f, 0, 0), Bezier.GetFirstDerivative(p0, p1, p2, p3, 0.5f));
+        }
+
+        [Fact]
+        public void RoomTypeFromItsName()
+        {
+            var room = new FishHunterRoomInfo();
+            room.SetRoomType("tutorial");
+            Assert.Equal(FishHunterRoomInfo.RoomType.normal, room.m_RoomType);
+            room.SetRoomType("king_taco");
+            Assert.Equal(FishHunterRoomInfo.RoomType.king_taco, room.m_RoomType);
+            Assert.True(room.m_bSpecialRoom);
+        }
+
+        [Fact]
+        public void FishSwimsAlongItsHeadingWhenTicked()
+        {
+            new GameObject("FishMaintainer").AddComponent<FishMaintainer>();
+            var fish = Object.Instantiate(FishPrefab()).GetComponent<Fish2D>();
+            fish.Init(Fish2D.enumFishType.enumType_Gurnard, new Vector3(600, 400, 0), 90f);
+            Assert.Equal(Fish2D.enumFishState.enumFishMoving, fish.state);
+            // Heading 90 swims along -x (body +y turned a quarter counter-clockwise) and keeps its heading.
+            for (int i = 0; i < 120; i++) fish.vProcess(1f / 30);
+            Assert.Equal(90f, fish.craft.fOrientation, 2);
+            Assert.Equal(400f, fish.craft.vPosition.y, 1);
+            Assert.InRange(fish.craft.vPosition.x, 300f, 500f);
+        }
+    }
+}
