@@ -36,7 +36,7 @@ namespace Start
         // Singletons that set their Instance in Awake/Start, live across scenes and don't keep themselves: children
         // of a Login root carrying the game's DontDestroyOnLoad component. CommSound is also the prefab
         // PrefabSingleton would load (it takes a live one first).
-        static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl" };
+        static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl", "JallaNia.GameLogic_Lobby" };
         static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager" };
         // Scene objects a run can't go without (the rest are left out with a note when not in the build).
         static readonly Dictionary<string, string[]> Needs = new Dictionary<string, string[]>
@@ -45,7 +45,7 @@ namespace Start
             { "loading", new[] { "LoadingHost" } },
             { "lobby", new[] { "LobbyHost", "MonitorSys", "MachineIconMenuManager", "TopBarManager", "DownBarManager" } },
             { "slot", new[] { "MachineHostEx", "QUAVATO.MainGameHostEx", "DragonCtrl" } },
-            { "fish", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.WeaponManager", "DragonCtrl", "FishHunterData" } },
+            { "fish", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "EnterFishHunterCheck", "JallaNia.WeaponManager", "DragonCtrl", "FishHunterData" } },
         };
         // What the scenes' prefab fields hold, where the code takes a component from them ("Class.field": classes).
         static readonly Dictionary<string, string[]> FieldContents = new Dictionary<string, string[]>
@@ -76,7 +76,7 @@ namespace Start
                 else if (Runs.Contains(args[i])) run = args[i];
                 else { Console.WriteLine("usage: start [" + string.Join("|", Runs) + "] [--seconds N] [--fast]"); return 2; }
             }
-            // A fresh working folder per run: PlayerPrefs.json and the download folders live there.
+            // A fresh working folder per run (deleted at the end): PlayerPrefs.json and the download folders live there.
             string dir = Path.Combine(Path.GetTempPath(), "quavato-start-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(dir);
             Directory.SetCurrentDirectory(dir);
@@ -104,6 +104,8 @@ namespace Start
                     && (upTo < 2 || Lobby())
                     && (upTo < 3 || (run == "slot" ? Slot() : Fish()));
                 Say(ok ? "run '" + run + "' reached" : "run '" + run + "' NOT reached");
+                Directory.SetCurrentDirectory(Path.GetTempPath());
+                try { Directory.Delete(dir, true); } catch (IOException) { }
                 return ok ? 0 : 1;
             }
         }
@@ -127,7 +129,7 @@ namespace Start
             SceneManager.RegisterBuilder("Loading", () => Build("Loading", new[] { "LoadingHost" }));
             SceneManager.RegisterBuilder("Lobby", () => Build("Lobby", LobbyObjects.Prepend("LobbyHost").ToArray()));
             SceneManager.RegisterBuilder("RichLobby", () => Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()));
-            SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", new[] { "JallaNia.SceneLoading" }));
+            SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck" }));
             SceneManager.RegisterBuilder("FishHunter", () => Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.WeaponManager" }));
         }
 
@@ -248,7 +250,7 @@ namespace Start
                 }
                 return s_Seen.ContainsKey("LOGIN") && Scene() == "Loading";
             });
-            if (ok) Say("logged in as ark id " + PlayerPrefs.GetString("ARK_ID", "?"));
+            if (ok) Say("logged in as ark id " + ArkId());
             return ok;
         }
 
@@ -293,7 +295,7 @@ namespace Start
             SetStatic("DragonCtrl", "sFishHunterData", data);
             Say("tap rookie fish room");
             Call(T("LoadSceneManager").GetProperty("Instance").GetValue(null), "LoadScene", "FishHunter_Init", false);
-            if (!Frames("fish table joined", () => s_Server.FindPlayer(PlayerPrefs.GetString("ARK_ID", ""))?.TableId != null && Scene() == "FishHunter")) return false;
+            if (!Frames("fish table joined", () => s_Server.FindPlayer(ArkId())?.TableId != null && Scene() == "FishHunter")) return false;
             return Frames("one shot", Every(1f, () =>
             {
                 Say("tap the sea: shoot");
@@ -358,6 +360,7 @@ namespace Start
         // ---- helpers ----
         static void Say(string line) { Console.WriteLine("[start] " + line); }
         static string Scene() { return SceneManager.GetActiveScene().name; }
+        static string ArkId() { return Field(T("NetCnct").GetProperty("Instance").GetValue(null), "ArkID") as string; }
         static Type T(string name) { return s_Game.GetType(name); }
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
 

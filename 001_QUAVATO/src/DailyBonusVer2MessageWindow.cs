@@ -216,6 +216,8 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
     #region goldType
     [Header("黃金版UI")]
     [SerializeField]
+    private MultiUIWidgetAlphaChange m_UIChanger;
+    [SerializeField]
     private Transform m_TitleBarArrowEffect;
     [SerializeField]
     private Transform m_GoldRewardTipTf;

@@ -17,6 +17,7 @@ public class FacebookInviteRewardsWindow : MonoBehaviour {
 
 	public ScrollBarManager		m_ScrollBarManager;
 
+    public FaceBookInviteRewardsList				m_ItemList;
     public FaceBookInviteRewardsBlock[]				m_RewardBlock = new FaceBookInviteRewardsBlock[3];
     public MultLangBehaviourWithUIWidgetGrid		m_ResetTime;
     public UILabel									m_FBPlayGameFriendCountUILabel;   

@@ -7,9 +7,7 @@ using Ark;
 /// win (type 1) flies into the piggy button while the bank is open and the main game runs; the
 /// button shows the hand once the bank is full, and a click opens the bank's event page
 /// ("piggy_bank" in the event-system window). The bank's state comes from the game server
-/// (SendPiggyBankInfo; reply data: "enable", "is_full").
-/// The command is looked up by name (GET_PIGGY_BANK_INFO) because the command list holds no
-/// piggy-bank command yet; without it the bank stays closed.
+/// (SendPiggyBankInfo, GET_PIGGY_BANK_INFO; reply data: "enable", "is_full").
 /// </summary>
 public class PiggyBankCtrl : MonoBehaviour
 {
@@ -25,8 +23,6 @@ public class PiggyBankCtrl : MonoBehaviour
 
     public bool IsInGame = false;
     public bool IsMainGame = true;
-
-    private const string c_sInfoCmdName = "GET_PIGGY_BANK_INFO";
 
     private GameObject m_PiggyBankObj;
     private PiggyBankBtn m_PiggyBankBtn;
@@ -57,14 +53,7 @@ public class PiggyBankCtrl : MonoBehaviour
     public void SendPiggyBankInfo(bool _isInGame)
     {
         IsInGame = _isInGame;
-        CMD cmd;
-        if (!Enum.TryParse(c_sInfoCmdName, out cmd))
-        {
-            Debug.LogWarning("PiggyBankCtrl: no " + c_sInfoCmdName + " command; the piggy bank stays closed.");
-            ApplyInfo(false, false);
-            return;
-        }
-        NetCnct.Instance.SendCmd(cmd, new JSON(), PiggyBankInfoCallback);
+        NetCnct.Instance.SendCmd(CMD.GET_PIGGY_BANK_INFO, new JSON(), PiggyBankInfoCallback);
     }
 
     private void PiggyBankInfoCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)

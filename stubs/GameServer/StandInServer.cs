@@ -117,6 +117,7 @@ namespace GameServer
 			AddSlotHandlers();
 			AddLobbyHandlers();
 			AddFeatureHandlers();
+			AddGenericSlotHandlers();
 		}
 
 		/// <summary>
@@ -140,6 +141,11 @@ namespace GameServer
 		/// Tournaments, event pages and mini games, in another file of this class.
 		/// </summary>
 		partial void AddFeatureHandlers();
+
+		/// <summary>
+		/// The older slot framework's game blocks and the generic games (GG_*), in another file of this class.
+		/// </summary>
+		partial void AddGenericSlotHandlers();
 
 		public void Start()
 		{
@@ -445,7 +451,11 @@ namespace GameServer
 			lock (m_lock)
 			{
 				if (!CmdHandlers.TryGetValue(cmd, out handler)) return Envelope(0, "OK", new JsonObject());
-				return Envelope(0, "OK", handler(p, data) ?? new JsonObject());
+				// A handler refuses with a non-zero "status_id" in its reply (the envelope's status id).
+				JsonObject reply = handler(p, data) ?? new JsonObject();
+				int id = reply["status_id"] != null ? (int)reply["status_id"] : 0;
+				reply.Remove("status_id");
+				return Envelope(id, id == 0 ? "OK" : (string)reply["error"] ?? "error", reply);
 			}
 		}
 
@@ -581,13 +591,13 @@ namespace GameServer
 			foreach (int[] b in s_bets) bets.Add(new JsonObject { ["bet_id"] = b[0], ["line_bet"] = b[1], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2], ["unlock_vip_level"] = 0 });
 			return new JsonObject
 			{
-				["game"] = new JsonObject { ["game_id"] = p.GameId, ["max_lines"] = lines }, ["total_bet_list"] = bets,
+				["game"] = OldGame(p, new JsonObject { ["game_id"] = p.GameId, ["max_lines"] = lines }), ["total_bet_list"] = bets,
 				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p),
 			};
 		}
 
 		/// <summary>
-		/// Takes the bet of the selected tier, pays a random multiple (mostly 0), adds exp and levels up.
+		/// Takes the bet of the selected tier (none in free spins), pays the drawn board's line wins, adds exp and levels up.
 		/// </summary>
 		JsonObject Spin(Player p, JsonObject data)
 		{
@@ -595,17 +605,16 @@ namespace GameServer
 			int[] tier = s_bets.FirstOrDefault(b => b[0] == betId) ?? s_bets[0];
 			double totalBet = tier[1] * Lines(p.GameId);
 			if (tier[2] > p.Level || p.Coin < totalBet)
-				return new JsonObject { ["error"] = tier[2] > p.Level ? "bet locked" : "coin not enough", ["user_info"] = UserStatus(p) };
-			int roll = m_random.Next(100);
-			double win = totalBet * (roll < 60 ? 0 : roll < 90 ? 1 : roll < 98 ? 5 : 20);
-			p.Coin += win - totalBet;
+				return new JsonObject { ["status_id"] = tier[2] > p.Level ? 3 : 4, ["error"] = tier[2] > p.Level ? "bet locked" : "coin not enough", ["user_info"] = UserStatus(p) };
+			JsonObject game = OldSpin(p, tier[1], totalBet, out double win, out bool free);
+			p.Coin += win - (free ? 0 : totalBet);
 			p.Exp += (int)totalBet;
 			p.Spins++;
 			bool levelUp = false;
 			while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; }
 			return new JsonObject
 			{
-				["bet_id"] = tier[0], ["total_bet"] = totalBet, ["win"] = win, ["coin"] = p.Coin, ["level_up"] = levelUp,
+				["bet_id"] = tier[0], ["total_bet"] = totalBet, ["win"] = win, ["coin"] = p.Coin, ["level_up"] = levelUp, ["game"] = game,
 				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p),
 			};
 		}

@@ -462,6 +462,7 @@ using UnityEngine;
         GET_SPECIAL_EVENT_INFO = 326,
         GET_SPECIFY_SL_CARD_INFO = 327,
         USE_SKIN_ITEM = 328,
+        GET_PIGGY_BANK_INFO = 329,
         /// <summary>
         /// Store and payment commands form a separate block starting at 700. Codes below 700 are
         /// game commands, which leaves room for game commands to grow without colliding with the

@@ -310,10 +310,10 @@ namespace Arena
             return true;
         }
 
-        /// <summary>During the round's presentation the machine shows the win itself.</summary>
+        /// <summary>The round is presented: true once the run is finished, so the machine stops its input and auto play.</summary>
         public bool ReceiveRoundPresend(JSON _data)
         {
-            return false;
+            return m_bIsGameFinished;
         }
 
         public double GetBalance()

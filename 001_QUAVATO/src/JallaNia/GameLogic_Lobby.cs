@@ -114,7 +114,7 @@ namespace JallaNia
         /// <summary>Asks the store for the current sales; BuyCtrl.OnGetSaleInfo answers.</summary>
         public void GetSaleSwitch()
         {
-            Log("GetSaleSwitch");
+            BuyCtrl.Instance.SendGetFHFlashSale(false);
         }
 
         /// <summary>Shows the download prompt for room's bundles, or starts the room when there is none.</summary>

@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using ALLAVEX;
+using Ark;
+using QUAVATO;
+using QUAVATO.GenericGameDataSet;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 9: the older slot framework (GDKLinker sends START_GAME / SPIN through NetCnct, NetworkConnt
+    // hands the game blocks to the ALLAVEX main game host, whose reels stop on view_reels) and the
+    // generic games (MachineHostGeneric / GenericGDK: G96 bingo).
+    public class GenericSlotTests : IDisposable
+    {
+        readonly StandInServer server = TestHost.StartServer();
+        readonly System.IO.StringWriter log = new System.IO.StringWriter();
+        GameObject mgAnima, fgAnima;
+        UILabel freeTimes;
+
+        public void Dispose()
+        {
+            DragonCtrl.s_sNowMachineID = string.Empty;
+            GameData.Instance.moduleType = Define.MachineModule.MachineModule_1;
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
+        /// <summary>A device login through NetCnct, as the Login scene does it; returns the server's player.</summary>
+        StandInServer.Player LogIn()
+        {
+            new GameObject("PingHost").AddComponent<PingHost>();
+            Local.SetString(SaveType.MACIDFV, "slots2-device-" + Guid.NewGuid().ToString("N"));
+            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
+            Console.SetOut(log);
+            bool done = false;
+            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
+            NetCnct.s_LoginCallback += loggedIn;
+            NetCnct.Instance.Login(ArkClient.LoginType.Device);
+            Assert.True(TestHost.Wait(() => done), log.ToString());
+            NetCnct.s_LoginCallback -= loggedIn;
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go.AddComponent<T>();
+        }
+
+        // G53 (Hercules) as its scene holds it, with blank objects for the art: the grid host, 5 reels
+        // of 5 symbols (3 shown), symbol ids 0-7 with 2 the scatter, the free-game bar and G53's free game.
+        MainGameHostPlus_Grid BuildG53(out Wheel[] wheels)
+        {
+            var root = new GameObject("G53");
+            root.SetActive(false);
+            var host = root.AddComponent<MainGameHostPlus_Grid>();
+            var manager = Child<WheelManager>(root, "Wheels");
+            wheels = Enumerable.Range(0, StandInServer.Reels).Select(r =>
+            {
+                var wheel = Child<Wheel>(manager.gameObject, "Wheel" + r);
+                wheel.Symbols = Enumerable.Range(0, StandInServer.Rows + 2).Select(s => Child<ALLAVEX.Symbol>(wheel.gameObject, "Symbol" + s)).ToArray();
+                return wheel;
+            }).ToArray();
+            Set(manager, "m_Wheels", wheels);
+            Set(manager, "m_SymbolIds", Enumerable.Range(0, 8).ToArray());
+            Set(manager, "m_SymbolTypes", Enumerable.Range(0, 8).Select(id => id == StandInServer.Scatter ? ALLAVEX.Symbol.Types.Scatter : ALLAVEX.Symbol.Types.Normal).ToArray());
+            var free = Child<G53_FreeGame>(root, "FreeGame");
+            Set(free, "m_MainGameHost", host);
+            foreach (string f in new[] { "m_MGSceneGobj", "m_MGFrameGobj", "m_FGSceneGobj", "m_FGFrameGobj" })
+                Set(free, f, new GameObject(f));
+            Set(free, "m_MGAnima", mgAnima = new GameObject("MGAnima"));
+            Set(free, "m_FGAnima", fgAnima = new GameObject("FGAnima"));
+            Set(host, "m_WheelManager", manager);
+            Set(host, "m_FreeGame", free);
+            Set(host, "m_FreeGameBar", new GameObject("FreeGameBar"));
+            Set(host, "m_FreeGameTimesLabel", freeTimes = new GameObject("FreeGameTimes").AddComponent<UILabel>());
+            root.SetActive(true);
+            return host;
+        }
+
+        /// <summary>The shown rows of each reel, top to bottom, reel after reel (as view_reels).</summary>
+        static int[] Board(Wheel[] wheels)
+        {
+            return wheels.SelectMany(w => Enumerable.Range(0, StandInServer.Rows).Select(k => w.SymbolAtRow(StandInServer.Rows - k).Info.SpriteIndex)).ToArray();
+        }
+
+        // Enters G53: GDKLinker's START_GAME reply reaches the host through NetworkConnt, and the
+        // reels stand on its start board (view_reels).
+        MainGameHostPlus_Grid EnterG53(out Wheel[] wheels)
+        {
+            DragonCtrl.s_sNowMachineID = "dalverexHercules";
+            DragonCtrl.s_iInitBetID = 0;
+            GameData.Instance.moduleType = Define.MachineModule.MachineModule_3;
+            var host = BuildG53(out wheels);
+            int[] start = null;
+            host.Event_InitSymbolId += view => start = view;
+            GDKLinker.Instance.SendStartGame(53);
+            Assert.True(TestHost.Wait(() => start != null), log.ToString());
+            Assert.Equal(StandInServer.Reels * StandInServer.Rows, start.Length);
+            Assert.Equal(start, Board(wheels));
+            Assert.True(host.IsReadyToSpin());
+            return host;
+        }
+
+        // Older framework: a spin the player's coins can't pay
+        // is refused by the server (status id 4): the game shows its error message and takes no coins.
+        [Fact]
+        public void OlderFrameworkSpinWithoutCoinsShowsTheServersError()
+        {
+            var player = LogIn();
+            var host = EnterG53(out _);
+            Assert.False(ErrorMessage.IsShow);
+
+            player.Coin = 1;
+            host.spinWheelRequest();
+            Assert.True(TestHost.Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null), log.ToString());
+            Assert.Equal(1, player.Coin);
+            Assert.False(host.IsShowSpinResult());
+        }
+
+        // Older framework: 3 scatters start its free spins, which run from
+        // the server's replies (no bet taken, their wins paid) until the server's count reaches its total.
+        [Fact]
+        public void OlderFrameworkFreeSpinsRunFromTheServersRepliesToTheirEnd()
+        {
+            var player = LogIn();
+            // Every 3-row window of [2,7,7] holds one scatter: reels 0-2 always give 3 scatters.
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select((s, r) => r < 3 ? new[] { 2, 7, 7 } : s).ToArray();
+            var host = EnterG53(out Wheel[] wheels);
+            Assert.False(host.IsScatter);
+
+            var data = GameData.Instance;
+            double totalBet = data.sceneData.BetList[data.sceneData.BetIndex] * DragonCtrl.s_iMaxLines;
+            double coins = player.Coin;
+            int[] shown = null;
+            host.Event_SpinEnd += result => { shown = result; return false; };
+            host.spinWheelRequest();
+            Assert.False(host.IsReadyToSpin());
+            Assert.True(TestHost.Wait(() => host.IsReadyToSpin()), log.ToString());
+            Assert.Equal(shown, Board(wheels));
+            Assert.InRange(wheels.Sum(w => Enumerable.Range(1, StandInServer.Rows).Count(row => w.GetSymbolTypeByID(row) == ALLAVEX.Symbol.Types.Scatter)), 3, 5);
+            Assert.True(host.IsScatter);
+            Assert.Equal(MainGameHostPlus_Grid.PlayMode.FreeGamePlayMode, host.NowPlayMode);
+            Assert.Equal(coins - totalBet + data.ThisWinNum, player.Coin);
+            Assert.Equal("3/3", freeTimes.text);
+            Assert.True(fgAnima.activeSelf);
+            Assert.False(mgAnima.activeSelf);
+
+            coins = player.Coin;
+            double won = 0;
+            int spins = 0;
+            while (host.IsScatter && spins < 10)
+            {
+                host.spinWheelRequest();
+                Assert.True(TestHost.Wait(() => host.IsReadyToSpin()), log.ToString());
+                Assert.Equal(shown, Board(wheels));
+                won += data.ThisWinNum;
+                spins++;
+            }
+            Assert.Equal(StandInServer.FreeSpins, spins);
+            Assert.Equal(StandInServer.FreeSpins, data.FreeSpinTimes);
+            Assert.Equal(coins + won, player.Coin);
+            Assert.Equal(MainGameHostPlus_Grid.PlayMode.NormalPlayMode, host.NowPlayMode);
+            Assert.False(fgAnima.activeSelf);
+            Assert.True(mgAnima.activeSelf);
+        }
+
+        // G96 bingo through MachineHostGeneric and G96's protocol processor (the test plays
+        // G96_GameHost's part): GG_START_GAME gives the jackpot bet range; the cards go out with
+        // BINGO_MG_FALL_BALL, the server draws every ball, so each card ends on the full-card line
+        // (which cancels the lines it holds); the round's end takes the server's balance.
+        [Fact]
+        public void BingoCardsSentWithTheDrawAreAwardedTheServersBallsAndLines()
+        {
+            var player = LogIn();
+            server.BingoBalls = StandInServer.BingoMax;
+            DragonCtrl.s_sNowMachineID = "G96";
+            new GameObject("Jackpots").AddComponent<JackpotNumberCount>(); // the lobby's, kept in the machine scene
+            new GameObject("TopBar").AddComponent<TopBarMainRoot>();
+            var machine = new GameObject("MachineHostGeneric").AddComponent<MachineHostGeneric>();
+            var processor = new GameObject("Protocol").AddComponent<G96_PotocolProcessor>();
+            processor.Init();
+            G96_StartGameArgs start = null;
+            G96_GameProcessArgs result = null;
+            processor.Event_StartGameBack = a => start = (G96_StartGameArgs)a;
+            processor.Event_GameProcessBack = a => result = (G96_GameProcessArgs)a;
+            bool started = false;
+            machine.SendStartGame("G96", () => started = true);
+            Assert.True(TestHost.Wait(() => started), log.ToString());
+            GenericGDK.Instance.Event_SceneStartEnd(new GameObject("PlatformUIRoot"));
+            Assert.NotNull(start);
+            Assert.Equal(G96_RecoveryType.None, start.RecoveryType);
+            Assert.Equal(500 * 4, start.JPMaxBet);
+            Assert.Equal(5 * 4, start.JPMinBet);
+
+            int[][] cards = { Enumerable.Range(1, 15).ToArray(), Enumerable.Range(31, 15).Reverse().ToArray() };
+            double coins = player.Coin;
+            Assert.True(processor.SendGameProcess(new G96_SendCmdArgs { CmdType = QUAVATO.GenericGameDataSet.CmdType.BINGO_MG_FALL_BALL, Line = 2, LineBet = 5, TotalBet = 10, AllCardNumber = cards }));
+            Assert.True(TestHost.Wait(() => result != null), log.ToString());
+            var draw = result.FallBallResultData;
+            Assert.Equal(Enumerable.Range(1, StandInServer.BingoMax), draw.FallBallAry.OrderBy(b => b));
+            Assert.Equal(coins - 10, UserData.Instance.m_dCoinNum);
+            foreach (var card in new[] { 0, 1 })
+            {
+                var wins = draw.AwardInfoList.Where(a => a.CardID == card).ToList();
+                Assert.Equal(StandInServer.BingoLines.Length, wins.Count);
+                // Each line is paid at the ball that completes it on this card.
+                Assert.All(wins, a => Assert.Equal(a.FallIndex, StandInServer.BingoLines[a.WinData.LineID].Max(i => Array.IndexOf(draw.FallBallAry, cards[card][i]))));
+                var last = wins.OrderBy(a => a.FallIndex).Last();
+                Assert.Equal((int)G96_Define.OddsLine.AllBingo, last.WinData.LineID);
+                Assert.Equal(5d * StandInServer.BingoOdds(last.WinData.LineID), last.WinData.TotalWinAmount);
+            }
+            Assert.True(draw.IsCollect);
+            Assert.Equal(2 * 5d * StandInServer.BingoOdds((int)G96_Define.OddsLine.AllBingo), draw.TotalAwardData.TotalWin);
+            Assert.Equal(GenericGDK.WinType.BigWin, draw.TotalAwardData.WinType);
+
+            bool back = false;
+            GenericGDK.Instance.Event_PlatformBackToGame = t => back = true;
+            GenericGDK.Instance.Event_PlatformTime(GenericGDK.PlatformTimeType.OneCycleFinish);
+            Assert.True(TestHost.Wait(() => back), log.ToString());
+            Assert.Equal(coins - 10 + draw.TotalAwardData.TotalWin, player.Coin);
+            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+        }
+    }
+}
