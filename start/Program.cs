@@ -32,7 +32,7 @@ namespace Start
         // Scene objects (class names) of each scene. The Login ones keep themselves (DontDestroyOnLoad): the
         // first five are named by LoginHost, the others are kept singletons that no code creates.
         static readonly string[] LoginObjects = { "AndroidStub", "PingHost", "DownloadConfig", "StatusCtrl", "WaitCtrl", "LoginHost",
-            "MonitorSys", "AppActiveStatus", "AdBanner", "Arena.ArenaCtrl", "League.LGCtrl" };
+            "MonitorSys", "AppActiveStatus", "AdBanner", "Arena.ArenaCtrl", "League.LGCtrl", "BeginnersGuide.BeginnersGuideController" };
         // Singletons that set their Instance in Awake/Start, live across scenes and don't keep themselves: children
         // of a Login root carrying the game's DontDestroyOnLoad component. CommSound is also the prefab
         // PrefabSingleton would load (it takes a live one first).
@@ -278,6 +278,11 @@ namespace Start
             SceneManager.RegisterBuilder(scene, () => Build(scene, new[] { "QUAVATO.MainGameHostEx" }));
             Say("tap machine " + id + " (scene " + scene + ")");
             Call(menu, "RemoteStartMachine", machine);
+            // The bet window (a prefab, not here) would open; what its first bet button does:
+            object bet = (Field(machine, "m_BetInfoJS") as System.Collections.IEnumerable)?.Cast<object>().FirstOrDefault();
+            int betId = bet != null ? (int)Call(bet, "ToInt", "bet_id") : 1, total = bet != null ? (int)Call(bet, "ToInt", "total_bet") : 0;
+            Say("choose bet " + betId + " (total " + total + ")");
+            Call(menu, "EnterMachineWithSelectBet", machine, betId, total);
             if (!Frames("machine " + id + " started", () => s_Seen.ContainsKey("START_GAME_EX") && Scene() == scene)) return false;
             return Frames("one spin", Every(2f, () =>
             {

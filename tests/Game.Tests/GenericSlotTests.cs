@@ -131,6 +131,9 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null), log.ToString());
             Assert.Equal(1, player.Coin);
             Assert.False(host.IsShowSpinResult());
+            PopUpMessageCtrl.DestroyAllPopUpMessage();
+            EngineHost.RunFrame();
+            Assert.False(ErrorMessage.IsShow);
         }
 
         // Older framework: 3 scatters start its free spins, which run from
@@ -235,6 +238,66 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => back), log.ToString());
             Assert.Equal(coins - 10 + draw.TotalAwardData.TotalWin, player.Coin);
             Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+        }
+
+        // G94 match-3 through MachineHostGeneric and G94's protocol processor (the test plays
+        // Match3GameHost's part): a spin takes the bet and drops a board; while it has runs, a fall
+        // removes their cells, the rest drops and the waiting symbols fill each column from the top,
+        // each step paying its runs, until a board without runs ends the round.
+        [Fact]
+        public void Match3SpinFallsUntilNoRunIsLeft()
+        {
+            var player = LogIn();
+            DragonCtrl.s_sNowMachineID = "G94";
+            new GameObject("Jackpots").AddComponent<JackpotNumberCount>();
+            new GameObject("TopBar").AddComponent<TopBarMainRoot>();
+            var machine = new GameObject("MachineHostGeneric").AddComponent<MachineHostGeneric>();
+            var processor = new GameObject("Protocol").AddComponent<G94_ProtocolProcessor>();
+            processor.Init();
+            M3G_GameProcessArgs result = null;
+            processor.Event_GameProcessBack = a => result = (M3G_GameProcessArgs)a;
+            bool started = false;
+            machine.SendStartGame("G94", () => started = true);
+            Assert.True(TestHost.Wait(() => started), log.ToString());
+            GenericGDK.Instance.Event_SceneStartEnd(new GameObject("PlatformUIRoot"));
+
+            M3G_GameProcessArgs Send(QUAVATO.GenericGameDataSet.CmdType cmd)
+            {
+                result = null;
+                Assert.True(processor.SendGameProcess(new M3G_SendGPCmdArgs { CmdType = cmd, TotalBet = 20 }));
+                Assert.True(TestHost.Wait(() => result != null), log.ToString());
+                return result;
+            }
+            double coins = player.Coin, won;
+            int spins, falls = 0;
+            var step = Send(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_SPIN);
+            for (spins = 1; step.ShowAwardArgs.EliminateList.Count == 0 && spins < 20; spins++)
+                step = Send(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_SPIN);
+            won = step.ShowAwardArgs.ThisWin;
+            Assert.Equal(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_SPIN, step.CmdType);
+            while (step.ShowAwardArgs.EliminateList.Count > 0 && falls < 100)
+            {
+                var before = step;
+                step = Send(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_FALL);
+                falls++;
+                Assert.Equal(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_FALL, step.CmdType);
+                for (int c = 0; c < StandInServer.M3Cols; c++)
+                {
+                    // The column keeps its cells outside the runs, below the symbols that were waiting nearest above it.
+                    var kept = before.ResultSymbols[c].Where((s, r) => !before.ShowAwardArgs.EliminateList.Any(e => e.PosAry[c][r] > 0)).ToArray();
+                    int n = StandInServer.M3Rows - kept.Length;
+                    var dropped = before.PreFallSymbols[c].Skip(StandInServer.M3Rows - n).ToArray();
+                    Assert.Equal(dropped.Concat(kept), step.ResultSymbols[c]);
+                    Assert.Equal(dropped.Concat(new short[kept.Length]), step.FallSymbols[c]);
+                }
+                Assert.All(before.ShowAwardArgs.EliminateList, e => Assert.All(Enumerable.Range(0, StandInServer.M3Cols), c =>
+                    Assert.All(Enumerable.Range(0, StandInServer.M3Rows).Where(r => e.PosAry[c][r] > 0), r => Assert.Equal(e.SymbolID, before.ResultSymbols[c][r]))));
+                won += step.ShowAwardArgs.ThisWin;
+            }
+            Assert.True(falls > 0);
+            Assert.Empty(step.ShowAwardArgs.EliminateList);
+            Assert.Equal(won, step.ShowAwardArgs.TotalWin);
+            Assert.Equal(coins - 20 * spins + won, player.Coin, 6);
         }
     }
 }
