@@ -55,7 +55,7 @@ namespace Start
             { "MachineIconBuilder.m_MachineIconPrefab_Large", new[] { "MachineIcon" } },
             { "MachineIconBuilder.m_HrcRootIconTf", new[] { "HRCIcon" } },
         };
-        const int FillDepth = 2; // placeholder objects go this deep (the hosts' fields and theirs)
+        const int FillDepth = 2; // placeholder objects are made for fields down to this depth (0: the scene objects' own fields)
 
         static Assembly s_Game;
         static StandInServer s_Server;
