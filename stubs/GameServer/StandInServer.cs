@@ -118,6 +118,7 @@ namespace GameServer
 			AddLobbyHandlers();
 			AddFeatureHandlers();
 			AddGenericSlotHandlers();
+			AddMiniGameHandlers();
 		}
 
 		/// <summary>
@@ -146,6 +147,7 @@ namespace GameServer
 		/// The older slot framework's game blocks and the generic games (GG_*), in another file of this class.
 		/// </summary>
 		partial void AddGenericSlotHandlers();
+		partial void AddMiniGameHandlers();
 
 		public void Start()
 		{
