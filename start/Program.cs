@@ -55,6 +55,8 @@ namespace Start
             { "MachineIconBuilder.m_MachineIconPrefab_Large", new[] { "MachineIcon" } },
             { "MachineIconBuilder.m_HrcRootIconTf", new[] { "HRCIcon" } },
         };
+        // Per-seat arrays of the fish table scene: one object for each of its four seats.
+        static readonly string[] SeatFields = { "MainGameHandler.m_UserInfoHandler", "PlayerUIManager.m_PlayerUI" };
         const int FillDepth = 2; // placeholder objects are made for fields down to this depth (0: the scene objects' own fields)
 
         static Assembly s_Game;
@@ -130,7 +132,9 @@ namespace Start
             SceneManager.RegisterBuilder("Lobby", () => Build("Lobby", LobbyObjects.Prepend("LobbyHost").ToArray()));
             SceneManager.RegisterBuilder("RichLobby", () => Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()));
             SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck" }));
-            SceneManager.RegisterBuilder("FishHunter", () => Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.WeaponManager" }));
+            SceneManager.RegisterBuilder("FishHunter", () => Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler",
+                "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
+                "UnitySteer2D.Behaviors.FishMaintainer" }));
         }
 
         /// <summary>
@@ -200,6 +204,13 @@ namespace Start
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (SeatFields.Contains(t.Name + "." + f.Name))
+                    {
+                        var seats = Array.CreateInstance(f.FieldType.GetElementType(), 4);
+                        for (int i = 0; i < 4; i++) seats.SetValue(Placeholder(seats.GetType().GetElementType(), f.Name + i, host.transform, depth), i);
+                        f.SetValue(host, seats);
+                        continue;
+                    }
                     if (f.GetValue(host) != null) continue;
                     object v = Placeholder(f.FieldType, f.Name, host.transform, depth);
                     if (v != null) f.SetValue(host, v);
@@ -298,6 +309,15 @@ namespace Start
             SetField(data, "sChooseRoom", "rookie");
             SetField(data, "iChooseBet", 50);
             SetStatic("DragonCtrl", "sFishHunterData", data);
+            // The fish lobby's preload (PreloadAssetBundleManager) would have set the bundle source and fetched the
+            // table scene's bundle (a file here; its contents are not read). The game server is a scene setting.
+            string bundles = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
+            Directory.CreateDirectory(bundles);
+            File.WriteAllBytes(Path.Combine(bundles, "fishhunter.scene"), new byte[] { 1 });
+            T("AssetBundles.AssetBundleManager").GetMethod("SetSourceAssetBundleURL").Invoke(null, new object[] { bundles });
+            object lobby = T("JallaNia.GameLogic_Lobby").GetProperty("Instance").GetValue(null);
+            SetField(lobby, "ServerUrl", s_Server.HttpBaseUrl);
+            SetField(lobby, "ServerCNUrl", s_Server.HttpBaseUrl);
             Say("tap rookie fish room");
             Call(T("LoadSceneManager").GetProperty("Instance").GetValue(null), "LoadScene", "FishHunter_Init", false);
             if (!Frames("fish table joined", () => s_Server.FindPlayer(ArkId())?.TableId != null && Scene() == "FishHunter")) return false;

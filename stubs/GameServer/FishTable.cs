@@ -1,6 +1,7 @@
 // Stand-in for the game server (continued): the fish table's "player", "dailyrank", "fish" and
 // "weapon" socket commands, on the session's player (seat 0, alone at the table). The systems send
 // these without "sn", so the answers go out as pushes {"sys","cmd","data"}.
+// Table: "any" seats the player at seat 0 and pushes join_table; init_game is pushed back.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
 // Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w2 adds the bet
@@ -56,6 +57,18 @@ namespace GameServer
 
 		partial void AddFishHandlers()
 		{
+			// Seating (as the server's own table/any) then join_table; init_game opens the table: no jackpot, no ranking.
+			SocketHandlers["table/any"] = (s, d) =>
+			{
+				lock (m_lock) s.Player.TableId = "T1";
+				Push(s, "game", "join_table", new JsonObject { ["game_id"] = s.Player.TableId, ["seat"] = 0 });
+				return new JsonObject { ["status"] = 0, ["table_id"] = s.Player.TableId };
+			};
+			SocketHandlers["game/init_game"] = (s, d) =>
+			{
+				Push(s, "game", "init_game", new JsonObject { ["jp"] = 0, ["jp_enable"] = false, ["rank_enable"] = false });
+				return null;
+			};
 			SocketHandlers["player/init_player"] = (s, d) => new JsonObject { ["players"] = new JsonArray(FishPlayer(s.Player)) };
 			SocketHandlers["player/update_bet"] = (s, d) =>
 			{

@@ -128,15 +128,23 @@ namespace JallaNia
             FishStart();
         }
 
+        /// <summary>Called once the room's bundles are on the device (EnterFishHunterCheck, the download prompt).</summary>
         public void FishStart()
         {
+            isPreloaded = true;
             StartLoadFishScene();
         }
 
+        /// <summary>
+        /// Loads the table scene from FishHunter_Init (its SceneLoading shows the progress); the table plays
+        /// the chosen room as gameLevel.
+        /// </summary>
         public void StartLoadFishScene()
         {
+            GameLevel level;
+            gameLevel = System.Enum.TryParse(GetChooseRoom(), out level) ? level : GameLevel.none;
             currentScene = scene.InGame;
-            LoadSceneManager.Instance.LoadScene(SceneState.Loading, SceneState.FishHunter, true);
+            SourceManager.Instance.ChangeScene("FishHunter");
         }
 
         /// <summary>Leaves the fish table for the fish lobby.</summary>
