@@ -210,6 +210,12 @@ public class AstHandler : MonoBehaviour
         }
     }
 
+    /// <summary>Machine bundles go to the game folder, where LoadSceneManager loads a machine's scene from.</summary>
+    private static Downloader.FileType Folder(AstData data)
+    {
+        return data.m_Type == AstData.Type.Machine ? Downloader.FileType.AllaVexs : Downloader.FileType.Bundle;
+    }
+
     private AstData GetData(string sID)
     {
         AstData data;
@@ -250,7 +256,7 @@ public class AstHandler : MonoBehaviour
         }
         foreach (AstData.FileData fd in data.m_FileList)
         {
-            string sPath = Downloader.GetLocalPath(Downloader.FileType.Bundle, fd.m_sFileName);
+            string sPath = Downloader.GetLocalPath(Folder(data), fd.m_sFileName);
             if (!File.Exists(sPath))
             {
                 return false;
@@ -273,7 +279,7 @@ public class AstHandler : MonoBehaviour
         }
         foreach (AstData.FileData fd in data.m_FileList)
         {
-            Downloader.DeleteFromLocal(Downloader.FileType.Bundle, fd.m_sFileName);
+            Downloader.DeleteFromLocal(Folder(data), fd.m_sFileName);
         }
         data.SetStep(AstData.Step.Default);
     }
@@ -328,7 +334,7 @@ public class AstHandler : MonoBehaviour
         for (int i = 0; i < data.m_FileList.Count; i++)
         {
             AstData.FileData fd = data.m_FileList[i];
-            Downloader dl = new Downloader(fd.m_sURL, (www, sTag, fail) => true, Downloader.FileType.Bundle, fd.m_sFileName);
+            Downloader dl = new Downloader(fd.m_sURL, (www, sTag, fail) => true, Folder(data), fd.m_sFileName);
             m_DownloadingDic[data.m_sID] = dl;
             dl.Start();
             while (!dl.IsFinish)

@@ -9,7 +9,8 @@
 //        "cn_social_server_url" (all HttpBaseUrl), "backup_host_urls" [HttpBaseUrl],
 //        "asset_config": "asset.sc".
 //   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": [{id, type, kb,
-//        files: [{name, md5}]}]}, one asset per entry of Bundles; GET /bundle/<name> -> its bytes.
+//        files: [{name, md5}]}]}, one asset per entry of Bundles (file name from BundleFiles or the name);
+//        GET /bundle/<file> -> its bytes.
 //   FailNext > 0: that many next requests get HTTP 503 (an outage).
 //   POST /ark/login    from_type, from_id, from_token, device_id
 //                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new, block (Player.Blocked)}
@@ -84,6 +85,11 @@ namespace GameServer
 		/// Bundles the catalogue lists and /bundle/ serves: name -> (AstData type name, bytes).
 		/// </summary>
 		public readonly Dictionary<string, (string Type, byte[] Data)> Bundles = new Dictionary<string, (string Type, byte[] Data)>();
+
+		/// <summary>
+		/// The file a bundle is listed and served as, where it is not the bundle's name (name -> file name).
+		/// </summary>
+		public readonly Dictionary<string, string> BundleFiles = new Dictionary<string, string>();
 
 		/// <summary>
 		/// How many of the next HTTP requests to refuse with 503.
@@ -226,7 +232,8 @@ namespace GameServer
 				{
 					lock (m_lock)
 					{
-						if (Bundles.TryGetValue(Uri.UnescapeDataString(path.Substring(8)), out var bundle)) raw = bundle.Data;
+						string file = Uri.UnescapeDataString(path.Substring(8));
+						if (Bundles.TryGetValue(BundleFiles.FirstOrDefault(f => f.Value == file).Key ?? file, out var bundle)) raw = bundle.Data;
 						else code = 404;
 					}
 					reply = new JsonObject { ["error"] = "not found" };
@@ -325,7 +332,7 @@ namespace GameServer
 					assets.Add(new JsonObject
 					{
 						["id"] = b.Key, ["type"] = b.Value.Type, ["kb"] = b.Value.Data.Length / 1024f,
-						["files"] = new JsonArray(new JsonObject { ["name"] = b.Key, ["md5"] = md5 }),
+						["files"] = new JsonArray(new JsonObject { ["name"] = BundleFiles.TryGetValue(b.Key, out string file) ? file : b.Key, ["md5"] = md5 }),
 					});
 				}
 			}
@@ -508,8 +515,11 @@ namespace GameServer
 
 		// Bet tiers: id -> (line bet, unlock level).
 		static readonly int[][] s_bets = { new[] { 0, 5, 1 }, new[] { 1, 10, 2 }, new[] { 2, 25, 3 }, new[] { 3, 50, 5 }, new[] { 4, 100, 8 }, new[] { 5, 500, 12 } };
-		// Games: id, name, lines.
-		static readonly string[][] s_games = { new[] { "Normal_DoubleHappiness", "DoubleHappiness", "25" }, new[] { "Normal_50Dragons", "50Dragons", "50" }, new[] { "Normal_MoonFestival", "MoonFestival", "50" } };
+		// Games: id, name, lines (SlotGameEx machines: the game plays ids past M_Hercules on MachineHostEx).
+		static readonly string[][] s_games = { new[] { "dalverexWitchForest", "WitchForest", "25" }, new[] { "dalverexDayOfTheDead", "DayOfTheDead", "50" }, new[] { "dalverexHoHoHo", "HoHoHo", "50" } };
+
+		/// <summary>The names of the games the lobby lists (their bundles' ids).</summary>
+		public static IEnumerable<string> GameNames => s_games.Select(g => g[1]);
 
 		static int MaxBetId(Player p) { return s_bets.Where(b => b[2] <= p.Level).Max(b => b[0]); }
 

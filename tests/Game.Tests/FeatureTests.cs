@@ -56,7 +56,7 @@ namespace Game.Tests
             // Join the mid room (3 tickets): the server names the machine, the game enters it and joins the round.
             ctrl.JoinGame(BattleType.SLOTS, "mid", 1, 3);
             Assert.True(Wait(() => DragonCtrl.s_sNowMachineID != string.Empty));
-            Assert.Equal("Normal_50Dragons", DragonCtrl.s_sNowMachineID);
+            Assert.Equal("dalverexDayOfTheDead", DragonCtrl.s_sNowMachineID);
             bool joined = false;
             ctrl.ReqJoinRound((t, s, d, sn, w, e) => joined = true);
             Assert.True(Wait(() => joined));

@@ -194,20 +194,20 @@ namespace Game.Tests
             var jp = LobbyMachineJackpotCtrl.Instance;
             bool told = false;
             jp.OnGetMachineJpInfo = () => told = true;
-            jp.SendGetJPInfo("Normal_50Dragons");
+            jp.SendGetJPInfo("dalverexDayOfTheDead");
             Assert.True(TestHost.Wait(() => told));
             Assert.True(jp.isCanJackpot);
 
-            var mustHit = jp.GetJackpotInfoBysMachineID("Normal_DoubleHappiness");
+            var mustHit = jp.GetJackpotInfoBysMachineID("dalverexWitchForest");
             Assert.Equal(JackpotType.GRAND, mustHit.m_Type);
             Assert.Equal(JackpotEvent.MUST_HIT, mustHit.m_EventType);
             Assert.Equal(2 * 20000 * 25, mustHit.m_dMustHitBy);
             Assert.Equal(0.8f, mustHit.m_fMustHitRate); // none sent: the default
-            var limit = jp.GetJackpotInfoBysMachineID("Normal_50Dragons");
+            var limit = jp.GetJackpotInfoBysMachineID("dalverexDayOfTheDead");
             Assert.Equal(JackpotEvent.LIMIT, limit.m_EventType);
             Assert.True(limit.m_iEndTime > 0);
             // The machine's linked GRAND pool is found before its own INGAME one.
-            Assert.Equal(JackpotType.GRAND, jp.GetJackpotInfoBysMachineID("Normal_MoonFestival").m_Type);
+            Assert.Equal(JackpotType.GRAND, jp.GetJackpotInfoBysMachineID("dalverexHoHoHo").m_Type);
             Assert.Equal(JackpotFrame.GOLDEN_REEL, jp.GetMachineIconSingleJPDataAry[0].m_Frame);
             Assert.Null(jp.GetJackpotInfoBysMachineID("Normal_Unknown"));
         }

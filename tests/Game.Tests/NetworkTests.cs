@@ -69,7 +69,7 @@ namespace Game.Tests
             GameLoggedIn();
             JSON reply = null;
             var data = new JSON();
-            data["game_id"] = "Normal_50Dragons";
+            data["game_id"] = "dalverexDayOfTheDead";
             NetCnct.Instance.SendCmd(CMD.START_GAME, data, (type, s, cmdData, sn, www, extra) => reply = cmdData);
             Assert.True(Wait(() => reply != null));
             Assert.Equal(0, reply.ToJSON("status").ToInt("id"));
