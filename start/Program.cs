@@ -2,11 +2,11 @@
 // game-server stand-in, points the game's settings at it, builds each scene's objects when the game loads
 // that scene (the hosts, plus blank placeholders for their serialized fields: no art), and runs frames,
 // printing the game's log and one "[start]" line per step reached.
-//   dotnet run --project start -- [login|loading|lobby|slot|fish] [--seconds N] [--fast]
+//   dotnet run --project start -- [login|loading|lobby|slot|fish] [--seconds N]
 // login: guest login (Login scene); loading: on to the lobby (Loading scene); lobby: the lobby's start-up;
 // slot: enter a slot machine and spin once; fish: enter a fish table and shoot once. Exit code 0 when the
 // run is reached, 1 when not (time limit: --seconds of wall time, default 180). Frames run at most as fast
-// as real time (the game's timeouts are in simulated seconds), or freely with --fast.
+// as real time (the game's timeouts are in simulated seconds).
 // The game's classes are looked up by name, so the start builds whatever is in the game's build; a class
 // a run needs that is not in the build is named in the output.
 using System;
@@ -66,7 +66,6 @@ namespace Start
         static readonly Dictionary<Type, Component> s_SceneObjects = new Dictionary<Type, Component>();
         static readonly Stopwatch s_Clock = new Stopwatch();
         static double s_Seconds = 180;
-        static bool s_Fast;
         static int s_Frames, s_Built;
 
         public static int Main(string[] args)
@@ -75,9 +74,8 @@ namespace Start
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--seconds" && i + 1 < args.Length) s_Seconds = double.Parse(args[++i]);
-                else if (args[i] == "--fast") s_Fast = true;
                 else if (Runs.Contains(args[i])) run = args[i];
-                else { Console.WriteLine("usage: start [" + string.Join("|", Runs) + "] [--seconds N] [--fast]"); return 2; }
+                else { Console.WriteLine("usage: start [" + string.Join("|", Runs) + "] [--seconds N]"); return 2; }
             }
             // A fresh working folder per run (deleted at the end): PlayerPrefs.json and the download folders live there.
             string dir = Path.Combine(Path.GetTempPath(), "quavato-start-" + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -296,7 +294,7 @@ namespace Start
             };
         }
 
-        /// <summary>Runs frames (paced to real time unless --fast) until done() holds or the time limit passes.</summary>
+        /// <summary>Runs frames (paced to real time) until done() holds or the time limit passes.</summary>
         static bool Frames(string step, Func<bool> done)
         {
             while (s_Clock.Elapsed.TotalSeconds < s_Seconds)
@@ -312,7 +310,7 @@ namespace Start
                 EngineHost.RunFrame();
                 s_Frames++;
                 double ahead = s_Frames * EngineHost.FrameTime - s_Clock.Elapsed.TotalSeconds;
-                if (!s_Fast && ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+                if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
             }
             Say("step NOT reached: " + step + " (time limit " + s_Seconds + " s; scene " + Scene() + ")");
             return false;
