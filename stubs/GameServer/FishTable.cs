@@ -2,6 +2,8 @@
 // "weapon" socket commands, on the session's player (seat 0, alone at the table). The systems send
 // these without "sn", so the answers go out as pushes {"sys","cmd","data"}.
 // Table: "any" seats the player at seat 0 and pushes join_table; init_game is pushed back.
+// Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
+// next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
 // Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w2 adds the bet
@@ -15,8 +17,10 @@ namespace GameServer
 {
 	public sealed partial class StandInServer
 	{
-		/// <summary>The table's bets; update_bet's "bet_type" indexes it.</summary>
+		/// <summary>The table's bets; update_bet's "bet_type" indexes it. Each needs the player level and VIP level below.</summary>
 		public int[] FishBetList = { 100, 200, 500, 1000 };
+		public int[] FishBetLevel = { 1, 1, 5, 10 };
+		public int[] FishBetVip = { 0, 0, 0, 2 };
 
 		/// <summary>A fish on the table: its record as sent, its odds and the bets shot into it.</summary>
 		sealed class TableFish { public JsonObject Data; public int Odds; public double Pot; }
@@ -69,10 +73,10 @@ namespace GameServer
 				Push(s, "game", "init_game", new JsonObject { ["jp"] = 0, ["jp_enable"] = false, ["rank_enable"] = false });
 				return null;
 			};
-			SocketHandlers["player/init_player"] = (s, d) => new JsonObject { ["players"] = new JsonArray(FishPlayer(s.Player)) };
+			SocketHandlers["player/init_player"] = (s, d) => FishBets(s.Player, new JsonObject { ["players"] = new JsonArray(FishPlayer(s.Player)) });
 			SocketHandlers["player/update_bet"] = (s, d) =>
 			{
-				int type = Math.Max(0, Math.Min(FishBetList.Length - 1, (int?)d["bet_type"] ?? 0));
+				int type = Math.Max(0, Math.Min(FishBetsReached(s.Player) - 1, (int?)d["bet_type"] ?? 0));
 				lock (m_lock) m_fishBetType[s.Player] = type;
 				Push(s, "player", "update_bet", new JsonObject { ["seat"] = 0, ["bet"] = FishBetList[type] });
 				return null;
@@ -85,7 +89,7 @@ namespace GameServer
 				{
 					s.Player.Coin += (double?)d["coin"] ?? 0;
 					s.Player.Gem += (double?)d["gem"] ?? 0;
-					return new JsonObject { ["coin"] = s.Player.Coin, ["gem"] = s.Player.Gem, ["vip_lv"] = s.Player.VipLevel };
+					return FishBets(s.Player, new JsonObject { ["coin"] = s.Player.Coin, ["gem"] = s.Player.Gem, ["vip_lv"] = s.Player.VipLevel });
 				}
 			};
 			SocketHandlers["dailyrank/info"] = (s, d) =>
@@ -156,6 +160,25 @@ namespace GameServer
 					return null;
 				};
 			}
+		}
+
+		/// <summary>How many of the table's bets (from the lowest on) the player's level and VIP level reach.</summary>
+		int FishBetsReached(Player p)
+		{
+			int n = 0;
+			while (n < FishBetList.Length && FishBetLevel[n] <= p.Level && FishBetVip[n] <= p.VipLevel) n++;
+			return n;
+		}
+
+		/// <summary>Adds the bets the player may choose and the next one's amount and requirements (0 when none is left).</summary>
+		JsonObject FishBets(Player p, JsonObject reply)
+		{
+			int n = FishBetsReached(p);
+			reply["bet_list"] = new JsonArray(FishBetList.Take(n).Select(b => JsonValue.Create(b)).ToArray<JsonNode>());
+			reply["next_bet"] = n < FishBetList.Length ? FishBetList[n] : 0;
+			reply["next_lv"] = n < FishBetList.Length ? FishBetLevel[n] : 0;
+			reply["next_vip"] = n < FishBetList.Length ? FishBetVip[n] : 0;
+			return reply;
 		}
 
 		static JsonObject FishPlayer(Player p)

@@ -6,6 +6,8 @@
 //     current_free_spin}. 3 or more scatters start FreeSpins free spins (no bet taken); each free
 //     spin counts one up and the last (current == total) ends them. SPIN's game also has win_amount
 //     (the board's line wins at the line bet) and win_type (0 none, 1 normal, 4 big at 10x the total bet).
+//     G53's fever (is_fever 1, fever_id 3 and its fever_map while it runs): ENTER_FEVER_GAME /
+//     ENTER_FEVER_NEXT_LEVEL, see OldFever.
 //   GG_START_GAME {game_id} -> bet_info[], max_costs, auto_spin_info, social_data{user_info},
 //     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; G96: odds (line id -> [odds]).
 //   GG_PROCESS {command_name BINGO_MG_FALL_BALL, line, line_bet, total_bet, card_number_ary (15
@@ -13,8 +15,11 @@
 //     that completes a line of a card pays BingoOdds x line bet and cancels the card's hit lines the
 //     new line holds -> command_name, game_data{fall_balls, award_list[{fall_index, card_id,
 //     win{id, win_amount, total_win_amount (the card's), odds, cancel_hit_line}}], collect true,
-//     win_type, total_win}, social_data{balance, single_win}.
-//   GG_PROCESS M3G_MG_SPIN {total_bet} / M3G_MG_FALL (G94 match-3): see Match3. Other commands: status id 2.
+//     win_type, total_win, card_sg_status (1 for a card that made the full card: its bonus is due),
+//     special_game_id (the first such card or -1)}, social_data{balance, single_win}. No new draw while
+//     a bonus is due. BINGO_SG (G96's bonus picks): see BingoSg.
+//   GG_PROCESS M3G_MG_SPIN {total_bet} / M3G_MG_FALL (G94 match-3): see Match3; M3G_SG: see Match3Sg.
+//   Other commands: status id 2.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,6 +54,8 @@ namespace GameServer
 		{
 			CmdHandlers["GG_START_GAME"] = GgStartGame;
 			CmdHandlers["GG_PROCESS"] = GgProcess;
+			CmdHandlers["ENTER_FEVER_GAME"] = EnterFever;
+			CmdHandlers["ENTER_FEVER_NEXT_LEVEL"] = EnterFeverNextLevel;
 		}
 
 		JsonObject GgStartGame(Player p, JsonObject data)
@@ -73,11 +80,15 @@ namespace GameServer
 		{
 			string name = (string)data["command_name"] ?? string.Empty;
 			if (name == "M3G_MG_SPIN" || name == "M3G_MG_FALL") return Match3(p, name, data);
+			if (name == "M3G_SG") return Match3Sg(p);
+			if (name == "BINGO_SG") return BingoSg(p, data);
 			if (name != "BINGO_MG_FALL_BALL") return new JsonObject { ["status_id"] = 2, ["error"] = "unknown command " + name };
 			double lineBet = Num(data["line_bet"]), totalBet = Num(data["total_bet"]);
 			int[][] cards = (data["card_number_ary"] as JsonArray ?? new JsonArray()).Select(c => c.AsArray().Select(n => (int)Num(n)).ToArray()).ToArray();
 			if (cards.Length == 0 || cards.Any(c => c.Length != 15) || lineBet <= 0) return new JsonObject { ["status_id"] = 2, ["error"] = "bad cards" };
+			if (m_bingo.TryGetValue(p, out BingoRound left) && left.SgStatus.Contains(1)) return new JsonObject { ["status_id"] = 2, ["error"] = "bonus pending" };
 			if (p.Coin < totalBet) return new JsonObject { ["status_id"] = 4, ["error"] = "coin not enough" };
+			BingoRound round = m_bingo[p] = new BingoRound { LineBet = lineBet, CardWin = new double[cards.Length], SgStatus = new int[cards.Length] };
 			int[] balls = Enumerable.Range(1, BingoMax).OrderBy(_ => m_random.Next()).Take(BingoBalls).ToArray();
 			// Each ball that completes a line of a card pays it; a line holding earlier hit lines of the card cancels them.
 			JsonArray awards = new JsonArray();
@@ -106,6 +117,8 @@ namespace GameServer
 					}
 				}
 				total += cardWin;
+				round.CardWin[c] = cardWin;
+				round.SgStatus[c] = hit.Contains(BingoLines.Length - 1) ? 1 : 0;
 			}
 			p.Coin += total - totalBet;
 			p.Spins++;
@@ -116,9 +129,78 @@ namespace GameServer
 				{
 					["fall_balls"] = new JsonArray(balls.Select(b => (JsonNode)b).ToArray()), ["award_list"] = awards,
 					["collect"] = true, ["win_type"] = total <= 0 ? 0 : total >= totalBet * 10 ? 4 : 1, ["total_win"] = total,
+					["card_sg_status"] = Ints(round.SgStatus), ["special_game_id"] = Array.IndexOf(round.SgStatus, 1),
 				},
 				["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) },
 			};
+		}
+
+		/// <summary>Items of G96's bonus and the picks it starts with; a pick's pay (times the line bet) by result: Chilli, Beans, ChiliCan, BeansSoup.</summary>
+		public const int BingoItems = 12, BingoPicks = 3;
+		static readonly int[] s_bingoSgOdds = { 2, 3, 5, 5 };
+
+		/// <summary>A player's last bingo round: its line bet, each card's win and bonus state (0 none, 1 to play, 2 played), and the bonus being played (item results, -1 unopened).</summary>
+		sealed class BingoRound { public double LineBet, BonusWin; public double[] CardWin, ItemWin; public int[] SgStatus, Items; public int Picks; }
+		readonly Dictionary<Player, BingoRound> m_bingo = new Dictionary<Player, BingoRound>();
+
+		/// <summary>
+		/// BINGO_SG {sg_id (the card whose bonus is next), data{pick_index}}: without a pick it starts the
+		/// card's bonus (status 1, pick_times BingoPicks); a pick opens an unopened item (result 0-4 at
+		/// random): Chilli / Beans pay their odds x line bet, ChiliCan / BeansSoup pay theirs and double
+		/// every opened Chilli / Beans item (extra_odds 2, award_change: the items' new wins, else 0),
+		/// Taco gives add_pick 1. status 2 while picks are left, 3 at the last: the bonus (sum of the
+		/// items) is paid, the card's status becomes 2 -> card_sg_status, special_game_id (the next card
+		/// or -1), card_win_ary, total_win_amount (the round's).
+		/// </summary>
+		JsonObject BingoSg(Player p, JsonObject data)
+		{
+			int card = (int)Num(data["sg_id"]), pick = data["data"]?["pick_index"] != null ? (int)Num(data["data"]["pick_index"]) : -1;
+			if (!m_bingo.TryGetValue(p, out BingoRound r) || card < 0 || card != Array.IndexOf(r.SgStatus, 1)) return new JsonObject { ["status_id"] = 2, ["error"] = "no bonus" };
+			JsonObject game = new JsonObject();
+			if (pick < 0)
+			{
+				r.Items = Enumerable.Repeat(-1, BingoItems).ToArray();
+				r.ItemWin = new double[BingoItems];
+				r.Picks = BingoPicks;
+				r.BonusWin = 0;
+				game["status"] = 1;
+			}
+			else
+			{
+				if (r.Items == null || pick >= BingoItems || r.Items[pick] >= 0) return new JsonObject { ["status_id"] = 2, ["error"] = "bad pick" };
+				int type = r.Items[pick] = m_random.Next(5);
+				r.Picks--;
+				game["result"] = type;
+				if (type == 4) { r.Picks++; game["add_pick"] = 1; }
+				else
+				{
+					r.ItemWin[pick] = s_bingoSgOdds[type] * r.LineBet;
+					game["result_win"] = r.ItemWin[pick];
+					if (type >= 2)
+					{
+						double[] change = new double[BingoItems];
+						for (int i = 0; i < BingoItems; i++) if (r.Items[i] == type - 2) change[i] = r.ItemWin[i] *= 2;
+						game["extra_odds"] = 2;
+						game["award_change"] = new JsonArray(change.Select(v => (JsonNode)v).ToArray());
+					}
+				}
+				r.BonusWin = r.ItemWin.Sum();
+				game["bonus_win"] = r.BonusWin;
+				game["status"] = r.Picks > 0 ? 2 : 3;
+				if (r.Picks == 0)
+				{
+					p.Coin += r.BonusWin;
+					r.CardWin[card] += r.BonusWin;
+					r.SgStatus[card] = 2;
+					r.Items = null;
+					game["card_sg_status"] = Ints(r.SgStatus);
+					game["special_game_id"] = Array.IndexOf(r.SgStatus, 1);
+					game["card_win_ary"] = new JsonArray(r.CardWin.Select(v => (JsonNode)v).ToArray());
+					game["total_win_amount"] = r.CardWin.Sum();
+				}
+			}
+			game["pick_times"] = r.Picks;
+			return new JsonObject { ["command_name"] = "BINGO_SG", ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = r.Picks == 0 ? r.BonusWin : 0 } };
 		}
 
 		static JsonArray ViewReels(int[][] board)
@@ -126,23 +208,25 @@ namespace GameServer
 			return new JsonArray(board.SelectMany(reel => reel.Skip(1).Take(Rows)).Select(v => (JsonNode)v).ToArray());
 		}
 
-		/// <summary>game_state of free spins {done, total}: a scatter state while some are left.</summary>
-		static JsonObject OldGameState(int[] fs)
+		/// <summary>game_state of free spins {done, total} (a scatter state while some are left) and of a fever (is_fever, fever_id 3 and the fever_map of its board).</summary>
+		JsonObject OldGameState(Player p, int[] fs)
 		{
-			return new JsonObject { ["is_fever"] = 0, ["is_bonus"] = 0, ["is_scatter"] = fs[0] < fs[1] ? 1 : 0, ["total_free_spins"] = fs[1], ["current_free_spin"] = fs[0] };
+			JsonObject state = new JsonObject { ["is_fever"] = 0, ["is_bonus"] = 0, ["is_scatter"] = fs[0] < fs[1] ? 1 : 0, ["total_free_spins"] = fs[1], ["current_free_spin"] = fs[0] };
+			if (m_oldFevers.TryGetValue(p, out OldFever f)) { state["is_fever"] = 1; state["fever_id"] = 3; state["fever_map"] = FeverMap(f); }
+			return state;
 		}
 
 		int[] OldFreeSpins(Player p) { return m_oldFreeSpins.TryGetValue(p, out int[] fs) ? fs : new[] { 0, 0 }; }
 
-		/// <summary>START_GAME's game block: a start board and the state of unfinished free spins.</summary>
+		/// <summary>START_GAME's game block: a start board and the state of unfinished free spins and fever.</summary>
 		JsonObject OldGame(Player p, JsonObject game)
 		{
 			game["view_reels"] = ViewReels(Draw(Strips(p)));
-			game["game_state"] = OldGameState(OldFreeSpins(p));
+			game["game_state"] = OldGameState(p, OldFreeSpins(p));
 			return game;
 		}
 
-		/// <summary>SPIN's game block: a drawn board, its line wins and the free spins it starts or plays.</summary>
+		/// <summary>SPIN's game block: a drawn board, its line wins and the free spins or G53 fever it starts or plays.</summary>
 		JsonObject OldSpin(Player p, int lineBet, double totalBet, out double win, out bool free)
 		{
 			int[][] board = Draw(Strips(p));
@@ -151,7 +235,70 @@ namespace GameServer
 			free = fs[1] > 0;
 			if (free && ++fs[0] >= fs[1]) m_oldFreeSpins.Remove(p);
 			else if (!free && board.Sum(reel => reel.Skip(1).Take(Rows).Count(s => s == Scatter)) >= 3) m_oldFreeSpins[p] = fs = new[] { 0, FreeSpins };
-			return new JsonObject { ["view_reels"] = ViewReels(board), ["win_amount"] = win, ["win_type"] = win <= 0 ? 0 : win >= totalBet * 10 ? 4 : 1, ["game_state"] = OldGameState(fs) };
+			if (p.GameId.Replace("_high", string.Empty) == "dalverexHercules" && board[0].Skip(1).Take(Rows).Contains(Wild)) m_oldFevers[p] = new OldFever { LineBet = lineBet };
+			return new JsonObject { ["view_reels"] = ViewReels(board), ["win_amount"] = win, ["win_type"] = win <= 0 ? 0 : win >= totalBet * 10 ? 4 : 1, ["game_state"] = OldGameState(p, fs) };
+		}
+
+		/// <summary>
+		/// G53's fever (dalverexHercules; a wild on reel 0 of a spin starts it): a board of 4 columns of 4
+		/// cells (cell = column * 4 + row) respun FeverRespins times; each respin locks a symbol on each
+		/// open cell with a chance of 1 in 4: FeverSymbol (Hercules, pays 1 x line bet) or the next (wild,
+		/// pays 2); a full column pays twice. Lock: each cell's symbol or 0; New: locked by
+		/// the last respin; Done: respins done (-1 before the first level).
+		/// </summary>
+		public const int FeverRespins = 3, FeverSymbol = 10;
+		sealed class OldFever { public int[] Lock = new int[16]; public bool[] New = new bool[16]; public int Done = -1; public double LineBet, Won; }
+		readonly Dictionary<Player, OldFever> m_oldFevers = new Dictionary<Player, OldFever>();
+
+		/// <summary>ENTER_FEVER_GAME {game_id}: the fever a spin started -> game{game_state}, user_info.</summary>
+		JsonObject EnterFever(Player p, JsonObject data)
+		{
+			if (!m_oldFevers.ContainsKey(p)) return new JsonObject { ["status_id"] = 2, ["error"] = "no fever" };
+			return new JsonObject { ["game"] = new JsonObject { ["game_state"] = OldGameState(p, OldFreeSpins(p)) }, ["user_info"] = UserStatus(p) };
+		}
+
+		/// <summary>
+		/// ENTER_FEVER_NEXT_LEVEL {game_id}: the first gives fever_id 5 (INIT_FEVER: the empty board),
+		/// each next a respin: fever_id 2 (LEVEL), or 4 (RESULT) on the last respin or a full board, which
+		/// pays the fever's win -> game{fever_id, fever_map}, user_info.
+		/// </summary>
+		JsonObject EnterFeverNextLevel(Player p, JsonObject data)
+		{
+			if (!m_oldFevers.TryGetValue(p, out OldFever f)) return new JsonObject { ["status_id"] = 2, ["error"] = "no fever" };
+			int kind = 5;
+			if (f.Done++ >= 0)
+			{
+				for (int i = 0; i < f.Lock.Length; i++) if (f.New[i] = f.Lock[i] == 0 && m_random.Next(4) == 0) f.Lock[i] = FeverSymbol + m_random.Next(2);
+				f.Won = Enumerable.Range(0, 4).Sum(c => f.Lock.Skip(c * 4).Take(4).Sum(s => s > 0 ? s - 9 : 0) * (f.Lock.Skip(c * 4).Take(4).All(s => s > 0) ? 2 : 1)) * f.LineBet;
+				kind = f.Done >= FeverRespins || f.Lock.All(s => s > 0) ? 4 : 2;
+			}
+			JsonObject game = new JsonObject { ["fever_id"] = kind, ["fever_map"] = FeverMap(f) };
+			if (kind == 4) { p.Coin += f.Won; m_oldFevers.Remove(p); }
+			return new JsonObject { ["game"] = game, ["user_info"] = UserStatus(p) };
+		}
+
+		/// <summary>
+		/// The fever board as G53 reads it, [{key, value}]: 0 respins done, 1 their total, 2 win lines
+		/// [{symbols: the cells of each locked symbol}], 3 each cell's [shown symbol, locked symbol or 0],
+		/// 4 lock states (a row per reel, reel 0 none, each reel's cells between two 0s: 1 locked by the
+		/// last respin, 2 before), 5 and 6 the fever's win, 10 full columns (per reel, 1 full), 11 no
+		/// special move, 99 the cells' strips [{"cell": [symbols]}] (0-3, below the fever symbols).
+		/// </summary>
+		JsonArray FeverMap(OldFever f)
+		{
+			IEnumerable<int> Cells(Func<int, bool> pick) => Enumerable.Range(0, f.Lock.Length).Where(pick);
+			JsonObject strips = new JsonObject();
+			foreach (int i in Cells(_ => true)) strips[i.ToString()] = Ints(Enumerable.Range(0, 4).Select(k => (i + k) % 4));
+			JsonNode[] values =
+			{
+				Math.Max(f.Done, 0), FeverRespins,
+				new JsonArray(f.Lock.Where(s => s > 0).Distinct().Select(s => (JsonNode)new JsonObject { ["symbols"] = Ints(Cells(i => f.Lock[i] == s)) }).ToArray()),
+				new JsonArray(Cells(_ => true).Select(i => (JsonNode)Ints(new[] { f.Lock[i] > 0 ? f.Lock[i] : m_random.Next(4), f.Lock[i] })).ToArray()),
+				new JsonArray(Enumerable.Range(0, Reels).Select(r => (JsonNode)Ints(Enumerable.Range(-1, 6).Select(k => r == 0 || k < 0 || k > 3 || f.Lock[(r - 1) * 4 + k] == 0 ? 0 : f.New[(r - 1) * 4 + k] ? 1 : 2))).ToArray()),
+				f.Won, f.Won, Ints(Enumerable.Range(0, Reels).Select(r => r > 0 && f.Lock.Skip((r - 1) * 4).Take(4).All(s => s > 0) ? 1 : 0)), 0, new JsonArray(strips),
+			};
+			int[] keys = { 0, 1, 2, 3, 4, 5, 6, 10, 11, 99 };
+			return new JsonArray(keys.Select((k, i) => (JsonNode)new JsonObject { ["key"] = k, ["value"] = values[i] }).ToArray());
 		}
 
 		public const int M3Cols = 5, M3Rows = 5;
@@ -159,9 +306,15 @@ namespace GameServer
 		/// <summary>Symbol kinds of the match-3 board (ids 1..M3Symbols); each pays its id per cell, times the total bet / 10.</summary>
 		public int M3Symbols = 4;
 
-		/// <summary>A player's match-3 round: columns (top to bottom), the symbols waiting above each column (nearest last), the cells to eliminate and the round's win.</summary>
-		sealed class Match3Round { public List<int>[] Board, Above; public bool[][] Clear; public double Won, TotalBet; }
-		readonly Dictionary<Player, Match3Round> m_match3 = new Dictionary<Player, Match3Round>();
+		/// <summary>G94's scatter id (G94_Define.ScatterID); a main round whose last board holds M3SgScatters of it starts M3SgSpins special spins.</summary>
+		public const int M3Scatter = 2, M3SgSpins = 3;
+		public int M3SgScatters = 8;
+
+		/// <summary>A player's match-3 round: columns (top to bottom), the symbols waiting above each column (nearest last), the cells to eliminate and the round's win; a special game's spins (Spin -1 before its start), their win and the falls of the spin.</summary>
+		sealed class Match3Round { public List<int>[] Board, Above; public bool[][] Clear; public double Won, TotalBet, Acc; public int Spin, Spins, Combo; }
+		readonly Dictionary<Player, Match3Round> m_match3 = new Dictionary<Player, Match3Round>(), m_match3Sg = new Dictionary<Player, Match3Round>();
+
+		static bool HasRuns(Match3Round r) { return r?.Clear != null && r.Clear.Any(c => c.Any(x => x)); }
 
 		/// <summary>
 		/// M3G_MG_SPIN takes the bet and drops a new board; M3G_MG_FALL (while the last board had runs)
@@ -169,21 +322,80 @@ namespace GameServer
 		/// Each reply: pre_fall_symbols (what waits above each column), result_symbols (the columns, top
 		/// to bottom), fall_symbols (per column, the rows' new symbols or 0; FALL only), eliminate_list
 		/// [{symbol_id, pos (per column, 1 for each cell of a run of 3 or more in a row or column),
-		/// win}], this_win, total_win (the round's), win_type, feature_data{collect_level 0, collect_count}.
+		/// win}], this_win, total_win (the round's), win_type, feature_data{collect_level 0, collect_count};
+		/// the last board of a round with M3SgScatters scatters: special_game_symbols (1 at each).
 		/// </summary>
 		JsonObject Match3(Player p, string name, JsonObject data)
 		{
 			m_match3.TryGetValue(p, out Match3Round round);
-			JsonArray fall = null;
-			if (name == "M3G_MG_SPIN")
+			bool spin = name == "M3G_MG_SPIN";
+			if (spin)
 			{
 				double totalBet = Num(data["total_bet"]);
 				if (totalBet <= 0) return new JsonObject { ["status_id"] = 2, ["error"] = "bad bet" };
-				if (round != null && round.Clear.Any(c => c.Any(x => x))) return new JsonObject { ["status_id"] = 2, ["error"] = "round running" };
+				if (HasRuns(round)) return new JsonObject { ["status_id"] = 2, ["error"] = "round running" };
 				if (p.Coin < totalBet) return new JsonObject { ["status_id"] = 4, ["error"] = "coin not enough" };
 				p.Coin -= totalBet;
 				p.Spins++;
-				round = m_match3[p] = new Match3Round { TotalBet = totalBet, Board = new List<int>[M3Cols], Above = new List<int>[M3Cols] };
+				m_match3Sg.Remove(p);
+				round = m_match3[p] = new Match3Round { TotalBet = totalBet };
+			}
+			else if (!HasRuns(round)) return new JsonObject { ["status_id"] = 2, ["error"] = "nothing to fall" };
+			JsonObject game = Match3Step(round, spin, out double win);
+			p.Coin += win;
+			int[][] scatters = Enumerable.Range(0, M3Cols).Select(c => round.Board[c].Select(v => v == M3Scatter ? 1 : 0).ToArray()).ToArray();
+			if (!HasRuns(round) && scatters.Sum(c => c.Sum()) >= M3SgScatters)
+			{
+				game["special_game_symbols"] = new JsonArray(scatters.Select(c => (JsonNode)Ints(c)).ToArray());
+				m_match3Sg[p] = new Match3Round { TotalBet = round.TotalBet, Won = round.Won, Spin = -1, Spins = M3SgSpins };
+			}
+			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win } };
+		}
+
+		/// <summary>
+		/// M3G_SG (G94's special game, free match-3 spins at the round's bet): first status 1 (Init:
+		/// total_spin, total_win of the round so far); then, while the last board has runs, a fall
+		/// (status 3, or 5 when it leaves no runs on the last spin), else the next spin (status 2, or 4
+		/// when it is the last and has no runs). Boards as M3G_MG_*, and current_spin, total_spin,
+		/// acc_win (the special game's), combo_count (falls of this spin), combo_bonus_rate 1.
+		/// </summary>
+		JsonObject Match3Sg(Player p)
+		{
+			if (!m_match3Sg.TryGetValue(p, out Match3Round r)) return new JsonObject { ["status_id"] = 2, ["error"] = "no special game" };
+			JsonObject game;
+			if (r.Spin < 0)
+			{
+				r.Spin = 0;
+				game = new JsonObject { ["status"] = 1, ["total_win"] = r.Won };
+			}
+			else
+			{
+				bool fall = HasRuns(r);
+				if (fall) r.Combo++;
+				else { r.Spin++; r.Combo = 0; }
+				game = Match3Step(r, !fall, out double win);
+				p.Coin += win;
+				r.Acc += win;
+				bool last = !HasRuns(r) && r.Spin >= r.Spins;
+				if (last) m_match3Sg.Remove(p);
+				game["status"] = fall ? (last ? 5 : 3) : (last ? 4 : 2);
+				game["acc_win"] = r.Acc;
+				game["combo_count"] = r.Combo;
+				game["combo_bonus_rate"] = 1;
+			}
+			game["current_spin"] = r.Spin;
+			game["total_spin"] = r.Spins;
+			return new JsonObject { ["command_name"] = "M3G_SG", ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = 0 } };
+		}
+
+		/// <summary>One board of a match-3 round (a new drop, or the fall of the last runs), its runs and their win (added to the round's).</summary>
+		JsonObject Match3Step(Match3Round round, bool spin, out double win)
+		{
+			JsonArray fall = null;
+			if (spin)
+			{
+				round.Board = new List<int>[M3Cols];
+				round.Above = new List<int>[M3Cols];
 				for (int c = 0; c < M3Cols; c++)
 				{
 					round.Board[c] = Enumerable.Range(0, M3Rows).Select(_ => m_random.Next(1, M3Symbols + 1)).ToList();
@@ -192,7 +404,6 @@ namespace GameServer
 			}
 			else
 			{
-				if (round == null || !round.Clear.Any(c => c.Any(x => x))) return new JsonObject { ["status_id"] = 2, ["error"] = "nothing to fall" };
 				fall = new JsonArray();
 				for (int c = 0; c < M3Cols; c++)
 				{
@@ -215,7 +426,7 @@ namespace GameServer
 					if (c + 2 < M3Cols && round.Board[c + 1][r] == s && round.Board[c + 2][r] == s) for (int k = c; k < M3Cols && round.Board[k][r] == s; k++) round.Clear[k][r] = true;
 				}
 			JsonArray eliminate = new JsonArray();
-			double win = 0;
+			win = 0;
 			for (int s = 1; s <= M3Symbols; s++)
 			{
 				int sym = s, cells = Enumerable.Range(0, M3Cols).Sum(c => Enumerable.Range(0, M3Rows).Count(r => round.Clear[c][r] && round.Board[c][r] == sym));
@@ -229,8 +440,7 @@ namespace GameServer
 				});
 			}
 			round.Won += win;
-			p.Coin += win;
-			JsonArray Columns(List<int>[] cols) => new JsonArray(cols.Select(col => (JsonNode)new JsonArray(col.Select(v => (JsonNode)v).ToArray())).ToArray());
+			JsonArray Columns(List<int>[] cols) => new JsonArray(cols.Select(col => (JsonNode)Ints(col)).ToArray());
 			JsonObject game = new JsonObject
 			{
 				["pre_fall_symbols"] = Columns(round.Above), ["result_symbols"] = Columns(round.Board), ["eliminate_list"] = eliminate,
@@ -238,7 +448,7 @@ namespace GameServer
 				["feature_data"] = new JsonObject { ["collect_level"] = 0, ["collect_count"] = 0 },
 			};
 			if (fall != null) game["fall_symbols"] = fall;
-			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win } };
+			return game;
 		}
 	}
 }

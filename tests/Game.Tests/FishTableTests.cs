@@ -76,6 +76,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ServerFishShowWhereTheySwim()
+        {
+            var fishes = BuildTable();
+            EnterTable();
+            client.getFishSystem().FishScriptRequest();
+            int sid = server.SpawnFish(0, 50, 50, 90, 2);
+            Assert.True(TestHost.Wait(() => fishes.GetFishBySID(sid) != null));
+            Fish2D fish = fishes.GetFishBySID(sid);
+
+            EngineHost.RunFrames(30);
+            // Heading 90 swims along -x from the middle (x 666); the transform shows the body's world point and heading.
+            Assert.True(fish.craft.vPosition.x < 665f);
+            Assert.True((Fish2D.cocos2Unity(fish.craft.vPosition) - fish.transform.position).magnitude < 0.01f);
+            Assert.Equal(270f, fish.transform.eulerAngles.z, 1);
+        }
+
+        [Fact]
+        public void BetStepsThroughTheBetsTheServerGrants()
+        {
+            BuildTable();
+            EnterTable();
+            GameSystem game = client.getGameSystem();
+            Assert.True(TestHost.Wait(() => game.GameInfo().BetList.Count > 0)); // init_player, asked on join_table
+            Assert.Equal(new List<int> { 100, 200 }, game.GameInfo().BetList); // level 1: 500 needs level 5
+            Assert.Equal(500, game.GameInfo().NextBet);
+            Assert.Equal(5, game.GameInfo().NextLv);
+            Player me = client.getPlayerSystem().createPlayer(game.getMainPlayerSeat());
+
+            // The bet + button (PlayerUICtrl.OnChangeBet): the next index of the list, sent when it moved.
+            Assert.Equal(1, game.GetNextBetValue(true));
+            client.getPlayerSystem().sendUpdateBetRequest(1);
+            Assert.True(TestHost.Wait(() => me.bet_value == 200));
+            Assert.Equal(1, game.GetNextBetValue(true)); // the top of the list
+
+            // The level-up's coin refresh (PlayerLvUp) brings the next bet in.
+            server.FindPlayer("1").Level = 5;
+            client.getPlayerSystem().ReflashCoin(PlayerSystem.ReflashType.PlayerLvUp);
+            Assert.True(TestHost.Wait(() => game.GameInfo().BetList.Count == 3));
+            Assert.Equal(2, game.GetNextBetValue(true));
+            Assert.Equal(1000, game.GameInfo().NextBet);
+        }
+
+        [Fact]
         public void ShotIsWithheldUntilEchoedAndACatchPaysOddsTimesTheBet()
         {
             var fishes = BuildTable();

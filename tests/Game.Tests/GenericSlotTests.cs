@@ -12,13 +12,14 @@ using Xunit;
 namespace Game.Tests
 {
     // Job 9: the older slot framework (GDKLinker sends START_GAME / SPIN through NetCnct, NetworkConnt
-    // hands the game blocks to the ALLAVEX main game host, whose reels stop on view_reels) and the
-    // generic games (MachineHostGeneric / GenericGDK: G96 bingo).
+    // hands the game blocks to the ALLAVEX main game host, whose reels stop on view_reels; G53's fever
+    // game) and the generic games (MachineHostGeneric / GenericGDK: G96 bingo, G94 match-3).
     public class GenericSlotTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
         readonly System.IO.StringWriter log = new System.IO.StringWriter();
         GameObject mgAnima, fgAnima;
+        G53_Hercules_FeverGame fever;
         UILabel freeTimes;
 
         public void Dispose()
@@ -63,34 +64,74 @@ namespace Game.Tests
         }
 
         // G53 (Hercules) as its scene holds it, with blank objects for the art: the grid host, 5 reels
-        // of 5 symbols (3 shown), symbol ids 0-7 with 2 the scatter, the free-game bar and G53's free game.
+        // of 6 symbols (3 shown), symbol ids 0-11 with 2 the scatter, the free-game bar, G53's free game
+        // and fever game (its prefab's content filled by FillScene), the win effects and the game's audio.
         MainGameHostPlus_Grid BuildG53(out Wheel[] wheels)
         {
             var root = new GameObject("G53");
             root.SetActive(false);
             var host = root.AddComponent<MainGameHostPlus_Grid>();
-            var manager = Child<WheelManager>(root, "Wheels");
+            var manager = Child<WheelController_Grid>(root, "Wheels");
             wheels = Enumerable.Range(0, StandInServer.Reels).Select(r =>
             {
-                var wheel = Child<Wheel>(manager.gameObject, "Wheel" + r);
-                wheel.Symbols = Enumerable.Range(0, StandInServer.Rows + 2).Select(s => Child<ALLAVEX.Symbol>(wheel.gameObject, "Symbol" + s)).ToArray();
-                return wheel;
+                var wheel = Child<Wheel_Grid>(manager.gameObject, "Wheel" + r);
+                wheel.Symbols = Enumerable.Range(0, 6).Select(s => Child<ALLAVEX.Symbol>(wheel.gameObject, "Symbol" + s)).ToArray();
+                foreach (var symbol in wheel.Symbols) symbol.gameObject.AddComponent<UISprite>();
+                return (Wheel)wheel;
             }).ToArray();
             Set(manager, "m_Wheels", wheels);
-            Set(manager, "m_SymbolIds", Enumerable.Range(0, 8).ToArray());
-            Set(manager, "m_SymbolTypes", Enumerable.Range(0, 8).Select(id => id == StandInServer.Scatter ? ALLAVEX.Symbol.Types.Scatter : ALLAVEX.Symbol.Types.Normal).ToArray());
+            Set(manager, "m_SymbolIds", Enumerable.Range(0, 12).ToArray());
+            Set(manager, "m_SymbolTypes", Enumerable.Range(0, 12).Select(id => id == StandInServer.Scatter ? ALLAVEX.Symbol.Types.Scatter : ALLAVEX.Symbol.Types.Normal).ToArray());
             var free = Child<G53_FreeGame>(root, "FreeGame");
             Set(free, "m_MainGameHost", host);
             foreach (string f in new[] { "m_MGSceneGobj", "m_MGFrameGobj", "m_FGSceneGobj", "m_FGFrameGobj" })
                 Set(free, f, new GameObject(f));
             Set(free, "m_MGAnima", mgAnima = new GameObject("MGAnima"));
             Set(free, "m_FGAnima", fgAnima = new GameObject("FGAnima"));
+            fever = Child<G53_Hercules_FeverGame>(root, "FeverGame");
+            fever.gameObject.AddComponent<UIPanel>();
+            fever.m_MainGameHost = host;
+            fever.m_WheelCtrl_Grid = manager;
+            fever.m_FreeGameCtrl = free;
+            FillScene(fever, 2);
+            fever.m_SpecialSymMove.gameObject.AddComponent<UIPanel>();
+            Set(fever.m_RespinCtrl, "m_NumSpriteName", new[] { "1", "2", "3" });
+            Set(new GameObject("Audio").AddComponent<MainGameAudioManager>(), "m_Sounds", new AudioSource[0]);
+            Set(host, "m_EffectManager", FillScene(Child<EffectManager>(root, "Effects"), 0));
             Set(host, "m_WheelManager", manager);
             Set(host, "m_FreeGame", free);
+            Set(host, "m_FeverGame", fever);
             Set(host, "m_FreeGameBar", new GameObject("FreeGameBar"));
             Set(host, "m_FreeGameTimesLabel", freeTimes = new GameObject("FreeGameTimes").AddComponent<UILabel>());
             root.SetActive(true);
             return host;
+        }
+
+        /// <summary>
+        /// A prefab's content, blank: each serialized object field left empty gets one (a GameObject with
+        /// the tweens, sprite and sprite animation the code takes; a component, filled so to depth), each
+        /// such array 16 of them (4 white sprites of a Hercules figure, 20 lock sprites), other arrays none.
+        /// </summary>
+        static T FillScene<T>(T c, int depth) where T : Component
+        {
+            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType, et = ft.IsArray ? ft.GetElementType() : ft;
+                    bool isObject = et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !typeof(MainGameHost).IsAssignableFrom(et) && !typeof(WheelManager).IsAssignableFrom(et);
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || (f.GetValue(c) as UnityEngine.Object) || ft.IsArray && f.GetValue(c) != null || !ft.IsArray && !isObject) continue;
+                    int size = !ft.IsArray ? 1 : !isObject ? 0 : f.Name == "m_WhiteSprite" ? 4 : f.Name == "m_SymbolLockList" ? 20 : 16;
+                    var items = Array.CreateInstance(et, size);
+                    for (int i = 0; i < size; i++)
+                    {
+                        var go = new GameObject(f.Name + i);
+                        go.transform.parent = c.transform;
+                        if (et == typeof(GameObject)) { foreach (var k in new[] { typeof(TweenAlpha), typeof(TweenFill), typeof(UISprite), typeof(UISpriteAnimation) }) go.AddComponent(k); items.SetValue(go, i); }
+                        else items.SetValue(depth > 0 ? FillScene(go.AddComponent(et), depth - 1) : go.AddComponent(et), i);
+                    }
+                    f.SetValue(c, ft.IsArray ? items : items.GetValue(0));
+                }
+            return c;
         }
 
         /// <summary>The shown rows of each reel, top to bottom, reel after reel (as view_reels).</summary>
@@ -181,6 +222,30 @@ namespace Game.Tests
             Assert.Equal(MainGameHostPlus_Grid.PlayMode.NormalPlayMode, host.NowPlayMode);
             Assert.False(fgAnima.activeSelf);
             Assert.True(mgAnima.activeSelf);
+        }
+
+        // Older framework, G53's fever: a wild on reel 0 makes the spin a fever; G53's fever game enters
+        // it (ENTER_FEVER_GAME), plays its opening and the respins of ENTER_FEVER_NEXT_LEVEL's levels
+        // to the server's last, shows the fever's win (which the server pays), and the machine starts
+        // its game again, ready to spin.
+        [Fact]
+        public void G53FeverRunsFromTheServersLevelsToItsPaidEnd()
+        {
+            var player = LogIn();
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select((s, r) => r == 0 ? new[] { StandInServer.Wild, 3, 4 } : s).ToArray();
+            var host = EnterG53(out _);
+            int levels = 0;
+            EventHandler level = (s, e) => levels++;
+            NetworkConnt.Instance.ReceiveFeverNextLevelDataEvent += level;
+            host.spinWheelRequest();
+            Assert.True(TestHost.Wait(() => fever.IsStarted), log.ToString());
+            Assert.Equal(MainGameHostPlus_Grid.PlayMode.FeverGamePlayMode, host.NowPlayMode);
+            double coins = player.Coin;
+            Assert.True(TestHost.Wait(() => fever.IsEnding && host.IsReadyToSpin()), log.ToString());
+            NetworkConnt.Instance.ReceiveFeverNextLevelDataEvent -= level;
+            Assert.Equal(1 + StandInServer.FeverRespins, levels);
+            Assert.Equal(MainGameHostPlus_Grid.PlayMode.NormalPlayMode, host.NowPlayMode);
+            Assert.Equal(coins + GameData.Instance.ThisWinNum, player.Coin);
         }
 
         // G96 bingo through MachineHostGeneric and G96's protocol processor (the test plays

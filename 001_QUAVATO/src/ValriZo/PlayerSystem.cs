@@ -161,6 +161,7 @@ namespace ValriZo
 
         void onInitPlayer(JSON data)
         {
+            SetBetList(data);
             SetPlayers(data);
             bInitPlayer = true;
             if (OnInitPlayerAction != null)
@@ -189,6 +190,24 @@ namespace ValriZo
             {
                 Join(each);
             }
+        }
+
+        /// <summary>
+        /// The bets the bet buttons step through ("bet_list": those the main player's level and VIP reach) and the
+        /// next one's amount and requirements ("next_bet", "next_lv", "next_vip"; 0 when none is left), when the reply
+        /// has them: init_player, and reflash_coin after a level-up or purchase.
+        /// </summary>
+        void SetBetList(JSON data)
+        {
+            if (!data.fields.ContainsKey("bet_list"))
+            {
+                return;
+            }
+            Game game = m_GameClient.getGameSystem().GameInfo();
+            game.BetList = data.ToList<int>("bet_list");
+            game.NextBet = data.ToInt("next_bet");
+            game.NextLv = data.ToInt("next_lv");
+            game.NextVIP = data.ToInt("next_vip");
         }
 
         /// <summary>Stores the seat's player and seats it in the UI and the weapons.</summary>
@@ -263,6 +282,7 @@ namespace ValriZo
             double coin = data.ToDouble("coin");
             double gem = data.ToDouble("gem");
             int vip = data.ToInt("vip_lv");
+            SetBetList(data);
             Player player = getMainPlayer();
             if (player != null)
             {

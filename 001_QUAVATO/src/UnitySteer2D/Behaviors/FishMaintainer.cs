@@ -91,7 +91,15 @@ namespace UnitySteer2D.Behaviors
             {
                 if (i < m_Fishes.Count && m_Fishes[i] != null)
                 {
-                    m_Fishes[i].vProcess(ti);
+                    Fish2D fish = m_Fishes[i];
+                    fish.vProcess(ti);
+                    // The body swims in ocean coordinates: the fish shows at its world point, turned as it heads
+                    // (a fish a skill is catching is flown by its tweens, a King Taco stays on its pop point).
+                    if (fish.state != Fish2D.enumFishState.enumFishIdle && fish.state != Fish2D.enumFishState.enumFishCatching && !fish.IsKingTaco())
+                    {
+                        fish.transform.position = fish.craft.vShiftPosition;
+                        fish.transform.rotation = Quaternion.Euler(0f, 0f, fish.craft.fConvertOrientation);
+                    }
                 }
             }
         }
