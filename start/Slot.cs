@@ -48,17 +48,45 @@ namespace Start
 
         /// <summary>
         /// The machine scene's prefab, as SlotTests builds it, with blank art: a 5x3 wheel block (a symbol above and
-        /// below the frame), the award and bingo-frame controllers, the symbol table, the audio manager and G56's free game.
+        /// below the frame), the award and bingo-frame controllers, the symbol table, the audio manager and G56's free game;
+        /// and the contents of the Resources prefabs the platform's machine UI (MachineHostEx, MainGameUICloner) copies.
         /// </summary>
         static void BuildMachine(string scene)
         {
-            Build(scene, new[] { "QUAVATO.MainGameHostEx", "UICamera", "TopBarMainRoot", "TopBarManager", "PiggyBankCtrl" });
-            // The prefabs MachineHostEx takes from Resources (the NGUI bottom bar, the slice listener), their fields filled as a scene object's.
-            foreach (var prefab in new[] { ("InGameDownBarEx", "QUAVATO.BottomBar"), ("SliceListener", "SliceInputHandler") })
+            Build(scene, new[] { "QUAVATO.MainGameHostEx", "UICamera", "PiggyBankCtrl" });
+            // The prefabs MachineHostEx and its UI cloner take from Resources (the NGUI bottom bar, the slice listener, the
+            // message and achievement roots' panels, the win effect manager), their fields filled as a scene object's.
+            foreach (var prefab in new[] { ("SliceListener", "SliceInputHandler"), ("MessageRoot", "UIPanel"), ("AchievementHUDRoot_Machine", "UIPanel") })
+                Prefab(prefab.Item1, prefab.Item2);
+            var freeBar = (GameObject)Field(Prefab("InGameDownBarEx", "QUAVATO.BottomBar"), "FreeGameBar");
+            if (freeBar.transform.childCount == 0) NewObject("Label", freeBar.transform).AddComponent(T("UILabel")); // the free game bar's spin count
+            // The top bar (MainTopBar): its manager with its panel, the root script that drives it, the jackpot screen.
+            Array panels = Array.CreateInstance(T("UIPanel"), 1);
+            panels.SetValue(Prefab("MainTopBar", "UIPanel"), 0);
+            Component bar = Prefab("MainTopBar", "TopBarManager", "m_PanelAry", panels);
+            Prefab("MainTopBar", "TopBarMainRoot", "m_TopBarManager", bar);
+            // Its jackpot sill takes copies of three badge prefabs (a sprite with a tween: met, not met, VIP limit).
+            object sill = Field(Prefab("MainTopBar", "TopbarJackpotScreen"), "m_JackpotSill");
+            foreach (string badge in new[] { "m_JackpotSillV", "m_JackpotSillX", "m_JackpotLimit" })
             {
-                var go = (GameObject)Resources.Load(prefab.Item1);
-                if (go.GetComponent(T(prefab.Item2)) == null) Fill(go.AddComponent(T(prefab.Item2)), 0);
+                Prefab(badge, "UISprite");
+                SetField(sill, badge, Prefab(badge, "TweenAlpha").gameObject);
             }
+            // The win effect manager: a clip per win sound it plays, and per win type an effect prefab (small wins' and big wins').
+            Component wins = Prefab("SlotWinEffectManager", "SlotAwardManager");
+            var clips = (System.Collections.IDictionary)Field(wins, "m_WinAudioDic");
+            foreach (string sound in ((IEnumerable<string>)Field(Field(wins, "m_WinSoundSetDic"), "Values")).Concat(new[] { "sp_win_loop", "sp_win_end" })) clips[sound] = new AudioClip();
+            Type effectObj = T("SlotAwardManager+EffectObj"), winType = T("QUAVATO.SlotGameEx.WinType");
+            Array effects = Array.CreateInstance(effectObj, 7);
+            for (int w = 1; w <= 7; w++)
+            {
+                Component effect = Prefab("WinEffect" + w, w < 4 ? "NGUISmallWinEffectShowCtrl" : "QUAVATO.WinEffectCtrl");
+                if (w >= 4) SetField(effect, "m_DelayToShowObj", New("QUAVATO.WinEffectCtrl+DelayToShowObj"));
+                else if (((Component)Field(effect, "m_TitleChanger")).GetComponent(T("UISprite")) == null)
+                    ((Component)Field(effect, "m_TitleChanger")).gameObject.AddComponent(T("UISprite")); // the title sprite it changes
+                effects.SetValue(New("SlotAwardManager+EffectObj", "m_EffectType", Enum.ToObject(winType, w), "m_rootObj", effect.gameObject), w - 1);
+            }
+            SetField(wins, "m_EffectObjAry", effects);
             GameObject root = ((Component)Get("QUAVATO.MainGameHostEx")).gameObject;
             root.SetActive(false);
             Part(root, "QUAVATO.AudioSourcePool");
@@ -103,6 +131,28 @@ namespace Start
             SetField(free, "m_AwardCtrl", award);
             SetField(free, "m_FreeGameScenery", new GameObject("FreeGameScenery"));
             root.SetActive(true);
+        }
+
+        static GameObject s_Assets;
+
+        /// <summary>A prefab (Resources.Load's object for that path) holding a component of the class, its fields set from (name, value)
+        /// pairs, the others filled. Prefabs are kept under an inactive holder: as assets, they don't wake; their copies do.</summary>
+        static Component Prefab(string path, string type, params object[] fields)
+        {
+            if (s_Assets == null)
+            {
+                s_Assets = new GameObject("Assets");
+                s_Assets.SetActive(false);
+                UObject.DontDestroyOnLoad(s_Assets);
+            }
+            var go = (GameObject)Resources.Load(path);
+            go.transform.SetParent(s_Assets.transform, false);
+            Component c = go.GetComponent(T(type));
+            if (c != null) return c;
+            c = go.AddComponent(T(type));
+            for (int i = 0; i < fields.Length; i += 2) SetField(c, (string)fields[i], fields[i + 1]);
+            Fill(c, 0);
+            return c;
         }
 
         static Component Part(GameObject parent, string type) { return NewObject(type.Substring(type.LastIndexOfAny(new[] { '.', '+' }) + 1), parent.transform).AddComponent(T(type)); }

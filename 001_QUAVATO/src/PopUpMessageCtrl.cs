@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Opens and closes the game's pop-up windows. A window is opened by its type: the prefab
-/// Resources/PopUpMessage/&lt;type name&gt; when there is one, otherwise a placeholder object that
-/// carries the window component the game expects for that type (s_WindowComponentDic). The object
+/// Resources/PopUpMessage/&lt;type name&gt; (given the window component the game expects for that type,
+/// s_WindowComponentDic, when it does not carry it), otherwise a new object carrying it. The object
 /// is named after the type, put under the message root and handed the caller's data through the
 /// window's InitUI/Init/Root/SetData method whose parameters fit the data. Open windows are kept in
 /// order; the newest is closed by the back key. String messages queue: while one is open, the next
@@ -75,8 +75,8 @@ public static class PopUpMessageCtrl
     /// <summary>Told whether any pop-up is open, each time one opens or closes.</summary>
     public static Action<bool> s_OnPopupMessage;
 
-    /// <summary>The window component of each type (type name -> component class), for types that
-    /// have no prefab.</summary>
+    /// <summary>The window component of each type (type name -> component class), for prefabs that
+    /// do not carry it and types that have no prefab.</summary>
     private static readonly Dictionary<string, string> s_WindowComponentDic = new Dictionary<string, string>
     {
         { "STRING_MESSAGE", "PopUpStringMessageWindow" }, { "FHPK_STRING_MESSAGE", "PopUpStringMessageWindow" },
@@ -183,6 +183,12 @@ public static class PopUpMessageCtrl
     {
         Purge();
         GameObject prefab = Resources.Load<GameObject>("PopUpMessage/" + sTypeName);
+        string sClass;
+        Type type = s_WindowComponentDic.TryGetValue(sTypeName, out sClass) ? typeof(PopUpMessageCtrl).Assembly.GetType(sClass) : null;
+        if (prefab != null && type != null && prefab.GetComponent(type) == null)
+        {
+            prefab.AddComponent(type);
+        }
         GameObject go;
         if (prefab != null)
         {
@@ -191,8 +197,6 @@ public static class PopUpMessageCtrl
         else
         {
             go = new GameObject(sTypeName);
-            string sClass;
-            Type type = s_WindowComponentDic.TryGetValue(sTypeName, out sClass) ? typeof(PopUpMessageCtrl).Assembly.GetType(sClass) : null;
             if (type != null)
             {
                 go.AddComponent(type);

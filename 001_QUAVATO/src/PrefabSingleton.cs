@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Singleton of a component that comes from a prefab: Instance is the object in the scene, or else
-/// a copy of the prefab Resources/&lt;type name&gt;, kept across scenes. Null when neither exists.
+/// a copy of the prefab Resources/&lt;type name&gt; (given the component when it lacks it), kept across scenes.
+/// Null when neither exists.
 /// </summary>
 public class PrefabSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -23,6 +24,10 @@ public class PrefabSingleton<T> : MonoBehaviour where T : MonoBehaviour
                 {
                     Debug.LogError("PrefabSingleton: no prefab Resources/" + typeof(T).Name);
                     return null;
+                }
+                if (prefab.GetComponent<T>() == null)
+                {
+                    prefab.AddComponent<T>();
                 }
                 GameObject go = Instantiate(prefab);
                 DontDestroyOnLoad(go);

@@ -15,6 +15,33 @@ namespace Game.Tests
         readonly System.IO.StringWriter log = new System.IO.StringWriter(); // the game's log, shown on a failed login or purchase
         readonly System.IO.TextWriter console = Console.Out;
 
+        public LobbyTests()
+        {
+            DailyBonusWindowPrefab();
+        }
+
+        /// <summary>What the daily bonus window's prefab holds that its code looks up: the labels of its multi-language
+        /// texts (one language object each, the fallback one) and its two gift box prefabs; and its buttons' texts (in
+        /// the text table of the LoadMultLangSetting prefab).</summary>
+        static void DailyBonusWindowPrefab()
+        {
+            var window = Resources.Load<GameObject>("PopUpMessage/DAILY_BONUS_MESSAGE_VER2").AddComponent<DailyBonusVer2MessageWindow>();
+            foreach (var (texts, id) in new[] { (window.m_BaseAwardMultLang, "base_award_label"), (window.m_DailyBonusVer2BottomBar.m_CollectAndSkipBtnMultLanLabel, "CollectAndSkip") })
+            {
+                var label = texts.gameObject.AddComponent<UILabel>();
+                label.IsMultLang = true;
+                label.MultLangID = id;
+                texts.m_ObjList.Add(texts.gameObject);
+            }
+            window.m_DailyBonusVer2LoginCombo.m_DiceBtn.AddComponent<Animator>();
+            window.m_DailyBonusVer2LoginCombo.m_HeadIconParentTform.gameObject.AddComponent<TweenPosition>();
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(DailyBonusVer2MessageWindow).GetField("m_GiftBoxPrefab", flags).SetValue(window, new[] { Resources.Load<GameObject>("GiftBoxSmall"), Resources.Load<GameObject>("GiftBoxBig") });
+            typeof(DailyBonusVer2MessageWindow).GetField("m_fTipPositionAry", flags).SetValue(window, new float[7]);
+            MultLang.SetTextData(MultLangSet.Comm, new TextAsset("{\"" + (int)Txt.DAILY_BONUS_VER2_SKIP_RESULT_TXT + "\":{\"Text\":\"Skip\"},\""
+                + (int)Txt.DAILY_BONUS_VER2_COLLECT + "\":{\"Text\":\"Collect\"}}"), MultLang.WidgetType.Label);
+        }
+
         public void Dispose()
         {
             Console.SetOut(console);
@@ -73,6 +100,34 @@ namespace Game.Tests
             ctrl.SendDailySicboInitDataCmd();
             Assert.True(TestHost.Wait(() => enabled != null));
             Assert.False(enabled);
+        }
+
+        [Fact]
+        public void DailyBonusWindowRollsOnItsButtonAndCreditsTheServersAwardOnCollect()
+        {
+            var player = LogIn();
+            new GameObject("TopBarMainRoot").AddComponent<TopBarMainRoot>().m_CoinSymbolObj = new GameObject("coin"); // the lobby's (no bars)
+            var ctrl = DailyBonusVer2Ctrl.Instance;
+            ctrl.OnGetDailySicboInitData = null;
+            ctrl.SendDailySicboInitDataCmd();
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null));
+            var window = GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>();
+            double coins = UserData.Instance.m_dCoinNum, serverCoins = player.Coin;
+            int? rolled = null;
+            ctrl.OnGetDailyPlaySicboData += id => rolled = id;
+            window.OnClickDiceShakeBtn();
+            Assert.True(TestHost.Wait(() => rolled != null));
+            int award = ctrl.m_DailyBonusVer2GameResultData.m_iGetTotalCoin;
+            Assert.Equal(serverCoins + award, player.Coin);
+
+            // Skip the dice's show, then collect: the award is added once, and the window closes.
+            EngineHost.RunFrames(60);
+            window.OnClickCollectBtn();
+            EngineHost.RunFrames(90);
+            Assert.Equal(coins, UserData.Instance.m_dCoinNum);
+            window.OnClickCollectBtn();
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") == null));
+            Assert.Equal(coins + award, UserData.Instance.m_dCoinNum);
         }
 
         [Fact]

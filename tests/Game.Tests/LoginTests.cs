@@ -132,8 +132,7 @@ namespace Game.Tests
             LoginHost.s_sIGSPW = "secret";
             Bind3PCtrl.Instance.DALVEREXRegisterAndBind(LoginHost.s_sIGSAC, LoginHost.s_sIGSPW);
             Assert.True(TestHost.Wait(() => GameObject.Find("DALVEREX_NEW_ACCOUNT_MESSAGE") != null));
-            // The window is an art-less placeholder: its OK button's code runs on it.
-            GameObject.Find("DALVEREX_NEW_ACCOUNT_MESSAGE").AddComponent<DALVEREXNewAccountMessage>().ClickOKButton();
+            GameObject.Find("DALVEREX_NEW_ACCOUNT_MESSAGE").GetComponent<DALVEREXNewAccountMessage>().ClickOKButton();
             // GET_ARK_USER_DATA finds no owner: the Login scene reloads to bind.
             Assert.True(TestHost.Wait(() => loginScenes == 1));
             Assert.Equal(ArkClient.BindType.DALVEREX, LoginHost.s_TryBindType);

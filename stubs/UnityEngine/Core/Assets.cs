@@ -13,19 +13,52 @@ namespace UnityEngine
         static readonly Dictionary<string, GameObject> s_Placeholders = new Dictionary<string, GameObject>();
 
         /// <summary>No assets ship here: a GameObject (or untyped) load gets a blank prefab named after the
-        /// path (kept out of the scene, the same one per path); any other type gets null.</summary>
+        /// path (kept out of the scene, the same one per path); any other type gets null. A component added to a
+        /// blank prefab gets what the prefab would hold for it (FillBlank); its copies carry it awake.</summary>
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (systemTypeInstance != typeof(Object) && systemTypeInstance != typeof(GameObject)) return null;
             if (s_Placeholders.TryGetValue(path, out var go) && !go.m_Destroyed) return go;
-            go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+            go = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { m_Blank = true };
             Engine.Unregister(go);
             return s_Placeholders[path] = go;
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         internal static void Reset() => s_Placeholders.Clear();
+
+        /// <summary>What a prefab holds for its component: each empty serialized field of the game's classes gets an
+        /// empty string, array or list, or (down to depth 2) a blank child named as the field, carrying the component
+        /// the field takes (kept out of the scene, as the prefab is), or the object above that carries it; so do the empty
+        /// slots of its arrays.</summary>
+        internal static void FillBlank(Component host, int depth)
+        {
+            for (var t = host.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    var ft = f.FieldType;
+                    var v = f.GetValue(host);
+                    if (v is Array a)
+                        for (int i = 0; i < a.Length; i++) { if (a.GetValue(i) == null) a.SetValue(Blank(ft.GetElementType(), f.Name + i, host, depth), i); }
+                    else if (v == null)
+                        f.SetValue(host, ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
+                            : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(ft) : Blank(ft, f.Name, host, depth));
+                }
+        }
+        static object Blank(Type type, string name, Component host, int depth)
+        {
+            if (depth > 2 || !(type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))) return null;
+            for (var p = host.transform; p != null && type != typeof(GameObject); p = p.m_Parent)
+                if (p.m_GameObject.GetComponent(type) is Component up) return up; // a reference back up the prefab
+            var child = new GameObject(name);
+            Engine.Unregister(child);
+            child.m_Transform.SetParent(host.transform, false);
+            var c = type == typeof(GameObject) ? null : child.AddComponent(type);
+            if (c != null) FillBlank(c, depth + 1);
+            return type == typeof(GameObject) ? child : (object)c;
+        }
     }
 
     public class ScriptableObject : Object { }

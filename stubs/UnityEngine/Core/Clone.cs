@@ -160,6 +160,12 @@ namespace UnityEngine
                 return boxed;
             }
             if (!IsSerializableType(t, 1)) return v;
+            if (v is IDictionary d)
+            {   // a [Serializable] table (SerializableDictionary) keeps its entries, as its serialized key/value lists would
+                var nd = (IDictionary)NewInstance(t);
+                foreach (DictionaryEntry e in d) nd[e.Key] = CopyValue(e.Value, map, depth + 1);
+                return nd;
+            }
             var n = NewInstance(t);
             CopyFields(v, n, map, depth + 1);
             return n;

@@ -113,7 +113,8 @@ namespace UnityEngine
             try { c = (Component)Activator.CreateInstance(type, true); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
             Attach(go, c);
-            if (c is MonoBehaviour mb && go.activeInHierarchy) AwakeAndEnable(mb);
+            if (go.m_Blank) Resources.FillBlank(c, 0);
+            if (c is MonoBehaviour mb && go.activeInHierarchy && !go.m_Transform.root.m_GameObject.m_Blank) AwakeAndEnable(mb);
             return c;
         }
         internal static void Attach(GameObject go, Component c)

@@ -17,6 +17,9 @@ namespace UnityEngine
         // the object; Engine.RootGameObjects lists the live roots.
         internal bool m_DontDestroyOnLoad;
         internal int m_SceneHandle;
+        // A blank prefab of Resources (an asset): a component added to it or under it does not wake, and one added
+        // to it gets the prefab's content (Resources.FillBlank).
+        internal bool m_Blank;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, (Type[])null) { }

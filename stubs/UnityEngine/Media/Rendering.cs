@@ -54,7 +54,7 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
     public sealed class TrailRenderer : Renderer { }
-    public sealed class ParticleSystemRenderer : Renderer { }
+    [RequireComponent(typeof(ParticleSystem))] public sealed class ParticleSystemRenderer : Renderer { } // always with its system, as in Unity
 
     public class Material : Object
     {
