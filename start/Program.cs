@@ -105,6 +105,10 @@ namespace Start
                 WatchSocket("weapon/w1");
                 Say("game-server stand-in at " + s_Server.HttpBaseUrl + ", table socket 127.0.0.1:" + s_Server.SocketPort + ", data in " + dir);
                 PointSettings();
+                // The game's Resources (Unity packs them into the player): 001_QUAVATO/src/Resources of this checkout.
+                string repo = AppContext.BaseDirectory;
+                while (repo != null && !Directory.Exists(Path.Combine(repo, "001_QUAVATO"))) repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
+                if (repo != null) EngineHost.ResourceFolders.Add(Path.Combine(repo, "001_QUAVATO", "src", "Resources"));
                 RegisterScenes();
                 s_Clock.Start();
                 bool ok = Login()
@@ -137,10 +141,7 @@ namespace Start
             SceneManager.RegisterBuilder("Loading", () => Build("Loading", new[] { "LoadingHost" }));
             SceneManager.RegisterBuilder("Lobby", () => Build("Lobby", LobbyObjects.Prepend("LobbyHost").ToArray()));
             SceneManager.RegisterBuilder("RichLobby", () => Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()));
-            SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck" }));
-            SceneManager.RegisterBuilder("FishHunter", () => Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler",
-                "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
-                "UnitySteer2D.Behaviors.FishMaintainer" }));
+            RegisterFishScenes();
         }
 
         /// <summary>

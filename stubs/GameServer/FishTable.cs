@@ -1,7 +1,8 @@
 // Stand-in for the game server (continued): the fish table's "player", "dailyrank", "fish" and
 // "weapon" socket commands, on the session's player (seat 0, alone at the table). The systems send
 // these without "sn", so the answers go out as pushes {"sys","cmd","data"}.
-// Table: "any" seats the player at seat 0 and pushes join_table; init_game is pushed back.
+// Table: "any" seats the player at seat 0 and pushes join_table; init_game is pushed back;
+// init_player is answered with the seated players, then update_table tells the table as it stands.
 // Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
 // next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
@@ -73,7 +74,12 @@ namespace GameServer
 				Push(s, "game", "init_game", new JsonObject { ["jp"] = 0, ["jp_enable"] = false, ["rank_enable"] = false });
 				return null;
 			};
-			SocketHandlers["player/init_player"] = (s, d) => FishBets(s.Player, new JsonObject { ["players"] = new JsonArray(FishPlayer(s.Player)) });
+			SocketHandlers["player/init_player"] = (s, d) =>
+			{
+				Push(s, "player", "init_player", FishBets(s.Player, new JsonObject { ["players"] = new JsonArray(FishPlayer(s.Player)) }));
+				Push(s, "player", "update_table", new JsonObject { ["players"] = new JsonArray(FishPlayer(s.Player)) });
+				return null;
+			};
 			SocketHandlers["player/update_bet"] = (s, d) =>
 			{
 				int type = Math.Max(0, Math.Min(FishBetsReached(s.Player) - 1, (int?)d["bet_type"] ?? 0));

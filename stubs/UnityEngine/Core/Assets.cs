@@ -2,6 +2,8 @@
 // AnimationCurve/Keyframe.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -12,13 +14,20 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, GameObject> s_Placeholders = new Dictionary<string, GameObject>();
 
-        /// <summary>No assets ship here: a GameObject (or untyped) load gets a blank prefab named after the
+        /// <summary>A file "path.*" under one of EngineHost.ResourceFolders loads as a TextAsset (untyped or
+        /// TextAsset loads). No art ships here: a GameObject (or untyped) load gets a blank prefab named after the
         /// path (kept out of the scene, the same one per path); any other type gets null. A component added to a
         /// blank prefab gets what the prefab would hold for it (FillBlank); its copies carry it awake.</summary>
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type systemTypeInstance)
         {
+            if ((systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)) && !string.IsNullOrEmpty(path))
+            {
+                string file = EngineHost.ResourceFolders.Select(f => Path.Combine(f, Path.GetDirectoryName(path)))
+                    .Where(Directory.Exists).SelectMany(d => Directory.GetFiles(d, Path.GetFileName(path) + ".*")).FirstOrDefault();
+                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+            }
             if (systemTypeInstance != typeof(Object) && systemTypeInstance != typeof(GameObject)) return null;
             if (s_Placeholders.TryGetValue(path, out var go) && !go.m_Destroyed) return go;
             go = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { m_Blank = true };
@@ -68,6 +77,7 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(m_Bytes);
         public byte[] bytes => m_Bytes;
         public override string ToString() => text;

@@ -8,6 +8,8 @@ namespace UnityEngine
     {
         /// <summary>Simulated seconds per frame.</summary>
         public static float FrameTime { get; set; } = 1f / 60f;
+        /// <summary>Folders holding the game's Resources (what the player packs): Resources.Load finds files there.</summary>
+        public static System.Collections.Generic.List<string> ResourceFolders { get; } = new System.Collections.Generic.List<string>();
         /// <summary>Raised at the start of every frame, before FixedUpdate.</summary>
         public static event Action FrameStarted;
         /// <summary>Raised by Reset before objects are destroyed (scene builders clear themselves).</summary>

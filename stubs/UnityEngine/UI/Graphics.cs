@@ -12,7 +12,14 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public Material material { get; set; }
+        static Material s_DefaultMaterial;
+        Material m_Material;
+        /// <summary>As in Unity, a graphic without a material of its own reads the (shared) default UI material.</summary>
+        public Material material
+        {
+            get { return m_Material ?? s_DefaultMaterial ?? (s_DefaultMaterial = new Material(null) { name = "Default UI Material" }); }
+            set { m_Material = value; }
+        }
         public bool raycastTarget { get; set; } = true;
         protected bool useLegacyMeshGeneration { get; set; } = true;
 
