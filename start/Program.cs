@@ -56,6 +56,8 @@ namespace Start
             { "MachineIconBuilder.m_MachineIconPrefab_Large", new[] { "MachineIcon" } },
             { "MachineIconBuilder.m_HrcRootIconTf", new[] { "HRCIcon" } },
         };
+        // The texts the runs' scenes show (Txt name: English text): the Comm table of the LoadMultLangSetting prefab, which the Loading scene loads.
+        static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" } };
         // Per-seat arrays of the fish table scene: one object for each of its four seats.
         static readonly string[] SeatFields = { "MainGameHandler.m_UserInfoHandler", "PlayerUIManager.m_PlayerUI" };
         const int FillDepth = 2; // placeholder objects are made for fields down to this depth (0: the scene objects' own fields)
@@ -110,6 +112,9 @@ namespace Start
                 while (repo != null && !Directory.Exists(Path.Combine(repo, "001_QUAVATO"))) repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
                 if (repo != null) EngineHost.ResourceFolders.Add(Path.Combine(repo, "001_QUAVATO", "src", "Resources"));
                 RegisterScenes();
+                var texts = new JsonObject();
+                foreach (var t in Texts) texts[((int)Enum.Parse(T("Txt"), t.Key)).ToString()] = new JsonObject { ["Text"] = t.Value };
+                Prefab("LoadMultLangSetting", "LoadMultLangSetting", "m_MultLangSet", Enum.Parse(T("MultLangSet"), "Comm"), "m_txtData", new[] { new TextAsset(texts.ToJsonString()) });
                 s_Clock.Start();
                 bool ok = Login()
                     && (upTo < 1 || Loading())
@@ -226,7 +231,7 @@ namespace Start
                         foreach (string name in contents)
                         {
                             Component c = ((v as GameObject) ?? ((Component)v).gameObject).AddComponent(T(name));
-                            if (c != null) Fill(c, depth + 1);
+                            if (c != null) Fill(c, 0); // a prefab's root: its contents are filled as a scene object's
                         }
                 }
         }
@@ -279,8 +284,12 @@ namespace Start
 
         static bool Lobby()
         {
-            // The lobby's start-up (LobbyHost.Co_Start) ends by starting the device-status record.
-            return Frames("lobby start-up", () => Field(Get("MonitorSys"), "m_bIsRecording") is bool b && b);
+            // The lobby's start-up (LobbyHost.Co_Start) ends by starting the device-status record; the machine strip is laid out.
+            Func<Component[]> icons = () => (Field(Field(Get("MachineIconMenuManager"), "m_MachineIconBuilder"), "m_MachineIconAry") as Array)?.Cast<Component>().ToArray();
+            if (!Frames("lobby start-up", () => Field(Get("MonitorSys"), "m_bIsRecording") is bool b && b && icons()?.Length > 0 && icons().All(i => i != null && i.gameObject.activeSelf))) return false;
+            Say("machine strip: " + string.Join(", ", icons().Select(i => i.name + " at x " + i.transform.localPosition.x
+                + (((GameObject)Field(i, "m_LVLockObj")).activeSelf ? " (" + Field(Field(i, "m_LVLockLabel"), "text") + ")" : ""))));
+            return true;
         }
 
         /// <summary>Runs frames until done() holds; each try of act() is followed by `seconds` of frames.</summary>

@@ -1395,6 +1395,7 @@ public class LoadingHost : MonoBehaviour
                 oneMachineData.m_isNewTag = Convert.ToBoolean(onemachine["is_using_new_tag"]);
                 oneMachineData.m_sVipLockType = onemachine.ToString("vip_lock_type");
                 oneMachineData.m_iVIPLockLevel = onemachine.ToInt("vip_lock_level");
+                oneMachineData.m_iSortID = Convert.ToInt32(onemachine["sort_id"]);
 
                 JSON[] specBetListArray = onemachine.ToArray<JSON>("spec_bet_list");
                 for (int i = 0; i < specBetListArray.Length; i++ )

@@ -9,6 +9,10 @@
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
 // Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w2 adds the bet
 // to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
+// Jackpot: every shot adds FishJackpotRate of its bet to the pool; get_jackpot_info tells the pool and
+// the bet and VIP level it takes. Emoji ("social"): get_emojis counts the stickers of each pack the
+// player's VIP level opens; emoji shows one of them at the seat, at most once in FishEmojiCd seconds.
+// Daily rank: "now" ranks the players by the coins they won at the table today (FishWins).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +35,17 @@ namespace GameServer
 		readonly List<Session> m_fishSessions = new List<Session>();
 		readonly DateTime m_tableStart = DateTime.UtcNow;
 		int m_nextFishId = 1;
+
+		/// <summary>The table jackpot's pool, the part of each shot's bet it takes, and the bet and VIP level it pays to.</summary>
+		public double FishJackpot = 1000000, FishJackpotRate = 0.01;
+		public int FishJackpotBet = 200, FishJackpotVip = 1;
+		/// <summary>Emoji packs: name, the VIP level that opens it, how many stickers it holds.</summary>
+		public object[][] FishEmojiPacks = { new object[] { "fish", 0, 6 }, new object[] { "vip", 3, 6 } };
+		public int FishEmojiCd = 3;
+		readonly Dictionary<Player, DateTime> m_emojiTime = new Dictionary<Player, DateTime>();
+		/// <summary>The coins each player has won at the table today (the daily ranking's score), and the ranking's coin reward by place.</summary>
+		public readonly Dictionary<Player, double> FishWins = new Dictionary<Player, double>();
+		public int[] FishRankRewards = { 50000, 20000, 10000 };
 
 		int FishFrame() { return (int)((DateTime.UtcNow - m_tableStart).TotalSeconds * 30); }
 
@@ -62,7 +77,7 @@ namespace GameServer
 
 		partial void AddFishHandlers()
 		{
-			// Seating (as the server's own table/any) then join_table; init_game opens the table: no jackpot, no ranking.
+			// Seating (as the server's own table/any) then join_table; init_game opens the table: the jackpot on, no ranking.
 			SocketHandlers["table/any"] = (s, d) =>
 			{
 				lock (m_lock) s.Player.TableId = "T1";
@@ -71,7 +86,9 @@ namespace GameServer
 			};
 			SocketHandlers["game/init_game"] = (s, d) =>
 			{
-				Push(s, "game", "init_game", new JsonObject { ["jp"] = 0, ["jp_enable"] = false, ["rank_enable"] = false });
+				double jp;
+				lock (m_lock) jp = FishJackpot;
+				Push(s, "game", "init_game", new JsonObject { ["jp"] = jp, ["jp_enable"] = true, ["rank_enable"] = false });
 				return null;
 			};
 			SocketHandlers["player/init_player"] = (s, d) =>
@@ -103,8 +120,8 @@ namespace GameServer
 				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), start = now - now % 86400;
 				return new JsonObject { ["session_start_time"] = start, ["session_end_time"] = start + 86400, ["remaining_time"] = start + 86400 - now, ["rule_arg"] = 0 };
 			};
-			SocketHandlers["dailyrank/now"] = (s, d) => FishRanking(s.Player);
-			SocketHandlers["dailyrank/last"] = (s, d) => FishRanking(s.Player);
+			SocketHandlers["dailyrank/now"] = (s, d) => FishRanking(s.Player, d);
+			SocketHandlers["dailyrank/last"] = (s, d) => new JsonObject { ["total"] = 0, ["leader"] = new JsonArray() }; // no session before this one
 			SocketHandlers["fish/fish_script"] = (s, d) =>
 			{
 				JsonObject script;
@@ -127,7 +144,7 @@ namespace GameServer
 				lock (m_lock)
 				{
 					double bet = FishBet(s.Player);
-					if (s.Player.Coin >= bet) s.Player.Coin -= bet;
+					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; FishJackpot += bet * FishJackpotRate; }
 					shot["3"] = s.Player.Coin;
 				}
 				Push(s, "weapon", "w1", shot);
@@ -147,6 +164,7 @@ namespace GameServer
 						if (f.Pot < (double)f.Odds * bet) continue;
 						m_tableFish.Remove((int)n);
 						s.Player.Coin += (double)f.Odds * bet;
+						FishWins[s.Player] = FishWins.GetValueOrDefault(s.Player) + (double)f.Odds * bet;
 						dead[((int)n).ToString()] = new JsonObject { ["10"] = f.Odds, ["11"] = (double)f.Odds * bet, ["12"] = 0, ["14"] = 0, ["13"] = new JsonObject() };
 					}
 					blast = new JsonObject { ["1"] = d["1"]?.DeepClone(), ["2"] = d["2"]?.DeepClone(), ["9"] = bet, ["3"] = s.Player.Coin, ["15"] = 0, ["8"] = dead };
@@ -154,8 +172,26 @@ namespace GameServer
 				Push(s, "weapon", "w2", blast);
 				return null;
 			};
-			// The player and rank systems send without "sn" too: their answers go out as pushes.
-			foreach (string key in SocketHandlers.Keys.Where(k => k.StartsWith("player/") || k.StartsWith("dailyrank/")).ToList())
+			SocketHandlers["jackpot/get_jackpot_info"] = (s, d) =>
+			{
+				lock (m_lock) return new JsonObject { ["jp"] = FishJackpot, ["bet_gate"] = FishJackpotBet, ["vip_level"] = FishJackpotVip };
+			};
+			SocketHandlers["social/get_emojis"] = (s, d) =>
+				new JsonObject { ["emojis"] = new JsonObject(FishEmojiPacks.Where(e => (int)e[1] <= s.Player.VipLevel).Select(e => KeyValuePair.Create((string)e[0], (JsonNode)(int)e[2]))) };
+			SocketHandlers["social/emoji"] = (s, d) =>
+			{
+				string pack = (string)d["pack"], id = (string)d["id"];
+				object[] open = FishEmojiPacks.FirstOrDefault(e => (string)e[0] == pack && (int)e[1] <= s.Player.VipLevel);
+				lock (m_lock)
+				{
+					if (open == null || !int.TryParse(id, out int n) || n < 0 || n >= (int)open[2]) return null;
+					if (m_emojiTime.TryGetValue(s.Player, out DateTime last) && (DateTime.UtcNow - last).TotalSeconds < FishEmojiCd) return null;
+					m_emojiTime[s.Player] = DateTime.UtcNow;
+				}
+				return new JsonObject { ["seat"] = 0, ["pack"] = pack, ["id"] = id, ["cd"] = FishEmojiCd };
+			};
+			// The player, rank, jackpot and social systems send without "sn" too: their answers go out as pushes.
+			foreach (string key in SocketHandlers.Keys.Where(k => k.StartsWith("player/") || k.StartsWith("dailyrank/") || k.StartsWith("jackpot/") || k.StartsWith("social/")).ToList())
 			{
 				Func<Session, JsonObject, JsonObject> answer = SocketHandlers[key];
 				string[] sysCmd = key.Split('/');
@@ -187,30 +223,35 @@ namespace GameServer
 			return reply;
 		}
 
-		static JsonObject FishPlayer(Player p)
+		JsonObject FishPlayer(Player p)
 		{
 			return new JsonObject
 			{
 				["seat"] = 0, ["id"] = p.ArkId, ["name"] = p.Nickname, ["coin"] = p.Coin, ["gem"] = p.Gem,
-				["vip_lv"] = p.VipLevel, ["level"] = p.Level, ["weapon"] = 0, ["country"] = "US", ["fb_id"] = string.Empty,
+				["vip_lv"] = p.VipLevel, ["level"] = p.Level, ["weapon"] = 0, ["country"] = "US", ["fb_id"] = string.Empty, ["bet_value"] = FishBet(p),
 			};
 		}
 
-		/// <summary>A ranking with the player alone at first place, no score yet.</summary>
-		static JsonObject FishRanking(Player p)
+		/// <summary>Today's ranking by the coins won at the table, rows start..start+count, and the player's own row.</summary>
+		JsonObject FishRanking(Player p, JsonObject d)
 		{
-			JsonObject row = new JsonObject
+			lock (m_lock)
 			{
-				["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["country"] = "US", ["level"] = p.Level,
-				["vip_level"] = p.VipLevel, ["score"] = 0, ["rank"] = 1, ["coin"] = p.Coin, ["gem"] = p.Gem,
-				["reward"] = new JsonObject { ["coin"] = 0 },
-			};
-			return new JsonObject
-			{
-				["total"] = 1,
-				["leader"] = new JsonArray(row),
-				["my_rank"] = new JsonObject { ["score"] = 0, ["rank"] = 1, ["reward"] = new JsonObject { ["coin"] = 0 } },
-			};
+				List<Player> ranked = FishWins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
+				int start = Math.Max(0, (int?)d["start"] ?? 0), mine = ranked.IndexOf(p) + 1;
+				JsonObject Reward(int rank) => new JsonObject { ["coin"] = rank >= 1 && rank <= FishRankRewards.Length ? FishRankRewards[rank - 1] : 0 };
+				return new JsonObject
+				{
+					["total"] = ranked.Count,
+					["leader"] = new JsonArray(ranked.Skip(start).Take((int?)d["count"] ?? ranked.Count).Select((q, i) => (JsonNode)new JsonObject
+					{
+						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["country"] = "US", ["level"] = q.Level, ["vip_level"] = q.VipLevel,
+						["score"] = FishWins[q], ["rank"] = start + i + 1, ["coin"] = q.Coin, ["gem"] = q.Gem, ["reward"] = Reward(start + i + 1),
+						["third_party_info"] = new JsonObject { ["type"] = q.FromType ?? string.Empty, ["id"] = q.FromId ?? string.Empty },
+					}).ToArray()),
+					["my_rank"] = new JsonObject { ["score"] = FishWins.GetValueOrDefault(p), ["rank"] = mine, ["reward"] = Reward(mine) },
+				};
+			}
 		}
 	}
 }

@@ -515,8 +515,8 @@ namespace GameServer
 
 		// Bet tiers: id -> (line bet, unlock level).
 		static readonly int[][] s_bets = { new[] { 0, 5, 1 }, new[] { 1, 10, 2 }, new[] { 2, 25, 3 }, new[] { 3, 50, 5 }, new[] { 4, 100, 8 }, new[] { 5, 500, 12 } };
-		// Games: id, name, lines (SlotGameEx machines: the game plays ids past M_Hercules on MachineHostEx).
-		static readonly string[][] s_games = { new[] { "dalverexWitchForest", "WitchForest", "25" }, new[] { "dalverexDayOfTheDead", "DayOfTheDead", "50" }, new[] { "dalverexHoHoHo", "HoHoHo", "50" } };
+		// Games: id, name, lines, unlock level (SlotGameEx machines: the game plays ids past M_Hercules on MachineHostEx).
+		static readonly string[][] s_games = { new[] { "dalverexWitchForest", "WitchForest", "25", "1" }, new[] { "dalverexDayOfTheDead", "DayOfTheDead", "50", "1" }, new[] { "dalverexHoHoHo", "HoHoHo", "50", "3" } };
 
 		/// <summary>The names of the games the lobby lists (their bundles' ids).</summary>
 		public static IEnumerable<string> GameNames => s_games.Select(g => g[1]);
@@ -549,7 +549,8 @@ namespace GameServer
 			{
 				int lines = int.Parse(s_games[i][2]);
 				JsonArray spec = new JsonArray();
-				foreach (int[] b in s_bets) spec.Add(new JsonObject { ["bet_id"] = b[0], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2] });
+				// A machine offers the bets its unlock level opens (the lobby locks its icon below the last one's level).
+				foreach (int[] b in s_bets.Where(b => b[2] <= int.Parse(s_games[i][3]))) spec.Add(new JsonObject { ["bet_id"] = b[0], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2] });
 				games.Add(new JsonObject
 				{
 					["game_id"] = s_games[i][0], ["game_name"] = s_games[i][1], ["game_name_en"] = s_games[i][1], ["sort_id"] = i + 1,
