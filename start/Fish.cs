@@ -32,15 +32,29 @@ namespace Start
             });
         }
 
+        // The fish lobby scene (FishHunterLobby, a SceneState): its hub, the room menu and the preload manager. The menu's
+        // room prefabs, one per FishHunterRoomInfo.RoomType in that order, are tiles carrying FishHunterRoomMenuItem.
+        static void BuildFishLobby()
+        {
+            Build("FishHunterLobby", new[] { "FishHunterLobbyMain", "FishHunterRoomMenu", "PreloadAssetBundleManager" });
+            Array rooms = Array.CreateInstance(typeof(GameObject), Enum.GetNames(T("FishHunterRoomInfo+RoomType")).Length);
+            for (int i = 0; i < rooms.Length; i++)
+            {
+                string type = Enum.GetName(T("FishHunterRoomInfo+RoomType"), i);
+                var room = new GameObject(char.ToUpper(type[0]) + type.Substring(1) + "Room"); // NormalRoom, RookieRoom, King_tacoRoom ...
+                room.SetActive(false);
+                Fill(room.AddComponent(T("FishHunterRoomMenuItem")), 0);
+                rooms.SetValue(room, i);
+            }
+            SetField(Get("FishHunterRoomMenu"), "m_RoomItem", rooms);
+        }
+
         static bool Fish()
         {
-            // What a rookie room's button does (FishHunterRoomMenuItem): choose the room and bet, open the table.
-            object data = Activator.CreateInstance(T("FishHunterData"));
-            SetField(data, "sChooseRoom", "rookie");
-            SetField(data, "iChooseBet", 50);
-            SetStatic("DragonCtrl", "sFishHunterData", data);
-            // The fish lobby's preload (PreloadAssetBundleManager) would have set the bundle source and fetched the
-            // table scene's bundle (a file here; its contents are not read). The game server is a scene setting.
+            SceneManager.RegisterBuilder("FishHunterLobby", BuildFishLobby);
+            // The table scene's bundle (a file here; its contents are not read) where the bundle source points: the asset
+            // bundle manager's setting (the fish lobby's preload sets it only for a room tile needing a download, and the
+            // tiles never ask for one). The game server of the fish games is a scene setting of GameLogic_Lobby.
             string bundles = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
             Directory.CreateDirectory(bundles);
             File.WriteAllBytes(Path.Combine(bundles, "fishhunter.scene"), new byte[] { 1 });
@@ -48,8 +62,19 @@ namespace Start
             object lobby = T("JallaNia.GameLogic_Lobby").GetProperty("Instance").GetValue(null);
             SetField(lobby, "ServerUrl", s_Server.HttpBaseUrl);
             SetField(lobby, "ServerCNUrl", s_Server.HttpBaseUrl);
-            Say("tap rookie fish room");
-            Call(T("LoadSceneManager").GetProperty("Instance").GetValue(null), "LoadScene", "FishHunter_Init", false);
+            // The lobby's fish entrance (its left pin window's Treasure of the Deep Sea button): through the Loading scene
+            // (ENTER_FH_LOBBY) to the fish lobby, whose room menu builds a tile per room of the reply.
+            Say("tap the lobby's fish entrance");
+            Call(Field(Get("LobbyHost"), "m_LobbyLeftPinWindow"), "ClickTreasureOfDeepSeaBtn");
+            // The fish lobby's start-up ends (FishHunterLobbyMain.LvUpRewardFinish) after it built its room tiles.
+            if (!Frames("fish lobby", () => s_Seen.ContainsKey("ENTER_FH_LOBBY") && Scene() == "FishHunterLobby"
+                && Field(T("FishHunterLobbyMain").GetProperty("Instance").GetValue(null), "m_bStartUpDone") is bool up && up)) return false;
+            var tiles = UObject.FindObjectsOfType(T("FishHunterRoomMenuItem")).Cast<Component>().ToList();
+            Say("rooms: " + string.Join(", ", tiles.Select(r => Field(Field(r, "RoomInfo"), "m_sRoomName"))));
+            Component rookie = tiles.FirstOrDefault(r => Field(Field(r, "RoomInfo"), "m_RoomType").ToString() == "rookie");
+            if (rookie == null) return false;
+            Say("tap the rookie room (" + rookie.name + ")");
+            Call(rookie, "EnterRoomBtnClick");
             if (!Frames("fish table joined", () => s_Server.FindPlayer(ArkId())?.TableId != null && Scene() == "FishHunter")) return false;
             // The table opens (FishHunter.DelayOpenScreen lifts the loading page's Restriction) once the fish are in
             // sync and the table's players came in (update_table).

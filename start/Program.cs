@@ -46,7 +46,8 @@ namespace Start
             { "lobby", new[] { "LobbyHost", "MonitorSys", "MachineIconMenuManager", "TopBarManager", "DownBarManager" } },
             { "slot", new[] { "MachineHostEx", "QUAVATO.MainGameHostEx", "DragonCtrl", "TopBarMainRoot", "QUAVATO.WheelsBlockManagerEx", "QUAVATO.WheelBlockControllerEx",
                 "QUAVATO.WheelEx", "QUAVATO.SymbolEx", "QUAVATO.AwardControllerEx", "QUAVATO.FrameControllerEx", "QUAVATO.SpecialGameAgent", "QUAVATO.G56_FreeGame", "QUAVATO.BottomBar", "SliceInputHandler" } },
-            { "fish", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "EnterFishHunterCheck", "JallaNia.WeaponManager", "DragonCtrl", "FishHunterData" } },
+            { "fish", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "EnterFishHunterCheck", "JallaNia.WeaponManager", "DragonCtrl", "FishHunterData",
+                "LobbyLeftPinWindow", "FishHunterLobbyMain", "FishHunterRoomMenu", "FishHunterRoomMenuItem" } },
         };
         // What the scenes' prefab fields hold, where the code takes a component from them ("Class.field": classes).
         static readonly Dictionary<string, string[]> FieldContents = new Dictionary<string, string[]>
@@ -103,7 +104,14 @@ namespace Start
                         s_Server.Bundles[name] = ("Machine", System.Text.Encoding.UTF8.GetBytes(name));
                         s_Server.BundleFiles[name] = "dalverex" + name + ".assetbundle"; // the scene file LoadSceneManager opens
                     }
-                foreach (string cmd in new[] { "LOGIN", "ENTER_MAIN_LOBBY", "START_GAME_EX", "SPIN_EX" }) WatchCmd(cmd);
+                // The fish lobby's bundles (LoadingHost fetches them on the way to the fish lobby; the first holds its scene).
+                if (run == "fish")
+                    foreach (string name in new[] { "fish_hunter_lobby", "fish_msg" })
+                    {
+                        s_Server.Bundles["bundle_" + name] = ("Common_Fish", System.Text.Encoding.UTF8.GetBytes(name));
+                        s_Server.BundleFiles["bundle_" + name] = name + ".assetbundle";
+                    }
+                foreach (string cmd in new[] { "LOGIN", "ENTER_MAIN_LOBBY", "START_GAME_EX", "SPIN_EX", "ENTER_FH_LOBBY" }) WatchCmd(cmd);
                 WatchSocket("weapon/w1");
                 Say("game-server stand-in at " + s_Server.HttpBaseUrl + ", table socket 127.0.0.1:" + s_Server.SocketPort + ", data in " + dir);
                 PointSettings();

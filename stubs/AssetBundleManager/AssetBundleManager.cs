@@ -3,7 +3,7 @@
 // bundle is the local file <source URL>/<bundle name> (a "file://" prefix is dropped; nothing is
 // downloaded). A missing file is a download error (onDownLoadFail); a loaded one reports 100 %
 // (onDownLoadPerc). A hidden DontDestroyOnLoad object updates the operations every frame. Assets come
-// from the bundle (the engine stand-in's bundles hold none, so assets are null).
+// from the bundle (the engine stand-in's are blank prefabs: a GameObject asset, none of another type).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -125,6 +125,7 @@ namespace GameServer
 			AddFeatureHandlers();
 			AddGenericSlotHandlers();
 			AddMiniGameHandlers();
+			AddFishLobbyHandlers();
 		}
 
 		/// <summary>
@@ -154,6 +155,7 @@ namespace GameServer
 		/// </summary>
 		partial void AddGenericSlotHandlers();
 		partial void AddMiniGameHandlers();
+		partial void AddFishLobbyHandlers();
 
 		public void Start()
 		{

@@ -29,10 +29,15 @@ namespace UnityEngine
                 if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             }
             if (systemTypeInstance != typeof(Object) && systemTypeInstance != typeof(GameObject)) return null;
-            if (s_Placeholders.TryGetValue(path, out var go) && !go.m_Destroyed) return go;
-            go = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { m_Blank = true };
+            return Placeholder(path, path.Substring(path.LastIndexOf('/') + 1));
+        }
+        /// <summary>The blank prefab kept under key (a Resources path, or a bundle's asset), named name.</summary>
+        internal static GameObject Placeholder(string key, string name)
+        {
+            if (s_Placeholders.TryGetValue(key, out var go) && !go.m_Destroyed) return go;
+            go = new GameObject(name) { m_Blank = true };
             Engine.Unregister(go);
-            return s_Placeholders[path] = go;
+            return s_Placeholders[key] = go;
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         internal static void Reset() => s_Placeholders.Clear();

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (AssetBundle, AssetBundleManifest): bundles are plain. A local file or
-// downloaded bytes give a bundle object; Unity's packed assets can't be read here, so it holds no
-// loadable assets and LoadAsset returns null.
+// downloaded bytes give a bundle object; Unity's packed assets can't be read here (no art), so an asset
+// loads as a blank prefab, as Resources.Load gives one (the same one per bundle and asset name).
 using System.IO;
 
 namespace UnityEngine
@@ -24,7 +24,7 @@ namespace UnityEngine
         }
 
         public Object mainAsset { get { return null; } }
-        public Object LoadAsset(string name) { return null; }
+        public Object LoadAsset(string name) { return string.IsNullOrEmpty(name) ? null : Resources.Placeholder(this.name + ":" + name, name); }
         public Object[] LoadAllAssets() { return new Object[0]; }
 
         /// <summary>Unloads the bundle (its loaded assets too when unloadAllLoadedObjects).</summary>

@@ -1,0 +1,51 @@
+// Stand-in for the game server (continued): the fish lobby's commands (LoadingHost sends them on the way
+// to the fish lobby scene).
+// RESOLVE_TABLE_GAME settles the fish table into the lobby: the player's status and level (levels the
+// exp reached). ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
+// FishRoomLvLimit gets the rookie room too (the others show their lock); each room lists the table's bets
+// with their level and VIP needs, and asks to buy coins when the player can't pay its lowest bet. A
+// tutorial is finished when the request's "tutorial_id_list" names it.
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer
+	{
+		/// <summary>The level from which the rookie room is left out.</summary>
+		public int FishRoomLvLimit = 10;
+		static readonly string[] s_fishTutorials = { "T000001", "T000002" };
+
+		partial void AddFishLobbyHandlers()
+		{
+			CmdHandlers["RESOLVE_TABLE_GAME"] = (p, d) =>
+			{
+				bool levelUp = false;
+				while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; }
+				return new JsonObject { ["user_status"] = UserStatus(p), ["game_level_up"] = levelUp, ["game_level_info"] = LevelInfo(p) };
+			};
+			CmdHandlers["ENTER_FH_LOBBY"] = (p, d) =>
+			{
+				string[] done = (d["tutorial_id_list"] as JsonArray ?? new JsonArray()).Select(t => (string)t).ToArray();
+				int players = m_byArkId.Values.Count(x => x.TableId != null);
+				JsonArray rooms = new JsonArray();
+				foreach (string room in new[] { "rookie", "normal", "vip" }.Skip(p.Level < FishRoomLvLimit ? 0 : 1))
+				{
+					JsonArray bets = new JsonArray();
+					for (int i = 0; i < FishBetList.Length; i++)
+						bets.Add(new JsonObject { ["bet_value"] = FishBetList[i], ["limit_lv"] = FishBetLevel[i], ["limit_vip_lv"] = FishBetVip[i] });
+					rooms.Add(new JsonObject
+					{
+						["room_name"] = room, ["enable"] = true, ["player_num"] = players, ["is_show_buy_coin"] = p.Coin < FishBetList[0], ["bet_list"] = bets,
+					});
+				}
+				return new JsonObject
+				{
+					["user_info"] = UserStatus(p), ["room_list"] = rooms, ["vip_open_all"] = 0, ["fh_room_lv_limit"] = FishRoomLvLimit,
+					["enable_exchange_center"] = false,
+					["tutorial_list"] = new JsonArray(s_fishTutorials.Select(t => (JsonNode)new JsonObject { ["tutorial_id"] = t, ["finish"] = done.Contains(t) }).ToArray()),
+				};
+			};
+		}
+	}
+}
