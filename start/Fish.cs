@@ -1,4 +1,4 @@
-// The start's fish run: enter a fish table from the lobby and shoot once (see Program.cs).
+// The start's fish run: enter a fish table from the lobby, shoot once, then catch a fish (see Program.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +29,19 @@ namespace Start
                 object ui = Get("JallaNia.PlayerUIManager");
                 SetField(ui, "m_WaitPlayerWord", new Sprite[4]);
                 foreach (object seat in (Array)Field(ui, "m_PlayerUI")) ((GameObject)Field(seat, "m_WaitingHint")).AddComponent<UnityEngine.UI.Image>();
+                // The table's camera is 640 high (the ocean takes its size from it). The table's prefabs come from the
+                // fish bundles (OceanKing/games and one per fish type): the fish with its sprite and its hit area, then
+                // the gun and its bullet (whose fish field refers to the fish prefab, not to a fish of its own).
+                Camera.main.orthographicSize = 320;
+                string dir = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
+                var games = AssetBundle.LoadFromFile(Path.Combine(dir, "games"));
+                var fish = (GameObject)AssetBundle.LoadFromFile(Path.Combine(dir, "gurnard")).LoadAsset("Gurnard");
+                NewObject("Sprite", fish.transform).AddComponent(T("SpriteLayerHandler"));
+                Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
+                ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
+                foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
+                ((GameObject)games.LoadAsset("Gun001")).AddComponent(T("JallaNia.GunManager"));
+                ((GameObject)games.LoadAsset("Bullet_Gun001")).AddComponent(T("JallaNia.BulletNormal"));
             });
         }
 
@@ -52,12 +65,12 @@ namespace Start
         static bool Fish()
         {
             SceneManager.RegisterBuilder("FishHunterLobby", BuildFishLobby);
-            // The table scene's bundle (a file here; its contents are not read) where the bundle source points: the asset
+            // The table scene's and the table's bundles (files here; their contents are not read) where the bundle source points: the asset
             // bundle manager's setting (the fish lobby's preload sets it only for a room tile needing a download, and the
             // tiles never ask for one). The game server of the fish games is a scene setting of GameLogic_Lobby.
             string bundles = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
             Directory.CreateDirectory(bundles);
-            File.WriteAllBytes(Path.Combine(bundles, "fishhunter.scene"), new byte[] { 1 });
+            foreach (string file in new[] { "fishhunter.scene", "games", "gurnard" }) File.WriteAllBytes(Path.Combine(bundles, file), new byte[] { 1 });
             T("AssetBundles.AssetBundleManager").GetMethod("SetSourceAssetBundleURL").Invoke(null, new object[] { bundles });
             object lobby = T("JallaNia.GameLogic_Lobby").GetProperty("Instance").GetValue(null);
             SetField(lobby, "ServerUrl", s_Server.HttpBaseUrl);
@@ -87,7 +100,23 @@ namespace Start
             // The server echoes the shot (weapon w1) with the credit left; the game's WeaponSystem.onShoot keeps it on its player.
             double coin = s_Server.FindPlayer(ArkId()).Coin;
             object game = Call(T("ValriZo.GameClient").GetProperty("Instance").GetValue(null), "getGameSystem");
-            return Frames("shot answered: the game's player has credit " + coin, () => Field(Call(game, "getMainPlayer"), "credit") is double c && c == coin);
+            if (!Frames("shot answered: the game's player has credit " + coin, () => Field(Call(game, "getMainPlayer"), "credit") is double c && c == coin)) return false;
+            // The host's server puts a fish on the table (type 0, a gurnard, odds 1: one hit kills it). Tap it: the game's
+            // bullet flies to it and hits it (its hit check), the game sends the hit (weapon w2) and takes the win.
+            int sid = s_Server.SpawnFish(0, 50, 50, 90, 1);
+            WatchSocket("weapon/w2");
+            object fishes = Get("UnitySteer2D.Behaviors.FishMaintainer");
+            if (!Frames("catch: the bullet hit the fish (weapon w2)", Every(1f, () =>
+            {
+                var fish = Call(fishes, "GetFishBySID", sid) as Component;
+                if (fish == null) return;
+                Say("tap the fish " + sid + " at " + fish.transform.position + ": shoot");
+                Vector3 p = Camera.main.WorldToScreenPoint(fish.transform.position);
+                Call(T("JallaNia.WeaponManager").GetField("Instance").GetValue(null), "PlayerShoot", new Vector2(p.x, p.y), -1);
+            }, () => s_Seen.ContainsKey("weapon/w2")))) return false;
+            StandInServer.Player me = s_Server.FindPlayer(ArkId());
+            coin = me.Coin;
+            return Frames("catch answered: fish " + sid + " caught for " + s_Server.FishWins[me] + ", the game's player has credit " + coin, () => Field(Call(game, "getMainPlayer"), "credit") is double c && c == coin);
         }
     }
 }

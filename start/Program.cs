@@ -4,7 +4,7 @@
 // printing the game's log and one "[start]" line per step reached.
 //   dotnet run --project start -- [login|loading|lobby|slot|fish] [--seconds N]
 // login: guest login (Login scene); loading: on to the lobby (Loading scene); lobby: the lobby's start-up;
-// slot: enter a slot machine and spin once; fish: enter a fish table and shoot once. Exit code 0 when the
+// slot: enter a slot machine and spin once; fish: enter a fish table, shoot once and catch a fish. Exit code 0 when the
 // run is reached, 1 when not (time limit: --seconds of wall time, default 180). Frames run at most as fast
 // as real time (the game's timeouts are in simulated seconds).
 // The game's classes are looked up by name, so the start builds whatever is in the game's build; a class
@@ -61,6 +61,8 @@ namespace Start
         static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" } };
         // Per-seat arrays of the fish table scene: one object for each of its four seats.
         static readonly string[] SeatFields = { "MainGameHandler.m_UserInfoHandler", "PlayerUIManager.m_PlayerUI" };
+        // Fields the scenes leave empty: the fish table spawns each fish type from its bundle, not from one fish prefab.
+        static readonly string[] Unfilled = { "FishMaintainer._FishPrefab" };
         const int FillDepth = 2; // placeholder objects are made for fields down to this depth (0: the scene objects' own fields)
 
         static Assembly s_Game;
@@ -231,7 +233,7 @@ namespace Start
                         f.SetValue(host, seats);
                         continue;
                     }
-                    if (f.GetValue(host) != null) continue;
+                    if (f.GetValue(host) != null || Unfilled.Contains(t.Name + "." + f.Name)) continue;
                     object v = Placeholder(f.FieldType, f.Name, host.transform, depth);
                     if (v != null) f.SetValue(host, v);
                     string[] contents;

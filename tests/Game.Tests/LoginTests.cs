@@ -81,6 +81,7 @@ namespace Game.Tests
         [Fact]
         public void BlockedAccountIsStoppedBeforeTheLoginCommand()
         {
+            ErrorMessage.ResetShowCount(); // error windows of earlier tests count toward the login error's limit
             LoadConfig(server);
             Assert.NotNull(Login(ArkClient.LoginType.Guest));
             StandInServer.Player player = server.FindPlayer(NetCnct.Instance.ArkID);

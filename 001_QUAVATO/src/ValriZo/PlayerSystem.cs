@@ -210,7 +210,7 @@ namespace ValriZo
             game.NextVIP = data.ToInt("next_vip");
         }
 
-        /// <summary>Stores the seat's player and seats it in the UI and the weapons.</summary>
+        /// <summary>Stores the seat's player and seats it in the UI and the weapons, with its gun (weapon 0: the table's normal gun).</summary>
         void Join(JSON data)
         {
             Player player = createPlayer(data.ToInt("seat"));
@@ -229,6 +229,7 @@ namespace ValriZo
             }
             JallaNia.PlayerUIManager.Instance.PlayerJoin(player);
             JallaNia.WeaponManager.Instance.PlayerJoin(player.seat);
+            JallaNia.WeaponManager.Instance.ChangeWeaponUI(player.seat, player.weapon);
         }
 
         void onUpdateBet(JSON data)

@@ -44,8 +44,8 @@ namespace UnityEngine
 
         /// <summary>What a prefab holds for its component: each empty serialized field of the game's classes gets an
         /// empty string, array or list, or (down to depth 2) a blank child named as the field, carrying the component
-        /// the field takes (kept out of the scene, as the prefab is), or the object above that carries it; so do the empty
-        /// slots of its arrays.</summary>
+        /// the field takes (kept out of the scene, as the prefab is), or the object above that carries it, or another
+        /// prefab whose root carries it (a reference to that prefab); so do the empty slots of its arrays.</summary>
         internal static void FillBlank(Component host, int depth)
         {
             for (var t = host.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -66,6 +66,8 @@ namespace UnityEngine
             if (depth > 2 || !(type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))) return null;
             for (var p = host.transform; p != null && type != typeof(GameObject); p = p.m_Parent)
                 if (p.m_GameObject.GetComponent(type) is Component up) return up; // a reference back up the prefab
+            foreach (var prefab in s_Placeholders.Values)
+                if (type != typeof(GameObject) && !prefab.m_Destroyed && prefab.GetComponent(type) is Component root) return root; // another prefab's root
             var child = new GameObject(name);
             Engine.Unregister(child);
             child.m_Transform.SetParent(host.transform, false);
