@@ -149,7 +149,7 @@ namespace Game.Tests
 
             // The bonus is on: its window opens and the rest of the queue waits for it.
             var lobby = enterLobby();
-            Assert.True(TestHost.Wait(() => asked == 1));
+            Assert.True(TestHost.Wait(() => asked == 1 && GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null)); // the reply can come frames after the server counts it
             EngineHost.RunFrames(30);
             Assert.Equal(LobbyHost.LobbyState.DAILY_BONUS, lobby.GetLobbyState());
             Assert.Equal(new[] { WorkOrderCtrl.WorkName.WEB_VIEW }, queue);
