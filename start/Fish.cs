@@ -12,9 +12,15 @@ namespace Start
 {
     public static partial class Program
     {
+        // Fields of the fish table scene that hold a prefab of their own: its contents are filled as a scene object's.
+        static readonly string[] PrefabFields = { "PlayerUICtrl.m_WeaponCardMgr" };
+        // Arrays the code sizes (e.g. one weapon card tier button per WeaponCardLevel) whose every slot the prefab fills.
+        static readonly string[] SlotFields = { "WeaponCardButton.m_TierBtns" };
+
         // The fish game's scenes. FishHunter_Init (the fish game's loading scene) holds the TableLoader, which
         // loads the static tables (EntityLibrary.TableManager) before the table scene opens. The table scene has a
-        // second camera, tagged CanvasCamera (MainGameHandler takes its UI camera by that tag).
+        // second camera, tagged CanvasCamera (MainGameHandler takes its UI camera by that tag), and the ShowAwardsManager
+        // that each catch's FishDieEvent (raised by WeaponSystem with no check) goes to.
         static void RegisterFishScenes()
         {
             SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck", "TableLoader" }));
@@ -22,7 +28,7 @@ namespace Start
             {
                 new GameObject("CanvasCamera") { tag = "CanvasCamera" }.AddComponent<Camera>();
                 Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler", "JallaNia.InputController",
-                    "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
+                    "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.ShowAwardsManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
                     "UnitySteer2D.Behaviors.FishMaintainer" });
                 // The "waiting for a player" picture, one per language PlayerUIManager picks (EN, CHT, CHS, JP), shown
                 // by each seat's waiting hint image.
@@ -40,6 +46,10 @@ namespace Start
                 Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
                 ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
                 foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
+                // The fish's state looks (Fish2D ends them on every death): the handler and its "freeze" child.
+                GameObject mask = NewObject("Mask", fish.transform);
+                NewObject("freeze", mask.transform);
+                mask.AddComponent(T("FishMaskStatusHandler"));
                 ((GameObject)games.LoadAsset("Gun001")).AddComponent(T("JallaNia.GunManager"));
                 ((GameObject)games.LoadAsset("Bullet_Gun001")).AddComponent(T("JallaNia.BulletNormal"));
             });
@@ -116,7 +126,9 @@ namespace Start
             }, () => s_Seen.ContainsKey("weapon/w2")))) return false;
             StandInServer.Player me = s_Server.FindPlayer(ArkId());
             coin = me.Coin;
-            return Frames("catch answered: fish " + sid + " caught for " + s_Server.FishWins[me] + ", the game's player has credit " + coin, () => Field(Call(game, "getMainPlayer"), "credit") is double c && c == coin);
+            if (!Frames("catch answered: fish " + sid + " caught for " + s_Server.FishWins[me] + ", the game's player has credit " + coin, () => Field(Call(game, "getMainPlayer"), "credit") is double c && c == coin)) return false;
+            // The game kills the caught fish (its death look, then it leaves the table).
+            return Frames("caught fish " + sid + " gone from the table", () => Call(fishes, "GetFishBySID", sid) == null);
         }
     }
 }

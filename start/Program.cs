@@ -226,15 +226,16 @@ namespace Start
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
-                    if (SeatFields.Contains(t.Name + "." + f.Name))
+                    bool seat = SeatFields.Contains(t.Name + "." + f.Name);
+                    if (seat || SlotFields.Contains(t.Name + "." + f.Name))
                     {
-                        var seats = Array.CreateInstance(f.FieldType.GetElementType(), 4);
-                        for (int i = 0; i < 4; i++) seats.SetValue(Placeholder(seats.GetType().GetElementType(), f.Name + i, host.transform, depth), i);
+                        var seats = seat ? Array.CreateInstance(f.FieldType.GetElementType(), 4) : (Array)f.GetValue(host);
+                        for (int i = 0; i < seats.Length; i++) seats.SetValue(Placeholder(seats.GetType().GetElementType(), f.Name + i, host.transform, depth), i);
                         f.SetValue(host, seats);
                         continue;
                     }
                     if (f.GetValue(host) != null || Unfilled.Contains(t.Name + "." + f.Name)) continue;
-                    object v = Placeholder(f.FieldType, f.Name, host.transform, depth);
+                    object v = Placeholder(f.FieldType, f.Name, host.transform, PrefabFields.Contains(t.Name + "." + f.Name) ? -1 : depth);
                     if (v != null) f.SetValue(host, v);
                     string[] contents;
                     if (FieldContents.TryGetValue(t.Name + "." + f.Name, out contents) && v != null)

@@ -126,6 +126,9 @@ namespace GameServer
 			AddGenericSlotHandlers();
 			AddMiniGameHandlers();
 			AddFishLobbyHandlers();
+			AddSocialHandlers();
+			AddShopHandlers();
+			AddEventHandlers();
 		}
 
 		/// <summary>
@@ -156,6 +159,9 @@ namespace GameServer
 		partial void AddGenericSlotHandlers();
 		partial void AddMiniGameHandlers();
 		partial void AddFishLobbyHandlers();
+		partial void AddSocialHandlers();
+		partial void AddShopHandlers();
+		partial void AddEventHandlers();
 
 		public void Start()
 		{

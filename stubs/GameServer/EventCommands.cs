@@ -1,0 +1,98 @@
+// Stand-in for the game server's event store (EventSystem_ActivityStoreCtrl): the player earns store coins
+// by playing (StoreCoinPerSpin a spin) and trades them for coins or gems; each item can be bought a few
+// times a day (the store refreshes at UTC midnight), some only from a VIP level.
+//   REFRESH_ACTIVITY_STORE_PAGE {lang} -> {banner_url, refresh_countdown_time (to the refresh),
+//        total_activity_time (to the event's end, next Monday), activity_store_coin, store_item[{id, name,
+//        icon_type, value, price, max_buy_value, can_buy_value, vip_lock}]}
+//   BUY_ACTIVITY_STORE_PRODUCT {id} -> {status: 0 bought, 1 short of store coins, 2 refused (no such item,
+//        sold out for today, VIP lock), id, activity_store_coin, max_buy_value, can_buy_value,
+//        final_balance {the credited currency's new balance}}
+// The piggy bank (PiggyBankCtrl) saves PiggyShare of every bet the player has played, up to
+// PiggyMaxPerLevel times the player's level; breaking it is a purchase (not served here).
+//   GET_PIGGY_BANK_INFO -> {enable, is_full (savings at the cap)}
+//   GET_SPECIAL_EVENT_INFO {event: "piggy_bank"} -> {page "PiggyBank", event, count_down_time (to UTC
+//        midnight), pic_url, current_reward, max_reward}; other events go to the handler set before.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer
+	{
+		// Store items: id, currency, amount, price in store coins, buys a day, VIP level needed.
+		static readonly object[][] s_storeItems = { new object[] { "coin_pack", "coin", 20000, 50, 2, 0 }, new object[] { "gem_pack", "gem", 10, 100, 1, 3 } };
+		const int StoreCoinPerSpin = 10, PiggyMaxPerLevel = 100;
+		const double PiggyShare = 0.1;
+
+		sealed class StoreState
+		{
+			public double Spent;
+			public DateTime Day;
+			public readonly Dictionary<string, int> Bought = new Dictionary<string, int>();
+		}
+
+		readonly Dictionary<Player, StoreState> m_stores = new Dictionary<Player, StoreState>();
+
+		StoreState Store(Player p)
+		{
+			if (!m_stores.TryGetValue(p, out StoreState s)) m_stores[p] = s = new StoreState();
+			if (s.Day != DateTime.UtcNow.Date) { s.Day = DateTime.UtcNow.Date; s.Bought.Clear(); }
+			return s;
+		}
+
+		double StoreCoin(Player p) { return p.Spins * StoreCoinPerSpin - Store(p).Spent; }
+
+		int StoreLeft(Player p, object[] item) { return (int)item[4] - (Store(p).Bought.TryGetValue((string)item[0], out int n) ? n : 0); }
+
+		static double PiggyMax(Player p) { return PiggyMaxPerLevel * p.Level; }
+
+		static double PiggySaved(Player p) { return Math.Min(p.Exp * PiggyShare, PiggyMax(p)); }
+
+		partial void AddEventHandlers()
+		{
+			CmdHandlers["GET_PIGGY_BANK_INFO"] = (p, d) => new JsonObject { ["enable"] = true, ["is_full"] = PiggySaved(p) >= PiggyMax(p) };
+			Func<Player, JsonObject, JsonObject> eventPage = CmdHandlers["GET_SPECIAL_EVENT_INFO"];
+			CmdHandlers["GET_SPECIAL_EVENT_INFO"] = (p, d) => FeatStr(d, "event") != "piggy_bank" ? eventPage(p, d) : new JsonObject
+			{
+				["page"] = "PiggyBank", ["event"] = "piggy_bank", ["count_down_time"] = (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds,
+				["pic_url"] = string.Empty, ["current_reward"] = PiggySaved(p), ["max_reward"] = PiggyMax(p),
+			};
+			CmdHandlers["REFRESH_ACTIVITY_STORE_PAGE"] = (p, d) =>
+			{
+				DateTime now = DateTime.UtcNow;
+				return new JsonObject
+				{
+					["banner_url"] = string.Empty, ["refresh_countdown_time"] = (int)(now.Date.AddDays(1) - now).TotalSeconds,
+					["total_activity_time"] = (int)(now.Date.AddDays(((int)DayOfWeek.Monday - (int)now.DayOfWeek + 6) % 7 + 1) - now).TotalSeconds,
+					["activity_store_coin"] = StoreCoin(p),
+					["store_item"] = new JsonArray(s_storeItems.Select(i => (JsonNode)new JsonObject
+					{
+						["id"] = (string)i[0], ["name"] = (string)i[0], ["icon_type"] = (string)i[1], ["value"] = (int)i[2], ["price"] = (int)i[3],
+						["max_buy_value"] = (int)i[4], ["can_buy_value"] = StoreLeft(p, i), ["vip_lock"] = (int)i[5],
+					}).ToArray()),
+				};
+			};
+			CmdHandlers["BUY_ACTIVITY_STORE_PRODUCT"] = (p, d) =>
+			{
+				object[] item = s_storeItems.FirstOrDefault(i => (string)i[0] == FeatStr(d, "id"));
+				JsonObject balance = new JsonObject();
+				int status = item == null || StoreLeft(p, item) <= 0 || p.VipLevel < (int)item[5] ? 2 : StoreCoin(p) < (int)item[3] ? 1 : 0;
+				if (status == 0)
+				{
+					StoreState s = Store(p);
+					s.Spent += (int)item[3];
+					s.Bought[(string)item[0]] = (s.Bought.TryGetValue((string)item[0], out int n) ? n : 0) + 1;
+					if ((string)item[1] == "coin") balance["coin"] = p.Coin += (int)item[2];
+					else balance["gem"] = p.Gem += (int)item[2];
+				}
+				return new JsonObject
+				{
+					["status"] = status, ["id"] = FeatStr(d, "id"), ["activity_store_coin"] = StoreCoin(p), ["final_balance"] = balance,
+					["max_buy_value"] = item != null ? (int)item[4] : 0, ["can_buy_value"] = item != null ? StoreLeft(p, item) : 0,
+				};
+			};
+		}
+	}
+}

@@ -1,0 +1,188 @@
+// The social commands of the game-server stand-in: friends, gem-to-coin gifts between them, profiles.
+// A friend code is the player's ark id.
+//   GET_FRIENDS -> {user_max_friend (40 + 10 per VIP level), user_friend_count (friends),
+//        occupy_friend_space_count (friends and requests both ways), max_friend_space, friend_list: the
+//        friends (status 2) and the requests to the player (status 1), in the order they were made:
+//        friend_id, nickname, game_level, status, third_party_info{type, id}}
+//   ADD_FRIEND {id_code} -> a request to that player: {error_msg ("" sent), reach_add_limit (no space left)}
+//   ACCEPT_FRIEND {friend_id, is_accepted} -> answers that player's request: {friend_id, is_accepted};
+//        status 1 for no such request.
+//   DELETE_FRIEND {friend_id} -> ends the friendship (status 1 for no such friend).
+//   GET_USER_DISPLAY_INFO {user_id} -> that player's profile (user_id "" for no such player); friend_state
+//        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself;
+//        send_gift_enable: friends and no gift to him today.
+//   GET_GIFT_INFO {type, receiver_id} -> {enable (friends), reach_person_limit (a gift to him today),
+//        reach_total_limit (GiftsPerDay sent today), vip_limit, default_msg, user_info{gem}, items: item_id,
+//        gem_cost, coin_sent (CoinsPerGem a gem)}
+//   SEND_GIFT {receiver_id, item_id, msg, type} -> takes the gems, puts the gift in his box: {user_info{gem}};
+//        status 1 for not enough gems, no such item or a gift he may not get.
+//   PULL_GIFT_BOX {type[]} -> {gift_list: the gifts of those types not collected yet, newest first: gift_id,
+//        user_id, nickname, msg, coin_receive, timestamp, new_tag, can_collect, type, custom_country,
+//        third_party_info}
+//   COLLECT_GIFT {gift_id} -> credits a gift of his once: {result (1 credited, 0 not), gift_id, user_info{coin}}
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer
+	{
+		sealed class FriendLink { public Player From, To; public bool Accepted; }
+		sealed class Gift { public int Id; public Player From, To; public string Msg, Type; public double Coin; public long Time; public bool Collected; }
+
+		public const double CoinsPerGem = 1000;
+		public const int GiftsPerDay = 5;
+		static readonly int[] s_giftGems = { 10, 50, 100 };
+		readonly List<FriendLink> m_friendLinks = new List<FriendLink>();
+		readonly List<Gift> m_gifts = new List<Gift>();
+
+		partial void AddSocialHandlers()
+		{
+			CmdHandlers["GET_FRIENDS"] = GetFriends;
+			CmdHandlers["ADD_FRIEND"] = AddFriend;
+			CmdHandlers["ACCEPT_FRIEND"] = AcceptFriend;
+			CmdHandlers["DELETE_FRIEND"] = (p, d) => m_friendLinks.RemoveAll(l => l.Accepted && Link(l, p, (string)d["friend_id"])) > 0 ? new JsonObject() : Refuse("not a friend");
+			CmdHandlers["GET_USER_DISPLAY_INFO"] = UserDisplayInfo;
+			CmdHandlers["GET_GIFT_INFO"] = GiftInfo;
+			CmdHandlers["SEND_GIFT"] = SendGift;
+			CmdHandlers["PULL_GIFT_BOX"] = PullGiftBox;
+			CmdHandlers["COLLECT_GIFT"] = CollectGift;
+		}
+
+		static JsonObject Refuse(string error) { return new JsonObject { ["status_id"] = 1, ["error"] = error }; }
+
+		static bool Link(FriendLink l, Player p, string other) { return (l.From == p && l.To.ArkId == other) || (l.To == p && l.From.ArkId == other); }
+
+		static int MaxFriends(Player p) { return 40 + 10 * p.VipLevel; }
+
+		static JsonObject ThirdParty(Player p) { return new JsonObject { ["type"] = p.FromType ?? "guest", ["id"] = p.FromId ?? string.Empty }; }
+
+		static bool Today(long time) { return DateTimeOffset.FromUnixTimeSeconds(time).UtcDateTime.Date == DateTime.UtcNow.Date; }
+
+		bool Friends(Player p, Player other) { return m_friendLinks.Any(l => l.Accepted && Link(l, p, other.ArkId)); }
+
+		JsonObject GetFriends(Player p, JsonObject data)
+		{
+			JsonArray list = new JsonArray();
+			foreach (FriendLink l in m_friendLinks.Where(l => l.To == p || (l.From == p && l.Accepted)))
+			{
+				Player other = l.From == p ? l.To : l.From;
+				list.Add(new JsonObject
+				{
+					["friend_id"] = other.ArkId, ["nickname"] = other.Nickname, ["game_level"] = other.Level,
+					["status"] = l.Accepted ? 2 : 1, ["third_party_info"] = ThirdParty(other),
+				});
+			}
+			return new JsonObject
+			{
+				["user_max_friend"] = MaxFriends(p), ["user_friend_count"] = m_friendLinks.Count(l => l.Accepted && (l.From == p || l.To == p)),
+				["occupy_friend_space_count"] = m_friendLinks.Count(l => l.From == p || l.To == p), ["max_friend_space"] = MaxFriends(p),
+				["friend_list"] = list,
+			};
+		}
+
+		JsonObject AddFriend(Player p, JsonObject data)
+		{
+			Player to;
+			if (!m_byArkId.TryGetValue((string)data["id_code"] ?? string.Empty, out to) || to == p)
+				return new JsonObject { ["error_msg"] = "no such player", ["reach_add_limit"] = false };
+			if (m_friendLinks.Any(l => Link(l, p, to.ArkId)))
+				return new JsonObject { ["error_msg"] = "already asked", ["reach_add_limit"] = false };
+			if (m_friendLinks.Count(l => l.From == p || l.To == p) >= MaxFriends(p))
+				return new JsonObject { ["error_msg"] = string.Empty, ["reach_add_limit"] = true };
+			m_friendLinks.Add(new FriendLink { From = p, To = to });
+			return new JsonObject { ["error_msg"] = string.Empty, ["reach_add_limit"] = false };
+		}
+
+		JsonObject AcceptFriend(Player p, JsonObject data)
+		{
+			string from = (string)data["friend_id"];
+			bool accept = data["is_accepted"] != null && (bool)data["is_accepted"];
+			FriendLink link = m_friendLinks.FirstOrDefault(l => l.To == p && !l.Accepted && l.From.ArkId == from);
+			if (link == null) return Refuse("no such request");
+			if (accept) link.Accepted = true;
+			else m_friendLinks.Remove(link);
+			return new JsonObject { ["friend_id"] = from, ["is_accepted"] = accept };
+		}
+
+		JsonObject UserDisplayInfo(Player p, JsonObject data)
+		{
+			Player u;
+			if (!m_byArkId.TryGetValue((string)data["user_id"] ?? string.Empty, out u)) return new JsonObject { ["user_id"] = string.Empty };
+			FriendLink link = m_friendLinks.FirstOrDefault(l => Link(l, p, u.ArkId));
+			int state = u == p ? 4 : link == null ? -1 : link.Accepted ? 1 : link.To == p ? 0 : 3;
+			JsonObject info = UserStatus(u);
+			info["ticket"] = 0;
+			info["total_spin_times"] = u.Spins;
+			info["friend_state"] = state;
+			info["last_visit_date"] = u.CreateTime;
+			info["third_party_info"] = ThirdParty(u);
+			info["send_gift_enable"] = state == 1 && !m_gifts.Any(g => g.From == p && g.To == u && Today(g.Time));
+			info["send_msg_enable"] = 1;
+			return info;
+		}
+
+		JsonObject GiftInfo(Player p, JsonObject data)
+		{
+			Player to;
+			m_byArkId.TryGetValue((string)data["receiver_id"] ?? string.Empty, out to);
+			JsonArray items = new JsonArray();
+			foreach (int gems in s_giftGems)
+				items.Add(new JsonObject { ["item_id"] = "gem_" + gems, ["gem_cost"] = gems, ["coin_sent"] = gems * CoinsPerGem });
+			return new JsonObject
+			{
+				["enable"] = to != null && Friends(p, to),
+				["reach_person_limit"] = m_gifts.Any(g => g.From == p && g.To == to && Today(g.Time)),
+				["reach_total_limit"] = m_gifts.Count(g => g.From == p && Today(g.Time)) >= GiftsPerDay,
+				["vip_limit"] = 1, ["default_msg"] = "A gift for you!", ["user_info"] = new JsonObject { ["gem"] = p.Gem }, ["items"] = items,
+			};
+		}
+
+		JsonObject SendGift(Player p, JsonObject data)
+		{
+			Player to;
+			JsonObject info = GiftInfo(p, data);
+			string item = (string)data["item_id"] ?? string.Empty;
+			int gems = s_giftGems.FirstOrDefault(g => "gem_" + g == item);
+			if (!m_byArkId.TryGetValue((string)data["receiver_id"] ?? string.Empty, out to) || !(bool)info["enable"]
+				|| (bool)info["reach_person_limit"] || (bool)info["reach_total_limit"])
+				return Refuse("no gift to this player");
+			if (gems == 0 || p.Gem < gems) return Refuse("not enough gems");
+			p.Gem -= gems;
+			m_gifts.Add(new Gift
+			{
+				Id = m_gifts.Count + 1, From = p, To = to, Msg = (string)data["msg"] ?? string.Empty, Type = (string)data["type"] ?? string.Empty,
+				Coin = gems * CoinsPerGem, Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+			});
+			return new JsonObject { ["user_info"] = new JsonObject { ["gem"] = p.Gem } };
+		}
+
+		JsonObject PullGiftBox(Player p, JsonObject data)
+		{
+			var types = (data["type"] as JsonArray ?? new JsonArray()).Select(t => (string)t).ToList();
+			JsonArray list = new JsonArray();
+			foreach (Gift g in m_gifts.Where(g => g.To == p && !g.Collected && types.Contains(g.Type)).OrderByDescending(g => g.Id))
+				list.Add(new JsonObject
+				{
+					["gift_id"] = g.Id.ToString(), ["user_id"] = g.From.ArkId, ["nickname"] = g.From.Nickname, ["msg"] = g.Msg,
+					["coin_receive"] = g.Coin, ["timestamp"] = g.Time, ["new_tag"] = Today(g.Time), ["can_collect"] = true,
+					["type"] = g.Type, ["custom_country"] = "US", ["third_party_info"] = ThirdParty(g.From),
+				});
+			return new JsonObject { ["gift_list"] = list };
+		}
+
+		JsonObject CollectGift(Player p, JsonObject data)
+		{
+			string id = (string)data["gift_id"];
+			Gift gift = m_gifts.FirstOrDefault(g => g.To == p && !g.Collected && g.Id.ToString() == id);
+			if (gift != null)
+			{
+				gift.Collected = true;
+				p.Coin += gift.Coin;
+			}
+			return new JsonObject { ["result"] = gift != null ? 1 : 0, ["gift_id"] = id, ["user_info"] = new JsonObject { ["coin"] = p.Coin } };
+		}
+	}
+}

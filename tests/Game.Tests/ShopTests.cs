@@ -1,0 +1,91 @@
+using System;
+using Ark;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The shop beyond the basic order (13): the super deal, fetched by SuperDealCtrl and bought as its window
+    // orders it, through BuyCtrl, NetCnct and the server stand-in.
+    public class ShopTests : IDisposable
+    {
+        readonly StandInServer server = TestHost.StartServer();
+        readonly System.IO.StringWriter log = new System.IO.StringWriter();
+        readonly System.IO.TextWriter console = Console.Out;
+
+        public void Dispose()
+        {
+            Console.SetOut(console);
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
+        StandInServer.Player LogIn() // as LobbyTests' (in the lobby, with the Login scene's PingHost)
+        {
+            if (LoadSceneManager.Instance.NowState != SceneState.Lobby)
+            {
+                LoadSceneManager.Instance.LoadScene(SceneState.Lobby, SceneState.Lobby, false);
+                Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby));
+            }
+            new GameObject("PingHost").AddComponent<PingHost>();
+            Local.SetString(SaveType.MACIDFV, "shop-device-" + Guid.NewGuid().ToString("N"));
+            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
+            Console.SetOut(log);
+            bool done = false;
+            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
+            NetCnct.s_LoginCallback += loggedIn;
+            NetCnct.Instance.Login(ArkClient.LoginType.Device);
+            Assert.True(TestHost.Wait(() => done), log.ToString());
+            NetCnct.s_LoginCallback -= loggedIn;
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        [Fact]
+        public void SuperDealIsNewOnceAndEndsWhenAPaidOrderIsCommitted()
+        {
+            var player = LogIn();
+            var deals = SuperDealCtrl.Instance;
+            deals.Clear();
+            bool? got = null;
+            deals.m_OnGetDataCallback = ok => got = ok;
+            Func<bool?> fetch = () => { got = null; deals.SendSuperDealCmd(); Assert.True(TestHost.Wait(() => got != null), log.ToString()); return got; };
+
+            Assert.True(fetch());
+            Assert.True(deals.HasNewGift());
+            var offer = deals.m_SuperDealInfoAry[0];
+            var item = offer.m_ProductInfoAry[0];
+            Assert.InRange(offer.m_fLeftTime, 7190, 7200);
+            Assert.Equal(1, offer.m_iLeftNumber);
+            Assert.Equal(4.99, item.m_dPrice);
+            Assert.Equal(598800, item.m_dCoin); // twice the shop's 4.99 coins (249500 at the VIP 1 rate of 120%)
+            Assert.True(fetch());
+            Assert.False(deals.HasNewGift()); // the same flash sale again
+
+            var buy = BuyCtrl.Instance;
+            buy.Init();
+            ArkClient.ResultStatus? status = null;
+            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
+            Func<ArkClient.ResultStatus?> order = () =>
+            {
+                status = null;
+                buy.SendMakeOrder(new ProductInfo(item.m_sFlashSaleID, item.m_PayId, item.m_sProductID,
+                    (ProductInfo.EventKind)Enum.Parse(typeof(ProductInfo.EventKind), offer.m_Event), item.m_CurrencyId, item.m_dPrice));
+                Assert.True(TestHost.Wait(() => status != null), log.ToString());
+                return status;
+            };
+            Assert.Equal(ArkClient.ResultStatus.ThirdPartyCancel, order());
+            Assert.Equal(100000, player.Coin);
+            Assert.True(fetch()); // an unpaid order leaves the deal on offer
+
+            PlatformStore.SetNextPurchasePaidForTest();
+            Assert.Equal(ArkClient.ResultStatus.Success, order());
+            Assert.Equal(100000 + item.m_dCoin, player.Coin);
+            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+            Assert.False(fetch()); // bought out: an empty list
+            Assert.Empty(deals.m_SuperDealInfoAry);
+            Assert.Equal(ArkClient.ResultStatus.ServerError, order()); // the server refuses the old offer
+            Assert.Equal(100000 + item.m_dCoin, player.Coin);
+        }
+    }
+}
