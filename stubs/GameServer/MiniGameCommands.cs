@@ -1,6 +1,8 @@
 // Stand-in for the game server's special bonus board (LittleMarioGameCtrlV2): ENTER_MARIO_GAME_V2 lays
 // out the board's prizes from the player's level, START_MARIO_GAME_V2 draws one cell once the player's
 // cooldown has run out, credits its value and starts the next cooldown (shorter with a higher VIP level).
+// Scratch cards (SLCtrl/SLCardGameCtrl): BUY_SL_CARD sells what is left of a card's stock, charges its price
+// for each card sold and credits each card's prize (its spots showing the card's lucky number, drawn from its spots).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +27,52 @@ namespace GameServer
 
 		static long MarioNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
+		// Scratch cards on sale: id, price (in its currency), currency, stock when the server starts.
+		static readonly object[][] s_slCards = { new object[] { "card_stand01", 1000, "coin", 3 }, new object[] { "card_gem01", 10, "gem", 5 } };
+		static readonly int[] s_slSpotPrizes = { 1, 2, 5, 10, 50, 200 }; // times the price
+		readonly Dictionary<string, int> m_slSold = new Dictionary<string, int>();
+
+		/// <summary>One card: six spots [number, prize, bingo] of numbers 1-9; the lucky number is one of them; each spot showing it pays its prize.</summary>
+		JsonObject SLScratch(int price)
+		{
+			int[] numbers = Enumerable.Range(0, 6).Select(i => m_random.Next(1, 10)).ToArray();
+			int lucky = numbers[m_random.Next(numbers.Length)];
+			double prize = 0;
+			JsonArray spots = new JsonArray();
+			foreach (int number in numbers)
+			{
+				int spotPrize = s_slSpotPrizes[m_random.Next(s_slSpotPrizes.Length)] * price;
+				if (number == lucky) prize += spotPrize;
+				spots.Add(new JsonObject { ["0"] = number.ToString(), ["1"] = spotPrize.ToString(), ["2"] = number == lucky });
+			}
+			string win = prize < 10 * price ? "normal" : prize < 50 * price ? "minor" : prize < 200 * price ? "major" : "grand";
+			return new JsonObject { ["lucky_number"] = lucky, ["result"] = spots, ["prize"] = prize, ["win_result"] = win };
+		}
+
 		partial void AddMiniGameHandlers()
 		{
+			// Sells min(amount, stock left); short of the price of those, nothing is sold (error 352).
+			CmdHandlers["BUY_SL_CARD"] = (p, d) =>
+			{
+				object[] card = s_slCards.FirstOrDefault(c => (string)c[0] == FeatStr(d, "card_id"));
+				if (card == null || FeatStr(d, "cost_type") != (string)card[2]) return new JsonObject { ["status_id"] = 2 };
+				int asked = FeatInt(d, "amount"), price = (int)card[1];
+				m_slSold.TryGetValue((string)card[0], out int sold);
+				int n = Math.Max(0, Math.Min(asked, (int)card[3] - sold));
+				bool gem = (string)card[2] == "gem";
+				if ((gem ? p.Gem : p.Coin) < n * price) return new JsonObject { ["status_id"] = 352 };
+				m_slSold[(string)card[0]] = sold + n;
+				JsonObject[] cards = Enumerable.Range(0, n).Select(i => SLScratch(price)).ToArray();
+				double prize = cards.Sum(c => (double)c["prize"]);
+				if (gem) p.Gem -= n * price; else p.Coin -= n * price;
+				p.Coin += prize;
+				return new JsonObject
+				{
+					["card_id"] = (string)card[0], ["user_buy_num"] = asked, ["actually_buy_num"] = n, ["actually_pay"] = new JsonObject { [(string)card[2]] = n * price },
+					["total_prize"] = prize, ["background_pic"] = string.Empty, ["cover_pic"] = string.Empty, ["type"] = 1, ["layout"] = 1,
+					["scratch_result"] = new JsonArray(cards), ["stock"] = (int)card[3] - sold - n,
+				};
+			};
 			CmdHandlers["ENTER_MARIO_GAME_V2"] = (p, d) => new JsonObject
 			{
 				["guess_game"] = false,

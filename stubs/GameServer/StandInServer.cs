@@ -129,6 +129,7 @@ namespace GameServer
 			AddSocialHandlers();
 			AddShopHandlers();
 			AddEventHandlers();
+			AddTournamentHandlers();
 		}
 
 		/// <summary>
@@ -162,6 +163,7 @@ namespace GameServer
 		partial void AddSocialHandlers();
 		partial void AddShopHandlers();
 		partial void AddEventHandlers();
+		partial void AddTournamentHandlers();
 
 		public void Start()
 		{

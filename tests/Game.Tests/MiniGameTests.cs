@@ -1,12 +1,15 @@
 using System;
 using Ark;
+using Cachapon;
 using GameServer;
+using ScratchLottory;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // Job: the special bonus board (LittleMarioGameCtrlV2), from the server's board and draw to the prize.
+    // Job: the special bonus board (LittleMarioGameCtrlV2), from the server's board and draw to the prize;
+    // scratch cards (SLCardGameCtrl through SLCtrl), from the purchase to the prize; the gashapon window's draw.
     public class MiniGameTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -19,15 +22,20 @@ namespace Game.Tests
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
 
-        [Fact]
-        public void BonusBoardDrawCreditsTheDrawnCellOncePerCooldown()
+        StandInServer.Player LogIn(string device)
         {
             new GameObject("PingHost").AddComponent<PingHost>();
-            Local.SetString(SaveType.MACIDFV, "minigame-device");
+            Local.SetString(SaveType.MACIDFV, device);
             NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
             NetCnct.Instance.Login(ArkClient.LoginType.Device);
             Assert.True(Wait(() => server.FindPlayer(NetCnct.Instance.ArkID)?.Cookie is string c && c == NetCnct.Instance.DALVEREXCookie));
-            StandInServer.Player player = server.FindPlayer(NetCnct.Instance.ArkID);
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        [Fact]
+        public void BonusBoardDrawCreditsTheDrawnCellOncePerCooldown()
+        {
+            StandInServer.Player player = LogIn("minigame-device");
             player.Level = 3;
             player.VipLevel = 2;
 
@@ -62,6 +70,84 @@ namespace Game.Tests
             Assert.False(played);
             Assert.Same(result, game.NormalMarioResultData);
             Assert.Equal(before + result.dWinCoin, player.Coin);
+        }
+
+        [Fact]
+        public void ScratchCardsAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
+        {
+            StandInServer.Player player = LogIn("scratch-device");
+            SLCtrl.Instance.Clean();
+            new GameObject("TopBarMainRoot").AddComponent<TopBarMainRoot>();
+            Resources.Load<GameObject>("TopBar").AddComponent<TopBarManager>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TopBar"));
+            Resources.Load<GameObject>("SLCardGame").AddComponent<SLCardGameCtrl>();
+            GameObject scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
+            EngineHost.RunFrame();
+            UserData.Instance.m_dCoinNum = player.Coin;
+            double coins = player.Coin;
+
+            // 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
+            JSON bought = null;
+            SLCtrl.Instance.m_BuySLCallback += d => bought = d;
+            SLCardGameCtrl.MonoRef.BuyCard(5, "card_stand01", 5000, COST_TYPE.COIN);
+            Assert.True(Wait(() => bought != null));
+            Assert.Equal(3, bought.ToInt("actually_buy_num"));
+            Assert.Equal(coins - 3000, UserData.Instance.m_dCoinNum);
+            Assert.NotNull(GameObject.Find("SL_SOLDOUT_MSG"));
+
+            // Leaving the cards credits their prizes (the server's total) once: the balance is the server's.
+            Assert.NotNull(TopBarManager.MonoRef);
+            UnityEngine.Object.Destroy(scene);
+            EngineHost.RunFrame();
+            Assert.Equal(coins - 3000 + bought.ToDouble("total_prize"), UserData.Instance.m_dCoinNum);
+            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+
+            // None left: nothing is charged and the card window closes.
+            scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
+            EngineHost.RunFrame();
+            GameObject window = SLCardGameCtrl.MonoRef.m_CardInfoCtrl.gameObject;
+            coins = UserData.Instance.m_dCoinNum;
+            bought = null;
+            SLCardGameCtrl.MonoRef.BuyCard(1, "card_stand01", 1000, COST_TYPE.COIN);
+            Assert.True(Wait(() => bought != null && window == null));
+            Assert.Equal(0, bought.ToInt("actually_buy_num"));
+            Assert.Equal(coins, UserData.Instance.m_dCoinNum);
+            Assert.Equal(coins, player.Coin);
+        }
+
+        [Fact]
+        public void GashaponDrawSpendsTheMachinesGemsAndPricesOutOfReachTurnRed()
+        {
+            StandInServer.Player player = LogIn("gashapon-device");
+            player.Gem = 95;
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            GameObject prefab = Resources.Load<GameObject>("FH_CachaponWindow");
+            FH_CachaponWindow window = prefab.AddComponent<FH_CachaponWindow>();
+            Resources.Load<GameObject>("FH_CachaponMachine").AddComponent<FH_CachaponMachineCtrl>();
+            Resources.Load<GameObject>("FH_CachaponBtn").AddComponent<FH_CachaponBtnCtrl>();
+            typeof(FH_CachaponWindow).GetField("m_FHMachinePrefab", flags).SetValue(window, Resources.Load<GameObject>("FH_CachaponMachine"));
+            typeof(FH_CachaponWindow).GetField("m_BtnPrefab", flags).SetValue(window, Resources.Load<GameObject>("FH_CachaponBtn"));
+            typeof(FH_CachaponWindow).GetField("m_BgParticleMaterial", flags).SetValue(window, new Material[1]);
+            // What the prefabs hold that the code takes: the texts.
+            MultLang.SetTextData(MultLangSet.Comm, new TextAsset("{\"" + (int)Txt.CACHAPON_DRAW_LABEL + "\":{\"Text\":\"x{0}\"},\""
+                + (int)Txt.CACHAPON_CONFIRM + "\":{\"Text\":\"Draw {0}?\"}}"), MultLang.WidgetType.Label);
+            window = UnityEngine.Object.Instantiate(prefab).GetComponent<FH_CachaponWindow>();
+
+            // The server's machine: a 10-draw for 90 gems of the player's 95 is affordable (white).
+            FH_CachaponBtnCtrl[] buttons = null;
+            Assert.True(Wait(() => (buttons = UnityEngine.Object.FindObjectsOfType<FH_CachaponBtnCtrl>()).Length == 2 && buttons[0].m_CurrencyLabel.text != string.Empty));
+            Array.Sort(buttons, (a, b) => a.m_iBtnIndex - b.m_iBtnIndex);
+            Assert.Equal("90", buttons[1].m_CurrencyLabel.text);
+            Assert.Equal(Color.white, buttons[1].m_CurrencyLabel.color);
+
+            // Draw it and confirm: the server charges 90 gems; the machine shows the 5 gems left
+            // and both prices (10, 90) are now out of reach.
+            buttons[1].OnClickPriceBtn();
+            window.ClickConfirmOK();
+            var label = (UILabel)typeof(FH_CachaponMachineCtrl).GetField("m_UserCurrencyLabel", flags).GetValue(UnityEngine.Object.FindObjectOfType<FH_CachaponMachineCtrl>());
+            Assert.True(Wait(() => label.text == "5"));
+            Assert.Equal(5, player.Gem);
+            Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
         }
     }
 }

@@ -43,7 +43,7 @@ namespace UnityEngine
         internal static void Reset() => s_Placeholders.Clear();
 
         /// <summary>What a prefab holds for its component: each empty serialized field of the game's classes gets an
-        /// empty string, array or list, or (down to depth 2) a blank child named as the field, carrying the component
+        /// empty string, array, list or UnityEvent, or (down to depth 2) a blank child named as the field, carrying the component
         /// the field takes (kept out of the scene, as the prefab is), or the object above that carries it, or another
         /// prefab whose root carries it (a reference to that prefab); so do the empty slots of its arrays.</summary>
         internal static void FillBlank(Component host, int depth)
@@ -58,8 +58,15 @@ namespace UnityEngine
                         for (int i = 0; i < a.Length; i++) { if (a.GetValue(i) == null) a.SetValue(Blank(ft.GetElementType(), f.Name + i, host, depth), i); }
                     else if (v == null)
                         f.SetValue(host, ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
-                            : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(ft) : Blank(ft, f.Name, host, depth));
+                            : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) || IsEvent(ft) ? Activator.CreateInstance(ft) : Blank(ft, f.Name, host, depth));
                 }
+        }
+        /// <summary>A UnityEvent (or a game's subclass of one): Unity always serializes it as an object.</summary>
+        static bool IsEvent(Type t)
+        {
+            for (; t != null && !t.IsAbstract; t = t.BaseType)
+                if (t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Events.UnityEventBase<>)) return true;
+            return false;
         }
         static object Blank(Type type, string name, Component host, int depth)
         {
