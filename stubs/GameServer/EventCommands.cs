@@ -12,6 +12,15 @@
 //   GET_PIGGY_BANK_INFO -> {enable, is_full (savings at the cap)}
 //   GET_SPECIAL_EVENT_INFO {event: "piggy_bank"} -> {page "PiggyBank", event, count_down_time (to UTC
 //        midnight), pic_url, current_reward, max_reward}; other events go to the handler set before.
+// The group competition's cheer-on sale (EventSystem_CheerOnMessageCtrl): three packs of the day, each a
+// purchase that gives coins and VIP points and lengthens the player's score buff; the player joins a team
+// (round robin) on first asking.
+//   GET_CHEER_ON_SALE {lang, pay_type} -> {total_cheer_on_time (buff seconds left), score_rate (while the
+//        buff lasts), my_group, sale_vip_level, cheer_on_pack[3]{flash_sale_id (the day's), pay_id, product_id,
+//        currency_id, price, coin, vip_point, buff_time (seconds), score_rate, event group_competition_buff_*}}
+//   MAKE_ORDER {event group_competition_buff_*, flash_sale_id, pay_id} -> an order for that pack of the day's
+//        sale ({error} otherwise); COMMIT_PURCHASE of it (as the shop's) adds the pack's buff_time and answers
+//        also game {vip_level_info {vip_level}, extra_data {my_group, total_cheer_on_time}}.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +34,9 @@ namespace GameServer
 		static readonly object[][] s_storeItems = { new object[] { "coin_pack", "coin", 20000, 50, 2, 0 }, new object[] { "gem_pack", "gem", 10, 100, 1, 3 } };
 		const int StoreCoinPerSpin = 10, PiggyMaxPerLevel = 100;
 		const double PiggyShare = 0.1;
+		const int CheerScoreRate = 2;
+		static readonly (string evt, double price, int hours)[] s_cheerPacks = { ("group_competition_buff_low", 0.99, 1), ("group_competition_buff_medium", 4.99, 3), ("group_competition_buff_high", 9.99, 6) };
+		readonly Dictionary<Player, (int group, long end)> m_cheers = new Dictionary<Player, (int, long)>();
 
 		sealed class StoreState
 		{
@@ -50,8 +62,59 @@ namespace GameServer
 
 		static double PiggySaved(Player p) { return Math.Min(p.Exp * PiggyShare, PiggyMax(p)); }
 
+		(int group, long left) Cheer(Player p)
+		{
+			if (!m_cheers.TryGetValue(p, out var c)) m_cheers[p] = c = (m_cheers.Count % 3, 0);
+			return (c.group, Math.Max(0, c.end - DateTimeOffset.UtcNow.ToUnixTimeSeconds()));
+		}
+
+		static JsonObject[] CheerPacks() => s_cheerPacks.Select((c, i) => new JsonObject
+		{
+			["flash_sale_id"] = "cheer-" + DateTime.UtcNow.ToString("yyyyMMdd"), ["pay_id"] = "cheer0" + (i + 1), ["product_id"] = "cheer0" + (i + 1),
+			["currency_id"] = "USD", ["price"] = c.price, ["coin"] = (long)(c.price * 50000 + 0.5), ["vip_point"] = (int)Math.Ceiling(c.price * 4),
+			["buff_time"] = c.hours * 3600, ["score_rate"] = CheerScoreRate, ["event"] = c.evt,
+		}).ToArray();
+
 		partial void AddEventHandlers()
 		{
+			CmdHandlers["GET_CHEER_ON_SALE"] = (p, d) =>
+			{
+				var c = Cheer(p);
+				return new JsonObject
+				{
+					["total_cheer_on_time"] = c.left, ["score_rate"] = c.left > 0 ? CheerScoreRate : 1, ["my_group"] = c.group,
+					["sale_vip_level"] = p.VipLevel, ["cheer_on_pack"] = new JsonArray(CheerPacks()),
+				};
+			};
+			var makeOrder = CmdHandlers["MAKE_ORDER"];
+			CmdHandlers["MAKE_ORDER"] = (p, d) =>
+			{
+				if (!FeatStr(d, "event").StartsWith("group_competition_buff")) return makeOrder(p, d);
+				JsonObject pack = CheerPacks().FirstOrDefault(x => (string)x["flash_sale_id"] == FeatStr(d, "flash_sale_id") && (string)x["pay_id"] == FeatStr(d, "pay_id"));
+				if (pack == null) return new JsonObject { ["error"] = "sale over" };
+				string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
+				m_orders[orderId] = (p, new JsonObject
+				{
+					["pay_id"] = pack["pay_id"].DeepClone(), ["event"] = pack["event"].DeepClone(), ["buff_time"] = pack["buff_time"].DeepClone(),
+					["total_item"] = new JsonObject { ["coin"] = pack["coin"].DeepClone(), ["vip_point"] = pack["vip_point"].DeepClone(), ["gem"] = 0, ["ticket"] = 0 },
+				}, false);
+				return new JsonObject { ["order_id"] = orderId, ["pay_id"] = pack["pay_id"].DeepClone() };
+			};
+			var commit = CmdHandlers["COMMIT_PURCHASE"];
+			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
+			{
+				JsonObject reply = commit(p, d), product = reply["order_id"] != null ? m_orders[(string)reply["order_id"]].product : null;
+				if (product?["buff_time"] == null) return reply;
+				var c = Cheer(p);
+				long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + c.left + (int)product["buff_time"];
+				m_cheers[p] = (c.group, end);
+				reply["game"] = new JsonObject
+				{
+					["vip_level_info"] = new JsonObject { ["vip_level"] = p.VipLevel },
+					["extra_data"] = new JsonObject { ["my_group"] = c.group, ["total_cheer_on_time"] = Cheer(p).left },
+				};
+				return reply;
+			};
 			CmdHandlers["GET_PIGGY_BANK_INFO"] = (p, d) => new JsonObject { ["enable"] = true, ["is_full"] = PiggySaved(p) >= PiggyMax(p) };
 			Func<Player, JsonObject, JsonObject> eventPage = CmdHandlers["GET_SPECIAL_EVENT_INFO"];
 			CmdHandlers["GET_SPECIAL_EVENT_INFO"] = (p, d) => FeatStr(d, "event") != "piggy_bank" ? eventPage(p, d) : new JsonObject

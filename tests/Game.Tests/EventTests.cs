@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs 16 and 18: the piggy bank (PiggyBankCtrl) and the event store (EventSystem_ActivityStoreCtrl),
-    // through NetCnct to the server stand-in.
+    // Jobs 16 and 18: the piggy bank (PiggyBankCtrl), the event store (EventSystem_ActivityStoreCtrl) and the
+    // cheer-on sale (EventSystem_CheerOnMessageCtrl), through NetCnct to the server stand-in.
     public class EventTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -138,6 +138,56 @@ namespace Game.Tests
             var soldOut = buy(coinPack);
             Assert.Equal(2, soldOut.iStatue);
             Assert.Equal(100, soldOut.dActivityStoreCoin);
+        }
+
+        [Fact]
+        public void CheerOnBuffIsBoughtOnlyWhenPaidAndStacks()
+        {
+            StandInServer.Player player = Login();
+            BuyCtrl.s_BuyProductCallback = null;
+            BuyCtrl.Instance.Init();
+            var cheer = new EventSystem_CheerOnMessageCtrl();
+            bool? got = null;
+            (bool ok, int team, double time)? bought = null;
+            cheer.m_OnGetCheerData = ok => got = ok;
+            cheer.m_OnPurchaseFinishCallback = (ok, team, time) => bought = (ok, team, time);
+            Action fetch = () => { got = null; cheer.SendGetCheerData(); Assert.True(Wait(() => got != null)); };
+            Func<int, (bool ok, int team, double time)> buy = i =>
+            {
+                bought = null;
+                cheer.SendBuyCheerProduct(cheer.m_CheerOnPackageUnitDataAry[i]);
+                Assert.True(Wait(() => bought != null));
+                return bought.Value;
+            };
+
+            // The day's three packs; no buff yet, so the plain score rate.
+            fetch();
+            Assert.True(got);
+            Assert.Equal(0, cheer.m_dCheerOnCountdownTime);
+            Assert.Equal(1f, cheer.m_fScoreRate);
+            CheerOnPackageUnitData high = cheer.m_CheerOnPackageUnitDataAry[2];
+            Assert.Equal("group_competition_buff_high", high.sEvent);
+
+            // The store answers unpaid: a failure, nothing credited, no buff.
+            double coin = player.Coin;
+            Assert.Equal((false, -1, -1.0), buy(2));
+            Assert.Equal(coin, player.Coin);
+            Assert.Equal(0, cheer.m_dCheerOnCountdownTime);
+
+            // Paid, the server's commit credits the pack and starts its buff; a second pack adds its time.
+            PlatformStore.SetNextPurchasePaidForTest();
+            var first = buy(2);
+            Assert.True(first.ok);
+            Assert.Equal(cheer.m_iMyGroup, first.team);
+            Assert.InRange(first.time, high.fCheerOnTime - 2, high.fCheerOnTime);
+            Assert.Equal(first.time, cheer.m_dCheerOnCountdownTime);
+            Assert.Equal(coin + high.dCoin, player.Coin);
+            PlatformStore.SetNextPurchasePaidForTest();
+            var second = buy(0);
+            Assert.InRange(second.time, first.time + cheer.m_CheerOnPackageUnitDataAry[0].fCheerOnTime - 2, first.time + cheer.m_CheerOnPackageUnitDataAry[0].fCheerOnTime);
+            fetch();
+            Assert.InRange(cheer.m_dCheerOnCountdownTime, second.time - 2, second.time);
+            Assert.Equal(2f, cheer.m_fScoreRate);
         }
     }
 }
