@@ -139,12 +139,11 @@ public class PassCardCollectCoinWindow : PopUpMessageBase
 	}
 
 	/// <summary>
-	/// Adds the coin and VP reward to the user data again, apart from the guarded UpdateCoin call
+	/// Adds the VP reward to the user data; the coins are added once, by the guarded UpdateCoin call
 	/// below.
 	/// </summary>
 	void OnDestroy ()
 	{
-		UserData.Instance.m_dCoinNum += m_PassCardStatus.m_iCoin;
 		UserData.Instance.m_iVPNum += m_PassCardStatus.m_iVP;
 
 		if (m_bIsCollect == false) {

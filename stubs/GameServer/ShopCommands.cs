@@ -7,6 +7,14 @@
 //   MAKE_ORDER {pay_id, flash_sale_id} -> an order for the live deal's product of that pay_id ({error} for
 //        a deal that is over); without flash_sale_id, the shop's own order.
 //   COMMIT_PURCHASE / COMMIT_RECEIPT -> as the shop's; a credited deal order takes one of its left_number.
+//   PASS_CARD {pay_type} -> {enable, collect_count_down_time (seconds to the next UTC day), products: the
+//        30-day pass {pass_card_id, product_id, pay_id, currency_id, pre_price, price, coin (a day's pay: a
+//        fifth of the shop's 4.99 coins), total_coin (30 days'), vip_point, total_vip_point}; while the
+//        player holds a pass: buy_status {price, coin, expire_time, vip_level, left_days, total_days,
+//        collect_days}, and, the first ask of a day, product_item {coin, vip_point, announcement (the first
+//        day)} with that day's coins credited (a missed day is lost); the pass ends after 30 days}
+//   MAKE_ORDER {pay_id of the pass} -> an order for the pass ({error} while one is held); its commit credits
+//        the pass's vip_point and starts it. TEST_REVOKE_PASS_CARD -> ends the player's pass.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,20 +25,27 @@ namespace GameServer
 	public sealed partial class StandInServer
 	{
 		const int DealSeconds = 7200, DealPurchases = 1;
+		const int PassDays = 30;
 		readonly Dictionary<Player, (string id, long end, int left)> m_deals = new Dictionary<Player, (string, long, int)>();
+		readonly Dictionary<Player, (DateTime start, DateTime paid, int days)> m_passes = new Dictionary<Player, (DateTime, DateTime, int)>();
 
 		partial void AddShopHandlers()
 		{
 			var makeOrder = CmdHandlers["MAKE_ORDER"];
 			var commit = CmdHandlers["COMMIT_PURCHASE"];
 			CmdHandlers["GET_SUPER_DEAL"] = SuperDeal;
-			CmdHandlers["MAKE_ORDER"] = (p, d) => string.IsNullOrEmpty((string)d["flash_sale_id"]) ? makeOrder(p, d) : MakeDealOrder(p, d);
+			CmdHandlers["MAKE_ORDER"] = (p, d) => (string)d["pay_id"] == (string)PassProduct(p)["pay_id"] ? MakePassOrder(p)
+				: string.IsNullOrEmpty((string)d["flash_sale_id"]) ? makeOrder(p, d) : MakeDealOrder(p, d);
+			CmdHandlers["PASS_CARD"] = PassCard;
+			CmdHandlers["TEST_REVOKE_PASS_CARD"] = (p, d) => { m_passes.Remove(p); return new JsonObject(); };
 			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
 			{
 				JsonObject reply = commit(p, d);
 				string orderId = (string)reply["order_id"];
 				if (orderId != null && m_orders[orderId].product["flash_sale_id"] != null && m_deals.TryGetValue(p, out var deal))
 					m_deals[p] = (deal.id, deal.end, deal.left - 1);
+				if (orderId != null && m_orders[orderId].product["pass_card_id"] != null)
+					m_passes[p] = (DateTime.UtcNow.Date, DateTime.MinValue, 0);
 				return reply;
 			};
 		}
@@ -74,6 +89,55 @@ namespace GameServer
 			string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
 			m_orders[orderId] = (p, product, false);
 			return new JsonObject { ["order_id"] = orderId, ["pay_id"] = product["pay_id"].DeepClone() };
+		}
+
+		/// <summary>The 30-day pass on sale: a day's pay is a fifth of the shop's 4.99 coins.</summary>
+		JsonObject PassProduct(Player p)
+		{
+			JsonObject shop = GetProductList(p, new JsonObject())["product_list"][1].AsObject();
+			long day = shop["base_item"]["coin"].GetValue<long>() / 5;
+			int vp = (int)shop["base_item"]["vip_point"];
+			return new JsonObject
+			{
+				["pass_card_id"] = "pass" + PassDays, ["product_id"] = "pass_card" + PassDays, ["pay_id"] = "pass_card" + PassDays, ["currency_id"] = "USD",
+				["pre_price"] = Math.Round(day * PassDays / 50000.0, 2), ["price"] = shop["price"].DeepClone(), ["coin"] = day, ["total_coin"] = day * PassDays,
+				["vip_point"] = vp, ["total_vip_point"] = vp, ["total_item"] = new JsonObject { ["coin"] = 0L, ["vip_point"] = vp },
+			};
+		}
+
+		JsonObject MakePassOrder(Player p)
+		{
+			if (m_passes.ContainsKey(p)) return new JsonObject { ["error"] = "pass held" };
+			string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
+			JsonObject product = PassProduct(p);
+			m_orders[orderId] = (p, product, false);
+			return new JsonObject { ["order_id"] = orderId, ["pay_id"] = product["pay_id"].DeepClone() };
+		}
+
+		JsonObject PassCard(Player p, JsonObject data)
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			JsonObject product = PassProduct(p);
+			product.Remove("total_item");
+			JsonObject reply = new JsonObject
+			{
+				["enable"] = true, ["collect_count_down_time"] = (int)(today.AddDays(1) - DateTime.UtcNow).TotalSeconds, ["products"] = new JsonArray(product),
+			};
+			if (m_passes.TryGetValue(p, out var pass) && (today - pass.start).Days >= PassDays) m_passes.Remove(p);
+			if (!m_passes.TryGetValue(p, out pass)) return reply;
+			long day = product["coin"].GetValue<long>();
+			if (pass.paid != today)
+			{
+				m_passes[p] = pass = (pass.start, today, pass.days + 1);
+				p.Coin += day;
+				reply["product_item"] = new JsonObject { ["coin"] = day, ["vip_point"] = 0, ["announcement"] = pass.days == 1 };
+			}
+			reply["buy_status"] = new JsonObject
+			{
+				["price"] = product["price"].DeepClone(), ["coin"] = day, ["expire_time"] = new DateTimeOffset(pass.start.AddDays(PassDays)).ToUnixTimeSeconds(),
+				["vip_level"] = p.VipLevel, ["left_days"] = PassDays - 1 - (today - pass.start).Days, ["total_days"] = PassDays, ["collect_days"] = pass.days,
+			};
+			return reply;
 		}
 	}
 }

@@ -130,6 +130,7 @@ namespace GameServer
 			AddShopHandlers();
 			AddEventHandlers();
 			AddTournamentHandlers();
+			AddHudHandlers();
 		}
 
 		/// <summary>
@@ -164,6 +165,7 @@ namespace GameServer
 		partial void AddShopHandlers();
 		partial void AddEventHandlers();
 		partial void AddTournamentHandlers();
+		partial void AddHudHandlers();
 
 		public void Start()
 		{

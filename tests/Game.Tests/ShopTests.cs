@@ -7,7 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The shop beyond the basic order (13): the super deal, fetched by SuperDealCtrl and bought as its window
-    // orders it, through BuyCtrl, NetCnct and the server stand-in.
+    // orders it, and the pass card (PassCardCtrl's PASS_CARD, bought as BuyPassCardWindow orders it), through
+    // BuyCtrl, NetCnct and the server stand-in.
     public class ShopTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -17,6 +18,7 @@ namespace Game.Tests
         public void Dispose()
         {
             Console.SetOut(console);
+            ArgsCtrl.Instance.m_isEventStart = false;
             EngineHost.Reset();
             server.Dispose();
         }
@@ -86,6 +88,83 @@ namespace Game.Tests
             Assert.Empty(deals.m_SuperDealInfoAry);
             Assert.Equal(ArkClient.ResultStatus.ServerError, order()); // the server refuses the old offer
             Assert.Equal(100000 + item.m_dCoin, player.Coin);
+        }
+
+        /// <summary>PASS_CARD through PassCardCtrl (with the events on: the server's switch the stand-in's login leaves
+        /// off; and the Login scene's AppActiveStatus).</summary>
+        void FetchPass()
+        {
+            ArgsCtrl.Instance.m_isEventStart = true;
+            if (AppActiveStatus.MonoRef == null) new GameObject("AppActiveStatus").AddComponent<AppActiveStatus>();
+            bool got = false;
+            PassCardCtrl.Instance.OnGetPassCardData = () => got = true;
+            PassCardCtrl.Instance.SendGetPassCardDataCmd();
+            Assert.True(TestHost.Wait(() => got), log.ToString());
+        }
+
+        ArkClient.ResultStatus? BuyPass(bool paid)
+        {
+            ArkClient.ResultStatus? status = null;
+            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
+            if (paid) PlatformStore.SetNextPurchasePaidForTest();
+            BuyCtrl.Instance.SendMakeOrder(PassCardCtrl.Instance.m_PassCardProductInfoList[0], false);
+            Assert.True(TestHost.Wait(() => status != null), log.ToString());
+            return status;
+        }
+
+        [Fact]
+        public void PassCardIsHeldOnlyAfterAPaidCommitAndPaysItsCoinsOnceADay()
+        {
+            var player = LogIn();
+            var pass = PassCardCtrl.Instance;
+            BuyCtrl.Instance.Init();
+            FetchPass();
+            Assert.True(pass._bShowPassCard);
+            Assert.False(pass._bIsSubScribed);
+            var card = Assert.Single(pass.m_PassCardProductInfoList);
+            Assert.Equal(ProductInfo.EventKind.Pass_Card, card.m_EventType);
+            Assert.Equal(49900, card.m_dBaseCoins); // a fifth of the shop's 4.99 coins a day, for 30 days
+            Assert.Equal(30 * 49900, card.m_dTotalCoins);
+
+            Assert.Equal(ArkClient.ResultStatus.ThirdPartyCancel, BuyPass(false));
+            FetchPass();
+            Assert.False(pass._bIsSubScribed);
+            Assert.Equal(100000, player.Coin);
+
+            Assert.Equal(ArkClient.ResultStatus.Success, BuyPass(true));
+            Assert.Equal(100000, player.Coin); // the purchase gives VIP points; the coins come day by day
+            Assert.Equal(20, player.VipPoint);
+            FetchPass();
+            Assert.True(pass._bIsSubScribed);
+            var status = pass.m_PassCardStatus;
+            Assert.Equal((49900, 1, 29, 30), (status.m_iCoin, status.m_CollectDays, status.m_iLeftDays, status.m_TotalDays));
+            Assert.Equal(100000 + 49900, player.Coin);
+            Assert.NotNull(GameObject.Find("PASS_CARD_ANNOUNCEMENT_MESSAGE")); // the first day's pay is announced
+
+            FetchPass(); // the same day: held, nothing more paid
+            Assert.True(pass._bIsSubScribed);
+            Assert.Equal(1, pass.m_PassCardStatus.m_CollectDays);
+            Assert.InRange(pass.m_PassCardStatus.m_iCollectCountDownTime, 1, 86400);
+            Assert.Equal(100000 + 49900, player.Coin);
+            Assert.Equal(ArkClient.ResultStatus.ServerError, BuyPass(true)); // a second pass is refused
+        }
+
+        [Fact]
+        public void PassCardAnnouncementLeadsToTheCollectWindowWhichShowsTheDaysCoinsOnce()
+        {
+            var player = LogIn();
+            BuyCtrl.Instance.Init();
+            FetchPass();
+            Assert.Equal(ArkClient.ResultStatus.Success, BuyPass(true));
+            double coins = UserData.Instance.m_dCoinNum;
+            FetchPass();
+            Assert.True(TestHost.Wait(() => GameObject.Find("PASS_CARD_ANNOUNCEMENT_MESSAGE") != null));
+            GameObject.Find("PASS_CARD_ANNOUNCEMENT_MESSAGE").GetComponent<PassCardAnnouncementWindow>().OnClickOKBtn();
+            Assert.True(TestHost.Wait(() => GameObject.Find("COLLECT_PASS_CARD_MESSAGE") != null));
+            GameObject.Find("COLLECT_PASS_CARD_MESSAGE").GetComponent<PassCardCollectCoinWindow>().OnClickCollectBtn();
+            Assert.True(TestHost.Wait(() => GameObject.Find("COLLECT_PASS_CARD_MESSAGE") == null));
+            Assert.Equal(coins + 49900, UserData.Instance.m_dCoinNum);
+            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
         }
     }
 }
