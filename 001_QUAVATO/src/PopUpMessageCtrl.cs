@@ -125,6 +125,7 @@ public static class PopUpMessageCtrl
         { "RED_ENVELOPE_SALE_WINDOW", "RedEnvelopeSaleWindow" }, { "SPECIAL_EVENT_SALE_WINDOW", "SpecialEventSaleWindow" },
         { "JALRINEX_VIDEO", "jalriNexVideoPopupMsg" }, { "InGame_Room_Remind_Msg", "InGameRemindMsg" },
         { "ARENA_HOW_TO_PLAY_WINDOE", "ArenaHowToPlayWindow" }, { "ARENA_ROOM_INFO_WINDOW", "Arena.ArenaRoomInfoWindow" },
+        { "ArenaGameFinishedWindow", "Arena.ArenaGameFinishedWindow" },
         { "SL_CARD_PACKAGE", "SLCardPackagePopMsg" }, { "SL_SOLDOUT_MSG", "SoldOutPopMsg" },
         { "SL_LUCKY_WINNERS_WINDOW", "ScratchLottory.SLLuckyWinnersWindow" }, { "FH_LEADERBOARD_MESSAGE", "FH_LeaderBoardControl" },
         { "FH_LOBBY_TO_FISHLOBBY_WINDOW", "FH_LobbyTutorialToFish" }, { "FH_TACO_SALE_MESSAGE_V2", "FH_FlashTacoSalePage" },

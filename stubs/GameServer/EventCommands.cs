@@ -1,3 +1,15 @@
+// The battle pass (EventSystem_BattlePassActivityMissionPage): missions reached by spinning, each with a free reward
+// and a pass reward; the pass is a purchase, and a mission's pass reward is credited only once the pass is bought.
+//   GET_SPECIAL_EVENT_INFO {event: "battle_pass"} -> {page "ActivityMission", event, countdown_time (to next Monday),
+//        banner_url, battle_pass_sale_info {purchased, flash_sale_id, pay_id, product_id, currency_id, price, vip_point,
+//        battle_pass_id}, missions_list[{id, name, target_times, current_times (spins), battle_pass_status (0 not done,
+//        1 free reward to claim, 3 free claimed and pass reward not, 2 all claimed), basic_reward_collected,
+//        battle_pass_reward_collected, reward_list[{type, value}], battle_pass_reward_list[...]}]}
+//   COLLECT_ACTIVITY_MISSION_BATTLE_PASS_REWARD {mission_id, event} -> the mission as above (with mission_id) and
+//        delta_balance {coin, gem, ticket}: the free reward if unclaimed, the pass reward if bought and unclaimed;
+//        refused (status_id 1) when the mission is not done or nothing is left to claim.
+//   MAKE_ORDER {event battle_pass_sale, flash_sale_id, pay_id} -> an order for the season's pass ({error} if bought);
+//        its COMMIT_PURCHASE unlocks the pass and answers also game {battle_pass_sale_data {success}}.
 // Stand-in for the game server's event store (EventSystem_ActivityStoreCtrl): the player earns store coins
 // by playing (StoreCoinPerSpin a spin) and trades them for coins or gems; each item can be bought a few
 // times a day (the store refreshes at UTC midnight), some only from a VIP level.
@@ -74,6 +86,86 @@ namespace GameServer
 			["currency_id"] = "USD", ["price"] = c.price, ["coin"] = (long)(c.price * 50000 + 0.5), ["vip_point"] = (int)Math.Ceiling(c.price * 4),
 			["buff_time"] = c.hours * 3600, ["score_rate"] = CheerScoreRate, ["event"] = c.evt,
 		}).ToArray();
+
+		// Battle pass missions: spins needed, free coins, pass coins.
+		static readonly (int spins, int free, int pass)[] s_bpMissions = { (5, 1000, 5000), (10, 2000, 10000) };
+		readonly Dictionary<Player, (bool bought, HashSet<string> claimed)> m_battlePasses = new Dictionary<Player, (bool, HashSet<string>)>();
+		static string PassSaleId => "bp-" + DateTime.UtcNow.ToString("yyyyMMdd");
+
+		(bool bought, HashSet<string> claimed) Pass(Player p)
+		{
+			if (!m_battlePasses.TryGetValue(p, out var s)) m_battlePasses[p] = s = (false, new HashSet<string>());
+			return s;
+		}
+
+		JsonObject PassMission(Player p, int i)
+		{
+			var s = Pass(p);
+			string id = "bp" + (i + 1);
+			bool free = s.claimed.Contains(id + "/free"), pass = s.claimed.Contains(id + "/pass");
+			Func<int, JsonArray> reward = c => new JsonArray(new JsonObject { ["type"] = "coin", ["value"] = c });
+			return new JsonObject
+			{
+				["id"] = id, ["mission_id"] = id, ["name"] = "Spin " + s_bpMissions[i].spins, ["target_times"] = s_bpMissions[i].spins,
+				["current_times"] = Math.Min(p.Spins, s_bpMissions[i].spins),
+				["battle_pass_status"] = p.Spins < s_bpMissions[i].spins ? 0 : !free ? 1 : !pass ? 3 : 2,
+				["basic_reward_collected"] = free, ["battle_pass_reward_collected"] = pass,
+				["reward_list"] = reward(s_bpMissions[i].free), ["battle_pass_reward_list"] = reward(s_bpMissions[i].pass),
+			};
+		}
+
+		void AddBattlePassHandlers()
+		{
+			var eventPage = CmdHandlers["GET_SPECIAL_EVENT_INFO"];
+			CmdHandlers["GET_SPECIAL_EVENT_INFO"] = (p, d) => FeatStr(d, "event") != "battle_pass" ? eventPage(p, d) : new JsonObject
+			{
+				["page"] = "ActivityMission", ["event"] = "battle_pass", ["banner_url"] = string.Empty,
+				["countdown_time"] = (int)(DateTime.UtcNow.Date.AddDays(((int)DayOfWeek.Monday - (int)DateTime.UtcNow.DayOfWeek + 6) % 7 + 1) - DateTime.UtcNow).TotalSeconds,
+				["battle_pass_sale_info"] = new JsonObject
+				{
+					["purchased"] = Pass(p).bought, ["flash_sale_id"] = PassSaleId, ["pay_id"] = "battle_pass01", ["product_id"] = "battle_pass01",
+					["currency_id"] = "USD", ["price"] = 4.99, ["vip_point"] = 20, ["battle_pass_id"] = "season-" + DateTime.UtcNow.ToString("yyyyMM"),
+				},
+				["missions_list"] = new JsonArray(s_bpMissions.Select((m, i) => (JsonNode)PassMission(p, i)).ToArray()),
+			};
+			CmdHandlers["COLLECT_ACTIVITY_MISSION_BATTLE_PASS_REWARD"] = (p, d) =>
+			{
+				int i = Enumerable.Range(0, s_bpMissions.Length).FirstOrDefault(k => "bp" + (k + 1) == FeatStr(d, "mission_id"), -1);
+				var s = Pass(p);
+				double coin = 0;
+				if (i >= 0 && p.Spins >= s_bpMissions[i].spins)
+				{
+					if (s.claimed.Add("bp" + (i + 1) + "/free")) coin += s_bpMissions[i].free;
+					if (s.bought && s.claimed.Add("bp" + (i + 1) + "/pass")) coin += s_bpMissions[i].pass;
+				}
+				if (coin == 0) return new JsonObject { ["status_id"] = 1, ["error"] = "nothing to collect" };
+				p.Coin += coin;
+				JsonObject reply = PassMission(p, i);
+				reply["delta_balance"] = new JsonObject { ["coin"] = coin, ["gem"] = 0, ["ticket"] = 0 };
+				return reply;
+			};
+			var makeOrder = CmdHandlers["MAKE_ORDER"];
+			CmdHandlers["MAKE_ORDER"] = (p, d) =>
+			{
+				if (FeatStr(d, "event") != "battle_pass_sale") return makeOrder(p, d);
+				if (Pass(p).bought || FeatStr(d, "flash_sale_id") != PassSaleId || FeatStr(d, "pay_id") != "battle_pass01") return new JsonObject { ["status_id"] = 1, ["error"] = "no pass on sale" };
+				string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
+				m_orders[orderId] = (p, new JsonObject
+				{
+					["pay_id"] = "battle_pass01", ["event"] = "battle_pass_sale", ["total_item"] = new JsonObject { ["coin"] = 0L, ["vip_point"] = 20, ["gem"] = 0, ["ticket"] = 0 },
+				}, false);
+				return new JsonObject { ["order_id"] = orderId, ["pay_id"] = "battle_pass01" };
+			};
+			var commit = CmdHandlers["COMMIT_PURCHASE"];
+			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
+			{
+				JsonObject reply = commit(p, d);
+				if (reply["order_id"] == null || (string)m_orders[(string)reply["order_id"]].product["event"] != "battle_pass_sale") return reply;
+				m_battlePasses[p] = (true, Pass(p).claimed);
+				reply["game"] = new JsonObject { ["battle_pass_sale_data"] = new JsonObject { ["success"] = true } };
+				return reply;
+			};
+		}
 
 		partial void AddEventHandlers()
 		{
@@ -156,6 +248,7 @@ namespace GameServer
 					["max_buy_value"] = item != null ? (int)item[4] : 0, ["can_buy_value"] = item != null ? StoreLeft(p, item) : 0,
 				};
 			};
+			AddBattlePassHandlers();
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the game server's arena commands: a room charges its ticket fee for a seat, which holds
 // an arena balance played on the room's machine (spins as SPIN, paid from the seat's balance; wins are
-// the seat's score). The run ends when the balance can't pay a bet or the player gives up; the prize
-// is paid once, by the score's rank against the room's other seats.
+// the seat's score). The live info tells the seat's rank among the room's seats by score. The run ends when the
+// balance can't pay a bet or the player gives up; the prize is paid once, by that rank.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -30,6 +30,9 @@ namespace GameServer
 			return new JsonObject { ["balance"] = s.Balance, ["score"] = s.Score, ["is_finished"] = s.Finished, ["loading_tips"] = new JsonArray() };
 		}
 
+		// Rank of a score among the room's seats (the rivals and the given scores): one more than the seats ahead of it.
+		static int ArenaRank(double score, params double[] others) { return 1 + s_arenaRivals.Concat(others).Count(x => x > score); }
+
 		ArenaSeat Seat(Player p, JsonObject d)
 		{
 			return m_arenaSeats.TryGetValue(p, out ArenaSeat s) && s.Sn == FeatStr(d, "seat_sn") && s.Room == FeatStr(d, "room_id") ? s : null;
@@ -37,6 +40,7 @@ namespace GameServer
 
 		partial void AddTournamentHandlers()
 		{
+			AddGroupCompetitionHandlers();
 			CmdHandlers["ENTER_ARENA_ROOM"] = (p, d) =>
 			{
 				object[] room = s_arenaRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
@@ -89,16 +93,92 @@ namespace GameServer
 				s.Finished = true;
 				return new JsonObject { ["arena_info"] = ArenaInfo(s) };
 			};
+			CmdHandlers["GET_ARENA_LIVE_INFO"] = (p, d) =>
+			{
+				ArenaSeat s = Seat(p, d);
+				if (s == null) return new JsonObject { ["status_id"] = 717 };
+				// The seat's rank and score, with the room's other seats ahead of it and behind it.
+				System.Func<bool, JsonArray> others = ahead => new JsonArray(s_arenaRivals.Where(x => x > s.Score == ahead).OrderByDescending(x => x)
+					.Select(x => (JsonNode)new JsonObject { ["rank"] = ArenaRank(x, s.Score), ["score"] = x }).ToArray());
+				return new JsonObject
+				{
+					["user"] = new JsonObject { ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["rank"] = ArenaRank(s.Score), ["score"] = s.Score },
+					["neighbor_front"] = others(true), ["neighbor_behind"] = others(false), ["reload_interval"] = 5,
+				};
+			};
 			CmdHandlers["COLLECT_ARENA_PRIZE"] = (p, d) =>
 			{
 				ArenaSeat s = Seat(p, d);
 				if (s == null || !s.Finished || s.Collected) return new JsonObject { ["status_id"] = 718 };
 				s.Collected = true;
-				int rank = 1 + s_arenaRivals.Count(x => x > s.Score);
+				int rank = ArenaRank(s.Score);
 				int[] prizes = (int[])s_arenaRooms.First(r => (string)r[0] == s.Room)[4];
 				double prize = rank <= prizes.Length ? prizes[rank - 1] : 0;
 				p.Coin += prize;
 				return new JsonObject { ["rank"] = rank, ["score"] = s.Score, ["prize"] = new JsonObject { ["coin"] = prize }, ["user_status"] = UserStatus(p) };
+			};
+		}
+	}
+
+	// The group competition (GroupCompetitionCtrl, DragonBoatCtrl): a day-long race of three teams (the team the
+	// cheer-on sale gave the player). A competition spin (GROUP_COMPETITION_FAKE_SPIN) adds GroupSpinScore times
+	// the player's score rate (CheerScoreRate while the cheer-on buff lasts) to the player's contribution and is
+	// announced on the race's marquee; a team's score is its members' contributions.
+	//   GET_GROUP_COMPETITION_RANK {serial (the last announcement seen)} -> {is_activity_start, event_id (the day's),
+	//        event_total_time, event_end_time (to UTC midnight), my_group, my_score, total_cheer_on_time,
+	//        accumulated_coin, group_info[{group, score, user_id (top contributor), cheer_up_time}],
+	//        announce[{serial, group, player_name, cheer_up_time}] (those after the serial)}
+	//   GROUP_COMPETITION_GET_CONTRIBUTION_RANK {event_id, updated_time} -> {rank_list[{rank, user_id, nickname,
+	//        score}] (the player's team, by contribution), user_rank (0: none yet), user_score}; another event: error.
+	public sealed partial class StandInServer
+	{
+		const int GroupSpinScore = 100;
+		readonly Dictionary<Player, double> m_groupScores = new Dictionary<Player, double>();
+		readonly List<(int group, string name, long cheer)> m_groupNews = new List<(int, string, long)>();
+
+		static string GroupEventId() => "group-" + System.DateTime.UtcNow.ToString("yyyyMMdd");
+
+		IEnumerable<Player> GroupMembers(int group) => m_groupScores.Keys.Where(m => Cheer(m).group == group).OrderByDescending(m => m_groupScores[m]);
+
+		void AddGroupCompetitionHandlers()
+		{
+			CmdHandlers["GROUP_COMPETITION_FAKE_SPIN"] = (p, d) =>
+			{
+				var c = Cheer(p);
+				m_groupScores[p] = m_groupScores.GetValueOrDefault(p) + GroupSpinScore * (c.left > 0 ? CheerScoreRate : 1);
+				m_groupNews.Add((c.group, p.Nickname, c.left));
+				return new JsonObject { ["my_score"] = m_groupScores[p] };
+			};
+			CmdHandlers["GET_GROUP_COMPETITION_RANK"] = (p, d) =>
+			{
+				var c = Cheer(p);
+				int.TryParse(FeatStr(d, "serial"), out int seen);
+				long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				return new JsonObject
+				{
+					["is_activity_start"] = true, ["event_id"] = GroupEventId(), ["event_total_time"] = 86400, ["event_end_time"] = 86400 - now % 86400,
+					["my_group"] = c.group, ["my_score"] = m_groupScores.GetValueOrDefault(p), ["total_cheer_on_time"] = c.left,
+					["accumulated_coin"] = m_groupScores.Values.Sum(),
+					["group_info"] = new JsonArray(Enumerable.Range(0, 3).Select(g => (JsonNode)new JsonObject
+					{
+						["group"] = g, ["score"] = GroupMembers(g).Sum(m => m_groupScores[m]), ["user_id"] = GroupMembers(g).FirstOrDefault()?.ArkId ?? string.Empty,
+						["cheer_up_time"] = GroupMembers(g).Select(m => Cheer(m).left).DefaultIfEmpty(0).Max(),
+					}).ToArray()),
+					["announce"] = new JsonArray(m_groupNews.Select((n, i) => (i + 1, n)).Where(x => x.Item1 > seen).Select(x => (JsonNode)new JsonObject
+					{
+						["serial"] = x.Item1.ToString(), ["group"] = x.n.group, ["player_name"] = x.n.name, ["cheer_up_time"] = x.n.cheer,
+					}).ToArray()),
+				};
+			};
+			CmdHandlers["GROUP_COMPETITION_GET_CONTRIBUTION_RANK"] = (p, d) =>
+			{
+				if (FeatStr(d, "event_id") != GroupEventId()) return new JsonObject { ["status_id"] = 719 };
+				List<Player> team = GroupMembers(Cheer(p).group).ToList();
+				return new JsonObject
+				{
+					["rank_list"] = new JsonArray(team.Select((m, i) => (JsonNode)new JsonObject { ["rank"] = i + 1, ["user_id"] = m.ArkId, ["nickname"] = m.Nickname, ["score"] = m_groupScores[m] }).ToArray()),
+					["user_rank"] = team.IndexOf(p) + 1, ["user_score"] = m_groupScores.GetValueOrDefault(p),
+				};
 			};
 		}
 	}

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs 16 and 18: the piggy bank (PiggyBankCtrl), the event store (EventSystem_ActivityStoreCtrl) and the
-    // cheer-on sale (EventSystem_CheerOnMessageCtrl), through NetCnct to the server stand-in.
+    // Jobs 16 and 18: the piggy bank (PiggyBankCtrl), the event store (EventSystem_ActivityStoreCtrl), the
+    // cheer-on sale (EventSystem_CheerOnMessageCtrl) and the battle pass, through NetCnct to the server stand-in.
     public class EventTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -188,6 +188,90 @@ namespace Game.Tests
             fetch();
             Assert.InRange(cheer.m_dCheerOnCountdownTime, second.time - 2, second.time);
             Assert.Equal(2f, cheer.m_fScoreRate);
+        }
+
+        [Fact]
+        public void BattlePassRewardsAreClaimedOnceAndThePassTrackOnlyOnceBought()
+        {
+            StandInServer.Player player = Login();
+            BuyCtrl.s_BuyProductCallback = null;
+            BuyCtrl.Instance.Init();
+            EventSystemCtrl.Instance.Clean();
+            var ctrl = new EventSystem_BattlePaseActivityMissionCtrl();
+            JSON page = null, claimed = null;
+            (bool ok, int status, bool pass)? bought = null;
+            EventSystemCtrl.Instance.m_OnGetSpecialEventInfoCallback = d => page = d;
+            ctrl.OnCollectActivityMission = d => claimed = d;
+            Func<int, ActivityMissionItemData> mission = i =>
+            {
+                page = null;
+                EventSystemCtrl.Instance.SendGetSpecialEventInfo("battle_pass");
+                Assert.True(Wait(() => page != null));
+                var data = new ActivityMissionItemData(page.ToArray<JSON>("missions_list")[i]);
+                data.m_isBattlePassActive = page.ToJSON("battle_pass_sale_info").ToBoolean("purchased");
+                return data;
+            };
+            // A claim answers the mission's new state; a refused one names no mission (the page passes it by).
+            Func<string, double, ActivityMissionItemData> claim = (id, credit) =>
+            {
+                claimed = null;
+                double coin = player.Coin;
+                ctrl.SendCollectActivityMissionReward(id, "battle_pass");
+                Assert.True(Wait(() => claimed != null));
+                Assert.Equal(coin + credit, player.Coin);
+                if (credit == 0) { Assert.False(claimed.fields.ContainsKey("mission_id")); return null; }
+                Assert.Equal(credit, claimed.ToJSON("delta_balance").ToDouble("coin"));
+                return new ActivityMissionItemData(claimed);
+            };
+            Func<(bool, int, bool)> buy = () =>
+            {
+                bought = null;
+                ctrl.OnBuyBattlePass = (ok, status, pass) => bought = (ok, status, pass);
+                JSON sale = page.ToJSON("battle_pass_sale_info");
+                ctrl.SendBattlePassMakeOrder(sale.ToString("flash_sale_id"), sale.ToString("pay_id"), sale.ToString("product_id"), sale.ToString("currency_id"), sale.ToDouble("price"), sale.ToString("battle_pass_id"));
+                Assert.True(Wait(() => bought != null));
+                return bought.Value;
+            };
+
+            // Not reached yet: nothing to claim. Five spins reach the first mission: its free reward, once; the pass
+            // reward stays held back, and the mission's row shows it locked while the pass is not bought.
+            Assert.Equal(ActivityMissionItemData.Status.CAN_NOT_COLLECT, mission(0)._Status);
+            claim("bp1", 0);
+            Spin(player, 5);
+            Assert.Equal(ActivityMissionItemData.Status.CAN_COLLECT, mission(0)._Status);
+            ActivityMissionItemData first = claim("bp1", 1000);
+            Assert.True(first.IsBasicRewardCollected);
+            Assert.False(first.IsBattlePassRewardCollected);
+            Assert.Equal(ActivityMissionItemData.Status.LOCK_COLLECTED, first._Status);
+            // The mission row, with the parts its prefab holds (a child for each of its Transform fields).
+            var row = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("BattlePassMissionItem").AddComponent<EventSystem_BattlePassActivityMissionItem>());
+            foreach (var f in row.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+                if (f.FieldType == typeof(Transform)) { var part = new GameObject(f.Name).transform; part.SetParent(row.transform); f.SetValue(row, part); }
+            Func<string, bool> shows = part => row.transform.Find(part).gameObject.activeSelf;
+            row.SetMisstionByData(first);
+            Assert.True(shows("m_BattlePassCantCollectTf"));
+            Assert.False(shows("m_CanCollectUiTf"));
+            claim("bp1", 0);
+
+            // The store answers unpaid: not bought, and the pass reward still can't be claimed.
+            Assert.Equal((false, -1, false), buy());
+            Assert.False(mission(0).m_isBattlePassActive);
+            claim("bp1", 0);
+
+            // Paid, the server's commit unlocks the pass: the first mission's pass reward is claimed once; the second
+            // mission, reached later, gives both rewards in one claim; the pass is not sold twice.
+            PlatformStore.SetNextPurchasePaidForTest();
+            Assert.Equal((true, 0, true), buy());
+            Assert.True(mission(0).m_isBattlePassActive);
+            row.BattlePassActive();
+            Assert.True(shows("m_CanCollectUiTf"));
+            Assert.False(shows("m_BattlePassCantCollectTf"));
+            Assert.Equal(ActivityMissionItemData.Status.COLLECTED, claim("bp1", 5000)._Status);
+            claim("bp1", 0);
+            Spin(player, 5);
+            ActivityMissionItemData second = claim("bp2", 12000);
+            Assert.True(second.IsBasicRewardCollected && second.IsBattlePassRewardCollected);
+            Assert.Equal((false, 1, false), buy());
         }
     }
 }

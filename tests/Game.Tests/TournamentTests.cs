@@ -1,6 +1,7 @@
 using System;
 using Arena;
 using Ark;
+using GroupCompetition;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -21,6 +22,7 @@ namespace Game.Tests
             DragonCtrl.State = DragonCtrl.DragonState.LOBBY;
             ArenaCtrl.s_ReceiveEnterRoom = null;
             ArenaCtrl.s_ReceiveCollectArenaPrize = null;
+            ArenaCtrl.s_ReceiveLiveInfo = null;
             EngineHost.Reset();
             server.Dispose();
         }
@@ -53,6 +55,23 @@ namespace Game.Tests
             Assert.True(Wait(() => arena.GetBalance() > 0), log.ToString());
             Assert.Equal(5000, arena.GetBalance());
             return arena;
+        }
+
+        /// <summary>What the finished window's prefab holds that its code looks up, given before PopUpMessageCtrl adds the
+        /// window's class to it: its texts (score, rank, the close countdown, the re-entry fee) and its bank label.</summary>
+        static void FinishedWindowPrefab()
+        {
+            GameObject prefab = Resources.Load<GameObject>("PopUpMessage/ArenaGameFinishedWindow");
+            prefab.AddComponent<MultLangBehaviour>().m_ObjList.Add(prefab);
+            prefab.AddComponent<UILabel>();
+            foreach (string id in new[] { "score", "rank", "secondsText", "re_entry_fee" })
+            {
+                var label = new GameObject(id).AddComponent<UILabel>();
+                label.transform.SetParent(prefab.transform, false);
+                label.IsMultLang = true;
+                label.MultLangID = id;
+                label.text = "{0}";
+            }
         }
 
         static JSON Spin()
@@ -104,19 +123,32 @@ namespace Game.Tests
             Assert.Equal(coins + new[] { 50000, 20000, 10000 }[rank - 1], player.Coin);
         }
 
-        // Giving up ends the run at once: the machine sends no more spins (GDKLinker's arena gate), and the prize goes by the
-        // score so far (none: the last place).
+        // Giving up ends the run at once: the machine sends no more spins (GDKLinker's arena gate), the finished window shows
+        // the seat's rank (the live info's, which the top bar asks for) and the room's fee to enter again, and the prize
+        // goes by the score so far (none: the last place).
         [Fact]
-        public void GivingUpEndsTheArenaRunAndNoMoreSpinsAreSent()
+        public void GivingUpEndsTheArenaRunShowsItsRankAndNoMoreSpinsAreSent()
         {
             StandInServer.Player player = Login();
+            FinishedWindowPrefab();
             ArenaCtrl arena = TakeSeat();
+            arena.m_EntryPriceData.m_dTicket = 2; // the lobby's, from the room's fee
             double coins = player.Coin;
             Assert.False(arena.IsGameCannotSpin());
+            JSON live = null;
+            ArenaCtrl.s_ReceiveLiveInfo = d => live = d;
+            arena.GetArenaLiveInfo();
+            Assert.True(Wait(() => live != null));
 
             arena.GiveUP();
             Assert.True(Wait(() => arena.GetIsGameFinished()), log.ToString());
             Assert.True(arena.IsGameCannotSpin());
+            var window = GameObject.Find("ArenaGameFinishedWindow").GetComponent<ArenaGameFinishedWindow>();
+            Assert.NotNull(window);
+            EngineHost.RunFrame();
+            MultLangBehaviour texts = window.GetComponent<MultLangBehaviour>();
+            Assert.Equal("3", texts.FindLabel("rank").text);
+            Assert.Equal("2", texts.FindLabel("re_entry_fee").text);
             // A spin sent now would be refused by the server (seat closed) and shown as an error.
             GDKLinker.Instance.SendSpinData(Spin());
             Assert.False(TestHost.Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null, 500));
@@ -124,6 +156,63 @@ namespace Game.Tests
 
             Assert.Equal(3, Collect(arena).ToInt("rank"));
             Assert.Equal(coins + 10000, player.Coin);
+        }
+
+        // The group competition: a competition spin (DragonBoatCtrl) adds to the player's contribution and the
+        // team's score; GroupCompetitionCtrl sends the last announcement's serial, so the next reply holds only
+        // newer ones, and asks the contribution rank only once it knows the event.
+        [Fact]
+        public void GroupCompetitionScoresTheTeamAndAsksOnlyNewerAnnouncements()
+        {
+            StandInServer.Player player = Login();
+            GroupCompetitionCtrl ctrl = GroupCompetitionCtrl.Instance;
+            JSON boat = null, data = null, rank = null;
+            DragonBoatCtrl.GetDragonBoatData onBoat = d => boat = d;
+            DragonBoatCtrl._Instance.OnGetDragonBoatData += onBoat;
+            ctrl.OnGetGroupCompetitionData = d => data = d;
+            ctrl.OnGetRankListData = d => rank = d;
+            try
+            {
+                ctrl.CurrentEventID = string.Empty;
+                ctrl.SendGetRankList();
+                Assert.False(TestHost.Wait(() => rank != null, 500));
+
+                Action<double> spin = score =>
+                {
+                    DragonBoatCtrl._Instance.SendFakeSpin();
+                    for (int n = 0; n < 20 && boat?.ToDouble("my_score") != score; n++)
+                    {
+                        boat = null;
+                        DragonBoatCtrl._Instance.SendGetDragonBoatData();
+                        Assert.True(Wait(() => boat != null));
+                    }
+                    Assert.Equal(score, boat.ToDouble("my_score"));
+                };
+                Func<JSON> fetch = () => { data = null; ctrl.SendGetGroupCompetitionData(); Assert.True(Wait(() => data != null)); return data; };
+                spin(100);
+                spin(200);
+                JSON first = fetch();
+                JSON[] teams = first.ToArray<JSON>("group_info");
+                Assert.Equal(200, teams[first.ToInt("my_group")].ToDouble("score"));
+                Assert.Equal(player.ArkId, teams[first.ToInt("my_group")].ToString("user_id"));
+                Assert.Equal(2, first.ToArray<JSON>("announce").Length);
+                spin(300);
+                Assert.Equal("3", Assert.Single(fetch().ToArray<JSON>("announce")).ToString("serial"));
+
+                ctrl.CurrentEventID = first.ToString("event_id");
+                ctrl.SendGetRankList();
+                Assert.True(Wait(() => rank != null));
+                Assert.Equal(1, rank.ToInt("user_rank"));
+                Assert.Equal(300, rank.ToDouble("user_score"));
+                Assert.Equal(player.ArkId, rank.ToArray<JSON>("rank_list")[0].ToString("user_id"));
+            }
+            finally
+            {
+                DragonBoatCtrl._Instance.OnGetDragonBoatData -= onBoat;
+                ctrl.OnGetGroupCompetitionData = null;
+                ctrl.OnGetRankListData = null;
+                ctrl.CurrentEventID = string.Empty;
+            }
         }
     }
 }

@@ -35,6 +35,7 @@ namespace Arena
         private double m_dScore = 0;
         private double m_dUIScore = 0;
         private double m_dWinScore = 0;
+        private int m_iRank = 0;
         private bool m_bIsGameFinished = false;
         private bool m_bIsTimesUp = false;
         private string[] m_LoadingTips = null;
@@ -112,7 +113,7 @@ namespace Arena
             });
         }
 
-        /// <summary>Live rank of the seat being played; the top bar checks the reply's status itself.</summary>
+        /// <summary>Live rank of the seat being played (data.user.rank, kept for the finished window); the top bar checks the reply's status itself.</summary>
         public void GetArenaLiveInfo()
         {
             JSON data = new JSON();
@@ -120,6 +121,10 @@ namespace Arena
             data["seat_sn"] = m_strEnterSeatSn;
             Send(CMD.GET_ARENA_LIVE_INFO, data, CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) =>
             {
+                if (s == ArkClient.ResultStatus.OK && d != null && GetErrorCode(d) == 0)
+                {
+                    m_iRank = d.ToJSON("data").ToJSON("user").ToInt("rank");
+                }
                 if (s_ReceiveLiveInfo != null)
                 {
                     s_ReceiveLiveInfo(s == ArkClient.ResultStatus.OK ? d : null);
@@ -244,6 +249,7 @@ namespace Arena
             m_dScore = 0;
             m_dUIScore = 0;
             m_dWinScore = 0;
+            m_iRank = 0;
             m_bIsGameFinished = false;
             m_bIsTimesUp = false;
             m_TopBar = null;
@@ -436,7 +442,13 @@ namespace Arena
             data["room_id"] = m_strEnterRoomID;
             data["seat_sn"] = m_strEnterSeatSn;
             data["score"] = m_dScore;
-            // Opened by its prefab name (PopUpMessage/ArenaGameFinishedWindow); the window reads score and rank.
+            data["rank"] = m_iRank;
+            JSON fee = new JSON();
+            fee["ticket"] = m_EntryPriceData.m_dTicket;
+            fee["gem"] = m_EntryPriceData.m_dGem;
+            data["fee"] = fee;
+            // Opened by its prefab name (PopUpMessage/ArenaGameFinishedWindow); the window reads score, rank (the last live
+            // info's) and the room's entry fee (its re-entry price).
             PopUpMessageCtrl.ShowGroupCompetitionReward("ArenaGameFinishedWindow", data);
         }
 
