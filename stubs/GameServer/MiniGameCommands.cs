@@ -3,6 +3,9 @@
 // cooldown has run out, credits its value and starts the next cooldown (shorter with a higher VIP level).
 // Scratch cards (SLCtrl/SLCardGameCtrl): BUY_SL_CARD sells what is left of a card's stock, charges its price
 // for each card sold and credits each card's prize (its spots showing the card's lucky number, drawn from its spots).
+// The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
+// holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
+// what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,8 +52,42 @@ namespace GameServer
 			return new JsonObject { ["lucky_number"] = lucky, ["result"] = spots, ["prize"] = prize, ["win_result"] = win };
 		}
 
+		/// <summary>One kind of item in a player's bag; Coin is what each one pays when used.</summary>
+		sealed class BagItem { public string Id, Name, Category; public int Amount; public double Coin; }
+		readonly Dictionary<Player, List<BagItem>> m_bags = new Dictionary<Player, List<BagItem>>();
+
+		List<BagItem> Bag(Player p)
+		{
+			if (!m_bags.TryGetValue(p, out var bag))
+				m_bags[p] = bag = new List<BagItem>
+				{
+					new BagItem { Id = "coin_box", Name = "CoinBox", Category = "MysteryBox", Amount = 5, Coin = 1000 * Math.Max(1, p.Level) },
+					new BagItem { Id = "coin_bag", Name = "CoinBag", Category = "Common", Amount = 1, Coin = 500 * Math.Max(1, p.Level) },
+				};
+			return bag;
+		}
+
 		partial void AddMiniGameHandlers()
 		{
+			CmdHandlers["GET_BAG_ITEMS"] = (p, d) => new JsonObject
+			{
+				["items"] = new JsonArray(Bag(p).Select(i => (JsonNode)new JsonObject
+				{
+					["id"] = i.Id, ["name"] = i.Name, ["amount"] = i.Amount, ["level"] = "C", ["category"] = i.Category,
+					["is_lock"] = false, ["is_new"] = false, ["param"] = new JsonArray(i.Coin.ToString()),
+				}).ToArray()),
+				["upper_limit"] = 100, ["fh_room_lv_limit"] = FishRoomLvLimit,
+			};
+			CmdHandlers["USE_ITEM"] = (p, d) =>
+			{
+				BagItem item = Bag(p).FirstOrDefault(i => i.Id == FeatStr(d, "id"));
+				int n = FeatInt(d, "amount");
+				if (item == null || n < 1 || n > item.Amount) return new JsonObject { ["status_id"] = 2 };
+				item.Amount -= n;
+				if (item.Amount == 0) Bag(p).Remove(item);
+				p.Coin += n * item.Coin;
+				return new JsonObject { ["id"] = item.Id, ["amount"] = item.Amount, ["win_coin"] = n * item.Coin, ["coin"] = p.Coin };
+			};
 			// Sells min(amount, stock left); short of the price of those, nothing is sold (error 352).
 			CmdHandlers["BUY_SL_CARD"] = (p, d) =>
 			{

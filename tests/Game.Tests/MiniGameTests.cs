@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using Ark;
 using Cachapon;
 using GameServer;
+using Items;
 using ScratchLottory;
 using UnityEngine;
 using Xunit;
@@ -9,7 +11,8 @@ using Xunit;
 namespace Game.Tests
 {
     // Job: the special bonus board (LittleMarioGameCtrlV2), from the server's board and draw to the prize;
-    // scratch cards (SLCardGameCtrl through SLCtrl), from the purchase to the prize; the gashapon window's draw.
+    // scratch cards (SLCardGameCtrl through SLCtrl), from the purchase to the prize; the gashapon window's draw;
+    // the bag (BagWindowCtrl, BagItemInfo), from the server's items to using one.
     public class MiniGameTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -148,6 +151,65 @@ namespace Game.Tests
             Assert.True(Wait(() => label.text == "5"));
             Assert.Equal(5, player.Gem);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
+        }
+
+        [Fact]
+        public void BagItemUseSpendsTheHeldCountUpToWhatIsOwnedAndTheBagReloads()
+        {
+            StandInServer.Player player = LogIn("bag-device");
+            player.Level = 2;
+            // What the game's resources hold: the items' texts (ItemInfo_<language>); the bag opens while events are on.
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(folder, "ItemInfo_en.json"), "[{\"item_name\":\"CoinBox\",\"item_title\":\"Box {0}\",\"item_info\":\"{0}\",\"texture_name\":\"ItemIcons\"},"
+                + "{\"item_name\":\"CoinBag\",\"item_title\":\"Bag {0}\",\"item_info\":\"{0}\",\"texture_name\":\"ItemIcons\"}]");
+            EngineHost.ResourceFolders.Add(folder);
+            BagItemsManager.Instance.ChangeLanguageAndReloadItemData();
+            ArgsCtrl.Instance.m_isEventStart = true;
+            try
+            {
+                // What the app and the prefabs hold: the app's host, the icons' atlas, an item's collider and hint tweens,
+                // the list's panel and its row of items.
+                new GameObject("AppActiveStatus").AddComponent<AppActiveStatus>();
+                Resources.Load<GameObject>("ItemIcons").AddComponent<UIAtlas>();
+                Action<ItemObjCtrl> hint = item =>
+                {
+                    item.gameObject.AddComponent<BoxCollider>();
+                    item.m_InfoHint.AddComponent<TweenPosition>();
+                    item.m_InfoHint.AddComponent<TweenScale>();
+                };
+                GameObject prefab = Resources.Load<GameObject>("BagWindow");
+                prefab.AddComponent<UIPanel>();
+                prefab.AddComponent<UIScrollView>();
+                BagWindowCtrl bag = prefab.AddComponent<BagWindowCtrl>();
+                hint(bag.m_BagItemInfo.m_ItemIcon);
+                bag.m_ItemGrid.m_GridWrapContent.m_TargetItem.AddComponent<ItemRow>();
+                hint(Resources.Load<GameObject>("Item").AddComponent<ItemObjCtrl>());
+                BagWindowCtrl window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("BagWindow")).GetComponent<BagWindowCtrl>();
+                window.SetData(new JSON());
+                BagItemInfo info = window.m_BagItemInfo;
+
+                // The server's first item (5 coin boxes of 2000) is selected; holding + steps the count up to the 5 owned, no further.
+                Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_box"));
+                Assert.True(info.m_CostButton.isEnabled);
+                info.IncreaseCard();
+                EngineHost.RunFrames(180);
+                info.CardCalculateBtnRelease();
+                Assert.Equal("5", info.m_ItemUseNumLabel.text);
+
+                // Using them spends all 5 and pays 5 x 2000; the bag reloads without them, on the next item.
+                double before = player.Coin;
+                info.ClickCostBtn();
+                Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_bag"));
+                Assert.Equal(before + 10000, player.Coin);
+                Assert.True(info.m_CostButton.isEnabled);
+                Assert.Equal("1", info.m_ItemUseNumLabel.text);
+            }
+            finally
+            {
+                ArgsCtrl.Instance.m_isEventStart = false;
+                EngineHost.ResourceFolders.Remove(folder);
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
