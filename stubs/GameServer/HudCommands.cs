@@ -6,6 +6,11 @@
 //   GET_JP_INFO (LobbyCommands') also carries, once a jackpot was won, winner_info {winner_history: the wins
 //        newest first {jp_id, create_time, user_id, nickname (the winner's then), game_id, jp_coin, jp_type,
 //        third_party_info{type, id}}}; JackpotWon records a win.
+//   GET_RANK_DATA {range Daily|Yesterday|Total, sort_by TotalWin|SingleWin|League} -> {rank_list: the players by
+//        score, highest first {rank, nickname, score, reward{coin} (RankRewards by place), game_level, custom_country,
+//        user_id, third_party_info}, me (the asker's row; rank 0 off the list), is_league, vip_limit, count_down_time
+//        (seconds to the next UTC day on Daily, else 0), web_rank_active}; SlotWon records each slot spin's win (no day has
+//        rolled over here, so Yesterday is empty).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +23,20 @@ namespace GameServer
 		const int VipLevelPoints = 550;
 
 		readonly List<JsonObject> m_jackpotWins = new List<JsonObject>();
+		readonly Dictionary<string, Dictionary<Player, double>> m_rankScores = new Dictionary<string, Dictionary<Player, double>>();
+		public int[] RankRewards = { 1000000, 500000, 200000 };
+		public int RankVipLimit = 2;
+
+		/// <summary>A slot spin's win for p: adds to today's and the all-time total win, raises the single-win bests.</summary>
+		public void SlotWon(Player p, double win)
+		{
+			lock (m_rankScores)
+				foreach (string board in new[] { "Daily/TotalWin", "Total/TotalWin", "Daily/SingleWin", "Total/SingleWin" })
+				{
+					if (!m_rankScores.TryGetValue(board, out Dictionary<Player, double> scores)) m_rankScores[board] = scores = new Dictionary<Player, double>();
+					scores[p] = board.EndsWith("TotalWin") ? scores.GetValueOrDefault(p) + win : Math.Max(scores.GetValueOrDefault(p), win);
+				}
+		}
 
 		/// <summary>A jackpot paid to p on a game (the spin that hits a pool); the lobby's winner list shows it.</summary>
 		public void JackpotWon(Player p, string gameId, double coin, string jpType)
@@ -42,6 +61,26 @@ namespace GameServer
 					["daily_bonus_odds"] = 1 + VipBonusOdds()[lv] / 100.0, ["daily_sicbo_odds"] = 1 + VipBonusOdds()[lv] / 100.0,
 				}).ToArray());
 				return new JsonObject { ["user_vip_status"] = new JsonObject { ["vip_level"] = p.VipLevel, ["vip_point"] = p.VipPoint }, ["vip_level_info"] = rows };
+			};
+			CmdHandlers["GET_RANK_DATA"] = (p, d) =>
+			{
+				string range = (string)d["range"], sort = (string)d["sort_by"];
+				List<KeyValuePair<Player, double>> ranked;
+				lock (m_rankScores)
+					ranked = m_rankScores.TryGetValue(range + "/" + sort, out Dictionary<Player, double> scores) ? scores.OrderByDescending(s => s.Value).ToList() : new List<KeyValuePair<Player, double>>();
+				Func<Player, double, int, JsonObject> row = (q, score, rank) => new JsonObject
+				{
+					["rank"] = rank, ["nickname"] = q.Nickname, ["score"] = score, ["reward"] = new JsonObject { ["coin"] = rank >= 1 && rank <= RankRewards.Length ? RankRewards[rank - 1] : 0 },
+					["game_level"] = q.Level, ["custom_country"] = string.Empty, ["user_id"] = q.ArkId, ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = q.ArkId },
+				};
+				int mine = ranked.FindIndex(s => s.Key == p) + 1;
+				DateTime now = DateTime.UtcNow;
+				return new JsonObject
+				{
+					["rank_list"] = new JsonArray(ranked.Select((s, i) => (JsonNode)row(s.Key, s.Value, i + 1)).ToArray()),
+					["me"] = row(p, mine > 0 ? ranked[mine - 1].Value : 0, mine), ["is_league"] = sort == "League", ["vip_limit"] = RankVipLimit,
+					["count_down_time"] = range == "Daily" ? (long)(now.Date.AddDays(1) - now).TotalSeconds : 0, ["web_rank_active"] = false,
+				};
 			};
 			var jpInfo = CmdHandlers["GET_JP_INFO"];
 			CmdHandlers["GET_JP_INFO"] = (p, d) =>

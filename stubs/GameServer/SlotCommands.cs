@@ -138,6 +138,7 @@ namespace GameServer
 			int[][] board = Draw(Strips(p));
 			JsonObject block = Block(board, tier[1], out double win);
 			p.Coin += win - totalBet;
+			if (win > 0) SlotWon(p, win); // the leaderboards' slot wins
 			p.Exp += (int)totalBet;
 			p.Spins++;
 			while (p.Exp >= NeedExp(p.Level + 1)) p.Level++;
@@ -172,6 +173,7 @@ namespace GameServer
 			fg.Done++;
 			fg.Won += win;
 			p.Coin += win;
+			if (win > 0) SlotWon(p, win); // the leaderboards' slot wins
 			bool end = fg.Done >= fg.Total;
 			if (end) m_freeGames.Remove(p);
 			map["0"] = fg.Done;

@@ -20,6 +20,11 @@
 //        user_id, nickname, msg, coin_receive, timestamp, new_tag, can_collect, type, custom_country,
 //        third_party_info}
 //   COLLECT_GIFT {gift_id} -> credits a gift of his once: {result (1 credited, 0 not), gift_id, user_info{coin}}
+//   GET_RED_ENVELOPE {trigger_user, win_type} -> a seat mate's big/mega/super win offers the asker one envelope of
+//        RedEnvelopeCoins for that win: {available (another player, such a win), type "free_gift", trigger_user, value,
+//        ad_avalible false (ads never load)}
+//   GET_FREE_RED_ENVELOPE {ad_watched, value} -> grabs the asker's oldest envelope of that value once: {value,
+//        user_info{coin}}; status 1 for none left.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +42,8 @@ namespace GameServer
 		static readonly int[] s_giftGems = { 10, 50, 100 };
 		readonly List<FriendLink> m_friendLinks = new List<FriendLink>();
 		readonly List<Gift> m_gifts = new List<Gift>();
+		static readonly Dictionary<string, double> s_redEnvelopeCoins = new Dictionary<string, double> { ["big_win"] = 1000, ["mega_win"] = 2000, ["super_win"] = 5000 };
+		readonly List<(Player To, double Value)> m_redEnvelopes = new List<(Player, double)>();
 
 		partial void AddSocialHandlers()
 		{
@@ -49,6 +56,8 @@ namespace GameServer
 			CmdHandlers["SEND_GIFT"] = SendGift;
 			CmdHandlers["PULL_GIFT_BOX"] = PullGiftBox;
 			CmdHandlers["COLLECT_GIFT"] = CollectGift;
+			CmdHandlers["GET_RED_ENVELOPE"] = GetRedEnvelope;
+			CmdHandlers["GET_FREE_RED_ENVELOPE"] = GrabRedEnvelope;
 		}
 
 		static JsonObject Refuse(string error) { return new JsonObject { ["status_id"] = 1, ["error"] = error }; }
@@ -183,6 +192,26 @@ namespace GameServer
 				p.Coin += gift.Coin;
 			}
 			return new JsonObject { ["result"] = gift != null ? 1 : 0, ["gift_id"] = id, ["user_info"] = new JsonObject { ["coin"] = p.Coin } };
+		}
+
+		JsonObject GetRedEnvelope(Player p, JsonObject data)
+		{
+			Player from;
+			double value = 0;
+			string user = (string)data["trigger_user"] ?? string.Empty;
+			bool available = m_byArkId.TryGetValue(user, out from) && from != p && s_redEnvelopeCoins.TryGetValue((string)data["win_type"] ?? string.Empty, out value);
+			if (available) m_redEnvelopes.Add((p, value));
+			return new JsonObject { ["available"] = available, ["type"] = "free_gift", ["trigger_user"] = user, ["value"] = available ? value : 0, ["ad_avalible"] = false };
+		}
+
+		JsonObject GrabRedEnvelope(Player p, JsonObject data)
+		{
+			int i = m_redEnvelopes.FindIndex(e => e.To == p && e.Value == (double)data["value"]);
+			if (i < 0) return Refuse("no red envelope");
+			double value = m_redEnvelopes[i].Value;
+			m_redEnvelopes.RemoveAt(i);
+			p.Coin += value;
+			return new JsonObject { ["value"] = value, ["user_info"] = new JsonObject { ["coin"] = p.Coin } };
 		}
 	}
 }

@@ -633,6 +633,7 @@ namespace GameServer
 				return new JsonObject { ["status_id"] = tier[2] > p.Level ? 3 : 4, ["error"] = tier[2] > p.Level ? "bet locked" : "coin not enough", ["user_info"] = UserStatus(p) };
 			JsonObject game = OldSpin(p, tier[1], totalBet, out double win, out bool free);
 			p.Coin += win - (free ? 0 : totalBet);
+			if (win > 0) SlotWon(p, win); // the leaderboards' slot wins
 			p.Exp += (int)totalBet;
 			p.Spins++;
 			bool levelUp = false;

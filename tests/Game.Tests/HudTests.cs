@@ -9,7 +9,8 @@ namespace Game.Tests
 {
     // VIP and HUD banners (16) through the game's own window and controllers, NetCnct and the server stand-in: the VIP
     // page asks for the VIP table and the player's tier and points, and shows each tier's needs and multipliers, the
-    // bar toward the next tier and the points still needed; the lobby's jackpot winners come as banners, one at a time.
+    // bar toward the next tier and the points still needed; the lobby's jackpot winners come as banners, one at a time;
+    // the lobby's leaderboard asks the server for a board's ranking, the player's own row and the rewards by place.
     public class HudTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -187,6 +188,55 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => told));
             Assert.True(showsUntil(1));
             Assert.Equal(new[] { "Dee" }, shown);
+        }
+
+        [Fact]
+        public void LeaderboardTakesTheServersRankingAndOwnRowAndAnEmptyBoardKeepsTheLastList()
+        {
+            var player = LogIn();
+            player.Nickname = "Me";
+            var ann = new StandInServer.Player { ArkId = "ann", Nickname = "Ann" };
+            var bob = new StandInServer.Player { ArkId = "bob", Nickname = "Bob" };
+            server.SlotWon(ann, 4000);
+            server.SlotWon(bob, 9000);
+            server.SlotWon(player, 3000);
+            server.SlotWon(player, 2500);
+            var ctrl = LeaderBoardMessageCtrl.Instance;
+            int replies = 0;
+            ArkClient.ArkCallback heard = (t, st, data, sn, www, extra) => replies++;
+            LeaderBoardMessageCtrl.s_GetRandDataCallback += heard;
+            try
+            {
+                // Today's total win: the list by score with each place's reward, the player's own row second.
+                ctrl.SendGetRandData("Daily", "TotalWin");
+                Assert.True(TestHost.Wait(() => replies == 1));
+                Assert.False(ctrl.m_isNonGameData);
+                Assert.Equal(new[] { "Bob", "Me", "Ann" }, ctrl.RandDataList.ConvertAll(r => r.m_sName).ToArray());
+                Assert.Equal(new[] { 9000.0, 5500, 4000 }, ctrl.RandDataList.ConvertAll(r => r.m_dScore).ToArray());
+                Assert.Equal(new[] { 1000000.0, 500000, 200000 }, ctrl.RandDataList.ConvertAll(r => r.m_dAward).ToArray());
+                Assert.Equal(2, ctrl.MyRankData.m_iRank);
+                Assert.Equal(500000, ctrl.MyRankData.m_dAward);
+                Assert.Equal(2, ctrl.m_iVip_Limit);
+                Assert.InRange(ctrl.LastTime, 1, 86400);
+
+                // Single win ranks the best spin: the player falls to third.
+                ctrl.SendGetRandData("Daily", "SingleWin");
+                Assert.True(TestHost.Wait(() => replies == 2));
+                Assert.Equal(new[] { "Bob", "Ann", "Me" }, ctrl.RandDataList.ConvertAll(r => r.m_sName).ToArray());
+                Assert.Equal(3, ctrl.MyRankData.m_iRank);
+                Assert.Equal(3000, ctrl.MyRankData.m_dScore);
+
+                // Yesterday's board is empty: no data is told, the last list and own row stay.
+                ctrl.SendGetRandData("Yesterday", "TotalWin");
+                Assert.True(TestHost.Wait(() => replies == 3));
+                Assert.True(ctrl.m_isNonGameData);
+                Assert.Equal(new[] { "Bob", "Ann", "Me" }, ctrl.RandDataList.ConvertAll(r => r.m_sName).ToArray());
+                Assert.Equal(3, ctrl.MyRankData.m_iRank);
+            }
+            finally
+            {
+                LeaderBoardMessageCtrl.s_GetRandDataCallback -= heard;
+            }
         }
     }
 }

@@ -1,12 +1,13 @@
 using System;
 using Ark;
 using GameServer;
+using InGameCommunity;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // Friends, gifts between them and profiles through the game's own controllers, NetCnct and the server stand-in.
+    // Friends, gifts between them, profiles and the slot table's red envelopes through the game's own controllers, NetCnct and the server stand-in.
     public class SocialTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -170,6 +171,39 @@ namespace Game.Tests
             box.SendCollectGift(gift.sGiftID);
             Assert.True(TestHost.Wait(() => collected != null));
             Assert.Equal((0, coins + item.dGiftValue), (collected.iResult, UserData.Instance.m_dCoinNum));
+        }
+
+        [Fact]
+        public void ASeatMatesBigWinRedEnvelopeIsGrabbedOnceAndCreditedThroughTheRoomSystem()
+        {
+            string bob = LogIn("envelope-bob");
+            string alice = LogIn("envelope-alice");
+            new GameObject("TopBarMainRoot").AddComponent<TopBarMainRoot>().m_CoinSymbolObj = new GameObject("coin");
+            Resources.Load<GameObject>("TopBar").AddComponent<TopBarManager>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TopBar"));
+            JSON Ask(string trigger, string win) // the table's notice_user_status asks as SendGetRedEnvelope does
+            {
+                JSON req = new JSON(), got = null;
+                req["trigger_user"] = trigger;
+                req["win_type"] = win;
+                NetCnct.Instance.SendCmd(CMD.GET_RED_ENVELOPE, req, (t, st, data, sn, www, extra) => got = data.ToJSON("data"), CmdData.LEVEL.IGNORE, 0f);
+                Assert.True(TestHost.Wait(() => got != null));
+                return got;
+            }
+            Assert.False(Ask(alice, "big_win").ToBoolean("available")); // her own win
+            Assert.False(Ask(bob, "free_game").ToBoolean("available"));
+            JSON envelope = Ask(bob, "big_win");
+            Assert.True(envelope.ToBoolean("available"));
+            double value = envelope.ToDouble("value"), coins = UserData.Instance.m_dCoinNum, serverCoins = server.FindPlayer(alice).Coin;
+            bool grabbed = false;
+            ArkClient.ArkCallback grab = (t, st, data, sn, www, extra) => { InGameRoomSystem.Instance.GetFreeRedEnvelopeCallback(t, st, data, sn, www, extra); grabbed = true; };
+            InGameRoomSystem.Instance.CollectRedEnvelopeReward(false, value, grab);
+            Assert.True(TestHost.Wait(() => grabbed));
+            Assert.Equal((coins + value, serverCoins + value), (UserData.Instance.m_dCoinNum, server.FindPlayer(alice).Coin));
+            grabbed = false;
+            InGameRoomSystem.Instance.CollectRedEnvelopeReward(false, value, grab); // grabbed already
+            Assert.True(TestHost.Wait(() => grabbed));
+            Assert.Equal((coins + value, serverCoins + value), (UserData.Instance.m_dCoinNum, server.FindPlayer(alice).Coin));
         }
 
         static GiftOptionMessageCtrl.SendGiftData Gift(string receiver, string item)
