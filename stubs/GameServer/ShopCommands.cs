@@ -15,6 +15,13 @@
 //        day)} with that day's coins credited (a missed day is lost); the pass ends after 30 days}
 //   MAKE_ORDER {pay_id of the pass} -> an order for the pass ({error} while one is held); its commit credits
 //        the pass's vip_point and starts it. TEST_REVOKE_PASS_CARD -> ends the player's pass.
+//   GET_SALE_GAME_INFO -> {treasure_map_sale: {campaigns: while the player's map is not done, one campaign
+//        {campaign_id, map_id, stage_id (the stage to take), left_time, bg_pic_url, product_content: the stages
+//        {icon_index, coin, is_free, and for a bought stage the shop's 4.99/9.99 product (price, pay_id ...)}}}}
+//   TAKE_TREASURE_MAP_REWARD {campaign_id, stage_id} -> the current free stage's coins, the map moves on
+//        {after_user_info}; any other stage is refused (status 1). SALE_GAME_POP_UP -> {} (a log).
+//   MAKE_ORDER {event treasure_map_sale, flash_sale_id} -> an order for the current bought stage ({error} for
+//        another); its commit credits the stage's coins and moves the map on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +33,8 @@ namespace GameServer
 	{
 		const int DealSeconds = 7200, DealPurchases = 1;
 		const int PassDays = 30;
+		static readonly int[] s_mapStages = { 0, 1, 0, 2 }; // a free stage (0), or the shop product it sells
+		readonly Dictionary<Player, int> m_mapStage = new Dictionary<Player, int>();
 		readonly Dictionary<Player, (string id, long end, int left)> m_deals = new Dictionary<Player, (string, long, int)>();
 		readonly Dictionary<Player, (DateTime start, DateTime paid, int days)> m_passes = new Dictionary<Player, (DateTime, DateTime, int)>();
 
@@ -37,15 +46,36 @@ namespace GameServer
 			CmdHandlers["MAKE_ORDER"] = (p, d) => (string)d["pay_id"] == (string)PassProduct(p)["pay_id"] ? MakePassOrder(p)
 				: string.IsNullOrEmpty((string)d["flash_sale_id"]) ? makeOrder(p, d) : MakeDealOrder(p, d);
 			CmdHandlers["PASS_CARD"] = PassCard;
+			CmdHandlers["GET_SALE_GAME_INFO"] = TreasureMap;
+			CmdHandlers["SALE_GAME_POP_UP"] = (p, d) => new JsonObject();
+			CmdHandlers["TAKE_TREASURE_MAP_REWARD"] = (p, d) =>
+			{
+				JsonObject stage = MapStage(p, d);
+				if (stage == null || !(bool)stage["is_free"]) return new JsonObject { ["status_id"] = 1, ["error"] = "not the free stage" };
+				p.Coin += stage["coin"].GetValue<long>();
+				m_mapStage[p] = (int)stage["stage"] + 1;
+				return new JsonObject { ["after_user_info"] = UserStatus(p) };
+			};
+			var shopOrder = CmdHandlers["MAKE_ORDER"];
+			CmdHandlers["MAKE_ORDER"] = (p, d) =>
+			{
+				if ((string)d["event"] != "treasure_map_sale") return shopOrder(p, d);
+				JsonObject stage = MapStage(p, d);
+				if (stage == null || (bool)stage["is_free"]) return new JsonObject { ["error"] = "not the stage on sale" };
+				string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
+				m_orders[orderId] = (p, stage, false);
+				return new JsonObject { ["order_id"] = orderId, ["pay_id"] = stage["pay_id"].DeepClone() };
+			};
 			CmdHandlers["TEST_REVOKE_PASS_CARD"] = (p, d) => { m_passes.Remove(p); return new JsonObject(); };
 			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
 			{
 				JsonObject reply = commit(p, d);
 				string orderId = (string)reply["order_id"];
-				if (orderId != null && m_orders[orderId].product["flash_sale_id"] != null && m_deals.TryGetValue(p, out var deal))
+				if (orderId != null && m_orders[orderId].product["flash_sale_id"] != null && m_orders[orderId].product["stage"] == null && m_deals.TryGetValue(p, out var deal))
 					m_deals[p] = (deal.id, deal.end, deal.left - 1);
 				if (orderId != null && m_orders[orderId].product["pass_card_id"] != null)
 					m_passes[p] = (DateTime.UtcNow.Date, DateTime.MinValue, 0);
+				if (orderId != null && m_orders[orderId].product["stage"] != null) m_mapStage[p] = (int)m_orders[orderId].product["stage"] + 1;
 				return reply;
 			};
 		}
@@ -103,6 +133,44 @@ namespace GameServer
 				["pre_price"] = Math.Round(day * PassDays / 50000.0, 2), ["price"] = shop["price"].DeepClone(), ["coin"] = day, ["total_coin"] = day * PassDays,
 				["vip_point"] = vp, ["total_vip_point"] = vp, ["total_item"] = new JsonObject { ["coin"] = 0L, ["vip_point"] = vp },
 			};
+		}
+
+		/// <summary>The player's map: a free stage pays a tenth of the shop's 4.99 coins; a bought stage sells a shop product.</summary>
+		JsonObject[] MapStages(Player p)
+		{
+			JsonArray shop = GetProductList(p, new JsonObject())["product_list"].AsArray();
+			return s_mapStages.Select((k, i) =>
+			{
+				JsonObject x = shop[Math.Max(k, 1)].AsObject(), total = x["total_item"].AsObject();
+				var stage = new JsonObject { ["stage"] = i, ["icon_index"] = i % 5, ["is_free"] = k == 0, ["flash_sale_id"] = "tm-" + p.ArkId + "-" + i };
+				if (k == 0) stage["coin"] = total["coin"].GetValue<long>() / 10;
+				else foreach (string f in new[] { "price", "currency_id", "product_id", "pay_id", "total_item" }) stage[f] = x[f].DeepClone();
+				if (k != 0) { stage["coin"] = total["coin"].DeepClone(); stage["vip_point"] = total["vip_point"].DeepClone(); }
+				return stage;
+			}).ToArray();
+		}
+
+		/// <summary>The current stage when the request names it (by stage_id or its flash_sale_id), else null.</summary>
+		JsonObject MapStage(Player p, JsonObject d)
+		{
+			m_mapStage.TryGetValue(p, out int at);
+			JsonObject[] stages = MapStages(p);
+			if (at >= stages.Length) return null;
+			bool named = d["stage_id"] != null ? (int)d["stage_id"] == at && (string)d["campaign_id"] == "tm-" + p.ArkId : (string)d["flash_sale_id"] == (string)stages[at]["flash_sale_id"];
+			return named ? stages[at] : null;
+		}
+
+		JsonObject TreasureMap(Player p, JsonObject data)
+		{
+			m_mapStage.TryGetValue(p, out int at);
+			JsonArray campaigns = new JsonArray();
+			if (at < s_mapStages.Length)
+				campaigns.Add(new JsonObject
+				{
+					["campaign_id"] = "tm-" + p.ArkId, ["map_id"] = "map1", ["stage_id"] = at, ["left_time"] = (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds,
+					["bg_pic_url"] = new JsonArray(), ["product_content"] = new JsonArray(MapStages(p).Select(x => (JsonNode)x).ToArray()),
+				});
+			return new JsonObject { ["treasure_map_sale"] = new JsonObject { ["campaigns"] = campaigns } };
 		}
 
 		JsonObject MakePassOrder(Player p)
