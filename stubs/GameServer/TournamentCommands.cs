@@ -41,6 +41,7 @@ namespace GameServer
 		partial void AddTournamentHandlers()
 		{
 			AddGroupCompetitionHandlers();
+			AddCentreHandlers();
 			CmdHandlers["ENTER_ARENA_ROOM"] = (p, d) =>
 			{
 				object[] room = s_arenaRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
@@ -178,6 +179,27 @@ namespace GameServer
 				{
 					["rank_list"] = new JsonArray(team.Select((m, i) => (JsonNode)new JsonObject { ["rank"] = i + 1, ["user_id"] = m.ArkId, ["nickname"] = m.Nickname, ["score"] = m_groupScores[m] }).ToArray()),
 					["user_rank"] = team.IndexOf(p) + 1, ["user_score"] = m_groupScores.GetValueOrDefault(p),
+				};
+			};
+		}
+	}
+
+	// The tournament centre's tiles (TournamentCenterManager):
+	//   ENTER_TOURNAMENT_CENTER {} -> {pk{enable, notify_count}, arena{enable (any room), notify_count (the player's
+	//        finished arena run whose prize is not collected yet: 1)}, fish{status (2: coming soon, no fish tournament
+	//        is served here), notify_count}}
+	public sealed partial class StandInServer
+	{
+		void AddCentreHandlers()
+		{
+			CmdHandlers["ENTER_TOURNAMENT_CENTER"] = (p, d) =>
+			{
+				int prize = m_arenaSeats.TryGetValue(p, out ArenaSeat s) && s.Finished && !s.Collected ? 1 : 0;
+				return new JsonObject
+				{
+					["pk"] = new JsonObject { ["enable"] = true, ["notify_count"] = 0 },
+					["arena"] = new JsonObject { ["enable"] = s_arenaRooms.Length > 0, ["notify_count"] = prize },
+					["fish"] = new JsonObject { ["status"] = 2, ["notify_count"] = 0 },
 				};
 			};
 		}

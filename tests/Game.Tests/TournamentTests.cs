@@ -3,6 +3,7 @@ using Arena;
 using Ark;
 using GroupCompetition;
 using GameServer;
+using TournamentCenter;
 using UnityEngine;
 using Xunit;
 
@@ -49,11 +50,16 @@ namespace Game.Tests
             arena.EnterArenaRoom("arena_1", 0);
             Assert.True(Wait(() => reply != null));
             JSON info = reply.ToJSON("data").ToJSON("arena_info");
+            bool loaded = false; // the machine's loading scene (after its bundle's download), which takes the scene's objects with it
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (sc, m) => loaded |= sc.name == "Loading";
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
             arena.EnterGame(info.ToString("game_id"), info.ToString("game_name"), info.ToString("seat_sn"), info.ToString("room_id"), info);
             Assert.Equal(DragonCtrl.DragonState.ARENA_LOBBY, DragonCtrl.MachineState);
             GDKLinker.Instance.SendStartGame(53);
             Assert.True(Wait(() => arena.GetBalance() > 0), log.ToString());
             Assert.Equal(5000, arena.GetBalance());
+            Assert.True(Wait(() => loaded));
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
             return arena;
         }
 
@@ -213,6 +219,62 @@ namespace Game.Tests
                 ctrl.OnGetRankListData = null;
                 ctrl.CurrentEventID = string.Empty;
             }
+        }
+
+        static TournamentEntranceItem Tile(string name)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<BoxCollider>();
+            var tile = go.AddComponent<TournamentEntranceItem>();
+            tile.m_UnderMaintenanceGO = new GameObject("maintenance");
+            tile.m_ComingSoonGO = new GameObject("coming_soon");
+            tile.m_ShinyEffectGO = new GameObject("shiny");
+            tile.m_RedDotNotification = new GameObject("badge").AddComponent<RedDotNotification>();
+            tile.m_Background = go.AddComponent<UISprite>();
+            return tile;
+        }
+
+        static bool Badge(TournamentEntranceItem tile) => tile.m_RedDotNotification.transform.Find("RedDotSprite").gameObject.activeSelf;
+
+        /// <summary>The centre's scene: its manager (which asks the centre's state on its start) and its three tiles.</summary>
+        static TournamentEntrance Centre()
+        {
+            var host = new GameObject("TournamentCenter");
+            var entrance = host.AddComponent<TournamentEntrance>();
+            entrance.m_PKEntranceItem = Tile("pk");
+            entrance.m_ArenaEntranceItem = Tile("arena");
+            entrance.m_FishEntranceItem = Tile("fish");
+            var manager = host.AddComponent<TournamentCenterManager>();
+            typeof(TournamentCenterManager).GetField("m_Entrance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, entrance);
+            Assert.True(Wait(() => entrance.m_ArenaEntranceItem.GetComponent<BoxCollider>().enabled));
+            return entrance;
+        }
+
+        // The tournament centre (ENTER_TOURNAMENT_CENTER on its start): the arena tile opens with its badge while a finished
+        // run's prize waits, and without it once collected; the fish tile (status 2) is coming soon: not clickable, no badge.
+        [Fact]
+        public void TournamentCentreBadgesTheArenaWhileItsPrizeWaitsAndHoldsFishComingSoon()
+        {
+            Login();
+            FinishedWindowPrefab();
+            ArenaCtrl arena = TakeSeat();
+            arena.GiveUP();
+            Assert.True(Wait(() => arena.GetIsGameFinished()), log.ToString());
+            UnityEngine.Object.Destroy(GameObject.Find("ArenaGameFinishedWindow")); // left before its countdown takes it to the arena lobby
+
+            TournamentEntrance centre = Centre();
+            Assert.True(Badge(centre.m_ArenaEntranceItem));
+            Assert.True(centre.m_PKEntranceItem.GetComponent<BoxCollider>().enabled);
+            Assert.False(Badge(centre.m_PKEntranceItem));
+            TournamentEntranceItem fish = centre.m_FishEntranceItem;
+            Assert.False(fish.GetComponent<BoxCollider>().enabled);
+            Assert.True(fish.m_ComingSoonGO.activeSelf);
+            Assert.False(fish.m_UnderMaintenanceGO.activeSelf);
+            Assert.False(Badge(fish));
+
+            Collect(arena);
+            UnityEngine.Object.Destroy(centre.gameObject);
+            Assert.False(Badge(Centre().m_ArenaEntranceItem));
         }
     }
 }
