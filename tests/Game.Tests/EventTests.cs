@@ -23,12 +23,7 @@ namespace Game.Tests
 
         StandInServer.Player Login()
         {
-            new GameObject("PingHost").AddComponent<PingHost>();
-            Local.SetString(SaveType.MACIDFV, "events-device");
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(Wait(() => server.FindPlayer(NetCnct.Instance.ArkID)?.Cookie is string c && c == NetCnct.Instance.DALVEREXCookie));
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, "events-device");
         }
 
         static void Spin(StandInServer.Player player, int n)

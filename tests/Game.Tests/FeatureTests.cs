@@ -28,12 +28,7 @@ namespace Game.Tests
         /// <summary>The program's own login (device), through NetCnct to the server stand-in.</summary>
         StandInServer.Player Login()
         {
-            new GameObject("PingHost").AddComponent<PingHost>();
-            Local.SetString(SaveType.MACIDFV, "features-device");
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(Wait(() => server.FindPlayer(NetCnct.Instance.ArkID)?.Cookie is string c && c == NetCnct.Instance.DALVEREXCookie));
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, "features-device");
         }
 
         static JSON Send(CMD cmd, JSON data)

@@ -33,17 +33,8 @@ namespace Game.Tests
         /// <summary>A device login through NetCnct, as the Login scene does it; returns the server's player.</summary>
         StandInServer.Player LogIn()
         {
-            new GameObject("PingHost").AddComponent<PingHost>();
-            Local.SetString(SaveType.MACIDFV, "slots2-device-" + Guid.NewGuid().ToString("N"));
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
             Console.SetOut(log);
-            bool done = false;
-            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
-            NetCnct.s_LoginCallback += loggedIn;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(TestHost.Wait(() => done), log.ToString());
-            NetCnct.s_LoginCallback -= loggedIn;
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, "slots2-device-" + Guid.NewGuid().ToString("N"));
         }
 
         static void Set(object target, string field, object value)

@@ -24,21 +24,7 @@ namespace Game.Tests
         /// <summary>A device login through NetCnct (in the lobby, as LobbyTests does it); returns the server's player.</summary>
         StandInServer.Player LogIn()
         {
-            if (LoadSceneManager.Instance.NowState != SceneState.Lobby)
-            {
-                LoadSceneManager.Instance.LoadScene(SceneState.Lobby, SceneState.Lobby, false);
-                Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby));
-            }
-            new GameObject("PingHost").AddComponent<PingHost>(); // the Login scene's, kept alive
-            Local.SetString(SaveType.MACIDFV, "vip-device-" + Guid.NewGuid().ToString("N"));
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
-            bool done = false;
-            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
-            NetCnct.s_LoginCallback += loggedIn;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(TestHost.Wait(() => done));
-            NetCnct.s_LoginCallback -= loggedIn;
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, "vip-device-" + Guid.NewGuid().ToString("N"), true);
         }
 
         static T Child<T>(Component parent, string name) where T : Component

@@ -53,22 +53,8 @@ namespace Game.Tests
         /// NetCnct, as the Login scene does it; returns the server's player.</summary>
         StandInServer.Player LogIn(string device = null)
         {
-            if (LoadSceneManager.Instance.NowState != SceneState.Lobby)
-            {
-                LoadSceneManager.Instance.LoadScene(SceneState.Lobby, SceneState.Lobby, false);
-                Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby));
-            }
-            new GameObject("PingHost").AddComponent<PingHost>(); // the Login scene's, kept alive
-            Local.SetString(SaveType.MACIDFV, device ?? "lobby-device-" + Guid.NewGuid().ToString("N"));
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
             Console.SetOut(log);
-            bool done = false;
-            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
-            NetCnct.s_LoginCallback += loggedIn;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(TestHost.Wait(() => done), log.ToString());
-            NetCnct.s_LoginCallback -= loggedIn;
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, device ?? "lobby-device-" + Guid.NewGuid().ToString("N"), true);
         }
 
         [Fact]

@@ -27,12 +27,7 @@ namespace Game.Tests
 
         StandInServer.Player LogIn(string device)
         {
-            new GameObject("PingHost").AddComponent<PingHost>();
-            Local.SetString(SaveType.MACIDFV, device);
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(Wait(() => server.FindPlayer(NetCnct.Instance.ArkID)?.Cookie is string c && c == NetCnct.Instance.DALVEREXCookie));
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, device);
         }
 
         [Fact]

@@ -25,22 +25,8 @@ namespace Game.Tests
 
         StandInServer.Player LogIn() // as LobbyTests' (in the lobby, with the Login scene's PingHost)
         {
-            if (LoadSceneManager.Instance.NowState != SceneState.Lobby)
-            {
-                LoadSceneManager.Instance.LoadScene(SceneState.Lobby, SceneState.Lobby, false);
-                Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby));
-            }
-            new GameObject("PingHost").AddComponent<PingHost>();
-            Local.SetString(SaveType.MACIDFV, "shop-device-" + Guid.NewGuid().ToString("N"));
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
             Console.SetOut(log);
-            bool done = false;
-            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
-            NetCnct.s_LoginCallback += loggedIn;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(TestHost.Wait(() => done), log.ToString());
-            NetCnct.s_LoginCallback -= loggedIn;
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, "shop-device-" + Guid.NewGuid().ToString("N"), true);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Ark;
 using GameServer;
 using UnityEngine;
 
@@ -12,6 +13,27 @@ namespace Game.Tests
         public static bool Wait(Func<bool> done, int maxFrames = 20000)
         {
             return EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, maxFrames);
+        }
+
+        /// <summary>Logs in a device account through NetCnct (with the Login scene's PingHost, kept alive), in the lobby
+        /// scene when asked; returns the server's player once the game's login callback has run.</summary>
+        public static StandInServer.Player LogIn(StandInServer server, string device, bool inLobby = false)
+        {
+            if (inLobby && LoadSceneManager.Instance.NowState != SceneState.Lobby)
+            {
+                LoadSceneManager.Instance.LoadScene(SceneState.Lobby, SceneState.Lobby, false);
+                Xunit.Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby));
+            }
+            new GameObject("PingHost").AddComponent<PingHost>();
+            Local.SetString(SaveType.MACIDFV, device);
+            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
+            bool done = false;
+            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
+            NetCnct.s_LoginCallback += loggedIn;
+            NetCnct.Instance.Login(ArkClient.LoginType.Device);
+            Xunit.Assert.True(Wait(() => done));
+            NetCnct.s_LoginCallback -= loggedIn;
+            return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
         /// <summary>A fresh engine and a started server stand-in that the game's settings point at.</summary>

@@ -33,12 +33,7 @@ namespace Game.Tests
         StandInServer.Player Login()
         {
             Console.SetOut(log);
-            new GameObject("PingHost").AddComponent<PingHost>();
-            Local.SetString(SaveType.MACIDFV, "arena-device-" + Guid.NewGuid().ToString("N"));
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(Wait(() => server.FindPlayer(NetCnct.Instance.ArkID)?.Cookie is string c && c == NetCnct.Instance.DALVEREXCookie));
-            return server.FindPlayer(NetCnct.Instance.ArkID);
+            return TestHost.LogIn(server, "arena-device-" + Guid.NewGuid().ToString("N"));
         }
 
         /// <summary>Takes a seat in the room through ArenaCtrl and starts its machine (G53) through GDKLinker.</summary>
