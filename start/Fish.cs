@@ -21,42 +21,64 @@ namespace Start
         // loads the static tables (EntityLibrary.TableManager) before the table scene opens. The table scene has a
         // second camera, tagged CanvasCamera (MainGameHandler takes its UI camera by that tag), and the ShowAwardsManager
         // that each catch's FishDieEvent (raised by WeaponSystem with no check) goes to.
-        static void RegisterFishScenes()
+        [Scene("FishHunter_Init")]
+        static void FishInitScene() { Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck", "TableLoader" }); }
+
+        [Scene("FishHunter")]
+        static void FishTableScene()
         {
-            SceneManager.RegisterBuilder("FishHunter_Init", () => Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck", "TableLoader" }));
-            SceneManager.RegisterBuilder("FishHunter", () =>
-            {
-                new GameObject("CanvasCamera") { tag = "CanvasCamera" }.AddComponent<Camera>();
-                Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler", "JallaNia.InputController",
-                    "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.ShowAwardsManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
-                    "UnitySteer2D.Behaviors.FishMaintainer" });
-                // The "waiting for a player" picture, one per language PlayerUIManager picks (EN, CHT, CHS, JP), shown
-                // by each seat's waiting hint image.
-                object ui = Get("JallaNia.PlayerUIManager");
-                SetField(ui, "m_WaitPlayerWord", new Sprite[4]);
-                foreach (object seat in (Array)Field(ui, "m_PlayerUI")) ((GameObject)Field(seat, "m_WaitingHint")).AddComponent<UnityEngine.UI.Image>();
-                // The table's camera is 640 high (the ocean takes its size from it). The table's prefabs come from the
-                // fish bundles (OceanKing/games and one per fish type): the fish with its sprite and its hit area, then
-                // the gun and its bullet (whose fish field refers to the fish prefab, not to a fish of its own).
-                Camera.main.orthographicSize = 320;
-                string dir = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
-                var games = AssetBundle.LoadFromFile(Path.Combine(dir, "games"));
-                var fish = (GameObject)AssetBundle.LoadFromFile(Path.Combine(dir, "gurnard")).LoadAsset("Gurnard");
-                NewObject("Sprite", fish.transform).AddComponent(T("SpriteLayerHandler"));
-                Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
-                ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
-                foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
-                // The fish's state looks (Fish2D ends them on every death): the handler and its "freeze" child.
-                GameObject mask = NewObject("Mask", fish.transform);
-                NewObject("freeze", mask.transform);
-                mask.AddComponent(T("FishMaskStatusHandler"));
-                ((GameObject)games.LoadAsset("Gun001")).AddComponent(T("JallaNia.GunManager"));
-                ((GameObject)games.LoadAsset("Bullet_Gun001")).AddComponent(T("JallaNia.BulletNormal"));
-            });
+            new GameObject("CanvasCamera") { tag = "CanvasCamera" }.AddComponent<Camera>();
+            Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler", "JallaNia.InputController",
+                "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.ShowAwardsManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
+                "UnitySteer2D.Behaviors.FishMaintainer" });
+            // The "waiting for a player" picture, one per language PlayerUIManager picks (EN, CHT, CHS, JP), shown
+            // by each seat's waiting hint image.
+            object ui = Get("JallaNia.PlayerUIManager");
+            SetField(ui, "m_WaitPlayerWord", new Sprite[4]);
+            foreach (object seat in (Array)Field(ui, "m_PlayerUI")) ((GameObject)Field(seat, "m_WaitingHint")).AddComponent<UnityEngine.UI.Image>();
+            // The table's camera is 640 high (the ocean takes its size from it). The table's prefabs come from the
+            // fish bundles (OceanKing/games and one per fish type): the fish with its sprite and its hit area, then
+            // the gun and its bullet (whose fish field refers to the fish prefab, not to a fish of its own).
+            Camera.main.orthographicSize = 320;
+            string dir = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
+            var games = AssetBundle.LoadFromFile(Path.Combine(dir, "games"));
+            var fish = (GameObject)AssetBundle.LoadFromFile(Path.Combine(dir, "gurnard")).LoadAsset("Gurnard");
+            NewObject("Sprite", fish.transform).AddComponent(T("SpriteLayerHandler"));
+            Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
+            ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
+            foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
+            // The fish's state looks (Fish2D ends them on every death): the handler and its "freeze" child.
+            GameObject mask = NewObject("Mask", fish.transform);
+            NewObject("freeze", mask.transform);
+            mask.AddComponent(T("FishMaskStatusHandler"));
+            ((GameObject)games.LoadAsset("Gun001")).AddComponent(T("JallaNia.GunManager"));
+            ((GameObject)games.LoadAsset("Bullet_Gun001")).AddComponent(T("JallaNia.BulletNormal"));
+        }
+
+        /// <summary>
+        /// The table scene's and the table's bundles (files here; their contents are not read) where the bundle source points: the asset
+        /// bundle manager's setting (the fish lobby's preload sets it only for a room tile needing a download, and the
+        /// tiles never ask for one).
+        /// </summary>
+        static void FishBundles()
+        {
+            string bundles = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
+            Directory.CreateDirectory(bundles);
+            foreach (string file in new[] { "fishhunter.scene", "games", "gurnard" }) File.WriteAllBytes(Path.Combine(bundles, file), new byte[] { 1 });
+            T("AssetBundles.AssetBundleManager").GetMethod("SetSourceAssetBundleURL").Invoke(null, new object[] { bundles });
+        }
+
+        /// <summary>The game server of the fish games: a scene setting of GameLogic_Lobby.</summary>
+        [Holds("JallaNia.GameLogic_Lobby")]
+        static void FishServer(Component lobby)
+        {
+            SetField(lobby, "ServerUrl", s_Server.HttpBaseUrl);
+            SetField(lobby, "ServerCNUrl", s_Server.HttpBaseUrl);
         }
 
         // The fish lobby scene (FishHunterLobby, a SceneState): its hub, the room menu and the preload manager. The menu's
         // room prefabs, one per FishHunterRoomInfo.RoomType in that order, are tiles carrying FishHunterRoomMenuItem.
+        [Scene("FishHunterLobby")]
         static void BuildFishLobby()
         {
             Build("FishHunterLobby", new[] { "FishHunterLobbyMain", "FishHunterRoomMenu", "PreloadAssetBundleManager" });
@@ -74,17 +96,6 @@ namespace Start
 
         static bool Fish()
         {
-            SceneManager.RegisterBuilder("FishHunterLobby", BuildFishLobby);
-            // The table scene's and the table's bundles (files here; their contents are not read) where the bundle source points: the asset
-            // bundle manager's setting (the fish lobby's preload sets it only for a room tile needing a download, and the
-            // tiles never ask for one). The game server of the fish games is a scene setting of GameLogic_Lobby.
-            string bundles = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
-            Directory.CreateDirectory(bundles);
-            foreach (string file in new[] { "fishhunter.scene", "games", "gurnard" }) File.WriteAllBytes(Path.Combine(bundles, file), new byte[] { 1 });
-            T("AssetBundles.AssetBundleManager").GetMethod("SetSourceAssetBundleURL").Invoke(null, new object[] { bundles });
-            object lobby = T("JallaNia.GameLogic_Lobby").GetProperty("Instance").GetValue(null);
-            SetField(lobby, "ServerUrl", s_Server.HttpBaseUrl);
-            SetField(lobby, "ServerCNUrl", s_Server.HttpBaseUrl);
             // The lobby's fish entrance (its left pin window's Treasure of the Deep Sea button): through the Loading scene
             // (ENTER_FH_LOBBY) to the fish lobby, whose room menu builds a tile per room of the reply.
             Say("tap the lobby's fish entrance");

@@ -23,8 +23,6 @@ namespace Start
             if (string.IsNullOrEmpty(scene)) { Say("DragonCtrl.GetMachineSceneName knows no scene for machine " + id); return false; }
             // START_GAME_EX is answered in the Loading scene, whose top bar MachineHostEx enables; the machine scene holds
             // MainGameHostEx and its parts; MachineHostEx makes itself (MachineHostEx.Instance).
-            SceneManager.RegisterBuilder("Loading", () => Build("Loading", new[] { "LoadingHost", "TopBarMainRoot", "TopBarManager", "PiggyBankCtrl" }));
-            SceneManager.RegisterBuilder(scene, () => BuildMachine(scene));
             Say("tap machine " + id + " (scene " + scene + ")");
             Call(menu, "RemoteStartMachine", machine);
             // The bet window (a prefab, not here) would open; what its first bet button does:
@@ -44,6 +42,16 @@ namespace Start
             var board = (List<short[]>)Call(UObject.FindObjectOfType(T("QUAVATO.WheelBlockControllerEx")), "GetResultAry");
             Say("board " + string.Join(" | ", board.Select(r => string.Join(" ", r))) + "; coins " + s_Server.FindPlayer(ArkId()).Coin);
             return true;
+        }
+
+        /// <summary>The scenes of the lobby's SlotGameEx machines (the server's games, "dalverex" + bundle name): each is BuildMachine.</summary>
+        static void RegisterMachineScenes()
+        {
+            foreach (string name in StandInServer.GameNames)
+            {
+                string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { "dalverex" + name });
+                if (!string.IsNullOrEmpty(scene)) SceneManager.RegisterBuilder(scene, () => BuildMachine(scene));
+            }
         }
 
         /// <summary>
@@ -131,38 +139,6 @@ namespace Start
             SetField(free, "m_AwardCtrl", award);
             SetField(free, "m_FreeGameScenery", new GameObject("FreeGameScenery"));
             root.SetActive(true);
-        }
-
-        static GameObject s_Assets;
-
-        /// <summary>A prefab (Resources.Load's object for that path) holding a component of the class, its fields set from (name, value)
-        /// pairs, the others filled. Prefabs are kept under an inactive holder: as assets, they don't wake; their copies do.</summary>
-        static Component Prefab(string path, string type, params object[] fields)
-        {
-            if (s_Assets == null)
-            {
-                s_Assets = new GameObject("Assets");
-                s_Assets.SetActive(false);
-                UObject.DontDestroyOnLoad(s_Assets);
-            }
-            var go = (GameObject)Resources.Load(path);
-            go.transform.SetParent(s_Assets.transform, false);
-            Component c = go.GetComponent(T(type));
-            if (c != null) return c;
-            c = go.AddComponent(T(type));
-            for (int i = 0; i < fields.Length; i += 2) SetField(c, (string)fields[i], fields[i + 1]);
-            Fill(c, 0);
-            return c;
-        }
-
-        static Component Part(GameObject parent, string type) { return NewObject(type.Substring(type.LastIndexOfAny(new[] { '.', '+' }) + 1), parent.transform).AddComponent(T(type)); }
-
-        /// <summary>A new object of a class, with fields set from (name, value) pairs.</summary>
-        static object New(string type, params object[] fields)
-        {
-            object o = Activator.CreateInstance(T(type));
-            for (int i = 0; i < fields.Length; i += 2) SetField(o, (string)fields[i], fields[i + 1]);
-            return o;
         }
     }
 }

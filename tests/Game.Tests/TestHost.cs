@@ -36,13 +36,22 @@ namespace Game.Tests
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
-        /// <summary>A fresh engine and a started server stand-in that the game's settings point at.</summary>
+        /// <summary>A fresh engine and a started server stand-in that the game's settings point at, with the start's
+        /// scenes and prefabs (Start.Program.Install).</summary>
         public static StandInServer StartServer()
         {
             EngineHost.Reset();
             var server = new StandInServer();
             server.Start();
-            DownloadConfig.s_sConfigBaseUrl = server.HttpBaseUrl;
+            Start.Program.Install(server, false);
+            return server;
+        }
+
+        /// <summary>The README's start up to the run ("login", "loading", "lobby", "slot", "fish"), as a player runs it, against a fresh server.</summary>
+        public static StandInServer Boot(string run = "lobby")
+        {
+            var server = StartServer();
+            Xunit.Assert.True(Start.Program.Run(run), "the start's run '" + run + "' not reached");
             return server;
         }
     }

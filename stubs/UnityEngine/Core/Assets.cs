@@ -37,7 +37,9 @@ namespace UnityEngine
             if (s_Placeholders.TryGetValue(key, out var go) && !go.m_Destroyed) return go;
             go = new GameObject(name) { m_Blank = true };
             Engine.Unregister(go);
-            return s_Placeholders[key] = go;
+            s_Placeholders[key] = go;
+            EngineHost.PrefabContent?.Invoke(key, go);
+            return go;
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         internal static void Reset() => s_Placeholders.Clear();
@@ -48,6 +50,7 @@ namespace UnityEngine
         /// prefab whose root carries it (a reference to that prefab); so do the empty slots of its arrays.</summary>
         internal static void FillBlank(Component host, int depth)
         {
+            EngineHost.ComponentContent?.Invoke(host);
             for (var t = host.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

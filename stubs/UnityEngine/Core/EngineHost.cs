@@ -10,6 +10,11 @@ namespace UnityEngine
         public static float FrameTime { get; set; } = 1f / 60f;
         /// <summary>Folders holding the game's Resources (what the player packs): Resources.Load finds files there.</summary>
         public static System.Collections.Generic.List<string> ResourceFolders { get; } = new System.Collections.Generic.List<string>();
+        /// <summary>What the project's prefab files hold, from the host: called with each new blank prefab (its
+        /// Resources path or bundle asset key), and with each component added to a prefab or to an object in one,
+        /// before its empty fields are filled blank. Kept across Reset.</summary>
+        public static Action<string, GameObject> PrefabContent { get; set; }
+        public static Action<Component> ComponentContent { get; set; }
         /// <summary>Raised at the start of every frame, before FixedUpdate.</summary>
         public static event Action FrameStarted;
         /// <summary>Raised by Reset before objects are destroyed (scene builders clear themselves).</summary>
