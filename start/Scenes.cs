@@ -81,7 +81,11 @@ namespace Start
                     SceneManager.RegisterBuilder(a.Name, () => m.Invoke(null, null));
                 foreach (PrefabAttribute a in m.GetCustomAttributes<PrefabAttribute>()) s_Prefabs[a.Path] = m;
                 foreach (HoldsAttribute a in m.GetCustomAttributes<HoldsAttribute>())
-                    foreach (string c in a.Classes) s_Holds[c] = m;
+                    foreach (string c in a.Classes)
+                    {
+                        if (!s_Holds.ContainsKey(c)) s_Holds[c] = new List<MethodInfo>();
+                        if (!s_Holds[c].Contains(m)) s_Holds[c].Add(m);
+                    }
             }
             EngineHost.PrefabContent = (key, prefab) =>
             {
@@ -93,14 +97,15 @@ namespace Start
         }
 
         static readonly Dictionary<string, MethodInfo> s_Prefabs = new Dictionary<string, MethodInfo>();
-        static readonly Dictionary<string, MethodInfo> s_Holds = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<string, List<MethodInfo>> s_Holds = new Dictionary<string, List<MethodInfo>>();
 
-        /// <summary>What an object carrying the component's class (or a class it derives from) holds.</summary>
+        /// <summary>What an object carrying the component's class (and the classes it derives from) holds.</summary>
         static void Holds(Component c)
         {
-            MethodInfo m;
+            List<MethodInfo> ms;
             for (Type t = c.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
-                if (s_Holds.TryGetValue(t.FullName, out m)) { Invoke(m, c); return; }
+                if (s_Holds.TryGetValue(t.FullName, out ms))
+                    foreach (MethodInfo m in ms) Invoke(m, c);
         }
 
         static void Invoke(MethodInfo m, object arg)

@@ -542,8 +542,17 @@ namespace GameServer
 			{
 				["user_status"] = UserStatus(p), ["server_time"] = Micros().ToString(), ["dalverex_cookie"] = p.Cookie,
 				["need_clear_login_data"] = false, ["enable_force_logout"] = false,
+				// The server's version switches per channel: events from EventStartVersion on; no download confirmation asked.
+				["extra_data"] = new JsonObject
+				{
+					["event_start_version"] = new JsonObject { ["Apk"] = EventStartVersion },
+					["confirm_to_download_version_above"] = new JsonObject(),
+				},
 			};
 		}
+
+		/// <summary>The first client version that has the events on (the server's setting).</summary>
+		public string EventStartVersion = "1.0.0";
 
 		/// <summary>
 		/// The account a sign-in (from_type, from_id) already belongs to, for the switch-account
