@@ -223,8 +223,7 @@ public class CountDownTimer : MonoBehaviour {
     /// </summary>
     public void CleanCallback(TimeUpCallBack _callbackFunc = null)
     {
-        // Removes only the given delegate; any other subscribers stay. Without one, all are cleared.
-        if (_callbackFunc == null) TimeUpCallBackAction = null; else
+        // Removes only the given delegate; any other subscribers stay.
         TimeUpCallBackAction -= _callbackFunc;
     }
 

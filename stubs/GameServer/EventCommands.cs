@@ -1,3 +1,5 @@
+// The event commands of the game-server stand-in (a part of StandInServer): the battle pass, the event store, the
+// piggy bank and the group competition's cheer-on sale.
 // The battle pass (EventSystem_BattlePassActivityMissionPage): missions reached by spinning, each with a free reward
 // and a pass reward; the pass is a purchase, and a mission's pass reward is credited only once the pass is bought.
 //   GET_SPECIAL_EVENT_INFO {event: "battle_pass"} -> {page "ActivityMission", event, countdown_time (to next Monday),

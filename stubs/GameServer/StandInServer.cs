@@ -471,7 +471,7 @@ namespace GameServer
 			Func<Player, JsonObject, JsonObject> handler;
 			lock (m_lock)
 			{
-				if (!CmdHandlers.TryGetValue(cmd, out handler)) return Envelope(0, "OK", new JsonObject());
+				if (!CmdHandlers.TryGetValue(cmd, out handler)) { Console.WriteLine("[server] no handler for " + sys + "/" + cmd + ": empty OK"); return Envelope(0, "OK", new JsonObject()); }
 				// A handler refuses with a non-zero "status_id" in its reply (the envelope's status id).
 				JsonObject reply = handler(p, data) ?? new JsonObject();
 				int id = reply["status_id"] != null ? (int)reply["status_id"] : 0;
@@ -796,6 +796,7 @@ namespace GameServer
 				lock (m_lock) session.Player.TableId = cmd == "join" && data["id"] != null ? (string)data["id"] : "T1";
 				return new JsonObject { ["status"] = 0, ["table_id"] = session.Player.TableId };
 			}
+			Console.WriteLine("[server] no socket handler for " + sys + "/" + cmd + ": {\"status\":0}");
 			return new JsonObject { ["status"] = 0 };
 		}
 		#endregion

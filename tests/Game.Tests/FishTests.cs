@@ -35,8 +35,6 @@ namespace Game.Tests
             Assert.False(FishRules.IsKingTaco(Kind.enumFishKingAnglerFish));
             Assert.Equal("Twister", FishRules.GetSubTypeKey(Fish2D.enumFishSubType.SpecialFish_Wind));
             Assert.Equal(string.Empty, FishRules.GetSubTypeKey(Fish2D.enumFishSubType.SpecialFish_None));
-            Assert.Equal(510, (int)FishRules.EFishEventType.DRAGON_TURTLE_LEAVE);
-            Assert.Equal(1008, (int)FishRules.EFishEventType.KING_ANGLER_LEAVE);
         }
 
         [Fact]

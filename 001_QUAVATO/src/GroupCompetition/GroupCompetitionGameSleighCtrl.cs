@@ -535,7 +535,7 @@ public class GroupCompetitionGameSleighCtrl : MonoBehaviour {
     {
         string tmpStr = string.Empty;
         // 輸入的字串已太長，進行截取後面用...顯示
-        if (_target.Length > _length)
+        if (_target.Length >= _length)
         {
             tmpStr = _target.Substring(0, _length);
             tmpStr += "...";

@@ -232,8 +232,8 @@ namespace JallaNia
             if (GameLogic_Lobby.Instance != null)
             {
                 // bullet_limit from the server only replaces the manual shot budget in
-                // the vip room; other levels keep the default 9.
-                if (GameLogic_Lobby.Instance.gameLevel == GameLogic_Lobby.GameLevel.vip)
+                // GameLevel_1; other levels keep the default 9.
+                if (GameLogic_Lobby.Instance.gameLevel == GameLogic.GameLevelType.GameLevel_1)
                 {
                     m_LEGAL_NUMBER = bullet_limit;
                 }

@@ -874,7 +874,7 @@ public class PKTourCtrl : PKTourBase
 
             // The end check is delayed by 4 s so the last spin's animation and score count can
             // play before polling is stopped and the result is requested.
-            if (_iSpinLeft <= 0 || _iTimeLeft <= 0)
+            if (_iSpinLeft <= 0 || _iTimeLeft == 0)
             {
                 m_bIsRoundPresend = false;
                 SetGameInputEnable(false);                
@@ -1200,8 +1200,9 @@ public class PKTourCtrl : PKTourBase
                     m_ContestTopBarCtrl.SetOpponentTopBarData(_sOppoNickName, _sOppoDalverexCountry, _iOppoLevel, _fScore, _iOppoGameStatus, _iOppoWinStatus,
                         _strFbPicUrlOpp, _thirdPartyTypeOpp, _strMarterDace,
                         _iTimeLeft, _iSpinLeft, _bPlayerCanFinish);
-                    // A spin count or a time left of zero or less counts as done.
-                    if (_iSpinLeft <= 0 || _iTimeLeft <= 0)
+                    // A spin count of zero or less, or exactly zero time left, counts as done. A
+                    // negative time does not count as done.
+                    if (_iSpinLeft <= 0 || _iTimeLeft == 0)
                     {
                         _bIsOppoDoneSpin = true;
                     }
@@ -1241,7 +1242,7 @@ public class PKTourCtrl : PKTourBase
                     m_ContestTopBarCtrl.SetRound(_iRoundNo, _iSpinLeft, _sPlayName, _thirdPartyTypePla, _strSelfPicUrl, _strSide, _sDalverexCountryPla, _sOppoName, _thirdPartyTypeOpp, _strFbPicUrlOpp, _strMarterDace, _sDalverexCountryOpp, _bHasOpponent);
                     m_ContestTopBarCtrl.SetMyTopBarData(_sUserName, _sDalverexCountryplay, _iUserLevel, _fScore, _strSelfPicUrl, _thirdPartyTypePla, _strSide, _iTimeLeft, _iSpinLeft);
 
-                    if (_iSpinLeft <= 0 || _iTimeLeft <= 0)
+                    if (_iSpinLeft <= 0 || _iTimeLeft == 0)
                     {
                         ReqNowBattleResult();
                         SetFinishRound();
@@ -1585,7 +1586,7 @@ public class PKTourCtrl : PKTourBase
                 int _iPlayerLeftSpin = _pk_data.ToInt("pk_player_left_spin");
                 // When entering a machine that has no time or spins left, the client goes straight
                 // to the finished state, the same way it does when time runs out.
-                if (_iPlayerLeftTime <= 0 || _iPlayerLeftSpin <= 0)
+                if (_iPlayerLeftTime == 0 || _iPlayerLeftSpin <= 0)
                 {
                     Invoke("ReqNowBattleResult", 2.0f);
                     SetGameInputEnable(false);

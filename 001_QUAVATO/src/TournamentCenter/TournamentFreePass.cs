@@ -240,8 +240,8 @@ namespace TournamentCenter
         {
             if (bEnable && !AdBanner.Instance.IsAdLoaded())//保護作用
             {
-                if (m_CheckVideoReadyCo != null) StopCoroutine(m_CheckVideoReadyCo);
-                m_CheckVideoReadyCo = StartCoroutine(CheckVideoReadyRepeat(bGetMore));
+                StopCoroutine(CheckVideoReadyRepeat());
+                StartCoroutine(CheckVideoReadyRepeat(bGetMore));
             }
 
             if (bEnable && m_RewardAdCtrl.m_bIsEnable 
@@ -326,8 +326,7 @@ namespace TournamentCenter
                 {
                     m_bIsVideoClosedCallback = false;
                     bIsVideoClosed = true;
-                    if (m_CheckVideoReadyCo != null) StopCoroutine(m_CheckVideoReadyCo);
-                    m_CheckVideoReadyCo = StartCoroutine(CheckVideoReadyRepeat());
+                    StartCoroutine(CheckVideoReadyRepeat());
                 }
 
                 if (m_bIsFreePassBoost && bIsVideoClosed)
@@ -377,7 +376,6 @@ namespace TournamentCenter
             m_AdBoostTipMulti.gameObject.SetActive(false);
         }
 
-        private Coroutine m_CheckVideoReadyCo;
         private IEnumerator CheckVideoReadyRepeat(bool bMoreBtnOpen = false)
         {
             WaitForSeconds _Wait = new WaitForSeconds(1.0f);
