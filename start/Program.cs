@@ -131,6 +131,8 @@ namespace Start
             PlayerPrefs.SetString("CNCT_NORMAL_SITE", detect);
             PlayerPrefs.SetString("CNCT_CN_SITE", detect);
             PlayerPrefs.Save();
+            // ResourceCheck's config hosts (a developer panel's fixed addresses) are this machine's stand-in.
+            foreach (string host in new[] { "gb-test-store.example", "cn-config-store.example" }) UnityEngine.Networking.WebHosts.Map[host] = new Uri(s_Server.HttpBaseUrl).Authority;
         }
 
         // ---- the runs ----
@@ -164,7 +166,13 @@ namespace Start
         {
             // The lobby's start-up (LobbyHost.Co_Start) ends by starting the device-status record; the machine strip is laid out.
             Func<Component[]> icons = () => (Field(Field(Get("MachineIconMenuManager"), "m_MachineIconBuilder"), "m_MachineIconAry") as Array)?.Cast<Component>().ToArray();
-            if (!Frames("lobby start-up", () => Field(Get("MonitorSys"), "m_bIsRecording") is bool b && b && icons()?.Length > 0 && icons().All(i => i != null && i.gameObject.activeSelf))) return false;
+            // Its start-up queue (LobbyHost's loading order) then stands at its first window (a pop-up or the guide) or at its end.
+            Func<string> work = () => Call(Get("LobbyHost"), "GetLobbyState")?.ToString();
+            Func<bool> popUp = () => (bool)T("PopUpMessageCtrl").GetMethod("IsNowShowMessage").Invoke(null, null);
+            if (!Frames("lobby start-up", () => Field(Get("MonitorSys"), "m_bIsRecording") is bool b && b && icons()?.Length > 0 && icons().All(i => i != null && i.gameObject.activeSelf)
+                && (work() == "IDLE" || work() == "TUTORIAL" || popUp()))) return false;
+            var windows = ((IEnumerable<GameObject>)FieldOf(T("PopUpMessageCtrl"), "s_PopUpMessageObjList").GetValue(null)).Where(w => w != null).Select(w => w.name);
+            Say("lobby start-up work: " + work() + (popUp() ? ", window open: " + string.Join(", ", windows) : ""));
             Say("machine strip: " + string.Join(", ", icons().Select(i => i.name + " at x " + i.transform.localPosition.x
                 + (((GameObject)Field(i, "m_LVLockObj")).activeSelf ? " (" + Field(Field(i, "m_LVLockLabel"), "text") + ")" : ""))));
             return true;

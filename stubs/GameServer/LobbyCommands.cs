@@ -1,10 +1,14 @@
-// The lobby's commands of the game-server stand-in: the daily dice bonus and the shop's orders.
+// The lobby's commands of the game-server stand-in: the lobby's start-up windows, the daily dice bonus and the shop's orders.
+//   ENTER_MAIN_LOBBY's loading_order (LoadingOrder): DAILY_BONUS while not rolled today, then TUTORIAL (the beginner's
+//        guide) for a player with no exp yet; new_daily_bonus: true (the dice bonus).
 //   GET_DAILY_SICBO_INFO -> {enable (not rolled today), point_multiple (by level), day_count (login
 //        streak), extra_bonus[7] (gift days), login_day_odds[7], special_award[6] (triple odds per face),
 //        vip_bonus_odds[] (per VIP level, %)}
 //   PLAY_DAILY_SICBO {pay_type} -> three dice; basic_award = point_multiple * sum (a triple: * its
 //        special_award), login_bonus and vip_level_bonus are % of it, total_award their sum (credited),
-//        sicbo_result[3], extra_bonus[] (gifts), day_count, user_info. Once a day.
+//        sicbo_result[3], extra_bonus[] (gifts), day_count, user_info. Once a day: again, status 700 (already rolled).
+//   GET_REWARD_AD_INFO {type} -> {<type>: {ad_enable, left_num, reward_coin}}: the offer is on, none taken (no ad ever
+//        loads, so none is ever watched).
 //   MAKE_ORDER {pay_id, product_id} -> {order_id} for a product of GET_PRODUCT_LIST.
 //   COMMIT_PURCHASE / COMMIT_RECEIPT {order_id?, receipt} -> credits the order's total_item once, for a
 //        receipt of that order: {total_item, user_info, event}; otherwise {error} and nothing credited.
@@ -40,6 +44,10 @@ namespace GameServer
 		{
 			CmdHandlers["GET_DAILY_SICBO_INFO"] = DailySicboInfo;
 			CmdHandlers["PLAY_DAILY_SICBO"] = PlayDailySicbo;
+			CmdHandlers["GET_REWARD_AD_INFO"] = (p, d) => new JsonObject
+			{
+				[(string)d["type"] ?? "video"] = new JsonObject { ["ad_enable"] = true, ["left_num"] = 5, ["reward_coin"] = PointMultiple(p) * 10 },
+			};
 			CmdHandlers["MAKE_ORDER"] = MakeOrder;
 			CmdHandlers["COMMIT_PURCHASE"] = CommitPurchase;
 			CmdHandlers["COMMIT_RECEIPT"] = CommitPurchase;
@@ -51,6 +59,21 @@ namespace GameServer
 		}
 
 		static int PointMultiple(Player p) { return 100 * p.Level; }
+
+		bool RolledToday(Player p)
+		{
+			DateTime last;
+			return m_sicboDay.TryGetValue(p, out last) && last == DateTime.UtcNow.Date;
+		}
+
+		/// <summary>The windows the lobby opens on entering, in order (ENTER_MAIN_LOBBY's loading_order).</summary>
+		JsonArray LoadingOrder(Player p)
+		{
+			JsonArray order = new JsonArray();
+			if (!RolledToday(p)) order.Add("DAILY_BONUS");
+			if (p.Exp == 0) order.Add("TUTORIAL");
+			return order;
+		}
 
 		static int[] VipBonusOdds() { return Enumerable.Range(0, 10).Select(v => v * 10).ToArray(); }
 
@@ -64,11 +87,9 @@ namespace GameServer
 
 		JsonObject DailySicboInfo(Player p, JsonObject data)
 		{
-			DateTime last;
-			bool enable = !m_sicboDay.TryGetValue(p, out last) || last != DateTime.UtcNow.Date;
 			return new JsonObject
 			{
-				["enable"] = enable, ["point_multiple"] = PointMultiple(p), ["day_count"] = DayCount(p),
+				["enable"] = !RolledToday(p), ["point_multiple"] = PointMultiple(p), ["day_count"] = DayCount(p),
 				["extra_bonus"] = Ints(s_giftDays), ["login_day_odds"] = Ints(s_loginDayOdds),
 				["special_award"] = Ints(s_tripleOdds), ["vip_bonus_odds"] = Ints(VipBonusOdds()),
 			};
@@ -76,9 +97,8 @@ namespace GameServer
 
 		JsonObject PlayDailySicbo(Player p, JsonObject data)
 		{
-			DateTime last;
-			if (m_sicboDay.TryGetValue(p, out last) && last == DateTime.UtcNow.Date)
-				return new JsonObject { ["error"] = "already rolled today", ["user_info"] = UserStatus(p) };
+			if (RolledToday(p))
+				return new JsonObject { ["status_id"] = 700, ["error"] = "already rolled today", ["user_info"] = UserStatus(p) };
 			m_sicboDay[p] = DateTime.UtcNow.Date;
 			int[] dice = { m_random.Next(1, 7), m_random.Next(1, 7), m_random.Next(1, 7) };
 			bool triple = dice[0] == dice[1] && dice[1] == dice[2];

@@ -584,7 +584,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p), ["game_list"] = games,
-				["loading_order"] = new JsonArray(), ["line_bet"] = lineBet, ["max_bet_id"] = MaxBetId(p),
+				["loading_order"] = LoadingOrder(p), ["new_daily_bonus"] = true, ["line_bet"] = lineBet, ["max_bet_id"] = MaxBetId(p),
 			};
 		}
 

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 	/// <summary>
-	/// Global, as NetCnct and the other callers name it. Where a caller's name means the same as a
-	/// category below, it has that category's value.
+	/// Global, as NetCnct and the other callers name it.
 	/// </summary>
 	public enum ErrorType
 	{
@@ -23,19 +22,21 @@ using UnityEngine;
 		PayServerErr		= 8000,
 		ArkFail				= 9000,
 
-		CONFIG_ERROR		= SettingFileFail,
-		CLIENT_PROTECT		= CleintProtect,
-		LOGIN_ERROR			= LoginFail,
-		CMD_NET_ERROR		= SendFail,
-		NET_FAIL			= NetwortFail,
+		// The names callers use: one-digit types first, as ErrorMessage builds a code from the type's digits, a
+		// three-digit command and a three-digit error (type 2, command 12, error 5 gives 2012005, inside an int).
 		CMD_ERROR			= 1,
-		LOGIN_NET_ERROR		= 2,
-		TOKEN_INVALID_ERROR	= 3,
-		RESEND_ERROR		= 4,
-		ACCOUNT_ALREADY_IN_GAME = 5,
-		SLOTGAME			= 6,
-		SLOTGAME_EX			= 7,
-		SLOTGAME_GENERIC	= 8,
-		OCEAN_KING			= 9,
-		OCEAN_KING2			= 10,
+		CMD_NET_ERROR		= 2,
+		LOGIN_ERROR			= 3,
+		LOGIN_NET_ERROR		= 4,
+		TOKEN_INVALID_ERROR	= 5,
+		RESEND_ERROR		= 6,
+		ACCOUNT_ALREADY_IN_GAME = 7,
+		NET_FAIL			= 8,
+		CLIENT_PROTECT		= 9,
+		CONFIG_ERROR		= 10,
+		SLOTGAME			= 11,
+		SLOTGAME_EX			= 12,
+		SLOTGAME_GENERIC	= 13,
+		OCEAN_KING			= 14,
+		OCEAN_KING2			= 15,
 	}

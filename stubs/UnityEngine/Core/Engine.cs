@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop. Keeps every live GameObject and MonoBehaviour and runs,
-// frame by frame, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines and
+// frame by frame, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame coroutines and
 // delayed Destroy, as Unity orders them. Exceptions thrown by game code are logged and the loop goes on.
 using System;
 using System.Collections;
@@ -20,7 +20,7 @@ namespace UnityEngine
         sealed class InvokeEntry { public MonoBehaviour owner; public string name; public double due; public float repeat; public bool cancelled; }
 
         // ---- messages by reflection ----
-        enum Msg { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, Count }
+        enum Msg { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnGUI, Count }
         static readonly Dictionary<Type, MethodInfo[]> s_MsgCache = new Dictionary<Type, MethodInfo[]>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_MethodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -388,6 +388,7 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Phase.Update);
             foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_EnabledCalled && mb.m_Started) Call(mb, Msg.LateUpdate);
+            GUIHost.Pass(() => { foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_EnabledCalled && mb.m_Started) Call(mb, Msg.OnGUI); });
             ResumeCoroutines(Phase.EndOfFrame);
             for (int pass = 0; pass < 10; pass++)
             {

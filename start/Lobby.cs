@@ -1,0 +1,105 @@
+// The lobby's content (what its scene and prefab files hold): the daily bonus window, the beginner's guide and its
+// dialog, and the rewarded-ad icon.
+using System;
+using System.Collections;
+using UnityEngine;
+using UObject = UnityEngine.Object;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        /// <summary>The daily dice bonus window: the labels of its two multi-language texts (in their language object
+        /// lists), the dice button's animator, the head icons' tween, its two gift box prefabs and the tip positions of its 7 days.</summary>
+        [Prefab("PopUpMessage/DAILY_BONUS_MESSAGE_VER2")]
+        static void DailyBonusWindow(GameObject prefab)
+        {
+            Component window = prefab.AddComponent(T("DailyBonusVer2MessageWindow"));
+            foreach (var (texts, id) in new[] { ((Component)Field(window, "m_BaseAwardMultLang"), "base_award_label"),
+                ((Component)Field(Field(window, "m_DailyBonusVer2BottomBar"), "m_CollectAndSkipBtnMultLanLabel"), "CollectAndSkip") })
+            {
+                Component label = texts.gameObject.AddComponent(T("UILabel"));
+                SetField(label, "IsMultLang", true);
+                SetField(label, "MultLangID", id);
+                ((IList)Field(texts, "m_ObjList")).Add(texts.gameObject);
+            }
+            object combo = Field(window, "m_DailyBonusVer2LoginCombo");
+            ((GameObject)Field(combo, "m_DiceBtn")).AddComponent<Animator>();
+            ((Transform)Field(combo, "m_HeadIconParentTform")).gameObject.AddComponent(T("TweenPosition"));
+            SetField(window, "m_GiftBoxPrefab", new[] { Resources.Load<GameObject>("GiftBoxSmall"), Resources.Load<GameObject>("GiftBoxBig") });
+            SetField(window, "m_fTipPositionAry", new float[7]);
+        }
+
+        /// <summary>
+        /// The beginner's guides: LobbyIntro, which the lobby's TUTORIAL work starts. Its start window (Next or Skip), then the
+        /// special bonus: its info asked for, the arrow on the lobby's special bonus button until it is tapped (claimed: wait
+        /// for the coins; the mini game or cooling down: done), then the end (saved as done).
+        /// </summary>
+        [Holds("BeginnersGuide.BeginnersGuideController")]
+        static void BeginnersGuides(Component guides)
+        {
+            object finish = Step("BGuideStepFinish", "StepLI-Finish"), start = Step("ArrowAndDialogCT", "StepLI-Start"),
+                info = Step("SendGetSpBonus", "StepSB-GetInfo"), receive = Step("ArrowAndDialogCT", "StepSB-ReceiveBonus"),
+                coins = Step("WaitingCT", "StepSB-CollectCoinWaiting");
+            SetField(start, "m_DialogName", "BGuideLobbyIntroStart");
+            Next(start, info, finish);
+            SetField(info, "m_TransitionNextState", receive);
+            SetField(receive, "m_FocusObjectName", "SpecialBonus");
+            ((IList)Field(receive, "m_ArrowInfo")).Add(New("BeginnersGuide.ArrowAndDialogCT+Arrow", "IsFollowFocusObject", true));
+            Next(receive, coins, finish, finish);
+            Next(coins, finish);
+            object lobbyIntro = New("BeginnersGuide.BGuideCollectionController", "m_sName", "LobbyIntro", "m_StartStep", start,
+                "m_DoneSaveType", Enum.Parse(T("SaveType"), "BEGINNERS_GUIDE_LOBBY_INTRO"));
+            foreach (object step in new[] { start, info, receive, coins, finish }) ((IList)Field(lobbyIntro, "m_StepList")).Add(step);
+            Array all = Array.CreateInstance(lobbyIntro.GetType(), 1);
+            all.SetValue(lobbyIntro, 0);
+            SetField(guides, "m_Collections", all);
+        }
+
+        /// <summary>A guide step (a ScriptableObject asset of that class), named as the game transits it.</summary>
+        static object Step(string type, string name)
+        {
+            var step = (UObject)Activator.CreateInstance(T("BeginnersGuide." + type));
+            step.name = name;
+            return step;
+        }
+
+        /// <summary>The steps a step goes on to, by the condition it is left with (0, 1, ...).</summary>
+        static void Next(object step, params object[] next)
+        {
+            foreach (object n in next) ((IList)Field(step, "m_NextStepConditionList")).Add(n);
+        }
+
+        /// <summary>The guide's start window: its Next and Skip buttons move the start step on.</summary>
+        [Prefab("BGuideLobbyIntroStart")]
+        static void GuideStartWindow(GameObject prefab)
+        {
+            SetField(prefab.AddComponent(T("BeginnersGuide.BeginnersGuideDialogButtonAndSkip")), "m_strCurrentStepNameCheck", "StepLI-Start");
+        }
+
+        /// <summary>The guide's dark block (a panel with its sprite) and its arrow (a panel).</summary>
+        [Prefab("BlackScreenBlock")]
+        static void GuideBlock(GameObject prefab)
+        {
+            prefab.AddComponent(T("UIPanel"));
+            prefab.AddComponent(T("UISprite"));
+        }
+
+        [Prefab("ArrowPanel")]
+        static void GuideArrow(GameObject prefab) { prefab.AddComponent(T("UIPanel")); }
+
+        /// <summary>The lobby's special bonus is what the guide points at.</summary>
+        [Holds("SpecialBonusWindow")]
+        static void SpecialBonusFocus(Component window)
+        {
+            SetField(window.gameObject.AddComponent(T("BeginnersGuide.BGuideFocusObj")), "m_sName", "SpecialBonus");
+        }
+
+        /// <summary>The lobby holds the rewarded-ad icon's maker, which puts the RewardAdIcon prefab (its icon) in place.</summary>
+        [Holds("LobbyHost")]
+        static void RewardAdIcon(Component lobby) { NewObject("RewardAdIconMaker", lobby.transform).AddComponent(T("RewardAdIconMaker")); }
+
+        [Prefab("RewardAdIcon")]
+        static void RewardAdIconPrefab(GameObject prefab) { prefab.AddComponent(T("RewardAdIconCtrl")); }
+    }
+}
