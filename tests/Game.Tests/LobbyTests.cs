@@ -7,40 +7,13 @@ using Xunit;
 namespace Game.Tests
 {
     // The lobby's jobs through the game's own controllers, NetCnct and the server stand-in: the start-up
-    // queue and language (7), shop purchases (13), the daily dice bonus (14), mail (15), machine jackpots
-    // (16) and rewarded ads (20).
+    // queue (the daily dice bonus (14), the beginner's guide) and language (7), shop purchases (13), mail (15),
+    // machine jackpots (16) and rewarded ads (20).
     public class LobbyTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
         readonly System.IO.StringWriter log = new System.IO.StringWriter(); // the game's log, shown on a failed login or purchase
         readonly System.IO.TextWriter console = Console.Out;
-
-        public LobbyTests()
-        {
-            DailyBonusWindowPrefab();
-        }
-
-        /// <summary>What the daily bonus window's prefab holds that its code looks up: the labels of its multi-language
-        /// texts (one language object each, the fallback one) and its two gift box prefabs; and its buttons' texts (in
-        /// the text table of the LoadMultLangSetting prefab).</summary>
-        static void DailyBonusWindowPrefab()
-        {
-            var window = Resources.Load<GameObject>("PopUpMessage/DAILY_BONUS_MESSAGE_VER2").AddComponent<DailyBonusVer2MessageWindow>();
-            foreach (var (texts, id) in new[] { (window.m_BaseAwardMultLang, "base_award_label"), (window.m_DailyBonusVer2BottomBar.m_CollectAndSkipBtnMultLanLabel, "CollectAndSkip") })
-            {
-                var label = texts.gameObject.AddComponent<UILabel>();
-                label.IsMultLang = true;
-                label.MultLangID = id;
-                texts.m_ObjList.Add(texts.gameObject);
-            }
-            window.m_DailyBonusVer2LoginCombo.m_DiceBtn.AddComponent<Animator>();
-            window.m_DailyBonusVer2LoginCombo.m_HeadIconParentTform.gameObject.AddComponent<TweenPosition>();
-            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(DailyBonusVer2MessageWindow).GetField("m_GiftBoxPrefab", flags).SetValue(window, new[] { Resources.Load<GameObject>("GiftBoxSmall"), Resources.Load<GameObject>("GiftBoxBig") });
-            typeof(DailyBonusVer2MessageWindow).GetField("m_fTipPositionAry", flags).SetValue(window, new float[7]);
-            MultLang.SetTextData(MultLangSet.Comm, new TextAsset("{\"" + (int)Txt.DAILY_BONUS_VER2_SKIP_RESULT_TXT + "\":{\"Text\":\"Skip\"},\""
-                + (int)Txt.DAILY_BONUS_VER2_COLLECT + "\":{\"Text\":\"Collect\"}}"), MultLang.WidgetType.Label);
-        }
 
         public void Dispose()
         {
@@ -57,102 +30,76 @@ namespace Game.Tests
             return TestHost.LogIn(server, device ?? "lobby-device-" + Guid.NewGuid().ToString("N"), true);
         }
 
-        [Fact]
-        public void DailyDiceBonusShowsTheServersOffersAndItsRollOnce()
+        /// <summary>The README's start to the lobby, against this test's server; returns the player.</summary>
+        StandInServer.Player Boot()
         {
-            var player = LogIn();
-            var ctrl = DailyBonusVer2Ctrl.Instance;
-            bool? enabled = null;
-            ctrl.OnGetDailySicboInitData = on => enabled = on;
-            ctrl.SendDailySicboInitDataCmd();
-            Assert.True(TestHost.Wait(() => enabled != null));
-            Assert.True(enabled);
-            Assert.Equal(100 * player.Level, ctrl.m_DailyBonusVer2InitData.m_iPointAward);
-            Assert.Equal(new[] { 10, 12, 14, 16, 18, 30 }, ctrl.m_DailyBonusVer2InitData.m_iTripleBonusAry);
-
-            double before = player.Coin;
-            int? id = null;
-            ctrl.OnGetDailyPlaySicboData = i => id = i;
-            ctrl.SendPlaySicboDataCmd("0");
-            Assert.True(TestHost.Wait(() => id != null));
-            var result = ctrl.m_DailyBonusVer2GameResultData;
-            Assert.Equal(0, id);
-            Assert.Equal(3, result.m_iDiceAry.Length);
-            Assert.Equal(result.m_iBasicAward + result.m_iLoginComboBonus + result.m_iVIPBonus, result.m_iGetTotalCoin);
-            Assert.Equal(before + result.m_iGetTotalCoin, player.Coin);
-
-            // Rolled today: the next offer is off.
-            enabled = null;
-            ctrl.SendDailySicboInitDataCmd();
-            Assert.True(TestHost.Wait(() => enabled != null));
-            Assert.False(enabled);
+            Assert.True(Start.Program.Run("lobby"));
+            return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
-        [Fact]
-        public void DailyBonusWindowRollsOnItsButtonAndCreditsTheServersAwardOnCollect()
+        /// <summary>The daily bonus window the lobby opened: its dice rolled and its award collected (the window closes);
+        /// returns the award.</summary>
+        internal static int RollAndCollectDailyBonus()
         {
-            var player = LogIn();
-            new GameObject("TopBarMainRoot").AddComponent<TopBarMainRoot>().m_CoinSymbolObj = new GameObject("coin"); // the lobby's (no bars)
-            var ctrl = DailyBonusVer2Ctrl.Instance;
-            ctrl.OnGetDailySicboInitData = null;
-            ctrl.SendDailySicboInitDataCmd();
-            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null));
             var window = GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>();
-            double coins = UserData.Instance.m_dCoinNum, serverCoins = player.Coin;
             int? rolled = null;
-            ctrl.OnGetDailyPlaySicboData += id => rolled = id;
+            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData += id => rolled = id;
             window.OnClickDiceShakeBtn();
             Assert.True(TestHost.Wait(() => rolled != null));
-            int award = ctrl.m_DailyBonusVer2GameResultData.m_iGetTotalCoin;
-            Assert.Equal(serverCoins + award, player.Coin);
-
-            // Skip the dice's show, then collect: the award is added once, and the window closes.
             EngineHost.RunFrames(60);
-            window.OnClickCollectBtn();
+            window.OnClickCollectBtn(); // the dice's show skipped
             EngineHost.RunFrames(90);
-            Assert.Equal(coins, UserData.Instance.m_dCoinNum);
             window.OnClickCollectBtn();
             Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") == null));
-            Assert.Equal(coins + award, UserData.Instance.m_dCoinNum);
+            return DailyBonusVer2Ctrl.Instance.m_DailyBonusVer2GameResultData.m_iGetTotalCoin;
         }
 
         [Fact]
-        public void LobbyQueueHoldsForTheDailyBonusWindowAndGoesOnWhenTheBonusIsOff()
+        public void DailyBonusOpensInTheLobbyItsRollCreditsOnceAndASecondRollIsRefused()
         {
-            LogIn();
-            ArgsCtrl.Instance.m_isDailyBounsVer2 = true; // ENTER_MAIN_LOBBY's new_daily_bonus
-            int asked = 0;
-            var info = server.CmdHandlers["GET_DAILY_SICBO_INFO"];
-            server.CmdHandlers["GET_DAILY_SICBO_INFO"] = (p, d) => { asked++; return info(p, d); };
-            var queue = WorkOrderCtrl.Instance.m_LoadingOrder;
-            Func<LobbyHost> enterLobby = () =>
-            {
-                DailyBonusVer2Ctrl.Instance.OnGetDailySicboInitData = null;
-                queue.Clear();
-                queue.AddRange(new[] { WorkOrderCtrl.WorkName.DAILY_BONUS, WorkOrderCtrl.WorkName.WEB_VIEW }); // as LoadingHost reads loading_order
-                return new GameObject("LobbyHost").AddComponent<LobbyHost>();
-            };
+            var player = Boot();
+            Assert.NotNull(GameObject.Find("DAILY_BONUS_MESSAGE_VER2")); // opened by the lobby's start-up work
+            Assert.Equal(LobbyHost.LobbyState.DAILY_BONUS, LobbyHost.MonoRef.GetLobbyState());
+            double coins = UserData.Instance.m_dCoinNum, serverCoins = player.Coin;
+            int award = RollAndCollectDailyBonus();
+            var result = DailyBonusVer2Ctrl.Instance.m_DailyBonusVer2GameResultData;
+            Assert.Equal(result.m_iBasicAward + result.m_iLoginComboBonus + result.m_iVIPBonus, award);
+            Assert.Equal(serverCoins + award, player.Coin);
+            Assert.Equal(coins + award, UserData.Instance.m_dCoinNum);
 
-            // The bonus is on: its window opens and the rest of the queue waits for it.
-            var lobby = enterLobby();
-            Assert.True(TestHost.Wait(() => asked == 1 && GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null)); // the reply can come frames after the server counts it
-            EngineHost.RunFrames(30);
-            Assert.Equal(LobbyHost.LobbyState.DAILY_BONUS, lobby.GetLobbyState());
-            Assert.Equal(new[] { WorkOrderCtrl.WorkName.WEB_VIEW }, queue);
-            Assert.NotNull(GameObject.Find("DAILY_BONUS_MESSAGE_VER2"));
-            UnityEngine.Object.Destroy(lobby.gameObject);
-            PopUpMessageCtrl.DestroyAllPopUpMessage();
-            EngineHost.RunFrame();
-
-            // Rolled today: the server says off and the queue runs to its end.
-            int? rolled = null;
-            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData = id => rolled = id;
+            // Rolled today: refused with its status, nothing credited, the last result kept.
+            int? refused = null;
+            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData = id => refused = id;
             DailyBonusVer2Ctrl.Instance.SendPlaySicboDataCmd("0");
-            Assert.True(TestHost.Wait(() => rolled != null));
-            lobby = enterLobby();
-            Assert.True(TestHost.Wait(() => lobby.GetLobbyState() == LobbyHost.LobbyState.IDLE, 600));
-            Assert.Equal(2, asked);
-            Assert.Empty(queue);
+            Assert.True(TestHost.Wait(() => refused != null));
+            Assert.Equal(700, refused);
+            Assert.Equal(serverCoins + award, player.Coin);
+            Assert.Same(result, DailyBonusVer2Ctrl.Instance.m_DailyBonusVer2GameResultData);
+        }
+
+        [Fact]
+        public void BeginnersGuideFollowsTheDailyBonusAndLeadsToTheSpecialBonus()
+        {
+            Boot();
+            int asked = 0;
+            server.CmdHandlers.TryGetValue("GET_USER_SPECIAL_BONUS_INFO", out var info);
+            server.CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) => { asked++; return info?.Invoke(p, d); };
+            RollAndCollectDailyBonus();
+            // The lobby's next work: the guide's start window, over the lobby.
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BeginnersGuide.BeginnersGuideDialogButtonAndSkip>() != null));
+            Assert.Equal(LobbyHost.LobbyState.TUTORIAL, LobbyHost.MonoRef.GetLobbyState());
+            var guide = BeginnersGuide.BeginnersGuideController.MonoRef;
+            Assert.Equal("LobbyIntro", guide.m_CurrentCollectionsName);
+
+            // Next: the special bonus is asked for and pointed at, raised above the guide's dark block; its tap moves the guide on.
+            int before = asked; // the special bonus asks for its info on its own too
+            UnityEngine.Object.FindObjectOfType<BeginnersGuide.BeginnersGuideDialogButtonAndSkip>().ButtonClick();
+            var lobbyIntro = guide.m_Collections[0];
+            Assert.Equal("StepSB-ReceiveBonus", lobbyIntro.CurrentStep.m_Name);
+            Assert.True(TestHost.Wait(() => asked > before && UnityEngine.Object.FindObjectOfType<BeginnersGuide.BeginnersGuideDialogButtonAndSkip>() == null));
+            Assert.Equal(4010, guide.m_FocusObjDic["SpecialBonus"].GetComponent<UIPanel>().depth);
+            UnityEngine.Object.FindObjectOfType<DownBarManager>().ClickSpecialBonusBtn();
+            Assert.Equal("StepSB-CollectCoinWaiting", lobbyIntro.CurrentStep.m_Name);
         }
 
         [Fact]
@@ -194,24 +141,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RewardedVideoNeverLoadsAndIsAskedForAgainOnlyAfterTheDelay()
+        public void LobbyAdIconStaysHiddenWithNoAdAndItsTapShowsNoOffer()
         {
-            new GameObject("DownloadConfig").AddComponent<DownloadConfig>();
-            var ads = new GameObject("AdBanner").AddComponent<AdBanner>();
-            EngineHost.RunFrame();
-            int failed = 0;
-            GoogleMobileAds.Api.RewardBasedVideoAd.Instance.OnAdFailedToLoad += (sender, e) => failed++;
-            ArgsCtrl.Instance.m_fGetAdsDelayTime = 10f;
-            ads.RequestRewardBasedVideo(AdBanner.UnitKind.Taco);
-            EngineHost.RunFrame();
-            Assert.Equal(1, failed);
-            Assert.False(ads.IsAdLoaded());
+            var player = Boot();
+            int rewards = 0;
+            server.CmdHandlers["GET_REWARD_AD_REWARD"] = (p, d) => { rewards++; return new System.Text.Json.Nodes.JsonObject(); };
+            var icon = UnityEngine.Object.FindObjectOfType<RewardAdIconCtrl>();
+            Assert.NotNull(icon);
+            // The server's offer is on, but no ad loads: the icon stays hidden.
+            Assert.True(TestHost.Wait(() => RewardAdCtrl.Instance.m_bIsEnable));
+            EngineHost.RunFrames(150);
+            Assert.False(AdBanner.Instance.IsAdLoaded());
+            Assert.False(icon.transform.Find("m_RootObj").gameObject.activeSelf);
 
-            // The failure is handled (retry 2 s later), but the retry waits for the end of the delay window.
-            Assert.False(TestHost.Wait(() => failed > 1, 60 * 5));
-            Assert.Equal(AdBanner.Status.Idle, ads.AdBannerStatus);
-            Assert.True(TestHost.Wait(() => failed == 2, 60 * 10));
-            Assert.True(Time.time >= 10f);
+            // Its tap: the offer window closes at once, no reward is asked for.
+            icon.OnBtnClick();
+            EngineHost.RunFrames(30);
+            Assert.Null(GameObject.Find("REAWARD_AD_MESSAGE"));
+            Assert.Equal(0, rewards);
+            Assert.Equal(100000, player.Coin);
         }
 
         [Fact]

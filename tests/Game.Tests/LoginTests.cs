@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Ark;
 using GameServer;
 using UnityEngine;
@@ -8,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Job 3: the Login scene's config download and the guest login that fills UserData;
-    // job 5: third-party sign-in and account binding.
+    // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel.
     public class LoginTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -76,6 +77,32 @@ namespace Game.Tests
             Assert.Equal(player.Cookie, NetCnct.Instance.DALVEREXCookie);
             Assert.InRange(NetCnct.Instance.GetServerTimeStamper10() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -5, 5);
             Assert.Equal("Guest", Local.GetString(SaveType.LOGIN_TYPE));
+        }
+
+        [Fact]
+        public void LoginTurnsTheEventsOnByTheServersVersionSwitch()
+        {
+            ArgsCtrl.Instance.m_isEventStart = false;
+            Assert.True(Start.Program.Run("login"));
+            Assert.True(ArgsCtrl.Instance.m_isEventStart);
+            // Events from a version above the game's: off from the next login.
+            server.EventStartVersion = "99.0.0";
+            Assert.NotNull(Login(ArkClient.LoginType.Guest));
+            Assert.False(ArgsCtrl.Instance.m_isEventStart);
+            ArgsCtrl.Instance.m_isEventStart = true;
+        }
+
+        [Fact]
+        public void ResourceCheckPanelDownloadsTheConfigsFromTheStandInAndListsTheBundles()
+        {
+            Assert.True(Start.Program.Run("lobby"));
+            server.Bundles["ResourceCheckProbe"] = ("Machine", new byte[] { 1 }); // only in the catalogue the panel downloads
+            ArgsCtrl.Instance.IsInitDone = false; // as on a start: the panel's args.sc inits it
+            new GameObject("ResourceCheck").AddComponent<ResourceCheck>();
+            GUIHost.Type("asset.sc");
+            GUIHost.Press("Download Check");
+            Assert.True(TestHost.Wait(() => GUIHost.Labels.Contains("ResourceCheckProbe")));
+            Assert.True(ArgsCtrl.Instance.IsInitDone);
         }
 
         [Fact]

@@ -100,6 +100,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADailyRollThatKeepsFailingShowsItsErrorCode()
+        {
+            Assert.True(Start.Program.Run("lobby"));
+            Failing("PLAY_DAILY_SICBO", int.MaxValue);
+            GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>().OnClickDiceShakeBtn();
+            Assert.True(Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
+            // A command's network error (type 2), the command (PLAY_DAILY_SICBO, 292), the transfer's status (a network error, 1).
+            Assert.Equal("2292001", GameObject.Find("ERROR_STRING_MESSAGE").GetComponent<ErrorMessage>().m_ErrCodeLabel.text);
+        }
+
+        [Fact]
         public void IgnoredCommandsThatKeepFailingAreBannedUntilCleared()
         {
             GameLoggedIn();
