@@ -101,6 +101,9 @@ namespace Start
             foreach (string cmd in new[] { "LOGIN", "ENTER_MAIN_LOBBY", "START_GAME_EX", "SPIN_EX", "ENTER_FH_LOBBY" }) WatchCmd(cmd);
             WatchSocket("weapon/w1");
             PointSettings();
+            // A new start: the Loading scene loads the game's text tables again (MultLang keeps the last ones within a process).
+            PropertyInfo loaded = T("MultLang").GetProperty("OnLoadLangType");
+            loaded.SetValue(null, Enum.ToObject(loaded.PropertyType, -1));
             // The game's Resources (Unity packs them into the player): 001_QUAVATO/src/Resources of this checkout.
             string repo = AppContext.BaseDirectory;
             while (repo != null && !Directory.Exists(Path.Combine(repo, "001_QUAVATO"))) repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));

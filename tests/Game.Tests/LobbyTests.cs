@@ -43,9 +43,11 @@ namespace Game.Tests
         {
             var window = GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>();
             int? rolled = null;
-            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData += id => rolled = id;
+            DailyBonusVer2Ctrl.GetPlaySicboData told = id => rolled = id;
+            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData += told;
             window.OnClickDiceShakeBtn();
             Assert.True(TestHost.Wait(() => rolled != null));
+            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData -= told;
             EngineHost.RunFrames(60);
             window.OnClickCollectBtn(); // the dice's show skipped
             EngineHost.RunFrames(90);

@@ -83,7 +83,7 @@ namespace Game.Tests
         public void LoginTurnsTheEventsOnByTheServersVersionSwitch()
         {
             ArgsCtrl.Instance.m_isEventStart = false;
-            Assert.True(Start.Program.Run("login"));
+            Assert.True(Start.Program.Run("lobby"));
             Assert.True(ArgsCtrl.Instance.m_isEventStart);
             // Events from a version above the game's: off from the next login.
             server.EventStartVersion = "99.0.0";
