@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One player's box in the friend list (and the player's own box on the down bar): picture,
-/// name, level and VIP level; a click opens that player's profile (GET_USER_DISPLAY_INFO through
-/// ProfileMessageCtrl).
+/// name, level and VIP level; a click opens that player's profile window (which asks
+/// GET_USER_DISPLAY_INFO through ProfileMessageCtrl).
 /// </summary>
 public class PersonalSocialBox : MonoBehaviour
 {
@@ -32,6 +32,6 @@ public class PersonalSocialBox : MonoBehaviour
     public void OnClick()
     {
         if (m_Data != null && !string.IsNullOrEmpty(m_Data.m_sFriendCode))
-            ProfileMessageCtrl.Instance.SeneGetUserDisplay(m_Data.m_sFriendCode);
+            PopUpMessageCtrl.ShowSocialPanelMessage(PopUpMessageCtrl.SocialPanelMessageType.PROFILE_MESSAGE, m_Data, true);
     }
 }

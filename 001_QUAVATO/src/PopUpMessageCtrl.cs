@@ -111,7 +111,7 @@ public static class PopUpMessageCtrl
         { "BEGINNER_GUIDE_2CHOOSE1_MESSAGE", "BeginnersGuide2Choose1Message" },
         { "XMAS_SLEIGH_RACE_POPUP", "GroupCompetition.GroupCompetitionAnnouncement" },
         { "XMAS_CHEER_ON_PACK", "SolleZa.EventSystem_CheerOnMessageWindow" },
-        { "PROFILE_MESSAGE", "ProfileMessageWindow" }, { "FRIEND_MESSAGE", "FriendListWindow" },
+        { "PROFILE_MESSAGE", "ProfileMessageWindow" }, { "FRIEND_MESSAGE", "FriendMessageWindow" },
         { "LEADER_BOARD_MESSAGE", "LeaderBoardMessageWindow" }, { "VIP_ALL_INFO_MESSAGE", "VipAllInfoMessageWindow" },
         { "SELSET_FLAG_MESSAGE", "FlagSelectMessageWindow" }, { "CHANGE_NICK_NAME_MESSAGE", "ChangeNickNameMessage" },
         { "GIFT_OPTIONS_MESSAGE", "GiftOptionMessageWindow" }, { "SEND_GIFT_MESSAGE", "SendGifMessageWindow" },
@@ -135,7 +135,7 @@ public static class PopUpMessageCtrl
         { "PIGGY_BANK_ROULETTE_MESSAGE", "PiggyBankRouletteMono" },
     };
 
-    private static readonly string[] s_InitMethodNames = { "InitUI", "Init", "Root", "SetData", "InitData" };
+    private static readonly string[] s_InitMethodNames = { "InitUI", "Init", "Root", "SetData", "InitData", "PrepareSendCmd" };
 
     private static List<GameObject> s_PopUpMessageObjList = new List<GameObject>();
     private static List<GameObject> s_StringMessageQueue = new List<GameObject>();

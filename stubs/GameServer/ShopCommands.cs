@@ -1,4 +1,5 @@
 // The shop's sales of the game-server stand-in: the super deal (a limited offer per player).
+//   ENTER_MAIN_LOBBY -> the lobby's, its loading_order asking the lobby to check the pass card (PASS_CARD).
 //   GET_SUPER_DEAL {pay_type, lang} -> {super_deal_list: while the player's deal lasts (two hours from the
 //        first ask) and is not bought out: one deal {event "Flash_Sale", left_time (seconds to its end),
 //        left_number (purchases left), layout_type, ad_pic_url, product_content: the 4.99 and 9.99 coin
@@ -40,6 +41,8 @@ namespace GameServer
 
 		partial void AddShopHandlers()
 		{
+			var enterLobby = CmdHandlers["ENTER_MAIN_LOBBY"];
+			CmdHandlers["ENTER_MAIN_LOBBY"] = (p, d) => { JsonObject r = enterLobby(p, d); r["loading_order"].AsArray().Add("PASS_CARD"); return r; };
 			var makeOrder = CmdHandlers["MAKE_ORDER"];
 			var commit = CmdHandlers["COMMIT_PURCHASE"];
 			CmdHandlers["GET_SUPER_DEAL"] = SuperDeal;

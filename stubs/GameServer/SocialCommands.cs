@@ -60,6 +60,14 @@ namespace GameServer
 			CmdHandlers["GET_FREE_RED_ENVELOPE"] = GrabRedEnvelope;
 		}
 
+		/// <summary>Another player, a device account of that nickname (as made by its own login).</summary>
+		public Player AddPlayer(string nickname)
+		{
+			Player p = NewPlayer("device", Guid.NewGuid().ToString("N"), null);
+			p.Nickname = nickname;
+			return p;
+		}
+
 		static JsonObject Refuse(string error) { return new JsonObject { ["status_id"] = 1, ["error"] = error }; }
 
 		static bool Link(FriendLink l, Player p, string other) { return (l.From == p && l.To.ArkId == other) || (l.To == p && l.From.ArkId == other); }

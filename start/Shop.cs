@@ -1,0 +1,96 @@
+// What the shop's windows hold (the buy-coin window with its coin rows and pass card page): the children, classes
+// and array entries their code looks up, no art. See Scenes.cs.
+using System;
+using UnityEngine;
+using UObject = UnityEngine.Object;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        static GameObject s_Shelf;
+
+        /// <summary>A window prefab's root is kept under an inactive holder (an asset: its parts are no live objects); its copies are live.</summary>
+        static GameObject Shelved(Component window)
+        {
+            if (s_Shelf == null)
+            {
+                s_Shelf = new GameObject("Prefabs");
+                s_Shelf.SetActive(false);
+                UObject.DontDestroyOnLoad(s_Shelf);
+            }
+            if (window.transform.parent == null) window.transform.SetParent(s_Shelf.transform, false);
+            return window.gameObject;
+        }
+
+        /// <summary>n children of host (name + index) carrying the class, their fields filled, as an array of that class.</summary>
+        static Array Parts(Component host, string type, int n, string name)
+        {
+            Array parts = Array.CreateInstance(type == null ? typeof(GameObject) : T(type), n);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject go = NewObject(name + i, host.transform);
+                if (type == null) { parts.SetValue(go, i); continue; }
+                Component c = go.AddComponent(T(type));
+                Fill(c, 0);
+                parts.SetValue(c, i);
+            }
+            return parts;
+        }
+
+        /// <summary>Each empty Transform field of a window gets a child of its own (not the window's Transform, which blank
+        /// prefab filling would give it); each named field gets its class on a child of a group of its own (code that
+        /// switches the label's parent).</summary>
+        static void OwnParts(Component window, params string[] grouped)
+        {
+            foreach (string name in grouped)
+            {
+                System.Reflection.FieldInfo f = FieldOf(window.GetType(), name);
+                f.SetValue(window, NewObject(name, NewObject(name + "Group", window.transform).transform).AddComponent(f.FieldType));
+            }
+            for (Type t = window.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (f.FieldType == typeof(Transform) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(window) == null)
+                        f.SetValue(window, NewObject(f.Name, window.transform).transform);
+        }
+
+        /// <summary>A child of host carrying a tab manager whose n tab buttons message the window (function(index)).</summary>
+        static Component Tabs(Component host, GameObject window, string name, int n, string function)
+        {
+            Component tabs = NewObject(name, host.transform).AddComponent(T("TabButtonManager"));
+            Fill(tabs, 0);
+            var buttons = (System.Collections.IList)Field(tabs, "m_ObjTabButtonList");
+            foreach (Component b in Parts(tabs, "TabButton", n, "tab")) buttons.Add(b.gameObject);
+            SetField(tabs, "m_TargetObj", window);
+            SetField(tabs, "m_sFunctionName", function);
+            return tabs;
+        }
+
+        /// <summary>The buy-coin window: its layout parts (one per LAYOUT_GOBJ), the page tabs (coin, pass card) and the
+        /// coin tabs with their six rows; the pass card page carries the pass card window, its layout parts (one per its LAYOUT_GOBJ).</summary>
+        [Holds("BuyCoinWindow")]
+        static void BuyCoinWindow(Component window)
+        {
+            GameObject go = Shelved(window);
+            OwnParts(window);
+            SetField(window, "m_LayoutGobjAry", Parts(window, null, Enum.GetNames(T("BuyCoinWindow").GetNestedType("LAYOUT_GOBJ", Any)).Length, "layout"));
+            SetField(window, "m_TabPageTabMager", Tabs(window, go, "PageTabs", 2, "OnClickTabPage"));
+            SetField(window, "m_CoinProductTabBtnMager", Tabs(window, go, "CoinTabs", 6, "OnSelectItem"));
+            SetField(window, "m_BuyList", Parts(window, "BuyCoinListItem", 6, "row"));
+            GameObject page = NewObject("m_PassCardPage", window.transform);
+            SetField(window, "m_PassCardPage", page);
+            Component pass = page.AddComponent(T("BuyPassCardWindow"));
+            SetField(pass, "m_BuyCoinWindow", window);
+            SetField(pass, "m_LayoutGobjAry", Parts(pass, null, Enum.GetNames(T("BuyPassCardWindow").GetNestedType("LAYOUT_GOBJ", Any)).Length, "layout"));
+            Fill(pass, 0);
+        }
+
+        /// <summary>The bought-product window: its coin, gem and ticket labels each in a group it shows or hides.</summary>
+        [Holds("GetProductMessage")]
+        static void GetProductMessage(Component window)
+        {
+            Shelved(window);
+            OwnParts(window, "m_ItemCoinLabel", "m_ItemGemLabel", "m_ItemTicketLabel");
+        }
+    }
+}
