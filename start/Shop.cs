@@ -54,13 +54,17 @@ namespace Start
                         f.SetValue(window, NewObject(f.Name, window.transform).transform);
         }
 
-        /// <summary>A child of host carrying a tab manager whose n tab buttons message the window (function(index)).</summary>
+        /// <summary>A child of host carrying a tab manager whose n tab buttons (tapped) message the window (function(index)).</summary>
         static Component Tabs(Component host, GameObject window, string name, int n, string function)
         {
             Component tabs = NewObject(name, host.transform).AddComponent(T("TabButtonManager"));
             Fill(tabs, 0);
             var buttons = (System.Collections.IList)Field(tabs, "m_ObjTabButtonList");
-            foreach (Component b in Parts(tabs, "TabButton", n, "tab")) buttons.Add(b.gameObject);
+            foreach (Component b in Parts(tabs, "TabButton", n, "tab"))
+            {
+                SetField(b, "_EventType", Enum.Parse(T("TabButton+m_EventType"), "CLICK")); // a tap on it selects it
+                buttons.Add(b.gameObject);
+            }
             SetField(tabs, "m_TargetObj", window);
             SetField(tabs, "m_sFunctionName", function);
             return tabs;

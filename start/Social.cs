@@ -1,5 +1,6 @@
 // What the social windows hold (friends, profile): the children, classes and array entries their code looks up, no
 // art. See Scenes.cs.
+using System;
 using UnityEngine;
 
 namespace Start
@@ -60,5 +61,93 @@ namespace Start
         /// <summary>Rows of the friend list and mail box: the parts they show or hide are children of their own.</summary>
         [Holds("GiftListItem", "MessageListItem", "PersonalSocialBox")]
         static void ListRow(Component row) { OwnParts(row); }
+    
+        /// <summary>The VIP window: its two tabs (VIP, purchase discount) and the VIP page, which carries VipInfoTabPage
+        /// (it asks GET_VIP_INFO when it starts): a row per VIP level (1-6), the crowns of the tier now and the next (a
+        /// sprite per level), the progress bar and the highlight of the tier now.</summary>
+        [Holds("VipAllInfoMessageWindow")]
+        static void VipWindow(Component window)
+        {
+            GameObject go = Shelved(window);
+            SetField(window, "m_TabButtonManager", Tabs(window, go, "Tabs", 2, "OnClickTabPage"));
+            GameObject pageObject = NewObject("m_VipInfoTabPageGobj", window.transform);
+            Component page = pageObject.AddComponent(T("VipInfoTabPage"));
+            SetField(page, "m_VipAllInfoMessageWindow", window);
+            foreach (Component row in Parts(page, "VipInfoLabel", 6, "row")) ((System.Collections.IList)Field(page, "m_VipInfo")).Add(row);
+            foreach (string tier in new[] { "m_NowVipMono", "m_NextVipMono" })
+            {
+                Component mono = NewObject(tier, page.transform).AddComponent(T("VIPInfoMono"));
+                GameObject crown = NewObject("crown", mono.transform);
+                crown.AddComponent(T("UISprite"));
+                Component sprites = crown.AddComponent(T("NGUISpriteChange"));
+                for (int lv = 1; lv <= 6; lv++) ((System.Collections.IList)Field(sprites, "m_sprites")).Add("crown" + lv);
+                SetField(mono, "m_SymbolSp", sprites);
+                Fill(mono, 0);
+                SetField(page, tier, mono);
+            }
+            Component bar = NewObject("m_ScrollBar", page.transform).AddComponent(T("ScrollBarManager"));
+            SetField(bar, "m_isAutoUpdate", true);
+            Fill(bar, 0);
+            SetField(page, "m_ScrollBar", bar);
+            SetField(page, "m_NowVIPBg", NewObject("m_NowVIPBg", page.transform).AddComponent(T("UISprite")).transform);
+            Fill(page, 0);
+            SetField(window, "m_VipInfoTabPageGobj", pageObject);
+        }
+
+        /// <summary>The leaderboard: its range tabs (today, yesterday, total, event) and win-type tabs (league, total win,
+        /// single win), a VIP-limit label per language, the tabs and panels it moves or hides (children of their own) and
+        /// the lists, whose rows are copies of a prefab carrying LeaderBlock.</summary>
+        [Holds("LeaderBoardMessageWindow")]
+        static void LeaderBoard(Component window)
+        {
+            GameObject go = Shelved(window);
+            OwnParts(window);
+            SetField(window, "m_TabManager", Tabs(window, go, "RangeTabs", 4, "ClickTab"));
+            SetField(window, "m_WinTypeTabManager", Tabs(window, go, "WinTypeTabs", 3, "ClickWin"));
+            int languages = Enum.GetValues(T("LanguageCtrl+LanguageType")).Length - 1; // NONE aside
+            SetField(window, "m_RankingLimitLabelAry", Parts(window, "UILabel", languages, "limit"));
+            SetField(window, "m_LeagueRankingLimitLabelAry", Parts(window, "UILabel", languages, "leagueLimit"));
+            foreach (string list in new[] { "m_RankGridView", "m_LeagueGridView" })
+            {
+                Component grid = NewObject(list, window.transform).AddComponent(T(list.Substring(2)));
+                SetField(grid, "m_ItemPrefab", Prefab("LeaderBlock", "LeaderBlock").gameObject);
+                Fill(grid, 0);
+                SetField(window, list, grid);
+            }
+        }
+    
+        /// <summary>The HUD manager's banners: the jackpot winner's (a prefab named as its HUD_MSG_GOBJ_NAME, carrying JackpotHUD).</summary>
+        [Holds("HUDManager")]
+        static void HudBanners(Component hud)
+        {
+            ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab("JP_WINNER_HUD", "JackpotHUD"));
+        }
+
+        /// <summary>A HUD's enter and exit settings (Unity serializes them as objects: off until given a duration).</summary>
+        [Holds("HUDBase")]
+        static void HudSettings(Component hud)
+        {
+            foreach (string option in new[] { "m_EnterAnimation", "m_ExitAnimation" })
+            {
+                SetField(Field(hud, option), "m_TweenAlphaSetting", New("HUDBase+TweenAlphaSetting"));
+                SetField(Field(hud, option), "m_TweenPositionSetting", New("HUDBase+TweenPositionSetting"));
+            }
+        }
+    
+        // The jackpot frames a machine icon copies for its pool (MachineIcon.GetJPObj), each carrying the counter that
+        // shows its pool: field of the frame: counter class.
+        static readonly (string frame, string counter)[] JackpotFrames =
+        {
+            ("m_JackpotMultiObj", "MachineJackpotCounter_Multi"), ("m_JackpotSmallObj", "MachineJackpotCounter_Base"),
+            ("m_JackpotInGameObj", "MachineJackpotCounter_Ingame"), ("m_JackpotInGameProgressiveObj", "MachineJackpotCounter_Ingame"),
+            ("m_JackpotMustHitObj", "MachineJackpotCounter_Base"), ("m_JackpotLimitObj", "MachineJackpotCounter_Limit"),
+            ("m_JackpotGoldenReelFrameObj", "MachineJackpotCounter_Ingame"), ("m_JackpotDragonGateFrameObj", "MachineJackpotCounter_Base"),
+        };
+
+        [Holds("MachineIcon")]
+        static void MachineIconJackpots(Component icon)
+        {
+            foreach (var f in JackpotFrames) SetField(icon, f.frame, Prefab("JackpotFrame/" + f.counter, f.counter).gameObject);
+        }
     }
 }

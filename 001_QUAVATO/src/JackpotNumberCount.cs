@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The running jackpot numbers of every machine, the top bar (HRC layers) and the fish room. It
 /// asks the server (GET_NEW_JP_STATUS) every args.sc "jp_update_time" seconds (default 10) once
-/// SetRepeatGetJackPotInfo is called, and between replies counts each pool up at its rate.
+/// SetRepeatGetJackPotInfo is called, and between replies counts each pool up at its rate. Each ask
+/// also refreshes the machines' jackpot info and winners (LobbyMachineJackpotCtrl's GET_JP_INFO).
 /// Pools are keyed "&lt;game id&gt;_&lt;JackpotType&gt;"; the top bar uses the game id "topbar", the fish
 /// room "fish".
 /// Reply data: {"jp_list":[{"game_id","jp_type","coin","rate" (per second),"min_bet","event",
@@ -102,6 +103,7 @@ public class JackpotNumberCount : MonoBehaviour
             return;
         }
         NetCnct.Instance.SendCmd(CMD.GET_NEW_JP_STATUS, new JSON(), JackPotInfoCallback, CmdData.LEVEL.IGNORE);
+        LobbyMachineJackpotCtrl.Instance.SendGetJPInfo("all");
     }
 
     private void JackPotInfoCallback(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, Ark.ArkConnModule www, JSON extraLocalData)
@@ -114,7 +116,12 @@ public class JackpotNumberCount : MonoBehaviour
         {
             JackPotCoin coin = new JackPotCoin();
             coin.m_sGameID = item.ToString("game_id");
-            coin.m_Type = LobbyMachineJackpotCtrl.ParserJackpotTypeFromString(item.ToString("jp_type").ToUpper());
+            string sType = item.ToString("jp_type").ToUpper();
+            coin.m_Type = LobbyMachineJackpotCtrl.ParserJackpotTypeFromString(sType);
+            if (coin.m_Type == JackpotType.NONE && Enum.IsDefined(typeof(JackpotType), sType))
+            {
+                coin.m_Type = (JackpotType)Enum.Parse(typeof(JackpotType), sType); // the top bar's HRC layers
+            }
             coin.m_dNow = item.ToDouble("coin");
             coin.m_dRate = item.ToDouble("rate");
             coin.m_dMinBet = item.ToDouble("min_bet");

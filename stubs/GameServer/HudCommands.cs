@@ -3,9 +3,13 @@
 //        level 1..6 {vip_level, need_vip_point, next_vip_point (VipLevelPoints apart, the steps
 //        COMMIT_PURCHASE levels up by), buy_coin_odds (the shop's VIP coin rate), add_point_odds,
 //        share_post_odds, daily_bonus_odds and daily_sicbo_odds (1 + the dice bonus's VIP share)}}
-//   GET_JP_INFO (LobbyCommands') also carries, once a jackpot was won, winner_info {winner_history: the wins
+//   GET_JP_INFO (LobbyCommands') also carries winner_info {winner_history: the wins
 //        newest first {jp_id, create_time, user_id, nickname (the winner's then), game_id, jp_coin, jp_type,
 //        third_party_info{type, id}}}; JackpotWon records a win.
+//   GET_NEW_JP_STATUS -> {jp_list: the pools GET_JP_INFO tells of, each {game_id, jp_type, coin, rate (JackpotRate a
+//        second, the count-up between asks), min_bet, event, must_hit_by, life_time (seconds to a limit's end)}, and
+//        the top bar's high-roller pools (game_id "topbar", jp_type hrc_layer_a: all the linked GRAND pools together,
+//        hrc_layer_b: half of that; min_bet TopbarMinBet)}
 //   GET_RANK_DATA {range Daily|Yesterday|Total, sort_by TotalWin|SingleWin|League} -> {rank_list: the players by
 //        score, highest first {rank, nickname, score, reward{coin} (RankRewards by place), game_level, custom_country,
 //        user_id, third_party_info}, me (the asker's row; rank 0 off the list), is_league, vip_limit, count_down_time
@@ -20,7 +24,7 @@ namespace GameServer
 {
 	public sealed partial class StandInServer
 	{
-		const int VipLevelPoints = 550;
+		const int VipLevelPoints = 550, JackpotRate = 5, TopbarMinBet = 5000;
 
 		readonly List<JsonObject> m_jackpotWins = new List<JsonObject>();
 		readonly Dictionary<string, Dictionary<Player, double>> m_rankScores = new Dictionary<string, Dictionary<Player, double>>();
@@ -82,15 +86,38 @@ namespace GameServer
 					["count_down_time"] = range == "Daily" ? (long)(now.Date.AddDays(1) - now).TotalSeconds : 0, ["web_rank_active"] = false,
 				};
 			};
+			CmdHandlers["GET_NEW_JP_STATUS"] = JackpotStatus;
 			var jpInfo = CmdHandlers["GET_JP_INFO"];
 			CmdHandlers["GET_JP_INFO"] = (p, d) =>
 			{
 				JsonObject reply = jpInfo(p, d);
 				lock (m_jackpotWins)
-					if (m_jackpotWins.Count > 0)
-						reply["winner_info"] = new JsonObject { ["winner_history"] = new JsonArray(m_jackpotWins.Select(w => w.DeepClone()).ToArray()) };
+					reply["winner_info"] = new JsonObject { ["winner_history"] = new JsonArray(m_jackpotWins.Select(w => w.DeepClone()).ToArray()) };
 				return reply;
 			};
+		}
+
+		JsonObject JackpotStatus(Player p, JsonObject data)
+		{
+			JsonObject info = JackpotInfo(p, data);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			JsonArray list = new JsonArray();
+			long linked = 0;
+			foreach (JsonObject pool in info["jp_info"].AsArray().Concat(info["ingame_jp"].AsArray()).Select(x => x.AsObject()))
+			{
+				JsonObject e = pool["jp_event"] as JsonObject;
+				long coin = pool["jp_coin"].GetValue<long>();
+				if ((string)pool["jp_type"] == "grand") linked += coin;
+				list.Add(new JsonObject
+				{
+					["game_id"] = pool["game_id"].DeepClone(), ["jp_type"] = pool["jp_type"].DeepClone(), ["coin"] = coin, ["rate"] = JackpotRate, ["min_bet"] = 0,
+					["event"] = e != null ? e["event"].DeepClone() : "normal", ["must_hit_by"] = e?["must_hit_by"]?.DeepClone() ?? 0,
+					["life_time"] = e != null && (string)e["event"] == "limit" ? pool["end_time"].GetValue<long>() - now : 0,
+				});
+			}
+			foreach (var layer in new[] { ("hrc_layer_a", linked), ("hrc_layer_b", linked / 2) })
+				list.Add(new JsonObject { ["game_id"] = "topbar", ["jp_type"] = layer.Item1, ["coin"] = layer.Item2, ["rate"] = JackpotRate, ["min_bet"] = TopbarMinBet, ["event"] = "normal" });
+			return new JsonObject { ["jp_list"] = list };
 		}
 	}
 }
