@@ -1,6 +1,7 @@
 // What the social windows hold (friends, profile): the children, classes and array entries their code looks up, no
 // art. See Scenes.cs.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -123,17 +124,32 @@ namespace Start
             ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab("JP_WINNER_HUD", "JackpotHUD"));
         }
 
-        /// <summary>A HUD's enter and exit settings (Unity serializes them as objects: off until given a duration).</summary>
-        [Holds("HUDBase")]
-        static void HudSettings(Component hud)
+        /// <summary>Each empty [Serializable] object of the class's fields (Unity keeps one for each), its component fields
+        /// given children carrying them: a HUD's enter and exit settings, the top bar jackpot screen's winner slide, coin
+        /// and tweens.</summary>
+        [Holds("HUDBase", "TopbarJackpotScreen")]
+        static void SerializedParts(Component host)
         {
-            foreach (string option in new[] { "m_EnterAnimation", "m_ExitAnimation" })
-            {
-                SetField(Field(hud, option), "m_TweenAlphaSetting", New("HUDBase+TweenAlphaSetting"));
-                SetField(Field(hud, option), "m_TweenPositionSetting", New("HUDBase+TweenPositionSetting"));
-            }
+            const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            Func<FieldInfo, bool> serialized = f => !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+            for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(fields | BindingFlags.DeclaredOnly))
+                {
+                    object held = f.GetValue(host);
+                    if (!serialized(f) || !f.FieldType.IsDefined(typeof(SerializableAttribute), false) || !f.FieldType.IsClass || f.FieldType.IsArray) continue;
+                    if (held == null) f.SetValue(host, held = Activator.CreateInstance(f.FieldType));
+                    foreach (FieldInfo g in f.FieldType.GetFields(fields))
+                        if (serialized(g) && g.GetValue(held) == null && g.FieldType.IsClass && g.FieldType.IsDefined(typeof(SerializableAttribute), false) && !g.FieldType.IsArray)
+                            g.SetValue(held, Activator.CreateInstance(g.FieldType));
+                        else if (serialized(g) && g.GetValue(held) == null && typeof(Component).IsAssignableFrom(g.FieldType))
+                        {
+                            Component c = NewObject(g.Name, host.transform).AddComponent(g.FieldType);
+                            Fill(c, 0);
+                            g.SetValue(held, c);
+                        }
+                }
         }
-    
+
         // The jackpot frames a machine icon copies for its pool (MachineIcon.GetJPObj), each carrying the counter that
         // shows its pool: field of the frame: counter class.
         static readonly (string frame, string counter)[] JackpotFrames =
@@ -148,6 +164,16 @@ namespace Start
         static void MachineIconJackpots(Component icon)
         {
             foreach (var f in JackpotFrames) SetField(icon, f.frame, Prefab("JackpotFrame/" + f.counter, f.counter).gameObject);
+        }
+    
+        /// <summary>The bet window's jackpot rule widgets, one per JP_RULE_* index (normal, limit, must hit, in-game, high
+        /// roller, multi, progressive and its two frames), shown when chosen.</summary>
+        [Holds("MachineSelectBetMessageWindow")]
+        static void BetWindowJackpotRules(Component window)
+        {
+            Array rules = Parts(window, "SelectBetMessage_JackpotRule_Base", 9, "jackpotRule");
+            foreach (Component rule in rules) rule.gameObject.SetActive(false);
+            SetField(window, "m_JackpotRuleAry", rules);
         }
     }
 }

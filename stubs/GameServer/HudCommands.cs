@@ -87,6 +87,7 @@ namespace GameServer
 				};
 			};
 			CmdHandlers["GET_NEW_JP_STATUS"] = JackpotStatus;
+			AddAchievementHandlers();
 			var jpInfo = CmdHandlers["GET_JP_INFO"];
 			CmdHandlers["GET_JP_INFO"] = (p, d) =>
 			{
