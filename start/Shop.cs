@@ -1,6 +1,7 @@
 // What the shop's windows hold (the buy-coin window with its coin rows and pass card page): the children, classes
 // and array entries their code looks up, no art. See Scenes.cs.
 using System;
+using System.Reflection;
 using UnityEngine;
 using UObject = UnityEngine.Object;
 
@@ -45,11 +46,11 @@ namespace Start
         {
             foreach (string name in grouped)
             {
-                System.Reflection.FieldInfo f = FieldOf(window.GetType(), name);
+                FieldInfo f = FieldOf(window.GetType(), name);
                 f.SetValue(window, NewObject(name, NewObject(name + "Group", window.transform).transform).AddComponent(f.FieldType));
             }
             for (Type t = window.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
-                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (f.FieldType == typeof(Transform) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(window) == null)
                         f.SetValue(window, NewObject(f.Name, window.transform).transform);
         }
@@ -95,6 +96,57 @@ namespace Start
         {
             Shelved(window);
             OwnParts(window, "m_ItemCoinLabel", "m_ItemGemLabel", "m_ItemTicketLabel");
+        }
+    
+        static bool IsSerialized(FieldInfo f) { return !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)); }
+        static bool IsSerializable(Type t) { return t.IsClass && !t.IsArray && t.IsDefined(typeof(SerializableAttribute), false); }
+
+        /// <summary>A [Serializable] object as Unity keeps one: its serializable objects made, its components on children of
+        /// parent (named as the fields), filled.</summary>
+        static object Serialized(Type type, Transform parent)
+        {
+            object o = Activator.CreateInstance(type);
+            foreach (FieldInfo g in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!IsSerialized(g) || g.GetValue(o) != null) continue;
+                if (IsSerializable(g.FieldType)) g.SetValue(o, Serialized(g.FieldType, parent));
+                else if (g.FieldType == typeof(GameObject)) g.SetValue(o, NewObject(g.Name, parent));
+                else if (typeof(Component).IsAssignableFrom(g.FieldType))
+                {
+                    Component c = NewObject(g.Name, parent).AddComponent(g.FieldType);
+                    Fill(c, 0);
+                    g.SetValue(o, c);
+                }
+            }
+            return o;
+        }
+
+        /// <summary>The super deal window: its banners are copies of a prefab carrying SuperDealMsg, from its spawn pool.</summary>
+        [Holds("SuperDealWindow")]
+        static void SuperDealWindow(Component window)
+        {
+            Shelved(window);
+            OwnParts(window);
+            SetField(window, "m_SuperDealMsgPrefab", Prefab("SuperDealMsg", "SuperDealMsg").transform);
+        }
+
+        /// <summary>A super deal banner: one layout per LAYOUT_TYPE value (0-8, in that order), each with its root and its
+        /// product groups (one for the single layouts, three for Triple_Coin, two for the others), each group its labels
+        /// and buy button.</summary>
+        [Holds("SuperDealMsg")]
+        static void SuperDealMsg(Component msg)
+        {
+            OwnParts(msg);
+            Type info = T("SuperDealMsg+SuperDealObjInfo"), group = T("SuperDealMsg+ProductObjGroup");
+            Array layouts = Array.CreateInstance(info, 9);
+            for (int i = 0; i < layouts.Length; i++)
+            {
+                GameObject root = NewObject("layout" + i, msg.transform);
+                Array groups = Array.CreateInstance(group, i < 4 ? 1 : i == 6 ? 3 : 2);
+                for (int g = 0; g < groups.Length; g++) groups.SetValue(Serialized(group, NewObject("group" + g, root.transform).transform), g);
+                layouts.SetValue(New(info.FullName, "m_LayoutRootGobj", root, "m_ProductObjGroupAry", groups), i);
+            }
+            SetField(msg, "m_SuperDealObjInfoAry", layouts);
         }
     }
 }

@@ -124,30 +124,14 @@ namespace Start
             ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab("JP_WINNER_HUD", "JackpotHUD"));
         }
 
-        /// <summary>Each empty [Serializable] object of the class's fields (Unity keeps one for each), its component fields
-        /// given children carrying them: a HUD's enter and exit settings, the top bar jackpot screen's winner slide, coin
-        /// and tweens.</summary>
+        /// <summary>Each empty [Serializable] object of the class's fields (Unity keeps one for each; see Serialized): a
+        /// HUD's enter and exit settings, the top bar jackpot screen's winner slide, coin and tweens.</summary>
         [Holds("HUDBase", "TopbarJackpotScreen")]
         static void SerializedParts(Component host)
         {
-            const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            Func<FieldInfo, bool> serialized = f => !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
             for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(fields | BindingFlags.DeclaredOnly))
-                {
-                    object held = f.GetValue(host);
-                    if (!serialized(f) || !f.FieldType.IsDefined(typeof(SerializableAttribute), false) || !f.FieldType.IsClass || f.FieldType.IsArray) continue;
-                    if (held == null) f.SetValue(host, held = Activator.CreateInstance(f.FieldType));
-                    foreach (FieldInfo g in f.FieldType.GetFields(fields))
-                        if (serialized(g) && g.GetValue(held) == null && g.FieldType.IsClass && g.FieldType.IsDefined(typeof(SerializableAttribute), false) && !g.FieldType.IsArray)
-                            g.SetValue(held, Activator.CreateInstance(g.FieldType));
-                        else if (serialized(g) && g.GetValue(held) == null && typeof(Component).IsAssignableFrom(g.FieldType))
-                        {
-                            Component c = NewObject(g.Name, host.transform).AddComponent(g.FieldType);
-                            Fill(c, 0);
-                            g.SetValue(held, c);
-                        }
-                }
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (IsSerialized(f) && IsSerializable(f.FieldType) && f.GetValue(host) == null) f.SetValue(host, Serialized(f.FieldType, host.transform));
         }
 
         // The jackpot frames a machine icon copies for its pool (MachineIcon.GetJPObj), each carrying the counter that

@@ -2,9 +2,9 @@
 //   ENTER_MAIN_LOBBY -> the lobby's, its loading_order asking the lobby to check the pass card (PASS_CARD).
 //   GET_SUPER_DEAL {pay_type, lang} -> {super_deal_list: while the player's deal lasts (two hours from the
 //        first ask) and is not bought out: one deal {event "Flash_Sale", left_time (seconds to its end),
-//        left_number (purchases left), layout_type, ad_pic_url, product_content: the 4.99 and 9.99 coin
-//        products at their price with twice their coins {total_item, price, flash_sale_id, product_id,
-//        pay_id, currency_id, bag_item[]}}; an empty list after}
+//        left_number (purchases left), layout_type 6 (three coin offers), ad_pic_url (a blank picture, GET
+//        /pic/<name>), product_content: the 4.99, 9.99 and 19.99 coin products at their price with twice their
+//        coins {total_item, price, flash_sale_id, product_id, pay_id, currency_id, bag_item[]}}; an empty list after}
 //   MAKE_ORDER {pay_id, flash_sale_id} -> an order for the live deal's product of that pay_id ({error} for
 //        a deal that is over); without flash_sale_id, the shop's own order.
 //   COMMIT_PURCHASE / COMMIT_RECEIPT -> as the shop's; a credited deal order takes one of its left_number.
@@ -33,6 +33,8 @@ namespace GameServer
 	public sealed partial class StandInServer
 	{
 		const int DealSeconds = 7200, DealPurchases = 1;
+		/// <summary>A 1x1 grey PNG: the picture served for any sale's picture address (no art here).</summary>
+		static readonly byte[] BlankPicture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGNgAAAAAgABSK+kcQAAAABJRU5ErkJggg==");
 		const int PassDays = 30;
 		static readonly int[] s_mapStages = { 0, 1, 0, 2 }; // a free stage (0), or the shop product it sells
 		readonly Dictionary<Player, int> m_mapStage = new Dictionary<Player, int>();
@@ -90,7 +92,7 @@ namespace GameServer
 			if (!m_deals.TryGetValue(p, out deal)) m_deals[p] = deal = ("fs-" + Guid.NewGuid().ToString("N").Substring(0, 8), now + DealSeconds, DealPurchases);
 			if (deal.left <= 0 || now >= deal.end) return new JsonObject[0];
 			string id = deal.id;
-			return GetProductList(p, new JsonObject())["product_list"].AsArray().Select(x => x.AsObject()).Skip(1).Take(2).Select(x =>
+			return GetProductList(p, new JsonObject())["product_list"].AsArray().Select(x => x.AsObject()).Skip(1).Take(3).Select(x =>
 			{
 				JsonObject total = x["total_item"].AsObject();
 				return new JsonObject
@@ -110,7 +112,7 @@ namespace GameServer
 				list.Add(new JsonObject
 				{
 					["event"] = "Flash_Sale", ["left_time"] = deal.end - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["left_number"] = deal.left,
-					["layout_type"] = 0, ["ad_pic_url"] = string.Empty, ["product_content"] = new JsonArray(products),
+					["layout_type"] = 6, ["ad_pic_url"] = HttpBaseUrl + "/pic/super_deal", ["product_content"] = new JsonArray(products),
 				});
 			return new JsonObject { ["super_deal_list"] = list };
 		}

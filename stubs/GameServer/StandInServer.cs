@@ -10,7 +10,7 @@
 //        "asset_config": "asset.sc".
 //   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": [{id, type, kb,
 //        files: [{name, md5}]}]}, one asset per entry of Bundles (file name from BundleFiles or the name);
-//        GET /bundle/<file> -> its bytes.
+//        GET /bundle/<file> -> its bytes. GET /pic/<name> -> a blank picture (a sale's picture).
 //   FailNext > 0: that many next requests get HTTP 503 (an outage).
 //   POST /ark/login    from_type, from_id, from_token, device_id
 //                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new, block (Player.Blocked)}
@@ -250,6 +250,7 @@ namespace GameServer
 					}
 					reply = new JsonObject { ["error"] = "not found" };
 				}
+				else if (path.StartsWith("/pic/")) { raw = BlankPicture; reply = new JsonObject(); }
 				else if (path.EndsWith("/services/region/detect"))
 					reply = new JsonObject { ["country"] = "US", ["ip"] = "127.0.0.1", ["region"] = "US" };
 				else if (path.EndsWith("/config/asset.sc"))
