@@ -121,7 +121,8 @@ namespace Start
 
         // The texts the runs' scenes show (Txt name: English text): the Comm table of the LoadMultLangSetting prefab, which the Loading scene loads.
         static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" }, { "NEED_MORE_VP", "{0} VP to go" },
-            { "PASS_CARD_WAS_PRICE", "Was ${0}" }, { "PASS_CARD_PAY_TIP_DATE", "${0} for 30 days" } };
+            { "PASS_CARD_WAS_PRICE", "Was ${0}" }, { "PASS_CARD_PAY_TIP_DATE", "${0} for 30 days" },
+            { "PASS_CARD_PAY_TIP_PRICE", "${0} for 30 days" }, { "PASS_CARD_ANNOUNCEMENT_RENEW_DATE", "Renews on {0}" } };
 
         [Prefab("LoadMultLangSetting")]
         static void LanguageTexts(GameObject prefab)

@@ -268,14 +268,21 @@ public class BuyCtrl
 
     private void CommitCallback(string sReceipt, string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
     {
-        if (status == ArkClient.ResultStatus.Success && cmdData != null && cmdData.ToJSON("status").ToInt("id") == 0)
+        bool bCredited = status == ArkClient.ResultStatus.Success && cmdData != null && cmdData.ToJSON("status").ToInt("id") == 0;
+        if (bCredited)
         {
             PlatformStore.Consume(sReceipt);
             GetProductData product = new GetProductData();
             ParseProductDataRef(ref product, cmdData.ToJSON("data"), GetProductData.TYPE.NOMARL);
             ObtainProductData = product;
         }
+        bool bPassCard = m_BuyingProduct != null && m_BuyingProduct.m_EventType == ProductInfo.EventKind.Pass_Card;
         EndBuy(sArkType, status, cmdData, sSN, www, extraLocalData);
+        if (bPassCard && bCredited)
+        {
+            // A bought pass card: its page (BuyPassCardWindow) waits for the pass data again.
+            PassCardCtrl.Instance.SendGetPassCardDataCmd();
+        }
     }
 
     private void EndBuy(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)

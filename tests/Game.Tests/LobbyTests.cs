@@ -7,12 +7,12 @@ using Xunit;
 namespace Game.Tests
 {
     // The lobby's jobs through the game's own controllers, NetCnct and the server stand-in: the start-up
-    // queue and language (7), shop purchases (13), the daily dice bonus (14), mail (15), machine jackpots
-    // (16) and rewarded ads (20).
+    // queue and language (7), the daily dice bonus (14), mail (15), machine jackpots (16) and rewarded ads (20);
+    // shop purchases are in ShopTests (through the lobby's shop window).
     public class LobbyTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
-        readonly System.IO.StringWriter log = new System.IO.StringWriter(); // the game's log, shown on a failed login or purchase
+        readonly System.IO.StringWriter log = new System.IO.StringWriter(); // the game's log, shown on a failed login
         readonly System.IO.TextWriter console = Console.Out;
 
         public LobbyTests()
@@ -264,44 +264,6 @@ namespace Game.Tests
             Assert.True(dice.IsReadyHand(new[] { 4, 4, 4 }));
             Assert.True(dice.Isleopard(new[] { 4, 4, 4 }));
             Assert.Equal(new[] { 4, 4, 4 }, dice.SequenceiDiceArray(new[] { 4, 4, 4 }));
-        }
-
-        [Fact]
-        public void ShopOrderUnpaidCreditsNothingAndAPaidOneOnlyThroughTheServer()
-        {
-            bool listed = false;
-            BuyCtrl.s_ProductListCallback = (t, s, data, sn, www, extra) => listed = true;
-            var player = LogIn();
-            var buy = BuyCtrl.Instance;
-            buy.Init();
-            Assert.True(TestHost.Wait(() => listed)); // the login's GET_PRODUCT_LIST
-            ProductInfo product = BuyCtrl.s_CoinProductList[1];
-            Assert.Equal(4.99, product.m_dPrice);
-
-            int commits = 0;
-            var commit = server.CmdHandlers["COMMIT_PURCHASE"];
-            server.CmdHandlers["COMMIT_PURCHASE"] = (p, d) => { commits++; return commit(p, d); };
-            ArkClient.ResultStatus? status = null;
-            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
-            double coins = UserData.Instance.m_dCoinNum;
-
-            buy.SendMakeOrder(ProductInfo.Type.Coin, 1);
-            Assert.True(TestHost.Wait(() => status != null), log.ToString());
-            Assert.Equal(ArkClient.ResultStatus.ThirdPartyCancel, status);
-            Assert.Equal(0, commits);
-            Assert.Equal(coins, UserData.Instance.m_dCoinNum);
-            Assert.Equal(100000, player.Coin);
-
-            PlatformStore.SetNextPurchasePaidForTest();
-            status = null;
-            buy.SendMakeOrder(ProductInfo.Type.Coin, 1);
-            Assert.True(TestHost.Wait(() => status != null));
-            Assert.Equal(ArkClient.ResultStatus.Success, status);
-            Assert.Equal(1, commits);
-            Assert.Equal(product.m_dTotalCoins, buy.ObtainProductData.m_dCoin);
-            Assert.Equal(100000 + product.m_dTotalCoins, player.Coin);
-            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
-            Assert.Empty(PlatformStore.GetUnfinishedReceipts());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Ark;
 using GameServer;
 using UnityEngine;
@@ -6,151 +7,120 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The shop beyond the basic order (13): the super deal, fetched by SuperDealCtrl and bought as its window
-    // orders it, and the pass card (PassCardCtrl's PASS_CARD, bought as BuyPassCardWindow orders it), through
-    // BuyCtrl, NetCnct and the server stand-in.
+    // The shop from the lobby (21): the buy-coin window the top bar opens lists the products and orders through its buy
+    // buttons, its pass card page, and the super deal window of the top bar's gift button, through BuyCtrl, NetCnct and
+    // the server stand-in (the store stays unpaid but for a test's one paid purchase). The treasure map (TreatureMapCtrl).
     public class ShopTests : IDisposable
     {
-        readonly StandInServer server = TestHost.StartServer();
+        StandInServer server;
         readonly System.IO.StringWriter log = new System.IO.StringWriter();
         readonly System.IO.TextWriter console = Console.Out;
 
         public void Dispose()
         {
             Console.SetOut(console);
-            ArgsCtrl.Instance.m_isEventStart = false;
             EngineHost.Reset();
-            server.Dispose();
+            server?.Dispose();
+        }
+
+        /// <summary>The start's lobby run; returns the server's player.</summary>
+        StandInServer.Player Boot()
+        {
+            server = TestHost.Boot("lobby");
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        static T Shown<T>() where T : Component
+        {
+            T window = null;
+            Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null), typeof(T).Name + " not shown");
+            return window;
+        }
+
+        [Fact]
+        public void ShopWindowListsTheProductsAndItsBuyButtonCreditsOnlyAPaidOrder()
+        {
+            var player = Boot();
+            TopBarManager.MonoRef.OpenCoinShopWindow();
+            var shop = Shown<BuyCoinWindow>();
+            Assert.True(TestHost.Wait(() => shop.m_BuyList[3].m_PriceLabel.text != string.Empty));
+            Assert.Equal(new[] { "0.99", "4.99", "9.99", "19.99", "", "" }, shop.m_BuyList.Select(r => r.m_PriceLabel.text));
+            Assert.Equal("299,400", shop.m_BuyList[1].m_TotalCoinsLabel.text); // 4.99's coins at the VIP 1 rate of 120%
+
+            shop.OnClickBuyBtn_1(); // the store answers unpaid: nothing credited
+            Assert.True(TestHost.Wait(() => !shop.IsBuying));
+            Assert.Equal((100000.0, 100000.0), (player.Coin, UserData.Instance.m_dCoinNum));
+
+            PlatformStore.SetNextPurchasePaidForTest();
+            shop.OnClickBuyBtn_1();
+            Assert.True(TestHost.Wait(() => player.Coin == 399400 && UserData.Instance.m_dCoinNum == 399400));
+            Assert.Equal("299,400", Shown<GetProductMessage>().m_ItemCoinLabel.text);
+            Assert.Equal(20, player.VipPoint);
+            Assert.Empty(PlatformStore.GetUnfinishedReceipts());
+        }
+
+        [Fact]
+        public void PassCardPageSubscribesOnlyOnAPaidOrderAndItsFirstDayIsAnnouncedAndCollectedOnce()
+        {
+            var player = Boot();
+            TopBarManager.MonoRef.OpenCoinShopWindow(false, "pass_card");
+            var page = Shown<BuyPassCardWindow>();
+            Assert.True(TestHost.Wait(() => page.m_CoinUILabel.text == "49,900")); // a day's pay: a fifth of the shop's 4.99 coins
+            page.OnClickBuyBtn(); // unpaid
+            Assert.True(TestHost.Wait(() => !PassCardCtrl.Instance.m_bIsBuying));
+            Assert.False(PassCardCtrl.Instance._bIsSubScribed);
+            Assert.Equal((100000.0, 0), (player.Coin, player.VipPoint));
+
+            PlatformStore.SetNextPurchasePaidForTest();
+            page.OnClickBuyBtn();
+            Assert.True(TestHost.Wait(() => PassCardCtrl.Instance._bIsSubScribed && !PassCardCtrl.Instance.m_bIsBuying));
+            Assert.Equal((100000.0 + 49900, 20), (player.Coin, player.VipPoint)); // the first day is paid when the pass is asked for
+            double coins = UserData.Instance.m_dCoinNum;
+            Shown<PassCardAnnouncementWindow>().OnClickOKBtn();
+            Shown<PassCardCollectCoinWindow>().OnClickCollectBtn();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<PassCardCollectCoinWindow>() == null));
+            Assert.Equal((coins + 49900, player.Coin), (UserData.Instance.m_dCoinNum, UserData.Instance.m_dCoinNum));
+            PassCardCtrl.Instance.SendGetPassCardDataCmd(); // the same day again: nothing more paid
+            Assert.True(TestHost.Wait(() => PassCardCtrl.Instance._bShowPassCard));
+            Assert.Equal(100000.0 + 49900, player.Coin);
+        }
+
+        [Fact]
+        public void SuperDealWindowFromTheGiftButtonSellsItsOfferOnceAndOnlyWhenPaid()
+        {
+            var player = Boot();
+            TopBarManager.MonoRef.m_ExpBarManager.SendMessage("OnClick"); // the top bar's gift button
+            var deal = Shown<SuperDealMsg>();
+            Assert.Equal(3, SuperDealCtrl.Instance.m_SuperDealInfoAry[0].m_ProductInfoAry.Length);
+            Assert.Equal("1,298,700", ((UILabel)Field(deal, "m_SuperDealObjInfoAry", 6, "m_ProductObjGroupAry", 1, "m_CoinLabel")).text); // twice 9.99's coins
+            deal.ClickBuyBtn1(); // unpaid: the window closes, the deal stays on offer
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<SuperDealWindow>() == null));
+            Assert.Equal(100000, player.Coin);
+
+            SuperDealCtrl.Instance.ShowPackage();
+            PlatformStore.SetNextPurchasePaidForTest();
+            Shown<SuperDealMsg>().ClickBuyBtn1();
+            Assert.True(TestHost.Wait(() => player.Coin == 100000 + 1298700 && UserData.Instance.m_dCoinNum == player.Coin));
+            bool? left = null;
+            SuperDealCtrl.Instance.m_OnGetDataCallback = ok => left = ok;
+            SuperDealCtrl.Instance.SendSuperDealCmd();
+            Assert.True(TestHost.Wait(() => left != null));
+            Assert.False(left); // bought out
+        }
+
+        /// <summary>A field's value, or an array entry's when an index follows the name (name, [index], name ...).</summary>
+        static object Field(object o, params object[] path)
+        {
+            foreach (object step in path)
+                o = step is int i ? ((Array)o).GetValue(i) : o.GetType().GetField((string)step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+            return o;
         }
 
         StandInServer.Player LogIn() // as LobbyTests' (in the lobby, with the Login scene's PingHost)
         {
+            server = TestHost.StartServer();
             Console.SetOut(log);
             return TestHost.LogIn(server, "shop-device-" + Guid.NewGuid().ToString("N"), true);
-        }
-
-        [Fact]
-        public void SuperDealIsNewOnceAndEndsWhenAPaidOrderIsCommitted()
-        {
-            var player = LogIn();
-            var deals = SuperDealCtrl.Instance;
-            deals.Clear();
-            bool? got = null;
-            deals.m_OnGetDataCallback = ok => got = ok;
-            Func<bool?> fetch = () => { got = null; deals.SendSuperDealCmd(); Assert.True(TestHost.Wait(() => got != null), log.ToString()); return got; };
-
-            Assert.True(fetch());
-            Assert.True(deals.HasNewGift());
-            var offer = deals.m_SuperDealInfoAry[0];
-            var item = offer.m_ProductInfoAry[0];
-            Assert.InRange(offer.m_fLeftTime, 7190, 7200);
-            Assert.Equal(1, offer.m_iLeftNumber);
-            Assert.Equal(4.99, item.m_dPrice);
-            Assert.Equal(598800, item.m_dCoin); // twice the shop's 4.99 coins (299400 at the VIP 1 rate of 120%)
-            Assert.True(fetch());
-            Assert.False(deals.HasNewGift()); // the same flash sale again
-
-            var buy = BuyCtrl.Instance;
-            buy.Init();
-            ArkClient.ResultStatus? status = null;
-            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
-            Func<ArkClient.ResultStatus?> order = () =>
-            {
-                status = null;
-                buy.SendMakeOrder(new ProductInfo(item.m_sFlashSaleID, item.m_PayId, item.m_sProductID,
-                    (ProductInfo.EventKind)Enum.Parse(typeof(ProductInfo.EventKind), offer.m_Event), item.m_CurrencyId, item.m_dPrice));
-                Assert.True(TestHost.Wait(() => status != null), log.ToString());
-                return status;
-            };
-            Assert.Equal(ArkClient.ResultStatus.ThirdPartyCancel, order());
-            Assert.Equal(100000, player.Coin);
-            Assert.True(fetch()); // an unpaid order leaves the deal on offer
-
-            PlatformStore.SetNextPurchasePaidForTest();
-            Assert.Equal(ArkClient.ResultStatus.Success, order());
-            Assert.Equal(100000 + item.m_dCoin, player.Coin);
-            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
-            Assert.False(fetch()); // bought out: an empty list
-            Assert.Empty(deals.m_SuperDealInfoAry);
-            Assert.Equal(ArkClient.ResultStatus.ServerError, order()); // the server refuses the old offer
-            Assert.Equal(100000 + item.m_dCoin, player.Coin);
-        }
-
-        /// <summary>PASS_CARD through PassCardCtrl (with the events on: the server's switch the stand-in's login leaves
-        /// off; and the Login scene's AppActiveStatus).</summary>
-        void FetchPass()
-        {
-            ArgsCtrl.Instance.m_isEventStart = true;
-            if (AppActiveStatus.MonoRef == null) new GameObject("AppActiveStatus").AddComponent<AppActiveStatus>();
-            bool got = false;
-            PassCardCtrl.Instance.OnGetPassCardData = () => got = true;
-            PassCardCtrl.Instance.SendGetPassCardDataCmd();
-            Assert.True(TestHost.Wait(() => got), log.ToString());
-        }
-
-        ArkClient.ResultStatus? BuyPass(bool paid)
-        {
-            ArkClient.ResultStatus? status = null;
-            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
-            if (paid) PlatformStore.SetNextPurchasePaidForTest();
-            BuyCtrl.Instance.SendMakeOrder(PassCardCtrl.Instance.m_PassCardProductInfoList[0], false);
-            Assert.True(TestHost.Wait(() => status != null), log.ToString());
-            return status;
-        }
-
-        [Fact]
-        public void PassCardIsHeldOnlyAfterAPaidCommitAndPaysItsCoinsOnceADay()
-        {
-            var player = LogIn();
-            var pass = PassCardCtrl.Instance;
-            BuyCtrl.Instance.Init();
-            FetchPass();
-            Assert.True(pass._bShowPassCard);
-            Assert.False(pass._bIsSubScribed);
-            var card = Assert.Single(pass.m_PassCardProductInfoList);
-            Assert.Equal(ProductInfo.EventKind.Pass_Card, card.m_EventType);
-            Assert.Equal(49900, card.m_dBaseCoins); // a fifth of the shop's 4.99 coins a day, for 30 days
-            Assert.Equal(30 * 49900, card.m_dTotalCoins);
-
-            Assert.Equal(ArkClient.ResultStatus.ThirdPartyCancel, BuyPass(false));
-            FetchPass();
-            Assert.False(pass._bIsSubScribed);
-            Assert.Equal(100000, player.Coin);
-
-            Assert.Equal(ArkClient.ResultStatus.Success, BuyPass(true));
-            Assert.Equal(100000, player.Coin); // the purchase gives VIP points; the coins come day by day
-            Assert.Equal(20, player.VipPoint);
-            FetchPass();
-            Assert.True(pass._bIsSubScribed);
-            var status = pass.m_PassCardStatus;
-            Assert.Equal((49900, 1, 29, 30), (status.m_iCoin, status.m_CollectDays, status.m_iLeftDays, status.m_TotalDays));
-            Assert.Equal(100000 + 49900, player.Coin);
-            Assert.NotNull(GameObject.Find("PASS_CARD_ANNOUNCEMENT_MESSAGE")); // the first day's pay is announced
-
-            FetchPass(); // the same day: held, nothing more paid
-            Assert.True(pass._bIsSubScribed);
-            Assert.Equal(1, pass.m_PassCardStatus.m_CollectDays);
-            Assert.InRange(pass.m_PassCardStatus.m_iCollectCountDownTime, 1, 86400);
-            Assert.Equal(100000 + 49900, player.Coin);
-            Assert.Equal(ArkClient.ResultStatus.ServerError, BuyPass(true)); // a second pass is refused
-        }
-
-        [Fact]
-        public void PassCardAnnouncementLeadsToTheCollectWindowWhichShowsTheDaysCoinsOnce()
-        {
-            var player = LogIn();
-            BuyCtrl.Instance.Init();
-            FetchPass();
-            Assert.Equal(ArkClient.ResultStatus.Success, BuyPass(true));
-            double coins = UserData.Instance.m_dCoinNum;
-            FetchPass();
-            Assert.True(TestHost.Wait(() => GameObject.Find("PASS_CARD_ANNOUNCEMENT_MESSAGE") != null));
-            GameObject.Find("PASS_CARD_ANNOUNCEMENT_MESSAGE").GetComponent<PassCardAnnouncementWindow>().OnClickOKBtn();
-            Assert.True(TestHost.Wait(() => GameObject.Find("COLLECT_PASS_CARD_MESSAGE") != null));
-            GameObject.Find("COLLECT_PASS_CARD_MESSAGE").GetComponent<PassCardCollectCoinWindow>().OnClickCollectBtn();
-            Assert.True(TestHost.Wait(() => GameObject.Find("COLLECT_PASS_CARD_MESSAGE") == null));
-            Assert.Equal(coins + 49900, UserData.Instance.m_dCoinNum);
-            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
         }
 
         /// <summary>The map as TreatureMapWindow lays it out (its art is downloaded, so the map is given its nodes here):

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Text.Json.Nodes;
 using Ark;
 using GameServer;
 using InGameCommunity;
@@ -7,15 +9,110 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Friends, gifts between them, profiles and the slot table's red envelopes through the game's own controllers, NetCnct and the server stand-in.
+    // Friends and the mail box from the lobby (21): the friends window of the down bar lists friends and requests, a row
+    // opens the player's profile, whose add button accepts a request; the top bar's mail box pulls gifts and messages.
+    // Gifts between friends and the slot table's red envelopes through the game's own controllers. NetCnct and the
+    // server stand-in throughout.
     public class SocialTests : IDisposable
     {
-        readonly StandInServer server = TestHost.StartServer();
+        StandInServer server = TestHost.StartServer();
 
         public void Dispose()
         {
             EngineHost.Reset();
             server.Dispose();
+        }
+
+        /// <summary>The start's lobby run (in place of the bare server); returns the server's player.</summary>
+        StandInServer.Player Boot()
+        {
+            server.Dispose();
+            server = TestHost.Boot("lobby");
+            return server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        /// <summary>Another player (a) as the server knows one; a request from a to b, accepted by b when asked.</summary>
+        void Ask(StandInServer.Player a, StandInServer.Player b, bool accepted)
+        {
+            server.CmdHandlers["ADD_FRIEND"](a, new JsonObject { ["id_code"] = b.ArkId });
+            if (accepted) server.CmdHandlers["ACCEPT_FRIEND"](b, new JsonObject { ["friend_id"] = a.ArkId, ["is_accepted"] = true });
+        }
+
+        static T[] Rows<T>(Component window, int count) where T : Component
+        {
+            T[] rows = null;
+            Assert.True(TestHost.Wait(() => (rows = window.GetComponentsInChildren<T>()).Length == count), typeof(T).Name + ": " + rows?.Length);
+            return rows;
+        }
+
+        [Fact]
+        public void FriendsWindowListsRequestsFirstAndTheProfileAcceptsARequestOnce()
+        {
+            var me = Boot();
+            StandInServer.Player ann = server.AddPlayer("Ann"), bob = server.AddPlayer("Bob"), cy = server.AddPlayer("Cy");
+            Ask(me, bob, true);
+            Ask(ann, me, false);
+            Ask(cy, me, false);
+            int accepts = 0;
+            var accept = server.CmdHandlers["ACCEPT_FRIEND"];
+            server.CmdHandlers["ACCEPT_FRIEND"] = (p, d) => { accepts++; return accept(p, d); };
+
+            DownBarManager.MonoRef.ClickFriendButton();
+            var window = UnityEngine.Object.FindObjectOfType<FriendMessageWindow>();
+            var rows = Rows<PersonalSocialBox>(window, 3);
+            Assert.Equal(new[] { "Ann", "Cy", "Bob" }, Array.ConvertAll(rows, r => r.m_NameLabel.text)); // the requests first
+            Assert.Equal(1, FriendListCtrl.Instance.FriendsCount);
+
+            rows[0].OnClick(); // Ann's profile: her request, so its add button accepts it
+            Assert.True(TestHost.Wait(() => ProfileMessageCtrl.Instance.FriendData?.m_sFriendCode == ann.ArkId));
+            var profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>();
+            Assert.Equal((0, "Ann"), (ProfileMessageCtrl.Instance.FriendData.m_iFriendState, profile.m_NickName.text));
+            profile.ClickAddFriendButton();
+            Assert.True(TestHost.Wait(() => FriendListCtrl.Instance.FriendsCount == 2));
+            profile.ClickAddFriendButton(); // again: no request left, the server refuses and nothing changes
+            Assert.True(TestHost.Wait(() => accepts == 2));
+            EngineHost.RunFrames(10);
+            Assert.Equal(2, FriendListCtrl.Instance.FriendsCount);
+            Assert.Equal(FriendData.Status.AlreadyConfirm, FriendListCtrl.Instance.m_FriendDataList.Find(f => f.m_sFriendCode == ann.ArkId).m_Status);
+            Assert.Equal(FriendData.Status.NeedToConfirm, FriendListCtrl.Instance.m_FriendDataList.Find(f => f.m_sFriendCode == cy.ArkId).m_Status);
+            Assert.Equal(2, server.CmdHandlers["GET_FRIENDS"](me, new JsonObject())["user_friend_count"].GetValue<int>());
+
+            profile.ClickXButton();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>() == null));
+            rows[2].OnClick(); // Bob's profile: a friend, its delete button ends it
+            Assert.True(TestHost.Wait(() => ProfileMessageCtrl.Instance.FriendData?.m_sFriendCode == bob.ArkId && UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>() != null));
+            Assert.Equal(1, ProfileMessageCtrl.Instance.FriendData.m_iFriendState);
+            UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>().ClickDelFriendButton();
+            Assert.True(TestHost.Wait(() => server.CmdHandlers["GET_FRIENDS"](me, new JsonObject())["user_friend_count"].GetValue<int>() == 1));
+            Assert.Equal(1, FriendListCtrl.Instance.FriendsCount);
+        }
+
+        [Fact]
+        public void MailBoxShowsTheGiftsAndMessagesItPullsAndCollectsAGiftOnce()
+        {
+            var me = Boot();
+            StandInServer.Player ann = server.AddPlayer("Ann"), bob = server.AddPlayer("Bob");
+            foreach (var (from, gems) in new[] { (ann, 10), (bob, 50) })
+            {
+                Ask(from, me, true);
+                from.Gem = gems;
+                server.CmdHandlers["SEND_GIFT"](from, new JsonObject { ["receiver_id"] = me.ArkId, ["item_id"] = "gem_" + gems, ["msg"] = "gift", ["type"] = "gem_to_coin" });
+                server.CmdHandlers["PUSH_MSG"](from, new JsonObject { ["user_id"] = me.ArkId, ["msg"] = "hi from " + from.Nickname });
+            }
+
+            TopBarManager.MonoRef.OpenMailBoxWindow(); // it opens on the gifts
+            var window = UnityEngine.Object.FindObjectOfType<MailBoxMainMessageWindow>();
+            var gifts = Rows<GiftListItem>(window, 2);
+            Assert.Equal(new[] { ("Bob", 50000.0), ("Ann", 10000.0) }, Array.ConvertAll(gifts, g => (g.Data.sUserName, g.Data.dGiftValue))); // newest first
+            gifts[0].ClickCollectBtn();
+            Assert.True(TestHost.Wait(() => me.Coin == 150000 && UserData.Instance.m_dCoinNum == 150000));
+            gifts[0].ClickCollectBtn(); // a second tap on the collected gift does nothing
+            EngineHost.RunFrames(30);
+            Assert.Equal((150000.0, 150000.0), (me.Coin, UserData.Instance.m_dCoinNum));
+
+            window.m_TabButton.m_TabButtonList[1].SendMessage("OnClick"); // the messages tab
+            var messages = Rows<MessageListItem>(window, 2);
+            Assert.Equal(new[] { "hi from Ann", "hi from Bob" }, messages.Select(m => m.m_Message.text).OrderBy(m => m));
         }
 
         /// <summary>A device login through NetCnct (in the lobby, as LobbyTests does it); returns the player's ark id.</summary>
@@ -38,14 +135,6 @@ namespace Game.Tests
             return NetCnct.Instance.ArkID;
         }
 
-        static FriendData Profile(string friendCode)
-        {
-            FriendData before = ProfileMessageCtrl.Instance.FriendData;
-            ProfileMessageCtrl.Instance.SeneGetUserDisplay(friendCode);
-            Assert.True(TestHost.Wait(() => ProfileMessageCtrl.Instance.FriendData != before));
-            return ProfileMessageCtrl.Instance.FriendData;
-        }
-
         static void AddFriend(string friendCode)
         {
             string msg = null;
@@ -63,59 +152,8 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => accepted));
         }
 
-        static void FriendList()
-        {
-            bool got = false;
-            ArkClient.ArkCallback listed = (t, st, data, sn, www, extra) => got = true;
-            FriendListCtrl.s_GetFriendListCallback += listed;
-            FriendListCtrl.Instance.SeneGetFriendCmd();
-            Assert.True(TestHost.Wait(() => got));
-            FriendListCtrl.s_GetFriendListCallback -= listed;
-        }
-
         [Fact]
-        public void FriendRequestsComeFirstAndAreAcceptedOrDeletedThroughTheProfileAndTheList()
-        {
-            string carol = LogIn("social-carol");
-            string alice = LogIn("social-alice");
-            AddFriend(carol);
-            Assert.Equal(3, Profile(carol).m_iFriendState); // asked by alice
-            LogIn("social-carol");
-            Accept(alice);
-            string bob = LogIn("social-bob");
-            AddFriend(alice);
-
-            LogIn("social-alice");
-            FriendList();
-            var list = FriendListCtrl.Instance.m_FriendDataList;
-            Assert.Equal(new[] { bob, carol }, list.ConvertAll(f => f.m_sFriendCode)); // the request first, though made later
-            Assert.Equal(new[] { FriendData.Status.NeedToConfirm, FriendData.Status.AlreadyConfirm }, list.ConvertAll(f => f.m_Status));
-            Assert.Equal(1, FriendListCtrl.Instance.FriendsCount);
-            FriendData bobsProfile = Profile(bob);
-            Assert.Equal(0, bobsProfile.m_iFriendState); // a request to alice: the add button accepts it
-            Assert.Equal(1, Profile(carol).m_iFriendState);
-
-            Accept(bob);
-            FriendListCtrl.Instance.RefreshDataSelf(true, bob);
-            Assert.Equal(2, FriendListCtrl.Instance.FriendsCount);
-            bool deleted = false;
-            ArkClient.ArkCallback onDelete = (t, st, data, sn, www, extra) => deleted = true;
-            FriendListCtrl.s_DeleteFriendtCallback += onDelete;
-            FriendListCtrl.Instance.SendDeleteFriend(carol);
-            Assert.True(TestHost.Wait(() => deleted));
-            FriendListCtrl.s_DeleteFriendtCallback -= onDelete;
-            FriendListCtrl.Instance.RefreshDataSelf(false, carol);
-            Assert.Equal(1, FriendListCtrl.Instance.FriendsCount);
-
-            FriendList();
-            var friend = Assert.Single(FriendListCtrl.Instance.m_FriendDataList);
-            Assert.Equal((bob, FriendData.Status.AlreadyConfirm), (friend.m_sFriendCode, friend.m_Status));
-            Assert.Equal(1, FriendListCtrl.Instance.FriendsCount);
-            Assert.Equal(-1, Profile(carol).m_iFriendState);
-        }
-
-        [Fact]
-        public void GiftToAFriendCostsGemsOnceADayAndIsCollectedOnce()
+        public void GiftToAFriendCostsGemsOnlyBetweenFriendsAndOnceADay()
         {
             string bob = LogIn("gift-bob");
             string alice = LogIn("gift-alice");
@@ -152,25 +190,6 @@ namespace Game.Tests
             gifts.OnWindowClose = js => closed = true;
             gifts.SendGetGiftItemInfo(bob);
             Assert.True(TestHost.Wait(() => closed)); // one gift a day to him
-
-            LogIn("gift-bob");
-            var box = new GiftBoxPageCtrl();
-            bool pulled = false;
-            box.OnPullGiftBoxCallback = ok => pulled = ok;
-            box.SendGetGiftInfo();
-            Assert.True(TestHost.Wait(() => pulled));
-            var gift = Assert.Single(box.GiftDataList);
-            Assert.Equal((alice, "for you", item.dGiftValue), (gift.sUserID, gift.sMsg, gift.dGiftValue));
-            double coins = server.FindPlayer(bob).Coin;
-            GiftBoxPageCtrl.CollectGiftData collected = null;
-            box.OnCollectGiftCallback = c => collected = c;
-            box.SendCollectGift(gift.sGiftID);
-            Assert.True(TestHost.Wait(() => collected != null));
-            Assert.Equal((1, coins + item.dGiftValue), (collected.iResult, UserData.Instance.m_dCoinNum));
-            collected = null;
-            box.SendCollectGift(gift.sGiftID);
-            Assert.True(TestHost.Wait(() => collected != null));
-            Assert.Equal((0, coins + item.dGiftValue), (collected.iResult, UserData.Instance.m_dCoinNum));
         }
 
         [Fact]
