@@ -101,15 +101,17 @@ namespace Start
         static bool IsSerialized(FieldInfo f) { return !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)); }
         static bool IsSerializable(Type t) { return t.IsClass && !t.IsArray && t.IsDefined(typeof(SerializableAttribute), false); }
 
-        /// <summary>A [Serializable] object as Unity keeps one: its serializable objects made, its components on children of
-        /// parent (named as the fields), filled.</summary>
-        static object Serialized(Type type, Transform parent)
+        /// <summary>A [Serializable] object as Unity keeps one (o, or a new one of the type): its empty serializable objects
+        /// made, its components on children of parent (named as the fields), filled.</summary>
+        static object Serialized(Type type, Transform parent, object o = null)
         {
-            object o = Activator.CreateInstance(type);
+            o = o ?? Activator.CreateInstance(type);
             foreach (FieldInfo g in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (!IsSerialized(g) || g.GetValue(o) != null) continue;
-                if (IsSerializable(g.FieldType)) g.SetValue(o, Serialized(g.FieldType, parent));
+                object held = g.GetValue(o);
+                if (!IsSerialized(g)) continue;
+                if (IsSerializable(g.FieldType)) g.SetValue(o, Serialized(g.FieldType, parent, held));
+                else if (held != null) continue;
                 else if (g.FieldType == typeof(GameObject)) g.SetValue(o, NewObject(g.Name, parent));
                 else if (typeof(Component).IsAssignableFrom(g.FieldType))
                 {

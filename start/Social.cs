@@ -124,14 +124,14 @@ namespace Start
             ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab("JP_WINNER_HUD", "JackpotHUD"));
         }
 
-        /// <summary>Each empty [Serializable] object of the class's fields (Unity keeps one for each; see Serialized): a
+        /// <summary>Each [Serializable] object of the class's fields, made whole (Unity keeps one for each; see Serialized): a
         /// HUD's enter and exit settings, the top bar jackpot screen's winner slide, coin and tweens.</summary>
         [Holds("HUDBase", "TopbarJackpotScreen")]
         static void SerializedParts(Component host)
         {
             for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (IsSerialized(f) && IsSerializable(f.FieldType) && f.GetValue(host) == null) f.SetValue(host, Serialized(f.FieldType, host.transform));
+                    if (IsSerialized(f) && IsSerializable(f.FieldType)) f.SetValue(host, Serialized(f.FieldType, host.transform, f.GetValue(host)));
         }
 
         // The jackpot frames a machine icon copies for its pool (MachineIcon.GetJPObj), each carrying the counter that

@@ -1,228 +1,164 @@
 using System;
-using System.Reflection;
-using Ark;
+using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // VIP and HUD banners (16) through the game's own window and controllers, NetCnct and the server stand-in: the VIP
-    // page asks for the VIP table and the player's tier and points, and shows each tier's needs and multipliers, the
-    // bar toward the next tier and the points still needed; the lobby's jackpot winners come as banners, one at a time;
-    // the lobby's leaderboard asks the server for a board's ranking, the player's own row and the rewards by place.
+    // VIP, leaderboard, jackpots and slot achievements from the start's runs (21), through the windows the lobby opens,
+    // NetCnct and the server stand-in: the VIP page asks for the VIP table and the player's tier when its tab opens; the
+    // leaderboard shows the server's ranking and own row; the lobby's jackpot polling shows the pools on the machines
+    // and the high-roller icon and each new winner as a banner once; a slot machine brings the player's goals and a
+    // spin that reaches one moves it to its next level.
     public class HudTests : IDisposable
     {
-        readonly StandInServer server = TestHost.StartServer();
+        StandInServer server;
 
         public void Dispose()
         {
             EngineHost.Reset();
-            server.Dispose();
+            server?.Dispose();
         }
 
-        /// <summary>A device login through NetCnct (in the lobby, as LobbyTests does it); returns the server's player.</summary>
-        StandInServer.Player LogIn()
+        /// <summary>The start's run; returns the server's player.</summary>
+        StandInServer.Player Boot(string run = "lobby")
         {
-            return TestHost.LogIn(server, "vip-device-" + Guid.NewGuid().ToString("N"), true);
+            server = TestHost.Boot(run);
+            return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
-        static T Child<T>(Component parent, string name) where T : Component
+        static T Shown<T>() where T : Component
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
+            T window = null;
+            Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null), typeof(T).Name + " not shown");
+            return window;
         }
 
-        /// <summary>A child label for each empty label field of c.</summary>
-        static void Labels(Component c)
-        {
-            foreach (FieldInfo f in c.GetType().GetFields())
-                if (f.FieldType == typeof(UILabel) && f.GetValue(c) == null) f.SetValue(c, Child<UILabel>(c, f.Name));
-        }
-
-        /// <summary>What the VIP window's prefab holds on its VIP tab: the page with its six tier rows, the crowns of
-        /// the tier now and the next (six sprites each), the progress bar (animated) and the highlight of the tier now.</summary>
-        static void VipWindowPrefab()
-        {
-            var window = Resources.Load<GameObject>("PopUpMessage/VIP_ALL_INFO_MESSAGE").AddComponent<VipAllInfoMessageWindow>();
-            var tab = (GameObject)typeof(VipAllInfoMessageWindow).GetField("m_VipInfoTabPageGobj", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
-            var page = tab.AddComponent<VipInfoTabPage>();
-            page.m_VipAllInfoMessageWindow = window;
-            Labels(page);
-            for (int i = 0; i < 6; i++)
-            {
-                page.m_VipInfo.Add(Child<VipInfoLabel>(page, "row" + i));
-                Labels(page.m_VipInfo[i]);
-            }
-            page.m_NowVipMono = Child<VIPInfoMono>(page, "now");
-            page.m_NextVipMono = Child<VIPInfoMono>(page, "next");
-            foreach (var mono in new[] { page.m_NowVipMono, page.m_NextVipMono })
-            {
-                mono.m_SymbolSp = Child<UISprite>(mono, "crown").gameObject.AddComponent<NGUISpriteChange>();
-                for (int lv = 1; lv <= 6; lv++) mono.m_SymbolSp.m_sprites.Add("crown" + lv);
-            }
-            page.m_ScrollBar = Child<ScrollBarManager>(page, "bar");
-            page.m_ScrollBar.m_FrontSprite = Child<UISprite>(page.m_ScrollBar, "front");
-            page.m_ScrollBar.m_ParticleObject = Child<Transform>(page.m_ScrollBar, "particle");
-            page.m_ScrollBar.m_isAutoUpdate = true;
-            Labels(page.m_ScrollBar);
-            page.m_NowVIPBg = Child<UISprite>(page, "now_bg").transform;
-            MultLang.SetTextData(MultLangSet.Comm, new TextAsset("{\"" + (int)Txt.NEED_MORE_VP + "\":{\"Text\":\"{0} VP to go\"}}"), MultLang.WidgetType.Label);
-        }
-
-        /// <summary>Opens the VIP window as the lobby's VIP button does.</summary>
-        static VipAllInfoMessageWindow OpenVipWindow()
-        {
-            PopUpMessageCtrl.DestroyAllPopUpMessage();
-            EngineHost.RunFrame();
-            var data = new JSON();
-            data.fields.Add("isfrombuywindow", false);
-            return PopUpMessageCtrl.ShowMessage(PopUpMessageCtrl.SocialPanelMessageType.VIP_ALL_INFO_MESSAGE, data).GetComponent<VipAllInfoMessageWindow>();
-        }
+        static void Tap(Component tabs, int index) { ((TabButtonManager)tabs).m_TabButtonList[index].SendMessage("OnClick"); }
 
         [Fact]
-        public void VipPageTakesTheServersTierAndPointsAndShowsTheBarTowardTheNextTier()
+        public void VipPageAsksForTheTierWhenItsTabOpensAndShowsTheBarTowardTheNextTier()
         {
-            var player = LogIn();
-            VipWindowPrefab();
+            var player = Boot();
             int asked = 0;
             var info = server.CmdHandlers["GET_VIP_INFO"];
             server.CmdHandlers["GET_VIP_INFO"] = (p, d) => { asked++; return info(p, d); };
             player.VipLevel = 2; // points bought since the login
             player.VipPoint = 800;
 
-            // The game still holds VIP 1: the window opens on the discount tab and the VIP tab asks nothing yet.
-            var window = OpenVipWindow();
-            EngineHost.RunFrames(30);
+            // The game still holds VIP 1: the window opens on the discount tab and the VIP page asks nothing yet.
+            DownBarManager.MonoRef.ClickVipBtn();
+            var window = Shown<VipAllInfoMessageWindow>();
             var page = window.GetComponentInChildren<VipInfoTabPage>(true);
+            EngineHost.RunFrames(30);
             Assert.False(page.gameObject.activeSelf);
             Assert.Equal(0, asked);
 
             // Its tab asks the server: the reply moves the tier and points, the bar fills (800 - 550) of (1100 - 550).
-            window.OnClickTabPage((int)VipAllInfoMessageWindow.TAB_PAGE.VIP_INFO);
+            Tap(window.GetComponentInChildren<TabButtonManager>(), (int)VipAllInfoMessageWindow.TAB_PAGE.VIP_INFO);
             Assert.True(TestHost.Wait(() => UserData.Instance.m_iVIPLv == 2));
             Assert.Equal(800, UserData.Instance.m_iVPNum);
-            Assert.Equal(new[] { "0", "550", "1,100", "1,650", "2,200", "2,750" }, Array.ConvertAll(page.m_VipInfo.ToArray(), r => r.m_PointToReach.text));
+            Assert.Equal(new[] { "0", "550", "1,100", "1,650", "2,200", "2,750" }, page.m_VipInfo.Select(r => r.m_PointToReach.text));
             Assert.Equal("x1.2", page.m_VipInfo[1].m_BuyingCoins.text);
-            Assert.Equal("800 / 1,100", page.m_VipPointLabel.text);
-            Assert.Equal("300 VP to go", page.m_NeedVipPoint.text);
-            Assert.Equal("crown2", page.m_NowVipMono.m_SymbolSp.mSprite.spriteName);
-            Assert.Equal("crown3", page.m_NextVipMono.m_SymbolSp.mSprite.spriteName);
+            Assert.Equal(("800 / 1,100", "300 VP to go"), (page.m_VipPointLabel.text, page.m_NeedVipPoint.text));
+            Assert.Equal(("crown2", "crown3"), (page.m_NowVipMono.m_SymbolSp.mSprite.spriteName, page.m_NextVipMono.m_SymbolSp.mSprite.spriteName));
             Assert.Same(page.m_VipInfo[1].transform, page.m_NowVIPBg.parent);
             Assert.True(TestHost.Wait(() => Math.Abs(page.m_ScrollBar.m_FrontSprite.fillAmount - 250f / 550f) < 1e-4f, 600));
 
             // The top tier: its own row's points, a full bar, nothing more to reach; now VIP 2, the page opens at once.
+            window.ClickXButton();
             player.VipLevel = 6;
             player.VipPoint = 3000;
-            page = OpenVipWindow().GetComponentInChildren<VipInfoTabPage>(true);
+            DownBarManager.MonoRef.ClickVipBtn();
             Assert.True(TestHost.Wait(() => UserData.Instance.m_iVIPLv == 6));
+            page = Shown<VipInfoTabPage>();
             Assert.Equal(2, asked);
-            Assert.Equal("3,000 / 2,750", page.m_VipPointLabel.text);
-            Assert.Equal("0 VP to go", page.m_NeedVipPoint.text);
-            Assert.Equal("crown6", page.m_NextVipMono.m_SymbolSp.mSprite.spriteName);
-            Assert.Equal("UIVIP_select_bg-1", page.m_NowVIPBg.GetComponent<UISprite>().spriteName);
+            Assert.Equal(("3,000 / 2,750", "0 VP to go"), (page.m_VipPointLabel.text, page.m_NeedVipPoint.text));
+            Assert.Equal(("crown6", "UIVIP_select_bg-1"), (page.m_NextVipMono.m_SymbolSp.mSprite.spriteName, page.m_NowVIPBg.GetComponent<UISprite>().spriteName));
             Assert.True(TestHost.Wait(() => page.m_ScrollBar.m_FrontSprite.fillAmount == 1f, 600));
         }
 
         [Fact]
-        public void JackpotWinnersShowAsBannersOneAtATimeNewestFirstAndEachOnlyOnce()
+        public void LeaderboardShowsTheServersRankingAndOwnRowAndAnEmptyBoardShowsNoData()
         {
-            var player = LogIn();
-            DragonCtrl.State = DragonCtrl.DragonState.LOBBY; // as LobbyHost sets it
-            HUDCtrl.Instance.IsFirstTime = false; // past the login's first winner list
-            ArgsCtrl.Instance.m_fJackpotWinnerHUDStayTime = 1f; // args.sc's jackpot_winner_hud_staytime
-            var hud = new GameObject("HUDManager").AddComponent<HUDManager>();
-            var banner = Resources.Load<GameObject>("JP_WINNER_HUD");
-            var jackpotHud = banner.AddComponent<JackpotHUD>();
-            foreach (var anim in new[] { jackpotHud.m_EnterAnimation, jackpotHud.m_ExitAnimation }) // Unity makes these, the blank prefab has none
-            {
-                anim.m_TweenAlphaSetting = new HUDBase.TweenAlphaSetting();
-                anim.m_TweenPositionSetting = new HUDBase.TweenPositionSetting();
-            }
-            hud.AddHUDGobj(banner);
-            var shown = new System.Collections.Generic.List<string>();
-            int most = 0;
-            bool was = false;
-            Func<int, bool> showsUntil = count => TestHost.Wait(() => // notes each banner as it comes up
-            {
-                var playing = hud.GetComponentsInChildren<JackpotHUD>();
-                most = Math.Max(most, playing.Length);
-                if (playing.Length > 0 && !was) shown.Add(playing[0].m_NickNameLabel.text);
-                was = playing.Length > 0;
-                return shown.Count >= count && !was && !hud.HUDIsPlay;
-            }, 60 * 30);
-            bool told = false;
-            LobbyMachineJackpotCtrl.Instance.OnGetMachineJpInfo = () => told = true;
-            foreach (string name in new[] { "Ann", "Bob", "Cy" })
-            {
-                player.Nickname = name;
-                server.JackpotWon(player, "dalverexDayOfTheDead", 50000, "grand");
-            }
-            LobbyMachineJackpotCtrl.Instance.SendGetJPInfo("all");
-            Assert.True(TestHost.Wait(() => told));
-            Assert.True(showsUntil(3));
-            Assert.Equal(new[] { "Cy", "Bob", "Ann" }, shown);
-            Assert.Equal(1, most);
+            var player = Boot();
+            player.Nickname = "Me";
+            server.SlotWon(server.AddPlayer("Ann"), 4000);
+            server.SlotWon(server.AddPlayer("Bob"), 9000);
+            server.SlotWon(player, 3000);
+            server.SlotWon(player, 2500);
+            DownBarManager.MonoRef.ClickLeaderBoardBtn();
+            var board = Shown<LeaderBoardMessageWindow>();
+            Func<string[]> names = () => board.m_RankGridView.GetComponentsInChildren<LeaderBlock>().Select(r => r.m_NameLabel.text).ToArray();
 
-            // The next list holds one new win: only that one shows.
-            player.Nickname = "Dee";
-            server.JackpotWon(player, "dalverexWitchForest", 80000, "major");
-            shown.Clear();
-            told = false;
-            LobbyMachineJackpotCtrl.Instance.SendGetJPInfo("all");
-            Assert.True(TestHost.Wait(() => told));
-            Assert.True(showsUntil(1));
-            Assert.Equal(new[] { "Dee" }, shown);
+            // Today's total win: the list by score, the player's own row second with its reward; the window stays open.
+            Assert.True(TestHost.Wait(() => names().Length == 3));
+            Assert.Equal(new[] { "Bob", "Me", "Ann" }, names());
+            Assert.Equal(("2", "5,500", "500,000"), (board.m_YourNormalRank.text, board.m_YourNormalScore.text, board.m_YourNormalReward.text));
+            Assert.True(board.gameObject.activeInHierarchy);
+
+            // Single win ranks the best spin: the player falls to third.
+            Tap(board.m_WinTypeTabManager, 2);
+            Assert.True(TestHost.Wait(() => board.m_YourNormalRank.text == "3"));
+            Assert.True(TestHost.Wait(() => names().SequenceEqual(new[] { "Bob", "Ann", "Me" })));
+            Assert.Equal("3,000", board.m_YourNormalScore.text);
+
+            // Yesterday's board (league points) is empty: the no-data panel shows.
+            Tap(board.m_TabManager, 1);
+            Assert.True(TestHost.Wait(() => board.m_NoDataGO.activeSelf));
+            Assert.False(board.m_LeagueRankGO.activeSelf);
         }
 
         [Fact]
-        public void LeaderboardTakesTheServersRankingAndOwnRowAndAnEmptyBoardKeepsTheLastList()
+        public void JackpotPoolsShowOnTheMachinesAndTheHighRollerIconAndEachNewWinnerShowsOnce()
         {
-            var player = LogIn();
-            player.Nickname = "Me";
-            var ann = new StandInServer.Player { ArkId = "ann", Nickname = "Ann" };
-            var bob = new StandInServer.Player { ArkId = "bob", Nickname = "Bob" };
-            server.SlotWon(ann, 4000);
-            server.SlotWon(bob, 9000);
-            server.SlotWon(player, 3000);
-            server.SlotWon(player, 2500);
-            var ctrl = LeaderBoardMessageCtrl.Instance;
-            int replies = 0;
-            ArkClient.ArkCallback heard = (t, st, data, sn, www, extra) => replies++;
-            LeaderBoardMessageCtrl.s_GetRandDataCallback += heard;
-            try
-            {
-                // Today's total win: the list by score with each place's reward, the player's own row second.
-                ctrl.SendGetRandData("Daily", "TotalWin");
-                Assert.True(TestHost.Wait(() => replies == 1));
-                Assert.False(ctrl.m_isNonGameData);
-                Assert.Equal(new[] { "Bob", "Me", "Ann" }, ctrl.RandDataList.ConvertAll(r => r.m_sName).ToArray());
-                Assert.Equal(new[] { 9000.0, 5500, 4000 }, ctrl.RandDataList.ConvertAll(r => r.m_dScore).ToArray());
-                Assert.Equal(new[] { 1000000.0, 500000, 200000 }, ctrl.RandDataList.ConvertAll(r => r.m_dAward).ToArray());
-                Assert.Equal(2, ctrl.MyRankData.m_iRank);
-                Assert.Equal(500000, ctrl.MyRankData.m_dAward);
-                Assert.Equal(2, ctrl.m_iVip_Limit);
-                Assert.InRange(ctrl.LastTime, 1, 86400);
+            var player = Boot();
+            JsonArray pools = server.CmdHandlers["GET_JP_INFO"](player, new JsonObject())["jp_info"].AsArray();
+            double witch = pools[0]["jp_coin"].GetValue<long>(), all = pools.Sum(p => p["jp_coin"].GetValue<long>());
+            var icon = UnityEngine.Object.FindObjectsOfType<MachineIcon>().First(i => i.name.EndsWith("WitchForest"));
+            Func<UILabel, double> shown = label => double.TryParse(label.text, System.Globalization.NumberStyles.Number, null, out double v) ? v : 0;
+            Assert.True(TestHost.Wait(() => icon.GetJackpotCounter != null && shown(icon.GetJackpotCounter.m_CoinLabelAnimation) >= witch));
+            Assert.InRange(shown(icon.GetJackpotCounter.m_CoinLabelAnimation), witch, witch + 5 * Time.time); // counted up at 5 a second
+            Assert.True(TestHost.Wait(() => shown(UnityEngine.Object.FindObjectOfType<HRCIcon>().m_JackpotNumLabel) >= all));
 
-                // Single win ranks the best spin: the player falls to third.
-                ctrl.SendGetRandData("Daily", "SingleWin");
-                Assert.True(TestHost.Wait(() => replies == 2));
-                Assert.Equal(new[] { "Bob", "Ann", "Me" }, ctrl.RandDataList.ConvertAll(r => r.m_sName).ToArray());
-                Assert.Equal(3, ctrl.MyRankData.m_iRank);
-                Assert.Equal(3000, ctrl.MyRankData.m_dScore);
-
-                // Yesterday's board is empty: no data is told, the last list and own row stay.
-                ctrl.SendGetRandData("Yesterday", "TotalWin");
-                Assert.True(TestHost.Wait(() => replies == 3));
-                Assert.True(ctrl.m_isNonGameData);
-                Assert.Equal(new[] { "Bob", "Ann", "Me" }, ctrl.RandDataList.ConvertAll(r => r.m_sName).ToArray());
-                Assert.Equal(3, ctrl.MyRankData.m_iRank);
-            }
-            finally
+            // Wins after the login's list come as banners at the next poll, one at a time, newest first.
+            ArgsCtrl.Instance.m_fJackpotWinnerHUDStayTime = 1f; // args.sc's jackpot_winner_hud_staytime (the stand-in's args leave it 0)
+            var banners = new System.Collections.Generic.List<string>();
+            bool showing = false;
+            Func<int, bool> shownUntil = count => TestHost.Wait(() =>
             {
-                LeaderBoardMessageCtrl.s_GetRandDataCallback -= heard;
-            }
+                var playing = UnityEngine.Object.FindObjectsOfType<JackpotHUD>();
+                Assert.True(playing.Length <= 1);
+                if (playing.Length > 0 && !showing) banners.Add(playing[0].m_NickNameLabel.text);
+                showing = playing.Length > 0;
+                return banners.Count >= count && !showing && !HUDManager.Instance.HUDIsPlay;
+            }, 60 * 60);
+            foreach (string name in new[] { "Ann", "Bob", "Cy" }) server.JackpotWon(server.AddPlayer(name), "dalverexDayOfTheDead", 50000, "grand");
+            Assert.True(shownUntil(3));
+            Assert.Equal(new[] { "Cy", "Bob", "Ann" }, banners);
+
+            // The next lists hold the same wins and one new: only the new one shows.
+            server.JackpotWon(server.AddPlayer("Dee"), "dalverexWitchForest", 80000, "major");
+            banners.Clear();
+            Assert.True(shownUntil(1));
+            Assert.False(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotHUD>() != null, 60 * 25));
+            Assert.Equal(new[] { "Dee" }, banners);
+        }
+
+        [Fact]
+        public void SlotMachineBringsThePlayersGoalsAndASpinReachingOneMovesItToItsNextLevel()
+        {
+            var player = Boot("slot"); // the machine's start and one spin
+            var goals = SlotAchievementCalculator.Instance.SlotAchievementDataList;
+            Assert.True(TestHost.Wait(() => goals.Any(g => g.m_sAchievementID == "000102")), string.Join(",", goals.Select(g => g.m_sAchievementID)));
+            var onServer = server.Achievements(player);
+            Assert.Equal(new[] { "000102", "000201", "000506" }, onServer.Keys.OrderBy(k => k));
+            Assert.Equal(10, onServer["000102"]); // one spin reached "000101": the next level's ten
+            Assert.Equal(10000, onServer["000506"]); // a goal this client bans: never reported
+            Assert.Equal(new[] { "000102", "000201" }, goals.Select(g => g.m_sAchievementID).OrderBy(k => k));
+            Assert.Equal(onServer["000201"], goals.First(g => g.m_sAchievementID == "000201").m_dRemainder);
         }
     }
 }
