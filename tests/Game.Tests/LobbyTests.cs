@@ -226,6 +226,7 @@ namespace Game.Tests
             Assert.Equal((int)LanguageCtrl.LanguageType.CHINESE_T, Local.GetInt(SaveType.LANGUAGE));
             Assert.Equal("zh_Hant", lang.Get_MultlangString);
             Assert.Equal("zh-Hant", lang.GetDeviceLangCodeForServer());
+            lang._LanguageType = LanguageCtrl.LanguageType.ENGLISH; // the game's language is kept across tests
         }
 
         [Fact]
