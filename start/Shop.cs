@@ -1,5 +1,6 @@
-// What the shop's windows hold (the buy-coin window with its coin rows and pass card page): the children, classes
-// and array entries their code looks up, no art. See Scenes.cs.
+// What the shop's windows hold (the buy-coin window with its coin rows and pass card page, the bought-product window,
+// the super deal window and its banners): the children, classes and array entries their code looks up, no art. See
+// Scenes.cs. Also the helpers the lobby's windows share (Social.cs).
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -51,7 +52,7 @@ namespace Start
             }
             for (Type t = window.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.FieldType == typeof(Transform) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(window) == null)
+                    if (f.FieldType == typeof(Transform) && IsSerialized(f) && f.GetValue(window) == null)
                         f.SetValue(window, NewObject(f.Name, window.transform).transform);
         }
 
@@ -97,7 +98,7 @@ namespace Start
             Shelved(window);
             OwnParts(window, "m_ItemCoinLabel", "m_ItemGemLabel", "m_ItemTicketLabel");
         }
-    
+
         static bool IsSerialized(FieldInfo f) { return !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)); }
         static bool IsSerializable(Type t) { return t.IsClass && !t.IsArray && t.IsDefined(typeof(SerializableAttribute), false); }
 

@@ -1,5 +1,6 @@
-// What the social windows hold (friends, profile): the children, classes and array entries their code looks up, no
-// art. See Scenes.cs.
+// What the lobby's social and HUD windows hold (friends, profile, mail box, VIP, leaderboard, the jackpot-winner banner,
+// the machine icons' jackpot frames, the bet window's jackpot rules): the children, classes and array entries their
+// code looks up, no art. See Scenes.cs; the helpers are in Shop.cs.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -20,7 +21,7 @@ namespace Start
             Fill(list, 0);
             SetField(window, "m_FriendListWindow", list);
         }
-    
+
         /// <summary>The profile window: its parts shown or hidden by the player's friend state are children of their own.</summary>
         [Holds("ProfileMessageWindow")]
         static void ProfileMessageWindow(Component window)
@@ -28,11 +29,11 @@ namespace Start
             Shelved(window);
             OwnParts(window);
         }
-    
+
         /// <summary>A buff slot of the profile's buff bar (BuffsCtrl copies it from Resources "Buff").</summary>
         [Prefab("Buff")]
         static void Buff(GameObject prefab) { prefab.AddComponent(T("Items.BuffObjCtrl")); }
-    
+
         /// <summary>The mail box: its two tabs (gifts, messages) and their pages, whose rows are copies of prefabs carrying
         /// GiftListItem and MessageListItem.</summary>
         [Holds("MailBoxMainMessageWindow")]
@@ -58,11 +59,11 @@ namespace Start
             Fill(messageList, 0);
             SetField(window, "m_MessagePageWindow", messages);
         }
-    
+
         /// <summary>Rows of the friend list and mail box: the parts they show or hide are children of their own.</summary>
         [Holds("GiftListItem", "MessageListItem", "PersonalSocialBox")]
         static void ListRow(Component row) { OwnParts(row); }
-    
+
         /// <summary>The VIP window: its two tabs (VIP, purchase discount) and the VIP page, which carries VipInfoTabPage
         /// (it asks GET_VIP_INFO when it starts): a row per VIP level (1-6), the crowns of the tier now and the next (a
         /// sprite per level), the progress bar and the highlight of the tier now.</summary>
@@ -116,7 +117,7 @@ namespace Start
                 SetField(window, list, grid);
             }
         }
-    
+
         /// <summary>The HUD manager's banners: the jackpot winner's (a prefab named as its HUD_MSG_GOBJ_NAME, carrying JackpotHUD).</summary>
         [Holds("HUDManager")]
         static void HudBanners(Component hud)
@@ -149,7 +150,7 @@ namespace Start
         {
             foreach (var f in JackpotFrames) SetField(icon, f.frame, Prefab("JackpotFrame/" + f.counter, f.counter).gameObject);
         }
-    
+
         /// <summary>The bet window's jackpot rule widgets, one per JP_RULE_* index (normal, limit, must hit, in-game, high
         /// roller, multi, progressive and its two frames), shown when chosen.</summary>
         [Holds("MachineSelectBetMessageWindow")]

@@ -8,7 +8,7 @@ using UnityEngine;
 /// Resources/PopUpMessage/&lt;type name&gt; (given the window component the game expects for that type,
 /// s_WindowComponentDic, when it does not carry it), otherwise a new object carrying it. The object
 /// is named after the type, put under the message root and handed the caller's data through the
-/// window's InitUI/Init/Root/SetData method whose parameters fit the data. Open windows are kept in
+/// window's init method (s_InitMethodNames) whose parameters fit the data. Open windows are kept in
 /// order; the newest is closed by the back key. String messages queue: while one is open, the next
 /// waits hidden and shows when the earlier one closes.
 /// </summary>
