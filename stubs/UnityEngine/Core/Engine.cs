@@ -407,7 +407,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all pending work (EngineHost.Reset).</summary>
         internal static void Reset()
         {
-            foreach (var go in RootGameObjects()) DestroyNow(go);
+            // Objects made by OnDestroy while others go (a singleton asked for again) are destroyed too.
+            for (int pass = 0; pass < 10 && RootGameObjects().Count > 0; pass++) foreach (var go in RootGameObjects()) DestroyNow(go);
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear();
         }
     }
