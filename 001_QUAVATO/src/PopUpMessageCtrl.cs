@@ -8,7 +8,7 @@ using UnityEngine;
 /// Resources/PopUpMessage/&lt;type name&gt; (given the window component the game expects for that type,
 /// s_WindowComponentDic, when it does not carry it), otherwise a new object carrying it. The object
 /// is named after the type, put under the message root and handed the caller's data through the
-/// window's InitUI/Init/Root/SetData method whose parameters fit the data. Open windows are kept in
+/// window's init method (s_InitMethodNames) whose parameters fit the data. Open windows are kept in
 /// order; the newest is closed by the back key. String messages queue: while one is open, the next
 /// waits hidden and shows when the earlier one closes.
 /// </summary>
@@ -111,7 +111,7 @@ public static class PopUpMessageCtrl
         { "BEGINNER_GUIDE_2CHOOSE1_MESSAGE", "BeginnersGuide2Choose1Message" },
         { "XMAS_SLEIGH_RACE_POPUP", "GroupCompetition.GroupCompetitionAnnouncement" },
         { "XMAS_CHEER_ON_PACK", "SolleZa.EventSystem_CheerOnMessageWindow" },
-        { "PROFILE_MESSAGE", "ProfileMessageWindow" }, { "FRIEND_MESSAGE", "FriendListWindow" },
+        { "PROFILE_MESSAGE", "ProfileMessageWindow" }, { "FRIEND_MESSAGE", "FriendMessageWindow" },
         { "LEADER_BOARD_MESSAGE", "LeaderBoardMessageWindow" }, { "VIP_ALL_INFO_MESSAGE", "VipAllInfoMessageWindow" },
         { "SELSET_FLAG_MESSAGE", "FlagSelectMessageWindow" }, { "CHANGE_NICK_NAME_MESSAGE", "ChangeNickNameMessage" },
         { "GIFT_OPTIONS_MESSAGE", "GiftOptionMessageWindow" }, { "SEND_GIFT_MESSAGE", "SendGifMessageWindow" },
@@ -135,7 +135,7 @@ public static class PopUpMessageCtrl
         { "PIGGY_BANK_ROULETTE_MESSAGE", "PiggyBankRouletteMono" },
     };
 
-    private static readonly string[] s_InitMethodNames = { "InitUI", "Init", "Root", "SetData", "InitData" };
+    private static readonly string[] s_InitMethodNames = { "InitUI", "Init", "Root", "SetData", "InitData", "PrepareSendCmd" };
 
     private static List<GameObject> s_PopUpMessageObjList = new List<GameObject>();
     private static List<GameObject> s_StringMessageQueue = new List<GameObject>();
