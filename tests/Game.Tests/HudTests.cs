@@ -25,7 +25,7 @@ namespace Game.Tests
         /// <summary>The start's run; returns the server's player.</summary>
         StandInServer.Player Boot(string run = "lobby")
         {
-            server = TestHost.Boot(run);
+            server = run == "lobby" ? TestHost.BootToLobby() : TestHost.Boot(run);
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 

@@ -26,7 +26,7 @@ namespace Game.Tests
         /// <summary>The start's lobby run; returns the server's player.</summary>
         StandInServer.Player Boot()
         {
-            server = TestHost.Boot("lobby");
+            server = TestHost.BootToLobby();
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
@@ -41,6 +41,7 @@ namespace Game.Tests
         public void ShopWindowListsTheProductsAndItsBuyButtonCreditsOnlyAPaidOrder()
         {
             var player = Boot();
+            double start = player.Coin; // after the daily bonus
             TopBarManager.MonoRef.OpenCoinShopWindow();
             var shop = Shown<BuyCoinWindow>();
             Assert.True(TestHost.Wait(() => shop.m_BuyList[3].m_PriceLabel.text != string.Empty));
@@ -49,11 +50,11 @@ namespace Game.Tests
 
             shop.OnClickBuyBtn_1(); // the store answers unpaid: nothing credited
             Assert.True(TestHost.Wait(() => !shop.IsBuying));
-            Assert.Equal((100000.0, 100000.0), (player.Coin, UserData.Instance.m_dCoinNum));
+            Assert.Equal((start, start), (player.Coin, UserData.Instance.m_dCoinNum));
 
             PlatformStore.SetNextPurchasePaidForTest();
             shop.OnClickBuyBtn_1();
-            Assert.True(TestHost.Wait(() => player.Coin == 399400 && UserData.Instance.m_dCoinNum == 399400));
+            Assert.True(TestHost.Wait(() => player.Coin == start + 299400 && UserData.Instance.m_dCoinNum == start + 299400));
             Assert.Equal("299,400", Shown<GetProductMessage>().m_ItemCoinLabel.text);
             Assert.Equal(20, player.VipPoint);
             Assert.Empty(PlatformStore.GetUnfinishedReceipts());
@@ -63,18 +64,19 @@ namespace Game.Tests
         public void PassCardPageSubscribesOnlyOnAPaidOrderAndItsFirstDayIsAnnouncedAndCollectedOnce()
         {
             var player = Boot();
+            double start = player.Coin; // after the daily bonus
             TopBarManager.MonoRef.OpenCoinShopWindow(false, "pass_card");
             var page = Shown<BuyPassCardWindow>();
             Assert.True(TestHost.Wait(() => page.m_CoinUILabel.text == "49,900")); // a day's pay: a fifth of the shop's 4.99 coins
             page.OnClickBuyBtn(); // unpaid
             Assert.True(TestHost.Wait(() => !PassCardCtrl.Instance.m_bIsBuying));
             Assert.False(PassCardCtrl.Instance._bIsSubScribed);
-            Assert.Equal((100000.0, 0), (player.Coin, player.VipPoint));
+            Assert.Equal((start, 0), (player.Coin, player.VipPoint));
 
             PlatformStore.SetNextPurchasePaidForTest();
             page.OnClickBuyBtn();
             Assert.True(TestHost.Wait(() => PassCardCtrl.Instance._bIsSubScribed && !PassCardCtrl.Instance.m_bIsBuying));
-            Assert.Equal((100000.0 + 49900, 20), (player.Coin, player.VipPoint)); // the first day is paid when the pass is asked for
+            Assert.Equal((start + 49900, 20), (player.Coin, player.VipPoint)); // the first day is paid when the pass is asked for
             double coins = UserData.Instance.m_dCoinNum;
             Shown<PassCardAnnouncementWindow>().OnClickOKBtn();
             Shown<PassCardCollectCoinWindow>().OnClickCollectBtn();
@@ -82,25 +84,26 @@ namespace Game.Tests
             Assert.Equal((coins + 49900, player.Coin), (UserData.Instance.m_dCoinNum, UserData.Instance.m_dCoinNum));
             PassCardCtrl.Instance.SendGetPassCardDataCmd(); // the same day again: nothing more paid
             Assert.True(TestHost.Wait(() => PassCardCtrl.Instance._bShowPassCard));
-            Assert.Equal(100000.0 + 49900, player.Coin);
+            Assert.Equal(start + 49900, player.Coin);
         }
 
         [Fact]
         public void SuperDealWindowFromTheGiftButtonSellsItsOfferOnceAndOnlyWhenPaid()
         {
             var player = Boot();
+            double start = player.Coin; // after the daily bonus
             TopBarManager.MonoRef.m_ExpBarManager.SendMessage("OnClick"); // the top bar's gift button
             var deal = Shown<SuperDealMsg>();
             Assert.Equal(3, SuperDealCtrl.Instance.m_SuperDealInfoAry[0].m_ProductInfoAry.Length);
             Assert.Equal("1,298,700", ((UILabel)Field(deal, "m_SuperDealObjInfoAry", 6, "m_ProductObjGroupAry", 1, "m_CoinLabel")).text); // twice 9.99's coins
             deal.ClickBuyBtn1(); // unpaid: the window closes, the deal stays on offer
             Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<SuperDealWindow>() == null));
-            Assert.Equal(100000, player.Coin);
+            Assert.Equal(start, player.Coin);
 
             SuperDealCtrl.Instance.ShowPackage();
             PlatformStore.SetNextPurchasePaidForTest();
             Shown<SuperDealMsg>().ClickBuyBtn1();
-            Assert.True(TestHost.Wait(() => player.Coin == 100000 + 1298700 && UserData.Instance.m_dCoinNum == player.Coin));
+            Assert.True(TestHost.Wait(() => player.Coin == start + 1298700 && UserData.Instance.m_dCoinNum == player.Coin));
             bool? left = null;
             SuperDealCtrl.Instance.m_OnGetDataCallback = ok => left = ok;
             SuperDealCtrl.Instance.SendSuperDealCmd();

@@ -47,6 +47,21 @@ namespace Game.Tests
             return server;
         }
 
+        /// <summary>The lobby as a player finds it once its start-up windows are done: the start's lobby run, then the daily
+        /// bonus rolled and collected and the beginner's guide skipped, by their buttons; the lobby's queue stands idle.</summary>
+        public static StandInServer BootToLobby()
+        {
+            var server = Boot("lobby");
+            LobbyTests.RollAndCollectDailyBonus();
+            Xunit.Assert.True(Wait(() =>
+            {
+                var skip = UnityEngine.Object.FindObjectOfType<BeginnersGuide.BeginnersGuideDialogButtonAndSkip>();
+                if (skip != null) skip.ButtonSkipClick();
+                return LobbyHost.MonoRef.GetLobbyState() == LobbyHost.LobbyState.IDLE && !PopUpMessageCtrl.IsNowShowMessage();
+            }), "the lobby's start-up windows did not end");
+            return server;
+        }
+
         /// <summary>The README's start up to the run ("login", "loading", "lobby", "slot", "fish"), as a player runs it, against a fresh server.</summary>
         public static StandInServer Boot(string run = "lobby")
         {
