@@ -108,6 +108,7 @@ namespace Start
             if (resources != null && !EngineHost.ResourceFolders.Contains(resources)) EngineHost.ResourceFolders.Add(resources);
             RegisterScenes();
             FishBundles();
+            FeatureBundles();
             s_Clock.Restart();
             s_Frames = 0;
         }

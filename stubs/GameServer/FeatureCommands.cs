@@ -53,7 +53,7 @@ namespace GameServer
 		{
 			CmdHandlers["PK_GET_LOBBY_INFO"] = (p, d) => new JsonObject
 			{
-				["user_info"] = new JsonObject { ["coin"] = p.Coin, ["ticket"] = Feature(p).Ticket }, ["enable_version"] = "0.0.0",
+				["user_info"] = new JsonObject { ["coin"] = p.Coin, ["ticket"] = Feature(p).Ticket }, ["enable_version"] = PkVersion,
 				["game_list"] = new JsonArray(s_games.Select(g => (JsonNode)g[0]).ToArray()), ["tip_list"] = new JsonArray(), ["is_special_sale"] = false,
 			};
 			CmdHandlers["PK_UPDATE_ROOM_INFO"] = (p, d) => new JsonObject
@@ -63,7 +63,7 @@ namespace GameServer
 				{
 					["room_id"] = (string)r[0], ["room_type"] = (string)r[0], ["basic_ticket"] = (int)r[1], ["prize_pool"] = (int)r[3] * 10,
 					["prize_list"] = new JsonArray(Enumerable.Range(1, 5).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(),
-					["combine_fee"] = 0, ["begin_round"] = 1, ["freepass"] = 0, ["take_interval"] = 0, ["pkpass_left_time"] = 0,
+					["combine_fee"] = new JsonObject { ["ticket"] = (int)r[1], ["freepass"] = 0 }, ["begin_round"] = 1, ["freepass"] = 0, ["take_interval"] = 0, ["pkpass_left_time"] = 0,
 					["max_pkpass_limit"] = 0, ["pkpass_final_date"] = string.Empty, ["free_pass_run_out"] = true,
 				}).ToArray()),
 			};
@@ -114,7 +114,7 @@ namespace GameServer
 					["battle_begin_left_time"] = 0, ["update_frequency"] = 1, ["round_no"] = b.Round,
 					["user_info"] = PkUser(p.ArkId, p.Nickname), ["player_score"] = b.Score, ["player_left_spin"] = b.LeftSpin, ["player_left_time"] = PkLeftTime(b),
 					["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"), ["opponent_score"] = b.OppScore, ["opponent_left_spin"] = b.OppLeftSpin,
-					["opponent_left_time"] = PkLeftTime(b), ["opponent_game_status"] = b.OppLeftSpin > 0 ? 1 : 2, ["opponent_win_status"] = PkResult(b),
+					["opponent_left_time"] = PkLeftTime(b), ["opponent_game_status"] = 0, ["opponent_win_status"] = m_pkOppWinStatus.GetValueOrDefault(b),
 					["player_can_finish"] = b.LeftSpin > 0 && PkLeftTime(b) <= 0,
 				};
 			};

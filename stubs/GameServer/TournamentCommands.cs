@@ -42,6 +42,7 @@ namespace GameServer
 		{
 			AddGroupCompetitionHandlers();
 			AddCentreHandlers();
+			AddTournamentMachineHandlers();
 			CmdHandlers["ENTER_ARENA_ROOM"] = (p, d) =>
 			{
 				object[] room = s_arenaRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));

@@ -1,0 +1,208 @@
+// The start's tournaments: the bundles and scenes of the PK lobby, the tournament centre and the arena lobby, and the
+// content of their windows and of the machine's PK and arena bars (see Scenes.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using UObject = UnityEngine.Object;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        /// <summary>
+        /// The feature scenes' bundles the catalogue lists (the engine stand-in loads them as empty bundles): each
+        /// feature scene's own (LoadSceneManager opens "&lt;scene&gt;.assetbundle") and those LoadingHost fetches on the
+        /// way to it. They come with the lobby's common bundles, among them the bundle config (bundle_config.txt, which
+        /// LoadingHost reads once the lobby's bundles are in: the bundle files to keep, each with the assets it holds).
+        /// </summary>
+        static readonly string[] FeatureBundleNames = { "pk_lobby", "tour_center", "arena_lobby", "arena_detail", "game_center" };
+
+        static void FeatureBundles()
+        {
+            var config = new System.Text.Json.Nodes.JsonObject();
+            foreach (string name in FeatureBundleNames)
+            {
+                s_Server.Bundles["bundle_" + name] = ("Common_Lobby", System.Text.Encoding.UTF8.GetBytes(name));
+                s_Server.BundleFiles["bundle_" + name] = name + ".assetbundle";
+                config[name + ".assetbundle"] = new System.Text.Json.Nodes.JsonArray();
+            }
+            s_Server.Bundles["bundle_bundle_config"] = ("Common_Lobby", System.Text.Encoding.UTF8.GetBytes(config.ToJsonString()));
+            s_Server.BundleFiles["bundle_bundle_config"] = "bundle_config.txt";
+        }
+
+        // The PK lobby scene: its lobby (room cards, match list, winners, ticket info), the window handler with its
+        // windows, the tutorial and the game download check.
+        [Scene("PKTournament")]
+        static void PkLobbyScene()
+        {
+            Build("PKTournament", new[] { "PKTournament.PKTourLobby", "PKTournament.PKTourWindowHandler", "PKTournament.PKTourDownloadProc", "TopBarMainRoot", "TopBarManager" });
+            NewObject("Message", null).tag = "Message";
+        }
+
+        /// <summary>The lobby's room cards, one per room type (high, middle, low); a card's colours and backgrounds per room type.</summary>
+        [Holds("PKTournament.PKTourRoomsCtrl")]
+        static void PkRooms(Component rooms)
+        {
+            if (Entries(rooms, "m_RoomItemObj", 3, "PKTournament.PKTourRoomItem") is Array cards)
+                foreach (GameObject card in cards)
+                {
+                    Component item = card.GetComponent(T("PKTournament.PKTourRoomItem"));
+                    SetField(item, "m_RoomNameOutlineColor", new Color[3]);
+                    SetField(item, "m_RoomBGSpriteNameAry", new string[3]);
+                }
+        }
+
+        /// <summary>The match list's grid and its item prefab; the winners' grid's item prefab.</summary>
+        [Holds("PKTournament.PKTourMatchesStateCtrl")]
+        static void PkMatches(Component matches)
+        {
+            SetField(matches, "m_GridObj", Part(matches.gameObject, "UIGrid").gameObject);
+            SetField(matches, "m_MatchStatePrefab", Item(matches, "PKTournament.PKTourMatchStateItem"));
+        }
+
+        [Holds("PKTournament.PKTourLeaderBoardCtrl")]
+        static void PkWinners(Component winners) { SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.PKTourLeaderBoardItem")); }
+
+        /// <summary>
+        /// The PK windows the handler opens by name (in the PK lobby and in the machine's PKWindowHandler): the ticket
+        /// pay window (its buttons' colliders, the three round panels it lays out, the first round's frame) and the
+        /// battle result with its four result panels (win, lose, tie, unfinished); and the PK tutorial beside them.
+        /// </summary>
+        [Holds("PKTournament.PKTourWindowHandler")]
+        static void PkWindows(Component handler)
+        {
+            if (Entries(handler, "m_MsgPrefabList", 2) is not Array windows) return;
+            SetField(handler, "m_MsgNameList", new[] { "TicketPay", "BattleResult" });
+            GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
+            pay.name = "TicketPay";
+            result.name = "BattleResult";
+            Component ticket = pay.AddComponent(T("PKTournament.PKTourMsgTicketPay"));
+            Entries(ticket, "m_RoundObjAry", 3);
+            Entries(ticket, "m_ShinyFrame", 1);
+            Fill(ticket, 1);
+            foreach (string button in new[] { "m_JoinRoundOneBtn", "m_RoundOneFreePassBtn" }) ((Component)Field(ticket, button)).gameObject.AddComponent<BoxCollider>();
+            ((GameObject)Field(ticket, "m_BG1Obj")).AddComponent(T("UISprite"));
+            Component battle = result.AddComponent(T("PKTournament.PKTourMsgBattleResult"));
+            SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament.PKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
+            foreach (Component panel in (Array)Field(battle, "m_Window")) Fill(panel, 1);
+            Fill(battle, 1);
+            Fill(Part(handler.gameObject, "PKTournament.PKTutorialCtrl"), 1);
+        }
+
+        /// <summary>The top bar's anchor (a machine's PK and arena bars move the main bar out of sight through it).</summary>
+        [Holds("TopBarManager")]
+        static void TopBarAnchor(Component bar)
+        {
+            if (Field(bar, "m_UIAnchor") == null) SetField(bar, "m_UIAnchor", bar.gameObject.GetComponent(T("UIAnchor")) ?? bar.gameObject.AddComponent(T("UIAnchor")));
+        }
+
+        // The machine's PK parts (MainGameUICloner copies them into a PK battle's machine): the window handler with its
+        // windows, and the contest top bar. Their windows go under the machine UI's message root, tagged Message as the PK
+        // code looks it up (the PK lobby scene has one of its own).
+        [Prefab("PKWindowHandler")] static void PkWindowHandler(GameObject prefab) { Prefab("PKWindowHandler", "PKTournament.PKTourWindowHandler"); }
+        [Prefab("PKTopBar2017")] static void PkTopBar(GameObject prefab) { Prefab("PKTopBar2017", "PKTournament.PKTourContestTopBarCtrl"); }
+        [Prefab("MessageRoot")] static void MessageRoot(GameObject prefab) { prefab.tag = "Message"; }
+
+        /// <summary>The round light of the contest top bar and of the won battle's panel (its sprite changes with the round).</summary>
+        [Holds("PKTournament.PKTourContestTopBarCtrl", "PKTournament.PKTourWindowWin")]
+        static void PkRoundLight(Component bar)
+        {
+            if (Field(bar, "m_RoundLightUI") != null) return;
+            GameObject light = NewObject("RoundLight", bar.transform);
+            light.AddComponent(T("UISprite"));
+            light.AddComponent(T("NGUISpriteChange"));
+            SetField(bar, "m_RoundLightUI", light);
+        }
+
+        /// <summary>The lost battle's buttons (their colliders go off while a request is out).</summary>
+        [Holds("PKTournament.PKTourWindowLose")]
+        static void PkLoseButtons(Component panel)
+        {
+            foreach (string button in new[] { "m_LobbyBtnObj", "m_GetBtnObj", "m_RetryBtnObj", "m_RetryDownBtnObj" })
+                if (Field(panel, button) == null)
+                {
+                    GameObject go = NewObject(button.Substring(2), panel.transform);
+                    go.AddComponent<BoxCollider>();
+                    SetField(panel, button, go);
+                }
+        }
+
+        /// <summary>The tug-of-war bar's two sides (each a bar sprite).</summary>
+        [Holds("PKTournament.PKTourContestTopBarFightingBar")]
+        static void PkFightingBar(Component bar)
+        {
+            foreach (string side in new[] { "m_YFightingBar", "m_RFightingBar" })
+                if (Field(bar, side) == null) SetField(bar, side, New("PKTournament.FightingBar", "m_BarSprite", Part(bar.gameObject, "UISprite")));
+        }
+
+        /// <summary>The opponent's feature signs: one per sign type (free game, big, mega and super win).</summary>
+        [Holds("PKTournament.PKTourContestTopBarFeatureState")]
+        static void PkFeatureSigns(Component state)
+        {
+            if (Field(state, "m_FeatureSignAry") is Array a && a.Length > 0) return;
+            Type sign = T("PKTournament.FeatureSignType");
+            SetField(state, "m_FeatureSignAry", Enum.GetValues(sign).Cast<object>().Where(v => (int)v != 0)
+                .Select(v => New("PKTournament.FeatureSign", "m_sFeatureSignType", v, "m_FeatureSignGO", NewObject(v + "Sign", state.transform))).Cast(T("PKTournament.FeatureSign")));
+        }
+
+        /// <summary>The spins-left counter's label, which bumps (its scale tween) on each change.</summary>
+        [Holds("PKTourContestTopBarSpinTimes")]
+        static void PkSpinTimes(Component times)
+        {
+            if (Field(times, "m_LeftSpinTimesLabel") != null) return;
+            Component label = Part(times.gameObject, "UILabel");
+            label.gameObject.AddComponent(T("TweenScale"));
+            SetField(times, "m_LeftSpinTimesLabel", label);
+        }
+
+        /// <summary>The ticket info's buy button, one per style (normal, and special while the ticket sale is on).</summary>
+        [Holds("PKTournament.TicketInfoCtrl")]
+        static void TicketInfo(Component info)
+        {
+            var buttons = (System.Collections.IDictionary)Activator.CreateInstance(T("GameObjectDictionary"));
+            foreach (string style in new[] { "Normal", "Special" }) buttons[style] = NewObject(style + "BuyButton", info.transform);
+            SetField(info, "m_BuyButtonDic", buttons);
+        }
+    
+        // ---- helpers for the content above ----
+        /// <summary>
+        /// Sets an array field of the host to n children of it (objects, or carrying the class: filled as a scene's),
+        /// unless it has entries already (content is given once per object); returns the array, or null when it had them.
+        /// </summary>
+        static Array Entries(Component host, string field, int n, string type = null)
+        {
+            if (Field(host, field) is Array a && a.Length > 0) return null;
+            Type element = FieldOf(host.GetType(), field).FieldType.GetElementType();
+            Array entries = Array.CreateInstance(element, n);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject child = NewObject(field.Substring(2) + i, host.transform);
+                Component c = type != null ? child.AddComponent(T(type)) : null;
+                if (c != null) Fill(c, 1);
+                entries.SetValue(element == typeof(GameObject) ? child : (object)(c ?? child.GetComponent(element)), i);
+            }
+            SetField(host, field, entries);
+            return entries;
+        }
+
+        /// <summary>The objects as an array of that element type.</summary>
+        static Array Cast(this IEnumerable<object> items, Type element)
+        {
+            object[] all = items.ToArray();
+            Array a = Array.CreateInstance(element, all.Length);
+            for (int i = 0; i < all.Length; i++) a.SetValue(all[i], i);
+            return a;
+        }
+
+        /// <summary>An item prefab held by a list (an inactive child carrying the item's class, filled as a scene object's).</summary>
+        static GameObject Item(Component list, string type)
+        {
+            GameObject item = NewObject(type.Substring(type.LastIndexOf('.') + 1), list.transform);
+            item.SetActive(false);
+            Fill(item.AddComponent(T(type)), 1);
+            return item;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for the game server's PK and arena commands on the new slot machines (MachineHostEx): the start and the
+// spins of SlotCommands.cs, played for the PK battle or the arena seat instead of the player's coins.
+//   PK_START_GAME_EX {game_id, pk_battle_id} -> START_GAME_EX's reply with pk_data {pk_battle_begin_left_time 0,
+//        pk_battle_line_bet_value (the room's), pk_player_left_spin, pk_player_left_time}; another battle: 802.
+//   PK_SPIN_EX {pk_battle_id} -> a board at the battle's line bet (no coins taken): its win is the player's score; the
+//        opponent plays a board of its own. pk_data {pk_player_score, pk_player_left_spin, pk_player_left_time}.
+//        No spin or time left: 805 (the round has ended). The opponent's last board is its win status in
+//        PK_GET_BATTLE_STATUS (opponent_win_status 1 big, 2 mega, 3 super: 10, 25, 50 times the total bet; the
+//        opponent plays no free games: opponent_game_status 0).
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer
+	{
+		/// <summary>The first client version the PK lobby lets play (the server's setting).</summary>
+		public string PkVersion = "1.0.0";
+
+		readonly System.Collections.Generic.Dictionary<PkBattle, int> m_pkOppWinStatus = new System.Collections.Generic.Dictionary<PkBattle, int>();
+
+		void AddTournamentMachineHandlers()
+		{
+			CmdHandlers["PK_START_GAME_EX"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "pk_battle_id"));
+				if (b == null) return new JsonObject { ["status_id"] = 802 };
+				JsonObject reply = StartGameEx(p, d);
+				reply["pk_data"] = new JsonObject { ["pk_battle_begin_left_time"] = 0, ["pk_battle_line_bet_value"] = b.LineBet, ["pk_player_left_spin"] = b.LeftSpin, ["pk_player_left_time"] = PkLeftTime(b) };
+				return reply;
+			};
+			CmdHandlers["PK_SPIN_EX"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "pk_battle_id"));
+				if (b == null) return new JsonObject { ["status_id"] = 802 };
+				if (b.LeftSpin <= 0 || PkLeftTime(b) <= 0) return new JsonObject { ["status_id"] = 805 };
+				JsonObject reply = BoardSpin(p, b.LineBet, out double win);
+				b.Score += win;
+				b.LeftSpin--;
+				BoardSpin(p, b.LineBet, out double theirs);
+				b.OppScore += theirs;
+				double times = theirs / (b.LineBet * Paylines.Length);
+				m_pkOppWinStatus[b] = times >= 50 ? 3 : times >= 25 ? 2 : times >= 10 ? 1 : 0;
+				b.OppLeftSpin--;
+				reply["pk_data"] = new JsonObject { ["pk_player_score"] = b.Score, ["pk_player_left_spin"] = b.LeftSpin, ["pk_player_left_time"] = PkLeftTime(b) };
+				return reply;
+			};
+		}
+
+		/// <summary>A spin of the player's machine at a line bet, paid by the tournament (the player's coins stay).</summary>
+		JsonObject BoardSpin(Player p, int lineBet, out double win)
+		{
+			JsonObject block = Block(Draw(Strips(p)), lineBet, out win);
+			return new JsonObject
+			{
+				["wheel_blocks"] = new JsonArray(block), ["this_win_amount"] = win, ["total_win_amount"] = win, ["win_type"] = WinTypeOf(win, lineBet * Paylines.Length),
+				["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win, ["user_status"] = UserStatus(p) },
+			};
+		}
+	}
+}
