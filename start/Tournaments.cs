@@ -166,6 +166,28 @@ namespace Start
             SetField(info, "m_BuyButtonDic", buttons);
         }
     
+        // The tournament centre scene: its manager (which asks the centre's state on its start) with the entrance tiles.
+        [Scene("TournamentCenter")]
+        static void TournamentCentreScene() { Build("TournamentCenter", new[] { "TournamentCenter.TournamentCenterManager", "TopBarMainRoot", "TopBarManager" }); }
+
+        /// <summary>The centre's entrance: its PK, arena and fish tournament tiles (a clickable tile, each loading its scene).</summary>
+        [Holds("TournamentCenter.TournamentCenterManager")]
+        static void CentreTiles(Component manager)
+        {
+            if (Field(manager, "m_Entrance") != null) return;
+            Component entrance = Part(manager.gameObject, "TournamentCenter.TournamentEntrance");
+            foreach (var tile in new[] { ("m_PKEntranceItem", "PKTournament"), ("m_ArenaEntranceItem", "Arena"), ("m_FishEntranceItem", "FishHunterPKTournament") })
+            {
+                GameObject go = NewObject(tile.Item1.Substring(2), entrance.transform);
+                go.AddComponent<BoxCollider>();
+                Component item = go.AddComponent(T("TournamentCenter.TournamentEntranceItem"));
+                SetField(item, "m_TargetEnterScene", Enum.Parse(T("SceneState"), tile.Item2));
+                Fill(item, 1);
+                SetField(entrance, tile.Item1, item);
+            }
+            SetField(manager, "m_Entrance", entrance);
+        }
+
         // ---- helpers for the content above ----
         /// <summary>
         /// Sets an array field of the host to n children of it (objects, or carrying the class: filled as a scene's),

@@ -185,22 +185,28 @@ namespace GameServer
 		}
 	}
 
-	// The tournament centre's tiles (TournamentCenterManager):
-	//   ENTER_TOURNAMENT_CENTER {} -> {pk{enable, notify_count}, arena{enable (any room), notify_count (the player's
-	//        finished arena run whose prize is not collected yet: 1)}, fish{status (2: coming soon, no fish tournament
-	//        is served here), notify_count}}
+	// The tournament centre's tiles (TournamentCenterManager), from the tournaments' schedule (the server's settings, UTC):
+	// PK battles are open during PkHours of each day; the fish tournament runs in FishSeason (none by default).
+	//   ENTER_TOURNAMENT_CENTER {} -> {pk{enable (now in PkHours), notify_count}, arena{enable (any room), notify_count
+	//        (the player's finished arena run whose prize is not collected yet: 1)}, fish{status (1: in its season,
+	//        2: coming soon), notify_count}}
 	public sealed partial class StandInServer
 	{
+		public (int From, int To) PkHours = (0, 24);
+		public (System.DateTime Start, System.DateTime End)? FishSeason;
+
 		void AddCentreHandlers()
 		{
 			CmdHandlers["ENTER_TOURNAMENT_CENTER"] = (p, d) =>
 			{
+				System.DateTime now = System.DateTime.UtcNow;
 				int prize = m_arenaSeats.TryGetValue(p, out ArenaSeat s) && s.Finished && !s.Collected ? 1 : 0;
+				bool season = FishSeason is var (start, end) && now >= start && now < end;
 				return new JsonObject
 				{
-					["pk"] = new JsonObject { ["enable"] = true, ["notify_count"] = 0 },
+					["pk"] = new JsonObject { ["enable"] = now.Hour >= PkHours.From && now.Hour < PkHours.To, ["notify_count"] = 0 },
 					["arena"] = new JsonObject { ["enable"] = s_arenaRooms.Length > 0, ["notify_count"] = prize },
-					["fish"] = new JsonObject { ["status"] = 2, ["notify_count"] = 0 },
+					["fish"] = new JsonObject { ["status"] = season ? 1 : 2, ["notify_count"] = 0 },
 				};
 			};
 		}
