@@ -188,6 +188,92 @@ namespace Start
             SetField(manager, "m_Entrance", entrance);
         }
 
+        // The arena lobby scene: the lobby (hall tabs, room tiles, champions, ticket info) under the top bar.
+        [Scene("Arena")]
+        static void ArenaLobbyScene() { Build("Arena", new[] { "Arena.ArenaLobby", "TopBarMainRoot", "TopBarManager" }); }
+
+        /// <summary>The hall tabs' prefab and the room list's tile prefab (a tile's join and resume buttons have colliders).</summary>
+        [Holds("Arena.ArenaTabManager")]
+        static void ArenaTabs(Component tabs)
+        {
+            if (Entries(tabs, "m_TabBrefabs", 1, "Arena.ArenaTab") is Array a) ((GameObject)a.GetValue(0)).SetActive(false);
+        }
+
+        [Holds("Arena.ArenaLobbyRoomManager")]
+        static void ArenaRooms(Component rooms) { if (Field(rooms, "m_ItemPrefab") == null) SetField(rooms, "m_ItemPrefab", Item(rooms, "Arena.ArenaLobbyRoom")); }
+
+        /// <summary>A room tile: its download view (the hint in a group the tile shows while the game downloads) and its buttons.</summary>
+        [Holds("Arena.ArenaLobbyRoom")]
+        static void ArenaRoomTile(Component tile)
+        {
+            if (Field(tile, "m_DownloadHintObj") != null) return;
+            SetField(tile, "m_DownloadHintObj", NewObject("DownloadHint", NewObject("Download", tile.transform).transform));
+            Buttons(tile, "m_JoinBtn", "m_ResumeBtn");
+        }
+
+        /// <summary>The room info window: its prize list (a wrap content in a scroll view's panel) and its buttons' colliders.</summary>
+        [Holds("Arena.ArenaRoomInfoWindow")]
+        static void ArenaRoomInfo(Component window)
+        {
+            if (Field(window, "m_PrizeScrollView") != null) return;
+            WrapContent(window, "m_PrizeScrollView", "m_PrizeGridWrapContent");
+            Buttons(window, "m_JoinBtn", "m_ResumeBtn", "m_FreePassBtn");
+        }
+
+        /// <summary>The arena bar's prize list: its item (measured with the first prize) and its wrap content.</summary>
+        [Holds("Arena.ArenaPrizeListWindow")]
+        static void ArenaPrizeList(Component list)
+        {
+            if (Field(list, "m_ScrollView") != null) return;
+            WrapContent(list, "m_ScrollView", "m_GridWrapContent");
+            Component item = Part(list.gameObject, "Arena.ArenaPrizeListItem");
+            Fill(item, 1);
+            SetField(list, "m_PrizeItem", item.gameObject);
+        }
+
+        // The machine's arena bar (MainGameUICloner copies it into an arena run's machine).
+        [Prefab("ArenaTopBar")] static void ArenaTopBar(GameObject prefab) { Prefab("ArenaTopBar", "Arena.ArenaTopBar"); }
+
+        /// <summary>
+        /// The arena's finished window (PopUpMessage/ArenaGameFinishedWindow): its texts (score, rank, the close countdown, the
+        /// re-entry fee; the window finds them through the multi-language part on itself) and its bank label.
+        /// </summary>
+        [Prefab("PopUpMessage/ArenaGameFinishedWindow")]
+        static void ArenaFinishedWindow(GameObject prefab)
+        {
+            prefab.transform.SetParent(Assets(), false);
+            Component texts = prefab.AddComponent(T("MultLangBehaviour"));
+            ((System.Collections.IList)Field(texts, "m_ObjList")).Add(prefab);
+            prefab.AddComponent(T("UILabel"));
+            foreach (string id in new[] { "score", "rank", "secondsText", "re_entry_fee" })
+            {
+                Component label = Part(prefab, "UILabel");
+                label.name = id;
+                SetField(label, "IsMultLang", true);
+                SetField(label, "MultLangID", id);
+                label.GetType().GetProperty("text").SetValue(label, "{0}");
+            }
+        }
+
+        // The arena's prize window (opened in the arena lobby for each finished run whose prize waits).
+        [Prefab("PopUpMessage/ArenaCollectPrizeWindow")] static void ArenaPrizeWindow(GameObject prefab) { Prefab("PopUpMessage/ArenaCollectPrizeWindow", "Arena.ArenaCollectPrizeWindow"); }
+
+        /// <summary>Rows deep in the arena bar (its rank rows and prize rows): their own widgets, which the bar's depth leaves out.</summary>
+        [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem")]
+        static void ArenaRows(Component row) { Own(row); }
+
+        /// <summary>The arena bar's own rank row: its moves (out of the list, into it, sideways), each an animation curve.</summary>
+        [Holds("Arena.RankSelfCtrl")]
+        static void ArenaRankMoves(Component self)
+        {
+            foreach (string move in new[] { "m_MoveOutAnima", "m_MoveInAnima", "m_MoveHorizonAnima" })
+                if (Field(self, move) == null) SetField(self, move, New("Arena.RankAnimation", "m_AnimationCurve", new AnimationCurve()));
+        }
+
+        /// <summary>The coins' path of a coin fountain (from the prize to the top bar's coin).</summary>
+        [Holds("FireworkManager")]
+        static void CoinPath(Component coins) { Entries(coins, "worldPath", 3); }
+
         // ---- helpers for the content above ----
         /// <summary>
         /// Sets an array field of the host to n children of it (objects, or carrying the class: filled as a scene's),
@@ -207,6 +293,51 @@ namespace Start
             }
             SetField(host, field, entries);
             return entries;
+        }
+
+        /// <summary>The inactive holder of the prefabs (as assets they don't wake; their copies do).</summary>
+        static Transform Assets()
+        {
+            if (s_Assets == null)
+            {
+                s_Assets = new GameObject("Assets");
+                s_Assets.SetActive(false);
+                UObject.DontDestroyOnLoad(s_Assets);
+            }
+            return s_Assets.transform;
+        }
+
+        /// <summary>A list's wrap content, inside the panel of its scroll view (the wrap content takes them from its parent).</summary>
+        static void WrapContent(Component host, string scrollField, string wrapField)
+        {
+            Component panel = Part(host.gameObject, "UIPanel");
+            panel.name = scrollField.Substring(2);
+            SetField(host, scrollField, panel.gameObject.AddComponent(T("UIScrollView")));
+            SetField(host, wrapField, Part(panel.gameObject, "UIGridWrapContent"));
+        }
+
+        /// <summary>The host's empty object fields, each a child of its own (carrying the field's class), with no further content.</summary>
+        static void Own(Component host)
+        {
+            for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(host) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.FieldType == typeof(GameObject)) f.SetValue(host, NewObject(f.Name, host.transform));
+                    else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(host, NewObject(f.Name, host.transform).AddComponent(f.FieldType));
+                }
+        }
+
+        /// <summary>The host's button fields: each a button with its collider (which the code switches off while busy).</summary>
+        static void Buttons(Component host, params string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                Component b = Part(host.gameObject, "UIButton");
+                b.name = field.Substring(2);
+                b.gameObject.AddComponent<BoxCollider>();
+                SetField(host, field, b);
+            }
         }
 
         /// <summary>The objects as an array of that element type.</summary>

@@ -1,7 +1,17 @@
-// Stand-in for the game server's arena commands: a room charges its ticket fee for a seat, which holds
-// an arena balance played on the room's machine (spins as SPIN, paid from the seat's balance; wins are
-// the seat's score). The live info tells the seat's rank among the room's seats by score. The run ends when the
-// balance can't pay a bet or the player gives up; the prize is paid once, by that rank.
+// Stand-in for the game server's arena commands: a room charges its ticket fee for a seat, which holds an arena
+// balance played on the room's machine (the spins, on the new machines, are in TournamentMachineCommands.cs: paid from
+// the seat's balance; their wins are the seat's score). The live info tells the seat's rank among the room's seats by
+// score. The run ends when the balance can't pay the smallest bet or the player gives up; the prize is paid once, by
+// that rank.
+//   ENTER_ARENA_LOBBY {center_id} -> {center_list[{center_id, center_name}], now_center_id, arena_room_list[{room_id,
+//        room_title, game_id, game_name, status (1 join, 2 recovery: the player's unfinished seat), entry_end_time,
+//        fee{ticket}, total_prize{coin}, prize_list[{min, max, coin}], max/join_player_count, winner_count,
+//        user_best_rank}], user_status{ticket, coin, game_level}, is_special_sale, refresh_inteval}
+//   GET_ARENA_NEW_RESULT {} -> {new_event_count, prize_list[{room_id, seat_sn, rank, score, prize{coin}}]: the player's
+//        finished runs whose prize waits}
+//   ENTER_ARENA_ROOM {room_id} -> the seat (a new one for the fee; the unfinished one again: recovery_flag), or 714
+//        (tickets short), 716 (no such room). ARENA_GIVE_UP, GET_ARENA_LIVE_INFO, COLLECT_ARENA_PRIZE {room_id, seat_sn}:
+//        another seat 717; a prize not due (unfinished, collected) 718.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -18,16 +28,24 @@ namespace GameServer
 		}
 
 		// Arena rooms: id, ticket fee, seat balance, game, prizes by rank (1st, 2nd, 3rd).
-		static readonly object[][] s_arenaRooms = { new object[] { "arena_1", 2, 5000, "dalverexHercules", new[] { 50000, 20000, 10000 } } };
+		static readonly object[][] s_arenaRooms = { new object[] { "arena_1", 2, 100, "dalverexWitchForest", new[] { 50000, 20000, 10000 } } };
 		// Scores of the room's other seats, which a run's score is ranked against.
-		static readonly double[] s_arenaRivals = { 6000, 3000 };
+		static readonly double[] s_arenaRivals = { 250, 50 };
 
 		readonly Dictionary<Player, ArenaSeat> m_arenaSeats = new Dictionary<Player, ArenaSeat>();
 		int m_nextSeat = 1;
 
-		JsonObject ArenaInfo(ArenaSeat s)
+		// The seat's state; a game's start also has the room's (its end of play, its prizes).
+		JsonObject ArenaInfo(ArenaSeat s, bool room = false)
 		{
-			return new JsonObject { ["balance"] = s.Balance, ["score"] = s.Score, ["is_finished"] = s.Finished, ["loading_tips"] = new JsonArray() };
+			JsonObject info = new JsonObject { ["balance"] = s.Balance, ["score"] = s.Score, ["is_finished"] = s.Finished, ["loading_tips"] = new JsonArray() };
+			if (!room) return info;
+			int[] prizes = (int[])s_arenaRooms.First(r => (string)r[0] == s.Room)[4];
+			info["play_end_time"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
+			info["winner_count"] = prizes.Length;
+			info["total_prize"] = new JsonObject { ["coin"] = prizes.Sum() };
+			info["prize_list"] = new JsonArray(prizes.Select((c, i) => (JsonNode)new JsonObject { ["min"] = i + 1, ["max"] = i + 1, ["coin"] = c }).ToArray());
+			return info;
 		}
 
 		// Rank of a score among the room's seats (the rivals and the given scores): one more than the seats ahead of it.
@@ -43,6 +61,33 @@ namespace GameServer
 			AddGroupCompetitionHandlers();
 			AddCentreHandlers();
 			AddTournamentMachineHandlers();
+			CmdHandlers["ENTER_ARENA_LOBBY"] = (p, d) =>
+			{
+				long end = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
+				ArenaSeat seat = m_arenaSeats.GetValueOrDefault(p);
+				return new JsonObject
+				{
+					["center_list"] = new JsonArray(new JsonObject { ["center_id"] = "C1", ["center_name"] = "Arena" }), ["now_center_id"] = "C1",
+					["arena_room_list"] = new JsonArray(s_arenaRooms.Select(r => (JsonNode)new JsonObject
+					{
+						["room_id"] = (string)r[0], ["room_title"] = (string)r[3], ["game_id"] = (string)r[3], ["game_name"] = ((string)r[3]).Replace("dalverex", string.Empty),
+						["status"] = seat != null && seat.Room == (string)r[0] && !seat.Finished ? 2 : 1, ["entry_end_time"] = end, ["recovery_end_time"] = end,
+						["fee"] = new JsonObject { ["ticket"] = (int)r[1] }, ["total_prize"] = new JsonObject { ["coin"] = ((int[])r[4]).Sum() },
+						["prize_list"] = new JsonArray(((int[])r[4]).Select((c, i) => (JsonNode)new JsonObject { ["min"] = i + 1, ["max"] = i + 1, ["coin"] = c }).ToArray()),
+						["max_player_count"] = s_arenaRivals.Length + 1, ["join_player_count"] = s_arenaRivals.Length, ["winner_count"] = ((int[])r[4]).Length, ["user_best_rank"] = 0,
+					}).ToArray()),
+					["user_status"] = new JsonObject { ["ticket"] = Feature(p).Ticket, ["coin"] = p.Coin, ["game_level"] = p.Level }, ["is_special_sale"] = false, ["refresh_inteval"] = 30,
+				};
+			};
+			CmdHandlers["GET_ARENA_NEW_RESULT"] = (p, d) =>
+			{
+				var due = m_arenaSeats.Where(x => x.Key == p && x.Value.Finished && !x.Value.Collected).Select(x => x.Value).ToList();
+				return new JsonObject
+				{
+					["new_event_count"] = due.Count,
+					["prize_list"] = new JsonArray(due.Select(s => (JsonNode)new JsonObject { ["room_id"] = s.Room, ["seat_sn"] = s.Sn, ["rank"] = ArenaRank(s.Score), ["score"] = s.Score, ["prize"] = new JsonObject { ["coin"] = ArenaPrize(s) } }).ToArray()),
+				};
+			};
 			CmdHandlers["ENTER_ARENA_ROOM"] = (p, d) =>
 			{
 				object[] room = s_arenaRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
@@ -55,38 +100,12 @@ namespace GameServer
 					f.Ticket -= (int)room[1];
 					m_arenaSeats[p] = s = new ArenaSeat { Sn = "seat" + m_nextSeat++, Room = (string)room[0], Balance = (int)room[2] };
 				}
-				JsonObject info = ArenaInfo(s);
+				JsonObject info = ArenaInfo(s, true);
 				info["game_id"] = (string)room[3];
 				info["game_name"] = ((string)room[3]).Replace("dalverex", string.Empty);
 				info["seat_sn"] = s.Sn;
 				info["room_id"] = s.Room;
 				return new JsonObject { ["user_status"] = new JsonObject { ["ticket"] = f.Ticket, ["coin"] = p.Coin }, ["arena_info"] = info, ["recovery_flag"] = recovery };
-			};
-			CmdHandlers["ARENA_START_GAME"] = (p, d) =>
-			{
-				ArenaSeat s = Seat(p, d);
-				if (s == null) return new JsonObject { ["status_id"] = 717 };
-				JsonObject reply = StartGame(p, d);
-				reply["arena_info"] = ArenaInfo(s);
-				return reply;
-			};
-			CmdHandlers["ARENA_SPIN"] = (p, d) =>
-			{
-				ArenaSeat s = Seat(p, d);
-				if (s == null || s.Finished) return new JsonObject { ["status_id"] = 717 };
-				// The machine's spin, paid from and into the seat's balance instead of the player's coins.
-				double coin = p.Coin;
-				p.Coin = s.Balance;
-				JsonObject reply = Spin(p, d);
-				s.Balance = p.Coin;
-				p.Coin = coin;
-				reply.Remove("user_info");
-				reply["coin"] = s.Balance;
-				if (reply["status_id"] != null) return reply;
-				s.Score += (double)reply["win"];
-				s.Finished = s.Balance < (double)reply["total_bet"];
-				reply["arena_info"] = ArenaInfo(s);
-				return reply;
 			};
 			CmdHandlers["ARENA_GIVE_UP"] = (p, d) =>
 			{
@@ -113,12 +132,18 @@ namespace GameServer
 				ArenaSeat s = Seat(p, d);
 				if (s == null || !s.Finished || s.Collected) return new JsonObject { ["status_id"] = 718 };
 				s.Collected = true;
-				int rank = ArenaRank(s.Score);
-				int[] prizes = (int[])s_arenaRooms.First(r => (string)r[0] == s.Room)[4];
-				double prize = rank <= prizes.Length ? prizes[rank - 1] : 0;
+				double prize = ArenaPrize(s);
 				p.Coin += prize;
-				return new JsonObject { ["rank"] = rank, ["score"] = s.Score, ["prize"] = new JsonObject { ["coin"] = prize }, ["user_status"] = UserStatus(p) };
+				return new JsonObject { ["rank"] = ArenaRank(s.Score), ["score"] = s.Score, ["prize"] = new JsonObject { ["coin"] = prize }, ["user_status"] = UserStatus(p) };
 			};
+		}
+
+		/// <summary>The prize of a seat's run, by its rank.</summary>
+		static double ArenaPrize(ArenaSeat s)
+		{
+			int rank = ArenaRank(s.Score);
+			int[] prizes = (int[])s_arenaRooms.First(r => (string)r[0] == s.Room)[4];
+			return rank <= prizes.Length ? prizes[rank - 1] : 0;
 		}
 	}
 

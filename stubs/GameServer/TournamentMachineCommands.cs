@@ -7,6 +7,11 @@
 //        No spin or time left: 805 (the round has ended). The opponent's last board is its win status in
 //        PK_GET_BATTLE_STATUS (opponent_win_status 1 big, 2 mega, 3 super: 10, 25, 50 times the total bet; the
 //        opponent plays no free games: opponent_game_status 0).
+//   ARENA_START_GAME_EX {room_id, seat_sn, game_id} -> START_GAME_EX's reply with arena_info {balance, score, is_finished};
+//        another seat: 717.
+//   ARENA_SPIN_EX {room_id, seat_sn, bet_id} -> a board at the bet's line bet, paid from the seat's balance (not the
+//        player's coins); its win adds to the seat's score. The run finishes when the balance can't pay the smallest
+//        bet. A finished seat, or a bet above the balance: 717.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -22,6 +27,7 @@ namespace GameServer
 
 		void AddTournamentMachineHandlers()
 		{
+			AddArenaMachineHandlers();
 			CmdHandlers["PK_START_GAME_EX"] = (p, d) =>
 			{
 				PkBattle b = PkFind(p, FeatStr(d, "pk_battle_id"));
@@ -44,6 +50,30 @@ namespace GameServer
 				m_pkOppWinStatus[b] = times >= 50 ? 3 : times >= 25 ? 2 : times >= 10 ? 1 : 0;
 				b.OppLeftSpin--;
 				reply["pk_data"] = new JsonObject { ["pk_player_score"] = b.Score, ["pk_player_left_spin"] = b.LeftSpin, ["pk_player_left_time"] = PkLeftTime(b) };
+				return reply;
+			};
+		}
+
+		void AddArenaMachineHandlers()
+		{
+			CmdHandlers["ARENA_START_GAME_EX"] = (p, d) =>
+			{
+				ArenaSeat s = Seat(p, d);
+				if (s == null) return new JsonObject { ["status_id"] = 717 };
+				JsonObject reply = StartGameEx(p, d);
+				reply["arena_info"] = ArenaInfo(s, true);
+				return reply;
+			};
+			CmdHandlers["ARENA_SPIN_EX"] = (p, d) =>
+			{
+				ArenaSeat s = Seat(p, d);
+				int[] tier = s_bets.FirstOrDefault(b => b[0] == FeatInt(d, "bet_id")) ?? s_bets[0];
+				if (s == null || s.Finished || s.Balance < tier[1] * Paylines.Length) return new JsonObject { ["status_id"] = 717 };
+				s.Balance -= tier[1] * Paylines.Length;
+				JsonObject reply = BoardSpin(p, tier[1], out double win);
+				s.Score += win;
+				s.Finished = s.Balance < s_bets[0][1] * Paylines.Length;
+				reply["arena_info"] = ArenaInfo(s);
 				return reply;
 			};
 		}

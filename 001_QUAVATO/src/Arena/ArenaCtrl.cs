@@ -76,9 +76,20 @@ namespace Arena
             Send(CMD.ENTER_ARENA_LOBBY, data, CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) => Dispatch(s_ReceiveLobby, s, d, CMD.ENTER_ARENA_LOBBY));
         }
 
+        /// <summary>The finished runs the player has not seen (data.new_event_count); each one whose prize waits
+        /// (data.prize_list: room_id, seat_sn, rank, prize) gets its collect window.</summary>
         public void GetArenaNewResult()
         {
-            Send(CMD.GET_ARENA_NEW_RESULT, new JSON(), CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) => Dispatch(s_ReceiveNewResult, s, d, CMD.GET_ARENA_NEW_RESULT));
+            Send(CMD.GET_ARENA_NEW_RESULT, new JSON(), CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) =>
+            {
+                Dispatch(s_ReceiveNewResult, s, d, CMD.GET_ARENA_NEW_RESULT);
+                JSON data = s == ArkClient.ResultStatus.OK && d != null && GetErrorCode(d) == 0 ? d.ToJSON("data") : null;
+                JSON[] prizes = data != null ? data.ToArray<JSON>("prize_list") : null;
+                for (int i = 0; prizes != null && i < prizes.Length; i++)
+                {
+                    PopUpMessageCtrl.ShowGroupCompetitionReward("ArenaCollectPrizeWindow", prizes[i]);
+                }
+            });
         }
 
         public void GetArenaAllChampionList()

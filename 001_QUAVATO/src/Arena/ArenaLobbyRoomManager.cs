@@ -1,11 +1,12 @@
+using System.Collections;
 using UnityEngine;
 
 namespace Arena
 {
     /// <summary>
     /// The room tiles of the arena lobby: one ArenaLobbyRoom per room of the lobby reply, the room the
-    /// player holds a seat in first; tells the lobby when the tiles are built. Game downloads from a
-    /// tile are not handled here (the tile keeps its download view).
+    /// player holds a seat in first; tells the lobby when the tiles are built. A tile whose game is not
+    /// downloaded yet downloads it (the machine's bundle) when tapped, showing its progress until done.
     /// </summary>
     public class ArenaLobbyRoomManager : CommonGridListView<ArenaLobbyRoom, JSON>
     {
@@ -62,9 +63,28 @@ namespace Arena
             if (room != null)
             {
                 newObj.SetActive(true);
-                room.SetData(data, m_ClickEnter, m_iFrameIndex, null, m_RoomClosed);
+                room.SetData(data, m_ClickEnter, m_iFrameIndex, Download, m_RoomClosed);
             }
             return room;
+        }
+
+        private void Download(ArenaLobbyRoom room)
+        {
+            StartCoroutine(DownloadGame(room));
+        }
+
+        private IEnumerator DownloadGame(ArenaLobbyRoom room)
+        {
+            room.DisplayDownloadBar(true);
+            AstHandler.Instance.StartDownload(room.m_strGameName);
+            while (room != null && !AstHandler.Instance.GetIsDone(room.m_strGameName))
+            {
+                yield return null;
+            }
+            if (room != null)
+            {
+                room.UpdateDownloadProgress(1f, 1f, true);
+            }
         }
     }
 }
