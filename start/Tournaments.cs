@@ -274,6 +274,20 @@ namespace Start
         [Holds("FireworkManager")]
         static void CoinPath(Component coins) { Entries(coins, "worldPath", 3); }
 
+        // The machine's league window (MainGameUICloner copies it into a machine for players past level 1).
+        [Prefab("LeagueIngameRacingWindow")] static void LeagueWindow(GameObject prefab) { Prefab("LeagueIngameRacingWindow", "League.LGIngameMainWindow"); }
+
+        /// <summary>The league window's "game over" label (shown as a round ends), a child of its own.</summary>
+        [Holds("League.LGIngameMainWindow")]
+        static void LeagueGameOver(Component window)
+        {
+            if (Field(window, "m_GameFinishedLabelRoot") == null) SetField(window, "m_GameFinishedLabelRoot", NewObject("GameFinishedLabel", window.transform).transform);
+        }
+
+        /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out.</summary>
+        [Holds("League.LGIngameRacingBarWindow", "NumberAnimationCurve")]
+        static void LeagueRankBar(Component bar) { Own(bar); }
+
         // ---- helpers for the content above ----
         /// <summary>
         /// Sets an array field of the host to n children of it (objects, or carrying the class: filled as a scene's),

@@ -61,6 +61,7 @@ namespace GameServer
 			AddGroupCompetitionHandlers();
 			AddCentreHandlers();
 			AddTournamentMachineHandlers();
+			AddLeagueHandlers();
 			CmdHandlers["ENTER_ARENA_LOBBY"] = (p, d) =>
 			{
 				long end = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
@@ -232,6 +233,57 @@ namespace GameServer
 					["pk"] = new JsonObject { ["enable"] = now.Hour >= PkHours.From && now.Hour < PkHours.To, ["notify_count"] = 0 },
 					["arena"] = new JsonObject { ["enable"] = s_arenaRooms.Length > 0, ["notify_count"] = prize },
 					["fish"] = new JsonObject { ["status"] = season ? 1 : 2, ["notify_count"] = 0 },
+				};
+			};
+		}
+	}
+}
+
+namespace GameServer
+{
+	// The league (LGCtrl): a daily race of the machines' slot wins (the leaderboard's daily total win), run during
+	// LeagueHours of each UTC day; the player's rank is among the league's other players (LeagueRivals' points), the
+	// first LeaguePrizes ranks are paid.
+	//   GET_LG_SETTING {} -> {synchronize_time, update_rank_time_during, show_up_master_hint_time,
+	//        rank_display_elite_threhold, rank_display_master_threhold, master_get_prize_vip_limit, lg_level_threshold}
+	//   GET_LG_TIP {game_id} -> {status (contest in LeagueHours, coming in the hour before, else offline), left_time (to the
+	//        contest's end, or start), player_lg_level (1: elite), level_prize [master, elite], total_player_num}
+	//   GET_LG_RANK {game_id} -> {user_rank, user_point, total_player_num, prize_list_len}
+	public sealed partial class StandInServer
+	{
+		public (int From, int To) LeagueHours = (0, 24);
+		public double[] LeagueRivals = { 2000, 100 };
+		public int LeaguePrizes = 2;
+
+		double LeaguePoints(Player p)
+		{
+			lock (m_rankScores) return m_rankScores.TryGetValue("Daily/TotalWin", out Dictionary<Player, double> wins) ? wins.GetValueOrDefault(p) : 0;
+		}
+
+		void AddLeagueHandlers()
+		{
+			CmdHandlers["GET_LG_SETTING"] = (p, d) => new JsonObject
+			{
+				["synchronize_time"] = 10, ["update_rank_time_during"] = 1, ["show_up_master_hint_time"] = 5, ["rank_display_elite_threhold"] = 500,
+				["rank_display_master_threhold"] = 100, ["master_get_prize_vip_limit"] = 0, ["lg_level_threshold"] = 0,
+			};
+			CmdHandlers["GET_LG_TIP"] = (p, d) =>
+			{
+				System.DateTime now = System.DateTime.UtcNow;
+				bool contest = now.Hour >= LeagueHours.From && now.Hour < LeagueHours.To, coming = !contest && (now.Hour + 1) % 24 == LeagueHours.From;
+				System.DateTime until = now.Date.AddHours(contest ? LeagueHours.To : coming ? now.Hour + 1 : 0);
+				return new JsonObject
+				{
+					["status"] = contest ? "contest" : coming ? "coming" : "offline", ["left_time"] = contest || coming ? (int)(until - now).TotalSeconds : 0,
+					["player_lg_level"] = 1, ["level_prize"] = new JsonArray(100000, 50000), ["total_player_num"] = LeagueRivals.Length + 1,
+				};
+			};
+			CmdHandlers["GET_LG_RANK"] = (p, d) =>
+			{
+				double points = LeaguePoints(p);
+				return new JsonObject
+				{
+					["user_rank"] = 1 + LeagueRivals.Count(x => x > points), ["user_point"] = points, ["total_player_num"] = LeagueRivals.Length + 1, ["prize_list_len"] = LeaguePrizes,
 				};
 			};
 		}
