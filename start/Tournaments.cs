@@ -78,6 +78,8 @@ namespace Start
             GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
             pay.name = "TicketPay";
             result.name = "BattleResult";
+            pay.SetActive(false); // closed until opened
+            result.SetActive(false);
             Component ticket = pay.AddComponent(T("PKTournament.PKTourMsgTicketPay"));
             Entries(ticket, "m_RoundObjAry", 3);
             Entries(ticket, "m_ShinyFrame", 1);

@@ -78,6 +78,12 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>The player's PK battle: its scores and the player's spins left (null when none).</summary>
+		public (double Score, double Opponent, int LeftSpins)? PkBattleOf(Player p)
+		{
+			lock (m_lock) { PkBattle b = Feature(p).Battle; return b == null ? null : (b.Score, b.OppScore, b.LeftSpin); }
+		}
+
 		/// <summary>A spin of the player's machine at a line bet, paid by the tournament (the player's coins stay).</summary>
 		JsonObject BoardSpin(Player p, int lineBet, out double win)
 		{

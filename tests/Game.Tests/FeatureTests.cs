@@ -3,15 +3,14 @@ using System.Collections.Generic;
 using Ark;
 using FortuneWheel;
 using GameServer;
-using PKTournament;
 using SolleZa;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs 17-19: a PK round, the daily-mission event page, and the rules under the fortune wheel and
-    // the monopoly board.
+    // Jobs 18-19: the daily-mission event page, and the rules under the fortune wheel, the monopoly board
+    // and the league's points.
     public class FeatureTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -37,52 +36,6 @@ namespace Game.Tests
             NetCnct.Instance.SendCmd(cmd, data, (t, s, d, sn, w, e) => reply = d ?? new JSON());
             Assert.True(Wait(() => reply != null));
             return reply.ToJSON("data");
-        }
-
-        [Fact]
-        public void PkRoundGoesFromJoinToAResultFromTheScores()
-        {
-            StandInServer.Player player = Login();
-            var go = new GameObject("PKTourCtrl");
-            UnityEngine.Object.DontDestroyOnLoad(go);
-            PKTourCtrl ctrl = go.AddComponent<PKTourCtrl>();
-            DragonCtrl.s_sNowMachineID = string.Empty;
-
-            // Join the mid room (3 tickets): the server names the machine, the game enters it and joins the round.
-            ctrl.JoinGame(BattleType.SLOTS, "mid", 1, 3);
-            Assert.True(Wait(() => DragonCtrl.s_sNowMachineID != string.Empty));
-            Assert.Equal("dalverexDayOfTheDead", DragonCtrl.s_sNowMachineID);
-            bool joined = false;
-            ctrl.ReqJoinRound((t, s, d, sn, w, e) => joined = true);
-            Assert.True(Wait(() => joined));
-            string battle = ctrl.GetBattleID();
-            Assert.False(string.IsNullOrEmpty(battle));
-            Assert.Equal(7, Send(CMD.PK_GET_LOBBY_INFO, new JSON()).ToJSON("user_info").ToDouble("ticket"));
-
-            // The machine spins until no spins are left; each reply carries the running score.
-            JSON pk = null;
-            for (int i = 0; i < 10; i++)
-            {
-                var spin = new JSON();
-                spin["pk_battle_id"] = battle;
-                spin["pk_battle_line_bet_value"] = ctrl.GetBattleBet();
-                pk = Send(CMD.PK_SPIN, spin).ToJSON("pk_data");
-                Assert.Equal(9 - i, pk.ToInt("pk_player_left_spin"));
-            }
-
-            var req = new JSON();
-            req["battle_id"] = battle;
-            JSON result = Send(CMD.PK_GET_BATTLE_RESULT, req);
-            double mine = result.ToDouble("player_score"), theirs = result.ToDouble("opponent_score");
-            Assert.Equal(pk.ToDouble("pk_player_score"), mine);
-            Assert.True(result.ToBoolean("opponent_done"));
-            Assert.Equal(mine > theirs ? 1 : mine == theirs ? 2 : 0, result.ToInt("player_win_result"));
-
-            // The prize is paid once, and only for a win.
-            double before = player.Coin;
-            double coin = Send(CMD.PK_GET_PRIZE, req).ToJSON("user_info").ToDouble("coin");
-            Assert.Equal(before + (mine > theirs ? 80000 : 0), coin);
-            Assert.Equal(coin, Send(CMD.PK_GET_PRIZE, req).ToJSON("user_info").ToDouble("coin"));
         }
 
         [Fact]

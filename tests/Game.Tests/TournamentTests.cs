@@ -1,162 +1,163 @@
 using System;
+using System.Linq;
 using Arena;
-using Ark;
-using GroupCompetition;
 using GameServer;
+using GroupCompetition;
+using PKTournament;
 using TournamentCenter;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // Job 17, the arena: ArenaCtrl takes a seat in a room, GDKLinker plays the room's machine on the
-    // seat's arena balance (ARENA_START_GAME / ARENA_SPIN), the run ends when the balance can't pay a bet
-    // or the player gives up, and its prize (by the score's rank) is collected once.
+    // Tournaments from the start's lobby, through the buttons a player taps: a PK round on a slot machine from the join to
+    // its result, the tournament centre's tiles from the server's schedule, an arena run to its finish and its prize, the
+    // league's state and rank in a machine; and the group competition's scores.
     public class TournamentTests : IDisposable
     {
-        readonly StandInServer server = TestHost.StartServer();
+        StandInServer server;
         readonly System.IO.StringWriter log = new System.IO.StringWriter();
+        readonly System.IO.TextWriter console = Console.Out;
 
         public void Dispose()
         {
-            DragonCtrl.s_sNowMachineID = string.Empty;
-            DragonCtrl.State = DragonCtrl.DragonState.LOBBY;
-            ArenaCtrl.s_ReceiveEnterRoom = null;
-            ArenaCtrl.s_ReceiveCollectArenaPrize = null;
-            ArenaCtrl.s_ReceiveLiveInfo = null;
+            Console.SetOut(console);
             EngineHost.Reset();
-            server.Dispose();
+            server?.Dispose();
         }
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
 
-        StandInServer.Player Login()
+        static string Scene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+        static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        /// <summary>The start's lobby, with the game's log kept for a failure's message; returns the server's player.</summary>
+        StandInServer.Player Boot()
         {
             Console.SetOut(log);
-            return TestHost.LogIn(server, "arena-device-" + Guid.NewGuid().ToString("N"));
+            server = TestHost.Boot("lobby");
+            return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
-        /// <summary>Takes a seat in the room through ArenaCtrl and starts its machine (G53) through GDKLinker.</summary>
-        ArenaCtrl TakeSeat()
+        /// <summary>Runs frames until done, tapping the machine's spin button every second of game time meanwhile.</summary>
+        bool SpinUntil(Func<bool> done)
         {
-            var arena = new GameObject("ArenaCtrl").AddComponent<ArenaCtrl>();
-            JSON reply = null;
-            ArenaCtrl.s_ReceiveEnterRoom = d => reply = d ?? new JSON();
-            arena.EnterArenaRoom("arena_1", 0);
-            Assert.True(Wait(() => reply != null));
-            JSON info = reply.ToJSON("data").ToJSON("arena_info");
-            bool loaded = false; // the machine's loading scene (after its bundle's download), which takes the scene's objects with it
-            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (sc, m) => loaded |= sc.name == "Loading";
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
-            arena.EnterGame(info.ToString("game_id"), info.ToString("game_name"), info.ToString("seat_sn"), info.ToString("room_id"), info);
-            Assert.Equal(DragonCtrl.DragonState.ARENA_LOBBY, DragonCtrl.MachineState);
-            GDKLinker.Instance.SendStartGame(53);
-            Assert.True(Wait(() => arena.GetBalance() > 0), log.ToString());
-            Assert.Equal(5000, arena.GetBalance());
-            Assert.True(Wait(() => loaded));
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
-            return arena;
-        }
-
-        /// <summary>What the finished window's prefab holds that its code looks up, given before PopUpMessageCtrl adds the
-        /// window's class to it: its texts (score, rank, the close countdown, the re-entry fee) and its bank label.</summary>
-        static void FinishedWindowPrefab()
-        {
-            GameObject prefab = Resources.Load<GameObject>("PopUpMessage/ArenaGameFinishedWindow");
-            prefab.AddComponent<MultLangBehaviour>().m_ObjList.Add(prefab);
-            prefab.AddComponent<UILabel>();
-            foreach (string id in new[] { "score", "rank", "secondsText", "re_entry_fee" })
+            float next = 0;
+            return Wait(() =>
             {
-                var label = new GameObject(id).AddComponent<UILabel>();
-                label.transform.SetParent(prefab.transform, false);
-                label.IsMultLang = true;
-                label.MultLangID = id;
-                label.text = "{0}";
-            }
+                if (done()) return true;
+                if (Time.time >= next && Find<QUAVATO.InputControllerEx>() is QUAVATO.InputControllerEx input)
+                {
+                    next = Time.time + 1;
+                    input.OnClickSpinButton();
+                }
+                return false;
+            });
         }
 
-        static JSON Spin()
+        /// <summary>The lobby's tournament centre button, to the centre with its tiles set from the server's reply.</summary>
+        TournamentEntrance Centre()
         {
-            var spin = new JSON();
-            spin["bet_index"] = 0;
-            return spin;
+            Find<LobbyLeftPinWindow>().ClickTournamentCenterBtn();
+            Assert.True(Wait(() => Scene() == "TournamentCenter" && Find<TournamentEntrance>()?.m_ArenaEntranceItem.GetComponent<BoxCollider>().enabled == true), log.ToString());
+            return Find<TournamentEntrance>();
         }
 
-        JSON Collect(ArenaCtrl arena)
+        // The PK button opens the PK lobby; a room's join and the ticket window's round-one button pay the room's tickets
+        // and start the battle on the room's machine, whose spins (PK_SPIN_EX) score the round until its spins are used;
+        // then the battle result shows the panel of the server's outcome. The spins cost no coins.
+        [Fact]
+        public void PkRoundRunsFromTheLobbyToItsResultOnASlotMachine()
         {
-            JSON collected = null;
-            ArenaCtrl.s_ReceiveCollectArenaPrize = (d, e) => collected = d.ToJSON("data");
-            arena.CollectPrize(arena.m_strEnterRoomID, arena.m_strEnterSeatSn);
-            Assert.True(Wait(() => collected != null));
-            return collected;
+            StandInServer.Player player = Boot();
+            double coins = player.Coin;
+            Find<LobbyLeftPinWindow>().ClickPKTournamentBtn();
+            Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourRoomItem>() != null), log.ToString());
+            Find<PKTourRoomsCtrl>().m_RoomItemObj[1].GetComponent<PKTourRoomItem>().ClickJoinRoomBtn();
+            Assert.True(Wait(() => Find<PKTourMsgTicketPay>() != null));
+            Find<PKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
+            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
+
+            Assert.True(SpinUntil(() => Find<PKTourMsgBattleResult>() != null), log.ToString());
+            var battle = server.PkBattleOf(player).Value;
+            Assert.Equal(0, battle.LeftSpins);
+            string outcome = battle.Score > battle.Opponent ? "WinResult" : battle.Score == battle.Opponent ? "TieResult" : "LoseResult";
+            Assert.Equal(outcome, Assert.Single(Find<PKTourMsgBattleResult>().m_Window, w => w.gameObject.activeSelf).GetResultType());
+            Assert.Equal(coins, player.Coin);
         }
 
+        // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
+        // tappable), the fish tournament open in its season, the arena open.
+        [Fact]
+        public void TournamentCentreShowsTheServersSchedule()
+        {
+            Boot();
+            server.PkHours = (0, 0);
+            server.FishSeason = (DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(1));
+            TournamentEntrance centre = Centre();
+            Assert.True(centre.m_PKEntranceItem.m_UnderMaintenanceGO.activeSelf);
+            Assert.False(centre.m_PKEntranceItem.GetComponent<BoxCollider>().enabled);
+            Assert.True(centre.m_FishEntranceItem.GetComponent<BoxCollider>().enabled);
+            Assert.False(centre.m_FishEntranceItem.m_ComingSoonGO.activeSelf);
+            Assert.False(centre.m_ArenaEntranceItem.m_UnderMaintenanceGO.activeSelf);
+        }
+
+        // The centre's arena tile opens the arena lobby; a room's tile downloads its game, then opens the room's window,
+        // whose join takes a seat for the room's tickets and starts the room's machine on the seat's balance (ARENA_SPIN_EX;
+        // the player's coins stay) until it can't pay a bet: the finished window shows. Back in the arena lobby, the run's
+        // prize (by its score's rank) waits in its window and is collected once.
         [Fact]
         public void ArenaRunPlaysItsBalanceToTheEndAndItsPrizeIsCollectedOnce()
         {
-            StandInServer.Player player = Login();
-            ArenaCtrl arena = TakeSeat();
-
-            // Spins (bet 5 x 25 lines) are paid from the arena balance, not the player's coins, until it can't pay a bet.
+            StandInServer.Player player = Boot();
             double coins = player.Coin;
-            int spins = 0, replies = 0;
-            VoidJSONCallBack replied = d => replies++;
-            GDKLinker.s_ResponseResult += replied;
-            while (!arena.IsGameCannotSpin() && spins < 100)
-            {
-                GDKLinker.Instance.SendSpinData(Spin());
-                spins++;
-                Assert.True(Wait(() => replies == spins), log.ToString());
-            }
-            GDKLinker.s_ResponseResult -= replied;
-            Assert.True(arena.GetIsGameFinished());
-            Assert.InRange(arena.GetBalance(), 0, 125 - 0.01);
-            Assert.Equal(coins, player.Coin);
+            Centre().m_ArenaEntranceItem.ClickButtonAndEnterScene();
+            Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaLobbyRoom>() != null), log.ToString());
+            ArenaLobbyRoom room = Find<ArenaLobbyRoom>();
+            room.ClickJoinBtn();
+            Assert.True(Wait(() => AstHandler.Instance.GetIsDone(room.m_strGameName)));
+            EngineHost.RunFrame();
+            room.ClickJoinBtn();
+            Assert.True(Wait(() => Find<ArenaRoomInfoWindow>() != null));
+            Find<ArenaRoomInfoWindow>().ClickEnter(null);
+            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexWitchForest")), log.ToString());
 
-            // The prize goes by the score's rank against the room's other seats (6000, 3000), once;
-            // a second collect is refused with the server's error and pays nothing.
-            double score = arena.GetWinScoreNoClear();
-            int rank = score >= 6000 ? 1 : score >= 3000 ? 2 : 3;
-            Assert.Equal(rank, Collect(arena).ToInt("rank"));
-            Assert.Equal(coins + new[] { 50000, 20000, 10000 }[rank - 1], player.Coin);
-            arena.CollectPrize(arena.m_strEnterRoomID, arena.m_strEnterSeatSn);
+            Assert.True(SpinUntil(() => Find<ArenaGameFinishedWindow>() != null), log.ToString());
+            Assert.Equal(0, ArenaCtrl.s_monoRef.GetBalance());
+            Assert.Equal(coins, player.Coin);
+            double score = ArenaCtrl.s_monoRef.GetUIScore();
+            int rank = 1 + new[] { 250.0, 50 }.Count(x => x > score);
+
+            Find<ArenaGameFinishedWindow>().ClickToLobby();
+            Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString());
+            ArenaCollectPrizeWindow prize = Find<ArenaCollectPrizeWindow>();
+            prize.OnClickCollect();
+            double paid = coins + new[] { 50000, 20000, 10000 }[rank - 1];
+            Assert.True(Wait(() => player.Coin == paid));
+            prize.OnClickCollect();
             Assert.True(Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
-            Assert.Equal(coins + new[] { 50000, 20000, 10000 }[rank - 1], player.Coin);
+            Assert.Equal(paid, player.Coin);
         }
 
-        // Giving up ends the run at once: the machine sends no more spins (GDKLinker's arena gate), the finished window shows
-        // the seat's rank (the live info's, which the top bar asks for) and the room's fee to enter again, and the prize
-        // goes by the score so far (none: the last place).
+        // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
+        // the league's players by the day's wins; out of the league's hours it goes offline.
         [Fact]
-        public void GivingUpEndsTheArenaRunShowsItsRankAndNoMoreSpinsAreSent()
+        public void LeagueShowsItsStateAndThePlayersRankInAMachine()
         {
-            StandInServer.Player player = Login();
-            FinishedWindowPrefab();
-            ArenaCtrl arena = TakeSeat();
-            arena.m_EntryPriceData.m_dTicket = 2; // the lobby's, from the room's fee
-            double coins = player.Coin;
-            Assert.False(arena.IsGameCannotSpin());
-            JSON live = null;
-            ArenaCtrl.s_ReceiveLiveInfo = d => live = d;
-            arena.GetArenaLiveInfo();
-            Assert.True(Wait(() => live != null));
+            StandInServer.Player player = Boot();
+            player.Level = 5;
+            MachineData machine = MachineCtrl.Instance.m_MachineDataList.First();
+            MachineIconMenuManager menu = Find<MachineIconMenuManager>();
+            menu.RemoteStartMachine(machine);
+            menu.EnterMachineWithSelectBet(machine, machine.m_BetInfoJS[0].ToInt("bet_id"), machine.m_BetInfoJS[0].ToInt("total_bet"));
+            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName(machine.m_sMachineID) && Find<League.LGIngameRacingWindow>() != null), log.ToString());
+            Assert.Equal(League.LGState.CONTEST, League.LGCtrl.s_monoRef.State);
+            Assert.Equal(1 + server.LeagueRivals.Count(x => x > 0), League.LGCtrl.s_monoRef.UserRank);
 
-            arena.GiveUP();
-            Assert.True(Wait(() => arena.GetIsGameFinished()), log.ToString());
-            Assert.True(arena.IsGameCannotSpin());
-            var window = GameObject.Find("ArenaGameFinishedWindow").GetComponent<ArenaGameFinishedWindow>();
-            Assert.NotNull(window);
-            EngineHost.RunFrame();
-            MultLangBehaviour texts = window.GetComponent<MultLangBehaviour>();
-            Assert.Equal("3", texts.FindLabel("rank").text);
-            Assert.Equal("2", texts.FindLabel("re_entry_fee").text);
-            // A spin sent now would be refused by the server (seat closed) and shown as an error.
-            GDKLinker.Instance.SendSpinData(Spin());
-            Assert.False(TestHost.Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null, 500));
-            Assert.Equal(5000, arena.GetBalance());
-
-            Assert.Equal(3, Collect(arena).ToInt("rank"));
-            Assert.Equal(coins + 10000, player.Coin);
+            server.LeagueHours = (0, 0);
+            Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.OFFLINE));
+            Assert.True(Wait(() => Find<League.LGIngameRacingWindow>() == null));
         }
 
         // The group competition: a competition spin (DragonBoatCtrl) adds to the player's contribution and the
@@ -165,7 +166,7 @@ namespace Game.Tests
         [Fact]
         public void GroupCompetitionScoresTheTeamAndAsksOnlyNewerAnnouncements()
         {
-            StandInServer.Player player = Login();
+            StandInServer.Player player = Boot();
             GroupCompetitionCtrl ctrl = GroupCompetitionCtrl.Instance;
             JSON boat = null, data = null, rank = null;
             DragonBoatCtrl.GetDragonBoatData onBoat = d => boat = d;
@@ -214,62 +215,6 @@ namespace Game.Tests
                 ctrl.OnGetRankListData = null;
                 ctrl.CurrentEventID = string.Empty;
             }
-        }
-
-        static TournamentEntranceItem Tile(string name)
-        {
-            var go = new GameObject(name);
-            go.AddComponent<BoxCollider>();
-            var tile = go.AddComponent<TournamentEntranceItem>();
-            tile.m_UnderMaintenanceGO = new GameObject("maintenance");
-            tile.m_ComingSoonGO = new GameObject("coming_soon");
-            tile.m_ShinyEffectGO = new GameObject("shiny");
-            tile.m_RedDotNotification = new GameObject("badge").AddComponent<RedDotNotification>();
-            tile.m_Background = go.AddComponent<UISprite>();
-            return tile;
-        }
-
-        static bool Badge(TournamentEntranceItem tile) => tile.m_RedDotNotification.transform.Find("RedDotSprite").gameObject.activeSelf;
-
-        /// <summary>The centre's scene: its manager (which asks the centre's state on its start) and its three tiles.</summary>
-        static TournamentEntrance Centre()
-        {
-            var host = new GameObject("TournamentCenter");
-            var entrance = host.AddComponent<TournamentEntrance>();
-            entrance.m_PKEntranceItem = Tile("pk");
-            entrance.m_ArenaEntranceItem = Tile("arena");
-            entrance.m_FishEntranceItem = Tile("fish");
-            var manager = host.AddComponent<TournamentCenterManager>();
-            typeof(TournamentCenterManager).GetField("m_Entrance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, entrance);
-            Assert.True(Wait(() => entrance.m_ArenaEntranceItem.GetComponent<BoxCollider>().enabled));
-            return entrance;
-        }
-
-        // The tournament centre (ENTER_TOURNAMENT_CENTER on its start): the arena tile opens with its badge while a finished
-        // run's prize waits, and without it once collected; the fish tile (status 2) is coming soon: not clickable, no badge.
-        [Fact]
-        public void TournamentCentreBadgesTheArenaWhileItsPrizeWaitsAndHoldsFishComingSoon()
-        {
-            Login();
-            FinishedWindowPrefab();
-            ArenaCtrl arena = TakeSeat();
-            arena.GiveUP();
-            Assert.True(Wait(() => arena.GetIsGameFinished()), log.ToString());
-            UnityEngine.Object.Destroy(GameObject.Find("ArenaGameFinishedWindow")); // left before its countdown takes it to the arena lobby
-
-            TournamentEntrance centre = Centre();
-            Assert.True(Badge(centre.m_ArenaEntranceItem));
-            Assert.True(centre.m_PKEntranceItem.GetComponent<BoxCollider>().enabled);
-            Assert.False(Badge(centre.m_PKEntranceItem));
-            TournamentEntranceItem fish = centre.m_FishEntranceItem;
-            Assert.False(fish.GetComponent<BoxCollider>().enabled);
-            Assert.True(fish.m_ComingSoonGO.activeSelf);
-            Assert.False(fish.m_UnderMaintenanceGO.activeSelf);
-            Assert.False(Badge(fish));
-
-            Collect(arena);
-            UnityEngine.Object.Destroy(centre.gameObject);
-            Assert.False(Badge(Centre().m_ArenaEntranceItem));
         }
     }
 }

@@ -42,7 +42,6 @@ namespace Arena
         private JSON m_RoomInfoJson = null;
         private ArenaTopBar m_TopBar = null;
         private NumberAnimation m_ScoreNumber = null;
-        private NumberAnimation m_WinNumber = null;
         private GameObject m_MsgObj = null;
 
         void Awake()
@@ -265,7 +264,6 @@ namespace Arena
             m_bIsTimesUp = false;
             m_TopBar = null;
             m_ScoreNumber = null;
-            m_WinNumber = null;
         }
 
         public void EnterGameAndStartToUpdateTopBarData(ArenaTopBar _topBar)
@@ -372,10 +370,10 @@ namespace Arena
             return m_dUIScore;
         }
 
+        /// <summary>The bar's score number (the bar counts its win number itself).</summary>
         public void SetScoreNumAni(NumberAnimation _scoreNumber, NumberAnimation _winNumber)
         {
             m_ScoreNumber = _scoreNumber;
-            m_WinNumber = _winNumber;
             if (m_ScoreNumber != null)
             {
                 m_ScoreNumber.SetNowNumber(m_dUIScore);
@@ -385,25 +383,29 @@ namespace Arena
         public void ClearScoreNumAni()
         {
             m_ScoreNumber = null;
-            m_WinNumber = null;
         }
 
-        /// <summary>The machine starts counting the round's win: the win number counts it up.</summary>
+        /// <summary>The machine starts counting the round's win (its bar counts it); a finished run with no win to count ends.</summary>
         public void ReceiveMainGameWinCountStarted(double _dWin)
         {
-            if (m_WinNumber != null)
-            {
-                m_WinNumber.SetNowNumber(0);
-                m_WinNumber.SetTargetNumberWithAnumation(_dWin);
-            }
             if (m_bIsGameFinished && _dWin <= 0)
             {
                 GameShowWinFinishCall();
             }
         }
 
-        /// <summary>The win has been counted: the score shown catches up with the server's.</summary>
+        /// <summary>The win has been counted: the score shown catches up with the server's; a finished run (its last
+        /// spin's win counted) shows its end.</summary>
         public void GameShowWinForCountEnd()
+        {
+            CatchUpScore();
+            if (m_bIsGameFinished)
+            {
+                ShowGameFinished();
+            }
+        }
+
+        private void CatchUpScore()
         {
             if (m_ScoreNumber != null)
             {
@@ -414,7 +416,7 @@ namespace Arena
 
         public void GameShowWinFinishCall()
         {
-            GameShowWinForCountEnd();
+            CatchUpScore();
             if (m_bIsGameFinished || (m_dBalance <= 0 && m_dWinScore <= 0))
             {
                 m_bIsGameFinished = true;
