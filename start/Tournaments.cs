@@ -14,8 +14,9 @@ namespace Start
         /// <summary>
         /// The feature scenes' bundles the catalogue lists (the engine stand-in loads them as empty bundles): each
         /// feature scene's own (LoadSceneManager opens "&lt;scene&gt;.assetbundle") and those LoadingHost fetches on the
-        /// way to it. They come with the lobby's common bundles, among them the bundle config (bundle_config.txt, which
-        /// LoadingHost reads once the lobby's bundles are in: the bundle files to keep, each with the assets it holds).
+        /// way to it. The PK lobby's comes with the lobby's common bundles (nothing fetches it on the way to the PK lobby),
+        /// and so does the bundle config (bundle_config.txt, which LoadingHost reads once the lobby's bundles are in: the
+        /// bundle files to keep, each with the assets it holds; it deletes the others).
         /// </summary>
         static readonly string[] FeatureBundleNames = { "pk_lobby", "tour_center", "arena_lobby", "arena_detail", "game_center" };
 
@@ -24,7 +25,7 @@ namespace Start
             var config = new System.Text.Json.Nodes.JsonObject();
             foreach (string name in FeatureBundleNames)
             {
-                s_Server.Bundles["bundle_" + name] = ("Common_Lobby", System.Text.Encoding.UTF8.GetBytes(name));
+                s_Server.Bundles["bundle_" + name] = (name == "pk_lobby" ? "Common_Lobby" : "Default", System.Text.Encoding.UTF8.GetBytes(name));
                 s_Server.BundleFiles["bundle_" + name] = name + ".assetbundle";
                 config[name + ".assetbundle"] = new System.Text.Json.Nodes.JsonArray();
             }
@@ -244,17 +245,8 @@ namespace Start
         static void ArenaFinishedWindow(GameObject prefab)
         {
             prefab.transform.SetParent(Assets(), false);
-            Component texts = prefab.AddComponent(T("MultLangBehaviour"));
-            ((System.Collections.IList)Field(texts, "m_ObjList")).Add(prefab);
+            LabelTexts(prefab, "{0}", "score", "rank", "secondsText", "re_entry_fee");
             prefab.AddComponent(T("UILabel"));
-            foreach (string id in new[] { "score", "rank", "secondsText", "re_entry_fee" })
-            {
-                Component label = Part(prefab, "UILabel");
-                label.name = id;
-                SetField(label, "IsMultLang", true);
-                SetField(label, "MultLangID", id);
-                label.GetType().GetProperty("text").SetValue(label, "{0}");
-            }
         }
 
         // The arena's prize window (opened in the arena lobby for each finished run whose prize waits).
@@ -289,6 +281,35 @@ namespace Start
         /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out.</summary>
         [Holds("League.LGIngameRacingBarWindow", "NumberAnimationCurve")]
         static void LeagueRankBar(Component bar) { Own(bar); }
+
+        /// <summary>
+        /// The group competition's page (in the event window): its extra reward tip (a child of its own) and its race; the race
+        /// holds one team per group (three) and its flag, each team (and the race) its moving curve.
+        /// </summary>
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionMainPage")]
+        static void GroupCompetitionPage(Component page)
+        {
+            if (Field(page, "m_ExtraRewardTipObj") == null) SetField(page, "m_ExtraRewardTipObj", NewObject("ExtraRewardTip", page.transform).transform);
+        }
+
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionRacingCtrl")]
+        static void GroupCompetitionRace(Component race)
+        {
+            if (Field(race, "m_FlagTf") != null) return;
+            SetField(race, "m_FlagTf", NewObject("Flag", race.transform).transform);
+            SetField(race, "m_MovingCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            Entries(race, "m_Team", 3, "GroupCompetition.EventSystem_GroupCompetitionTeam");
+        }
+
+        /// <summary>The race's marquee: its text (a name, a team and a cheer-up time) in its multi-language part.</summary>
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionMarquee")]
+        static void GroupCompetitionMarquee(Component marquee)
+        {
+            if (Field(marquee, "m_TextMultLang") == null) SetField(marquee, "m_TextMultLang", LabelTexts(NewObject("Text", marquee.transform), "{0} {1} {2}", "MarqueeText"));
+        }
+
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionTeam")]
+        static void GroupCompetitionTeam(Component team) { if (Field(team, "m_MovingCurve") == null) SetField(team, "m_MovingCurve", AnimationCurve.Linear(0, 0, 1, 1)); }
 
         // ---- helpers for the content above ----
         /// <summary>
@@ -342,6 +363,24 @@ namespace Start
                     if (f.FieldType == typeof(GameObject)) f.SetValue(host, NewObject(f.Name, host.transform));
                     else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(host, NewObject(f.Name, host.transform).AddComponent(f.FieldType));
                 }
+        }
+
+        /// <summary>A multi-language part on the object (its one language object is the object itself) with a label per
+        /// text id under it, each holding the format text.</summary>
+        static Component LabelTexts(GameObject holder, string format, params string[] ids)
+        {
+            Component texts = holder.AddComponent(T("MultLangBehaviour"));
+            if (Field(texts, "m_ObjList") == null) SetField(texts, "m_ObjList", new List<GameObject>());
+            ((System.Collections.IList)Field(texts, "m_ObjList")).Add(holder);
+            foreach (string id in ids)
+            {
+                Component label = Part(holder, "UILabel");
+                label.name = id;
+                SetField(label, "IsMultLang", true);
+                SetField(label, "MultLangID", id);
+                label.GetType().GetProperty("text").SetValue(label, format);
+            }
+            return texts;
         }
 
         /// <summary>The host's button fields: each a button with its collider (which the code switches off while busy).</summary>

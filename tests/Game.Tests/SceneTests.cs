@@ -69,7 +69,7 @@ namespace Game.Tests
             server.Bundles["bundle_common_fish"] = ("Common_Fish", Encoding.UTF8.GetBytes("fish bundle"));
             LoginTests.LoadConfig(server);
             AstHandler assets = AstHandler.Instance;
-            Assert.Equal(new[] { "bundle_common_lobby", "bundle_common_ui" }, assets.m_sCommonBundleKeyListForLobby.OrderBy(x => x));
+            Assert.Equal(server.Bundles.Where(b => b.Value.Type == "Common_Lobby").Select(b => b.Key).OrderBy(x => x), assets.m_sCommonBundleKeyListForLobby.OrderBy(x => x));
 
             var downloader = new GameObject("BundleDownloader").AddComponent<BundleDownloader>();
             Assert.True(downloader.TriggerCommonAstDownload(assets.m_sCommonBundleKeyListForLobby));

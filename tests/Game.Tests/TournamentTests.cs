@@ -40,18 +40,14 @@ namespace Game.Tests
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
-        /// <summary>Runs frames until done, tapping the machine's spin button every second of game time meanwhile.</summary>
-        bool SpinUntil(Func<bool> done)
+        /// <summary>Runs frames until done, tapping the machine's spin button whenever the machine is ready to spin.</summary>
+        static bool SpinUntil(Func<bool> done)
         {
-            float next = 0;
             return Wait(() =>
             {
                 if (done()) return true;
-                if (Time.time >= next && Find<QUAVATO.InputControllerEx>() is QUAVATO.InputControllerEx input)
-                {
-                    next = Time.time + 1;
-                    input.OnClickSpinButton();
-                }
+                if (QUAVATO.MainGameHostEx.MonoRef?.NowGameStatus == QUAVATO.MainGameHostEx.GameStatus.ReadyToSpin)
+                    Find<QUAVATO.InputControllerEx>()?.OnClickSpinButton();
                 return false;
             });
         }

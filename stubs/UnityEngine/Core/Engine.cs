@@ -407,7 +407,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all pending work (EngineHost.Reset).</summary>
         internal static void Reset()
         {
-            foreach (var go in RootGameObjects()) DestroyNow(go);
+            // An object an OnDestroy makes on the way (a singleton's getter) goes too, so no live object outlasts the reset.
+            for (int pass = 0; pass < 3; pass++) foreach (var go in RootGameObjects()) DestroyNow(go);
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear();
         }
     }
