@@ -223,7 +223,7 @@ namespace Game.Tests
         public void G53FeverRunsFromTheServersLevelsToItsPaidEnd()
         {
             var player = LogIn();
-            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select((s, r) => r == 0 ? new[] { StandInServer.Wild, 3, 4 } : s).ToArray();
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select((s, r) => r == 0 ? new[] { StandInServer.Wild, 3, 4 } : s.Where(x => x != StandInServer.Scatter).ToArray()).ToArray(); // no free game after it
             var host = EnterG53(out _);
             int levels = 0;
             EventHandler level = (s, e) => levels++;

@@ -52,6 +52,8 @@ namespace Game.Tests
         {
             EngineHost.Reset();
             server.Dispose();
+            // The events this test set on the slot framework's singleton go with it (a later machine subscribes afresh).
+            typeof(SlotGDK).GetField("_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         void Send(string cmd, JSON data, Action<JSON> onReply)
