@@ -1,9 +1,8 @@
-// The start's tournaments: the bundles and scenes of the PK lobby, the tournament centre and the arena lobby, and the
-// content of their windows and of the machine's PK and arena bars (see Scenes.cs).
+// The start's tournaments: the bundles and scenes of the PK lobby, the tournament centre and the arena lobby; the
+// content of their windows, of a machine's PK, arena and league bars, and of the group competition's page (see Scenes.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameServer;
 using UnityEngine;
 using UObject = UnityEngine.Object;
 
@@ -59,12 +58,13 @@ namespace Start
         [Holds("PKTournament.PKTourMatchesStateCtrl")]
         static void PkMatches(Component matches)
         {
+            if (Field(matches, "m_GridObj") != null) return;
             SetField(matches, "m_GridObj", Part(matches.gameObject, "UIGrid").gameObject);
             SetField(matches, "m_MatchStatePrefab", Item(matches, "PKTournament.PKTourMatchStateItem"));
         }
 
         [Holds("PKTournament.PKTourLeaderBoardCtrl")]
-        static void PkWinners(Component winners) { SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.PKTourLeaderBoardItem")); }
+        static void PkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.PKTourLeaderBoardItem")); }
 
         /// <summary>
         /// The PK windows the handler opens by name (in the PK lobby and in the machine's PKWindowHandler): the ticket
@@ -102,8 +102,8 @@ namespace Start
         }
 
         // The machine's PK parts (MainGameUICloner copies them into a PK battle's machine): the window handler with its
-        // windows, and the contest top bar. Their windows go under the machine UI's message root, tagged Message as the PK
-        // code looks it up (the PK lobby scene has one of its own).
+        // windows, and the contest top bar. Their windows go under the machine UI's message root (the copy of the
+        // MessageRoot prefab), tagged Message as the PK code looks it up (the PK lobby scene has one of its own).
         [Prefab("PKWindowHandler")] static void PkWindowHandler(GameObject prefab) { Prefab("PKWindowHandler", "PKTournament.PKTourWindowHandler"); }
         [Prefab("PKTopBar2017")] static void PkTopBar(GameObject prefab) { Prefab("PKTopBar2017", "PKTournament.PKTourContestTopBarCtrl"); }
         [Prefab("MessageRoot")] static void MessageRoot(GameObject prefab) { prefab.tag = "Message"; }
@@ -164,11 +164,12 @@ namespace Start
         [Holds("PKTournament.TicketInfoCtrl")]
         static void TicketInfo(Component info)
         {
+            if (Field(info, "m_BuyButtonDic") != null) return;
             var buttons = (System.Collections.IDictionary)Activator.CreateInstance(T("GameObjectDictionary"));
             foreach (string style in new[] { "Normal", "Special" }) buttons[style] = NewObject(style + "BuyButton", info.transform);
             SetField(info, "m_BuyButtonDic", buttons);
         }
-    
+
         // The tournament centre scene: its manager (which asks the centre's state on its start) with the entrance tiles.
         [Scene("TournamentCenter")]
         static void TournamentCentreScene() { Build("TournamentCenter", new[] { "TournamentCenter.TournamentCenterManager", "TopBarMainRoot", "TopBarManager" }); }
