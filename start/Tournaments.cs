@@ -1,0 +1,417 @@
+// The start's tournaments: the bundles and scenes of the PK lobby, the tournament centre and the arena lobby; the
+// content of their windows, of a machine's PK, arena and league bars, and of the group competition's page (see Scenes.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UObject = UnityEngine.Object;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        /// <summary>
+        /// The feature scenes' bundles the catalogue lists (the engine stand-in loads them as empty bundles): each
+        /// feature scene's own (LoadSceneManager opens "&lt;scene&gt;.assetbundle") and those LoadingHost fetches on the
+        /// way to it. The PK lobby's comes with the lobby's common bundles (nothing fetches it on the way to the PK lobby),
+        /// and so does the bundle config (bundle_config.txt, which LoadingHost reads once the lobby's bundles are in: the
+        /// bundle files to keep, each with the assets it holds; it deletes the others).
+        /// </summary>
+        static readonly string[] FeatureBundleNames = { "pk_lobby", "tour_center", "arena_lobby", "arena_detail", "game_center" };
+
+        static void FeatureBundles()
+        {
+            var config = new System.Text.Json.Nodes.JsonObject();
+            foreach (string name in FeatureBundleNames)
+            {
+                s_Server.Bundles["bundle_" + name] = (name == "pk_lobby" ? "Common_Lobby" : "Default", System.Text.Encoding.UTF8.GetBytes(name));
+                s_Server.BundleFiles["bundle_" + name] = name + ".assetbundle";
+                config[name + ".assetbundle"] = new System.Text.Json.Nodes.JsonArray();
+            }
+            s_Server.Bundles["bundle_bundle_config"] = ("Common_Lobby", System.Text.Encoding.UTF8.GetBytes(config.ToJsonString()));
+            s_Server.BundleFiles["bundle_bundle_config"] = "bundle_config.txt";
+        }
+
+        // The PK lobby scene: its lobby (room cards, match list, winners, ticket info), the window handler with its
+        // windows, the tutorial and the game download check.
+        [Scene("PKTournament")]
+        static void PkLobbyScene()
+        {
+            Build("PKTournament", new[] { "PKTournament.PKTourLobby", "PKTournament.PKTourWindowHandler", "PKTournament.PKTourDownloadProc", "TopBarMainRoot", "TopBarManager" });
+            NewObject("Message", null).tag = "Message";
+        }
+
+        /// <summary>The lobby's room cards, one per room type (high, middle, low); a card's colours and backgrounds per room type.</summary>
+        [Holds("PKTournament.PKTourRoomsCtrl")]
+        static void PkRooms(Component rooms)
+        {
+            if (Entries(rooms, "m_RoomItemObj", 3, "PKTournament.PKTourRoomItem") is Array cards)
+                foreach (GameObject card in cards)
+                {
+                    Component item = card.GetComponent(T("PKTournament.PKTourRoomItem"));
+                    SetField(item, "m_RoomNameOutlineColor", new Color[3]);
+                    SetField(item, "m_RoomBGSpriteNameAry", new string[3]);
+                }
+        }
+
+        /// <summary>The match list's grid and its item prefab; the winners' grid's item prefab.</summary>
+        [Holds("PKTournament.PKTourMatchesStateCtrl")]
+        static void PkMatches(Component matches)
+        {
+            if (Field(matches, "m_GridObj") != null) return;
+            SetField(matches, "m_GridObj", Part(matches.gameObject, "UIGrid").gameObject);
+            SetField(matches, "m_MatchStatePrefab", Item(matches, "PKTournament.PKTourMatchStateItem"));
+        }
+
+        [Holds("PKTournament.PKTourLeaderBoardCtrl")]
+        static void PkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.PKTourLeaderBoardItem")); }
+
+        /// <summary>
+        /// The PK windows the handler opens by name (in the PK lobby and in the machine's PKWindowHandler): the ticket
+        /// pay window (its buttons' colliders, the three round panels it lays out, the first round's frame) and the
+        /// battle result with its four result panels (win, lose, tie, unfinished); and the PK tutorial beside them.
+        /// </summary>
+        [Holds("PKTournament.PKTourWindowHandler")]
+        static void PkWindows(Component handler)
+        {
+            if (Entries(handler, "m_MsgPrefabList", 2) is not Array windows) return;
+            SetField(handler, "m_MsgNameList", new[] { "TicketPay", "BattleResult" });
+            GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
+            pay.name = "TicketPay";
+            result.name = "BattleResult";
+            pay.SetActive(false); // closed until opened
+            result.SetActive(false);
+            Component ticket = pay.AddComponent(T("PKTournament.PKTourMsgTicketPay"));
+            Entries(ticket, "m_RoundObjAry", 3);
+            Entries(ticket, "m_ShinyFrame", 1);
+            Fill(ticket, 1);
+            foreach (string button in new[] { "m_JoinRoundOneBtn", "m_RoundOneFreePassBtn" }) ((Component)Field(ticket, button)).gameObject.AddComponent<BoxCollider>();
+            ((GameObject)Field(ticket, "m_BG1Obj")).AddComponent(T("UISprite"));
+            Component battle = result.AddComponent(T("PKTournament.PKTourMsgBattleResult"));
+            SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament.PKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
+            foreach (Component panel in (Array)Field(battle, "m_Window")) Fill(panel, 1);
+            Fill(battle, 1);
+            Fill(Part(handler.gameObject, "PKTournament.PKTutorialCtrl"), 1);
+        }
+
+        /// <summary>The top bar's anchor (a machine's PK and arena bars move the main bar out of sight through it).</summary>
+        [Holds("TopBarManager")]
+        static void TopBarAnchor(Component bar)
+        {
+            if (Field(bar, "m_UIAnchor") == null) SetField(bar, "m_UIAnchor", bar.gameObject.GetComponent(T("UIAnchor")) ?? bar.gameObject.AddComponent(T("UIAnchor")));
+        }
+
+        // The machine's PK parts (MainGameUICloner copies them into a PK battle's machine): the window handler with its
+        // windows, and the contest top bar. Their windows go under the machine UI's message root (the copy of the
+        // MessageRoot prefab), tagged Message as the PK code looks it up (the PK lobby scene has one of its own).
+        [Prefab("PKWindowHandler")] static void PkWindowHandler(GameObject prefab) { Prefab("PKWindowHandler", "PKTournament.PKTourWindowHandler"); }
+        [Prefab("PKTopBar2017")] static void PkTopBar(GameObject prefab) { Prefab("PKTopBar2017", "PKTournament.PKTourContestTopBarCtrl"); }
+        [Prefab("MessageRoot")] static void MessageRoot(GameObject prefab) { prefab.tag = "Message"; }
+
+        /// <summary>The round light of the contest top bar and of the won battle's panel (its sprite changes with the round).</summary>
+        [Holds("PKTournament.PKTourContestTopBarCtrl", "PKTournament.PKTourWindowWin")]
+        static void PkRoundLight(Component bar)
+        {
+            if (Field(bar, "m_RoundLightUI") != null) return;
+            GameObject light = NewObject("RoundLight", bar.transform);
+            light.AddComponent(T("UISprite"));
+            light.AddComponent(T("NGUISpriteChange"));
+            SetField(bar, "m_RoundLightUI", light);
+        }
+
+        /// <summary>The lost battle's buttons (their colliders go off while a request is out).</summary>
+        [Holds("PKTournament.PKTourWindowLose")]
+        static void PkLoseButtons(Component panel)
+        {
+            foreach (string button in new[] { "m_LobbyBtnObj", "m_GetBtnObj", "m_RetryBtnObj", "m_RetryDownBtnObj" })
+                if (Field(panel, button) == null)
+                {
+                    GameObject go = NewObject(button.Substring(2), panel.transform);
+                    go.AddComponent<BoxCollider>();
+                    SetField(panel, button, go);
+                }
+        }
+
+        /// <summary>The tug-of-war bar's two sides (each a bar sprite).</summary>
+        [Holds("PKTournament.PKTourContestTopBarFightingBar")]
+        static void PkFightingBar(Component bar)
+        {
+            foreach (string side in new[] { "m_YFightingBar", "m_RFightingBar" })
+                if (Field(bar, side) == null) SetField(bar, side, New("PKTournament.FightingBar", "m_BarSprite", Part(bar.gameObject, "UISprite")));
+        }
+
+        /// <summary>The opponent's feature signs: one per sign type (free game, big, mega and super win).</summary>
+        [Holds("PKTournament.PKTourContestTopBarFeatureState")]
+        static void PkFeatureSigns(Component state)
+        {
+            if (Field(state, "m_FeatureSignAry") is Array a && a.Length > 0) return;
+            Type sign = T("PKTournament.FeatureSignType");
+            SetField(state, "m_FeatureSignAry", Enum.GetValues(sign).Cast<object>().Where(v => (int)v != 0)
+                .Select(v => New("PKTournament.FeatureSign", "m_sFeatureSignType", v, "m_FeatureSignGO", NewObject(v + "Sign", state.transform))).Cast(T("PKTournament.FeatureSign")));
+        }
+
+        /// <summary>The spins-left counter's label, which bumps (its scale tween) on each change.</summary>
+        [Holds("PKTourContestTopBarSpinTimes")]
+        static void PkSpinTimes(Component times)
+        {
+            if (Field(times, "m_LeftSpinTimesLabel") != null) return;
+            Component label = Part(times.gameObject, "UILabel");
+            label.gameObject.AddComponent(T("TweenScale"));
+            SetField(times, "m_LeftSpinTimesLabel", label);
+        }
+
+        /// <summary>The ticket info's buy button, one per style (normal, and special while the ticket sale is on).</summary>
+        [Holds("PKTournament.TicketInfoCtrl")]
+        static void TicketInfo(Component info)
+        {
+            if (Field(info, "m_BuyButtonDic") != null) return;
+            var buttons = (System.Collections.IDictionary)Activator.CreateInstance(T("GameObjectDictionary"));
+            foreach (string style in new[] { "Normal", "Special" }) buttons[style] = NewObject(style + "BuyButton", info.transform);
+            SetField(info, "m_BuyButtonDic", buttons);
+        }
+
+        // The tournament centre scene: its manager (which asks the centre's state on its start) with the entrance tiles.
+        [Scene("TournamentCenter")]
+        static void TournamentCentreScene() { Build("TournamentCenter", new[] { "TournamentCenter.TournamentCenterManager", "TopBarMainRoot", "TopBarManager" }); }
+
+        /// <summary>The centre's entrance: its PK, arena and fish tournament tiles (a clickable tile, each loading its scene).</summary>
+        [Holds("TournamentCenter.TournamentCenterManager")]
+        static void CentreTiles(Component manager)
+        {
+            if (Field(manager, "m_Entrance") != null) return;
+            Component entrance = Part(manager.gameObject, "TournamentCenter.TournamentEntrance");
+            foreach (var tile in new[] { ("m_PKEntranceItem", "PKTournament"), ("m_ArenaEntranceItem", "Arena"), ("m_FishEntranceItem", "FishHunterPKTournament") })
+            {
+                GameObject go = NewObject(tile.Item1.Substring(2), entrance.transform);
+                go.AddComponent<BoxCollider>();
+                Component item = go.AddComponent(T("TournamentCenter.TournamentEntranceItem"));
+                SetField(item, "m_TargetEnterScene", Enum.Parse(T("SceneState"), tile.Item2));
+                Fill(item, 1);
+                SetField(entrance, tile.Item1, item);
+            }
+            SetField(manager, "m_Entrance", entrance);
+        }
+
+        // The arena lobby scene: the lobby (hall tabs, room tiles, champions, ticket info) under the top bar.
+        [Scene("Arena")]
+        static void ArenaLobbyScene() { Build("Arena", new[] { "Arena.ArenaLobby", "TopBarMainRoot", "TopBarManager" }); }
+
+        /// <summary>The hall tabs' prefab and the room list's tile prefab (a tile's join and resume buttons have colliders).</summary>
+        [Holds("Arena.ArenaTabManager")]
+        static void ArenaTabs(Component tabs)
+        {
+            if (Entries(tabs, "m_TabBrefabs", 1, "Arena.ArenaTab") is Array a) ((GameObject)a.GetValue(0)).SetActive(false);
+        }
+
+        [Holds("Arena.ArenaLobbyRoomManager")]
+        static void ArenaRooms(Component rooms) { if (Field(rooms, "m_ItemPrefab") == null) SetField(rooms, "m_ItemPrefab", Item(rooms, "Arena.ArenaLobbyRoom")); }
+
+        /// <summary>A room tile: its download view (the hint in a group the tile shows while the game downloads) and its buttons.</summary>
+        [Holds("Arena.ArenaLobbyRoom")]
+        static void ArenaRoomTile(Component tile)
+        {
+            if (Field(tile, "m_DownloadHintObj") != null) return;
+            SetField(tile, "m_DownloadHintObj", NewObject("DownloadHint", NewObject("Download", tile.transform).transform));
+            Buttons(tile, "m_JoinBtn", "m_ResumeBtn");
+        }
+
+        /// <summary>The room info window: its prize list (a wrap content in a scroll view's panel) and its buttons' colliders.</summary>
+        [Holds("Arena.ArenaRoomInfoWindow")]
+        static void ArenaRoomInfo(Component window)
+        {
+            if (Field(window, "m_PrizeScrollView") != null) return;
+            WrapContent(window, "m_PrizeScrollView", "m_PrizeGridWrapContent");
+            Buttons(window, "m_JoinBtn", "m_ResumeBtn", "m_FreePassBtn");
+        }
+
+        /// <summary>The arena bar's prize list: its item (measured with the first prize) and its wrap content.</summary>
+        [Holds("Arena.ArenaPrizeListWindow")]
+        static void ArenaPrizeList(Component list)
+        {
+            if (Field(list, "m_ScrollView") != null) return;
+            WrapContent(list, "m_ScrollView", "m_GridWrapContent");
+            Component item = Part(list.gameObject, "Arena.ArenaPrizeListItem");
+            Fill(item, 1);
+            SetField(list, "m_PrizeItem", item.gameObject);
+        }
+
+        // The machine's arena bar (MainGameUICloner copies it into an arena run's machine).
+        [Prefab("ArenaTopBar")] static void ArenaTopBar(GameObject prefab) { Prefab("ArenaTopBar", "Arena.ArenaTopBar"); }
+
+        /// <summary>
+        /// The arena's finished window (PopUpMessage/ArenaGameFinishedWindow): its texts (score, rank, the close countdown, the
+        /// re-entry fee; the window finds them through the multi-language part on itself) and its bank label.
+        /// </summary>
+        [Prefab("PopUpMessage/ArenaGameFinishedWindow")]
+        static void ArenaFinishedWindow(GameObject prefab)
+        {
+            prefab.transform.SetParent(Assets(), false);
+            LabelTexts(prefab, "{0}", "score", "rank", "secondsText", "re_entry_fee");
+            prefab.AddComponent(T("UILabel"));
+        }
+
+        // The arena's prize window (opened in the arena lobby for each finished run whose prize waits).
+        [Prefab("PopUpMessage/ArenaCollectPrizeWindow")] static void ArenaPrizeWindow(GameObject prefab) { Prefab("PopUpMessage/ArenaCollectPrizeWindow", "Arena.ArenaCollectPrizeWindow"); }
+
+        /// <summary>Rows deep in the arena bar (its rank rows and prize rows): their own widgets, which the bar's depth leaves out.</summary>
+        [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem")]
+        static void ArenaRows(Component row) { Own(row); }
+
+        /// <summary>The arena bar's own rank row: its moves (out of the list, into it, sideways), each an animation curve.</summary>
+        [Holds("Arena.RankSelfCtrl")]
+        static void ArenaRankMoves(Component self)
+        {
+            foreach (string move in new[] { "m_MoveOutAnima", "m_MoveInAnima", "m_MoveHorizonAnima" })
+                if (Field(self, move) == null) SetField(self, move, New("Arena.RankAnimation", "m_AnimationCurve", new AnimationCurve()));
+        }
+
+        /// <summary>The coins' path of a coin fountain (from the prize to the top bar's coin).</summary>
+        [Holds("FireworkManager")]
+        static void CoinPath(Component coins) { Entries(coins, "worldPath", 3); }
+
+        // The machine's league window (MainGameUICloner copies it into a machine for players past level 1).
+        [Prefab("LeagueIngameRacingWindow")] static void LeagueWindow(GameObject prefab) { Prefab("LeagueIngameRacingWindow", "League.LGIngameMainWindow"); }
+
+        /// <summary>The league window's "game over" label (shown as a round ends), a child of its own.</summary>
+        [Holds("League.LGIngameMainWindow")]
+        static void LeagueGameOver(Component window)
+        {
+            if (Field(window, "m_GameFinishedLabelRoot") == null) SetField(window, "m_GameFinishedLabelRoot", NewObject("GameFinishedLabel", window.transform).transform);
+        }
+
+        /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out.</summary>
+        [Holds("League.LGIngameRacingBarWindow", "NumberAnimationCurve")]
+        static void LeagueRankBar(Component bar) { Own(bar); }
+
+        /// <summary>
+        /// The group competition's page (in the event window): its extra reward tip (a child of its own) and its race; the race
+        /// holds one team per group (three) and its flag, each team (and the race) its moving curve.
+        /// </summary>
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionMainPage")]
+        static void GroupCompetitionPage(Component page)
+        {
+            if (Field(page, "m_ExtraRewardTipObj") == null) SetField(page, "m_ExtraRewardTipObj", NewObject("ExtraRewardTip", page.transform).transform);
+        }
+
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionRacingCtrl")]
+        static void GroupCompetitionRace(Component race)
+        {
+            if (Field(race, "m_FlagTf") != null) return;
+            SetField(race, "m_FlagTf", NewObject("Flag", race.transform).transform);
+            SetField(race, "m_MovingCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            Entries(race, "m_Team", 3, "GroupCompetition.EventSystem_GroupCompetitionTeam");
+        }
+
+        /// <summary>The race's marquee: its text (a name, a team and a cheer-up time) in its multi-language part.</summary>
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionMarquee")]
+        static void GroupCompetitionMarquee(Component marquee)
+        {
+            if (Field(marquee, "m_TextMultLang") == null) SetField(marquee, "m_TextMultLang", LabelTexts(NewObject("Text", marquee.transform), "{0} {1} {2}", "MarqueeText"));
+        }
+
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionTeam")]
+        static void GroupCompetitionTeam(Component team) { if (Field(team, "m_MovingCurve") == null) SetField(team, "m_MovingCurve", AnimationCurve.Linear(0, 0, 1, 1)); }
+
+        // ---- helpers for the content above ----
+        /// <summary>
+        /// Sets an array field of the host to n children of it (objects, or carrying the class: filled as a scene's),
+        /// unless it has entries already (content is given once per object); returns the array, or null when it had them.
+        /// </summary>
+        static Array Entries(Component host, string field, int n, string type = null)
+        {
+            if (Field(host, field) is Array a && a.Length > 0) return null;
+            Type element = FieldOf(host.GetType(), field).FieldType.GetElementType();
+            Array entries = Array.CreateInstance(element, n);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject child = NewObject(field.Substring(2) + i, host.transform);
+                Component c = type != null ? child.AddComponent(T(type)) : null;
+                if (c != null) Fill(c, 1);
+                entries.SetValue(element == typeof(GameObject) ? child : (object)(c ?? child.GetComponent(element)), i);
+            }
+            SetField(host, field, entries);
+            return entries;
+        }
+
+        /// <summary>The inactive holder of the prefabs (as assets they don't wake; their copies do).</summary>
+        static Transform Assets()
+        {
+            if (s_Assets == null)
+            {
+                s_Assets = new GameObject("Assets");
+                s_Assets.SetActive(false);
+                UObject.DontDestroyOnLoad(s_Assets);
+            }
+            return s_Assets.transform;
+        }
+
+        /// <summary>A list's wrap content, inside the panel of its scroll view (the wrap content takes them from its parent).</summary>
+        static void WrapContent(Component host, string scrollField, string wrapField)
+        {
+            Component panel = Part(host.gameObject, "UIPanel");
+            panel.name = scrollField.Substring(2);
+            SetField(host, scrollField, panel.gameObject.AddComponent(T("UIScrollView")));
+            SetField(host, wrapField, Part(panel.gameObject, "UIGridWrapContent"));
+        }
+
+        /// <summary>The host's empty object fields, each a child of its own (carrying the field's class), with no further content.</summary>
+        static void Own(Component host)
+        {
+            for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(host) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.FieldType == typeof(GameObject)) f.SetValue(host, NewObject(f.Name, host.transform));
+                    else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(host, NewObject(f.Name, host.transform).AddComponent(f.FieldType));
+                }
+        }
+
+        /// <summary>A multi-language part on the object (its one language object is the object itself) with a label per
+        /// text id under it, each holding the format text.</summary>
+        static Component LabelTexts(GameObject holder, string format, params string[] ids)
+        {
+            Component texts = holder.AddComponent(T("MultLangBehaviour"));
+            if (Field(texts, "m_ObjList") == null) SetField(texts, "m_ObjList", new List<GameObject>());
+            ((System.Collections.IList)Field(texts, "m_ObjList")).Add(holder);
+            foreach (string id in ids)
+            {
+                Component label = Part(holder, "UILabel");
+                label.name = id;
+                SetField(label, "IsMultLang", true);
+                SetField(label, "MultLangID", id);
+                label.GetType().GetProperty("text").SetValue(label, format);
+            }
+            return texts;
+        }
+
+        /// <summary>The host's button fields: each a button with its collider (which the code switches off while busy).</summary>
+        static void Buttons(Component host, params string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                Component b = Part(host.gameObject, "UIButton");
+                b.name = field.Substring(2);
+                b.gameObject.AddComponent<BoxCollider>();
+                SetField(host, field, b);
+            }
+        }
+
+        /// <summary>The objects as an array of that element type.</summary>
+        static Array Cast(this IEnumerable<object> items, Type element)
+        {
+            object[] all = items.ToArray();
+            Array a = Array.CreateInstance(element, all.Length);
+            for (int i = 0; i < all.Length; i++) a.SetValue(all[i], i);
+            return a;
+        }
+
+        /// <summary>An item prefab held by a list (an inactive child carrying the item's class, filled as a scene object's).</summary>
+        static GameObject Item(Component list, string type)
+        {
+            GameObject item = NewObject(type.Substring(type.LastIndexOf('.') + 1), list.transform);
+            item.SetActive(false);
+            Fill(item.AddComponent(T(type)), 1);
+            return item;
+        }
+    }
+}
