@@ -1,4 +1,4 @@
-// The start's fish run: enter a fish table from the lobby, shoot once, then catch a fish (see Program.cs).
+// The start's fish run: enter a fish table from the lobby (the rookie room, or FishRoom), shoot once, then catch a fish (see Program.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,11 +18,13 @@ namespace Start
         static readonly string[] SlotFields = { "WeaponCardButton.m_TierBtns" };
 
         // The fish game's scenes. FishHunter_Init (the fish game's loading scene) holds the TableLoader, which
-        // loads the static tables (EntityLibrary.TableManager) before the table scene opens. The table scene has a
+        // loads the static tables (EntityLibrary.TableManager) before the table scene opens and stays (kept across
+        // scenes: the table's code asks it whether the tables are in; the fish lobby's PreloadAssetBundleManager
+        // destroys it on the way out). The table scene has a
         // second camera, tagged CanvasCamera (MainGameHandler takes its UI camera by that tag), and the ShowAwardsManager
         // that each catch's FishDieEvent (raised by WeaponSystem with no check) goes to.
         [Scene("FishHunter_Init")]
-        static void FishInitScene() { Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck", "TableLoader" }); }
+        static void FishInitScene() { Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck" }, new[] { "TableLoader" }); }
 
         [Scene("FishHunter")]
         static void FishTableScene()
@@ -30,7 +32,7 @@ namespace Start
             new GameObject("CanvasCamera") { tag = "CanvasCamera" }.AddComponent<Camera>();
             Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler", "JallaNia.InputController",
                 "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.ShowAwardsManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
-                "UnitySteer2D.Behaviors.FishMaintainer" });
+                "UnitySteer2D.Behaviors.FishMaintainer" }.Concat(TablePanels).ToArray());
             // The "waiting for a player" picture, one per language PlayerUIManager picks (EN, CHT, CHS, JP), shown
             // by each seat's waiting hint image.
             object ui = Get("JallaNia.PlayerUIManager");
@@ -94,6 +96,9 @@ namespace Start
             SetField(Get("FishHunterRoomMenu"), "m_RoomItem", rooms);
         }
 
+        /// <summary>The fish lobby's room the fish run enters ("rookie", the one a new player is offered first; or "normal", "vip").</summary>
+        public static string FishRoom = "rookie";
+
         static bool Fish()
         {
             // The lobby's fish entrance (its left pin window's Treasure of the Deep Sea button): through the Loading scene
@@ -105,10 +110,11 @@ namespace Start
                 && Field(T("FishHunterLobbyMain").GetProperty("Instance").GetValue(null), "m_bStartUpDone") is bool up && up)) return false;
             var tiles = UObject.FindObjectsOfType(T("FishHunterRoomMenuItem")).Cast<Component>().ToList();
             Say("rooms: " + string.Join(", ", tiles.Select(r => Field(Field(r, "RoomInfo"), "m_sRoomName"))));
-            Component rookie = tiles.FirstOrDefault(r => Field(Field(r, "RoomInfo"), "m_RoomType").ToString() == "rookie");
-            if (rookie == null) return false;
-            Say("tap the rookie room (" + rookie.name + ")");
-            Call(rookie, "EnterRoomBtnClick");
+            Component room = tiles.FirstOrDefault(r => Field(Field(r, "RoomInfo"), "m_RoomType").ToString() == FishRoom);
+            if (room == null) return false;
+            Say("tap the " + FishRoom + " room (" + room.name + ")");
+            Call(room, "EnterRoomBtnClick");
+            if (FishRoom != "rookie" && !ChooseBet()) return false;
             if (!Frames("fish table joined", () => s_Server.FindPlayer(ArkId())?.TableId != null && Scene() == "FishHunter")) return false;
             // The table opens (FishHunter.DelayOpenScreen lifts the loading page's Restriction) once the fish are in
             // sync and the table's players came in (update_table).

@@ -190,8 +190,9 @@ namespace GameServer
 				}
 				return new JsonObject { ["seat"] = 0, ["pack"] = pack, ["id"] = id, ["cd"] = FishEmojiCd };
 			};
-			// The player, rank, jackpot and social systems send without "sn" too: their answers go out as pushes.
-			foreach (string key in SocketHandlers.Keys.Where(k => k.StartsWith("player/") || k.StartsWith("dailyrank/") || k.StartsWith("jackpot/") || k.StartsWith("social/")).ToList())
+			AddFishSkillHandlers();
+			// The player, rank, jackpot, social and skill systems send without "sn" too: their answers go out as pushes.
+			foreach (string key in SocketHandlers.Keys.Where(k => new[] { "player/", "dailyrank/", "jackpot/", "social/", "skill/" }.Any(k.StartsWith)).ToList())
 			{
 				Func<Session, JsonObject, JsonObject> answer = SocketHandlers[key];
 				string[] sysCmd = key.Split('/');

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Ark;
 using GameServer;
 using JallaNia;
 using UnitySteer2D.Behaviors;
 using UnityEngine;
+using UnityEngine.UI;
 using ValriZo;
 using Xunit;
 
@@ -168,6 +171,105 @@ namespace Game.Tests
             Assert.True(new SkillIconData(new JSON { serialized = "{\"item_id\":30004,\"qty\":0,\"test_qty\":0}" }).IsCostDiamond);
             Assert.Null(SkillRules.GetRejectList(ESkillType.Freeze));
             Assert.Equal("SkillLock2", SkillSystem.GetObjectName("Lock", 2));
+        }
+    }
+
+    // The table's panels, from the start's fish run: the skill bar's items and the system message banner.
+    public class FishTablePanelTests
+    {
+        [Fact]
+        public void LockSkillSpendsOneItemPerUseAndWithNoneLeftAndNoGemsAsksToBuy()
+        {
+            using (var run = new FishRun())
+            {
+                var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
+                SkillIcon lockIcon = bar.GetSkillIcon(ESkillType.Lock);
+                Text count = FishRun.Field<Text>(lockIcon, "m_CountLabel");
+                Func<int> sent = run.Count("skill/sk_lock");
+                Assert.True(TestHost.Wait(() => count.text == "2")); // sk_icons at the join: the new player's two locks
+                for (int left = 1; left >= 0; left--)
+                {
+                    bar.OnClickItem(lockIcon); // the lock icon's tap
+                    Assert.True(TestHost.Wait(() => WeaponManager.Instance.m_bLockSkill)); // the lock runs on the table
+                    Assert.Equal(left, run.Server.FishItems(run.Me)[30001]);
+                    Assert.Equal(left.ToString(), count.text);
+                    Assert.True(TestHost.Wait(() => !WeaponManager.Instance.m_bLockSkill && !lockIcon.IsUsing && !lockIcon.IsClickLocked && !lockIcon.RejectSkUsing));
+                }
+                // No lock left and no gems for one: nothing is sent, the coin shop opens.
+                bar.OnClickItem(lockIcon);
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() != null));
+                Assert.Equal(2, sent());
+                Assert.False(WeaponManager.Instance.m_bLockSkill);
+                Assert.Equal(0, run.Me.Gem);
+            }
+        }
+
+        [Fact]
+        public void AutoFireStopsAtTwentyLiveBulletsWithTheBulletLimitMessage()
+        {
+            using (var run = new FishRun())
+            {
+                Func<int> shots = run.Count("weapon/w1");
+                Text banner = FishRun.Field<Text>(SystemMsgManager.Instance, "m_MsgContent");
+                double coin = run.Me.Coin;
+                // The auto-fire button; the sea holds no fish, so every bullet stays on the table.
+                PlayerUIManager.Instance.AutoShoot();
+                Assert.True(TestHost.Wait(() => banner.text == "SYS_BULLET_MAX")); // the banner's text (the key: no text table here)
+                // The run's first shot is still on the table: 19 more reach the server, each taking the bet.
+                Assert.True(TestHost.Wait(() => shots() == 19 && run.Me.Coin == coin - 19 * 100));
+                Assert.Equal(20, FishRun.Field<int>(WeaponManager.Instance, "m_iLiveBulletNum"));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The README's fish run (TestHost.Boot("fish")) to the table, in a fresh data folder as the start's own run has
+    /// (a folder left by an earlier run holds a bundle list the next run's downloads trip on); the table's socket is
+    /// closed and the folder deleted at the end. The room is the start's choice of room (Start.Program.FishRoom).
+    /// </summary>
+    sealed class FishRun : IDisposable
+    {
+        public readonly StandInServer Server;
+        public readonly StandInServer.Player Me;
+        readonly string m_Dir = Path.Combine(Path.GetTempPath(), "fish-tests-" + Guid.NewGuid().ToString("N")), m_Back = Directory.GetCurrentDirectory();
+
+        public FishRun(string room = "rookie")
+        {
+            Directory.CreateDirectory(m_Dir);
+            Directory.SetCurrentDirectory(m_Dir);
+            GameClient.Instance.CloseGameClient();
+            Start.Program.FishRoom = room;
+            Server = TestHost.Boot("fish");
+            Me = Server.FindPlayer(NetCnct.Instance.ArkID);
+        }
+
+        public void Dispose()
+        {
+            Start.Program.FishRoom = "rookie";
+            GameClient.Instance.CloseGameClient();
+            EngineHost.Reset();
+            Server.Dispose();
+            Directory.SetCurrentDirectory(m_Back);
+            Directory.Delete(m_Dir, true);
+        }
+
+        /// <summary>Counts the requests the server answers under "sys/cmd" from now on.</summary>
+        public Func<int> Count(string key)
+        {
+            int n = 0;
+            Func<StandInServer.Session, System.Text.Json.Nodes.JsonObject, System.Text.Json.Nodes.JsonObject> h = Server.SocketHandlers[key];
+            Server.SocketHandlers[key] = (s, d) => { System.Threading.Interlocked.Increment(ref n); return h(s, d); };
+            return () => n;
+        }
+
+        public static T Field<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(o.GetType().Name, name);
         }
     }
 }

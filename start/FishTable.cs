@@ -1,0 +1,185 @@
+// The fish table scene's content beyond the seats and the sea (see Fish.cs): what the table's panels hold.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UObject = UnityEngine.Object;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        // The table's panels (scene objects of the FishHunter scene, besides Fish.cs's): the system message banner,
+        // the skill bar, the drops (which hold the skill bar for the skills' icons), the jackpot banner and the daily ranking.
+        static readonly string[] TablePanels = { "JallaNia.SystemMsgManager", "JallaNia.SkillUIManager", "JallaNia.DropItemManager",
+            "JallaNia.JackpotManager", "JallaNia.DailyRankManager" };
+        // The emoji packs whose stickers the seats' sticker menus hold (the server's packs), six stickers each.
+        static readonly string[] StickerPacks = { "fish", "vip" };
+
+        /// <summary>
+        /// The skill bar: the right group's icons (lock, violent, thunder, triple thunder) under the bar, the left
+        /// group's (summon, freeze) under its SkillToolLeft, each naming its skill (the bar's fields of the icons
+        /// refer to them).
+        /// </summary>
+        [Holds("JallaNia.SkillUIManager")]
+        static void SkillBar(Component bar)
+        {
+            GameObject left = NewObject("SkillToolLeft", bar.transform);
+            SetField(bar, "SkillToolLeft", left);
+            foreach (string skill in new[] { "Lock", "Violent", "Thunder", "ThunderTwo", "Summon", "Freeze" })
+            {
+                Component icon = NewObject(skill, skill == "Summon" || skill == "Freeze" ? left.transform : bar.transform).AddComponent(T("JallaNia.SkillIcon"));
+                SetField(icon, "IconID", Enum.Parse(T("JallaNia.ESkillType"), skill));
+                SetField(bar, "_" + skill, icon);
+                Fill(icon, 1);
+            }
+        }
+
+        /// <summary>A skill icon's price tag is a picture (its colour greys out a VIP-locked skill).</summary>
+        [Holds("JallaNia.SkillIcon")]
+        static void SkillIconTag(Component icon)
+        {
+            SetField(icon, "m_DimondObject", NewObject("m_DimondObject", icon.transform).AddComponent<Image>().gameObject);
+        }
+
+        /// <summary>A skill's prefab in the table's bundle ("Skill_" and the skill) carries the skill's class.</summary>
+        [Prefab("games:Skill_Lock")]
+        static void LockSkill(GameObject prefab) { prefab.AddComponent(T("JallaNia.SkillLock")); }
+
+        /// <summary>The lock's sign, one picture per language the skill picks (CHT, CHS, others, JP).</summary>
+        [Holds("JallaNia.SkillLock")]
+        static void LockSigns(Component skill) { SetField(skill, "LockLangSprite", new Sprite[4]); }
+
+        /// <summary>A catch's win, shown where the fish died: a text in a font, with its fade animator, carrying the award text's class (the table's bundle).</summary>
+        [Prefab("games:AwardMoneyText")]
+        static void AwardText(GameObject prefab)
+        {
+            prefab.AddComponent<Text>().font = new Font();
+            prefab.AddComponent<Animator>();
+            prefab.AddComponent(T("JallaNia.AwardMoneyText"));
+        }
+
+        /// <summary>What the table preloads before it opens (its fish: the one the run's server puts on the table).</summary>
+        [Holds("JallaNia.EffectPreloadHandler")]
+        static void TablePreload(Component preload) { ((System.Collections.Generic.List<string>)Field(preload, "m_PreloadFish")).Add("Gurnard"); }
+
+        /// <summary>
+        /// The jackpot banner: its winner list ("Open": a grid and the first winner's box), the "Msg" notes ("warning",
+        /// "normal", each with its "Text") and the rookie room's "BoxCollider".
+        /// </summary>
+        [Holds("JallaNia.JackpotManager")]
+        static void JackpotBanner(Component jp)
+        {
+            GameObject open = NewObject("Open", jp.transform);
+            open.AddComponent<RectTransform>();
+            NewObject("Grid", open.transform).AddComponent<GridLayoutGroup>();
+            Fill(NewObject("First", open.transform).AddComponent(T("JallaNia.JackpotListBox")), 1);
+            SetField(jp, "m_Openview", open);
+            GameObject msg = NewObject("Msg", jp.transform);
+            foreach (string note in new[] { "warning", "normal" }) NewObject("Text", NewObject(note, msg.transform).transform).AddComponent<Text>();
+            NewObject("BoxCollider", jp.transform);
+        }
+
+        /// <summary>
+        /// The daily ranking: its panel (shown by the first page), the top three rows and the player's own, the now and
+        /// last tabs (each with its "Image"), a picture per language (EN, CHT, CHS, JP) of each tab and time label.
+        /// </summary>
+        [Holds("JallaNia.DailyRankManager")]
+        static void DailyRanking(Component rank)
+        {
+            GameObject panel = NewObject("m_DailyRankUIObj", rank.transform);
+            panel.SetActive(false);
+            SetField(rank, "m_DailyRankUIObj", panel);
+            Array top = Array.CreateInstance(T("JallaNia.DailyRankObj"), 3);
+            for (int i = 0; i < top.Length; i++) top.SetValue(RankRow(rank, "m_LeaderTopThree" + i), i);
+            SetField(rank, "m_LeaderTopThree", top);
+            SetField(rank, "m_MyRankObj", RankRow(rank, "m_MyRankObj"));
+            foreach (string tab in new[] { "m_NowImage", "m_LastImage" }) SetField(rank, tab, Tab(rank, tab));
+            foreach (string tab in new[] { "m_NowButton", "m_LastButton" }) SetField(rank, tab, Tab(rank, tab).AddComponent<Button>());
+            foreach (string langs in new[] { "m_Now_dLangSprite", "m_NowLangSprite", "m_Last_dLangSprite", "m_LastLangSprite", "m_TimeLeftLangSprite" }) SetField(rank, langs, new Sprite[4]);
+        }
+
+        static Component RankRow(Component rank, string name)
+        {
+            Component row = NewObject(name, rank.transform).AddComponent(T("JallaNia.DailyRankObj"));
+            Fill(row, 1);
+            return row;
+        }
+
+        static GameObject Tab(Component rank, string name)
+        {
+            GameObject tab = NewObject(name, rank.transform);
+            NewObject("Image", tab.transform).AddComponent<Image>();
+            return tab;
+        }
+
+        /// <summary>
+        /// A seat's sticker menu (its StickerManager): six sticker slots, the shown sticker, the sticker button with its
+        /// cooldown picture, and the emoji packs' sticker pictures ("pack_00i"), for the seat.
+        /// </summary>
+        [Holds("JallaNia.PlayerUICtrl")]
+        static void StickerMenu(Component seat)
+        {
+            GameObject menu = NewObject("m_StickerMenu", seat.transform);
+            SetField(seat, "m_StickerMenu", menu);
+            Component stickers = menu.AddComponent(T("JallaNia.StickerManager"));
+            SetField(stickers, "stickerList", Enumerable.Range(0, 6).Select(i => NewObject("Sticker" + i, menu.transform).AddComponent<Image>().gameObject).ToArray());
+            SetField(stickers, "m_stircker", NewObject("m_stircker", menu.transform).AddComponent<Image>().gameObject);
+            Image button = NewObject("m_StickerBtnImg", menu.transform).AddComponent<Image>();
+            button.gameObject.AddComponent<Button>();
+            SetField(stickers, "m_StickerBtnImg", button);
+            var bundle = menu.AddComponent<SpritesBundle>();
+            foreach (string pack in StickerPacks)
+                for (int i = 0; i < 6; i++)
+                {
+                    Sprite sticker = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+                    sticker.name = pack + "_00" + i;
+                    bundle.SpriteDic[sticker.name] = sticker;
+                }
+            SetField(stickers, "m_SpritesBundle", bundle);
+            SetField(stickers, "m_PlayerUICtrl", seat);
+            Fill(stickers, 1);
+        }
+
+        // ---- the fish lobby's bet window (FH_SELECT_BET_MESSAGE): a room's bets, one button each ----
+
+        /// <summary>
+        /// The bet window: its bet button prefab (copied once per bet into the button list) and the winner list's
+        /// scroll view and bar (the window's arrows follow them).
+        /// </summary>
+        [Holds("FishHunterEnterGameCtrl")]
+        static void BetWindow(Component window)
+        {
+            SetField(window, "m_ButtonBoxPrefab", Prefab("FishHunter/BetButtonBox", "BetBtnBoxCtrl").gameObject);
+            GameObject winners = NewObject("m_WinnerListObj", window.transform);
+            winners.AddComponent<UIScrollView>();
+            winners.AddComponent<UIProgressBar>();
+            SetField(window, "m_WinnerListObj", winners);
+        }
+
+        /// <summary>A bet button's looks, one per kind of button (BetBtnBoxCtrl.BtnType, in that order): its bet label and root.</summary>
+        [Holds("BetBtnBoxCtrl")]
+        static void BetButton(Component button)
+        {
+            var looks = (System.Collections.IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(T("BetBtnBoxCtrl+BetBtnSetting")));
+            foreach (object kind in Enum.GetValues(T("BetBtnBoxCtrl+BtnType")))
+            {
+                GameObject root = NewObject(kind.ToString(), button.transform);
+                looks.Add(New("BetBtnBoxCtrl+BetBtnSetting", "m_ButtonType", kind, "m_BtnRoot", root, "m_BetNumber", NewObject("m_BetNumber", root.transform).AddComponent<UILabel>()));
+            }
+            SetField(button, "m_BtnSettingList", looks);
+        }
+
+        /// <summary>The fish lobby's bet window is up (after a room tile's tap): tap the lowest bet the player may take.</summary>
+        static bool ChooseBet()
+        {
+            Component bet = null;
+            if (!Frames("bet window", () => (bet = UObject.FindObjectsOfType(T("BetBtnBoxCtrl")).Cast<Component>()
+                .Where(b => Field(b, "m_BoxCtrlData") is object d && Field(d, "ButtonBoxType").ToString().StartsWith("UNLOCK") && (int)Field(b, "m_BetValue") > 0)
+                .OrderBy(b => (int)Field(b, "m_BetValue")).FirstOrDefault()) != null)) return false;
+            Say("tap the bet " + Field(bet, "m_BetValue"));
+            Call(bet, "ButtonEvent");
+            return true;
+        }
+    }
+}

@@ -1,0 +1,80 @@
+// Stand-in for the game server (continued): the fish table's skill items ("skill" socket commands), on the
+// session's player at seat 0. The skill system sends without "sn": the answers go out as pushes.
+// sk_icons: the player's stock of each skill item asked for, its price in gems, the VIP level it needs
+// ("lock" when the player's is below). sk_lock, sk_violent, sk_freeze, sk_summon, sk_thunder, sk_thunder2:
+// one use of the item, or of its price in gems when none is left; status 2 below its VIP level, 1 with
+// neither an item nor the gems; a use lasts the skill's seconds ("time").
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer
+	{
+		/// <summary>A skill item: its id, its use command, its price in gems, the VIP level it needs and how long a use lasts.</summary>
+		public sealed class FishSkill { public int Id, Gems, Vip; public string Cmd; public float Seconds; }
+
+		public readonly List<FishSkill> FishSkills = new List<FishSkill>
+		{
+			new FishSkill { Id = 30001, Cmd = "sk_lock", Gems = 10, Vip = 0, Seconds = 5 },
+			new FishSkill { Id = 30002, Cmd = "sk_violent", Gems = 10, Vip = 0, Seconds = 5 },
+			new FishSkill { Id = 30003, Cmd = "sk_freeze", Gems = 10, Vip = 0, Seconds = 5 },
+			new FishSkill { Id = 30004, Cmd = "sk_summon", Gems = 10, Vip = 0, Seconds = 5 },
+			new FishSkill { Id = 30005, Cmd = "sk_thunder", Gems = 20, Vip = 1, Seconds = 5 },
+			new FishSkill { Id = 30006, Cmd = "sk_thunder2", Gems = 30, Vip = 3, Seconds = 5 },
+		};
+		/// <summary>The items a new player has (item id: count), and each player's items.</summary>
+		public Dictionary<int, int> FishItemGift = new Dictionary<int, int> { { 30001, 2 }, { 30003, 2 } };
+		readonly Dictionary<Player, Dictionary<int, int>> m_fishItems = new Dictionary<Player, Dictionary<int, int>>();
+
+		/// <summary>The player's items (item id: count), given the new player's items on first use.</summary>
+		public Dictionary<int, int> FishItems(Player p)
+		{
+			lock (m_lock)
+			{
+				if (!m_fishItems.TryGetValue(p, out Dictionary<int, int> items)) m_fishItems[p] = items = new Dictionary<int, int>(FishItemGift);
+				return items;
+			}
+		}
+
+		void AddFishSkillHandlers()
+		{
+			SocketHandlers["skill/sk_icons"] = (s, d) =>
+			{
+				Dictionary<int, int> items = FishItems(s.Player);
+				JsonArray icons = new JsonArray();
+				lock (m_lock)
+					foreach (JsonNode id in d["icons"] as JsonArray ?? new JsonArray())
+					{
+						FishSkill sk = FishSkills.FirstOrDefault(k => k.Id == (int)id);
+						if (sk == null) continue;
+						icons.Add(new JsonObject
+						{
+							["item_id"] = sk.Id, ["qty"] = items.GetValueOrDefault(sk.Id), ["test_qty"] = 0, ["gift_qty"] = 0, ["buy"] = sk.Gems,
+							["vip"] = sk.Vip, ["lock"] = sk.Vip > s.Player.VipLevel, ["cd"] = 1,
+						});
+					}
+				return new JsonObject { ["status"] = 0, ["items"] = icons };
+			};
+			foreach (FishSkill skill in FishSkills)
+			{
+				FishSkill sk = skill;
+				SocketHandlers["skill/" + sk.Cmd] = (s, d) =>
+				{
+					Dictionary<int, int> items = FishItems(s.Player);
+					int status = 0;
+					lock (m_lock)
+					{
+						if (sk.Vip > s.Player.VipLevel) status = 2;
+						else if (items.GetValueOrDefault(sk.Id) > 0) items[sk.Id]--;
+						else if (s.Player.Gem >= sk.Gems) s.Player.Gem -= sk.Gems;
+						else status = 1;
+						return new JsonObject { ["status"] = status, ["seat"] = 0, ["time"] = status == 0 ? sk.Seconds : 0, ["gem"] = s.Player.Gem, ["id"] = sk.Id };
+					}
+				};
+			}
+		}
+	}
+}
