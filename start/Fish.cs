@@ -66,7 +66,7 @@ namespace Start
         {
             string bundles = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
             Directory.CreateDirectory(bundles);
-            foreach (string file in new[] { "fishhunter.scene", "games", "gurnard" }) File.WriteAllBytes(Path.Combine(bundles, file), new byte[] { 1 });
+            foreach (string file in new[] { "fishhunter.scene", "fh_tutorial.scene", "games", "gurnard" }) File.WriteAllBytes(Path.Combine(bundles, file), new byte[] { 1 });
             T("AssetBundles.AssetBundleManager").GetMethod("SetSourceAssetBundleURL").Invoke(null, new object[] { bundles });
         }
 

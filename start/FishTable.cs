@@ -16,6 +16,16 @@ namespace Start
         // The emoji packs whose stickers the seats' sticker menus hold (the server's packs), six stickers each.
         static readonly string[] StickerPacks = { "fish", "vip" };
 
+        /// <summary>The system message banner: the message, its background picture and its text (laid out on screen: rect transforms).</summary>
+        [Holds("JallaNia.SystemMsgManager")]
+        static void MessageBanner(Component banner)
+        {
+            GameObject msg = NewObject("m_Msg", banner.transform);
+            SetField(banner, "m_Msg", msg);
+            SetField(banner, "m_MsgBg", NewObject("m_MsgBg", msg.transform).AddComponent<RectTransform>().gameObject.AddComponent<Image>());
+            SetField(banner, "m_MsgContent", NewObject("m_MsgContent", msg.transform).AddComponent<RectTransform>().gameObject.AddComponent<Text>());
+        }
+
         /// <summary>
         /// The skill bar: the right group's icons (lock, violent, thunder, triple thunder) under the bar, the left
         /// group's (summon, freeze) under its SkillToolLeft, each naming its skill (the bar's fields of the icons
@@ -180,6 +190,79 @@ namespace Start
             Say("tap the bet " + Field(bet, "m_BetValue"));
             Call(bet, "ButtonEvent");
             return true;
+        }
+
+        // ---- the offline tutorial (the fish lobby's tutorial board loads it; GameLogic_Lobby.TutorialScene) ----
+
+        /// <summary>
+        /// The tutorial's scene: its parts (UI, fish, weapon, dialogue) and FH_TutorialManager, which finds them, the
+        /// loading page it lifts, the pointer and the texts.
+        /// </summary>
+        [Scene("FH_Tutorial")]
+        static void TutorialScene()
+        {
+            Build("FH_Tutorial", new[] { "JallaNia.SceneLoading", "JallaNia.InputController", "JallaNia.LanguageManager", "JallaNia.FH_TutorialUI",
+                "JallaNia.FH_TutorialFish", "JallaNia.FH_TutorialWeapon", "JallaNia.FH_TutorialDialogue", "JallaNia.FH_TutorialManager" });
+        }
+
+        /// <summary>The fish game's way back to the fish lobby (SourceManager sends the player on from it): an empty scene.</summary>
+        [Scene("Transition")]
+        static void TransitionScene() { Build("Transition", new string[0]); }
+
+        /// <summary>
+        /// The tutorial's UI: the menu's info button, the fake bet's two effects, the two quest boards with their
+        /// animators and text, the three coins, the help's page, the buttons it switches (lock target, true bet, skill)
+        /// and the won money's text.
+        /// </summary>
+        [Holds("JallaNia.FH_TutorialUI")]
+        static void TutorialUI(Component ui)
+        {
+            SetField(ui, "m_MenuBtnAry", new[] { NewObject("InfoBtn", ui.transform).AddComponent<Button>() });
+            SetField(ui, "m_FakeBetEffect", Slots(ui, "m_FakeBetEffect", 2));
+            SetField(ui, "m_QuestBoard", Slots(ui, "m_QuestBoard", 2));
+            SetField(ui, "m_QuestAnimator", Slots(ui, "m_QuestAnimator", 2).Select(o => o.AddComponent<Animator>()).ToArray());
+            SetField(ui, "m_QuestText", new[] { NewObject("m_QuestText", ui.transform).AddComponent<Text>() });
+            SetField(ui, "m_CoinObj", Slots(ui, "m_CoinObj", 3));
+            SetField(ui, "m_PageGobjList", new System.Collections.Generic.List<GameObject> { NewObject("InfoPage", ui.transform) });
+            foreach (string button in new[] { "m_LockTigger", "m_TrueBet", "m_SkillBtn" }) SetField(ui, button, NewObject(button, ui.transform).AddComponent<Button>().gameObject);
+            SetField(ui, "m_AddMoney", NewObject("m_AddMoney", ui.transform).AddComponent<Text>().gameObject);
+        }
+
+        static GameObject[] Slots(Component c, string name, int n) { return Enumerable.Range(0, n).Select(i => NewObject(name + i, c.transform)).ToArray(); }
+
+        /// <summary>The tutorial's fish: one sea turtle, two golden sharks and where the sharks swim to.</summary>
+        [Holds("JallaNia.FH_TutorialFish")]
+        static void TutorialFish(Component fish)
+        {
+            SetField(fish, "SeaTurtle", Slots(fish, "SeaTurtle", 1));
+            SetField(fish, "GoldenShark", Slots(fish, "GoldenShark", 2));
+            SetField(fish, "p_SharkPos", new Vector3[2]);
+        }
+
+        /// <summary>
+        /// The tutorial's gun: the two sharks' lock marks (flickering, where the sharks are) and the locked volley's 20
+        /// bullets (copies of the tutorial's bullet).
+        /// </summary>
+        [Holds("JallaNia.FH_TutorialWeapon")]
+        static void TutorialWeapon(Component weapon)
+        {
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject mark = NewObject("m_SharkPivot0" + i, weapon.transform);
+                mark.AddComponent(T("SpriteFlicker"));
+                mark.transform.localPosition = new Vector3(100 * (i - 1), 100, 0);
+                SetField(weapon, "m_SharkPivot0" + i, mark.transform);
+            }
+            GameObject bullet = Prefab("FH_TutorialBullet", "JallaNia.FH_TutorialBullet").gameObject;
+            SetField(weapon, "LockBulletList", Enumerable.Range(0, 20).Select(i => UObject.Instantiate(bullet, weapon.transform)).ToArray());
+        }
+
+        /// <summary>The tutorial's dialogue: the lock sign's picture and its five multi-lock pictures.</summary>
+        [Holds("JallaNia.FH_TutorialDialogue")]
+        static void TutorialDialogue(Component dialogue)
+        {
+            SetField(dialogue, "m_LockSignSp", NewObject("m_LockSignSp", dialogue.transform).AddComponent<SpriteRenderer>().gameObject);
+            SetField(dialogue, "m_MulitLockSign", new Sprite[5]);
         }
     }
 }

@@ -225,7 +225,8 @@ namespace Game.Tests
     /// <summary>
     /// The README's fish run (TestHost.Boot("fish")) to the table, in a fresh data folder as the start's own run has
     /// (a folder left by an earlier run holds a bundle list the next run's downloads trip on); the table's socket is
-    /// closed and the folder deleted at the end. The room is the start's choice of room (Start.Program.FishRoom).
+    /// closed and the folder deleted at the end. The room is the start's choice of room (Start.Program.FishRoom); the
+    /// run may stop earlier ("lobby").
     /// </summary>
     sealed class FishRun : IDisposable
     {
@@ -233,13 +234,13 @@ namespace Game.Tests
         public readonly StandInServer.Player Me;
         readonly string m_Dir = Path.Combine(Path.GetTempPath(), "fish-tests-" + Guid.NewGuid().ToString("N")), m_Back = Directory.GetCurrentDirectory();
 
-        public FishRun(string room = "rookie")
+        public FishRun(string room = "rookie", string run = "fish")
         {
             Directory.CreateDirectory(m_Dir);
             Directory.SetCurrentDirectory(m_Dir);
             GameClient.Instance.CloseGameClient();
             Start.Program.FishRoom = room;
-            Server = TestHost.Boot("fish");
+            Server = TestHost.Boot(run);
             Me = Server.FindPlayer(NetCnct.Instance.ArkID);
         }
 

@@ -137,15 +137,19 @@ namespace JallaNia
 
         /// <summary>
         /// Loads the table scene from FishHunter_Init (its SceneLoading shows the progress); the table plays
-        /// the chosen room as gameLevel.
+        /// the chosen room as gameLevel. The "tutorial" room (the fish lobby's tutorial board) loads the offline
+        /// tutorial's scene instead (FH_TutorialManager and its parts), which joins no table.
         /// </summary>
         public void StartLoadFishScene()
         {
             GameLevel level;
             gameLevel = System.Enum.TryParse(GetChooseRoom(), out level) ? level : GameLevel.none;
             currentScene = scene.InGame;
-            SourceManager.Instance.ChangeScene("FishHunter");
+            SourceManager.Instance.ChangeScene(GetChooseRoom() == "tutorial" ? TutorialScene : "FishHunter");
         }
+
+        /// <summary>The offline tutorial's scene.</summary>
+        public const string TutorialScene = "FH_Tutorial";
 
         /// <summary>Leaves the fish table for the fish lobby.</summary>
         public void GotoUnloadScene()
