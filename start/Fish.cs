@@ -53,8 +53,11 @@ namespace Start
             GameObject mask = NewObject("Mask", fish.transform);
             NewObject("freeze", mask.transform);
             mask.AddComponent(T("FishMaskStatusHandler"));
-            ((GameObject)games.LoadAsset("Gun001")).AddComponent(T("JallaNia.GunManager"));
-            ((GameObject)games.LoadAsset("Bullet_Gun001")).AddComponent(T("JallaNia.BulletNormal"));
+            foreach (string gun in new[] { "Gun001", "Gun002" }) // the normal guns (the gun table's rows)
+            {
+                ((GameObject)games.LoadAsset(gun)).AddComponent(T("JallaNia.GunManager"));
+                ((GameObject)games.LoadAsset("Bullet_" + gun)).AddComponent(T("JallaNia.BulletNormal"));
+            }
         }
 
         /// <summary>

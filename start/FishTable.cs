@@ -13,6 +13,8 @@ namespace Start
         // the skill bar, the drops (which hold the skill bar for the skills' icons), the jackpot banner and the daily ranking.
         static readonly string[] TablePanels = { "JallaNia.SystemMsgManager", "JallaNia.SkillUIManager", "JallaNia.DropItemManager",
             "JallaNia.JackpotManager", "JallaNia.DailyRankManager" };
+        // The gun skins the gun shop lists (the server's skins; 50001 and 50002 are the gun table's normal guns).
+        static readonly int[] GunSkins = { 50001, 50002, 50003 };
         // The emoji packs whose stickers the seats' sticker menus hold (the server's packs), six stickers each.
         static readonly string[] StickerPacks = { "fish", "vip" };
 
@@ -149,6 +151,43 @@ namespace Start
             SetField(stickers, "m_SpritesBundle", bundle);
             SetField(stickers, "m_PlayerUICtrl", seat);
             Fill(stickers, 1);
+        }
+
+        /// <summary>The table's gun shop (the tool panel's change-gun button opens it): a panel carrying ChangeGunUIManager.</summary>
+        [Holds("JallaNia.PlayerUIManager")]
+        static void GunShop(Component ui)
+        {
+            Component shop = NewObject("m_ChangeWeaponUI", ui.transform).AddComponent(T("JallaNia.ChangeGunUIManager"));
+            SetField(ui, "m_ChangeWeaponUI", shop.gameObject);
+            Fill(shop, 1);
+        }
+
+        /// <summary>The tool panel (its buttons and their texts slide in and out: laid out on screen, rect transforms).</summary>
+        [Holds("JallaNia.TogglePosition")]
+        static void ToolPanel(Component panel)
+        {
+            panel.gameObject.AddComponent<RectTransform>();
+            SetField(panel, "UIToolTextObj", NewObject("UIToolTextObj", panel.transform).AddComponent<RectTransform>().gameObject);
+        }
+
+        /// <summary>
+        /// The gun shop's list: one entry per gun skin, named by its gun id, with its time-left text, its "for ever"
+        /// label, its equipped mark and background; a name label per gun; a picture per gun.
+        /// </summary>
+        [Holds("JallaNia.ChangeGunUIManager")]
+        static void GunShopList(Component shop)
+        {
+            GameObject list = NewObject("GunListRoot", shop.transform), names = NewObject("MainGunTextRoot", shop.transform);
+            foreach (int gun in GunSkins)
+            {
+                GameObject entry = NewObject(gun.ToString(), list.transform);
+                NewObject("LeftTimeText", entry.transform).AddComponent<Text>();
+                foreach (string part in new[] { "PermanentText", "Icon_E", "BG_Equip" }) NewObject(part, entry.transform);
+                NewObject(gun.ToString(), names.transform);
+            }
+            SetField(shop, "GunListRoot", list);
+            SetField(shop, "MainGunTextRoot", names);
+            SetField(shop, "GunImageList", new Sprite[GunSkins.Length]);
         }
 
         // ---- the fish lobby's bet window (FH_SELECT_BET_MESSAGE): a room's bets, one button each ----

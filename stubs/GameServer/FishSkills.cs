@@ -1,5 +1,5 @@
-// Stand-in for the game server (continued): the fish table's skill items ("skill" socket commands), on the
-// session's player at seat 0. The skill system sends without "sn": the answers go out as pushes.
+// Stand-in for the game server (continued): the fish table's skill items ("skill" socket commands) and the
+// player's gun skins (FishTable.cs's get_weapon_skins, change_weapon_skin), on the session's player at seat 0. The skill system sends without "sn": the answers go out as pushes.
 // sk_icons: the player's stock of each skill item asked for, its price in gems, the VIP level it needs
 // ("lock" when the player's is below). sk_lock, sk_violent, sk_freeze, sk_summon, sk_thunder, sk_thunder2:
 // one use of the item, or of its price in gems when none is left; status 2 below its VIP level, 1 with
@@ -38,6 +38,23 @@ namespace GameServer
 				return items;
 			}
 		}
+
+		/// <summary>The table's gun skins and a new player's seconds left of each (-1: for ever, 0: not owned), and each player's skins and equipped gun.</summary>
+		public Dictionary<int, int> FishSkinGift = new Dictionary<int, int> { { 50001, -1 }, { 50002, 3 * 86400 }, { 50003, 0 } };
+		readonly Dictionary<Player, Dictionary<int, int>> m_fishSkins = new Dictionary<Player, Dictionary<int, int>>();
+		readonly Dictionary<Player, int> m_fishWeapon = new Dictionary<Player, int>();
+
+		public Dictionary<int, int> FishSkins(Player p)
+		{
+			lock (m_lock)
+			{
+				if (!m_fishSkins.TryGetValue(p, out Dictionary<int, int> skins)) m_fishSkins[p] = skins = new Dictionary<int, int>(FishSkinGift);
+				return skins;
+			}
+		}
+
+		/// <summary>The gun the player has equipped (the first skin until one is changed).</summary>
+		public int FishWeapon(Player p) { lock (m_lock) return m_fishWeapon.GetValueOrDefault(p, FishSkinGift.Keys.First()); }
 
 		void AddFishSkillHandlers()
 		{

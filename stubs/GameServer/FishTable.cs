@@ -3,6 +3,7 @@
 // these without "sn", so the answers go out as pushes {"sys","cmd","data"}.
 // Table: "any" seats the player at seat 0 and pushes join_table; init_game is pushed back;
 // init_player is answered with the seated players, then update_table tells the table as it stands.
+// Gun skins: get_weapon_skins tells each skin's seconds left (-1 for ever, 0 not owned); change_weapon_skin equips an owned one.
 // Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
 // next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
@@ -104,8 +105,22 @@ namespace GameServer
 				Push(s, "player", "update_bet", new JsonObject { ["seat"] = 0, ["bet"] = FishBetList[type] });
 				return null;
 			};
-			SocketHandlers["player/get_weapon_skins"] = (s, d) => new JsonObject { ["skins"] = new JsonObject { ["0"] = 1 } };
-			SocketHandlers["player/change_weapon_skin"] = (s, d) => new JsonObject { ["status"] = 0, ["weapon"] = (int?)d["weapon"] ?? 0 };
+			SocketHandlers["player/get_weapon_skins"] = (s, d) =>
+			{
+				Dictionary<int, int> skins = FishSkins(s.Player);
+				lock (m_lock) return new JsonObject { ["skins"] = new JsonObject(skins.Select(k => KeyValuePair.Create(k.Key.ToString(), (JsonNode)k.Value))) };
+			};
+			SocketHandlers["player/change_weapon_skin"] = (s, d) =>
+			{
+				int gun = (int?)d["weapon"] ?? 0;
+				Dictionary<int, int> skins = FishSkins(s.Player);
+				lock (m_lock)
+				{
+					if (skins.GetValueOrDefault(gun) == 0) return new JsonObject { ["status"] = 1, ["weapon"] = gun }; // not owned (or run out)
+					m_fishWeapon[s.Player] = gun;
+					return new JsonObject { ["status"] = 0, ["weapon"] = gun };
+				}
+			};
 			SocketHandlers["player/reflash_coin"] = (s, d) =>
 			{
 				lock (m_lock)
@@ -229,7 +244,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["seat"] = 0, ["id"] = p.ArkId, ["name"] = p.Nickname, ["coin"] = p.Coin, ["gem"] = p.Gem,
-				["vip_lv"] = p.VipLevel, ["level"] = p.Level, ["weapon"] = 0, ["country"] = "US", ["fb_id"] = string.Empty, ["bet_value"] = FishBet(p),
+				["vip_lv"] = p.VipLevel, ["level"] = p.Level, ["weapon"] = FishWeapon(p), ["country"] = "US", ["fb_id"] = string.Empty, ["bet_value"] = FishBet(p),
 			};
 		}
 

@@ -100,5 +100,32 @@ namespace Game.Tests
                 Assert.Equal(new[] { "2", "100", "20,000" }, new[] { Row(mine, "m_RankTxt"), Row(mine, "m_ScoreTxt"), Row(mine, "m_RewardTxt") });
             }
         }
+
+        [Fact]
+        public void GunShopEquipsAnOwnedSkinOnTheSeatAndLeavesAnUnownedOneLocked()
+        {
+            using (var run = new FishRun())
+            {
+                PlayerUIManager.Instance.OnOpenWeaponChangeUI(); // the tool panel's change-gun button
+                var shop = UnityEngine.Object.FindObjectOfType<ChangeGunUIManager>();
+                Assert.True(TestHost.Wait(() => shop.transform.localScale == new Vector3(0.9f, 0.9f, 0f))); // the skins and the sale are in: the page shows
+                Transform list = Field<GameObject>(shop, "GunListRoot").transform;
+                Assert.True(list.Find("50001/Icon_E").gameObject.activeSelf); // equipped, for ever
+                Assert.Equal(Vector3.one, list.Find("50001/PermanentText").localScale);
+                Assert.Equal("--:--:--", list.Find("50003/LeftTimeText").GetComponent<Text>().text); // not owned
+                Button equip = Field<Button>(shop, "m_Equip");
+
+                shop.SelectGun(50003); // a skin the player doesn't own: equip stays off
+                Assert.False(equip.interactable);
+                shop.SelectGun(50002); // owned for three days
+                Assert.True(equip.interactable);
+                shop.OnClickEquipBtn();
+                Assert.True(TestHost.Wait(() => shop.transform.localScale == Vector3.zero)); // equipped: the page closes
+                int seat = GameClient.Instance.getGameSystem().getMainPlayerSeat();
+                Assert.Equal(50002, GameClient.Instance.getGameSystem().getMainPlayer().weapon);
+                Assert.Equal(50002, run.Server.FishWeapon(run.Me));
+                Assert.True(TestHost.Wait(() => WeaponManager.Instance.m_WeaponUIManager[seat].GetGunObject(50002) != null)); // the seat's gun is the skin's
+            }
+        }
     }
 }

@@ -271,6 +271,11 @@ namespace ValriZo
             if (status == 0 && player != null)
             {
                 player.weapon = data.ToInt("weapon");
+                // The seat's gun on the table becomes the equipped skin.
+                if (JallaNia.WeaponManager.Instance != null)
+                {
+                    JallaNia.WeaponManager.Instance.ChangeWeapon(player.seat, player.weapon);
+                }
             }
             if (OnGetWeaponSkinsEquipEvent != null)
             {
