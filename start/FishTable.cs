@@ -58,6 +58,9 @@ namespace Start
         [Prefab("games:Skill_Lock")]
         static void LockSkill(GameObject prefab) { prefab.AddComponent(T("JallaNia.SkillLock")); }
 
+        [Prefab("games:Skill_Ts_skc_electric")]
+        static void ElectricCard(GameObject prefab) { prefab.AddComponent(T("JallaNia.Skc_SkillElectric")); }
+
         /// <summary>The lock's sign, one picture per language the skill picks (CHT, CHS, others, JP).</summary>
         [Holds("JallaNia.SkillLock")]
         static void LockSigns(Component skill) { SetField(skill, "LockLangSprite", new Sprite[4]); }
@@ -188,6 +191,13 @@ namespace Start
             SetField(shop, "GunListRoot", list);
             SetField(shop, "MainGunTextRoot", names);
             SetField(shop, "GunImageList", new Sprite[GunSkins.Length]);
+        }
+
+        /// <summary>A weapon card tier's button: the frame around its count (sized to the count's digits: a rect transform).</summary>
+        [Holds("JallaNia.WeaponCardTierBtn")]
+        static void CardTier(Component tier)
+        {
+            SetField(tier, "m_WC_Frame", NewObject("m_WC_Frame", tier.transform).AddComponent<RectTransform>().gameObject);
         }
 
         // ---- the fish lobby's bet window (FH_SELECT_BET_MESSAGE): a room's bets, one button each ----

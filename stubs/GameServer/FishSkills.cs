@@ -1,9 +1,10 @@
-// Stand-in for the game server (continued): the fish table's skill items ("skill" socket commands) and the
-// player's gun skins (FishTable.cs's get_weapon_skins, change_weapon_skin), on the session's player at seat 0. The skill system sends without "sn": the answers go out as pushes.
+// Stand-in for the game server (continued): the fish table's skill items and weapon cards ("skill" socket commands)
+// and the player's gun skins (FishTable.cs's get_weapon_skins, change_weapon_skin), on the session's player at seat 0. The skill system sends without "sn": the answers go out as pushes.
 // sk_icons: the player's stock of each skill item asked for, its price in gems, the VIP level it needs
 // ("lock" when the player's is below). sk_lock, sk_violent, sk_freeze, sk_summon, sk_thunder, sk_thunder2:
 // one use of the item, or of its price in gems when none is left; status 2 below its VIP level, 1 with
-// neither an item nor the gems; a use lasts the skill's seconds ("time").
+// neither an item nor the gems; a use lasts the skill's seconds ("time"). skc_icons: the player's weapon cards of
+// each level and the bet each level fires at; skc_electric_switch, skc_drill_switch: equip (taking the cards) or put away.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,8 +57,53 @@ namespace GameServer
 		/// <summary>The gun the player has equipped (the first skin until one is changed).</summary>
 		public int FishWeapon(Player p) { lock (m_lock) return m_fishWeapon.GetValueOrDefault(p, FishSkinGift.Keys.First()); }
 
+		/// <summary>Weapon cards (31001 electric cannon, 31002 air-strike drill) by level, SS to C, and the bet each level fires at.</summary>
+		public static readonly string[] FishCardLevels = { "SS", "S", "A", "B", "C" };
+		public int[] FishCardBets = { 10000, 5000, 2000, 1000, 500 };
+		/// <summary>The weapon cards a new player has ("id:level": count), and each player's.</summary>
+		public Dictionary<string, int> FishCardGift = new Dictionary<string, int> { { "31001:C", 3 } };
+		readonly Dictionary<Player, Dictionary<string, int>> m_fishCards = new Dictionary<Player, Dictionary<string, int>>();
+
+		public Dictionary<string, int> FishCards(Player p)
+		{
+			lock (m_lock)
+			{
+				if (!m_fishCards.TryGetValue(p, out Dictionary<string, int> cards)) m_fishCards[p] = cards = new Dictionary<string, int>(FishCardGift);
+				return cards;
+			}
+		}
+
 		void AddFishSkillHandlers()
 		{
+			SocketHandlers["skill/skc_icons"] = (s, d) =>
+			{
+				Dictionary<string, int> cards = FishCards(s.Player);
+				JsonArray items = new JsonArray();
+				lock (m_lock)
+					foreach (JsonNode id in d["icons"] as JsonArray ?? new JsonArray())
+						for (int l = 0; l < FishCardLevels.Length; l++)
+							items.Add(new JsonObject { ["item_id"] = (int)id, ["level"] = FishCardLevels[l], ["qty"] = cards.GetValueOrDefault((int)id + ":" + FishCardLevels[l]), ["bet"] = FishCardBets[l] });
+				return new JsonObject { ["status"] = 0, ["items"] = items };
+			};
+			// Equipping ("switch" 1) takes the "use" cards of the level and fires at use x the level's bet; status 1 without
+			// that many cards. "switch" 0 puts the card away.
+			foreach (string card in new[] { "electric", "drill" })
+			{
+				int id = card == "electric" ? 31001 : 31002;
+				SocketHandlers["skill/skc_" + card + "_switch"] = (s, d) =>
+				{
+					Dictionary<string, int> cards = FishCards(s.Player);
+					string level = (string)d["level"] ?? string.Empty;
+					int on = (int?)d["switch"] ?? 0, use = Math.Max(1, (int?)d["use"] ?? 1), l = Array.IndexOf(FishCardLevels, level);
+					lock (m_lock)
+					{
+						if (on == 0) return new JsonObject { ["status"] = 0, ["seat"] = 0, ["switch"] = 0, ["level"] = level };
+						if (l < 0 || cards.GetValueOrDefault(id + ":" + level) < use) return new JsonObject { ["status"] = 1, ["seat"] = 0, ["switch"] = 1, ["level"] = level };
+						cards[id + ":" + level] -= use;
+						return new JsonObject { ["status"] = 0, ["seat"] = 0, ["switch"] = 1, ["level"] = level, ["use"] = use, ["base_score"] = (double)FishCardBets[l] * use, ["wait_time"] = 30 };
+					}
+				};
+			}
 			SocketHandlers["skill/sk_icons"] = (s, d) =>
 			{
 				Dictionary<int, int> items = FishItems(s.Player);

@@ -127,5 +127,36 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => WeaponManager.Instance.m_WeaponUIManager[seat].GetGunObject(50002) != null)); // the seat's gun is the skin's
             }
         }
+
+        [Fact]
+        public void WeaponCardPanelShowsTheServersCardsAndEquipsTheChosenCount()
+        {
+            using (var run = new FishRun())
+            {
+                int seat = GameClient.Instance.getGameSystem().getMainPlayerSeat();
+                var cards = Field<WeaponCardManager>(PlayerUIManager.Instance.GetPlayerUICtrl(seat), "m_WeaponCardMgr");
+                var electric = Field<WeaponCardButton>(cards, "m_SKC_ElectricBtn");
+                WeaponCardTierBtn[] tiers = Field<WeaponCardTierBtn[]>(electric, "m_TierBtns"), drills = Field<WeaponCardTierBtn[]>(Field<WeaponCardButton>(cards, "m_SKC_DrillBtn"), "m_TierBtns");
+                WeaponCardTierBtn c = tiers[(int)WeaponCardManager.WeaponCardLevel.C];
+
+                // skc_icons at the join: three electric cannon cards of level C (bet 500), no drill cards.
+                Assert.True(TestHost.Wait(() => c.m_iCount == 3));
+                Assert.Equal(new[] { "3", "500" }, new[] { Field<Text>(c, "m_CountText").text, Field<Text>(c, "m_BetText").text });
+                Assert.Equal("--", Field<Text>(drills[(int)WeaponCardManager.WeaponCardLevel.C], "m_CountText").text);
+                Assert.False(Field<Button>(drills[(int)WeaponCardManager.WeaponCardLevel.C], "m_Btn").interactable); // none left: can't be picked
+
+                // The C tier's tap opens the use page; + twice (up to the three owned), - once: two cards, confirmed.
+                // The server takes them and the card's cannon starts on the seat.
+                electric.OnClickTierBtn(c);
+                var page = Field<WeaponCardUsePage>(cards, "m_WeaponCardUsePage");
+                Assert.True(page.gameObject.activeSelf);
+                page.OnClickPlus();
+                page.OnClickPlus();
+                page.OnClickMinus();
+                page.OnClickConfirm();
+                Assert.True(TestHost.Wait(() => GameClient.Instance.getSkillSystem().FindSkill(ESkillType.Ts_skc_electric, seat) != null));
+                Assert.Equal(1, run.Server.FishCards(run.Me)["31001:C"]);
+            }
+        }
     }
 }
