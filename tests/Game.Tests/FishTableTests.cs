@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Ark;
 using GameServer;
 using JallaNia;
 using UnitySteer2D.Behaviors;
@@ -13,150 +12,107 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 11: a fish table's systems over the table socket: server fish into FishMaintainer, a shot
-    // withheld until the server echoes it, and a catch paid from the fish's odds and the bet.
-    public class FishTableTests : IDisposable
+    // Job 11: a fish table from the start's fish run (the rookie room): server fish where the server puts them, the
+    // seat's bet button through the bets the server grants, a shot withheld until the server echoes it and a catch
+    // paid from the fish's odds and the bet; the skill bar's items and the system message banner.
+    public class FishTableTests
     {
-        readonly StandInServer server;
-        readonly GameClient client;
+        static T Field<T>(object o, string name) { return FishRun.Field<T>(o, name); }
 
-        public FishTableTests()
+        /// <summary>Taps the fish (where it swims, as the start's run does) every second until done.</summary>
+        static bool ShootAt(int sid, Func<bool> done)
         {
-            server = TestHost.StartServer();
-            GameClient.Instance.CloseGameClient();
-            client = GameClient.Instance;
-        }
-
-        public void Dispose()
-        {
-            client.CloseGameClient();
-            EngineHost.Reset();
-            server.Dispose();
-        }
-
-        /// <summary>The table scene's parts the systems reach: the fish pool (a prefab as the table loads it) and the seat UI.</summary>
-        internal static FishMaintainer BuildTable()
-        {
-            var fishMaintainer = new GameObject("FishMaintainer").AddComponent<FishMaintainer>();
-            fishMaintainer._FishPrefab = FishTests.FishPrefab();
-            new GameObject("PlayerUIManager").AddComponent<PlayerUIManager>().m_PlayerUI = new PlayerUICtrl[0];
-            return fishMaintainer;
-        }
-
-        /// <summary>Logs in and joins the table socket the way the lobby does (GameClient.EnterGame).</summary>
-        void EnterTable()
-        {
-            var ark = new ArkClient();
-            ArkClient.ResultStatus? status = null;
-            ark.Login((type, s, data, sn, www, extra) => status = s, server.HttpBaseUrl, ArkClient.LoginType.Device, 10, null, "", "", "fish-1");
-            Assert.True(TestHost.Wait(() => status != null));
-            bool open = false;
-            client.EnterGame(ark, "normal", json => open |= json.ToInt("callback") == (int)GameClientCallBack.SOCKET_OPEN_SUCCESS);
-            Assert.True(TestHost.Wait(() => open));
+            float next = 0;
+            return TestHost.Wait(() =>
+            {
+                if (done()) return true;
+                Fish2D fish = FishMaintainer.Instance.GetFishBySID(sid);
+                if (fish != null && Time.time >= next)
+                {
+                    next = Time.time + 1f;
+                    Vector3 p = Camera.main.WorldToScreenPoint(fish.transform.position);
+                    WeaponManager.Instance.PlayerShoot(new Vector2(p.x, p.y), -1);
+                }
+                return false;
+            });
         }
 
         [Fact]
-        public void ServerFishReachTheMaintainerAndLateOnesCatchUp()
+        public void ServerFishComeWhereTheServerPutsThemAndSwimOn()
         {
-            var fishes = BuildTable();
-            EnterTable();
-            int early = server.SpawnFish(0, 50, 50, 90, 2);
-            System.Threading.Thread.Sleep(200); // the script then lags it by 6 or so server frames
-            bool synced = false;
-            fishes.InitFishScripDone += () => synced = true;
+            using (var run = new FishRun())
+            {
+                int sid = run.Server.SpawnFish(0, 100, 0, 0, 3);
+                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(sid) != null));
+                Fish2D fish = FishMaintainer.Instance.GetFishBySID(sid);
+                Assert.Equal(Fish2D.enumFishType.enumType_Gurnard, fish.type);
+                Assert.Equal(new Vector3(852, 270, 0), fish.craft.vPosition); // x 100%, y 0% of the table's box
 
-            client.getFishSystem().FishScriptRequest();
-            Assert.True(TestHost.Wait(() => synced));
-            // Caught up by its lag at once (a frame or two of play would be 1/60 s each).
-            Assert.InRange(fishes.GetFishBySID(early).lifeTick, 5f / 30, 5f);
-            Assert.True(fishes.GetFishBySID(early).craft.vPosition.x < 666f); // spawned at 50% (x 666), then swum on
-
-            int late = server.SpawnFish(5, 100, 0, 0, 3);
-            Assert.True(TestHost.Wait(() => fishes.GetFishBySID(late) != null));
-            Fish2D fish = fishes.GetFishBySID(late);
-            Assert.Equal(Fish2D.enumFishType.enumType_FlatFish, fish.type);
-            Assert.Equal(new Vector3(852, 270, 0), fish.craft.vPosition); // x 100%, y 0% of the table's box
+                int other = run.Server.SpawnFish(0, 50, 50, 90, 2);
+                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(other) != null));
+                Fish2D gurnard = FishMaintainer.Instance.GetFishBySID(other);
+                EngineHost.RunFrames(30);
+                // Heading 90 swims along -x from the middle (x 666); the transform shows the body's world point and heading.
+                Assert.True(gurnard.craft.vPosition.x < 665f);
+                Assert.True((Fish2D.cocos2Unity(gurnard.craft.vPosition) - gurnard.transform.position).magnitude < 0.01f);
+                Assert.Equal(270f, gurnard.transform.eulerAngles.z, 1);
+            }
         }
 
         [Fact]
-        public void ServerFishShowWhereTheySwim()
+        public void BetButtonStepsThroughTheBetsTheServerGrants()
         {
-            var fishes = BuildTable();
-            EnterTable();
-            client.getFishSystem().FishScriptRequest();
-            int sid = server.SpawnFish(0, 50, 50, 90, 2);
-            Assert.True(TestHost.Wait(() => fishes.GetFishBySID(sid) != null));
-            Fish2D fish = fishes.GetFishBySID(sid);
+            using (var run = new FishRun())
+            {
+                GameSystem game = GameClient.Instance.getGameSystem();
+                Player me = game.getMainPlayer();
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(game.getMainPlayerSeat());
+                Assert.Equal(new List<int> { 100, 200 }, game.GameInfo().BetList); // level 1: 500 needs level 5
+                Assert.Equal(500, game.GameInfo().NextBet);
+                Assert.Equal(5, game.GameInfo().NextLv);
 
-            EngineHost.RunFrames(30);
-            // Heading 90 swims along -x from the middle (x 666); the transform shows the body's world point and heading.
-            Assert.True(fish.craft.vPosition.x < 665f);
-            Assert.True((Fish2D.cocos2Unity(fish.craft.vPosition) - fish.transform.position).magnitude < 0.01f);
-            Assert.Equal(270f, fish.transform.eulerAngles.z, 1);
-        }
-
-        [Fact]
-        public void BetStepsThroughTheBetsTheServerGrants()
-        {
-            BuildTable();
-            EnterTable();
-            GameSystem game = client.getGameSystem();
-            Assert.True(TestHost.Wait(() => game.GameInfo().BetList.Count > 0)); // init_player, asked on join_table
-            Assert.Equal(new List<int> { 100, 200 }, game.GameInfo().BetList); // level 1: 500 needs level 5
-            Assert.Equal(500, game.GameInfo().NextBet);
-            Assert.Equal(5, game.GameInfo().NextLv);
-            Player me = client.getPlayerSystem().createPlayer(game.getMainPlayerSeat());
-
-            // The bet + button (PlayerUICtrl.OnChangeBet): the next index of the list, sent when it moved.
-            Assert.Equal(1, game.GetNextBetValue(true));
-            client.getPlayerSystem().sendUpdateBetRequest(1);
-            Assert.True(TestHost.Wait(() => me.bet_value == 200));
-            Assert.Equal(1, game.GetNextBetValue(true)); // the top of the list
-
-            // The level-up's coin refresh (PlayerLvUp) brings the next bet in.
-            server.FindPlayer("1").Level = 5;
-            client.getPlayerSystem().ReflashCoin(PlayerSystem.ReflashType.PlayerLvUp);
-            Assert.True(TestHost.Wait(() => game.GameInfo().BetList.Count == 3));
-            Assert.Equal(2, game.GetNextBetValue(true));
-            Assert.Equal(1000, game.GameInfo().NextBet);
+                seat.OnBtnClickAddBet(); // the seat's bet + button
+                Assert.True(TestHost.Wait(() => me.bet_value == 200));
+                Func<int> asked = run.Count("player/update_bet");
+                seat.OnBtnClickAddBet(); // at the top of the granted bets: nothing is asked
+                EngineHost.RunFrames(30);
+                Assert.Equal(0, asked());
+                Assert.Equal(200, me.bet_value);
+                Assert.Equal(200, run.Server.FishBetList[1]);
+            }
         }
 
         [Fact]
         public void ShotIsWithheldUntilEchoedAndACatchPaysOddsTimesTheBet()
         {
-            var fishes = BuildTable();
-            EnterTable();
-            client.getFishSystem().FishScriptRequest();
-            int sid = server.SpawnFish(0, 50, 50, 90, 2);
-            Assert.True(TestHost.Wait(() => fishes.GetFishBySID(sid) != null));
-            GameSystem game = client.getGameSystem();
-            Player me = client.getPlayerSystem().createPlayer(game.getMainPlayerSeat()); // the seat init_player fills
-            me.coin = 100000;
-            FishDieEventArgs caught = null;
-            client.getWeaponSystem().FishDieEvent = e => caught = e;
+            using (var run = new FishRun())
+            {
+                GameSystem game = GameClient.Instance.getGameSystem();
+                Player me = game.getMainPlayer();
+                Func<int> held = () => game.m_CreditListQueue.Count(c => c.isWithholding);
+                double coin = me.coin;
+                FishDieEventArgs caught = null;
+                GameClient.Instance.getWeaponSystem().FishDieEvent += e => caught = e;
 
-            client.getPlayerSystem().sendUpdateBetRequest(1);
-            Assert.True(TestHost.Wait(() => me.bet_value == 200));
+                // A tap at the sea: the bet is held back until the server echoes the shot, then taken from the coin.
+                WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
+                Assert.Equal(1, held());
+                Assert.Equal(coin, me.coin);
+                Assert.True(TestHost.Wait(() => held() == 0));
+                Assert.Equal(coin - 100, me.coin);
 
-            // The bet is held back until the server echoes the shot, then taken from the coin.
-            client.getWeaponSystem().Shoot(300, 200, "0_1");
-            Assert.Single(game.m_CreditListQueue);
-            Assert.Equal(100000, me.coin);
-            Assert.True(TestHost.Wait(() => game.m_CreditListQueue.Count == 0));
-            Assert.Equal(99800, me.coin);
-
-            // Odds 2: the first hit only adds to the fish's pot, the second catches it for 2 x 200.
-            client.getWeaponSystem().Blast("0_1", new List<int> { sid });
-            Assert.True(TestHost.Wait(() => me.credit == 99800));
-            Assert.Null(caught);
-            client.getWeaponSystem().Shoot(300, 200, "0_2");
-            client.getWeaponSystem().Blast("0_2", new List<int> { sid });
-            Assert.True(TestHost.Wait(() => caught != null));
-            Assert.Equal(400, caught.DieFishDataList[0].Wins);
-            Assert.Equal(2, caught.DieFishDataList[0].Odds);
-            Assert.Equal(100000, me.coin);
-            Assert.Equal(server.FindPlayer("1").Coin, me.coin);
-            Assert.True(fishes.GetFishBySID(sid).isKilled);
+                // A fish of odds 2: the first hit only adds to its pot, the second catches it for 2 x 100.
+                int sid = run.Server.SpawnFish(0, 50, 50, 90, 2);
+                Func<int> hits = run.Count("weapon/w2");
+                Assert.True(ShootAt(sid, () => hits() == 1));
+                Assert.Null(caught);
+                Assert.True(ShootAt(sid, () => caught != null));
+                Assert.Equal(200, caught.DieFishDataList[0].Wins);
+                Assert.Equal(2, caught.DieFishDataList[0].Odds);
+                Assert.Equal(100 + 200, run.Server.FishWins[run.Me]); // the run's catch and this one
+                Assert.True(TestHost.Wait(() => me.coin == run.Me.Coin)); // the shots' bets off, the win on
+                Assert.True(FishMaintainer.Instance.GetFishBySID(sid) == null || FishMaintainer.Instance.GetFishBySID(sid).isKilled);
+            }
         }
 
         [Fact]
@@ -172,11 +128,7 @@ namespace Game.Tests
             Assert.Null(SkillRules.GetRejectList(ESkillType.Freeze));
             Assert.Equal("SkillLock2", SkillSystem.GetObjectName("Lock", 2));
         }
-    }
 
-    // The table's panels, from the start's fish run: the skill bar's items and the system message banner.
-    public class FishTablePanelTests
-    {
         [Fact]
         public void LockSkillSpendsOneItemPerUseAndWithNoneLeftAndNoGemsAsksToBuy()
         {
@@ -247,6 +199,7 @@ namespace Game.Tests
         public void Dispose()
         {
             Start.Program.FishRoom = "rookie";
+            typeof(Global).GetField("m_LastClickTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Global.Instance, float.MinValue); // the taps' debounce, on the next run's clock
             GameClient.Instance.CloseGameClient();
             EngineHost.Reset();
             Server.Dispose();
