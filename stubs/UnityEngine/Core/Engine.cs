@@ -407,7 +407,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all pending work (EngineHost.Reset).</summary>
         internal static void Reset()
         {
-            foreach (var go in RootGameObjects()) DestroyNow(go);
+            // Objects made by the destroyed ones' OnDestroy (a lazy singleton asked for on the way out) go too.
+            for (int i = 0; i < 10 && RootGameObjects().Count > 0; i++) foreach (var go in RootGameObjects()) DestroyNow(go);
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear();
         }
     }
