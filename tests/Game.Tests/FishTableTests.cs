@@ -191,6 +191,7 @@ namespace Game.Tests
             Directory.CreateDirectory(m_Dir);
             Directory.SetCurrentDirectory(m_Dir);
             GameClient.Instance.CloseGameClient();
+            MultLang.OnLoadLangType = MultLang.LangType.Default; // a new app's: its Loading scene loads the start's text table (an earlier test may have put its own in)
             Start.Program.FishRoom = room;
             Server = TestHost.Boot(run);
             Me = Server.FindPlayer(NetCnct.Instance.ArkID);
