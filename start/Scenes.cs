@@ -123,7 +123,8 @@ namespace Start
         static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" },
             { "DAILY_BONUS_VER2_SKIP_RESULT_TXT", "Skip" }, { "DAILY_BONUS_VER2_COLLECT", "Collect" }, { "NEED_MORE_VP", "{0} VP to go" },
             { "PASS_CARD_WAS_PRICE", "Was ${0}" }, { "PASS_CARD_PAY_TIP_DATE", "${0} for 30 days" },
-            { "PASS_CARD_PAY_TIP_PRICE", "${0} for 30 days" }, { "PASS_CARD_ANNOUNCEMENT_RENEW_DATE", "Renews on {0}" } };
+            { "PASS_CARD_PAY_TIP_PRICE", "${0} for 30 days" }, { "PASS_CARD_ANNOUNCEMENT_RENEW_DATE", "Renews on {0}" },
+            { "FH_BET_UI_TOTALBET_TXT", "BET {0}" } };
 
         [Prefab("LoadMultLangSetting")]
         static void LanguageTexts(GameObject prefab)
