@@ -61,18 +61,76 @@ namespace Start
         [Prefab("games:Skill_Ts_skc_electric")]
         static void ElectricCard(GameObject prefab) { prefab.AddComponent(T("JallaNia.Skc_SkillElectric")); }
 
+        /// <summary>
+        /// The electric cannon (gun 55001 of the gun table, the electric weapon card's gun): its five level effects (SS to C),
+        /// the gun's animator, and its beam: a bullet whose box reaches up the table from the gun (the fish in it are hit).
+        /// </summary>
+        [Prefab("games:GunElectric")]
+        static void ElectricGun(GameObject prefab)
+        {
+            Component gun = prefab.AddComponent(T("JallaNia.GunElectricManager"));
+            SetField(gun, "m_SkcGunEffect", Enumerable.Range(0, 5).Select(i => NewObject("Effect" + i, prefab.transform)).ToArray());
+            NewObject("Gun", prefab.transform).AddComponent<Animator>();
+            GameObject beam = NewObject("Beam", prefab.transform);
+            Component bullet = beam.AddComponent(T("JallaNia.BulletElectric"));
+            var box = beam.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(400, 1400);
+            box.offset = Vector2.zero;
+            SetField(bullet, "m_Bound", box);
+            SetField(NewObject("Container", prefab.transform).AddComponent(T("JallaNia.BulletElectricContainer")), "m_BulletElectric", bullet);
+        }
+
+        /// <summary>A weapon card's win board (the table's bundle): on screen (a rect transform), carrying the weapon card board's class.</summary>
+        [Prefab("games:WeaponDeclare")]
+        static void WeaponCardBoard(GameObject prefab)
+        {
+            prefab.AddComponent<RectTransform>();
+            prefab.AddComponent(T("JallaNia.WeaponCardDeclaredBoard"));
+        }
+
+        /// <summary>A win counted into a seat's coins, flying up from it (the table's bundle): a text with the fonts it picks from.</summary>
+        [Prefab("games:AddMoneyText")]
+        static void SeatWinText(GameObject prefab)
+        {
+            prefab.AddComponent<Text>();
+            Component text = prefab.AddComponent(T("JallaNia.AddMoneyText"));
+            foreach (string font in new[] { "MyFont", "OtherFont", "FeatureFont" }) SetField(text, font, new Font());
+        }
+
+        /// <summary>
+        /// A seat's electric cannon card panel (shown while the card is equipped): its shoot and close buttons and the bet
+        /// text they fire at (no animator: the panel shows at once).
+        /// </summary>
+        [Holds("JallaNia.PlayerUICtrl")]
+        static void ElectricCardPanel(Component seat)
+        {
+            Component panel = NewObject("m_WeaponCardUI_electric", seat.transform).AddComponent(T("JallaNia.WeaponCardUI_Electric"));
+            foreach (string button in new[] { "m_BtnShoot", "m_BtnClose" }) SetField(panel, button, NewObject(button, panel.transform).AddComponent<Button>());
+            SetField(panel, "m_SelfBetText", NewObject("m_SelfBetText", panel.transform).AddComponent<Text>());
+            Fill(panel, FillDepth + 1); // its texts and lists (no more objects)
+            SetField(seat, "m_WeaponCardUI_electric", panel);
+        }
+
         /// <summary>The lock's sign, one picture per language the skill picks (CHT, CHS, others, JP).</summary>
         [Holds("JallaNia.SkillLock")]
         static void LockSigns(Component skill) { SetField(skill, "LockLangSprite", new Sprite[4]); }
 
-        /// <summary>A catch's win, shown where the fish died: a text in a font, with its fade animator, carrying the award text's class (the table's bundle).</summary>
+        /// <summary>
+        /// A catch's win, shown where the fish died: a text in a font, with its fade animator, carrying the award text's class
+        /// (the table's bundle) with its fonts (the player's own wins, other players', feature kills).
+        /// </summary>
         [Prefab("games:AwardMoneyText")]
         static void AwardText(GameObject prefab)
         {
             prefab.AddComponent<Text>().font = new Font();
             prefab.AddComponent<Animator>();
-            prefab.AddComponent(T("JallaNia.AwardMoneyText"));
+            Component text = prefab.AddComponent(T("JallaNia.AwardMoneyText"));
+            foreach (string font in new[] { "m_myFont", "m_otherFont", "m_featureFont" }) SetField(text, font, new Font());
         }
+
+        /// <summary>The flames on a fish a weapon card's shot kills (the table's bundle).</summary>
+        [Prefab("games:FireExplosionEffect")]
+        static void FishFlames(GameObject prefab) { prefab.AddComponent(T("JallaNia.FishBurnEffect")); }
 
         /// <summary>What the table preloads before it opens (its fish: the one the run's server puts on the table).</summary>
         [Holds("JallaNia.EffectPreloadHandler")]

@@ -5,6 +5,9 @@
 // one use of the item, or of its price in gems when none is left; status 2 below its VIP level, 1 with
 // neither an item nor the gems; a use lasts the skill's seconds ("time"). skc_icons: the player's weapon cards of
 // each level and the bet each level fires at; skc_electric_switch, skc_drill_switch: equip (taking the cards) or put away.
+// skc_electric_hit: the equipped electric cannon's one shot, on the fish its beam hit (the request's "fish" still on the
+// table): every one of them is caught. It pays (the card's own odds + the fish's odds) x the level's bet x the cards
+// used x the VIP rate; status 1 with no electric card of the request's level equipped.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +66,11 @@ namespace GameServer
 		/// <summary>The weapon cards a new player has ("id:level": count), and each player's.</summary>
 		public Dictionary<string, int> FishCardGift = new Dictionary<string, int> { { "31001:C", 3 } };
 		readonly Dictionary<Player, Dictionary<string, int>> m_fishCards = new Dictionary<Player, Dictionary<string, int>>();
+		/// <summary>A card's own odds (its base award is these x its bet x the cards used) and the VIP rate's step per VIP level.</summary>
+		public int FishCardBaseOdds = 10;
+		public double FishCardVipStep = 0.25;
+		/// <summary>The card each player has equipped: "id:level" and the cards used.</summary>
+		readonly Dictionary<Player, (string Card, int Use)> m_fishCardOn = new Dictionary<Player, (string, int)>();
 
 		public Dictionary<string, int> FishCards(Player p)
 		{
@@ -97,13 +105,41 @@ namespace GameServer
 					int on = (int?)d["switch"] ?? 0, use = Math.Max(1, (int?)d["use"] ?? 1), l = Array.IndexOf(FishCardLevels, level);
 					lock (m_lock)
 					{
-						if (on == 0) return new JsonObject { ["status"] = 0, ["seat"] = 0, ["switch"] = 0, ["level"] = level };
+						if (on == 0)
+						{
+							m_fishCardOn.Remove(s.Player);
+							return new JsonObject { ["status"] = 0, ["seat"] = 0, ["switch"] = 0, ["level"] = level };
+						}
 						if (l < 0 || cards.GetValueOrDefault(id + ":" + level) < use) return new JsonObject { ["status"] = 1, ["seat"] = 0, ["switch"] = 1, ["level"] = level };
 						cards[id + ":" + level] -= use;
-						return new JsonObject { ["status"] = 0, ["seat"] = 0, ["switch"] = 1, ["level"] = level, ["use"] = use, ["base_score"] = (double)FishCardBets[l] * use, ["wait_time"] = 30 };
+						m_fishCardOn[s.Player] = (id + ":" + level, use);
+						return new JsonObject { ["status"] = 0, ["seat"] = 0, ["switch"] = 1, ["level"] = level, ["use"] = use, ["base_score"] = (double)FishCardBaseOdds * FishCardBets[l] * use, ["wait_time"] = 30 };
 					}
 				};
 			}
+			SocketHandlers["skill/skc_electric_hit"] = (s, d) =>
+			{
+				string level = (string)d["level"] ?? string.Empty;
+				lock (m_lock)
+				{
+					if (!m_fishCardOn.TryGetValue(s.Player, out var on) || on.Card != "31001:" + level) return new JsonObject { ["status"] = 1, ["seat"] = 0, ["level"] = level };
+					m_fishCardOn.Remove(s.Player);
+					int bet = FishCardBets[Array.IndexOf(FishCardLevels, level)];
+					var caught = (d["fish"] as JsonArray ?? new JsonArray()).Select(n => (int)n).Distinct().Where(m_tableFish.ContainsKey).ToList();
+					int[] odds = caught.Select(f => m_tableFish[f].Odds).ToArray();
+					caught.ForEach(f => m_tableFish.Remove(f));
+					double rate = 1 + s.Player.VipLevel * FishCardVipStep, win = (FishCardBaseOdds + odds.Sum()) * (double)bet * on.Use * rate;
+					s.Player.Coin += win;
+					FishWins[s.Player] = FishWins.GetValueOrDefault(s.Player) + win;
+					return new JsonObject
+					{
+						["status"] = 0, ["seat"] = 0, ["level"] = level, ["qty"] = FishCards(s.Player)[on.Card], ["credits"] = s.Player.Coin, ["bet"] = bet, ["use"] = on.Use,
+						["total_win"] = win, ["vip_rate"] = rate, ["fish_odds"] = odds.Sum(), ["base_odds"] = FishCardBaseOdds,
+						["odds"] = new JsonArray(odds.Select(o => (JsonNode)o).ToArray()), ["fish"] = new JsonArray(caught.Select(f => (JsonNode)f).ToArray()),
+						["x"] = d["x"]?.DeepClone(), ["y"] = d["y"]?.DeepClone(),
+					};
+				}
+			};
 			SocketHandlers["skill/sk_icons"] = (s, d) =>
 			{
 				Dictionary<int, int> items = FishItems(s.Player);

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GameServer;
 using JallaNia;
+using UnitySteer2D.Behaviors;
 using UnityEngine;
 using UnityEngine.UI;
 using ValriZo;
@@ -128,13 +129,18 @@ namespace Game.Tests
             }
         }
 
+        // The weapon card panel (skc_icons at the join), the C tier's use page equipping two of the three cards, then the
+        // seat's card panel firing the electric cannon once (a second tap sends nothing): the fish in its beam is caught, the
+        // one beside it swims on; the server's win (the card's and the fish's odds x the level's bet x 2 cards x the VIP
+        // rate) is the seat's credit and the board's payout, and the tier shows the card left.
         [Fact]
-        public void WeaponCardPanelShowsTheServersCardsAndEquipsTheChosenCount()
+        public void ElectricCardEquipsTheChosenCountAndFiresOnceAtTheFishInItsBeam()
         {
             using (var run = new FishRun())
             {
                 int seat = GameClient.Instance.getGameSystem().getMainPlayerSeat();
-                var cards = Field<WeaponCardManager>(PlayerUIManager.Instance.GetPlayerUICtrl(seat), "m_WeaponCardMgr");
+                PlayerUICtrl ctrl = PlayerUIManager.Instance.GetPlayerUICtrl(seat);
+                var cards = Field<WeaponCardManager>(ctrl, "m_WeaponCardMgr");
                 var electric = Field<WeaponCardButton>(cards, "m_SKC_ElectricBtn");
                 WeaponCardTierBtn[] tiers = Field<WeaponCardTierBtn[]>(electric, "m_TierBtns"), drills = Field<WeaponCardTierBtn[]>(Field<WeaponCardButton>(cards, "m_SKC_DrillBtn"), "m_TierBtns");
                 WeaponCardTierBtn c = tiers[(int)WeaponCardManager.WeaponCardLevel.C];
@@ -146,7 +152,7 @@ namespace Game.Tests
                 Assert.False(Field<Button>(drills[(int)WeaponCardManager.WeaponCardLevel.C], "m_Btn").interactable); // none left: can't be picked
 
                 // The C tier's tap opens the use page; + twice (up to the three owned), - once: two cards, confirmed.
-                // The server takes them and the card's cannon starts on the seat.
+                // The server takes them and the card's cannon comes to the seat, its panel ready to fire.
                 electric.OnClickTierBtn(c);
                 var page = Field<WeaponCardUsePage>(cards, "m_WeaponCardUsePage");
                 Assert.True(page.gameObject.activeSelf);
@@ -154,8 +160,26 @@ namespace Game.Tests
                 page.OnClickPlus();
                 page.OnClickMinus();
                 page.OnClickConfirm();
-                Assert.True(TestHost.Wait(() => GameClient.Instance.getSkillSystem().FindSkill(ESkillType.Ts_skc_electric, seat) != null));
+                var panel = (WeaponCardUI_Electric)Field<WeaponCardPlayerUI>(ctrl, "m_WeaponCardUI_electric");
+                Assert.True(TestHost.Wait(() => Field<bool>(panel, "m_bIsReadyToShoot")));
                 Assert.Equal(1, run.Server.FishCards(run.Me)["31001:C"]);
+                Assert.True(Field<Button>(panel, "m_BtnShoot").enabled);
+
+                int inBeam = run.Server.SpawnFish(0, 50, 50, 90, 3), beside = run.Server.SpawnFish(0, 95, 50, 90, 4);
+                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(beside) != null));
+                EngineHost.RunFrames(5); // the fish swim in
+                Func<int> shots = run.Count("skill/skc_electric_hit");
+                double coin = run.Me.Coin;
+                panel.OnUIButtonShoot();
+                panel.OnUIButtonShoot();
+                Assert.True(TestHost.Wait(() => c.m_iCount == 1));
+                double win = (10 + 3) * 500 * 2 * 1.25; // VIP 1
+                Assert.Equal(coin + win, run.Me.Coin);
+                Assert.Equal(run.Me.Coin, GameClient.Instance.getGameSystem().getMainPlayer().credit);
+                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(inBeam) == null || FishMaintainer.Instance.GetFishBySID(inBeam).isKilled));
+                Assert.False(FishMaintainer.Instance.GetFishBySID(beside).isKilled);
+                Assert.Equal(win, Field<double>(UnityEngine.Object.FindObjectOfType<WeaponCardDeclaredBoard>(), "m_FinalCoin"));
+                Assert.Equal(1, shots());
             }
         }
     }

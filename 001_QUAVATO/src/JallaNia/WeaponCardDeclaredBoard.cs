@@ -14,6 +14,8 @@ namespace JallaNia
         public double BaseAward { get; private set; }
         public double CurrentAward { get; private set; }
         public SkillModel Owner { get; private set; }
+        /// <summary>The shot's win with the VIP rate (0 until the server's result), which the board pays.</summary>
+        public double FinalWin { get; private set; }
         Vector3 m_Anchor;
 
         public void StartDeclare(Vector3 anchor, int vipLevel, string cardLevel, double baseAward, ESkillType type)
@@ -22,6 +24,7 @@ namespace JallaNia
             VipLevel = vipLevel;
             CardLevel = cardLevel;
             BaseAward = CurrentAward = baseAward;
+            FinalWin = 0;
             m_DeclaredBoardType = type;
             gameObject.SetActive(true);
             SetDeclareBoardPos();
@@ -49,10 +52,21 @@ namespace JallaNia
             transform.position = m_Anchor;
         }
 
-        /// <summary>Counts the board up to the final win from the base score.</summary>
+        /// <summary>Counts the board up from the base score to the win before the VIP rate; the board pays the win with it.</summary>
         public void SetFinialDeclareData(float vipRate, double winCoin, double baseScore)
         {
-            SetDeclaredBoardFinalCoin(winCoin, 0, baseScore);
+            FinalWin = winCoin;
+            SetDeclaredBoardFinalCoin(winCoin / vipRate, 0, baseScore);
+        }
+
+        /// <summary>The card's fish (their win before the VIP rate, counted up): once the server's result is in, the board still pays the win with the VIP rate.</summary>
+        public override void SetDeclaredBoardFinalCoin(double WinMoney, int TotalOdds, double StartMoney = 0)
+        {
+            base.SetDeclaredBoardFinalCoin(WinMoney, TotalOdds, StartMoney);
+            if (FinalWin > 0)
+            {
+                m_FinalCoin = FinalWin;
+            }
         }
     }
 }
