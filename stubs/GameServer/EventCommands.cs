@@ -249,6 +249,7 @@ namespace GameServer
 				};
 			};
 			AddBattlePassHandlers();
+			AddEventPageHandlers();
 		}
 	}
 }

@@ -74,10 +74,11 @@ namespace UnityEngine
         static object Blank(Type type, string name, Component host, int depth)
         {
             if (depth > 2 || !(type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))) return null;
-            for (var p = host.transform; p != null && type != typeof(GameObject); p = p.m_Parent)
+            bool part = type == typeof(GameObject) || typeof(Transform).IsAssignableFrom(type); // a Transform field holds a part of its own
+            for (var p = host.transform; p != null && !part; p = p.m_Parent)
                 if (p.m_GameObject.GetComponent(type) is Component up) return up; // a reference back up the prefab
             foreach (var prefab in s_Placeholders.Values)
-                if (type != typeof(GameObject) && !prefab.m_Destroyed && prefab.GetComponent(type) is Component root) return root; // another prefab's root
+                if (!part && !prefab.m_Destroyed && prefab.GetComponent(type) is Component root) return root; // another prefab's root
             var child = new GameObject(name);
             Engine.Unregister(child);
             child.m_Transform.SetParent(host.transform, false);

@@ -87,6 +87,7 @@ namespace UnityEngine
             m_Parent?.m_Children.Remove(this);
             m_Parent = p;
             p?.m_Children.Add(this);
+            if (p != null && p.root.m_GameObject.m_Blank) Engine.Unregister(m_GameObject); // a part of a prefab (an asset): out of the scene
             if (worldPositionStays)
             {
                 position = pos; rotation = rot;

@@ -1,0 +1,199 @@
+// The event window's content (SolleZa.EventSystemMessageWindow, opened as PopUpMessage/EVENT_SYSTEM_MESSAGE): its
+// menu's item prefab and the event pages it loads by name (BundleCtrl.GetResObject("Event_" + the reply's page)), each
+// carrying its page class with the parts its code looks up; and the lobby's mini games. No art.
+using System;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        /// <summary>A prefab (a blank one at that key) carrying the class, its content filled as a prefab's.</summary>
+        static Component Template(string key, string type)
+        {
+            var go = Resources.Load<GameObject>(key);
+            return go.GetComponent(T(type)) ?? go.AddComponent(T(type));
+        }
+
+        /// <summary>Sets the component's field to a new part of its prefab carrying the class (a game's class: filled as a prefab's).</summary>
+        static Component Asset(Component host, string field, string type)
+        {
+            Component c = Template("start-part/" + host.GetInstanceID() + "/" + field, type);
+            c.transform.SetParent(host.transform, false);
+            c.name = field;
+            SetField(host, field, FieldOf(host.GetType(), field).FieldType == typeof(Transform) ? c.transform : (object)c);
+            return c;
+        }
+
+        /// <summary>A multi-language text (MultLangBehaviour) under the parent: its English object, with a label for each text id the
+        /// code looks up.</summary>
+        static Component LangText(Transform parent, string name, params string[] ids)
+        {
+            Component text = NewObject(name, parent).AddComponent(T("MultLangBehaviour"));
+            GameObject en = NewObject("en", text.transform);
+            foreach (string id in ids)
+            {
+                Component label = NewObject(id, en.transform).AddComponent(T("UILabel"));
+                SetField(label, "IsMultLang", true);
+                SetField(label, "MultLangID", id);
+            }
+            SetField(text, "m_ObjList", new System.Collections.Generic.List<GameObject> { en });
+            return text;
+        }
+
+        static void LangTexts(Component host, string field, params string[] ids) { SetField(host, field, LangText(host.transform, field, ids)); }
+
+        /// <summary>Sets the component's field (a GameObject or component field) to a new child object carrying the classes.</summary>
+        static void Inner(Component host, string field, params string[] types)
+        {
+            GameObject go = NewObject(field, host.transform);
+            foreach (string t in types) go.AddComponent(T(t));
+            Type ft = FieldOf(host.GetType(), field).FieldType;
+            SetField(host, field, ft == typeof(GameObject) ? (object)go : go.GetComponent(ft));
+        }
+
+        /// <summary>Gives the objects of a component's fields (GameObject or component fields) one more class each.</summary>
+        static void With(object host, string type, params string[] fields)
+        {
+            foreach (string f in fields)
+            {
+                object v = Field(host, f);
+                foreach (object o in v is Array a ? a.Cast<object>() : new[] { v })
+                    ((o as GameObject) ?? ((Component)o).gameObject).AddComponent(T(type));
+            }
+        }
+
+        // ---- the event window: its panel, its menu's item prefab ----
+        [Holds("SolleZa.EventSystemMessageWindow")]
+        static void EventWindow(Component window)
+        {
+            // The window's panel, the one it sorts (the pages go above it).
+            IList panels = (IList)Activator.CreateInstance(FieldOf(window.GetType(), "m_UIPanelSortList").FieldType);
+            panels.Add(NewObject("Panel", window.transform).AddComponent(T("UIPanel")));
+            SetField(window, "m_UIPanelSortList", panels);
+        }
+
+        [Holds("SolleZa.EventSystemEventMenu")]
+        static void EventMenu(Component menu)
+        {
+            SetField(menu, "m_MenuPrefab", Template("EventSystem/MenuItem", "SolleZa.EventSystemEventMenuItem").gameObject);
+        }
+
+        // An item tile: its hint pops up with two tweens, over a background, with the item's title.
+        [Holds("Items.ItemObjCtrl")]
+        static void ItemTile(Component item)
+        {
+            Inner(item, "m_InfoHint", "TweenPosition", "TweenScale");
+            Transform hint = ((GameObject)Field(item, "m_InfoHint")).transform;
+            NewObject("Background", hint).AddComponent(T("UISprite"));
+            LangText(hint, "Text", "Title");
+        }
+
+        // The items' icons: the atlas the item texts (Resources/ItemInfo_<language>) and the coin, gem and ticket tiles name.
+        [Prefab("Atlas_Items_System_01")]
+        static void ItemIcons(GameObject prefab) { prefab.AddComponent(T("UIAtlas")); }
+
+        // ---- the pages: Event_<page> ----
+        static Component Page(GameObject prefab, string type, string name)
+        {
+            Component page = prefab.AddComponent(T(type));
+            SetField(page, "m_sPageName", name);
+            return page;
+        }
+
+        // The item tile the pages (and the bag) copy for an item reward.
+        [Prefab("Item")]
+        static void ItemPrefab(GameObject prefab) { prefab.AddComponent(T("Items.ItemObjCtrl")); }
+
+        [Prefab("Event_DailyMission")]
+        static void DailyMissionPage(GameObject prefab)
+        {
+            Component page = Page(prefab, "SolleZa.EventSystem_DailyMissionMainPage", "DailyMission");
+            foreach (object box in (Array)Field(page, "m_RewardBoxAry")) With(box, "UIButton", "m_CollectBtnTf");
+        }
+
+        [Holds("SolleZa.EventSystem_DailyMissionMainPage")]
+        static void DailyMissionParts(Component page)
+        {
+            // Five reward boxes (the reward bar has a width for each count reached, 0 to 5); the mission row template.
+            SetField(page, "m_RewardBoxAry", Array.CreateInstance(T("SolleZa.EventSystem_DailyMissionRewardItem"), 5));
+            SetField(page, "m_MissionGoTemp", Template("Event_DailyMission/Mission", "SolleZa.EventSystem_DailyMissionMissionItem").gameObject);
+        }
+
+        [Prefab("Event_ActivityMission")]
+        static void ActivityMissionPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_ActivityMissionPage", "ActivityMission"); }
+
+        [Holds("SolleZa.EventSystem_ActivityMissionPage")]
+        static void ActivityMissionParts(Component page)
+        {
+            SetField(page, "m_MissionItemTemp", Template("Event_ActivityMission/Mission", "SolleZa.EventSystem_ActivityMissionItem").gameObject);
+        }
+
+        [Prefab("Event_BattlePassActivityMission")]
+        static void BattlePassPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_BattlePassActivityMissionPage", "Event_BattlePassActivityMission"); }
+
+        [Holds("SolleZa.EventSystem_BattlePassActivityMissionPage")]
+        static void BattlePassParts(Component page)
+        {
+            // The pass's purchase bar twice: locked at the top (0) and in the scrolled list (1).
+            SetField(page, "m_BattleInfoBarAry", Array.CreateInstance(T("SolleZa.EventSystem_BattlePassActivityMissionBPInfoBar"), 2));
+            SetField(page, "m_MissionItemTemp", Template("Event_BattlePassActivityMission/Mission", "SolleZa.EventSystem_BattlePassActivityMissionItem").gameObject);
+        }
+
+        // A pass mission row puts a decoration on each pass reward it shows.
+        [Holds("SolleZa.EventSystem_BattlePassActivityMissionItem")]
+        static void BattlePassRow(Component row)
+        {
+            Asset(row, "m_RewardItemDeco", "SolleZa.EventSystem_BattlePassActivityMissionRewardItemDeco");
+            LangTexts(row, "m_MissionName", "name");
+        }
+
+        [Holds("SolleZa.EventSystem_BattlePassActivityMissionBPInfoBar")]
+        static void BattlePassBar(Component bar) { LangTexts(bar, "m_UnlockLabel", "text"); }
+
+        [Holds("SolleZa.EventSystem_ActivityMissionItem")]
+        static void ActivityMissionRow(Component row) { LangTexts(row, "m_MissionName", "name"); }
+
+        [Holds("SolleZa.EventSystem_ActivityStoreProductItem")]
+        static void StoreProduct(Component item)
+        {
+            LangTexts(item, "m_ProductName", "name");
+            LangTexts(item, "m_BuyValueLable", "buyValue");
+        }
+
+        [Prefab("Event_ActivityStore")]
+        static void ActivityStorePage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_ActivityStoreWindow", "ActivityStore"); }
+
+        [Holds("SolleZa.EventSystem_ActivityStoreWindow")]
+        static void ActivityStoreParts(Component page)
+        {
+            SetField(page, "m_ProductItemTemp", Template("Event_ActivityStore/Product", "SolleZa.EventSystem_ActivityStoreProductItem").transform);
+        }
+
+        [Prefab("Event_PiggyBank")]
+        static void PiggyBankPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_PiggyBankPage", "PiggyBank"); }
+
+        [Prefab("Event_DragonBoat")]
+        static void DragonBoatPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_DragonBoatMainPage", "DragonBoat"); }
+
+        [Prefab("Event_GroupCompetition")]
+        static void GroupCompetitionPage(GameObject prefab) { Page(prefab, "GroupCompetition.EventSystem_GroupCompetitionMainPage", "GroupCompetition"); }
+
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionMarquee")]
+        static void GroupCompetitionMarquee(Component marquee) { LangTexts(marquee, "m_TextMultLang", "MarqueeText"); }
+
+        [Prefab("Event_Monopoly")]
+        static void MonopolyPage(GameObject prefab) { Page(prefab, "Monopoly.EventSystem_MonopolyWindow", "Monopoly"); }
+
+        [Prefab("Event_Announcement")]
+        static void AnnouncementPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_AnnouncementWindow", "Announcement"); }
+
+        [Prefab("Event_MysteryStore")]
+        static void MysteryStorePage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_MysteryStoreMainPage", "MysteryStore"); }
+
+        [Prefab("Event_Fifa")]
+        static void FifaPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_FifaMainPage", "Fifa"); }
+    }
+}
