@@ -95,6 +95,14 @@ namespace Start
         [Prefab("Atlas_Items_System_01")]
         static void ItemIcons(GameObject prefab) { prefab.AddComponent(T("UIAtlas")); }
 
+        // A coin (gem, ticket) flight: from its start through a middle point to its end.
+        [Holds("FireworkManager")]
+        static void CoinFlight(Component flyer) { SetField(flyer, "worldPath", new Transform[3]); }
+
+        // The piggy bank's button, placed in a machine while the bank is open: a tap opens the bank's event page.
+        [Holds("PiggyBankCtrl")]
+        static void PiggyBank(Component ctrl) { SetField(ctrl, "m_PiggyBankPrefab", Template("PiggyBank", "PiggyBankBtn").gameObject); }
+
         // ---- the pages: Event_<page> ----
         static Component Page(GameObject prefab, string type, string name)
         {
@@ -129,6 +137,14 @@ namespace Start
         static void ActivityMissionParts(Component page)
         {
             SetField(page, "m_MissionItemTemp", Template("Event_ActivityMission/Mission", "SolleZa.EventSystem_ActivityMissionItem").gameObject);
+            Banners(page);
+        }
+
+        /// <summary>A mission page's banners, the default one and the event's, fade into each other.</summary>
+        static void Banners(Component page)
+        {
+            Inner(page, "m_DefaultTextureTweener", "TweenAlpha");
+            Inner(page, "m_EventTextureTweener", "TweenAlpha");
         }
 
         [Prefab("Event_BattlePassActivityMission")]
@@ -140,6 +156,7 @@ namespace Start
             // The pass's purchase bar twice: locked at the top (0) and in the scrolled list (1).
             SetField(page, "m_BattleInfoBarAry", Array.CreateInstance(T("SolleZa.EventSystem_BattlePassActivityMissionBPInfoBar"), 2));
             SetField(page, "m_MissionItemTemp", Template("Event_BattlePassActivityMission/Mission", "SolleZa.EventSystem_BattlePassActivityMissionItem").gameObject);
+            Banners(page);
         }
 
         // A pass mission row puts a decoration on each pass reward it shows.
@@ -183,6 +200,33 @@ namespace Start
 
         [Holds("GroupCompetition.EventSystem_GroupCompetitionMarquee")]
         static void GroupCompetitionMarquee(Component marquee) { LangTexts(marquee, "m_TextMultLang", "MarqueeText"); }
+
+        // The group competition's cheer-on sale (PopUpMessage/XMAS_CHEER_ON_PACK): the day's three packs, the score rate's text.
+        [Holds("SolleZa.EventSystem_CheerOnMessageWindow")]
+        static void CheerOnWindow(Component window)
+        {
+            SetField(window, "m_PackAry", Array.CreateInstance(T("SolleZa.EventSystem_CheerOnUnitPack"), 3));
+            LangTexts(window, "m_RateText", "RateText");
+        }
+
+        // A pack's buff flies to the timer as a particle on a curve.
+        [Holds("SolleZa.EventSystem_CheerOnUnitPack")]
+        static void CheerOnPack(Component pack) { Asset(pack, "m_CollectParticleTempObject", "BezierCurve"); }
+
+        // The dragon boat race (PopUpMessage/DRAGONBOAT_RACING_MESSAGE): a boat for each of the three teams; the boats and the
+        // flag move along a curve (linear).
+        [Holds("DragonBoatRacing.DragonBoatsMonoCtrl")]
+        static void DragonBoats(Component boats)
+        {
+            SetField(boats, "m_DragonBoats", Array.CreateInstance(T("DragonBoatRacing.DragonBoat"), 3));
+            SetField(boats, "m_MovingCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            // The river's band of boat positions, x from -600 to 550 all through the event.
+            foreach (string f in new[] { "m_InitialRiverAreaMinFrom", "m_InitialRiverAreaMinTo" }) SetField(boats, f, -600);
+            foreach (string f in new[] { "m_InitialRiverAreaMaxFrom", "m_InitialRiverAreaMaxTo" }) SetField(boats, f, 550);
+        }
+
+        [Holds("DragonBoatRacing.DragonBoat")]
+        static void DragonBoat(Component boat) { SetField(boat, "m_MovingCurve", AnimationCurve.Linear(0, 0, 1, 1)); }
 
         [Prefab("Event_Monopoly")]
         static void MonopolyPage(GameObject prefab) { Page(prefab, "Monopoly.EventSystem_MonopolyWindow", "Monopoly"); }
