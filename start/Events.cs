@@ -239,5 +239,55 @@ namespace Start
 
         [Prefab("Event_Fifa")]
         static void FifaPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_FifaMainPage", "Fifa"); }
+
+        // ---- the lobby's mini games ----
+
+        // The special bonus: the amount collected pops up (a label that scales in).
+        [Holds("SpecialBonusWindow")]
+        static void SpecialBonus(Component window) { Inner(window, "m_GetCoinNumLabel", "UILabel", "TweenScale"); }
+
+        // The special bonus board (PopUpMessage/MARIO_GAME_MESSAGE_V2): eight squares (the server's prizes), lit in turn
+        // around the board; two bonus icons.
+        const int BoardSquares = 8;
+
+        [Holds("LittleMarioGameWindowV2")]
+        static void BonusBoard(Component window)
+        {
+            SetField(window, "m_SingleBlockAry", Array.CreateInstance(T("LittleMarioGameSingleBlockBase"), BoardSquares));
+            SetField(window, "m_BonusIconAry", new GameObject[2]);
+        }
+
+        [Holds("LittleMarioGameBlockManager")]
+        static void BonusBoardSquares(Component blocks) { SetField(blocks, "m_SingleBlockAry", Array.CreateInstance(T("LittleMarioGameSingleBlockBase"), BoardSquares)); }
+
+        [Holds("LittleMarioTempoCtrl")]
+        static void BonusBoardTempo(Component tempo) { SetField(tempo, "m_iSquaresCount", BoardSquares); }
+
+        // The treasure map (TreatureMapCtrl, in the lobby): its lobby button, and the map window (PopUpMessage/TREASURE_MAP): the
+        // first map and two middle-map templates, five stages (nodes) each.
+        [Prefab("MapBtn")]
+        static void TreasureMapButton(GameObject prefab) { prefab.AddComponent(T("TreatureMapBtn")); }
+
+        [Holds("TreatureMapWindow")]
+        static void TreasureMapWindow(Component window) { SetField(window, "m_MidMap", Array.CreateInstance(T("TreatureMap"), 2)); }
+
+        [Prefab("PopUpMessage/TREASURE_MAP")]
+        static void TreasureMapWindowPrefab(GameObject prefab)
+        {
+            foreach (Component map in (Array)Field(prefab.AddComponent(T("TreatureMapWindow")), "m_MidMap")) map.gameObject.SetActive(false); // templates
+        }
+
+        [Holds("TreatureMap")]
+        static void TreasureMap(Component map) { SetField(map, "m_Nodes", Array.CreateInstance(T("TreatureNode"), 5)); }
+
+        // The bag (PopUpMessage/BAG_WINDOW): a scrolled panel whose grid copies a row of item tiles.
+        [Prefab("PopUpMessage/BAG_WINDOW")]
+        static void BagWindow(GameObject prefab)
+        {
+            prefab.AddComponent(T("UIPanel"));
+            prefab.AddComponent(T("UIScrollView"));
+            Component bag = prefab.AddComponent(T("Items.BagWindowCtrl"));
+            ((GameObject)Field(Field(Field(bag, "m_ItemGrid"), "m_GridWrapContent"), "m_TargetItem")).AddComponent(T("Items.ItemRow"));
+        }
     }
 }

@@ -38,7 +38,7 @@ namespace Start
         static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl", "JallaNia.GameLogic_Lobby" };
         // The Loading scene: the host, and the machines' top bar (MachineHostEx enables it there) with its piggy bank.
         static readonly string[] LoadingObjects = { "LoadingHost", "TopBarMainRoot", "TopBarManager", "PiggyBankCtrl" };
-        static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager" };
+        static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager", "TreatureMapCtrl" };
         // Scene objects a run can't go without (the rest are left out with a note when not in the build).
         static readonly Dictionary<string, string[]> Needs = new Dictionary<string, string[]>
         {

@@ -250,6 +250,7 @@ namespace GameServer
 			};
 			AddBattlePassHandlers();
 			AddEventPageHandlers();
+			AddTreasureMapPictures();
 		}
 	}
 }

@@ -1,6 +1,12 @@
-// Stand-in for the game server's special bonus board (LittleMarioGameCtrlV2): ENTER_MARIO_GAME_V2 lays
-// out the board's prizes from the player's level, START_MARIO_GAME_V2 draws one cell once the player's
-// cooldown has run out, credits its value and starts the next cooldown (shorter with a higher VIP level).
+// Stand-in for the game server's special bonus (SpecialBonusWindow, SpecialBonusCtrl) and its board
+// (LittleMarioGameCtrlV2). The lobby's bonus pays SpecialBonusCoin times the player's level once its countdown
+// (SpecialBonusCooldown) has run out, and counts a turn; after five turns the board is played instead.
+//   GET_USER_SPECIAL_BONUS_INFO -> {sp_bonus_time (turns, 0-5), sp_get_countdown (seconds left)}
+//   GET_SPECIAL_BONUS -> {bonus_amount, balance, sp_bonus_time, sp_get_countdown}; refused (status_id 1) while counting
+//        down or after five turns.
+// ENTER_MARIO_GAME_V2 lays out the board's prizes from the player's level, START_MARIO_GAME_V2 draws one cell
+// once the five turns are done and the countdown has run out, credits its value, clears the turns and starts
+// the next countdown (shorter with a higher VIP level).
 // Scratch cards (SLCtrl/SLCardGameCtrl): BUY_SL_CARD sells what is left of a card's stock, charges its price
 // for each card sold and credits each card's prize (its spots showing the card's lucky number, drawn from its spots).
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
@@ -21,10 +27,18 @@ namespace GameServer
 			new object[] { "coin", 1000 }, new object[] { "coin", 2000 }, new object[] { "coin", 5000 }, new object[] { "coin", 10000 },
 			new object[] { "coin", 1000 }, new object[] { "coin", 3000 }, new object[] { "coin", 20000 }, new object[] { "jackpot", 100000 },
 		};
-		const int MarioCooldown = 3600;
+		const int MarioCooldown = 3600, SpecialBonusCoin = 2000, SpecialBonusTurns = 5;
+		/// <summary>Seconds from one special bonus to the next.</summary>
+		public int SpecialBonusCooldown = 600;
 
-		// When each player's next draw is allowed (Unix seconds).
-		readonly Dictionary<Player, long> m_marioReady = new Dictionary<Player, long>();
+		// Each player's bonus turns and when the next bonus (or draw) is allowed (Unix seconds).
+		readonly Dictionary<Player, (int turns, long ready)> m_specialBonus = new Dictionary<Player, (int, long)>();
+
+		(int turns, long left) SpecialBonus(Player p)
+		{
+			var b = m_specialBonus.GetValueOrDefault(p);
+			return (b.turns, Math.Max(0, b.ready - MarioNow()));
+		}
 
 		static double MarioValue(Player p, int cell) { return (int)s_marioCells[cell][1] * Math.Max(1, p.Level); }
 
@@ -65,6 +79,20 @@ namespace GameServer
 					new BagItem { Id = "coin_bag", Name = "CoinBag", Category = "Common", Amount = 1, Coin = 500 * Math.Max(1, p.Level) },
 				};
 			return bag;
+		}
+
+		// The treasure map's pictures (its first, middle and end map, TreatureMapWindow), served under /pic/ (after the
+		// shop's handlers: AddEventHandlers calls this).
+		void AddTreasureMapPictures()
+		{
+			var treasureMap = CmdHandlers["GET_SALE_GAME_INFO"];
+			CmdHandlers["GET_SALE_GAME_INFO"] = (p, d) =>
+			{
+				JsonObject reply = treasureMap(p, d);
+				foreach (JsonNode c in reply["treasure_map_sale"]?["campaigns"] as JsonArray ?? new JsonArray())
+					c["bg_pic_url"] = new JsonArray(new[] { "first", "middle", "end" }.Select(m => (JsonNode)(HttpBaseUrl + "/pic/map_" + m + ".png")).ToArray());
+				return reply;
+			};
 		}
 
 		partial void AddMiniGameHandlers()
@@ -110,6 +138,16 @@ namespace GameServer
 					["scratch_result"] = new JsonArray(cards), ["stock"] = (int)card[3] - sold - n,
 				};
 			};
+			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) => new JsonObject { ["sp_bonus_time"] = SpecialBonus(p).turns, ["sp_get_countdown"] = SpecialBonus(p).left };
+			CmdHandlers["GET_SPECIAL_BONUS"] = (p, d) =>
+			{
+				var b = SpecialBonus(p);
+				if (b.left > 0 || b.turns >= SpecialBonusTurns) return new JsonObject { ["status_id"] = 1, ["error"] = "not yet" };
+				double bonus = SpecialBonusCoin * Math.Max(1, p.Level);
+				p.Coin += bonus;
+				m_specialBonus[p] = (b.turns + 1, MarioNow() + SpecialBonusCooldown);
+				return new JsonObject { ["bonus_amount"] = bonus, ["balance"] = p.Coin, ["sp_bonus_time"] = b.turns + 1, ["sp_get_countdown"] = SpecialBonusCooldown };
+			};
 			CmdHandlers["ENTER_MARIO_GAME_V2"] = (p, d) => new JsonObject
 			{
 				["guess_game"] = false,
@@ -117,14 +155,14 @@ namespace GameServer
 			};
 			CmdHandlers["START_MARIO_GAME_V2"] = (p, d) =>
 			{
-				long now = MarioNow();
 				// A refusal carries no data: the game takes an empty reply as a failed draw.
-				if (m_marioReady.TryGetValue(p, out long ready) && ready > now) return new JsonObject { ["status_id"] = 1 };
+				var b = SpecialBonus(p);
+				if (b.turns < SpecialBonusTurns || b.left > 0) return new JsonObject { ["status_id"] = 1 };
 				int cell = m_random.Next(s_marioCells.Length);
 				double win = MarioValue(p, cell);
 				p.Coin += win;
 				int cooldown = MarioCooldown / Math.Max(1, p.VipLevel);
-				m_marioReady[p] = now + cooldown;
+				m_specialBonus[p] = (0, MarioNow() + cooldown);
 				return new JsonObject
 				{
 					["win_symbol_idx"] = new JsonArray(cell), ["win_coin"] = win, ["win_gem"] = 0, ["win_ticket"] = 0,

@@ -10,7 +10,7 @@
 //        "asset_config": "asset.sc".
 //   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": [{id, type, kb,
 //        files: [{name, md5}]}]}, one asset per entry of Bundles (file name from BundleFiles or the name);
-//        GET /bundle/<file> -> its bytes.
+//        GET /bundle/<file> -> its bytes. GET /pic/<name> -> a picture (1x1 PNG).
 //   FailNext > 0: that many next requests get HTTP 503 (an outage).
 //   POST /ark/login    from_type, from_id, from_token, device_id
 //                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new, block (Player.Blocked)}
@@ -249,6 +249,11 @@ namespace GameServer
 						else code = 404;
 					}
 					reply = new JsonObject { ["error"] = "not found" };
+				}
+				else if (path.StartsWith("/pic/")) // any picture the game downloads (map backgrounds, banners): a 1x1 PNG
+				{
+					raw = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAQAAAC1HAwCAAAAC0lEQVR42mNkYAAAAAYAAjCB0C8AAAAASUVORK5CYII=");
+					reply = new JsonObject();
 				}
 				else if (path.EndsWith("/services/region/detect"))
 					reply = new JsonObject { ["country"] = "US", ["ip"] = "127.0.0.1", ["region"] = "US" };

@@ -1,5 +1,5 @@
 using System;
-using System.IO;
+using System.Linq;
 using Ark;
 using Cachapon;
 using GameServer;
@@ -13,9 +13,12 @@ namespace Game.Tests
     // Job: the special bonus board (LittleMarioGameCtrlV2), from the server's board and draw to the prize;
     // scratch cards (SLCardGameCtrl through SLCtrl), from the purchase to the prize; the gashapon window's draw;
     // the bag (BagWindowCtrl, BagItemInfo), from the server's items to using one.
+    // The lobby's mini games from the start's lobby: the special bonus and its board (DownBarManager's button), the treasure
+    // map (its lobby button), the bag (the event window's bag button); scratch cards (SLCardGameCtrl through SLCtrl), the
+    // gashapon window's draw.
     public class MiniGameTests : IDisposable
     {
-        readonly StandInServer server = TestHost.StartServer();
+        StandInServer server = TestHost.StartServer();
 
         public void Dispose()
         {
@@ -24,50 +27,78 @@ namespace Game.Tests
         }
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
+        static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+        StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
+
+        void Boot(string run = "lobby")
+        {
+            server.Dispose();
+            server = TestHost.Boot(run);
+        }
 
         StandInServer.Player LogIn(string device)
         {
             return TestHost.LogIn(server, device);
         }
 
-        [Fact]
-        public void BonusBoardDrawCreditsTheDrawnCellOncePerCooldown()
+        /// <summary>Runs act and frames until the server has answered the command (and the reply had frames to arrive).</summary>
+        void Answered(string cmd, Action act)
         {
-            StandInServer.Player player = LogIn("minigame-device");
-            player.Level = 3;
-            player.VipLevel = 2;
+            var handler = server.CmdHandlers[cmd];
+            bool done = false;
+            server.CmdHandlers[cmd] = (p, d) => { var r = handler(p, d); done = true; return r; };
+            act();
+            Assert.True(Wait(() => done));
+            EngineHost.RunFrames(120);
+            server.CmdHandlers[cmd] = handler;
+        }
 
-            // The board: the game parses the server's cells and picks out the jackpot cell (100000 x level 3).
-            LittleMarioGameCtrlV2 game = LittleMarioGameCtrlV2.Instance;
+        [Fact]
+        public void SpecialBonusPaysFiveTurnsThenItsBoardDrawsASquareOnce()
+        {
+            Boot();
+            server.SpecialBonusCooldown = 0; // no wait between the bonuses here
+            double coin = Player.Coin;
+            while (SpecialBonusCtrl.Instance.m_iSpecialBonusTime < 5)
+                Answered("GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
+            Assert.Equal(coin + 5 * 2000, Player.Coin);
+            Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
+
+            // The sixth tap opens the board: the server's squares (the jackpot square 100000 x level 1).
             LittleMarioGameCtrlV2.InitData board = null;
-            game.OnGetInitData = (ok, d) => board = d;
-            game.SendEnterMarioGame();
-            Assert.True(Wait(() => board != null));
-            Assert.Equal(300000, board.dJackpotValue);
+            Find<DownBarManager>().ClickSpecialBonusBtn();
+            Assert.True(Wait(() => (board = LittleMarioGameCtrlV2.Instance.NormalMarioInitData) != null && Find<LittleMarioGameWindowV2>() != null));
+            Assert.Equal(100000, board.dJackpotValue);
 
-            // A draw: the result names a cell of the board and pays its value; the cooldown comes first.
-            bool? played = null;
-            int cooldown = -1;
-            game.OnGetSpecialBonusCDTime = s => cooldown = s;
-            game.OnGetResultData = (ok, r) => played = ok;
-            double before = player.Coin;
-            game.SendPlayMarioGame();
-            Assert.True(Wait(() => played != null));
-            Assert.True(played);
-            LittleMarioGameCtrlV2.ResultData result = game.NormalMarioResultData;
-            LittleMarioGameCtrlV2.TablePrizeData cell = board.InitTablePrizeDataAry[result.iWinSymbolIndexAry[0]];
-            Assert.Equal(cell.dValue, result.dWinCoin);
-            Assert.Equal(cell.sType == "jackpot" ? cell.dValue : 0, result.dJackpotWin);
-            Assert.Equal(before + result.dWinCoin, player.Coin);
-            Assert.Equal(1800, cooldown);
+            // A draw pays the drawn square and starts the bonus over; a second draw is refused.
+            coin = Player.Coin;
+            Answered("START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
+            LittleMarioGameCtrlV2.ResultData result = LittleMarioGameCtrlV2.Instance.NormalMarioResultData;
+            Assert.Equal(board.InitTablePrizeDataAry[result.iWinSymbolIndexAry[0]].dValue, result.dWinCoin);
+            Assert.Equal(coin + result.dWinCoin, Player.Coin);
+            Answered("START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
+            Assert.Equal(coin + result.dWinCoin, Player.Coin);
+        }
 
-            // During the cooldown the server refuses: the listener gets a failure and nothing is paid.
-            played = null;
-            game.SendPlayMarioGame();
-            Assert.True(Wait(() => played != null));
-            Assert.False(played);
-            Assert.Same(result, game.NormalMarioResultData);
-            Assert.Equal(before + result.dWinCoin, player.Coin);
+        [Fact]
+        public void TreasureMapGivesItsFreeStageAndSellsTheNextOnlyWhenPaid()
+        {
+            Boot();
+            TreatureMapCtrl map = Find<TreatureMapCtrl>();
+            Assert.True(Wait(() => map.m_TreatureBtn != null && map.m_TreatureBtn.gameObject.activeSelf)); // a sale is on
+            map.m_TreatureBtn.SendMessage("OnClick");
+            Func<int, TreatureNode> stage = i => UnityEngine.Object.FindObjectsOfType<TreatureNode>().SingleOrDefault(n => n.name == "m_Nodes" + i);
+            Assert.True(Wait(() => stage(0)?.Free == true && stage(0).Collider.enabled));
+
+            // The free stage pays its coins (the reward window shows them); the next, bought, stage unpaid: nothing, and the map
+            // closes.
+            double coin = Player.Coin, free = stage(0).coin;
+            Answered("TAKE_TREASURE_MAP_REWARD", () => stage(0).SendMessage("OnClick"));
+            Assert.Equal(coin + free, Player.Coin);
+            Assert.NotNull(GameObject.Find("REWARD_MESSAGE"));
+            Answered("MAKE_ORDER", () => stage(1).SendMessage("OnClick"));
+            Assert.Equal(coin + free, Player.Coin);
+            Assert.True(Wait(() => Find<TreatureMapWindow>() == null));
         }
 
         [Fact]
@@ -151,60 +182,29 @@ namespace Game.Tests
         [Fact]
         public void BagItemUseSpendsTheHeldCountUpToWhatIsOwnedAndTheBagReloads()
         {
-            StandInServer.Player player = LogIn("bag-device");
-            player.Level = 2;
-            // What the game's resources hold: the items' texts (ItemInfo_<language>); the bag opens while events are on.
-            string folder = Directory.CreateTempSubdirectory().FullName;
-            File.WriteAllText(Path.Combine(folder, "ItemInfo_en.json"), "[{\"item_name\":\"CoinBox\",\"item_title\":\"Box {0}\",\"item_info\":\"{0}\",\"texture_name\":\"ItemIcons\"},"
-                + "{\"item_name\":\"CoinBag\",\"item_title\":\"Bag {0}\",\"item_info\":\"{0}\",\"texture_name\":\"ItemIcons\"}]");
-            EngineHost.ResourceFolders.Add(folder);
-            BagItemsManager.Instance.ChangeLanguageAndReloadItemData();
-            ArgsCtrl.Instance.m_isEventStart = true;
-            try
-            {
-                // What the app and the prefabs hold: the app's host, the icons' atlas, an item's collider and hint tweens,
-                // the list's panel and its row of items.
-                new GameObject("AppActiveStatus").AddComponent<AppActiveStatus>();
-                Resources.Load<GameObject>("ItemIcons").AddComponent<UIAtlas>();
-                Action<ItemObjCtrl> hint = item =>
-                {
-                    item.gameObject.AddComponent<BoxCollider>();
-                    item.m_InfoHint.AddComponent<TweenPosition>();
-                    item.m_InfoHint.AddComponent<TweenScale>();
-                };
-                GameObject prefab = Resources.Load<GameObject>("BagWindow");
-                prefab.AddComponent<UIPanel>();
-                prefab.AddComponent<UIScrollView>();
-                BagWindowCtrl bag = prefab.AddComponent<BagWindowCtrl>();
-                hint(bag.m_BagItemInfo.m_ItemIcon);
-                bag.m_ItemGrid.m_GridWrapContent.m_TargetItem.AddComponent<ItemRow>();
-                hint(Resources.Load<GameObject>("Item").AddComponent<ItemObjCtrl>());
-                BagWindowCtrl window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("BagWindow")).GetComponent<BagWindowCtrl>();
-                window.SetData(new JSON());
-                BagItemInfo info = window.m_BagItemInfo;
+            Boot();
+            Player.Level = 2;
+            // The lobby's event window, its bag button: the server's first item (5 coin boxes of 1000 x level 1) is selected.
+            Find<TopBarManager>().PopupEventWindow();
+            Assert.True(Wait(() => Find<SolleZa.EventSystemPageBase>() != null));
+            Find<SolleZa.EventSystemMessageWindow>().ClickBagBtn();
+            BagItemInfo info = null;
+            Assert.True(Wait(() => (info = Find<BagWindowCtrl>()?.m_BagItemInfo)?.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_box"));
 
-                // The server's first item (5 coin boxes of 2000) is selected; holding + steps the count up to the 5 owned, no further.
-                Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_box"));
-                Assert.True(info.m_CostButton.isEnabled);
-                info.IncreaseCard();
-                EngineHost.RunFrames(180);
-                info.CardCalculateBtnRelease();
-                Assert.Equal("5", info.m_ItemUseNumLabel.text);
+            // Holding + steps the count up to the 5 owned, no further.
+            Assert.True(info.m_CostButton.isEnabled);
+            info.IncreaseCard();
+            EngineHost.RunFrames(180);
+            info.CardCalculateBtnRelease();
+            Assert.Equal("5", info.m_ItemUseNumLabel.text);
 
-                // Using them spends all 5 and pays 5 x 2000; the bag reloads without them, on the next item.
-                double before = player.Coin;
-                info.ClickCostBtn();
-                Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_bag"));
-                Assert.Equal(before + 10000, player.Coin);
-                Assert.True(info.m_CostButton.isEnabled);
-                Assert.Equal("1", info.m_ItemUseNumLabel.text);
-            }
-            finally
-            {
-                ArgsCtrl.Instance.m_isEventStart = false;
-                EngineHost.ResourceFolders.Remove(folder);
-                Directory.Delete(folder, true);
-            }
+            // Using them spends all 5 and pays 5 x 2000; the bag reloads without them, on the next item.
+            double before = Player.Coin;
+            info.ClickCostBtn();
+            Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_bag"));
+            Assert.Equal(before + 10000, Player.Coin);
+            Assert.True(info.m_CostButton.isEnabled);
+            Assert.Equal("1", info.m_ItemUseNumLabel.text);
         }
     }
 }
