@@ -271,6 +271,15 @@ namespace Start
         [Holds("TreatureMapWindow")]
         static void TreasureMapWindow(Component window) { SetField(window, "m_MidMap", Array.CreateInstance(T("TreatureMap"), 2)); }
 
+        // The reward window (PopUpMessage/REWARD_MESSAGE) a stage's coins show in: its title, text and button texts.
+        [Holds("RewardMessageWindow")]
+        static void RewardWindow(Component window)
+        {
+            LangTexts(window, "m_TitleLabel", "titlecontent");
+            LangTexts(window, "m_ContentLabel", "textcontent");
+            LangTexts(window, "m_BtnLabel", "BtnText");
+        }
+
         [Prefab("PopUpMessage/TREASURE_MAP")]
         static void TreasureMapWindowPrefab(GameObject prefab)
         {
@@ -288,6 +297,40 @@ namespace Start
             prefab.AddComponent(T("UIScrollView"));
             Component bag = prefab.AddComponent(T("Items.BagWindowCtrl"));
             ((GameObject)Field(Field(Field(bag, "m_ItemGrid"), "m_GridWrapContent"), "m_TargetItem")).AddComponent(T("Items.ItemRow"));
+        }
+
+        // ---- the fish lobby's mini games ----
+
+        // The fish lobby's right-hand buttons (the gashapon's among them), under its hub.
+        [Holds("FishHunterLobbyMain")]
+        static void FishLobbyRightButtons(Component lobby) { NewObject("RightRoot", lobby.transform).AddComponent(T("FH_LobbyRightRoot")); }
+
+        // The gashapon (PopUpMessage/FH_CACHAPON): its machine and price button prefabs, one machine background material.
+        [Prefab("PopUpMessage/FH_CACHAPON")]
+        static void GashaponWindow(GameObject prefab) { prefab.AddComponent(T("Cachapon.FH_CachaponWindow")); }
+
+        [Holds("Cachapon.FH_CachaponWindow")]
+        static void Gashapon(Component window)
+        {
+            SetField(window, "m_FHMachinePrefab", Template("FH_CachaponMachine", "Cachapon.FH_CachaponMachineCtrl").gameObject);
+            SetField(window, "m_BtnPrefab", Template("FH_CachaponBtn", "Cachapon.FH_CachaponBtnCtrl").gameObject);
+            SetField(window, "m_BgParticleMaterial", new Material[1]);
+        }
+
+        // The fishing boats (PopUpMessage/FH_FISH_GAME_MSG): a mission board per boat, its name and look for each of the
+        // three boat kinds (Nemo, Taco, Shark); the window's tip text.
+        [Holds("FH_FishBoat.FH_FishBoatWindow")]
+        static void FishBoats(Component window)
+        {
+            SetField(window, "m_BoardPrefab", Template("FH_FishBoatBoard", "FH_FishBoat.FH_FishBoatMissionBoard").gameObject);
+            LangTexts(window, "m_TipMult", "tip_text");
+        }
+
+        [Holds("FH_FishBoat.FH_FishBoatMissionBoard")]
+        static void FishBoatBoard(Component board)
+        {
+            SetField(board, "m_BoatNameAry", Array.CreateInstance(T("MultLangBehaviour"), 3));
+            SetField(board, "m_BoatSkinAry", new GameObject[3]);
         }
     }
 }

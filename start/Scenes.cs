@@ -120,7 +120,8 @@ namespace Start
         [Scene("RichLobby")] static void RichLobbyScene() { Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()); }
 
         // The texts the runs' scenes show (Txt name: English text): the Comm table of the LoadMultLangSetting prefab, which the Loading scene loads.
-        static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" } };
+        static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" },
+            { "CACHAPON_DRAW_LABEL", "x{0}" }, { "CACHAPON_CONFIRM", "Draw {0}?" }, { "FH_FISH_BOAT_TIPS", "Boats: {0}" } };
 
         [Prefab("LoadMultLangSetting")]
         static void LanguageTexts(GameObject prefab)

@@ -12,6 +12,13 @@
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
 // holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
 // what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
+// The fish lobby's fishing boats (FH_FishBoatWindow): two free boats (Nemo, Taco) sail for the player from the first look;
+// Nemo arrives after FishBoatSailSeconds, Taco an hour later; an arrived boat's reward (FishBoatCoin) is collected once,
+// then it sails again.
+//   GET_FISHING_BOAT_STATUS -> {enable, speed_up_start_time, speed_up_end_time, free_boat_list[{boat_id, reward_id,
+//        boat_type (0 Nemo, 1 Taco), status (2 sailing, 3 arrived), wait_time (seconds left)}], paid_boat_list []}
+//   GET_FISH_REWARD {reason_id 2, reward_id} -> {reward_data_list[{item_list[{named "Coin", amount}]}], user_info {coin}};
+//        refused (status_id 1) while the boat sails.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,8 +102,40 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>Seconds the first free boat sails (the second an hour more).</summary>
+		public int FishBoatSailSeconds = 3600;
+		const int FishBoatCoin = 20000;
+		static readonly string[] s_boats = { "nemo", "taco" };
+		readonly Dictionary<(Player, int), long> m_boatArrival = new Dictionary<(Player, int), long>();
+
+		long BoatLeft(Player p, int boat)
+		{
+			if (!m_boatArrival.TryGetValue((p, boat), out long at)) m_boatArrival[(p, boat)] = at = MarioNow() + FishBoatSailSeconds + 3600 * boat;
+			return Math.Max(0, at - MarioNow());
+		}
+
 		partial void AddMiniGameHandlers()
 		{
+			CmdHandlers["GET_FISHING_BOAT_STATUS"] = (p, d) => new JsonObject
+			{
+				["enable"] = true, ["speed_up_start_time"] = 0, ["speed_up_end_time"] = 0, ["paid_boat_list"] = new JsonArray(),
+				["free_boat_list"] = new JsonArray(s_boats.Select((b, i) => (JsonNode)new JsonObject
+				{
+					["boat_id"] = b, ["reward_id"] = b + "-reward", ["boat_type"] = i, ["status"] = BoatLeft(p, i) > 0 ? 2 : 3, ["wait_time"] = BoatLeft(p, i),
+				}).ToArray()),
+			};
+			CmdHandlers["GET_FISH_REWARD"] = (p, d) =>
+			{
+				int i = Array.IndexOf(s_boats, FeatStr(d, "reward_id").Replace("-reward", ""));
+				if (i < 0 || BoatLeft(p, i) > 0) return new JsonObject { ["status_id"] = 1, ["error"] = "sailing" };
+				m_boatArrival.Remove((p, i));
+				p.Coin += FishBoatCoin;
+				return new JsonObject
+				{
+					["reward_data_list"] = new JsonArray(new JsonObject { ["item_list"] = new JsonArray(new JsonObject { ["named"] = "Coin", ["amount"] = FishBoatCoin }) }),
+					["user_info"] = new JsonObject { ["coin"] = p.Coin },
+				};
+			};
 			CmdHandlers["GET_BAG_ITEMS"] = (p, d) => new JsonObject
 			{
 				["items"] = new JsonArray(Bag(p).Select(i => (JsonNode)new JsonObject

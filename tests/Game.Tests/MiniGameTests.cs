@@ -144,23 +144,20 @@ namespace Game.Tests
             Assert.Equal(coins, player.Coin);
         }
 
+        /// <summary>From the lobby, its fish entrance (the left pin window's deep sea button) to the fish lobby's start-up.</summary>
+        void FishLobby()
+        {
+            Boot();
+            Find<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+            Assert.True(Wait(() => UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().Length > 0));
+        }
+
         [Fact]
         public void GashaponDrawSpendsTheMachinesGemsAndPricesOutOfReachTurnRed()
         {
-            StandInServer.Player player = LogIn("gashapon-device");
-            player.Gem = 95;
-            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            GameObject prefab = Resources.Load<GameObject>("FH_CachaponWindow");
-            FH_CachaponWindow window = prefab.AddComponent<FH_CachaponWindow>();
-            Resources.Load<GameObject>("FH_CachaponMachine").AddComponent<FH_CachaponMachineCtrl>();
-            Resources.Load<GameObject>("FH_CachaponBtn").AddComponent<FH_CachaponBtnCtrl>();
-            typeof(FH_CachaponWindow).GetField("m_FHMachinePrefab", flags).SetValue(window, Resources.Load<GameObject>("FH_CachaponMachine"));
-            typeof(FH_CachaponWindow).GetField("m_BtnPrefab", flags).SetValue(window, Resources.Load<GameObject>("FH_CachaponBtn"));
-            typeof(FH_CachaponWindow).GetField("m_BgParticleMaterial", flags).SetValue(window, new Material[1]);
-            // What the prefabs hold that the code takes: the texts.
-            MultLang.SetTextData(MultLangSet.Comm, new TextAsset("{\"" + (int)Txt.CACHAPON_DRAW_LABEL + "\":{\"Text\":\"x{0}\"},\""
-                + (int)Txt.CACHAPON_CONFIRM + "\":{\"Text\":\"Draw {0}?\"}}"), MultLang.WidgetType.Label);
-            window = UnityEngine.Object.Instantiate(prefab).GetComponent<FH_CachaponWindow>();
+            FishLobby();
+            Player.Gem = 95;
+            FH_LobbyRightRoot.Instance.OnClickCachaponBtn();
 
             // The server's machine: a 10-draw for 90 gems of the player's 95 is affordable (white).
             FH_CachaponBtnCtrl[] buttons = null;
@@ -169,14 +166,37 @@ namespace Game.Tests
             Assert.Equal("90", buttons[1].m_CurrencyLabel.text);
             Assert.Equal(Color.white, buttons[1].m_CurrencyLabel.color);
 
-            // Draw it and confirm: the server charges 90 gems; the machine shows the 5 gems left
+            // Draw it and confirm: the server charges 90 gems and pays ten prizes; the machine shows the 5 gems left
             // and both prices (10, 90) are now out of reach.
+            double coin = Player.Coin;
             buttons[1].OnClickPriceBtn();
-            window.ClickConfirmOK();
-            var label = (UILabel)typeof(FH_CachaponMachineCtrl).GetField("m_UserCurrencyLabel", flags).GetValue(UnityEngine.Object.FindObjectOfType<FH_CachaponMachineCtrl>());
-            Assert.True(Wait(() => label.text == "5"));
-            Assert.Equal(5, player.Gem);
+            Answered("BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
+            Assert.Equal(5, Player.Gem);
+            Assert.True(Player.Coin >= coin + 10 * 1000);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
+        }
+
+        [Fact]
+        public void FishingBoatPaysAnArrivedBoatOnceAndNotOneStillSailing()
+        {
+            FishLobby();
+            server.FishBoatSailSeconds = 0; // Nemo is in; Taco sails an hour more
+            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
+            FH_FishBoat.FH_FishBoatMissionBoard[] boats = null;
+            Assert.True(Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
+            EngineHost.RunFrames(60);
+
+            // Taco's reward tapped while it sails: refused. Nemo's: its 20000 coins, once (it sails again).
+            double coin = Player.Coin;
+            Answered("GET_FISH_REWARD", () => boats[1].OnClickRewardBtn());
+            Assert.Equal(coin, Player.Coin);
+            Assert.True(Wait(() => Find<FH_FishBoat.FH_FishBoatWindow>() == null)); // the window reports the refusal and closes
+            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
+            Assert.True(Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
+            EngineHost.RunFrames(60);
+            Answered("GET_FISH_REWARD", () => boats[0].OnClickRewardBtn());
+            Assert.Equal(coin + 20000, Player.Coin);
+            Assert.NotNull(Find<FH_CachaponRewardWindow>());
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using Ark;
 using GameServer;
@@ -50,6 +51,10 @@ namespace Game.Tests
         /// <summary>The README's start up to the run ("login", "loading", "lobby", "slot", "fish"), as a player runs it, against a fresh server.</summary>
         public static StandInServer Boot(string run = "lobby")
         {
+            // A fresh data folder (PlayerPrefs, downloads) as the start's run has; the last one is deleted.
+            string last = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("quavato-test-").FullName);
+            if (Path.GetFileName(last).StartsWith("quavato-test-")) Directory.Delete(last, true);
             var server = StartServer();
             Xunit.Assert.True(Start.Program.Run(run), "the start's run '" + run + "' not reached");
             return server;
