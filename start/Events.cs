@@ -65,6 +65,11 @@ namespace Start
             }
         }
 
+        // The arena's finished window shows the bank (gems or tickets) in a label of its own (a Transform field, now a part of
+        // its own rather than the window itself: Resources.FillBlank). Its other content is the tournament area's.
+        [Holds("Arena.ArenaGameFinishedWindow")]
+        static void ArenaBank(Component window) { Inner(window, "m_BankLabel", "UILabel"); }
+
         // ---- the event window: its panel, its menu's item prefab ----
         [Holds("SolleZa.EventSystemMessageWindow")]
         static void EventWindow(Component window)
