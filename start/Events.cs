@@ -337,5 +337,28 @@ namespace Start
             SetField(board, "m_BoatNameAry", Array.CreateInstance(T("MultLangBehaviour"), 3));
             SetField(board, "m_BoatSkinAry", new GameObject[3]);
         }
+
+        // The layered gift (PopUpMessage/FH_MULT_GIFT): its two gifts and its fortune wheel, eight prizes (an award label and a
+        // light each) on eight segments.
+        const int GiftWheelPrizes = 8;
+
+        [Prefab("PopUpMessage/FH_MULT_GIFT")]
+        static void LayeredGiftWindow(GameObject prefab) { prefab.AddComponent(T("FHMultLayerGift.FHMultLayerGiftWindow")); }
+
+        [Holds("FHMultLayerGift.FHMultLayerGiftWindow")]
+        static void LayeredGift(Component window) { SetField(window, "m_GiftUI", Array.CreateInstance(T("FHMultLayerGift.FHMultLayerItem"), 2)); }
+
+        [Holds("FHMultLayerGift.FHMultLayerRouletteCtrl")]
+        static void GiftWheel(Component wheel)
+        {
+            SetField(wheel, "m_AwardLebelAry", Array.CreateInstance(T("UILabel"), GiftWheelPrizes));
+            SetField(wheel, "m_AwardEffect", new GameObject[GiftWheelPrizes]);
+            Inner(wheel, "m_Wheel", "FortuneWheel.Wheel");
+            Component spinner = (Component)Field(wheel, "m_Wheel");
+            SetField(spinner, "m_iSegmentsCount", GiftWheelPrizes);
+            Array segments = Array.CreateInstance(T("FortuneWheel.Segment"), GiftWheelPrizes);
+            for (int i = 0; i < segments.Length; i++) segments.SetValue(NewObject("Segment" + i, spinner.transform).AddComponent(T("FortuneWheel.Segment")), i);
+            SetField(spinner, "m_SegmentAry", segments);
+        }
     }
 }

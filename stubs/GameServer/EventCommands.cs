@@ -251,6 +251,7 @@ namespace GameServer
 			AddBattlePassHandlers();
 			AddEventPageHandlers();
 			AddTreasureMapPictures();
+			AddLayeredGiftHandlers();
 		}
 	}
 }

@@ -138,11 +138,6 @@ namespace Game.Tests
             Assert.Equal(DailyMissionRewardData.Status.COLLECTED, firstReward()._Status);
         }
 
-        static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
-        }
-
         /// <summary>Spins to the target and runs frames until the wheel stops; returns the frames taken.</summary>
         static int SpinTo(FortuneWheel.Wheel wheel, int target)
         {
@@ -155,20 +150,20 @@ namespace Game.Tests
             return frames;
         }
 
+        /// <summary>A live copy of the layered gift's wheel (eight segments), as the start's content gives it.</summary>
         static FortuneWheel.Wheel NewWheel()
         {
-            FortuneWheel.Wheel wheel = new GameObject("Wheel").AddComponent<FortuneWheel.Wheel>();
-            SetField(wheel, "m_SegmentAry", new Segment[0]);
-            return wheel;
+            var prefab = Resources.Load<GameObject>("PopUpMessage/FH_MULT_GIFT").GetComponentInChildren<FortuneWheel.Wheel>(true);
+            return UnityEngine.Object.Instantiate(prefab.gameObject).GetComponent<FortuneWheel.Wheel>();
         }
 
         [Fact]
         public void WheelStopsOnTheTargetSegmentEverySpinInTheSameTime()
         {
-            // 18 segments of 20 degrees, clockwise: segment t stops at (18 - t) * 20 degrees.
+            // Eight segments of 45 degrees: segment t stops at t * 45 degrees; a second spin takes as long as a first one.
             FortuneWheel.Wheel wheel = NewWheel();
             SpinTo(wheel, 3);
-            Assert.Equal(60f, wheel.transform.localEulerAngles.z, 1);
+            Assert.Equal(135f, wheel.transform.localEulerAngles.z, 1);
             int second = SpinTo(wheel, 0);
             Assert.Equal(0f, Mathf.DeltaAngle(0f, wheel.transform.localEulerAngles.z), 1);
             Assert.Equal(SpinTo(NewWheel(), 0), second);

@@ -200,6 +200,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GiftWheelSpinsOnlyWhenPaidAndLandsOnThePrizeItCredits()
+        {
+            FishLobby();
+            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn();
+            Assert.True(Wait(() => Find<FHMultLayerGift.FHMultLayerGiftWindow>() != null));
+            EngineHost.RunFrames(60);
+
+            // Unpaid: nothing credited, the window closes.
+            double coin = Player.Coin;
+            Answered("MAKE_ORDER", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
+            Assert.True(Wait(() => Find<FHMultLayerGift.FHMultLayerGiftWindow>() == null));
+            Assert.Equal(coin, Player.Coin);
+
+            // Paid: the server's prize is credited and the wheel stops on its segment (eight of 45 degrees).
+            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn();
+            Assert.True(Wait(() => Find<FHMultLayerGift.FHMultLayerGiftWindow>() != null));
+            EngineHost.RunFrames(60);
+            PlatformStore.SetNextPurchasePaidForTest();
+            Answered("COMMIT_PURCHASE", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
+            long[] prizes = { 50000, 80000, 100000, 150000, 200000, 300000, 500000, 1000000 };
+            int hit = Array.IndexOf(prizes, (long)(Player.Coin - coin));
+            Assert.True(hit >= 0);
+            var wheel = Find<FortuneWheel.Wheel>();
+            Assert.True(Wait(() => wheel.CurrentVelocity > 0));
+            Assert.True(Wait(() => wheel.CurrentVelocity == 0 && Mathf.Abs(Mathf.DeltaAngle(wheel.transform.localEulerAngles.z, hit * 45f)) < 0.1f));
+        }
+
+        [Fact]
         public void BagItemUseSpendsTheHeldCountUpToWhatIsOwnedAndTheBagReloads()
         {
             Boot();
