@@ -49,9 +49,22 @@ namespace Start
         static void Inner(Component host, string field, params string[] types)
         {
             GameObject go = NewObject(field, host.transform);
-            foreach (string t in types) go.AddComponent(T(t));
+            foreach (string t in types) go.AddComponent(T(t) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + t));
             Type ft = FieldOf(host.GetType(), field).FieldType;
             SetField(host, field, ft == typeof(GameObject) ? (object)go : go.GetComponent(ft));
+        }
+
+        /// <summary>Sets the component's array field to n new child objects, each carrying the classes (the array's class first).</summary>
+        static void Inners(Component host, string field, int n, params string[] types)
+        {
+            Array parts = Array.CreateInstance(FieldOf(host.GetType(), field).FieldType.GetElementType(), n);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject go = NewObject(field + i, host.transform);
+                foreach (string t in types) go.AddComponent(T(t));
+                parts.SetValue(go.GetComponent(parts.GetType().GetElementType()), i);
+            }
+            SetField(host, field, parts);
         }
 
         /// <summary>Gives the objects of a component's fields (GameObject or component fields) one more class each.</summary>
@@ -235,6 +248,48 @@ namespace Start
 
         [Prefab("Event_Monopoly")]
         static void MonopolyPage(GameObject prefab) { Page(prefab, "Monopoly.EventSystem_MonopolyWindow", "Monopoly"); }
+
+        // The monopoly board: twenty places for its spaces (each a copy of the space prefab), the token moving along a curve.
+        [Holds("Monopoly.MainGame.GameBoard")]
+        static void MonopolyBoard(Component board)
+        {
+            SetField(board, "m_SpaceBase", Template("Event_Monopoly/Space", "Monopoly.MainGame.Space"));
+            var places = new System.Collections.Generic.List<Transform>();
+            for (int i = 0; i < 20; i++) places.Add(NewObject("Place" + i, board.transform).transform);
+            SetField(board, "m_SpaceLocationList", places);
+        }
+
+        // A space's look: its tile and golden tile, and the feature on it (coin, gem ...), sprites the code recolours.
+        [Holds("Monopoly.MainGame.Space")]
+        static void MonopolySpace(Component space)
+        {
+            Inner(space, "m_SpaceSC", "UISprite", "NGUISpriteChange");
+            Inner(space, "m_GoldenSpaceSC", "UISprite", "NGUISpriteChange");
+            Inners(space, "m_FeatureObjSCAry", 1, "NGUISpriteChange", "UISprite");
+        }
+
+        // The roll button takes taps (and long presses) through its collider.
+        [Holds("Monopoly.UI.UICtrl")]
+        static void MonopolyRollButton(Component ui) { Inner(ui, "m_RollButton", "UIButton", "BoxCollider", "Monopoly.UI.LongPressBtnWithHint"); }
+
+        [Holds("Monopoly.MainGame.Token")]
+        static void MonopolyToken(Component token) { SetField(token, "m_AnimationCurve", AnimationCurve.Linear(0, 0, 1, 1)); }
+
+        // The monopoly page's texts: the pick-a-card tip, a round award's rounds, the rolls left; a round award's slide.
+        [Holds("Monopoly.ShowAward.PickCardAward")]
+        static void MonopolyCards(Component cards) { LangTexts(cards, "m_TipMLB", "Tip"); }
+
+        [Holds("Monopoly.UI.Award")]
+        static void MonopolyRoundAward(Component award)
+        {
+            LangTexts(award, "m_PassStartTimesMLB", "FinishRound");
+            SetField(award, "m_nextTaskChangeAnimaCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            Inner(award, "m_CompleteTA", "TweenAlpha"); // (deeper in the page than the prefab's own fill reaches)
+            Inner(award, "m_ItemTrans");
+        }
+
+        [Holds("Monopoly.UI.DiceFragment")]
+        static void MonopolyRolls(Component dice) { LangTexts(dice, "m_RollTimesMLB", "RollTimes"); }
 
         [Prefab("Event_Announcement")]
         static void AnnouncementPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_AnnouncementWindow", "Announcement"); }

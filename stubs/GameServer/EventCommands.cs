@@ -252,6 +252,7 @@ namespace GameServer
 			AddEventPageHandlers();
 			AddTreasureMapPictures();
 			AddLayeredGiftHandlers();
+			AddMonopolyHandlers();
 		}
 	}
 }

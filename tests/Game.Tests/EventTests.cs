@@ -185,6 +185,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MonopolyRollsMoveTheTokenAndPayTheSpaceUntilTheFragmentsRunOut()
+        {
+            var page = Page<Monopoly.EventSystem_MonopolyWindow>("monopoly");
+            Monopoly.MainGame.Token token = page.m_MainGameCtrl.m_Token;
+            Assert.True(Wait(() => token.currentIdx == 0 && All<Monopoly.MainGame.Space>().Length == 20));
+
+            // Three fragments, three rolls: each moves the token by the server's points and pays the space (coins: 1000 x its
+            // index, every fifth 5 gems; passing the start 10000 more).
+            for (int i = 0; i < 3; i++)
+            {
+                int from = token.currentIdx;
+                double coin = Player.Coin, gem = Player.Gem;
+                Answered("MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
+                Assert.True(Wait(() => token.currentIdx != from && UserData.Instance.m_dCoinNum == Player.Coin));
+                int to = token.currentIdx;
+                Assert.Equal(to % 5 == 0 ? (0, 5.0) : (1000 * to + (to < from ? 10000 : 0), 0.0), (Player.Coin - coin, Player.Gem - gem));
+                EngineHost.RunFrames(300);
+            }
+
+            // A fourth roll: no fragment left, refused; the token stays.
+            int at = token.currentIdx;
+            double left = Player.Coin;
+            Answered("MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
+            Assert.Equal((at, left), (token.currentIdx, Player.Coin));
+        }
+
+        [Fact]
         public void PiggyButtonInAMachineShowsTheBanksSavings()
         {
             server = TestHost.Boot("slot");

@@ -172,14 +172,10 @@ namespace Game.Tests
         [Fact]
         public void MonopolyTokenIndexWrapsAroundTheBoard()
         {
-            var go = new GameObject("Token");
-            go.SetActive(false);
-            var token = go.AddComponent<Monopoly.MainGame.Token>();
-            token.m_JumpGO = new GameObject("Jump");
-            var spaces = new List<Transform>();
-            for (int i = 0; i < 20; i++) spaces.Add(new GameObject("Space" + i).transform);
-            go.SetActive(true);
-            token.InitToken(spaces, 0);
+            // The monopoly page's token on its board of 20 spaces, as the start's content gives them.
+            var page = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Event_Monopoly")).GetComponent<Monopoly.EventSystem_MonopolyWindow>();
+            var token = page.m_MainGameCtrl.m_Token;
+            token.InitToken(page.m_MainGameCtrl.m_GameBoard.m_SpaceLocationList, 0);
             Assert.Equal(0, token.GetIndexNormalized(20));
             Assert.Equal(3, token.GetIndexNormalized(23));
             Assert.Equal(19, token.GetIndexNormalized(-1));
