@@ -415,5 +415,9 @@ namespace Start
             for (int i = 0; i < segments.Length; i++) segments.SetValue(NewObject("Segment" + i, spinner.transform).AddComponent(T("FortuneWheel.Segment")), i);
             SetField(spinner, "m_SegmentAry", segments);
         }
+
+        // The scratch cards' game (its card window, the buying and scratching) carried by the SLCardGame prefab.
+        [Prefab("SLCardGame")]
+        static void ScratchCardGame(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.SLCardGameCtrl")); }
     }
 }

@@ -10,36 +10,24 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job: the special bonus board (LittleMarioGameCtrlV2), from the server's board and draw to the prize;
-    // scratch cards (SLCardGameCtrl through SLCtrl), from the purchase to the prize; the gashapon window's draw;
-    // the bag (BagWindowCtrl, BagItemInfo), from the server's items to using one.
-    // The lobby's mini games from the start's lobby: the special bonus and its board (DownBarManager's button), the treasure
-    // map (its lobby button), the bag (the event window's bag button); scratch cards (SLCardGameCtrl through SLCtrl), the
-    // gashapon window's draw.
+    // The mini games from the start's lobby: the special bonus and its board (DownBarManager's button), the treasure map (its
+    // lobby button), the bag (the event window's bag button); from the fish lobby (the lobby's fish entrance): the gashapon,
+    // the fishing boats, the layered gift's fortune wheel; scratch cards (SLCardGameCtrl, as its prefab holds it) bought.
     public class MiniGameTests : IDisposable
     {
-        StandInServer server = TestHost.StartServer();
+        StandInServer server;
 
         public void Dispose()
         {
             EngineHost.Reset();
-            server.Dispose();
+            server?.Dispose();
         }
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
 
-        void Boot(string run = "lobby")
-        {
-            server.Dispose();
-            server = TestHost.Boot(run);
-        }
-
-        StandInServer.Player LogIn(string device)
-        {
-            return TestHost.LogIn(server, device);
-        }
+        void Boot() { server = TestHost.Boot("lobby"); }
 
         /// <summary>Runs act and frames until the server has answered the command (and the reply had frames to arrive).</summary>
         void Answered(string cmd, Action act)
@@ -104,16 +92,13 @@ namespace Game.Tests
         [Fact]
         public void ScratchCardsAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
         {
-            StandInServer.Player player = LogIn("scratch-device");
+            // The lobby (its top bar), then the scratch cards' game as its prefab holds it.
+            Boot();
             SLCtrl.Instance.Clean();
-            new GameObject("TopBarMainRoot").AddComponent<TopBarMainRoot>();
-            Resources.Load<GameObject>("TopBar").AddComponent<TopBarManager>();
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TopBar"));
-            Resources.Load<GameObject>("SLCardGame").AddComponent<SLCardGameCtrl>();
             GameObject scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
             EngineHost.RunFrame();
-            UserData.Instance.m_dCoinNum = player.Coin;
-            double coins = player.Coin;
+            UserData.Instance.m_dCoinNum = Player.Coin;
+            double coins = Player.Coin;
 
             // 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
             JSON bought = null;
@@ -125,11 +110,10 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("SL_SOLDOUT_MSG"));
 
             // Leaving the cards credits their prizes (the server's total) once: the balance is the server's.
-            Assert.NotNull(TopBarManager.MonoRef);
             UnityEngine.Object.Destroy(scene);
             EngineHost.RunFrame();
             Assert.Equal(coins - 3000 + bought.ToDouble("total_prize"), UserData.Instance.m_dCoinNum);
-            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
 
             // None left: nothing is charged and the card window closes.
             scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
@@ -141,7 +125,7 @@ namespace Game.Tests
             Assert.True(Wait(() => bought != null && window == null));
             Assert.Equal(0, bought.ToInt("actually_buy_num"));
             Assert.Equal(coins, UserData.Instance.m_dCoinNum);
-            Assert.Equal(coins, player.Coin);
+            Assert.Equal(coins, Player.Coin);
         }
 
         /// <summary>From the lobby, its fish entrance (the left pin window's deep sea button) to the fish lobby's start-up.</summary>
