@@ -419,5 +419,23 @@ namespace Start
         // The scratch cards' game (its card window, the buying and scratching) carried by the SLCardGame prefab.
         [Prefab("SLCardGame")]
         static void ScratchCardGame(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.SLCardGameCtrl")); }
+
+        // ---- the game centre (the lobby's gem centre button, through the Loading scene) ----
+        // Its scene: the centre's host, whose entrances are the centre's games, each with its tile prefab, its scene, what it
+        // costs and whether it pays gems.
+        static readonly object[][] s_CentreGames = { new object[] { "gem_slot", "COST_GEM", true }, new object[] { "gem_fish", "COST_COIN", false } };
+
+        [Scene("GameCenterLobby")]
+        static void GameCentreScene() { Build("GameCenterLobby", new[] { "GameCenter.GameCenterManager" }); }
+
+        [Holds("GameCenter.EntranceCtrl")]
+        static void CentreEntrances(Component entrances)
+        {
+            IList games = (IList)Activator.CreateInstance(FieldOf(entrances.GetType(), "m_GameList").FieldType);
+            foreach (object[] g in s_CentreGames)
+                games.Add(New("GameCenter.EntranceStaticData", "m_sGameID", g[0], "m_EntranceItemObj", Template("GameCenter/" + g[0], "GameCenter.EntranceItem"),
+                    "m_sSceneName", g[0], "m_sCostCurrency", Enum.Parse(T("GameCenter.CostCurrency"), (string)g[1]), "m_bIsGetGems", g[2]));
+            SetField(entrances, "m_GameList", games);
+        }
     }
 }

@@ -12,7 +12,8 @@ namespace Game.Tests
 {
     // The mini games from the start's lobby: the special bonus and its board (DownBarManager's button), the treasure map (its
     // lobby button), the bag (the event window's bag button); from the fish lobby (the lobby's fish entrance): the gashapon,
-    // the fishing boats, the layered gift's fortune wheel; scratch cards (SLCardGameCtrl, as its prefab holds it) bought.
+    // the fishing boats, the layered gift's fortune wheel; the game centre (the lobby's gem centre button); scratch cards
+    // (SLCardGameCtrl, as its prefab holds it) bought.
     public class MiniGameTests : IDisposable
     {
         StandInServer server;
@@ -126,6 +127,23 @@ namespace Game.Tests
             Assert.Equal(0, bought.ToInt("actually_buy_num"));
             Assert.Equal(coins, UserData.Instance.m_dCoinNum);
             Assert.Equal(coins, Player.Coin);
+        }
+
+        [Fact]
+        public void GameCentreShowsTheGamesItKnowsAndATileEntersItsGame()
+        {
+            // The lobby's gem centre button: through the Loading scene (the centre's bundle) to the centre, which lists the
+            // server's games; the one this client does not know (gem_poker) gets no tile.
+            Boot();
+            Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
+            GameCenter.EntranceItem[] tiles = null;
+            Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 2));
+            Assert.Equal(new[] { "gem_fish(Clone)", "gem_slot(Clone)" }, tiles.Select(t => t.name).OrderBy(n => n));
+
+            // A tile's tap enters its game (the gem game machine, through the Loading scene).
+            tiles.Single(t => t.name == "gem_slot(Clone)").OnClickAndEnterGame();
+            Assert.Equal("gem_slot", DragonCtrl.s_sGemGameMachineID);
+            Assert.True(Wait(() => LoadSceneManager.Instance.TagetStatus == SceneState.GemGameMachine));
         }
 
         /// <summary>From the lobby, its fish entrance (the left pin window's deep sea button) to the fish lobby's start-up.</summary>
