@@ -407,7 +407,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all pending work (EngineHost.Reset).</summary>
         internal static void Reset()
         {
-            foreach (var go in RootGameObjects()) DestroyNow(go);
+            // Objects an OnDestroy makes while the others go (a singleton it reaches for) go as well.
+            for (int pass = 0; pass < 3; pass++) foreach (var go in RootGameObjects()) DestroyNow(go);
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear();
         }
     }
