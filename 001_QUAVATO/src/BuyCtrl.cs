@@ -60,7 +60,7 @@ public class BuyCtrl
     public static List<ProductInfo> s_TicketProductList = new List<ProductInfo>();
     public List<GetProductData> WebProductDataList = new List<GetProductData>();
     public List<GetProductData> StorageProductDataList = new List<GetProductData>();
-    /// <summary>What the last committed purchase credited.</summary>
+    /// <summary>What the last purchase credited once committed (cleared when the next purchase starts).</summary>
     public GetProductData ObtainProductData = null;
 
     // ---- sales ----
@@ -228,6 +228,7 @@ public class BuyCtrl
         }
         IsBuying = true;
         m_BuyingProduct = product;
+        ObtainProductData = null; // this purchase's, once committed (not an earlier one's)
         JSON cmd = new JSON();
         cmd["pay_type"] = m_sPayType;
         cmd["pay_id"] = product.m_sPayID;

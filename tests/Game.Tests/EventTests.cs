@@ -150,10 +150,8 @@ namespace Game.Tests
         public void CheerOnPackIsBoughtOnlyWhenPaidAndLengthensTheBuff()
         {
             var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
-            page.ClickCheerUp();
-            Func<EventSystem_CheerOnUnitPack> pack = () => Find<EventSystem_CheerOnMessageWindow>()?.m_PackAry[0];
-            Assert.True(Wait(() => pack() != null));
-            EngineHost.RunFrames(120);
+            Answered("GET_CHEER_ON_SALE", () => page.ClickCheerUp());
+            Func<EventSystem_CheerOnUnitPack> pack = () => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[0];
 
             // Unpaid: nothing credited. Paid: the pack's coins and an hour of buff.
             double coin = Player.Coin;

@@ -205,9 +205,7 @@ namespace Game.Tests
         public void GiftWheelSpinsOnlyWhenPaidAndLandsOnThePrizeItCredits()
         {
             FishLobby();
-            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn();
-            Assert.True(Wait(() => Find<FHMultLayerGift.FHMultLayerGiftWindow>() != null));
-            EngineHost.RunFrames(60);
+            Answered("GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
 
             // Unpaid: nothing credited, the window closes.
             double coin = Player.Coin;
@@ -216,9 +214,7 @@ namespace Game.Tests
             Assert.Equal(coin, Player.Coin);
 
             // Paid: the server's prize is credited and the wheel stops on its segment (eight of 45 degrees).
-            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn();
-            Assert.True(Wait(() => Find<FHMultLayerGift.FHMultLayerGiftWindow>() != null));
-            EngineHost.RunFrames(60);
+            Answered("GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
             PlatformStore.SetNextPurchasePaidForTest();
             Answered("COMMIT_PURCHASE", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
             long[] prizes = { 50000, 80000, 100000, 150000, 200000, 300000, 500000, 1000000 };
