@@ -196,7 +196,7 @@ namespace Game.Tests
                 int from = token.currentIdx;
                 double coin = Player.Coin, gem = Player.Gem;
                 Answered("MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
-                Assert.True(Wait(() => token.currentIdx != from && UserData.Instance.m_dCoinNum == Player.Coin));
+                Assert.True(Wait(() => token.currentIdx != from && UserData.Instance.m_dCoinNum == Player.Coin && UserData.Instance.m_dGemNum == Player.Gem)); // the award shown
                 int to = token.currentIdx;
                 Assert.Equal(to % 5 == 0 ? (0, 5.0) : (1000 * to + (to < from ? 10000 : 0), 0.0), (Player.Coin - coin, Player.Gem - gem));
                 EngineHost.RunFrames(300);
