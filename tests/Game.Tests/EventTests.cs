@@ -153,9 +153,10 @@ namespace Game.Tests
             Answered("GET_CHEER_ON_SALE", () => page.ClickCheerUp());
             Func<EventSystem_CheerOnUnitPack> pack = () => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[0];
 
-            // Unpaid: nothing credited. Paid: the pack's coins and an hour of buff.
+            // Unpaid: nothing credited (the window asks for its packs again, which opens them). Paid: the pack's coins and an
+            // hour of buff.
             double coin = Player.Coin;
-            Answered("MAKE_ORDER", () => pack().ClickPurchase());
+            Answered("GET_CHEER_ON_SALE", () => Answered("MAKE_ORDER", () => pack().ClickPurchase()));
             Assert.Equal(coin, Player.Coin);
             PlatformStore.SetNextPurchasePaidForTest();
             Answered("COMMIT_PURCHASE", () => pack().ClickPurchase());
