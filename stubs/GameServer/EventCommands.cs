@@ -251,6 +251,10 @@ namespace GameServer
 				};
 			};
 			AddBattlePassHandlers();
+			AddEventPageHandlers();
+			AddTreasureMapPictures();
+			AddLayeredGiftHandlers();
+			AddMonopolyHandlers();
 		}
 	}
 }

@@ -91,11 +91,6 @@ namespace Game.Tests
             Assert.Equal(DailyMissionRewardData.Status.COLLECTED, firstReward()._Status);
         }
 
-        static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
-        }
-
         /// <summary>Spins to the target and runs frames until the wheel stops; returns the frames taken.</summary>
         static int SpinTo(FortuneWheel.Wheel wheel, int target)
         {
@@ -108,20 +103,20 @@ namespace Game.Tests
             return frames;
         }
 
+        /// <summary>A live copy of the layered gift's wheel (eight segments), as the start's content gives it.</summary>
         static FortuneWheel.Wheel NewWheel()
         {
-            FortuneWheel.Wheel wheel = new GameObject("Wheel").AddComponent<FortuneWheel.Wheel>();
-            SetField(wheel, "m_SegmentAry", new Segment[0]);
-            return wheel;
+            var prefab = Resources.Load<GameObject>("PopUpMessage/FH_MULT_GIFT").GetComponentInChildren<FortuneWheel.Wheel>(true);
+            return UnityEngine.Object.Instantiate(prefab.gameObject).GetComponent<FortuneWheel.Wheel>();
         }
 
         [Fact]
         public void WheelStopsOnTheTargetSegmentEverySpinInTheSameTime()
         {
-            // 18 segments of 20 degrees, clockwise: segment t stops at (18 - t) * 20 degrees.
+            // Eight segments of 45 degrees: segment t stops at t * 45 degrees; a second spin takes as long as a first one.
             FortuneWheel.Wheel wheel = NewWheel();
             SpinTo(wheel, 3);
-            Assert.Equal(60f, wheel.transform.localEulerAngles.z, 1);
+            Assert.Equal(135f, wheel.transform.localEulerAngles.z, 1);
             int second = SpinTo(wheel, 0);
             Assert.Equal(0f, Mathf.DeltaAngle(0f, wheel.transform.localEulerAngles.z), 1);
             Assert.Equal(SpinTo(NewWheel(), 0), second);
@@ -130,14 +125,10 @@ namespace Game.Tests
         [Fact]
         public void MonopolyTokenIndexWrapsAroundTheBoard()
         {
-            var go = new GameObject("Token");
-            go.SetActive(false);
-            var token = go.AddComponent<Monopoly.MainGame.Token>();
-            token.m_JumpGO = new GameObject("Jump");
-            var spaces = new List<Transform>();
-            for (int i = 0; i < 20; i++) spaces.Add(new GameObject("Space" + i).transform);
-            go.SetActive(true);
-            token.InitToken(spaces, 0);
+            // The monopoly page's token on its board of 20 spaces, as the start's content gives them.
+            var page = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Event_Monopoly")).GetComponent<Monopoly.EventSystem_MonopolyWindow>();
+            var token = page.m_MainGameCtrl.m_Token;
+            token.InitToken(page.m_MainGameCtrl.m_GameBoard.m_SpaceLocationList, 0);
             Assert.Equal(0, token.GetIndexNormalized(20));
             Assert.Equal(3, token.GetIndexNormalized(23));
             Assert.Equal(19, token.GetIndexNormalized(-1));
