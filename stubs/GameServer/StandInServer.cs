@@ -131,6 +131,7 @@ namespace GameServer
 			AddEventHandlers();
 			AddTournamentHandlers();
 			AddHudHandlers();
+			AddMiniJackpotHandlers();
 		}
 
 		/// <summary>
@@ -166,6 +167,7 @@ namespace GameServer
 		partial void AddEventHandlers();
 		partial void AddTournamentHandlers();
 		partial void AddHudHandlers();
+		partial void AddMiniJackpotHandlers();
 
 		public void Start()
 		{
