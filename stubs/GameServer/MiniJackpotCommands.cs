@@ -1,14 +1,16 @@
 // Stand-in for the game server's mahjong jackpot (MiniJPGame.MiniJPGameController, opened by MachineHostEx.JackpotShow when
-// a spin's jackpot_win carries Mahjong_mini_game). A paid SPIN_EX (not one starting a free game) on a machine with a linked pool (GET_JP_INFO's jp_info),
-// by a player whose VIP level reaches the pool's vip_limit, hits the jackpot with MahjongJackpotChance: the server draws the
-// prize and the tiles the player will pick, credits the prize at once and records the win (JackpotWon); the picks only show it.
+// a spin's jackpot_win carries Mahjong_mini_game). A paid SPIN_EX (not one starting a free game) on a machine with a linked
+// pool (GET_JP_INFO's jp_info), by a player whose VIP level reaches the pool's vip_limit, hits the jackpot with
+// MahjongJackpotChance: the server draws the prize and the tiles the player will pick, credits the prize at once and records
+// the win (JackpotWon); the picks only show it.
 //   SPIN_EX -> also social_data{jackpot_win{jp_type, jp_coin, Mahjong_mini_game{grand, major, minor (the pool, a fifth and a
 //        twentieth of it; "progressive"), mini, bonus (MiniJackpotBets and BonusJackpotBets times the total bet; "fixed"):
 //        {coin, type}, player_hands: one suit letter per pick (G green, R red, W white, I ingot, F fu; no more of a suit than
 //        the board's 18 tiles hold, 3 3 3 4 5), ending on the third tile of the won suit (green grand, red major, white
-//        minor, ingot mini; fu only fills hands: the client's JackpotType names no bonus; no other suit gets three), and on half the hands change_index (the last pick) with
-//        change_tile (another suit's letter: the tile first shows it, then turns into the won one)}},
-//        user_status with the prize (balance is the spin's: the client adds the prize when its win message is collected)}
+//        minor, ingot mini; fu only fills hands, as the client's JackpotType names no bonus; no other suit gets three), and
+//        on half the hands change_index (the last pick) with change_tile (another suit's letter: the tile first shows it,
+//        then turns into the won one)}}, user_status with the prize (balance is the spin's: the client adds the prize when
+//        its win message is collected)}
 using System;
 using System.Collections.Generic;
 using System.Linq;
