@@ -24,12 +24,9 @@ namespace Start
             // START_GAME_EX is answered in the Loading scene, whose top bar MachineHostEx enables; the machine scene holds
             // MainGameHostEx and its parts; MachineHostEx makes itself (MachineHostEx.Instance).
             Say("tap machine " + id + " (scene " + scene + ")");
-            Call(menu, "RemoteStartMachine", machine);
-            // The bet window (a prefab, not here) would open; what its first bet button does:
             object bet = (Field(machine, "m_BetInfoJS") as System.Collections.IEnumerable)?.Cast<object>().FirstOrDefault();
-            int betId = bet != null ? (int)Call(bet, "ToInt", "bet_id") : 1, total = bet != null ? (int)Call(bet, "ToInt", "total_bet") : 0;
-            Say("choose bet " + betId + " (total " + total + ")");
-            Call(menu, "EnterMachineWithSelectBet", machine, betId, total);
+            Say("choose bet " + Call(bet, "ToInt", "bet_id") + " (total " + Call(bet, "ToInt", "total_bet") + ") in its bet window");
+            if (!TapMachine(machine, 0)) { Say("the bet window did not open"); return false; }
             if (!Frames("machine " + id + " started", () => s_Seen.ContainsKey("START_GAME_EX") && Scene() == scene)) return false;
             if (!Frames("one spin", Every(2f, () =>
             {
@@ -47,6 +44,7 @@ namespace Start
         /// <summary>The scenes of the lobby's SlotGameEx machines (the server's games, "dalverex" + bundle name): each is BuildMachine.</summary>
         static void RegisterMachineScenes()
         {
+            Texts["GAME_BET_CHOISE_TOTAL_BET"] = "TOTAL BET {0}"; // the bet window's buttons
             foreach (string name in StandInServer.GameNames)
             {
                 string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { "dalverex" + name });

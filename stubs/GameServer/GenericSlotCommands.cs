@@ -29,6 +29,20 @@ namespace GameServer
 {
 	public sealed partial class StandInServer
 	{
+		/// <summary>
+		/// The lobby's older-framework and generic machines, listed after the SlotGameEx ones (s_games): id, name,
+		/// lines (cards for bingo), unlock level, lobby type.
+		/// </summary>
+		static readonly string[][] s_moreGames =
+		{
+			new[] { "dalverexHercules", "Hercules", "5", "1", "SLOT" }, new[] { "dalverexBingoBingo", "BingoBingo", "4", "1", "GENERIC" },
+			new[] { "dalverexGummyParty", "GummyParty", "1", "1", "GENERIC" },
+		};
+		static string[][] LobbyGames => s_games.Concat(s_moreGames).ToArray();
+
+		/// <summary>The lines a lobby machine is played with: a SlotGameEx machine's START_GAME_EX paylines, else its own.</summary>
+		static int PlayedLines(string[] game) { return s_games.Contains(game) ? Paylines.Length : int.Parse(game[2]); }
+
 		/// <summary>A player's free spins of the older framework: done and total.</summary>
 		readonly Dictionary<Player, int[]> m_oldFreeSpins = new Dictionary<Player, int[]>();
 

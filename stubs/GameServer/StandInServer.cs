@@ -531,7 +531,7 @@ namespace GameServer
 		static readonly string[][] s_games = { new[] { "dalverexWitchForest", "WitchForest", "25", "1" }, new[] { "dalverexDayOfTheDead", "DayOfTheDead", "50", "1" }, new[] { "dalverexHoHoHo", "HoHoHo", "50", "3" } };
 
 		/// <summary>The names of the games the lobby lists (their bundles' ids).</summary>
-		public static IEnumerable<string> GameNames => s_games.Select(g => g[1]);
+		public static IEnumerable<string> GameNames => LobbyGames.Select(g => g[1]);
 
 		static int MaxBetId(Player p) { return s_bets.Where(b => b[2] <= p.Level).Max(b => b[0]); }
 
@@ -566,16 +566,17 @@ namespace GameServer
 		JsonObject EnterMainLobby(Player p, JsonObject data)
 		{
 			JsonArray games = new JsonArray();
-			for (int i = 0; i < s_games.Length; i++)
+			string[][] list = LobbyGames; // the SlotGameEx machines, then the older-framework and generic ones (GenericSlotCommands.cs)
+			for (int i = 0; i < list.Length; i++)
 			{
-				int lines = int.Parse(s_games[i][2]);
+				int lines = PlayedLines(list[i]);
 				JsonArray spec = new JsonArray();
 				// A machine offers the bets its unlock level opens (the lobby locks its icon below the last one's level).
-				foreach (int[] b in s_bets.Where(b => b[2] <= int.Parse(s_games[i][3]))) spec.Add(new JsonObject { ["bet_id"] = b[0], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2] });
+				foreach (int[] b in s_bets.Where(b => b[2] <= int.Parse(list[i][3]))) spec.Add(new JsonObject { ["bet_id"] = b[0], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2], ["unlock_vip_level"] = 0 });
 				games.Add(new JsonObject
 				{
-					["game_id"] = s_games[i][0], ["game_name"] = s_games[i][1], ["game_name_en"] = s_games[i][1], ["sort_id"] = i + 1,
-					["type"] = "SLOT", ["slot_type"] = "LINE", ["max_lines"] = lines, ["stereotype"] = "HALF", ["enable"] = true,
+					["game_id"] = list[i][0], ["game_name"] = list[i][1], ["game_name_en"] = list[i][1], ["sort_id"] = i + 1,
+					["type"] = list[i].Length > 4 ? list[i][4] : "SLOT", ["slot_type"] = "LINE", ["max_lines"] = lines, ["stereotype"] = "HALF", ["enable"] = true,
 					["is_using_new_tag"] = false, ["spec_bet_list"] = spec,
 				});
 			}
@@ -613,7 +614,7 @@ namespace GameServer
 
 		static int Lines(string gameId)
 		{
-			string[] g = s_games.FirstOrDefault(x => x[0] == gameId);
+			string[] g = LobbyGames.FirstOrDefault(x => x[0] == gameId);
 			return g == null ? 25 : int.Parse(g[2]);
 		}
 
