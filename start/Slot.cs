@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -41,14 +42,15 @@ namespace Start
             return true;
         }
 
-        /// <summary>The scenes of the lobby's SlotGameEx machines (the server's games, "dalverex" + bundle name): each is BuildMachine.</summary>
+        /// <summary>The scenes of the lobby's SlotGameEx machines (the server's games, "dalverex" + bundle name, but those a [Scene] method builds): each is BuildMachine.</summary>
         static void RegisterMachineScenes()
         {
             Texts["GAME_BET_CHOISE_TOTAL_BET"] = "TOTAL BET {0}"; // the bet window's buttons
             foreach (string name in StandInServer.GameNames)
             {
                 string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { "dalverex" + name });
-                if (!string.IsNullOrEmpty(scene)) SceneManager.RegisterBuilder(scene, () => BuildMachine(scene));
+                bool own = typeof(Program).GetMethods(Any).Any(m => m.GetCustomAttributes<SceneAttribute>().Any(a => a.Name == scene)); // the older and generic machines' (GenericSlots.cs)
+                if (!string.IsNullOrEmpty(scene) && !own) SceneManager.RegisterBuilder(scene, () => BuildMachine(scene));
             }
         }
 
@@ -60,39 +62,12 @@ namespace Start
         static void BuildMachine(string scene)
         {
             Build(scene, new[] { "QUAVATO.MainGameHostEx", "UICamera", "PiggyBankCtrl" });
-            // The prefabs MachineHostEx and its UI cloner take from Resources (the NGUI bottom bar, the slice listener, the
-            // message and achievement roots' panels, the win effect manager), their fields filled as a scene object's.
-            foreach (var prefab in new[] { ("SliceListener", "SliceInputHandler"), ("MessageRoot", "UIPanel"), ("AchievementHUDRoot_Machine", "UIPanel") })
-                Prefab(prefab.Item1, prefab.Item2);
+            MachineUIPrefabs();
+            // MachineHostEx's NGUI bottom bar and slice listener.
+            Prefab("SliceListener", "SliceInputHandler");
             var freeBar = (GameObject)Field(Prefab("InGameDownBarEx", "QUAVATO.BottomBar"), "FreeGameBar");
             if (freeBar.transform.childCount == 0) NewObject("Label", freeBar.transform).AddComponent(T("UILabel")); // the free game bar's spin count
-            // The top bar (MainTopBar): its manager with its panel, the root script that drives it, the jackpot screen.
-            Array panels = Array.CreateInstance(T("UIPanel"), 1);
-            panels.SetValue(Prefab("MainTopBar", "UIPanel"), 0);
-            Component bar = Prefab("MainTopBar", "TopBarManager", "m_PanelAry", panels);
-            Prefab("MainTopBar", "TopBarMainRoot", "m_TopBarManager", bar);
-            // Its jackpot sill takes copies of three badge prefabs (a sprite with a tween: met, not met, VIP limit).
-            object sill = Field(Prefab("MainTopBar", "TopbarJackpotScreen"), "m_JackpotSill");
-            foreach (string badge in new[] { "m_JackpotSillV", "m_JackpotSillX", "m_JackpotLimit" })
-            {
-                Prefab(badge, "UISprite");
-                SetField(sill, badge, Prefab(badge, "TweenAlpha").gameObject);
-            }
-            // The win effect manager: a clip per win sound it plays, and per win type an effect prefab (small wins' and big wins').
-            Component wins = Prefab("SlotWinEffectManager", "SlotAwardManager");
-            var clips = (System.Collections.IDictionary)Field(wins, "m_WinAudioDic");
-            foreach (string sound in ((IEnumerable<string>)Field(Field(wins, "m_WinSoundSetDic"), "Values")).Concat(new[] { "sp_win_loop", "sp_win_end" })) clips[sound] = new AudioClip();
-            Type effectObj = T("SlotAwardManager+EffectObj"), winType = T("QUAVATO.SlotGameEx.WinType");
-            Array effects = Array.CreateInstance(effectObj, 7);
-            for (int w = 1; w <= 7; w++)
-            {
-                Component effect = Prefab("WinEffect" + w, w < 4 ? "NGUISmallWinEffectShowCtrl" : "QUAVATO.WinEffectCtrl");
-                if (w >= 4) SetField(effect, "m_DelayToShowObj", New("QUAVATO.WinEffectCtrl+DelayToShowObj"));
-                else if (((Component)Field(effect, "m_TitleChanger")).GetComponent(T("UISprite")) == null)
-                    ((Component)Field(effect, "m_TitleChanger")).gameObject.AddComponent(T("UISprite")); // the title sprite it changes
-                effects.SetValue(New("SlotAwardManager+EffectObj", "m_EffectType", Enum.ToObject(winType, w), "m_rootObj", effect.gameObject), w - 1);
-            }
-            SetField(wins, "m_EffectObjAry", effects);
+            SlotWinEffects();
             GameObject root = ((Component)Get("QUAVATO.MainGameHostEx")).gameObject;
             root.SetActive(false);
             Part(root, "QUAVATO.AudioSourcePool");
@@ -137,6 +112,58 @@ namespace Start
             SetField(free, "m_AwardCtrl", award);
             SetField(free, "m_FreeGameScenery", new GameObject("FreeGameScenery"));
             root.SetActive(true);
+        }
+
+        /// <summary>The auto-spin menu's item template: a count button (its labels, a click sender and a collider) it copies per count.</summary>
+        [Holds("QUAVATO.AutoPlayTimesMenu")]
+        static void AutoSpinMenu(Component menu)
+        {
+            GameObject item = NewObject("TimesItem", menu.transform);
+            Fill(item.AddComponent(T("QUAVATO.AutoPlayTimesItem")), 0);
+            item.AddComponent(T("UIButtonEventSender"));
+            item.AddComponent<BoxCollider>();
+            SetField(menu, "m_TimesItemBase", item);
+        }
+
+        /// <summary>
+        /// The Resources prefabs a machine's platform UI copies (MachineHostEx, MainGameUICloner): the message and
+        /// achievement roots' panels and the top bar, their fields filled as a scene object's.
+        /// </summary>
+        static void MachineUIPrefabs()
+        {
+            foreach (string path in new[] { "MessageRoot", "AchievementHUDRoot_Machine" }) Prefab(path, "UIPanel");
+            // The top bar (MainTopBar): its manager with its panel, the root script that drives it, the jackpot screen.
+            Array panels = Array.CreateInstance(T("UIPanel"), 1);
+            panels.SetValue(Prefab("MainTopBar", "UIPanel"), 0);
+            Component bar = Prefab("MainTopBar", "TopBarManager", "m_PanelAry", panels);
+            Prefab("MainTopBar", "TopBarMainRoot", "m_TopBarManager", bar);
+            // Its jackpot sill takes copies of three badge prefabs (a sprite with a tween: met, not met, VIP limit).
+            object sill = Field(Prefab("MainTopBar", "TopbarJackpotScreen"), "m_JackpotSill");
+            foreach (string badge in new[] { "m_JackpotSillV", "m_JackpotSillX", "m_JackpotLimit" })
+            {
+                Prefab(badge, "UISprite");
+                SetField(sill, badge, Prefab(badge, "TweenAlpha").gameObject);
+            }
+        }
+
+        /// <summary>The win effect manager (SlotWinEffectManager) the UI cloner copies for MachineHostEx and MachineHostGeneric.</summary>
+        static void SlotWinEffects()
+        {
+            // The win effect manager: a clip per win sound it plays, and per win type an effect prefab (small wins' and big wins').
+            Component wins = Prefab("SlotWinEffectManager", "SlotAwardManager");
+            var clips = (System.Collections.IDictionary)Field(wins, "m_WinAudioDic");
+            foreach (string sound in ((IEnumerable<string>)Field(Field(wins, "m_WinSoundSetDic"), "Values")).Concat(new[] { "sp_win_loop", "sp_win_end" })) clips[sound] = new AudioClip();
+            Type effectObj = T("SlotAwardManager+EffectObj"), winType = T("QUAVATO.SlotGameEx.WinType");
+            Array effects = Array.CreateInstance(effectObj, 7);
+            for (int w = 1; w <= 7; w++)
+            {
+                Component effect = Prefab("WinEffect" + w, w < 4 ? "NGUISmallWinEffectShowCtrl" : "QUAVATO.WinEffectCtrl");
+                if (w >= 4) SetField(effect, "m_DelayToShowObj", New("QUAVATO.WinEffectCtrl+DelayToShowObj"));
+                else if (((Component)Field(effect, "m_TitleChanger")).GetComponent(T("UISprite")) == null)
+                    ((Component)Field(effect, "m_TitleChanger")).gameObject.AddComponent(T("UISprite")); // the title sprite it changes
+                effects.SetValue(New("SlotAwardManager+EffectObj", "m_EffectType", Enum.ToObject(winType, w), "m_rootObj", effect.gameObject), w - 1);
+            }
+            SetField(wins, "m_EffectObjAry", effects);
         }
     }
 }

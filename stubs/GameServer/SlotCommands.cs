@@ -6,11 +6,12 @@
 //   pay per line bet for 1..5 of a kind). Symbol 1 is wild (stands for any other but the
 //   scatter), 2 the scatter: 3 or more anywhere start a free game (sg_id 0) of FreeSpins spins.
 //   START_GAME_EX {game_id, select_bet_id} -> max_lines, fixed_lines, bet_info[], bet_id_min/max,
-//     bet_value_min/max, wheel_blocks[{id 0, fake_wheels, init_wheels}], odds, and a game_state
+//     bet_value_min/max, wheel_blocks[{id 0, fake_wheels, init_wheels}], odds, auto_spin_info, and a game_state
 //     (sg_state 4, current_script{sg_map}) while a free game is unfinished.
 //   SPIN_EX {bet_id, bet_lines_or_ways} -> takes line bet x lines from the coins, pays the line
 //     wins: wheel_blocks[{id, result_wheels, bingo[], bingo_type 0}], this/total_win_amount,
-//     win_type, game_state{sg_state 1, current_sg_id 0} on a trigger, social_data{balance, single_win, user_status}.
+//     win_type, game_state{sg_state 1, current_sg_id 0} on a trigger, social_data{balance, single_win, user_status,
+//     game_level_info (LevelUpInfo) when the spin levels the player up}.
 //   NEXT_FEVER_EX {sg_id} -> sg_state 1 (INIT: sg_map "0" spins done, "1" total, "3" strips),
 //     then per free spin sg_state 2, 3 on the last (sg_map "2" the spin's wheel block; with the
 //     last, "3" the main game strips); this_win_amount, total_win_amount (the free game's sum).
@@ -40,6 +41,20 @@ namespace GameServer
 			[1] = new[] { 0, 0, 50, 200, 1000 }, [2] = new[] { 0, 0, 0, 0, 0 }, [3] = new[] { 0, 0, 5, 20, 100 },
 			[4] = new[] { 0, 0, 5, 20, 100 }, [5] = new[] { 0, 0, 10, 30, 150 }, [6] = new[] { 0, 0, 10, 40, 200 }, [7] = new[] { 0, 0, 20, 80, 400 },
 		};
+
+		/// <summary>
+		/// game_level_info of a spin that levelled the player up (the level-up window's and the machine's bet unlock read it):
+		/// LevelInfo with the level before and the highest line bet it had and has now (no level reward).
+		/// </summary>
+		JsonObject LevelUpInfo(Player p, int before)
+		{
+			JsonObject info = LevelInfo(p);
+			info["before_game_level"] = before;
+			info["before_max_bet_value"] = s_bets.Where(b => b[2] <= before).Max(b => b[1]);
+			info["max_bet_value"] = s_bets.Where(b => b[2] <= p.Level).Max(b => b[1]);
+			info["special_bonus"] = 0;
+			return info;
+		}
 
 		/// <summary>A player's unfinished free game.</summary>
 		sealed class FreeGame { public int Done, Total, LineBet, BetId; public double Won; public bool Started; }
@@ -77,6 +92,7 @@ namespace GameServer
 				["wheel_blocks"] = new JsonArray(new JsonObject { ["id"] = 0, ["fake_wheels"] = Numbered(strips), ["init_wheels"] = Numbered(strips.Select(s => Enumerable.Range(0, Rows + 2).Select(i => s[i % s.Length]))) }),
 				["odds"] = Numbered(Enumerable.Range(0, SlotOdds.Keys.Max() + 1).Select(k => SlotOdds.TryGetValue(k, out int[] o) ? o : new int[Reels])),
 				["social_data"] = new JsonObject { ["user_info"] = UserStatus(p) },
+				["auto_spin_info"] = new JsonObject { ["auto_spin"] = true, ["unlocked_vip"] = 0, ["count_type"] = new JsonArray(10, 50), ["level"] = new JsonArray(1, 1), ["unlocked"] = new JsonArray(1, 1) },
 			};
 			if (m_freeGames.TryGetValue(p, out FreeGame fg))
 			{
@@ -141,12 +157,14 @@ namespace GameServer
 			if (win > 0) SlotWon(p, win); // the leaderboards' slot wins
 			p.Exp += (int)totalBet;
 			p.Spins++;
+			int level = p.Level;
 			while (p.Exp >= NeedExp(p.Level + 1)) p.Level++;
 			JsonObject reply = new JsonObject
 			{
 				["wheel_blocks"] = new JsonArray(block), ["this_win_amount"] = win, ["total_win_amount"] = win, ["win_type"] = WinTypeOf(win, totalBet),
 				["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win, ["user_status"] = UserStatus(p) },
 			};
+			if (p.Level > level) reply["social_data"]["game_level_info"] = LevelUpInfo(p, level);
 			int scatters = board.Sum(reel => reel.Skip(1).Take(Rows).Count(s => s == Scatter));
 			if (scatters >= 3)
 			{

@@ -647,12 +647,15 @@ namespace GameServer
 			p.Exp += (int)totalBet;
 			p.Spins++;
 			bool levelUp = false;
+			int level = p.Level;
 			while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; }
-			return new JsonObject
+			JsonObject reply = new JsonObject
 			{
 				["bet_id"] = tier[0], ["total_bet"] = totalBet, ["win"] = win, ["coin"] = p.Coin, ["level_up"] = levelUp, ["game"] = game,
-				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p),
+				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p), ["balance"] = p.Coin, ["user_status"] = UserStatus(p),
 			};
+			if (levelUp) reply["game_level_info"] = LevelUpInfo(p, level); // the older machines' level-up show (MachineHost)
+			return reply;
 		}
 		#endregion
 

@@ -105,6 +105,15 @@ namespace ALLAVEX
             return ModuleType.GameEx;
         }
 
+        /// <summary>The older machines whose scenes hold the grid host (G52, G53: their parts take the grid start game args).</summary>
+        private static readonly HashSet<string> s_GridMachines = new HashSet<string> { "CaptainJack", "Hercules" };
+
+        /// <summary>The host version an older machine's scene holds (module 3: the grid host; else module 1).</summary>
+        public Define.MachineModule ModuleOf(string MachineID)
+        {
+            return s_GridMachines.Contains(MachineKey(MachineID)) ? Define.MachineModule.MachineModule_3 : Define.MachineModule.MachineModule_1;
+        }
+
         /// <summary>A SlotGameEx machine whose loaded scene draws its reels with UGUI.</summary>
         public bool OnCheckNewMainGameHostUGUI(string MachineID)
         {

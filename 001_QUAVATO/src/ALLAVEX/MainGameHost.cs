@@ -62,6 +62,16 @@ namespace ALLAVEX
             }
         }
 
+        /// <summary>The start game reply that came before the machine's scene (the Loading scene's) sets the machine up.</summary>
+        protected virtual void Start()
+        {
+            NetworkConnt.ReceiveStartGameArgs _pending = NetworkConnt.Instance.TakeStartGameArgs();
+            if (_pending != null)
+            {
+                OnReceiveStartGameData(NetworkConnt.Instance, _pending);
+            }
+        }
+
         protected virtual void OnDestroy()
         {
             NetworkConnt.Instance.ReceiveStartGameDataEvent -= OnReceiveStartGameData;

@@ -104,12 +104,27 @@ namespace ALLAVEX
             GDKLinker.Instance.UpdateBetData(BetList);
         }
 
-        /// <summary>Start game reply: kept in the args of the host version (and tournament) in use.</summary>
+        /// <summary>
+        /// Start game reply: kept in the args of the machine's host version (and tournament). With no host listening (the
+        /// reply of the Loading scene comes before the machine's scene), it waits for the host to take it.
+        /// </summary>
         public void StartGameCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
         {
+            GameData.Instance.moduleType = GameData.Instance.ModuleOf(DragonCtrl.s_sNowMachineID);
             ReceiveStartGameArgs _args = CurrentStartGameArgs();
             _args.Parse(cmdData.ToJSON("data"));
+            m_PendingStartGameArgs = ReceiveStartGameDataEvent == null ? _args : null;
             ReceiveStartGameDataEvent?.Invoke(this, _args);
+        }
+
+        private ReceiveStartGameArgs m_PendingStartGameArgs;
+
+        /// <summary>The start game reply no host has taken yet (null when none); a host takes it as it starts.</summary>
+        public ReceiveStartGameArgs TakeStartGameArgs()
+        {
+            ReceiveStartGameArgs _args = m_PendingStartGameArgs;
+            m_PendingStartGameArgs = null;
+            return _args;
         }
 
         public void SpinCmdCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
