@@ -40,7 +40,7 @@ namespace Start
         /// G53's machine scene, with blank objects for the art: the platform's parts (the input handler the down bar wires its
         /// buttons to, the UI cloner that makes MachineHost, the top bar and the down bar), and the machine under its agent: the
         /// grid host, 5 reels of 6 symbols (3 shown), symbol ids 0-11 with 2 the scatter, the free-game bar, G53's free game and
-        /// fever game (its prefab's content as G53Content gives it), the win effects and the game's audio.
+        /// fever game (its prefab's content as G53Content gives it), the win effects, the game's audio and the award process.
         /// </summary>
         [Scene("Game53_Hercules_MG")]
         static void BuildG53()
@@ -92,7 +92,15 @@ namespace Start
             SetField(host, "m_FeverGame", fever);
             SetField(host, "m_FreeGameBar", NewObject("FreeGameBar", host.transform));
             SetField(host, "m_FreeGameTimesLabel", NewObject("FreeGameTimes", host.transform).AddComponent(T("UILabel")));
-            SetField(host, "m_AwardDisplay", Field(Get("ALLAVEX.InputHandler"), "awardDiaplayControl"));
+            object award = Field(Get("ALLAVEX.InputHandler"), "awardDiaplayControl");
+            SetField(host, "m_AwardDisplay", award);
+            SetField(fever, "m_AwardControl", award);
+            // The award process: the spin and bet buttons it switches, the win effects it asks about.
+            Component process = Part(root, "ALLAVEX.NewAwardProcessCtrl"), input = Part(root, "ALLAVEX.InputController");
+            Fill(input, 0);
+            SetField(host, "InputController", input);
+            SetField(process, "m_InputController", input);
+            SetField(process, "m_EffectManager", Field(host, "m_EffectManager"));
             root.SetActive(true);
         }
 

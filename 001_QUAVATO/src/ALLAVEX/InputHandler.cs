@@ -123,12 +123,17 @@ namespace ALLAVEX
             _host.spinWheelRequest();
         }
 
+        /// <summary>A stop press stops the reels while they turn, and the win's count while the result shows.</summary>
         public void StopRequestIfAvailable()
         {
             IMainGameHost _host = Host;
             if (_host != null && !_host.IsReadyToSpin() && !_host.IsShowSpinResult())
             {
                 _host.stopWheelRequest();
+            }
+            else if (_host != null && _host.IsShowSpinResult())
+            {
+                _host.forceWinNumAnimStop();
             }
         }
 

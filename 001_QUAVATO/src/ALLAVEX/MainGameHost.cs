@@ -40,6 +40,8 @@ namespace ALLAVEX
         protected NetworkConnt.GameStateArgs m_GameState = new NetworkConnt.GameStateArgs();
         protected bool m_IsStopOnTime;
         private bool m_bScatterStarted;
+        private bool m_bScatterEnded;
+        private bool m_bWinCounting;
         private int[] m_Result = new int[0];
 
         public bool ShareLuck { get; set; }
@@ -99,6 +101,11 @@ namespace ALLAVEX
             }
             m_State = RoundState.WaitSpinResult;
             m_IsStopOnTime = false;
+            if (m_bWinCounting)
+            {
+                // A new spin stops the last win's count at its end.
+                forceWinNumAnimStop();
+            }
             SetWinNumToZero();
             if (m_WheelManager != null)
             {
@@ -106,6 +113,7 @@ namespace ALLAVEX
             }
             GameData.SceneData _scene = GameData.Instance.sceneData;
             double _bet = _scene.BetIndex >= 0 && _scene.BetIndex < _scene.BetList.Length ? _scene.BetList[_scene.BetIndex] : 0;
+            GameData.Instance.CurrentTotalBet = _bet * _scene.Lines; // the round's stake (its win's odds are taken on it)
             GDKLinker.Instance.RoundStarted(_scene.BetIndex, _bet, _scene.Lines, _bet * _scene.Lines, IsScatter ? 1 : 0);
             JSON _spin = new JSON();
             _spin["bet_index"] = _scene.BetIndex;
@@ -134,11 +142,17 @@ namespace ALLAVEX
             }
         }
 
+        /// <summary>Stops the win's count at once, on the whole win.</summary>
         public void forceWinNumAnimStop()
         {
+            m_bWinCounting = false;
             if (m_WinLabel != null)
             {
                 m_WinLabel.text = GameData.Instance.ThisWinNum.ToString("N0");
+            }
+            if (m_AwardDisplay != null)
+            {
+                m_AwardDisplay.ForceStopWinNumber();
             }
         }
 
@@ -220,6 +234,7 @@ namespace ALLAVEX
             }
             m_Result = _args.m_iViewReels;
             m_bScatterStarted = IsScatter && !_wasScatter;
+            m_bScatterEnded = _wasScatter && !IsScatter;
             if (m_FreeGame != null)
             {
                 // Free spins starting or used up switch the free game's show.
@@ -259,7 +274,16 @@ namespace ALLAVEX
         {
             StartShowAwardEvent?.Invoke(this, EventArgs.Empty);
             GameData _data = GameData.Instance;
-            forceWinNumAnimStop();
+            if (m_WinLabel != null)
+            {
+                m_WinLabel.text = _data.ThisWinNum.ToString("N0");
+            }
+            if (m_AwardDisplay != null && _data.ThisWinNum > 0)
+            {
+                // The win counts up (longer for a big one) while the round goes on.
+                m_bWinCounting = true;
+                m_AwardDisplay.UpdateWinNumbers(true, _data.IsWinTypeAbove(GameData.WIN_TYPE.SmallWin));
+            }
             if (_data.IsWinTypeAbove(GameData.WIN_TYPE.NormalWin) && m_EffectManager != null)
             {
                 SendShowWinEffectEvent();
@@ -277,8 +301,21 @@ namespace ALLAVEX
             }
         }
 
+        /// <summary>
+        /// The round's award has been shown: the award process shows the free game's display after the award that
+        /// started free spins, and takes it down after the award of the last one; then the round ends.
+        /// </summary>
         protected virtual void EndRound()
         {
+            if (NewAwardProcessCtrl.Instance != null && m_bScatterStarted)
+            {
+                NewAwardProcessCtrl.Instance.SpecialDisplayAfterShowAward();
+            }
+            if (NewAwardProcessCtrl.Instance != null && m_bScatterEnded)
+            {
+                NewAwardProcessCtrl.Instance.ShowAwardAfterPlayFreeGame();
+            }
+            m_bScatterStarted = m_bScatterEnded = false;
             m_State = IsFever ? RoundState.FeverGame : RoundState.ReadyToSpin;
             GDKLinker.Instance.RoundEnded(GameData.Instance.m_iAutoPlayTImes > 0, IsScatter ? 1 : 0);
             SetRoundPresented();
