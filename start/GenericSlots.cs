@@ -151,5 +151,14 @@ namespace Start
                 SetField(message, "functionName", b.Item2);
             }
         }
+
+        // ---- the generic games ----
+        [Scene("Game96_MexicanBingo_MG")]
+        static void BuildG96()
+        {
+            MachineUIPrefabs();
+            SlotWinEffects();
+            Build("Game96_MexicanBingo_MG", new[] { "UICamera", "QUAVATO.G96_GameHost" });
+        }
     }
 }

@@ -280,4 +280,43 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
     }
+
+    // Bet change on a SlotGameEx machine entered from the start's slot run, through its bottom bar's buttons.
+    public class SlotBetTests : IDisposable
+    {
+        readonly StandInServer server = TestHost.Boot("slot");
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
+        // A level-1 player has only the first bet: bet + keeps it. The spin that levels the player up (SPIN_EX's
+        // game_level_info) opens the level-up window; once it is closed, bet + raises the bet, and the next spin takes it.
+        [Fact]
+        public void BetPlusRaisesTheBetOnlyAfterALevelUp()
+        {
+            var player = server.FindPlayer(NetCnct.Instance.ArkID);
+            server.SlotStrips["dalverexWitchForest"] = new[] { 3, 4, 5, 6, 7 }.Select(id => new[] { id }).ToArray(); // boards that pay nothing
+            var bar = UnityEngine.Object.FindObjectOfType<BottomBar>();
+            double bet = SlotGameDataEx.s_dTotalBetValue;
+            bar.OnBetAddClick();
+            Assert.Equal(bet, SlotGameDataEx.s_dTotalBetValue);
+
+            player.Exp = 5000 - 1; // one spin short of level 2, which opens the next bet
+            bar.OnSpinClick(null, EventArgs.Empty);
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<LvUpMessage>() != null));
+            Assert.Equal(2, UserData.Instance.m_iLv);
+            UnityEngine.Object.FindObjectOfType<LvUpMessage>().OnClickXButton();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<LvUpMessage>() == null && MainGameHostEx.MonoRef.NowGameStatus == MainGameHostEx.GameStatus.ReadyToSpin));
+
+            bar.OnBetAddClick();
+            Assert.Equal(2 * bet, SlotGameDataEx.s_dTotalBetValue);
+            double coins = player.Coin;
+            bar.OnSpinClick(null, EventArgs.Empty);
+            Assert.True(TestHost.Wait(() => player.Coin != coins));
+            Assert.Equal(coins - 2 * bet, player.Coin);
+        }
+    }
 }
