@@ -127,11 +127,12 @@ namespace Start
 
         /// <summary>
         /// The Resources prefabs a machine's platform UI copies (MachineHostEx, MainGameUICloner): the message and
-        /// achievement roots' panels and the top bar, their fields filled as a scene object's.
+        /// achievement roots' panels, the league's race window and the top bar, their fields filled as a scene object's.
         /// </summary>
         static void MachineUIPrefabs()
         {
             foreach (string path in new[] { "MessageRoot", "AchievementHUDRoot_Machine" }) Prefab(path, "UIPanel");
+            Prefab("LeagueIngameRacingWindow", "League.LGIngameMainWindow"); // the league's race window (players above level 1)
             // The top bar (MainTopBar): its manager with its panel, the root script that drives it, the jackpot screen.
             Array panels = Array.CreateInstance(T("UIPanel"), 1);
             panels.SetValue(Prefab("MainTopBar", "UIPanel"), 0);

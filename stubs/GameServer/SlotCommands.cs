@@ -65,6 +65,7 @@ namespace GameServer
 			CmdHandlers["START_GAME_EX"] = StartGameEx;
 			CmdHandlers["SPIN_EX"] = SpinEx;
 			CmdHandlers["NEXT_FEVER_EX"] = NextFeverEx;
+			AddSlotTableHandlers(); // the slot table's seats, emoji and gifts (SlotTableCommands.cs)
 		}
 
 		int[][] Strips(Player p) { return SlotStrips.TryGetValue(p.GameId ?? string.Empty, out int[][] s) ? s : DefaultStrips; }

@@ -326,7 +326,7 @@ namespace GameServer
 				["resend_times_max"] = 3, ["resend_total_during_max"] = 45,
 				["resend_ncube_during"] = 0.1, ["resend_ncube_during_max"] = 20,
 				["errormsg_times_max"] = 3, ["ban_cmd_fail_threshold"] = 4,
-				["no_show_logo_area"] = new JsonArray(),
+				["no_show_logo_area"] = new JsonArray(), ["is_ingame_community_open_android"] = true,
 			};
 		}
 
@@ -464,6 +464,7 @@ namespace GameServer
 			string cmd = Field(form, "cmd");
 			if (sys == "table" || sys == "pktable")
 				return Table(cmd, data);
+			if (sys == "together") return Together(p, cmd, data); // the slot table (SlotTableCommands.cs)
 			// A command from an older session (another login since) is refused as a token error.
 			string cookie = data["dalverex_cookie"] != null ? (string)data["dalverex_cookie"] : string.Empty;
 			if (cmd != "LOGIN" && cmd != "BIND_LOGIN" && p.Cookie != null && cookie.Length > 0 && cookie != p.Cookie)
