@@ -1,6 +1,15 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
+using Ark;
 using EntityLibrary;
+using GameServer;
+using InGameCommunity;
+using TorvoVel;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -47,6 +56,71 @@ namespace Game.Tests
             wrong.Position = 2; wrong.WriteByte((byte)'X'); wrong.Position = 0;
             Assert.False(table.Load(wrong, new BetList()));
             Assert.Equal(0, table.Count);
+        }
+    }
+
+    // Job 15, the slot table: a level-2 player entering a machine from the lobby is seated at a slot table (the machine's
+    // table content, the together system over the lobby socket); a seat mate (another device, seated through its own
+    // socket) is seen, and an emoji and a gift go each way through the table's own handlers.
+    public class SlotTableTests : IDisposable
+    {
+        readonly StandInServer server = TestHost.Boot("lobby");
+
+        public void Dispose()
+        {
+            // The room system and the social clients are the game's singletons: the next run makes its own.
+            foreach (var (type, field) in new[] { (typeof(LobbyClient), "s_Instance"), (typeof(LanlaRia.GameClient), "inst_allmanager"), (typeof(InGameRoomSystem), "_instance") })
+                type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
+        static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+        [Fact]
+        public void ASeatMateIsSeenAndEmojiAndGiftsGoBothWays()
+        {
+            var me = server.FindPlayer(NetCnct.Instance.ArkID);
+            me.Level = 2; // the table shows from level 2
+            Lobby.Enter("dalverexWitchForest");
+            var table = UnityEngine.Object.FindObjectOfType<TableController>();
+            Assert.True(TestHost.Wait(() => InGameRoomSystem.Instance.IsSocketConnect && table.m_bIsGiftInfoLoad));
+
+            // The seat mate: another device logged in, seated at a slot table through its own socket.
+            var mate = new ArkClient();
+            ArkClient.ResultStatus? status = null;
+            mate.Login((t, s, d, sn, www, extra) => status = s, server.HttpBaseUrl, ArkClient.LoginType.Device, 10, null, "", "", "mate-device");
+            Assert.True(TestHost.Wait(() => status != null));
+            server.FindPlayer(mate.ArkId).Nickname = "Mate";
+            var socket = new ArkSocketClient(mate);
+            var heard = new List<JSON>();
+            socket.tableFastJoin((c, j) => { }, (c, j) => { if (j.ToString("sys") == "together") heard.Add(j.ToJSON("data")); }, c => { }, "");
+            Assert.True(TestHost.Wait(() => table.GetSeatIDByUser(mate.ArkId) >= 0));
+            Seat[] seats = Get<Seat[]>(table, "m_SeatAry");
+            Seat mateSeat = seats[table.GetSeatIDByUser(mate.ArkId)], mySeat = seats[table.GetSeatIDByUser(me.ArkId)];
+            Assert.Equal("Mate", Get<UILabel>(Get<InGameCommunity.PlayerInfo>(mateSeat, "m_PlayerInfo"), "m_NameLabel").text);
+
+            // Emoji: the picker's third icon reaches the mate; the mate's fifth shows on its seat.
+            var picker = UnityEngine.Object.FindObjectOfType<EmojiPicker>();
+            picker.OnClickExpressionBtn();
+            picker.OnClickExpressionIcon("Emoji_icon_3");
+            Assert.True(TestHost.Wait(() => heard.Any(d => d.ToString("user_id") == me.ArkId && d.ToString("id") == "2")));
+            socket.sendCmd("send_emoticon", new JSON { ["type"] = "normal", ["id"] = "4" }, "together");
+            Assert.True(TestHost.Wait(() => Get<NGUISpriteChange>(Get<Emoji>(mateSeat, "m_Emoji"), "m_EmojiSprite").mSprite.spriteName == "Emoji_icon_5"));
+
+            // Gifts: the mate's seat menu's gift button, the window's send: the mate hears it and the price is taken; the
+            // mate's cake lands on the player's seat.
+            mateSeat.ClickPlayerInfoAndShowMenu();
+            mateSeat.ClickSendGiftBtn();
+            double coins = me.Coin;
+            UnityEngine.Object.FindObjectOfType<GiftProductWindow>().ClickSendOne();
+            Assert.True(TestHost.Wait(() => heard.Any(d => d.ToString("send") == me.ArkId && d.ToInt("item_type") == 1)));
+            Assert.Equal(coins - StandInServer.TableGifts[0].Price, me.Coin);
+            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == me.Coin));
+            socket.sendCmd("send_gift", new JSON { ["receive"] = new[] { me.ArkId }, ["item_type"] = "2" }, "together");
+            var gift = Get<UISprite>(Get<InGameCommunity.PlayerInfo>(mySeat, "m_PlayerInfo"), "m_GiftSprite");
+            Assert.True(TestHost.Wait(() => gift.gameObject.activeSelf && gift.spriteName == "gift_2"));
+            socket.closeSocket();
         }
     }
 }
