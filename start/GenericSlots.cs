@@ -160,5 +160,163 @@ namespace Start
             SlotWinEffects();
             Build("Game96_MexicanBingo_MG", new[] { "UICamera", "QUAVATO.G96_GameHost" });
         }
+
+        /// <summary>G96's host: its protocol processor, down bar input and jackpot system (the classes the scene gives its base's fields).</summary>
+        [Holds("QUAVATO.G96_GameHost")]
+        static void G96Host(Component host)
+        {
+            HostParts(host, ("m_ProtocolProcessor", "QUAVATO.G96_PotocolProcessor"), ("m_IOCtrl", "QUAVATO.G96_InputCtrl"), ("m_InGameJpSystem", "QUAVATO.G96_JackpotSystem"));
+        }
+
+        /// <summary>
+        /// G94's (match-3) machine scene: the update manager its symbols fall on, the symbol table (ids 1-4, 1 the wild and 2
+        /// the scatter, as the stand-in's board), the audio manager (with the main game's music) and the host with its parts.
+        /// </summary>
+        [Scene("Game94_GummyBear_MG")]
+        static void BuildG94()
+        {
+            MachineUIPrefabs();
+            SlotWinEffects();
+            Build("Game94_GummyBear_MG", new[] { "UICamera", "QUAVATO.GG_UpdateManager", "QUAVATO.M3G_SymbolSetting", "QUAVATO.SlotAudioManager", "QUAVATO.G94_GameHost" });
+            // The main game's music per feature level (its clips in the audio manager, which plays through its source pool).
+            Component audio = (Component)Get("QUAVATO.SlotAudioManager"), host = (Component)Get("QUAVATO.G94_GameHost");
+            audio.gameObject.AddComponent(T("QUAVATO.AudioSourcePool"));
+            string[] music = Enumerable.Range(1, 3).Select(l => "mg_music_" + l).ToArray();
+            SetField(host, "m_MG_BGM_KeyList", music);
+            foreach (string key in music) ((IDictionary)Field(audio, "m_CommonAudioDic"))[key] = new AudioClip();
+        }
+
+        [Holds("QUAVATO.M3G_SymbolSetting")]
+        static void Match3Symbols(Component setting)
+        {
+            Type info = T("QUAVATO.M3G_SymbolSetting+SymbolSettingInfo"), kind = T("QUAVATO.GenericGameDataSet.M3G_SymbolType");
+            Array items = Array.CreateInstance(info, 4);
+            for (int id = 1; id <= items.Length; id++)
+                items.SetValue(New("QUAVATO.M3G_SymbolSetting+SymbolSettingInfo", "SymbolID", id, "SymbolType", Enum.Parse(kind, id == 1 ? "Wild" : id == StandInServer.M3Scatter ? "Scatter" : "Normal")), id - 1);
+            SetField(setting, "m_ItemAry", items);
+        }
+
+        /// <summary>G94's host: its protocol processor, the generic down bar input, the award, special game and feature controllers, the board, the info pages.</summary>
+        [Holds("QUAVATO.G94_GameHost")]
+        static void G94Host(Component host)
+        {
+            HostParts(host, ("m_ProtocolProcessor", "QUAVATO.G94_ProtocolProcessor"), ("m_IOCtrl", "QUAVATO.GG_DownBarInputCtrl"), ("m_AwardCtrl", "QUAVATO.G94_AwardCtrl"),
+                ("m_SGCtrl", "QUAVATO.G94_SpecialGameCtrl"), ("m_WheelBlockCtrl", "QUAVATO.M3G_WheelBlockCtrl"), ("m_InfoCtrl", "QUAVATO.GG_InfoController"), ("m_FeatureCtrl", "QUAVATO.G94_FeatureCtrl"));
+        }
+
+        /// <summary>
+        /// The match-3 board: 5 columns (the stand-in's M3Cols) of 5 shown symbols and 5 waiting above, columns 0-4 in use, and
+        /// the fall of a spin and of an elimination (their speeds).
+        /// </summary>
+        [Holds("QUAVATO.M3G_WheelBlockCtrl")]
+        static void Match3Board(Component block)
+        {
+            Array wheels = Array.CreateInstance(T("QUAVATO.M3G_Wheel"), StandInServer.M3Cols);
+            for (int c = 0; c < wheels.Length; c++)
+            {
+                Component wheel = Part(block.gameObject, "QUAVATO.M3G_Wheel");
+                wheel.transform.localPosition = new Vector3(c * 100, 0, 0);
+                foreach (var row in new[] { ("m_TopSymbolAry", 600), ("m_VsblSymbolAry", 0) })
+                {
+                    Array symbols = Array.CreateInstance(T("QUAVATO.M3G_Symbol"), StandInServer.M3Rows);
+                    for (int r = 0; r < symbols.Length; r++)
+                    {
+                        Component symbol = Part(wheel.gameObject, "QUAVATO.G94_Symbol");
+                        SetField(symbol, "m_Image", symbol.gameObject.AddComponent<UnityEngine.UI.Image>());
+                        symbol.transform.localPosition = new Vector3(0, row.Item2 + 200 - r * 100, 0);
+                        symbols.SetValue(symbol, r);
+                    }
+                    SetField(wheel, row.Item1, symbols);
+                }
+                SetField(wheel, "m_ReadyToFallPos", new Vector3(0, 1200, 0));
+                wheels.SetValue(wheel, c);
+            }
+            SetField(block, "m_WheelAry", wheels);
+            SetField(block, "m_iWheelIndexMax", (short)(StandInServer.M3Cols - 1));
+            SetField(block, "m_ThisGroup", block.gameObject.AddComponent<CanvasGroup>());
+            var falls = (IList)Field(Field(block, "m_FallParamList"), "List");
+            foreach (string name in new[] { "SpinFall", "EliminateFall" })
+                falls.Add(New("QUAVATO.GenericGameDataSet.M3G_FallingParam", "m_FallingName", name, "m_fBeginSpeed", 50f, "m_fGravity", 10f, "m_fTargetSpeed", 200f));
+        }
+
+        /// <summary>The generic down bar's prefab name (the down bar input copies it) and its anchor.</summary>
+        [Holds("QUAVATO.GG_DownBarInputCtrl")]
+        static void GenericDownBarInput(Component input)
+        {
+            SetField(input, "m_DownbarResourceName", "GG_DownBar");
+            Component anchor = Part(input.gameObject, "QUAVATO.GG_DownBarAnchor"); // the positions the down bar tells the platform
+            Fill(anchor, 1);
+            SetField(input, "m_AnchorObj", anchor.gameObject);
+        }
+
+        /// <summary>The generic games' down bar: its buttons and their showing parts, the play button's click event.</summary>
+        [Prefab("GG_DownBar")]
+        static void GenericDownBar(GameObject prefab) { Prefab("GG_DownBar", "QUAVATO.GG_DownBarCtrlBase"); }
+
+        /// <summary>The info pages' page dots: the dot they copy.</summary>
+        [Holds("QUAVATO.UGUI_PageBallCtrl")]
+        static void PageDots(Component dots)
+        {
+            Component dot = Part(dots.gameObject, "QUAVATO.UGUI_PageBallItem");
+            Fill(dot, 1);
+            SetField(dots, "m_BallBase", dot);
+        }
+
+        /// <summary>G94's free game board: its Spine keys' six slots (in, loop, out of the board and of its extra part) and the extra part's key per language (en, zh_Hant, zh_Hans, ja).</summary>
+        [Holds("QUAVATO.G94_FreeGameBoardCtrl")]
+        static void G94FreeGameBoard(Component board)
+        {
+            Component keys = Part(board.gameObject, "QUAVATO.SpineAnimationCtrlEventKey");
+            Array slots = Array.CreateInstance(T("QUAVATO.SpineAnimationCtrlEventKey+SpineAnimationCtrlInfo"), 6);
+            for (int i = 0; i < slots.Length; i++) slots.SetValue(New("QUAVATO.SpineAnimationCtrlEventKey+SpineAnimationCtrlInfo"), i);
+            SetField(keys, "m_SpineAnimationCtrlInfoAry", slots);
+            SetField(board, "m_SpineKeyCtrl", keys);
+            foreach (string f in new[] { "m_ExtraInKeyAry", "m_ExtraLoopKeyAry", "m_ExtraOutKeyAry" })
+                SetField(board, f, new[] { "en", "zh_Hant", "zh_Hans", "ja" }.Select(l => f.Substring(8, f.Length - 14) + "_" + l).ToArray());
+        }
+
+        /// <summary>G94's next-level board: a board, check mark and toggle per collect level (its three collect symbols), its close text per language.</summary>
+        [Holds("QUAVATO.G94_FeatureNextLevelBoardCtrl")]
+        static void G94NextLevelBoard(Component board)
+        {
+            int levels = 3;
+            SetField(board, "m_LevelBoard", Enumerable.Range(0, levels).Select(i => NewObject("Level" + i, board.transform)).ToArray());
+            SetField(board, "m_CheckImage", Enumerable.Range(0, levels).Select(i => NewObject("Check" + i, board.transform)).ToArray());
+            SetField(board, "m_CheckToggle", Enumerable.Range(0, levels).Select(i => NewObject("Toggle" + i, board.transform).AddComponent<UnityEngine.UI.Toggle>()).ToArray());
+            SetField(board, "m_CloseMultLang", Enum.GetNames(T("QUAVATO.MultLang+LangType")).Select(l => "CLOSE ({0})").ToArray());
+        }
+
+        /// <summary>The generic down bar's auto-spin menu: the count item it copies per count.</summary>
+        [Holds("QUAVATO.GG_AutoSpinHandler")]
+        static void GenericAutoSpinMenu(Component menu)
+        {
+            Component item = Part(menu.gameObject, "QUAVATO.GG_AutoPlayTimesItem");
+            Fill(item, 1);
+            SetField(menu, "m_TimesItemBase", item.gameObject);
+        }
+
+        /// <summary>A game's info board: its content board with one page (the board opens on its first).</summary>
+        [Holds("QUAVATO.UGUI_GameInfoBoard")]
+        static void InfoBoard(Component board)
+        {
+            GameObject content = NewObject("Content", board.transform);
+            Fill(Part(content, "QUAVATO.UGUI_GameInfoPage"), 1);
+            SetField(board, "m_ContentBoard", content);
+        }
+
+        /// <summary>
+        /// A generic game host's parts (field, class): one of each, which the parts' own fields of those classes (or of
+        /// the classes they derive from) take too, as the scene wires them; then each is filled.
+        /// </summary>
+        static void HostParts(Component host, params (string Field, string Type)[] parts)
+        {
+            var made = parts.Select(p => (p.Field, Part: Part(host.gameObject, p.Type))).ToList();
+            foreach (var p in made)
+            {
+                SetField(host, p.Field, p.Part);
+                for (Type t = p.Part.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType) if (!s_SceneObjects.ContainsKey(t)) s_SceneObjects[t] = p.Part;
+            }
+            foreach (var p in made) Fill(p.Part, 1);
+        }
     }
 }

@@ -9,6 +9,7 @@ namespace UnityEngine.UI
         float preferredWidth { get; }
     }
 
+    [RequireComponent(typeof(RectTransform))] // as Unity's: a UI graphic lays out on a RectTransform
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
