@@ -159,13 +159,24 @@ namespace Start
             MachineUIPrefabs();
             SlotWinEffects();
             Build("Game96_MexicanBingo_MG", new[] { "UICamera", "QUAVATO.G96_GameHost" });
+            GameMusic((Component)Field(Get("QUAVATO.G96_GameHost"), "m_SlotAudioManager"), "mg_music", "extra_buy_music");
         }
 
-        /// <summary>G96's host: its protocol processor, down bar input and jackpot system (the classes the scene gives its base's fields).</summary>
+        /// <summary>A generic game's audio manager: its source pool and the music clips it plays.</summary>
+        static void GameMusic(Component audio, params string[] music)
+        {
+            audio.gameObject.AddComponent(T("QUAVATO.AudioSourcePool"));
+            foreach (string key in music) ((IDictionary)Field(audio, "m_CommonAudioDic"))[key] = new AudioClip();
+        }
+
+        /// <summary>G96's host: its protocol processor, down bar input, jackpot system, award and bonus controllers, cards, balls, odds table, audio.</summary>
         [Holds("QUAVATO.G96_GameHost")]
         static void G96Host(Component host)
         {
-            HostParts(host, ("m_ProtocolProcessor", "QUAVATO.G96_PotocolProcessor"), ("m_IOCtrl", "QUAVATO.G96_InputCtrl"), ("m_InGameJpSystem", "QUAVATO.G96_JackpotSystem"));
+            HostParts(host, ("m_ProtocolProcessor", "QUAVATO.G96_PotocolProcessor"), ("m_IOCtrl", "QUAVATO.G96_InputCtrl"), ("m_InGameJpSystem", "QUAVATO.G96_JackpotSystem"),
+                ("m_AwardCtrl", "QUAVATO.G96_AwardCtrl"), ("m_SGCtrl", "QUAVATO.G96_SpecialGameCtrl"), ("m_InfoCtrl", "QUAVATO.GG_InfoController"), ("m_CardSystem", "QUAVATO.G96_CardSystem"),
+                ("m_BallsSystme", "QUAVATO.G96_BallsSystem"), ("m_TransitionCtrl", "QUAVATO.G96_GameTransitionCtrl"), ("m_ExtraBuyTipBoardCtrl", "QUAVATO.G96_ExtraBuyTipBoardCtrl"),
+                ("m_OddsTableSystem", "QUAVATO.G96_OddsTableSystem"), ("m_SlotAudioManager", "QUAVATO.SlotAudioManager"));
         }
 
         /// <summary>
@@ -179,11 +190,9 @@ namespace Start
             SlotWinEffects();
             Build("Game94_GummyBear_MG", new[] { "UICamera", "QUAVATO.GG_UpdateManager", "QUAVATO.M3G_SymbolSetting", "QUAVATO.SlotAudioManager", "QUAVATO.G94_GameHost" });
             // The main game's music per feature level (its clips in the audio manager, which plays through its source pool).
-            Component audio = (Component)Get("QUAVATO.SlotAudioManager"), host = (Component)Get("QUAVATO.G94_GameHost");
-            audio.gameObject.AddComponent(T("QUAVATO.AudioSourcePool"));
             string[] music = Enumerable.Range(1, 3).Select(l => "mg_music_" + l).ToArray();
-            SetField(host, "m_MG_BGM_KeyList", music);
-            foreach (string key in music) ((IDictionary)Field(audio, "m_CommonAudioDic"))[key] = new AudioClip();
+            SetField(Get("QUAVATO.G94_GameHost"), "m_MG_BGM_KeyList", music);
+            GameMusic((Component)Get("QUAVATO.SlotAudioManager"), music);
         }
 
         [Holds("QUAVATO.M3G_SymbolSetting")]
@@ -223,6 +232,7 @@ namespace Start
                     {
                         Component symbol = Part(wheel.gameObject, "QUAVATO.G94_Symbol");
                         SetField(symbol, "m_Image", symbol.gameObject.AddComponent<UnityEngine.UI.Image>());
+                        SetField(symbol, "m_Anime", symbol.gameObject.AddComponent<Animator>()); // its stop, vanish and reshow clips
                         symbol.transform.localPosition = new Vector3(0, row.Item2 + 200 - r * 100, 0);
                         symbols.SetValue(symbol, r);
                     }
@@ -243,7 +253,7 @@ namespace Start
         [Holds("QUAVATO.GG_DownBarInputCtrl")]
         static void GenericDownBarInput(Component input)
         {
-            SetField(input, "m_DownbarResourceName", "GG_DownBar");
+            if ((string)Field(input, "m_DownbarResourceName") == string.Empty) SetField(input, "m_DownbarResourceName", "GG_DownBar");
             Component anchor = Part(input.gameObject, "QUAVATO.GG_DownBarAnchor"); // the positions the down bar tells the platform
             Fill(anchor, 1);
             SetField(input, "m_AnchorObj", anchor.gameObject);
@@ -317,6 +327,74 @@ namespace Start
                 for (Type t = p.Part.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType) if (!s_SceneObjects.ContainsKey(t)) s_SceneObjects[t] = p.Part;
             }
             foreach (var p in made) Fill(p.Part, 1);
+        }
+
+        /// <summary>G96's down bar (with its extra-buy and collect buttons), which its input copies.</summary>
+        [Holds("QUAVATO.G96_InputCtrl")]
+        static void G96DownBarInput(Component input) { SetField(input, "m_DownbarResourceName", "G96_DownBar"); }
+
+        [Prefab("G96_DownBar")]
+        static void G96DownBar(GameObject prefab) { Prefab("G96_DownBar", "QUAVATO.G96_DownBarCtrl"); }
+
+        /// <summary>
+        /// G96's cards (4, the machine's max_costs): each with its 15 numbers and their prewin marks, an arrow per row line
+        /// (lines 0-2), a prewin line per other line (3-9, 13-16) and a win effect per big line (10-17).
+        /// </summary>
+        [Holds("QUAVATO.G96_CardSystem")]
+        static void G96Cards(Component cards)
+        {
+            Array all = Array.CreateInstance(T("QUAVATO.G96_CardController"), 4);
+            for (int c = 0; c < all.Length; c++)
+            {
+                Component card = Part(cards.gameObject, "QUAVATO.G96_CardController");
+                SetField(card, "m_ID", c);
+                SetField(card, "m_NumberCtrl", Parts(card, "QUAVATO.G96_CardNumberCtrl", 15));
+                SetField(card, "m_PrewinNumberCtrl", Parts(card, "QUAVATO.G96_PrewinCardNumCtrl", 15));
+                foreach (var objs in new[] { ("m_WinArrow", 3), ("m_PrewinLine", 11), ("m_WinEffect", 8) })
+                    SetField(card, objs.Item1, Enumerable.Range(0, objs.Item2).Select(i => NewObject(objs.Item1 + i, card.transform)).ToArray());
+                Fill(card, 1);
+                all.SetValue(card, c);
+            }
+            SetField(cards, "m_Cards", all);
+        }
+
+        /// <summary>n children of the owner carrying the class, filled.</summary>
+        static Array Parts(Component owner, string type, int n)
+        {
+            Array parts = Array.CreateInstance(T(type), n);
+            for (int i = 0; i < n; i++)
+            {
+                Component c = Part(owner.gameObject, type);
+                Fill(c, 2);
+                parts.SetValue(c, i);
+            }
+            return parts;
+        }
+
+        /// <summary>G96's balls: a slot per ball of a draw (the stand-in's 30), three extra balls (each with its button, animator and its clip's event).</summary>
+        [Holds("QUAVATO.G96_BallsSystem")]
+        static void G96Balls(Component balls)
+        {
+            SetField(balls, "m_BallCtrlAry", Parts(balls, "QUAVATO.G96_BallController", 30));
+            SetField(balls, "m_ExtraBallAry", Parts(balls, "QUAVATO.G96_BallController", 3));
+            SetField(balls, "m_ExtraBallAnimeEvent", Parts(balls, "QUAVATO.G96_AnimationEvent", 3));
+            SetField(balls, "m_ExtraBallAnime", Enumerable.Range(0, 3).Select(i => NewObject("ExtraBall" + i, balls.transform).AddComponent<Animator>()).ToArray());
+            SetField(balls, "m_ExtraBallBtn", Enumerable.Range(0, 3).Select(i => NewObject("ExtraBallBtn" + i, balls.transform).AddComponent<UnityEngine.UI.Button>()).ToArray());
+        }
+
+        /// <summary>G96's odds table: a row per line group (the one-row lines, lines 3-9, the two-row lines, lines 13-17), each with its line id and a prewin point per card number.</summary>
+        [Holds("QUAVATO.G96_OddsTableSystem")]
+        static void G96OddsTable(Component table)
+        {
+            int[] lines = new[] { 0 }.Concat(Enumerable.Range(3, 7)).Append(10).Concat(Enumerable.Range(13, 5)).ToArray();
+            Array rows = Parts(table, "QUAVATO.G96_OddsCtrl", lines.Length);
+            for (int i = 0; i < lines.Length; i++)
+            {
+                Component row = (Component)rows.GetValue(i);
+                SetField(row, "m_iLineID", lines[i]);
+                SetField(row, "m_PrewinPointAry", Enumerable.Range(0, 15).Select(n => NewObject("Prewin" + n, row.transform)).ToArray());
+            }
+            SetField(table, "m_OddsCtrlAry", rows);
         }
     }
 }

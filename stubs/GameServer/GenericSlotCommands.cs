@@ -9,7 +9,7 @@
 //     G53's fever (is_fever 1, fever_id 3 and its fever_map while it runs): ENTER_FEVER_GAME /
 //     ENTER_FEVER_NEXT_LEVEL, see OldFever.
 //   GG_START_GAME {game_id} -> bet_info[], max_costs, auto_spin_info, social_data{user_info},
-//     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; G96: odds (line id -> [odds]).
+//     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; the bingo machine (G96): odds (line id -> [odds]).
 //   GG_PROCESS {command_name BINGO_MG_FALL_BALL, line, line_bet, total_bet, card_number_ary (15
 //     numbers a card, column * 3 + row)}: draws BingoBalls distinct balls of 1..BingoMax; each ball
 //     that completes a line of a card pays BingoOdds x line bet and cancels the card's hit lines the
@@ -46,7 +46,7 @@ namespace GameServer
 		/// <summary>A player's free spins of the older framework: done and total.</summary>
 		readonly Dictionary<Player, int[]> m_oldFreeSpins = new Dictionary<Player, int[]>();
 
-		public const int BingoMax = 60;
+		public const int BingoMax = 75; // G96's cards: 5 columns of 15 numbers
 
 		/// <summary>Balls drawn per bingo round (of 1..BingoMax).</summary>
 		public int BingoBalls = 30;
@@ -74,7 +74,7 @@ namespace GameServer
 
 		JsonObject GgStartGame(Player p, JsonObject data)
 		{
-			p.GameId = (string)data["game_id"] ?? "G96";
+			p.GameId = (string)data["game_id"] ?? "dalverexBingoBingo";
 			JsonArray bets = new JsonArray();
 			foreach (int[] b in s_bets) bets.Add(new JsonObject { ["bet_id"] = b[0], ["line_bet"] = b[1], ["total_bet"] = b[1] * 4, ["unlock_level"] = b[2], ["unlock_vip_level"] = 0 });
 			JsonObject reply = new JsonObject
@@ -84,7 +84,7 @@ namespace GameServer
 				["auto_spin_info"] = new JsonObject { ["unlocked_vip"] = 0, ["count_type"] = new JsonArray(10, 50), ["level"] = new JsonArray(1, 1), ["unlocked"] = new JsonArray(true, true) },
 				["social_data"] = new JsonObject { ["user_info"] = UserStatus(p) },
 			};
-			if (p.GameId == "G96") reply["odds"] = Numbered(Enumerable.Range(0, BingoLines.Length).Select(l => new[] { BingoOdds(l) }));
+			if (p.GameId == "dalverexBingoBingo") reply["odds"] = Numbered(Enumerable.Range(0, BingoLines.Length).Select(l => new[] { BingoOdds(l) }));
 			return reply;
 		}
 

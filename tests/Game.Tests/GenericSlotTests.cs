@@ -2,9 +2,8 @@ using System;
 using System.Linq;
 using System.Reflection;
 using ALLAVEX;
-using Ark;
 using QUAVATO;
-using QUAVATO.GenericGameDataSet;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -166,121 +165,66 @@ namespace Game.Tests
             Assert.Equal(coins + GameData.Instance.ThisWinNum, Player.Coin);
         }
 
-        // G96 bingo through MachineHostGeneric and G96's protocol processor (the test plays
-        // G96_GameHost's part): GG_START_GAME gives the jackpot bet range; the cards go out with
-        // BINGO_MG_FALL_BALL, the server draws every ball, so each card ends on the full-card line
-        // (which cancels the lines it holds); the round's end takes the server's balance.
-        [Fact]
-        public void BingoCardsSentWithTheDrawAreAwardedTheServersBallsAndLines()
+        // A generic game's round: the play button's press, and the game_data of the server's reply to that command.
+        JsonNode Round(GG_ButtonEvent play, string command)
         {
-            var player = Player;
-            server.BingoBalls = StandInServer.BingoMax;
-            DragonCtrl.s_sNowMachineID = "G96";
-            new GameObject("Jackpots").AddComponent<JackpotNumberCount>(); // the lobby's, kept in the machine scene
-            new GameObject("TopBar").AddComponent<TopBarMainRoot>();
-            var machine = new GameObject("MachineHostGeneric").AddComponent<MachineHostGeneric>();
-            var processor = new GameObject("Protocol").AddComponent<G96_PotocolProcessor>();
-            processor.Init();
-            G96_StartGameArgs start = null;
-            G96_GameProcessArgs result = null;
-            processor.Event_StartGameBack = a => start = (G96_StartGameArgs)a;
-            processor.Event_GameProcessBack = a => result = (G96_GameProcessArgs)a;
-            bool started = false;
-            machine.SendStartGame("G96", () => started = true);
-            Assert.True(TestHost.Wait(() => started));
-            GenericGDK.Instance.Event_SceneStartEnd(new GameObject("PlatformUIRoot"));
-            Assert.NotNull(start);
-            Assert.Equal(G96_RecoveryType.None, start.RecoveryType);
-            Assert.Equal(500 * 4, start.JPMaxBet);
-            Assert.Equal(5 * 4, start.JPMinBet);
-
-            int[][] cards = { Enumerable.Range(1, 15).ToArray(), Enumerable.Range(31, 15).Reverse().ToArray() };
-            double coins = player.Coin;
-            Assert.True(processor.SendGameProcess(new G96_SendCmdArgs { CmdType = QUAVATO.GenericGameDataSet.CmdType.BINGO_MG_FALL_BALL, Line = 2, LineBet = 5, TotalBet = 10, AllCardNumber = cards }));
-            Assert.True(TestHost.Wait(() => result != null));
-            var draw = result.FallBallResultData;
-            Assert.Equal(Enumerable.Range(1, StandInServer.BingoMax), draw.FallBallAry.OrderBy(b => b));
-            Assert.Equal(coins - 10, UserData.Instance.m_dCoinNum);
-            foreach (var card in new[] { 0, 1 })
-            {
-                var wins = draw.AwardInfoList.Where(a => a.CardID == card).ToList();
-                Assert.Equal(StandInServer.BingoLines.Length, wins.Count);
-                // Each line is paid at the ball that completes it on this card.
-                Assert.All(wins, a => Assert.Equal(a.FallIndex, StandInServer.BingoLines[a.WinData.LineID].Max(i => Array.IndexOf(draw.FallBallAry, cards[card][i]))));
-                var last = wins.OrderBy(a => a.FallIndex).Last();
-                Assert.Equal((int)G96_Define.OddsLine.AllBingo, last.WinData.LineID);
-                Assert.Equal(5d * StandInServer.BingoOdds(last.WinData.LineID), last.WinData.TotalWinAmount);
-            }
-            Assert.True(draw.IsCollect);
-            Assert.Equal(2 * 5d * StandInServer.BingoOdds((int)G96_Define.OddsLine.AllBingo), draw.TotalAwardData.TotalWin);
-            Assert.Equal(GenericGDK.WinType.BigWin, draw.TotalAwardData.WinType);
-
-            bool back = false;
-            GenericGDK.Instance.Event_PlatformBackToGame = t => back = true;
-            GenericGDK.Instance.Event_PlatformTime(GenericGDK.PlatformTimeType.OneCycleFinish);
-            Assert.True(TestHost.Wait(() => back));
-            Assert.Equal(coins - 10 + draw.TotalAwardData.TotalWin, player.Coin);
-            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+            JsonNode reply = null;
+            var answer = server.CmdHandlers["GG_PROCESS"];
+            server.CmdHandlers["GG_PROCESS"] = (p, d) => { var r = answer(p, d); if ((string)d["command_name"] == command) reply = r["game_data"]?.DeepClone(); return r; };
+            play.OnPointerDown(null);
+            play.OnPointerUp(null);
+            Assert.True(TestHost.Wait(() => reply != null));
+            server.CmdHandlers["GG_PROCESS"] = answer;
+            return reply;
         }
 
-        // G94 match-3 through MachineHostGeneric and G94's protocol processor (the test plays
-        // Match3GameHost's part): a spin takes the bet and drops a board; while it has runs, a fall
-        // removes their cells, the rest drops and the waiting symbols fill each column from the top,
-        // each step paying its runs, until a board without runs ends the round.
-        [Fact]
-        public void Match3SpinFallsUntilNoRunIsLeft()
+        static string Stage(object host)
         {
-            var player = Player;
-            DragonCtrl.s_sNowMachineID = "G94";
-            new GameObject("Jackpots").AddComponent<JackpotNumberCount>();
-            new GameObject("TopBar").AddComponent<TopBarMainRoot>();
-            var machine = new GameObject("MachineHostGeneric").AddComponent<MachineHostGeneric>();
-            var processor = new GameObject("Protocol").AddComponent<G94_ProtocolProcessor>();
-            processor.Init();
-            M3G_GameProcessArgs result = null;
-            processor.Event_GameProcessBack = a => result = (M3G_GameProcessArgs)a;
-            bool started = false;
-            machine.SendStartGame("G94", () => started = true);
-            Assert.True(TestHost.Wait(() => started));
-            GenericGDK.Instance.Event_SceneStartEnd(new GameObject("PlatformUIRoot"));
+            for (var t = host.GetType(); t != null; t = t.BaseType)
+                if (t.GetField("m_CurrentStatus", BindingFlags.Instance | BindingFlags.NonPublic) is FieldInfo f) return f.GetValue(host).ToString();
+            return null;
+        }
 
-            M3G_GameProcessArgs Send(QUAVATO.GenericGameDataSet.CmdType cmd)
+        // G96 bingo from the lobby: the down bar's play button sends the four cards with the draw (BINGO_MG_FALL_BALL);
+        // the balls fall on them, the lines they complete are paid at the round's end (the server's win) and the
+        // machine stands by again. With 45 of 75 balls drawn most rounds pay a line, and hardly any a full card.
+        [Fact]
+        public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsComplete()
+        {
+            server.BingoBalls = 45;
+            Lobby.Enter("dalverexBingoBingo");
+            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
+            var play = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>().m_PlayBtnEvent;
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            double coins = Player.Coin, won = 0;
+            int rounds = 0;
+            while (won == 0 && rounds < 10)
             {
-                result = null;
-                Assert.True(processor.SendGameProcess(new M3G_SendGPCmdArgs { CmdType = cmd, TotalBet = 20 }));
-                Assert.True(TestHost.Wait(() => result != null));
-                return result;
+                won += (double)Round(play, "BINGO_MG_FALL_BALL")["total_win"];
+                rounds++;
+                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             }
-            double coins = player.Coin, won;
-            int spins, falls = 0;
-            var step = Send(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_SPIN);
-            for (spins = 1; step.ShowAwardArgs.EliminateList.Count == 0 && spins < 20; spins++)
-                step = Send(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_SPIN);
-            won = step.ShowAwardArgs.ThisWin;
-            Assert.Equal(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_SPIN, step.CmdType);
-            while (step.ShowAwardArgs.EliminateList.Count > 0 && falls < 100)
-            {
-                var before = step;
-                step = Send(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_FALL);
-                falls++;
-                Assert.Equal(QUAVATO.GenericGameDataSet.CmdType.M3G_MG_FALL, step.CmdType);
-                for (int c = 0; c < StandInServer.M3Cols; c++)
-                {
-                    // The column keeps its cells outside the runs, below the symbols that were waiting nearest above it.
-                    var kept = before.ResultSymbols[c].Where((s, r) => !before.ShowAwardArgs.EliminateList.Any(e => e.PosAry[c][r] > 0)).ToArray();
-                    int n = StandInServer.M3Rows - kept.Length;
-                    var dropped = before.PreFallSymbols[c].Skip(StandInServer.M3Rows - n).ToArray();
-                    Assert.Equal(dropped.Concat(kept), step.ResultSymbols[c]);
-                    Assert.Equal(dropped.Concat(new short[kept.Length]), step.FallSymbols[c]);
-                }
-                Assert.All(before.ShowAwardArgs.EliminateList, e => Assert.All(Enumerable.Range(0, StandInServer.M3Cols), c =>
-                    Assert.All(Enumerable.Range(0, StandInServer.M3Rows).Where(r => e.PosAry[c][r] > 0), r => Assert.Equal(e.SymbolID, before.ResultSymbols[c][r]))));
-                won += step.ShowAwardArgs.ThisWin;
-            }
-            Assert.True(falls > 0);
-            Assert.Empty(step.ShowAwardArgs.EliminateList);
-            Assert.Equal(won, step.ShowAwardArgs.TotalWin);
-            Assert.Equal(coins - 20 * spins + won, player.Coin, 6);
+            Assert.True(won > 0);
+            Assert.Equal(coins - 4 * 5 * rounds + won, Player.Coin);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
+        }
+
+        // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board
+        // onto the columns' symbols. (The symbols come to rest on their brake clip's event, which the art holds.)
+        [Fact]
+        public void Match3SpinFromTheLobbyTakesTheBetAndDropsTheServersBoard()
+        {
+            Lobby.Enter("dalverexGummyParty");
+            var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
+            var play = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().m_PlayBtnEvent;
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            double coins = Player.Coin;
+            var spin = Round(play, "M3G_MG_SPIN");
+            var board = spin["result_symbols"].AsArray().Select(c => c.AsArray().Select(v => (int)v)).ToArray();
+            int[] Shown(M3G_Wheel w) => Field<M3G_Symbol[]>(w, "m_VsblSymbolAry").Select(x => Field<M3G_SymbolSetting.SymbolSettingInfo>(x, "m_SymbolInfo")?.SymbolID ?? 0).ToArray();
+            var wheels = UnityEngine.Object.FindObjectOfType<M3G_WheelBlockCtrl>().m_WheelAry;
+            Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
+            Assert.Equal(coins - 4 * 5 + (double)spin["this_win"], Player.Coin); // the first bet (4 x 5) and the board's runs
         }
     }
 

@@ -55,11 +55,13 @@ namespace QUAVATO
         }
 
         //開局後先給每張卡一組號碼
+        /// <summary>Deals each card its numbers and tells the host how many cards are on (the round's lines).</summary>
         public void AfterStartGame()
         {
             for (int i = 0; i < m_Cards.Length; i++)
                 SetCardNumber(i, RandomCardNumber());
             m_bInitFinish = true;
+            OnSwitchCard(-1, true);
         }
 
         public void AssignCardNumber(int[][] _numberAry)
