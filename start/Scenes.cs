@@ -38,7 +38,7 @@ namespace Start
         static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl", "JallaNia.GameLogic_Lobby" };
         // The Loading scene: the host, and the machines' top bar (MachineHostEx enables it there) with its piggy bank.
         static readonly string[] LoadingObjects = { "LoadingHost", "TopBarMainRoot", "TopBarManager", "PiggyBankCtrl" };
-        static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager" };
+        static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager", "TreatureMapCtrl" };
         // Scene objects a run can't go without (the rest are left out with a note when not in the build).
         static readonly Dictionary<string, string[]> Needs = new Dictionary<string, string[]>
         {
@@ -120,7 +120,12 @@ namespace Start
         [Scene("RichLobby")] static void RichLobbyScene() { Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()); }
 
         // The texts the runs' scenes show (Txt name: English text): the Comm table of the LoadMultLangSetting prefab, which the Loading scene loads.
-        static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" } };
+        static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" },
+            { "DAILY_BONUS_VER2_SKIP_RESULT_TXT", "Skip" }, { "DAILY_BONUS_VER2_COLLECT", "Collect" }, { "NEED_MORE_VP", "{0} VP to go" },
+            { "PASS_CARD_WAS_PRICE", "Was ${0}" }, { "PASS_CARD_PAY_TIP_DATE", "${0} for 30 days" },
+            { "PASS_CARD_PAY_TIP_PRICE", "${0} for 30 days" }, { "PASS_CARD_ANNOUNCEMENT_RENEW_DATE", "Renews on {0}" },
+            { "FH_BET_UI_TOTALBET_TXT", "BET {0}" },
+            { "CACHAPON_DRAW_LABEL", "x{0}" }, { "CACHAPON_CONFIRM", "Draw {0}?" }, { "FH_FISH_BOAT_TIPS", "Boats: {0}" } };
 
         [Prefab("LoadMultLangSetting")]
         static void LanguageTexts(GameObject prefab)

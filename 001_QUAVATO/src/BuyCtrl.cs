@@ -60,7 +60,7 @@ public class BuyCtrl
     public static List<ProductInfo> s_TicketProductList = new List<ProductInfo>();
     public List<GetProductData> WebProductDataList = new List<GetProductData>();
     public List<GetProductData> StorageProductDataList = new List<GetProductData>();
-    /// <summary>What the last committed purchase credited.</summary>
+    /// <summary>What the last purchase credited once committed (cleared when the next purchase starts).</summary>
     public GetProductData ObtainProductData = null;
 
     // ---- sales ----
@@ -228,6 +228,7 @@ public class BuyCtrl
         }
         IsBuying = true;
         m_BuyingProduct = product;
+        ObtainProductData = null; // this purchase's, once committed (not an earlier one's)
         JSON cmd = new JSON();
         cmd["pay_type"] = m_sPayType;
         cmd["pay_id"] = product.m_sPayID;
@@ -268,14 +269,21 @@ public class BuyCtrl
 
     private void CommitCallback(string sReceipt, string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
     {
-        if (status == ArkClient.ResultStatus.Success && cmdData != null && cmdData.ToJSON("status").ToInt("id") == 0)
+        bool bCredited = status == ArkClient.ResultStatus.Success && cmdData != null && cmdData.ToJSON("status").ToInt("id") == 0;
+        if (bCredited)
         {
             PlatformStore.Consume(sReceipt);
             GetProductData product = new GetProductData();
             ParseProductDataRef(ref product, cmdData.ToJSON("data"), GetProductData.TYPE.NOMARL);
             ObtainProductData = product;
         }
+        bool bPassCard = m_BuyingProduct != null && m_BuyingProduct.m_EventType == ProductInfo.EventKind.Pass_Card;
         EndBuy(sArkType, status, cmdData, sSN, www, extraLocalData);
+        if (bPassCard && bCredited)
+        {
+            // A bought pass card: its page (BuyPassCardWindow) waits for the pass data again.
+            PassCardCtrl.Instance.SendGetPassCardDataCmd();
+        }
     }
 
     private void EndBuy(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)

@@ -10,7 +10,7 @@
 //        "asset_config": "asset.sc".
 //   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": [{id, type, kb,
 //        files: [{name, md5}]}]}, one asset per entry of Bundles (file name from BundleFiles or the name);
-//        GET /bundle/<file> -> its bytes.
+//        GET /bundle/<file> -> its bytes. GET /pic/<name> -> a blank picture (a sale's picture).
 //   FailNext > 0: that many next requests get HTTP 503 (an outage).
 //   POST /ark/login    from_type, from_id, from_token, device_id
 //                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new, block (Player.Blocked)}
@@ -250,6 +250,7 @@ namespace GameServer
 					}
 					reply = new JsonObject { ["error"] = "not found" };
 				}
+				else if (path.StartsWith("/pic/")) { raw = BlankPicture; reply = new JsonObject(); }
 				else if (path.EndsWith("/services/region/detect"))
 					reply = new JsonObject { ["country"] = "US", ["ip"] = "127.0.0.1", ["region"] = "US" };
 				else if (path.EndsWith("/config/asset.sc"))
@@ -472,7 +473,7 @@ namespace GameServer
 			Func<Player, JsonObject, JsonObject> handler;
 			lock (m_lock)
 			{
-				if (!CmdHandlers.TryGetValue(cmd, out handler)) return Envelope(0, "OK", new JsonObject());
+				if (!CmdHandlers.TryGetValue(cmd, out handler)) { Console.WriteLine("[server] no handler for " + sys + "/" + cmd + ": empty OK"); return Envelope(0, "OK", new JsonObject()); }
 				// A handler refuses with a non-zero "status_id" in its reply (the envelope's status id).
 				JsonObject reply = handler(p, data) ?? new JsonObject();
 				int id = reply["status_id"] != null ? (int)reply["status_id"] : 0;
@@ -586,7 +587,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p), ["game_list"] = games,
-				["loading_order"] = new JsonArray(), ["line_bet"] = lineBet, ["max_bet_id"] = MaxBetId(p),
+				["loading_order"] = LoadingOrder(p), ["new_daily_bonus"] = true, ["line_bet"] = lineBet, ["max_bet_id"] = MaxBetId(p),
 			};
 		}
 
@@ -801,6 +802,7 @@ namespace GameServer
 				lock (m_lock) session.Player.TableId = cmd == "join" && data["id"] != null ? (string)data["id"] : "T1";
 				return new JsonObject { ["status"] = 0, ["table_id"] = session.Player.TableId };
 			}
+			Console.WriteLine("[server] no socket handler for " + sys + "/" + cmd + ": {\"status\":0}");
 			return new JsonObject { ["status"] = 0 };
 		}
 		#endregion

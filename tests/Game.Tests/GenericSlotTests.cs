@@ -148,7 +148,7 @@ namespace Game.Tests
         [Fact]
         public void G53FeverRunsFromTheServersLevelsToItsPaidEnd()
         {
-            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select((s, r) => r == 0 ? new[] { StandInServer.Wild, 3, 4 } : s).ToArray();
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select((s, r) => r == 0 ? new[] { StandInServer.Wild, 3, 4 } : s.Where(x => x != StandInServer.Scatter).ToArray()).ToArray(); // no free game after it
             var host = EnterG53(out _, out Action tapSpin);
             var fever = UnityEngine.Object.FindObjectOfType<G53_Hercules_FeverGame>();
             int levels = 0;

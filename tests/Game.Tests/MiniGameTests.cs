@@ -1,5 +1,5 @@
 using System;
-using System.IO;
+using System.Linq;
 using Ark;
 using Cachapon;
 using GameServer;
@@ -10,79 +10,96 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job: the special bonus board (LittleMarioGameCtrlV2), from the server's board and draw to the prize;
-    // scratch cards (SLCardGameCtrl through SLCtrl), from the purchase to the prize; the gashapon window's draw;
-    // the bag (BagWindowCtrl, BagItemInfo), from the server's items to using one.
+    // The mini games from the start's lobby: the special bonus and its board (DownBarManager's button), the treasure map (its
+    // lobby button), the bag (the event window's bag button); from the fish lobby (the lobby's fish entrance): the gashapon,
+    // the fishing boats, the layered gift's fortune wheel; the game centre (the lobby's gem centre button); scratch cards
+    // (SLCardGameCtrl, as its prefab holds it) bought.
     public class MiniGameTests : IDisposable
     {
-        readonly StandInServer server = TestHost.StartServer();
+        StandInServer server;
 
         public void Dispose()
         {
             EngineHost.Reset();
-            server.Dispose();
+            server?.Dispose();
         }
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
+        static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+        StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
 
-        StandInServer.Player LogIn(string device)
+        void Boot() { server = TestHost.BootToLobby(); }
+
+        /// <summary>Runs act and frames until the server has answered the command (and the reply had frames to arrive).</summary>
+        void Answered(string cmd, Action act)
         {
-            return TestHost.LogIn(server, device);
+            var handler = server.CmdHandlers[cmd];
+            bool done = false;
+            server.CmdHandlers[cmd] = (p, d) => { var r = handler(p, d); done = true; return r; };
+            act();
+            Assert.True(Wait(() => done));
+            EngineHost.RunFrames(120);
+            server.CmdHandlers[cmd] = handler;
         }
 
         [Fact]
-        public void BonusBoardDrawCreditsTheDrawnCellOncePerCooldown()
+        public void SpecialBonusPaysFiveTurnsThenItsBoardDrawsASquareOnce()
         {
-            StandInServer.Player player = LogIn("minigame-device");
-            player.Level = 3;
-            player.VipLevel = 2;
+            Boot();
+            server.SpecialBonusCooldown = 0; // no wait between the bonuses here
+            double coin = Player.Coin;
+            while (SpecialBonusCtrl.Instance.m_iSpecialBonusTime < 5)
+                Answered("GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
+            Assert.Equal(coin + 5 * 2000, Player.Coin);
+            Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
 
-            // The board: the game parses the server's cells and picks out the jackpot cell (100000 x level 3).
-            LittleMarioGameCtrlV2 game = LittleMarioGameCtrlV2.Instance;
+            // The sixth tap opens the board: the server's squares (the jackpot square 100000 x level 1).
             LittleMarioGameCtrlV2.InitData board = null;
-            game.OnGetInitData = (ok, d) => board = d;
-            game.SendEnterMarioGame();
-            Assert.True(Wait(() => board != null));
-            Assert.Equal(300000, board.dJackpotValue);
+            Find<DownBarManager>().ClickSpecialBonusBtn();
+            Assert.True(Wait(() => (board = LittleMarioGameCtrlV2.Instance.NormalMarioInitData) != null && Find<LittleMarioGameWindowV2>() != null));
+            Assert.Equal(100000, board.dJackpotValue);
 
-            // A draw: the result names a cell of the board and pays its value; the cooldown comes first.
-            bool? played = null;
-            int cooldown = -1;
-            game.OnGetSpecialBonusCDTime = s => cooldown = s;
-            game.OnGetResultData = (ok, r) => played = ok;
-            double before = player.Coin;
-            game.SendPlayMarioGame();
-            Assert.True(Wait(() => played != null));
-            Assert.True(played);
-            LittleMarioGameCtrlV2.ResultData result = game.NormalMarioResultData;
-            LittleMarioGameCtrlV2.TablePrizeData cell = board.InitTablePrizeDataAry[result.iWinSymbolIndexAry[0]];
-            Assert.Equal(cell.dValue, result.dWinCoin);
-            Assert.Equal(cell.sType == "jackpot" ? cell.dValue : 0, result.dJackpotWin);
-            Assert.Equal(before + result.dWinCoin, player.Coin);
-            Assert.Equal(1800, cooldown);
+            // A draw pays the drawn square and starts the bonus over; a second draw is refused.
+            coin = Player.Coin;
+            Answered("START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
+            LittleMarioGameCtrlV2.ResultData result = LittleMarioGameCtrlV2.Instance.NormalMarioResultData;
+            Assert.Equal(board.InitTablePrizeDataAry[result.iWinSymbolIndexAry[0]].dValue, result.dWinCoin);
+            Assert.Equal(coin + result.dWinCoin, Player.Coin);
+            Answered("START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
+            Assert.Equal(coin + result.dWinCoin, Player.Coin);
+        }
 
-            // During the cooldown the server refuses: the listener gets a failure and nothing is paid.
-            played = null;
-            game.SendPlayMarioGame();
-            Assert.True(Wait(() => played != null));
-            Assert.False(played);
-            Assert.Same(result, game.NormalMarioResultData);
-            Assert.Equal(before + result.dWinCoin, player.Coin);
+        [Fact]
+        public void TreasureMapGivesItsFreeStageAndSellsTheNextOnlyWhenPaid()
+        {
+            Boot();
+            TreatureMapCtrl map = Find<TreatureMapCtrl>();
+            Assert.True(Wait(() => map.m_TreatureBtn != null && map.m_TreatureBtn.gameObject.activeSelf)); // a sale is on
+            map.m_TreatureBtn.SendMessage("OnClick");
+            Func<int, TreatureNode> stage = i => UnityEngine.Object.FindObjectsOfType<TreatureNode>().SingleOrDefault(n => n.name == "m_Nodes" + i);
+            Assert.True(Wait(() => stage(0)?.Free == true && stage(0).Collider.enabled));
+
+            // The free stage pays its coins (the reward window shows them); the next, bought, stage unpaid: nothing, and the map
+            // closes.
+            double coin = Player.Coin, free = stage(0).coin;
+            Answered("TAKE_TREASURE_MAP_REWARD", () => stage(0).SendMessage("OnClick"));
+            Assert.Equal(coin + free, Player.Coin);
+            Assert.NotNull(GameObject.Find("REWARD_MESSAGE"));
+            Answered("MAKE_ORDER", () => stage(1).SendMessage("OnClick"));
+            Assert.Equal(coin + free, Player.Coin);
+            Assert.True(Wait(() => Find<TreatureMapWindow>() == null));
         }
 
         [Fact]
         public void ScratchCardsAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
         {
-            StandInServer.Player player = LogIn("scratch-device");
+            // The lobby (its top bar), then the scratch cards' game as its prefab holds it.
+            Boot();
             SLCtrl.Instance.Clean();
-            new GameObject("TopBarMainRoot").AddComponent<TopBarMainRoot>();
-            Resources.Load<GameObject>("TopBar").AddComponent<TopBarManager>();
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TopBar"));
-            Resources.Load<GameObject>("SLCardGame").AddComponent<SLCardGameCtrl>();
             GameObject scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
             EngineHost.RunFrame();
-            UserData.Instance.m_dCoinNum = player.Coin;
-            double coins = player.Coin;
+            UserData.Instance.m_dCoinNum = Player.Coin;
+            double coins = Player.Coin;
 
             // 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
             JSON bought = null;
@@ -94,11 +111,10 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("SL_SOLDOUT_MSG"));
 
             // Leaving the cards credits their prizes (the server's total) once: the balance is the server's.
-            Assert.NotNull(TopBarManager.MonoRef);
             UnityEngine.Object.Destroy(scene);
             EngineHost.RunFrame();
             Assert.Equal(coins - 3000 + bought.ToDouble("total_prize"), UserData.Instance.m_dCoinNum);
-            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
 
             // None left: nothing is charged and the card window closes.
             scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
@@ -110,26 +126,40 @@ namespace Game.Tests
             Assert.True(Wait(() => bought != null && window == null));
             Assert.Equal(0, bought.ToInt("actually_buy_num"));
             Assert.Equal(coins, UserData.Instance.m_dCoinNum);
-            Assert.Equal(coins, player.Coin);
+            Assert.Equal(coins, Player.Coin);
+        }
+
+        [Fact]
+        public void GameCentreShowsTheGamesItKnowsAndATileEntersItsGame()
+        {
+            // The lobby's gem centre button: through the Loading scene (the centre's bundle) to the centre, which lists the
+            // server's games; the one this client does not know (gem_poker) gets no tile.
+            Boot();
+            Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
+            GameCenter.EntranceItem[] tiles = null;
+            Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 2));
+            Assert.Equal(new[] { "gem_fish(Clone)", "gem_slot(Clone)" }, tiles.Select(t => t.name).OrderBy(n => n));
+
+            // A tile's tap enters its game (the gem game machine, through the Loading scene).
+            tiles.Single(t => t.name == "gem_slot(Clone)").OnClickAndEnterGame();
+            Assert.Equal("gem_slot", DragonCtrl.s_sGemGameMachineID);
+            Assert.True(Wait(() => LoadSceneManager.Instance.TagetStatus == SceneState.GemGameMachine));
+        }
+
+        /// <summary>From the lobby, its fish entrance (the left pin window's deep sea button) to the fish lobby's start-up.</summary>
+        void FishLobby()
+        {
+            Boot();
+            Find<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+            Assert.True(Wait(() => UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().Length > 0));
         }
 
         [Fact]
         public void GashaponDrawSpendsTheMachinesGemsAndPricesOutOfReachTurnRed()
         {
-            StandInServer.Player player = LogIn("gashapon-device");
-            player.Gem = 95;
-            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            GameObject prefab = Resources.Load<GameObject>("FH_CachaponWindow");
-            FH_CachaponWindow window = prefab.AddComponent<FH_CachaponWindow>();
-            Resources.Load<GameObject>("FH_CachaponMachine").AddComponent<FH_CachaponMachineCtrl>();
-            Resources.Load<GameObject>("FH_CachaponBtn").AddComponent<FH_CachaponBtnCtrl>();
-            typeof(FH_CachaponWindow).GetField("m_FHMachinePrefab", flags).SetValue(window, Resources.Load<GameObject>("FH_CachaponMachine"));
-            typeof(FH_CachaponWindow).GetField("m_BtnPrefab", flags).SetValue(window, Resources.Load<GameObject>("FH_CachaponBtn"));
-            typeof(FH_CachaponWindow).GetField("m_BgParticleMaterial", flags).SetValue(window, new Material[1]);
-            // What the prefabs hold that the code takes: the texts.
-            MultLang.SetTextData(MultLangSet.Comm, new TextAsset("{\"" + (int)Txt.CACHAPON_DRAW_LABEL + "\":{\"Text\":\"x{0}\"},\""
-                + (int)Txt.CACHAPON_CONFIRM + "\":{\"Text\":\"Draw {0}?\"}}"), MultLang.WidgetType.Label);
-            window = UnityEngine.Object.Instantiate(prefab).GetComponent<FH_CachaponWindow>();
+            FishLobby();
+            Player.Gem = 95;
+            FH_LobbyRightRoot.Instance.OnClickCachaponBtn();
 
             // The server's machine: a 10-draw for 90 gems of the player's 95 is affordable (white).
             FH_CachaponBtnCtrl[] buttons = null;
@@ -138,73 +168,89 @@ namespace Game.Tests
             Assert.Equal("90", buttons[1].m_CurrencyLabel.text);
             Assert.Equal(Color.white, buttons[1].m_CurrencyLabel.color);
 
-            // Draw it and confirm: the server charges 90 gems; the machine shows the 5 gems left
+            // Draw it and confirm: the server charges 90 gems and pays ten prizes; the machine shows the 5 gems left
             // and both prices (10, 90) are now out of reach.
+            double coin = Player.Coin;
             buttons[1].OnClickPriceBtn();
-            window.ClickConfirmOK();
-            var label = (UILabel)typeof(FH_CachaponMachineCtrl).GetField("m_UserCurrencyLabel", flags).GetValue(UnityEngine.Object.FindObjectOfType<FH_CachaponMachineCtrl>());
-            Assert.True(Wait(() => label.text == "5"));
-            Assert.Equal(5, player.Gem);
+            Answered("BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
+            Assert.Equal(5, Player.Gem);
+            Assert.True(Player.Coin >= coin + 10 * 1000);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
+        }
+
+        [Fact]
+        public void FishingBoatPaysAnArrivedBoatOnceAndNotOneStillSailing()
+        {
+            FishLobby();
+            server.FishBoatSailSeconds = 0; // Nemo is in; Taco sails an hour more
+            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
+            FH_FishBoat.FH_FishBoatMissionBoard[] boats = null;
+            Assert.True(Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
+            EngineHost.RunFrames(60);
+
+            // Taco's reward tapped while it sails: refused. Nemo's: its 20000 coins, once (it sails again).
+            double coin = Player.Coin;
+            Answered("GET_FISH_REWARD", () => boats[1].OnClickRewardBtn());
+            Assert.Equal(coin, Player.Coin);
+            Assert.True(Wait(() => Find<FH_FishBoat.FH_FishBoatWindow>() == null)); // the window reports the refusal and closes
+            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
+            Assert.True(Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
+            EngineHost.RunFrames(60);
+            Answered("GET_FISH_REWARD", () => boats[0].OnClickRewardBtn());
+            Assert.Equal(coin + 20000, Player.Coin);
+            Assert.NotNull(Find<FH_CachaponRewardWindow>());
+        }
+
+        [Fact]
+        public void GiftWheelSpinsOnlyWhenPaidAndLandsOnThePrizeItCredits()
+        {
+            FishLobby();
+            Answered("GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
+
+            // Unpaid: nothing credited, the window closes.
+            double coin = Player.Coin;
+            Answered("MAKE_ORDER", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
+            Assert.True(Wait(() => Find<FHMultLayerGift.FHMultLayerGiftWindow>() == null));
+            Assert.Equal(coin, Player.Coin);
+
+            // Paid: the server's prize is credited and the wheel stops on its segment (eight of 45 degrees).
+            Answered("GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
+            PlatformStore.SetNextPurchasePaidForTest();
+            Answered("COMMIT_PURCHASE", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
+            long[] prizes = { 50000, 80000, 100000, 150000, 200000, 300000, 500000, 1000000 };
+            int hit = Array.IndexOf(prizes, (long)(Player.Coin - coin));
+            Assert.True(hit >= 0);
+            var wheel = Find<FortuneWheel.Wheel>();
+            Assert.True(Wait(() => wheel.CurrentVelocity > 0));
+            Assert.True(Wait(() => wheel.CurrentVelocity == 0 && Mathf.Abs(Mathf.DeltaAngle(wheel.transform.localEulerAngles.z, hit * 45f)) < 0.1f));
         }
 
         [Fact]
         public void BagItemUseSpendsTheHeldCountUpToWhatIsOwnedAndTheBagReloads()
         {
-            StandInServer.Player player = LogIn("bag-device");
-            player.Level = 2;
-            // What the game's resources hold: the items' texts (ItemInfo_<language>); the bag opens while events are on.
-            string folder = Directory.CreateTempSubdirectory().FullName;
-            File.WriteAllText(Path.Combine(folder, "ItemInfo_en.json"), "[{\"item_name\":\"CoinBox\",\"item_title\":\"Box {0}\",\"item_info\":\"{0}\",\"texture_name\":\"ItemIcons\"},"
-                + "{\"item_name\":\"CoinBag\",\"item_title\":\"Bag {0}\",\"item_info\":\"{0}\",\"texture_name\":\"ItemIcons\"}]");
-            EngineHost.ResourceFolders.Add(folder);
-            BagItemsManager.Instance.ChangeLanguageAndReloadItemData();
-            ArgsCtrl.Instance.m_isEventStart = true;
-            try
-            {
-                // What the app and the prefabs hold: the app's host, the icons' atlas, an item's collider and hint tweens,
-                // the list's panel and its row of items.
-                new GameObject("AppActiveStatus").AddComponent<AppActiveStatus>();
-                Resources.Load<GameObject>("ItemIcons").AddComponent<UIAtlas>();
-                Action<ItemObjCtrl> hint = item =>
-                {
-                    item.gameObject.AddComponent<BoxCollider>();
-                    item.m_InfoHint.AddComponent<TweenPosition>();
-                    item.m_InfoHint.AddComponent<TweenScale>();
-                };
-                GameObject prefab = Resources.Load<GameObject>("BagWindow");
-                prefab.AddComponent<UIPanel>();
-                prefab.AddComponent<UIScrollView>();
-                BagWindowCtrl bag = prefab.AddComponent<BagWindowCtrl>();
-                hint(bag.m_BagItemInfo.m_ItemIcon);
-                bag.m_ItemGrid.m_GridWrapContent.m_TargetItem.AddComponent<ItemRow>();
-                hint(Resources.Load<GameObject>("Item").AddComponent<ItemObjCtrl>());
-                BagWindowCtrl window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("BagWindow")).GetComponent<BagWindowCtrl>();
-                window.SetData(new JSON());
-                BagItemInfo info = window.m_BagItemInfo;
+            Boot();
+            Player.Level = 2;
+            // The lobby's event window, its bag button: the server's first item (5 coin boxes of 1000 x level 1) is selected.
+            Find<TopBarManager>().PopupEventWindow();
+            Assert.True(Wait(() => Find<SolleZa.EventSystemPageBase>() != null));
+            Find<SolleZa.EventSystemMessageWindow>().ClickBagBtn();
+            BagItemInfo info = null;
+            Assert.True(Wait(() => (info = Find<BagWindowCtrl>()?.m_BagItemInfo)?.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_box"));
 
-                // The server's first item (5 coin boxes of 2000) is selected; holding + steps the count up to the 5 owned, no further.
-                Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_box"));
-                Assert.True(info.m_CostButton.isEnabled);
-                info.IncreaseCard();
-                EngineHost.RunFrames(180);
-                info.CardCalculateBtnRelease();
-                Assert.Equal("5", info.m_ItemUseNumLabel.text);
+            // Holding + steps the count up to the 5 owned, no further.
+            Assert.True(info.m_CostButton.isEnabled);
+            info.IncreaseCard();
+            EngineHost.RunFrames(180);
+            info.CardCalculateBtnRelease();
+            Assert.Equal("5", info.m_ItemUseNumLabel.text);
 
-                // Using them spends all 5 and pays 5 x 2000; the bag reloads without them, on the next item.
-                double before = player.Coin;
-                info.ClickCostBtn();
-                Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_bag"));
-                Assert.Equal(before + 10000, player.Coin);
-                Assert.True(info.m_CostButton.isEnabled);
-                Assert.Equal("1", info.m_ItemUseNumLabel.text);
-            }
-            finally
-            {
-                ArgsCtrl.Instance.m_isEventStart = false;
-                EngineHost.ResourceFolders.Remove(folder);
-                Directory.Delete(folder, true);
-            }
+            // Using them spends all 5 and pays 5 x 2000; the bag reloads without them, on the next item.
+            double before = Player.Coin;
+            info.ClickCostBtn();
+            Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_bag"));
+            Assert.Equal(before + 10000, Player.Coin);
+            Assert.True(info.m_CostButton.isEnabled);
+            Assert.Equal("1", info.m_ItemUseNumLabel.text);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using Ark;
 using GameServer;
@@ -47,9 +48,28 @@ namespace Game.Tests
             return server;
         }
 
+        /// <summary>The lobby as a player finds it once its start-up windows are done: the start's lobby run, then the daily
+        /// bonus rolled and collected and the beginner's guide skipped, by their buttons; the lobby's queue stands idle.</summary>
+        public static StandInServer BootToLobby()
+        {
+            var server = Boot("lobby");
+            LobbyTests.RollAndCollectDailyBonus();
+            Xunit.Assert.True(Wait(() =>
+            {
+                var skip = UnityEngine.Object.FindObjectOfType<BeginnersGuide.BeginnersGuideDialogButtonAndSkip>();
+                if (skip != null) skip.ButtonSkipClick();
+                return LobbyHost.MonoRef.GetLobbyState() == LobbyHost.LobbyState.IDLE && !PopUpMessageCtrl.IsNowShowMessage();
+            }), "the lobby's start-up windows did not end");
+            return server;
+        }
+
         /// <summary>The README's start up to the run ("login", "loading", "lobby", "slot", "fish"), as a player runs it, against a fresh server.</summary>
         public static StandInServer Boot(string run = "lobby")
         {
+            // A fresh data folder (PlayerPrefs, downloads) as the start's run has; the last one is deleted.
+            string last = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("quavato-test-").FullName);
+            if (Path.GetFileName(last).StartsWith("quavato-test-")) Directory.Delete(last, true);
             var server = StartServer();
             Xunit.Assert.True(Start.Program.Run(run), "the start's run '" + run + "' not reached");
             return server;

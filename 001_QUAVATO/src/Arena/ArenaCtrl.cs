@@ -42,7 +42,6 @@ namespace Arena
         private JSON m_RoomInfoJson = null;
         private ArenaTopBar m_TopBar = null;
         private NumberAnimation m_ScoreNumber = null;
-        private NumberAnimation m_WinNumber = null;
         private GameObject m_MsgObj = null;
 
         void Awake()
@@ -76,9 +75,20 @@ namespace Arena
             Send(CMD.ENTER_ARENA_LOBBY, data, CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) => Dispatch(s_ReceiveLobby, s, d, CMD.ENTER_ARENA_LOBBY));
         }
 
+        /// <summary>The finished runs the player has not seen (data.new_event_count); each one whose prize waits
+        /// (data.prize_list: room_id, seat_sn, rank, prize) gets its collect window.</summary>
         public void GetArenaNewResult()
         {
-            Send(CMD.GET_ARENA_NEW_RESULT, new JSON(), CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) => Dispatch(s_ReceiveNewResult, s, d, CMD.GET_ARENA_NEW_RESULT));
+            Send(CMD.GET_ARENA_NEW_RESULT, new JSON(), CmdData.LEVEL.NOMRAL, (t, s, d, sn, w, e) =>
+            {
+                Dispatch(s_ReceiveNewResult, s, d, CMD.GET_ARENA_NEW_RESULT);
+                JSON data = s == ArkClient.ResultStatus.OK && d != null && GetErrorCode(d) == 0 ? d.ToJSON("data") : null;
+                JSON[] prizes = data != null ? data.ToArray<JSON>("prize_list") : null;
+                for (int i = 0; prizes != null && i < prizes.Length; i++)
+                {
+                    PopUpMessageCtrl.ShowGroupCompetitionReward("ArenaCollectPrizeWindow", prizes[i]);
+                }
+            });
         }
 
         public void GetArenaAllChampionList()
@@ -254,7 +264,6 @@ namespace Arena
             m_bIsTimesUp = false;
             m_TopBar = null;
             m_ScoreNumber = null;
-            m_WinNumber = null;
         }
 
         public void EnterGameAndStartToUpdateTopBarData(ArenaTopBar _topBar)
@@ -361,10 +370,10 @@ namespace Arena
             return m_dUIScore;
         }
 
+        /// <summary>The bar's score number (the bar counts its win number itself).</summary>
         public void SetScoreNumAni(NumberAnimation _scoreNumber, NumberAnimation _winNumber)
         {
             m_ScoreNumber = _scoreNumber;
-            m_WinNumber = _winNumber;
             if (m_ScoreNumber != null)
             {
                 m_ScoreNumber.SetNowNumber(m_dUIScore);
@@ -374,25 +383,29 @@ namespace Arena
         public void ClearScoreNumAni()
         {
             m_ScoreNumber = null;
-            m_WinNumber = null;
         }
 
-        /// <summary>The machine starts counting the round's win: the win number counts it up.</summary>
+        /// <summary>The machine starts counting the round's win (its bar counts it); a finished run with no win to count ends.</summary>
         public void ReceiveMainGameWinCountStarted(double _dWin)
         {
-            if (m_WinNumber != null)
-            {
-                m_WinNumber.SetNowNumber(0);
-                m_WinNumber.SetTargetNumberWithAnumation(_dWin);
-            }
             if (m_bIsGameFinished && _dWin <= 0)
             {
                 GameShowWinFinishCall();
             }
         }
 
-        /// <summary>The win has been counted: the score shown catches up with the server's.</summary>
+        /// <summary>The win has been counted: the score shown catches up with the server's; a finished run (its last
+        /// spin's win counted) shows its end.</summary>
         public void GameShowWinForCountEnd()
+        {
+            CatchUpScore();
+            if (m_bIsGameFinished)
+            {
+                ShowGameFinished();
+            }
+        }
+
+        private void CatchUpScore()
         {
             if (m_ScoreNumber != null)
             {
@@ -403,7 +416,7 @@ namespace Arena
 
         public void GameShowWinFinishCall()
         {
-            GameShowWinForCountEnd();
+            CatchUpScore();
             if (m_bIsGameFinished || (m_dBalance <= 0 && m_dWinScore <= 0))
             {
                 m_bIsGameFinished = true;

@@ -1,0 +1,164 @@
+// What the lobby's social and HUD windows hold (friends, profile, mail box, VIP, leaderboard, the jackpot-winner banner,
+// the machine icons' jackpot frames, the bet window's jackpot rules): the children, classes and array entries their
+// code looks up, no art. See Scenes.cs; the helpers are in Shop.cs.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        /// <summary>The friends window: its three tabs (friends, add, members) and the friend list page, whose rows are
+        /// copies of a prefab carrying PersonalSocialBox.</summary>
+        [Holds("FriendMessageWindow")]
+        static void FriendMessageWindow(Component window)
+        {
+            GameObject go = Shelved(window);
+            SetField(window, "m_TabButtonManager", Tabs(window, go, "Tabs", 3, "ClickTab"));
+            Component list = NewObject("m_FriendListWindow", window.transform).AddComponent(T("FriendListWindow"));
+            SetField(list, "m_FriendPrefab", Prefab("FriendListItem", "PersonalSocialBox").gameObject);
+            Fill(list, 0);
+            SetField(window, "m_FriendListWindow", list);
+        }
+
+        /// <summary>The profile window: its parts shown or hidden by the player's friend state are children of their own.</summary>
+        [Holds("ProfileMessageWindow")]
+        static void ProfileMessageWindow(Component window)
+        {
+            Shelved(window);
+            OwnParts(window);
+        }
+
+        /// <summary>A buff slot of the profile's buff bar (BuffsCtrl copies it from Resources "Buff").</summary>
+        [Prefab("Buff")]
+        static void Buff(GameObject prefab) { prefab.AddComponent(T("Items.BuffObjCtrl")); }
+
+        /// <summary>The mail box: its two tabs (gifts, messages) and their pages, whose rows are copies of prefabs carrying
+        /// GiftListItem and MessageListItem.</summary>
+        [Holds("MailBoxMainMessageWindow")]
+        static void MailBox(Component window)
+        {
+            GameObject go = Shelved(window);
+            Component tabs = Tabs(window, go, "Tabs", 2, "TabButtonClick");
+            SetField(tabs, "m_iDefaultSelectIndex", -1); // none: Start picks the page (its GoIndex messages the window)
+            SetField(window, "m_TabButton", tabs);
+            Component gifts = NewObject("m_GiftBoxPageWindow", window.transform).AddComponent(T("GiftBoxPageWindow"));
+            Component giftList = NewObject("m_ListView", gifts.transform).AddComponent(T("GiftBoxGridListView"));
+            SetField(giftList, "m_Item", Prefab("GiftListItem", "GiftListItem").gameObject);
+            SetField(giftList, "m_MainWindow", gifts);
+            SetField(gifts, "m_ListView", giftList);
+            Fill(gifts, 0);
+            Fill(giftList, 0);
+            SetField(window, "m_GiftBoxPageWindow", gifts);
+            Component messages = NewObject("m_MessagePageWindow", window.transform).AddComponent(T("MessagePageWindow"));
+            Component messageList = NewObject("m_MessageGridListView", messages.transform).AddComponent(T("MessageGridListView"));
+            SetField(messageList, "m_ItemPrefab", Prefab("MessageListItem", "MessageListItem").gameObject);
+            SetField(messages, "m_MessageGridListView", messageList);
+            Fill(messages, 0);
+            Fill(messageList, 0);
+            SetField(window, "m_MessagePageWindow", messages);
+        }
+
+        /// <summary>Rows of the friend list and mail box: the parts they show or hide are children of their own.</summary>
+        [Holds("GiftListItem", "MessageListItem", "PersonalSocialBox")]
+        static void ListRow(Component row) { OwnParts(row); }
+
+        /// <summary>The VIP window: its two tabs (VIP, purchase discount) and the VIP page, which carries VipInfoTabPage
+        /// (it asks GET_VIP_INFO when it starts): a row per VIP level (1-6), the crowns of the tier now and the next (a
+        /// sprite per level), the progress bar and the highlight of the tier now.</summary>
+        [Holds("VipAllInfoMessageWindow")]
+        static void VipWindow(Component window)
+        {
+            GameObject go = Shelved(window);
+            SetField(window, "m_TabButtonManager", Tabs(window, go, "Tabs", 2, "OnClickTabPage"));
+            GameObject pageObject = NewObject("m_VipInfoTabPageGobj", window.transform);
+            Component page = pageObject.AddComponent(T("VipInfoTabPage"));
+            SetField(page, "m_VipAllInfoMessageWindow", window);
+            foreach (Component row in Parts(page, "VipInfoLabel", 6, "row")) ((System.Collections.IList)Field(page, "m_VipInfo")).Add(row);
+            foreach (string tier in new[] { "m_NowVipMono", "m_NextVipMono" })
+            {
+                Component mono = NewObject(tier, page.transform).AddComponent(T("VIPInfoMono"));
+                GameObject crown = NewObject("crown", mono.transform);
+                crown.AddComponent(T("UISprite"));
+                Component sprites = crown.AddComponent(T("NGUISpriteChange"));
+                for (int lv = 1; lv <= 6; lv++) ((System.Collections.IList)Field(sprites, "m_sprites")).Add("crown" + lv);
+                SetField(mono, "m_SymbolSp", sprites);
+                Fill(mono, 0);
+                SetField(page, tier, mono);
+            }
+            Component bar = NewObject("m_ScrollBar", page.transform).AddComponent(T("ScrollBarManager"));
+            SetField(bar, "m_isAutoUpdate", true);
+            Fill(bar, 0);
+            SetField(page, "m_ScrollBar", bar);
+            SetField(page, "m_NowVIPBg", NewObject("m_NowVIPBg", page.transform).AddComponent(T("UISprite")).transform);
+            Fill(page, 0);
+            SetField(window, "m_VipInfoTabPageGobj", pageObject);
+        }
+
+        /// <summary>The leaderboard: its range tabs (today, yesterday, total, event) and win-type tabs (league, total win,
+        /// single win), a VIP-limit label per language, the tabs and panels it moves or hides (children of their own) and
+        /// the lists, whose rows are copies of a prefab carrying LeaderBlock.</summary>
+        [Holds("LeaderBoardMessageWindow")]
+        static void LeaderBoard(Component window)
+        {
+            GameObject go = Shelved(window);
+            OwnParts(window);
+            SetField(window, "m_TabManager", Tabs(window, go, "RangeTabs", 4, "ClickTab"));
+            SetField(window, "m_WinTypeTabManager", Tabs(window, go, "WinTypeTabs", 3, "ClickWin"));
+            int languages = Enum.GetValues(T("LanguageCtrl+LanguageType")).Length - 1; // NONE aside
+            SetField(window, "m_RankingLimitLabelAry", Parts(window, "UILabel", languages, "limit"));
+            SetField(window, "m_LeagueRankingLimitLabelAry", Parts(window, "UILabel", languages, "leagueLimit"));
+            foreach (string list in new[] { "m_RankGridView", "m_LeagueGridView" })
+            {
+                Component grid = NewObject(list, window.transform).AddComponent(T(list.Substring(2)));
+                SetField(grid, "m_ItemPrefab", Prefab("LeaderBlock", "LeaderBlock").gameObject);
+                Fill(grid, 0);
+                SetField(window, list, grid);
+            }
+        }
+
+        /// <summary>The HUD manager's banners: the jackpot winner's (a prefab named as its HUD_MSG_GOBJ_NAME, carrying JackpotHUD).</summary>
+        [Holds("HUDManager")]
+        static void HudBanners(Component hud)
+        {
+            ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab("JP_WINNER_HUD", "JackpotHUD"));
+        }
+
+        /// <summary>Each [Serializable] object of the class's fields, made whole (Unity keeps one for each; see Serialized): a
+        /// HUD's enter and exit settings, the top bar jackpot screen's winner slide, coin and tweens.</summary>
+        [Holds("HUDBase", "TopbarJackpotScreen")]
+        static void SerializedParts(Component host)
+        {
+            for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (IsSerialized(f) && IsSerializable(f.FieldType)) f.SetValue(host, Serialized(f.FieldType, host.transform, f.GetValue(host)));
+        }
+
+        // The jackpot frames a machine icon copies for its pool (MachineIcon.GetJPObj), each carrying the counter that
+        // shows its pool: field of the frame: counter class.
+        static readonly (string frame, string counter)[] JackpotFrames =
+        {
+            ("m_JackpotMultiObj", "MachineJackpotCounter_Multi"), ("m_JackpotSmallObj", "MachineJackpotCounter_Base"),
+            ("m_JackpotInGameObj", "MachineJackpotCounter_Ingame"), ("m_JackpotInGameProgressiveObj", "MachineJackpotCounter_Ingame"),
+            ("m_JackpotMustHitObj", "MachineJackpotCounter_Base"), ("m_JackpotLimitObj", "MachineJackpotCounter_Limit"),
+            ("m_JackpotGoldenReelFrameObj", "MachineJackpotCounter_Ingame"), ("m_JackpotDragonGateFrameObj", "MachineJackpotCounter_Base"),
+        };
+
+        [Holds("MachineIcon")]
+        static void MachineIconJackpots(Component icon)
+        {
+            foreach (var f in JackpotFrames) SetField(icon, f.frame, Prefab("JackpotFrame/" + f.counter, f.counter).gameObject);
+        }
+
+        /// <summary>The bet window's jackpot rule widgets, one per JP_RULE_* index (normal, limit, must hit, in-game, high
+        /// roller, multi, progressive and its two frames), shown when chosen.</summary>
+        [Holds("MachineSelectBetMessageWindow")]
+        static void BetWindowJackpotRules(Component window)
+        {
+            Array rules = Parts(window, "SelectBetMessage_JackpotRule_Base", 9, "jackpotRule");
+            foreach (Component rule in rules) rule.gameObject.SetActive(false);
+            SetField(window, "m_JackpotRuleAry", rules);
+        }
+    }
+}
