@@ -14,14 +14,13 @@ namespace Start
     {
         /// <summary>
         /// The bet window a machine's tap opens (SELECT_BET_MESSAGE): a bet button per tier the stand-in offers (each
-        /// with its on/off and jackpot states, labels and level lock) and the nine jackpot rule widgets it indexes (JP_RULE_*).
+        /// with its on/off and jackpot states, labels and level lock); its jackpot rule widgets are in Social.cs.
         /// </summary>
         [Holds("MachineSelectBetMessageWindow")]
-        static void BetWindow(Component window)
+        static void MachineBetWindow(Component window)
         {
             var buttons = (IList)Field(window, "m_SelectButton");
             while (buttons.Count < 6) { Component b = Part(window.gameObject, "SelectBetButton"); Fill(b, 0); buttons.Add(b); }
-            SetField(window, "m_JackpotRuleAry", Array.CreateInstance(T("SelectBetMessage_JackpotRule_Base"), 9));
         }
 
         /// <summary>Taps a machine of the lobby's strip, then its bet window's button of that bet; false when either is not there.</summary>

@@ -18,7 +18,6 @@ namespace Game.Tests
         public void Dispose()
         {
             Console.SetOut(console);
-            ArgsCtrl.Instance.m_isDailyBounsVer2 = false; // a test's switch; ArgsCtrl outlives the test (the next lobby would wait for the window)
             EngineHost.Reset();
             server.Dispose();
         }

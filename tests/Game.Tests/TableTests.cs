@@ -64,13 +64,26 @@ namespace Game.Tests
     // socket) is seen, and an emoji and a gift go each way through the table's own handlers.
     public class SlotTableTests : IDisposable
     {
-        readonly StandInServer server = TestHost.Boot("lobby");
+        readonly StandInServer server = Boot();
+
+        /// <summary>The start's lobby run with the table's singletons of this process forgotten (a machine entered past level 1
+        /// in an earlier test leaves them joined to that test's server); a launch makes its own.</summary>
+        internal static StandInServer Boot()
+        {
+            ForgetTogether();
+            return TestHost.Boot("lobby");
+        }
+
+        /// <summary>The room system and the social clients are the game's singletons: the next run makes its own.</summary>
+        internal static void ForgetTogether()
+        {
+            foreach (var (type, field) in new[] { (typeof(LobbyClient), "s_Instance"), (typeof(LanlaRia.GameClient), "inst_allmanager"), (typeof(InGameRoomSystem), "_instance") })
+                type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
 
         public void Dispose()
         {
-            // The room system and the social clients are the game's singletons: the next run makes its own.
-            foreach (var (type, field) in new[] { (typeof(LobbyClient), "s_Instance"), (typeof(LanlaRia.GameClient), "inst_allmanager"), (typeof(InGameRoomSystem), "_instance") })
-                type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            ForgetTogether();
             EngineHost.Reset();
             server.Dispose();
         }
