@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Ark;
 using GameServer;
-using InGameCommunity;
 using UnityEngine;
 using Xunit;
 
@@ -11,8 +10,8 @@ namespace Game.Tests
 {
     // Friends and the mail box from the lobby (21): the friends window of the down bar lists friends and requests, a row
     // opens the player's profile, whose add button accepts a request; the top bar's mail box pulls gifts and messages.
-    // Gifts between friends and the slot table's red envelopes through the game's own controllers. NetCnct and the
-    // server stand-in throughout.
+    // Gifts between friends through the game's own controllers (the slot table's red envelopes: SlotTableTests). NetCnct
+    // and the server stand-in throughout.
     public class SocialTests : IDisposable
     {
         StandInServer server = TestHost.StartServer();
@@ -190,39 +189,6 @@ namespace Game.Tests
             gifts.OnWindowClose = js => closed = true;
             gifts.SendGetGiftItemInfo(bob);
             Assert.True(TestHost.Wait(() => closed)); // one gift a day to him
-        }
-
-        [Fact]
-        public void ASeatMatesBigWinRedEnvelopeIsGrabbedOnceAndCreditedThroughTheRoomSystem()
-        {
-            string bob = LogIn("envelope-bob");
-            string alice = LogIn("envelope-alice");
-            new GameObject("TopBarMainRoot").AddComponent<TopBarMainRoot>().m_CoinSymbolObj = new GameObject("coin");
-            Resources.Load<GameObject>("TopBar").AddComponent<TopBarManager>();
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TopBar"));
-            JSON Ask(string trigger, string win) // the table's notice_user_status asks as SendGetRedEnvelope does
-            {
-                JSON req = new JSON(), got = null;
-                req["trigger_user"] = trigger;
-                req["win_type"] = win;
-                NetCnct.Instance.SendCmd(CMD.GET_RED_ENVELOPE, req, (t, st, data, sn, www, extra) => got = data.ToJSON("data"), CmdData.LEVEL.IGNORE, 0f);
-                Assert.True(TestHost.Wait(() => got != null));
-                return got;
-            }
-            Assert.False(Ask(alice, "big_win").ToBoolean("available")); // her own win
-            Assert.False(Ask(bob, "free_game").ToBoolean("available"));
-            JSON envelope = Ask(bob, "big_win");
-            Assert.True(envelope.ToBoolean("available"));
-            double value = envelope.ToDouble("value"), coins = UserData.Instance.m_dCoinNum, serverCoins = server.FindPlayer(alice).Coin;
-            bool grabbed = false;
-            ArkClient.ArkCallback grab = (t, st, data, sn, www, extra) => { InGameRoomSystem.Instance.GetFreeRedEnvelopeCallback(t, st, data, sn, www, extra); grabbed = true; };
-            InGameRoomSystem.Instance.CollectRedEnvelopeReward(false, value, grab);
-            Assert.True(TestHost.Wait(() => grabbed));
-            Assert.Equal((coins + value, serverCoins + value), (UserData.Instance.m_dCoinNum, server.FindPlayer(alice).Coin));
-            grabbed = false;
-            InGameRoomSystem.Instance.CollectRedEnvelopeReward(false, value, grab); // grabbed already
-            Assert.True(TestHost.Wait(() => grabbed));
-            Assert.Equal((coins + value, serverCoins + value), (UserData.Instance.m_dCoinNum, server.FindPlayer(alice).Coin));
         }
 
         static GiftOptionMessageCtrl.SendGiftData Gift(string receiver, string item)

@@ -61,21 +61,22 @@ namespace Game.Tests
 
     // Job 15, the slot table: a level-2 player entering a machine from the lobby is seated at a slot table (the machine's
     // table content, the together system over the lobby socket); a seat mate (another device, seated through its own
-    // socket) is seen, and an emoji and a gift go each way through the table's own handlers.
+    // socket) is seen, and an emoji and a gift go each way through the table's own handlers; his big win's red envelope is
+    // grabbed by its tap.
     public class SlotTableTests : IDisposable
     {
         readonly StandInServer server = Boot();
 
         /// <summary>The start's lobby run with the table's singletons of this process forgotten (a machine entered past level 1
         /// in an earlier test leaves them joined to that test's server); a launch makes its own.</summary>
-        internal static StandInServer Boot()
+        static StandInServer Boot()
         {
             ForgetTogether();
             return TestHost.Boot("lobby");
         }
 
         /// <summary>The room system and the social clients are the game's singletons: the next run makes its own.</summary>
-        internal static void ForgetTogether()
+        static void ForgetTogether()
         {
             foreach (var (type, field) in new[] { (typeof(LobbyClient), "s_Instance"), (typeof(LanlaRia.GameClient), "inst_allmanager"), (typeof(InGameRoomSystem), "_instance") })
                 type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
@@ -90,25 +91,34 @@ namespace Game.Tests
 
         static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
-        [Fact]
-        public void ASeatMateIsSeenAndEmojiAndGiftsGoBothWays()
+        /// <summary>
+        /// The player (level 2: the table shows from there) enters a machine from the lobby and its table connects; a seat
+        /// mate (another device logged in, seated at a slot table through its own socket) sits at it. heard: the together
+        /// pushes the mate gets.
+        /// </summary>
+        (StandInServer.Player me, ArkClient mate, ArkSocketClient socket, TableController table) SeatAMate(List<JSON> heard)
         {
             var me = server.FindPlayer(NetCnct.Instance.ArkID);
-            me.Level = 2; // the table shows from level 2
+            me.Level = 2;
             Lobby.Enter("dalverexWitchForest");
             var table = UnityEngine.Object.FindObjectOfType<TableController>();
             Assert.True(TestHost.Wait(() => InGameRoomSystem.Instance.IsSocketConnect && table.m_bIsGiftInfoLoad));
-
-            // The seat mate: another device logged in, seated at a slot table through its own socket.
             var mate = new ArkClient();
             ArkClient.ResultStatus? status = null;
             mate.Login((t, s, d, sn, www, extra) => status = s, server.HttpBaseUrl, ArkClient.LoginType.Device, 10, null, "", "", "mate-device");
             Assert.True(TestHost.Wait(() => status != null));
             server.FindPlayer(mate.ArkId).Nickname = "Mate";
             var socket = new ArkSocketClient(mate);
-            var heard = new List<JSON>();
             socket.tableFastJoin((c, j) => { }, (c, j) => { if (j.ToString("sys") == "together") heard.Add(j.ToJSON("data")); }, c => { }, "");
             Assert.True(TestHost.Wait(() => table.GetSeatIDByUser(mate.ArkId) >= 0));
+            return (me, mate, socket, table);
+        }
+
+        [Fact]
+        public void ASeatMateIsSeenAndEmojiAndGiftsGoBothWays()
+        {
+            var heard = new List<JSON>();
+            var (me, mate, socket, table) = SeatAMate(heard);
             Seat[] seats = Get<Seat[]>(table, "m_SeatAry");
             Seat mateSeat = seats[table.GetSeatIDByUser(mate.ArkId)], mySeat = seats[table.GetSeatIDByUser(me.ArkId)];
             Assert.Equal("Mate", Get<UILabel>(Get<InGameCommunity.PlayerInfo>(mateSeat, "m_PlayerInfo"), "m_NameLabel").text);
@@ -133,6 +143,33 @@ namespace Game.Tests
             socket.sendCmd("send_gift", new JSON { ["receive"] = new[] { me.ArkId }, ["item_type"] = "2" }, "together");
             var gift = Get<UISprite>(Get<InGameCommunity.PlayerInfo>(mySeat, "m_PlayerInfo"), "m_GiftSprite");
             Assert.True(TestHost.Wait(() => gift.gameObject.activeSelf && gift.spriteName == "gift_2"));
+            socket.closeSocket();
+        }
+
+        // A seat mate's big win (his game's notice through the table) puts a red envelope on his seat; its tap grabs it
+        // (GET_FREE_RED_ENVELOPE) and credits the player once; a second tap takes nothing. His free game offers none.
+        [Fact]
+        public void ASeatMatesBigWinRedEnvelopeIsGrabbedOnceByItsTap()
+        {
+            var (me, mate, socket, table) = SeatAMate(new List<JSON>());
+            int asked = 0;
+            var ask = server.CmdHandlers["GET_RED_ENVELOPE"];
+            server.CmdHandlers["GET_RED_ENVELOPE"] = (p, d) => { asked++; return ask(p, d); };
+            var envelopes = InGameRoomSystem.Instance.m_RedEnvelopeJsons;
+            int seat = table.GetSeatIDByUser(mate.ArkId);
+            socket.sendCmd("notice_user_status", new JSON { ["trigger_user"] = mate.ArkId, ["win_status"] = "free_game" }, "together");
+            socket.sendCmd("notice_user_status", new JSON { ["trigger_user"] = mate.ArkId, ["win_status"] = "big_win" }, "together");
+            Assert.True(TestHost.Wait(() => envelopes[seat] != null));
+            Assert.Equal(1, asked);
+
+            double coins = me.Coin, shown = UserData.Instance.m_dCoinNum, value = envelopes[seat].ToDouble("value");
+            var envelope = Get<RedEnvelopeManager>(Get<Seat[]>(table, "m_SeatAry")[seat], "m_RedEnvelope");
+            envelope.OnClickRedEnvelope();
+            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == shown + value));
+            Assert.Equal(coins + value, me.Coin);
+            envelope.OnClickRedEnvelope();
+            EngineHost.RunFrames(60);
+            Assert.Equal((coins + value, shown + value), (me.Coin, UserData.Instance.m_dCoinNum));
             socket.closeSocket();
         }
     }
