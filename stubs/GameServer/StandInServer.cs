@@ -329,7 +329,7 @@ namespace GameServer
 				["resend_times_max"] = 3, ["resend_total_during_max"] = 45,
 				["resend_ncube_during"] = 0.1, ["resend_ncube_during_max"] = 20,
 				["errormsg_times_max"] = 3, ["ban_cmd_fail_threshold"] = 4,
-				["no_show_logo_area"] = new JsonArray(),
+				["no_show_logo_area"] = new JsonArray(), ["is_ingame_community_open_android"] = true,
 			};
 		}
 
@@ -467,6 +467,7 @@ namespace GameServer
 			string cmd = Field(form, "cmd");
 			if (sys == "table" || sys == "pktable")
 				return Table(cmd, data);
+			if (sys == "together") return Together(p, cmd, data); // the slot table (SlotTableCommands.cs)
 			// A command from an older session (another login since) is refused as a token error.
 			string cookie = data["dalverex_cookie"] != null ? (string)data["dalverex_cookie"] : string.Empty;
 			if (cmd != "LOGIN" && cmd != "BIND_LOGIN" && p.Cookie != null && cookie.Length > 0 && cookie != p.Cookie)
@@ -534,7 +535,7 @@ namespace GameServer
 		static readonly string[][] s_games = { new[] { "dalverexWitchForest", "WitchForest", "25", "1" }, new[] { "dalverexDayOfTheDead", "DayOfTheDead", "50", "1" }, new[] { "dalverexHoHoHo", "HoHoHo", "50", "3" } };
 
 		/// <summary>The names of the games the lobby lists (their bundles' ids).</summary>
-		public static IEnumerable<string> GameNames => s_games.Select(g => g[1]);
+		public static IEnumerable<string> GameNames => LobbyGames.Select(g => g[1]);
 
 		static int MaxBetId(Player p) { return s_bets.Where(b => b[2] <= p.Level).Max(b => b[0]); }
 
@@ -569,16 +570,17 @@ namespace GameServer
 		JsonObject EnterMainLobby(Player p, JsonObject data)
 		{
 			JsonArray games = new JsonArray();
-			for (int i = 0; i < s_games.Length; i++)
+			string[][] list = LobbyGames; // the SlotGameEx machines, then the older-framework and generic ones (GenericSlotCommands.cs)
+			for (int i = 0; i < list.Length; i++)
 			{
-				int lines = int.Parse(s_games[i][2]);
+				int lines = PlayedLines(list[i]);
 				JsonArray spec = new JsonArray();
 				// A machine offers the bets its unlock level opens (the lobby locks its icon below the last one's level).
-				foreach (int[] b in s_bets.Where(b => b[2] <= int.Parse(s_games[i][3]))) spec.Add(new JsonObject { ["bet_id"] = b[0], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2] });
+				foreach (int[] b in s_bets.Where(b => b[2] <= int.Parse(list[i][3]))) spec.Add(new JsonObject { ["bet_id"] = b[0], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2], ["unlock_vip_level"] = 0 });
 				games.Add(new JsonObject
 				{
-					["game_id"] = s_games[i][0], ["game_name"] = s_games[i][1], ["game_name_en"] = s_games[i][1], ["sort_id"] = i + 1,
-					["type"] = "SLOT", ["slot_type"] = "LINE", ["max_lines"] = lines, ["stereotype"] = "HALF", ["enable"] = true,
+					["game_id"] = list[i][0], ["game_name"] = list[i][1], ["game_name_en"] = list[i][1], ["sort_id"] = i + 1,
+					["type"] = list[i].Length > 4 ? list[i][4] : "SLOT", ["slot_type"] = "LINE", ["max_lines"] = lines, ["stereotype"] = "HALF", ["enable"] = true,
 					["is_using_new_tag"] = false, ["spec_bet_list"] = spec,
 				});
 			}
@@ -616,7 +618,7 @@ namespace GameServer
 
 		static int Lines(string gameId)
 		{
-			string[] g = s_games.FirstOrDefault(x => x[0] == gameId);
+			string[] g = LobbyGames.FirstOrDefault(x => x[0] == gameId);
 			return g == null ? 25 : int.Parse(g[2]);
 		}
 
@@ -649,12 +651,15 @@ namespace GameServer
 			p.Exp += (int)totalBet;
 			p.Spins++;
 			bool levelUp = false;
+			int level = p.Level;
 			while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; }
-			return new JsonObject
+			JsonObject reply = new JsonObject
 			{
 				["bet_id"] = tier[0], ["total_bet"] = totalBet, ["win"] = win, ["coin"] = p.Coin, ["level_up"] = levelUp, ["game"] = game,
-				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p),
+				["user_info"] = UserStatus(p), ["level_info"] = LevelInfo(p), ["balance"] = p.Coin, ["user_status"] = UserStatus(p),
 			};
+			if (levelUp) reply["game_level_info"] = LevelUpInfo(p, level); // the older machines' level-up show (MachineHost)
+			return reply;
 		}
 		#endregion
 
