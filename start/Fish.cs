@@ -26,13 +26,18 @@ namespace Start
         [Scene("FishHunter_Init")]
         static void FishInitScene() { Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck" }, new[] { "TableLoader" }); }
 
+        /// <summary>The loading page's root is the loading object itself: it hides as the page closes (and stops its wait for the
+        /// table), a download shows it again (SceneLoading.DownloadStart, OnGoBack).</summary>
+        [Holds("JallaNia.SceneLoading")]
+        static void LoadingPageRoot(Component loading) { SetField(loading, "m_LoadingRoot", loading.gameObject); }
+
         [Scene("FishHunter")]
         static void FishTableScene()
         {
             new GameObject("CanvasCamera") { tag = "CanvasCamera" }.AddComponent<Camera>();
-            Build("FishHunter", new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler", "JallaNia.InputController",
+            Build("FishHunter", FishPkTable(new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler", "JallaNia.InputController",
                 "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.ShowAwardsManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
-                "UnitySteer2D.Behaviors.FishMaintainer" }.Concat(TablePanels).ToArray());
+                "UnitySteer2D.Behaviors.FishMaintainer" }.Concat(TablePanels)));
             // The "waiting for a player" picture, one per language PlayerUIManager picks (EN, CHT, CHS, JP), shown
             // by each seat's waiting hint image.
             object ui = Get("JallaNia.PlayerUIManager");

@@ -35,7 +35,7 @@ namespace Start
         // Singletons that set their Instance in Awake/Start, live across scenes and don't keep themselves: children
         // of a Login root carrying the game's DontDestroyOnLoad component. CommSound is also the prefab
         // PrefabSingleton would load (it takes a live one first).
-        static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl", "JallaNia.GameLogic_Lobby" };
+        static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl", "PKTournament.FHPKTourCtrl", "JallaNia.GameLogic_Lobby" };
         // The Loading scene: the host, and the machines' top bar (MachineHostEx enables it there) with its piggy bank.
         static readonly string[] LoadingObjects = { "LoadingHost", "TopBarMainRoot", "TopBarManager", "PiggyBankCtrl" };
         static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager", "TreatureMapCtrl" };

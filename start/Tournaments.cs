@@ -13,18 +13,18 @@ namespace Start
         /// <summary>
         /// The feature scenes' bundles the catalogue lists (the engine stand-in loads them as empty bundles): each
         /// feature scene's own (LoadSceneManager opens "&lt;scene&gt;.assetbundle") and those LoadingHost fetches on the
-        /// way to it. The PK lobby's comes with the lobby's common bundles (nothing fetches it on the way to the PK lobby),
+        /// way to it. The PK lobbies' (slot and fish) come with the lobby's common bundles (nothing fetches it on the way to the PK lobby),
         /// and so does the bundle config (bundle_config.txt, which LoadingHost reads once the lobby's bundles are in: the
         /// bundle files to keep, each with the assets it holds; it deletes the others).
         /// </summary>
-        static readonly string[] FeatureBundleNames = { "pk_lobby", "tour_center", "arena_lobby", "arena_detail", "game_center" };
+        static readonly string[] FeatureBundleNames = { "pk_lobby", "fh_pk_lobby", "tour_center", "arena_lobby", "arena_detail", "game_center" };
 
         static void FeatureBundles()
         {
             var config = new System.Text.Json.Nodes.JsonObject();
             foreach (string name in FeatureBundleNames)
             {
-                s_Server.Bundles["bundle_" + name] = (name == "pk_lobby" ? "Common_Lobby" : "Default", System.Text.Encoding.UTF8.GetBytes(name));
+                s_Server.Bundles["bundle_" + name] = (name.EndsWith("pk_lobby") ? "Common_Lobby" : "Default", System.Text.Encoding.UTF8.GetBytes(name));
                 s_Server.BundleFiles["bundle_" + name] = name + ".assetbundle";
                 config[name + ".assetbundle"] = new System.Text.Json.Nodes.JsonArray();
             }

@@ -212,6 +212,7 @@ namespace GameServer
 				}
 				return new JsonObject { ["currency_type"] = "gem", ["after_buy_currency_value"] = p.Gem, ["reward_list"] = rewards };
 			};
+			AddFishPkHandlers(); // battle_type "fish": the fish duel (FishPk.cs)
 		}
 
 		PkBattle PkFind(Player p, string id)

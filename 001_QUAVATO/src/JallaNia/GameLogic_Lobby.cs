@@ -151,10 +151,16 @@ namespace JallaNia
         /// <summary>The offline tutorial's scene.</summary>
         public const string TutorialScene = "FH_Tutorial";
 
-        /// <summary>Leaves the fish table for the fish lobby.</summary>
+        /// <summary>Leaves the fish table: for the fish lobby, or where a PK duel's exit set the stage (FHPKTourCtrl.PKStage: its lobby, the login).</summary>
         public void GotoUnloadScene()
         {
-            GotoLobby();
+            PKTournament.FHPKTourCtrl pk = PKTournament.FHPKTourCtrl.Instance;
+            if (pk != null && pk.PKStage == PKTournament.LoadingStage.GotoPKLobby)
+                pk.ToPKLobby();
+            else if (pk != null && pk.PKStage == PKTournament.LoadingStage.GotoLoginLobby)
+                pk.ToLoginLobby();
+            else
+                GotoLobby();
         }
 
         public void GotoLobby()

@@ -39,6 +39,8 @@ namespace ValriZo
 
         void Start()
         {
+            // In the fish game (the PK windows and FHPKTourCtrl read it; the PK lobby is kept as the machine state).
+            DragonCtrl.State = DragonCtrl.DragonState.FISH_HUNTER;
             Global.Instance.Name = Name;
             Global.Instance.Demo = Demo;
 
@@ -53,7 +55,7 @@ namespace ValriZo
         }
 
         /// <summary>
-        /// From the PK lobby the battle id of FHPKTourCtrl is joined; without a lobby the device
+        /// From the PK lobby the round FHPKTourCtrl asked for is joined; without a lobby the device
         /// login path joins table "pk" (GameClient then enters a test battle).
         /// </summary>
         void EnterGame()
@@ -65,7 +67,10 @@ namespace ValriZo
                 ArkClient.clone(NetCnct.Instance.ArkClient, isCN ? GameLogic_Lobby.Instance.ServerCNUrl : GameLogic_Lobby.Instance.ServerUrl);
                 GameLogic_Lobby.Instance.m_isHideTW_flag = isCN;
 
-                Global.Instance.GameClient().EnterPKGame(ArkClient, GameLogic_Lobby.Instance.GetChooseRoom(), GameClientCallback, PKTournament.FHPKTourCtrl.Instance.GetBattleID());
+                // The battle is joined now that the table is up (ReqJoinRound: PK_JOIN_ROUND, then the wait for the
+                // opponent); the battle id it hands over opens the duel table.
+                PKTournament.FHPKTourCtrl.s_JoinRoundCallBack = battleId => Global.Instance.GameClient().EnterPKGame(ArkClient, GameLogic_Lobby.Instance.GetChooseRoom(), GameClientCallback, battleId);
+                PKTournament.FHPKTourCtrl.Instance.ReqJoinRound();
             }
             else
             {

@@ -1,0 +1,120 @@
+// The start's fish PK duel (see Scenes.cs): the fish PK lobby scene (FishHunterPKTournament, from the fh_pk_lobby bundle of
+// Tournaments.cs) with its room cards, match list and windows; and the duel's table: the FishHunter scene (Fish.cs) in the
+// "pk" room holds the PK host and weapons, the duel's top bar and time panel, and the root of the PK result windows.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Start
+{
+    public static partial class Program
+    {
+        // The fish PK lobby: the lobby (room cards, match list, winners, ticket info), the window handler with its windows, the tutorial.
+        [Scene("FishHunterPKTournament")]
+        static void FishPkLobbyScene()
+        {
+            Build("FishHunterPKTournament", new[] { "PKTournament.FHPKTourLobby", "PKTournament.FHPKTourWindowHandler", "PKTournament.FHPKTutorialCtrl", "TopBarMainRoot", "TopBarManager" });
+        }
+
+        /// <summary>The lobby's room cards, one per room type (high, middle, low); a card's colours and backgrounds per room type.</summary>
+        [Holds("PKTournament.FHPKTourRoomsCtrl")]
+        static void FishPkRooms(Component rooms)
+        {
+            if (Entries(rooms, "m_RoomItemObj", 3, "PKTournament.FHPKTourRoomItem") is Array cards)
+                foreach (GameObject card in cards)
+                {
+                    Component item = card.GetComponent(T("PKTournament.FHPKTourRoomItem"));
+                    SetField(item, "m_RoomNameOutlineColor", new Color[3]);
+                    SetField(item, "m_RoomBGSpriteNameAry", new string[3]);
+                }
+        }
+
+        /// <summary>The match list's grid and its row prefab (shown as it is copied); the winners' row prefab.</summary>
+        [Holds("PKTournament.FHPKTourMatchesStateCtrl")]
+        static void FishPkMatches(Component matches)
+        {
+            if (Field(matches, "m_GridObj") != null) return;
+            SetField(matches, "m_GridObj", Part(matches.gameObject, "UIGrid").gameObject);
+            GameObject row = NewObject("FHPKTourMatchStateItem", Assets()); // a prefab: its copies (the rows) wake, it doesn't
+            Fill(row.AddComponent(T("PKTournament.FHPKTourMatchStateItem")), 1);
+            SetField(matches, "m_MatchStatePrefab", row);
+        }
+
+        [Holds("PKTournament.FHPKTourLeaderBoardCtrl")]
+        static void FishPkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.FHPKTourLeaderBoardItem")); }
+
+        /// <summary>A match row's background names and a winner row's frames and colours, one per room type (low, middle, high).</summary>
+        [Holds("PKTournament.FHPKTourMatchStateItem")]
+        static void FishPkMatchRow(Component row) { SetField(row, "m_RoomTypeSpriteNameList", new string[3]); }
+
+        [Holds("PKTournament.FHPKTourLeaderBoardItem")]
+        static void FishPkWinnerRow(Component row)
+        {
+            SetField(row, "m_FrameRoomTypeNameList", new string[3]);
+            SetField(row, "m_TextOutlineColorList", new Color[3]);
+        }
+
+        /// <summary>The ticket info's buy buttons (as the slot PK lobby's).</summary>
+        [Holds("PKTournament.FHTicketInfoCtrl")]
+        static void FishPkTicketInfo(Component info) { TicketInfo(info); }
+
+        /// <summary>
+        /// The fish PK windows the handler opens by name (in the lobby, and in the duel's FHPKWindowHandler): the ticket pay
+        /// window (its buttons' colliders, the round panels it lays out), the battle result with its four panels (win, lose,
+        /// tie, unfinished) and the prize's collect window.
+        /// </summary>
+        [Holds("PKTournament.FHPKTourWindowHandler")]
+        static void FishPkWindows(Component handler)
+        {
+            if (Entries(handler, "m_MsgPrefabList", 3) is not Array windows) return;
+            string[] names = { "TicketPay", "FHBattleResult", "CollectPrize" };
+            SetField(handler, "m_MsgNameList", names);
+            for (int i = 0; i < names.Length; i++)
+            {
+                ((GameObject)windows.GetValue(i)).name = names[i];
+                ((GameObject)windows.GetValue(i)).SetActive(false); // closed until opened
+            }
+            GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
+            Component ticket = pay.AddComponent(T("PKTournament.FHPKTourMsgTicketPay"));
+            Entries(ticket, "m_RoundObjAry", 3);
+            Entries(ticket, "m_ShinyFrame", 1);
+            Fill(ticket, 1);
+            foreach (string button in new[] { "m_JoinRoundOneBtn", "m_RoundOneFreePassBtn" }) ((Component)Field(ticket, button)).gameObject.AddComponent<BoxCollider>();
+            ((GameObject)Field(ticket, "m_BG1Obj")).AddComponent(T("UISprite"));
+            Component battle = result.AddComponent(T("PKTournament.FHPKTourMsgBattleResult"));
+            SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament.FHPKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
+            foreach (Component panel in (Array)Field(battle, "m_Window")) Fill(panel, 1);
+            Fill(battle, 1);
+            Fill(((GameObject)windows.GetValue(2)).AddComponent(T("PKTournament.FHPKTourWindowCollect")), 1);
+        }
+
+        /// <summary>The won duel's round light and the lost duel's buttons (as the slot PK's panels).</summary>
+        [Holds("PKTournament.FHPKTourWindowWin")] static void FishPkRoundLight(Component panel) { PkRoundLight(panel); }
+        [Holds("PKTournament.FHPKTourWindowLose")] static void FishPkLoseButtons(Component panel) { PkLoseButtons(panel); }
+
+        // The duel table's PK window handler (FHPKTourCtrl puts a copy under the table's FishPK_ResultWindowRoot).
+        [Prefab("FHPKWindowHandler")] static void FishPkWindowHandler(GameObject prefab) { Prefab("FHPKWindowHandler", "PKTournament.FHPKTourWindowHandler"); }
+
+        // ---- the duel's table: the FishHunter scene in the "pk" room ----
+        /// <summary>
+        /// The table scene's objects for the room the fish game plays (GameLogic_Lobby's level). In the "pk" room: the PK host
+        /// and weapons, no jackpot banner (a duel's game has no jackpot: PK's init never enables it), and the root the PK
+        /// result windows go under (a MessageRoot named FishPK_ResultWindowRoot), there before the table wakes.
+        /// </summary>
+        static string[] FishPkTable(IEnumerable<string> objects)
+        {
+            if (Field(T("JallaNia.GameLogic_Lobby").GetProperty("Instance").GetValue(null), "gameLevel")?.ToString() != "pk") return objects.ToArray();
+            GameObject root = NewObject("FishPK_ResultWindowRoot", null);
+            root.tag = "MessageRoot";
+            root.SetActive(true);
+            var pk = new Dictionary<string, string> { { "ValriZo.FishHunter", "ValriZo.FishPK_FishHunter" }, { "JallaNia.WeaponManager", "JallaNia.FishPK_WeaponManager" } };
+            return objects.Where(o => o != "JallaNia.JackpotManager").Select(o => pk.TryGetValue(o, out string c) ? c : o).ToArray();
+        }
+
+        /// <summary>The duel's host is the table's "FishHunter" object (as the loading page finds it).</summary>
+        [Holds("ValriZo.FishPK_FishHunter")]
+        static void FishPkHost(Component host) { host.gameObject.name = "FishHunter"; }
+    }
+}
