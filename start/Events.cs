@@ -115,7 +115,7 @@ namespace Start
 
         // A coin (gem, ticket) flight: from its start through a middle point to its end.
         [Holds("FireworkManager")]
-        static void CoinFlight(Component flyer) { SetField(flyer, "worldPath", new Transform[3]); }
+        static void CoinFlight(Component flyer) { Entries(flyer, "worldPath", 3); }
 
         // The piggy bank's button, placed in a machine while the bank is open: a tap opens the bank's event page.
         [Holds("PiggyBankCtrl")]

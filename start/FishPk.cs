@@ -1,4 +1,4 @@
-// The start's fish PK duel (see Scenes.cs): the fish PK lobby scene (FishHunterPKTournament, from the fh_pk_lobby bundle of
+// The start's fish PK duel (see Scenes.cs): the fish lobby's PK entrance tile; the fish PK lobby scene (FishHunterPKTournament, from the fh_pk_lobby bundle of
 // Tournaments.cs) with its room cards, match list and windows; and the duel's table: the FishHunter scene (Fish.cs) in the
 // "pk" room holds the PK host and weapons, the duel's top bar and time panel, and the root of the PK result windows.
 using System;
@@ -11,6 +11,10 @@ namespace Start
 {
     public static partial class Program
     {
+        /// <summary>The fish lobby's PK entrance tile (the room menu copies it into its grid): its button's collider.</summary>
+        [Holds("FishHunterRoomMenu")]
+        static void FishPkEntrance(Component menu) { if (Field(menu, "m_PKEntranceItem") == null) SetField(menu, "m_PKEntranceItem", Item(menu, "FishHunterPKRoomMenuItem")); }
+
         // The fish PK lobby: the lobby (room cards, match list, winners, ticket info), the window handler with its windows, the tutorial.
         [Scene("FishHunterPKTournament")]
         static void FishPkLobbyScene()
@@ -100,7 +104,7 @@ namespace Start
         // ---- the duel's table: the FishHunter scene in the "pk" room ----
         /// <summary>
         /// The table scene's objects for the room the fish game plays (GameLogic_Lobby's level). In the "pk" room: the PK host
-        /// and weapons, no jackpot banner (a duel's game has no jackpot: PK's init never enables it), and the root the PK
+        /// and weapons, the top bar (bullets, both scores) and the time panel (both sides' time left, the final scores), no jackpot banner (a duel's game has no jackpot: PK's init never enables it), and the root the PK
         /// result windows go under (a MessageRoot named FishPK_ResultWindowRoot), there before the table wakes.
         /// </summary>
         static string[] FishPkTable(IEnumerable<string> objects)
@@ -110,7 +114,28 @@ namespace Start
             root.tag = "MessageRoot";
             root.SetActive(true);
             var pk = new Dictionary<string, string> { { "ValriZo.FishHunter", "ValriZo.FishPK_FishHunter" }, { "JallaNia.WeaponManager", "JallaNia.FishPK_WeaponManager" } };
-            return objects.Where(o => o != "JallaNia.JackpotManager").Select(o => pk.TryGetValue(o, out string c) ? c : o).ToArray();
+            return objects.Where(o => o != "JallaNia.JackpotManager").Select(o => pk.TryGetValue(o, out string c) ? c : o).Concat(new[] { "JallaNia.FishPK_TopBar", "JallaNia.FishPK_TimeLeft" }).ToArray();
+        }
+
+        /// <summary>The time panel's "done" word, one per language (default, CHT, CHS), shown on each side's done hint.</summary>
+        [Holds("JallaNia.FishPK_TimeLeft")]
+        static void FishPkTimeLeft(Component time)
+        {
+            SetField(time, "m_DonePlayerWord", new Sprite[3]);
+            foreach (string hint in new[] { "m_LDoneHint", "m_RDoneHint" }) SetField(time, hint, NewObject(hint.Substring(2), time.transform).AddComponent<Image>().gameObject);
+        }
+
+        /// <summary>The top bar's score bar (its fill is my share of both scores).</summary>
+        [Holds("JallaNia.FishPK_TopBar")]
+        static void FishPkScoreBar(Component bar) { SetField(bar, "m_YellowBar", NewObject("m_YellowBar", bar.transform).AddComponent<RectTransform>().gameObject.AddComponent<Image>().gameObject); }
+
+        /// <summary>The flags the table shows by the players' country codes (the server's players are all "US").</summary>
+        [Holds("JallaNia.LanguageManager")]
+        static void Flags(Component language)
+        {
+            Sprite flag = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            flag.name = "US";
+            SetField(language, "m_FlagSprites", new[] { flag });
         }
 
         /// <summary>The duel's host is the table's "FishHunter" object (as the loading page finds it).</summary>

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The fish-hunter lobby scene's hub. On Start it fills the lobby from the ENTER_FH_LOBBY reply
 /// that LoadingHost keeps in DragonCtrl.s_FH_EnterLobbyData (tutorial board, activity board,
-/// room tiles), then shows the level-up that LoadingHost fetched (LevelUpCtrl.DisplayLevelUp).
+/// room tiles, and the PK duel's entrance tile from "pk_room" {"status" (FishHunterPKRoomInfo.Status),
+/// "free_pass", "unfinished_battle"}), then shows the level-up that LoadingHost fetched (LevelUpCtrl.DisplayLevelUp).
 /// When that is done (LvUpRewardFinish) it enters the room asked for on the way back from a
 /// table (GameLogic_Lobby.initData) and opens a fish-boat window that was held back meanwhile.
 /// </summary>
@@ -72,6 +73,14 @@ public class FishHunterLobbyMain : MonoBehaviour
             m_RoomInfoList = ParseRoomList(data);
             if (m_RoomMenu != null)
                 m_RoomMenu.BuildMenu(m_RoomInfoList, data.ToInt("vip_open_all"));
+            JSON pk = data.ToJSON("pk_room");
+            if (m_RoomMenu != null && pk != null)
+                m_RoomMenu.CreatePKEntrance(new FishHunterPKRoomInfo
+                {
+                    m_Status = (FishHunterPKRoomInfo.Status)pk.ToInt("status"),
+                    m_iFreePassCount = pk.ToInt("free_pass"),
+                    m_iUnfinishedBattleCount = pk.ToInt("unfinished_battle"),
+                });
         }
 
         if (DragonCtrl.s_LobbyDataWithFishHonter != null && DragonCtrl.s_LobbyDataWithFishHonter.m_ExtraDataJson != null)

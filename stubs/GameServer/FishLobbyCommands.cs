@@ -3,7 +3,8 @@
 // RESOLVE_TABLE_GAME settles the fish table into the lobby: the player's status and level (levels the
 // exp reached). ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
 // FishRoomLvLimit gets the rookie room too (the others show their lock); each room lists the table's bets
-// with their level and VIP needs, and asks to buy coins when the player can't pay its lowest bet. A
+// with their level and VIP needs, and asks to buy coins when the player can't pay its lowest bet; the PK
+// duel's entrance tile comes as "pk_room" (FishPk.cs). A
 // tutorial is finished when the request's "tutorial_id_list" names it.
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -42,7 +43,7 @@ namespace GameServer
 				return new JsonObject
 				{
 					["user_info"] = UserStatus(p), ["room_list"] = rooms, ["vip_open_all"] = 0, ["fh_room_lv_limit"] = FishRoomLvLimit,
-					["enable_exchange_center"] = false,
+					["enable_exchange_center"] = false, ["pk_room"] = FishPkRoom(p),
 					["tutorial_list"] = new JsonArray(s_fishTutorials.Select(t => (JsonNode)new JsonObject { ["tutorial_id"] = t, ["finish"] = done.Contains(t) }).ToArray()),
 				};
 			};

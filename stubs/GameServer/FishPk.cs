@@ -6,6 +6,7 @@
 // rival shoots once a second at the oldest fish on the table and hits with every FishPkRivalAim-th shot (0: never).
 // The duel ends when the time runs out or both are out of bullets: remain_time tells both done (-1), end_game follows;
 // the result is by the scores, and a won duel's prize (by the room) is paid once into the coins.
+//   ENTER_FH_LOBBY's "pk_room" {status 1 (open), free_pass, unfinished_battle}: the fish lobby's PK entrance tile.
 //   PK_GET_LOBBY_INFO -> {user_info{coin, ticket}, enable_version, game_list [], tip_list, is_special_sale}
 //   PK_UPDATE_ROOM_INFO -> {update_frequency, cur_battle_type "fish", room_list[{room_id, room_type, basic_ticket,
 //        prize_pool, prize_list, combine_fee{ticket, freepass}, extend_ticket []}]}
@@ -225,6 +226,12 @@ namespace GameServer
 				Push(s, "pkweapon", "pk_w2", blast);
 				return null;
 			};
+		}
+
+		/// <summary>The fish lobby's PK entrance (ENTER_FH_LOBBY's "pk_room"): open (1), no free pass, the player's duels not ended.</summary>
+		JsonObject FishPkRoom(Player p)
+		{
+			lock (m_lock) return new JsonObject { ["status"] = 1, ["free_pass"] = 0, ["unfinished_battle"] = m_fishDuels.Count(x => x.Player == p && !x.Ended) };
 		}
 
 		FishDuel SessionDuel(Session s) { lock (m_lock) return m_fishDuels.FirstOrDefault(x => x.Session == s && !x.Ended); }

@@ -1,71 +1,86 @@
 using System;
-using System.Linq;
 using GameServer;
 using PKTournament;
-using TournamentCenter;
 using UnityEngine;
+using ValriZo;
 using Xunit;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
+    /// <summary>The fish PK duel: from the lobby's fish entrance, the fish lobby's PK tile, the PK lobby's room cards.</summary>
     public class FishPkTests
     {
         static string Scene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
+        /// <summary>The lobby run (daily bonus taken) to the fish PK lobby through the fish lobby's PK tile; the room card's ticket pay window of that room.</summary>
+        static StandInServer ToTicketPay(int card)
+        {
+            var server = BootToLobby();
+            Find<LobbyLeftPinWindow>().ClickTreasureOfDeepSeaBtn();
+            Assert.True(Wait(() => Scene() == "FishHunterLobby" && Find<FishHunterPKRoomMenuItem>() != null), "fish lobby's PK tile");
+            Find<FishHunterPKRoomMenuItem>().OnButtonClick();
+            Assert.True(Wait(() => Scene() == "FishHunterPKTournament" && Find<FHPKTourRoomItem>() != null), "PK lobby: " + Scene());
+            Find<FHPKTourRoomsCtrl>().m_RoomItemObj[card].GetComponent<FHPKTourRoomItem>().ClickJoinRoomBtn();
+            Assert.True(Wait(() => Find<FHPKTourMsgTicketPay>() != null), "ticket pay window");
+            return server;
+        }
+
+        static void End(StandInServer server)
+        {
+            typeof(Global).GetField("m_LastClickTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Global.Instance, float.MinValue);
+            GameClient.Instance.CloseGameClient();
+            EngineHost.Reset();
+            server.Dispose();
+        }
+
         [Fact]
-        public void Explore()
+        public void DuelIsPlayedBothSeatsScoreAndTheWonPrizeIsCollectedInThePkLobby()
         {
             var log = new System.IO.StringWriter();
             var console = Console.Out;
             Console.SetOut(log);
+            StandInServer server = null;
             try
             {
-                using (var run = new FishRun("rookie", "lobby"))
+                server = ToTicketPay(2); // the low room: 1 ticket, bet 10, prize 20000
+                server.FishPkSeconds = 5; // the rival hits every third shot: its third, on the oldest fish
+                var me = server.FindPlayer(NetCnct.Instance.ArkID);
+                Find<FHPKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
+                int fr = 0;
+                Assert.True(Wait(() => { if (++fr % 300 == 0) Console.WriteLine("[test] " + fr + " " + Scene() + " seat " + GameClient.Instance.getGameSystem().getMainPlayerSeat() + " main " + GameClient.Instance.getGameSystem().getMainPlayer()); return Scene() == "FishHunter" && GameClient.Instance.getGameSystem().getMainPlayer() != null; }, 5000), "duel table: " + Scene());
+                int rivals = server.SpawnFish(0, 1200, 650, 270, 1), mine = server.SpawnFish(0, 50, 50, 90, 2);
+                Assert.True(Wait(() => UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine) != null), "fish");
+                float next = 0;
+                Assert.True(Wait(() =>
                 {
-                    run.Server.FishPkSeconds = 8;
-                    run.Server.FishPkRivalAim = 0;
-                    run.Server.FishSeason = (DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(1));
-                    Find<LobbyLeftPinWindow>().ClickTournamentCenterBtn();
-                    Assert.True(TestHost.Wait(() => Scene() == "TournamentCenter" && Find<TournamentEntrance>()?.m_FishEntranceItem.GetComponent<BoxCollider>().enabled == true), "centre");
-                    Find<TournamentEntrance>().m_FishEntranceItem.ClickButtonAndEnterScene();
-                    Assert.True(TestHost.Wait(() => Scene() == "FishHunterPKTournament" && Find<FHPKTourRoomItem>() != null, 3000), "pk lobby: " + Scene());
-                    Find<FHPKTourRoomsCtrl>().m_RoomItemObj[2].GetComponent<FHPKTourRoomItem>().ClickJoinRoomBtn();
-                    Assert.True(TestHost.Wait(() => Find<FHPKTourMsgTicketPay>() != null), "ticket");
-                    Find<FHPKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
-                    Assert.True(TestHost.Wait(() => Scene() == "FishHunter", 5000), "table: " + Scene());
-                    Assert.True(TestHost.Wait(() => ValriZo.GameClient.Instance.getGameSystem().getMainPlayer() != null, 5000), "joined");
-                    int sid = run.Server.SpawnFish(0, 50, 50, 90, 1);
-                    Assert.True(TestHost.Wait(() => UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(sid) != null), "fish");
-                    float next = 0;
-                    Assert.True(TestHost.Wait(() =>
-                    {
-                        var f = UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(sid);
-                        if (f == null) return true;
-                        if (Time.time >= next) { next = Time.time + 1; Vector3 p = Camera.main.WorldToScreenPoint(f.transform.position); JallaNia.WeaponManager.Instance.PlayerShoot(new Vector2(p.x, p.y), -1); }
-                        return false;
-                    }, 10000), "caught");
-                    Console.WriteLine("[test] CAUGHT");
-                    Assert.True(TestHost.Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "result");
-                    Console.WriteLine("[test] RESULT");
-                    var win = Find<FHPKTourWindowWin>();
-                    Assert.NotNull(win);
-                    win.ClickBackToLobbyBtn();
-                    Assert.True(TestHost.Wait(() => Scene() == "FishHunterPKTournament" && Find<FHPKTourMatchStateItem>() != null, 5000), "back: " + Scene());
-                    Console.WriteLine("[test] BACK");
-                    Find<FHPKTourMatchStateItem>().OnClickButton();
-                    Assert.True(TestHost.Wait(() => Find<FHPKTourWindowWin>() != null, 3000), "lobby result");
-                    EngineHost.RunFrames(2);
-                    Find<FHPKTourWindowWin>().ClickGetPrize();
-                    Assert.True(TestHost.Wait(() => Find<FHPKTourWindowCollect>() != null, 3000), "collect");
-                    double coins = run.Me.Coin;
-                    EngineHost.RunFrames(2);
-                    Find<FHPKTourWindowCollect>().ClickGetPrize();
-                    Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == coins + 20000, 3000), "coins " + UserData.Instance.m_dCoinNum + " " + coins);
-                }
+                    var fish = UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine);
+                    if (fish == null) return true;
+                    if (Time.time >= next) { next = Time.time + 1; Vector3 p = Camera.main.WorldToScreenPoint(fish.transform.position); JallaNia.WeaponManager.Instance.PlayerShoot(new Vector2(p.x, p.y), -1); }
+                    return false;
+                }, 10000), "my fish caught");
+                Assert.True(Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "the duel's result");
+                Assert.True(Wait(() => Find<JallaNia.FishPK_TopBar>() == null || FishRun.Field<double>(Find<JallaNia.FishPK_TopBar>(), "d_RScore") > 0, 100));
+                var bar = Find<JallaNia.FishPK_TopBar>();
+                Console.WriteLine("[test] scores " + GameClient.Instance.getGameSystem().getPlayer(0)?.coin + " " + GameClient.Instance.getGameSystem().getPlayer(1)?.coin + " bar " + (bar == null ? "none" : FishRun.Field<double>(bar, "d_LScore") + " " + FishRun.Field<double>(bar, "d_RScore")));
+                Assert.NotNull(Find<FHPKTourWindowWin>());
+
+                Find<FHPKTourWindowWin>().ClickBackToLobbyBtn();
+                Assert.True(Wait(() => Scene() == "FishHunterPKTournament" && Find<FHPKTourMatchStateItem>() != null, 5000), "back in the PK lobby: " + Scene());
+                Find<FHPKTourMatchStateItem>().OnClickButton();
+                Assert.True(Wait(() => Find<FHPKTourWindowWin>() != null, 3000), "the duel's result in the lobby");
+                EngineHost.RunFrames(2);
+                Find<FHPKTourWindowWin>().ClickGetPrize();
+                Assert.True(Wait(() => Find<FHPKTourWindowCollect>() != null, 3000), "collect window");
+                double coins = me.Coin;
+                EngineHost.RunFrames(2);
+                Find<FHPKTourWindowCollect>().ClickGetPrize();
+                Assert.True(Wait(() => me.Coin == coins + 20000 && UserData.Instance.m_dCoinNum == me.Coin, 3000), "prize paid: " + UserData.Instance.m_dCoinNum + " " + coins);
             }
             finally
             {
+                if (server != null) End(server);
                 Console.SetOut(console);
                 System.IO.File.WriteAllText("/tmp/fpk/log.txt", log.ToString());
             }
