@@ -44,8 +44,8 @@ namespace GameServer
 			public Timer Clock;
 		}
 
-		// Fish PK rooms: type, tickets, bet, prize of a won duel.
-		static readonly object[][] s_fishPkRooms = { new object[] { "low", 1, 10, 20000 }, new object[] { "mid", 3, 50, 80000 }, new object[] { "high", 5, 100, 300000 } };
+		// Fish PK rooms: type, tickets (a new player has 10: the high room needs more), bet, prize of a won duel.
+		static readonly object[][] s_fishPkRooms = { new object[] { "low", 1, 10, 20000 }, new object[] { "mid", 3, 50, 80000 }, new object[] { "high", 20, 100, 300000 } };
 		public int FishPkSeconds = 60, FishPkBullets = 100, FishPkRivalAim = 3;
 		readonly List<FishDuel> m_fishDuels = new List<FishDuel>();
 

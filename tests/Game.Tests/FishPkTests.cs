@@ -1,4 +1,3 @@
-using System;
 using GameServer;
 using PKTournament;
 using UnityEngine;
@@ -14,7 +13,8 @@ namespace Game.Tests
         static string Scene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-        /// <summary>The lobby run (daily bonus taken) to the fish PK lobby through the fish lobby's PK tile; the room card's ticket pay window of that room.</summary>
+        /// <summary>The lobby run (daily bonus taken) to the fish PK lobby through the fish lobby's PK tile; the room card's ticket pay
+        /// window (cards: high, middle, low).</summary>
         static StandInServer ToTicketPay(int card)
         {
             var server = BootToLobby();
@@ -36,22 +36,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DuelIsPlayedBothSeatsScoreAndTheWonPrizeIsCollectedInThePkLobby()
+        public void DuelIsPlayedBothSidesScoreAndTheWonPrizeIsCollectedInThePkLobby()
         {
-            var log = new System.IO.StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            StandInServer server = null;
+            var server = ToTicketPay(2); // the low room: 1 ticket, bet 10, prize 20000
             try
             {
-                server = ToTicketPay(2); // the low room: 1 ticket, bet 10, prize 20000
-                server.FishPkSeconds = 5; // the rival hits every third shot: its third, on the oldest fish
+                server.FishPkSeconds = 5; // the rival shoots once a second and hits with its third shot, the oldest fish
                 var me = server.FindPlayer(NetCnct.Instance.ArkID);
                 Find<FHPKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
-                int fr = 0;
-                Assert.True(Wait(() => { if (++fr % 300 == 0) Console.WriteLine("[test] " + fr + " " + Scene() + " seat " + GameClient.Instance.getGameSystem().getMainPlayerSeat() + " main " + GameClient.Instance.getGameSystem().getMainPlayer()); return Scene() == "FishHunter" && GameClient.Instance.getGameSystem().getMainPlayer() != null; }, 5000), "duel table: " + Scene());
-                int rivals = server.SpawnFish(0, 1200, 650, 270, 1), mine = server.SpawnFish(0, 50, 50, 90, 2);
-                Assert.True(Wait(() => UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine) != null), "fish");
+                Assert.True(Wait(() => Scene() == "FishHunter" && GameClient.Instance.getGameSystem().getMainPlayer() != null, 5000), "duel table: " + Scene());
+                server.SpawnFish(0, 1200, 650, 270, 1); // the rival's
+                int mine = server.SpawnFish(0, 50, 50, 90, 2);
+                Assert.True(Wait(() => UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine) != null), "my fish on the table");
                 float next = 0;
                 Assert.True(Wait(() =>
                 {
@@ -61,13 +57,13 @@ namespace Game.Tests
                     return false;
                 }, 10000), "my fish caught");
                 Assert.True(Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "the duel's result");
-                Assert.True(Wait(() => Find<JallaNia.FishPK_TopBar>() == null || FishRun.Field<double>(Find<JallaNia.FishPK_TopBar>(), "d_RScore") > 0, 100));
                 var bar = Find<JallaNia.FishPK_TopBar>();
-                Console.WriteLine("[test] scores " + GameClient.Instance.getGameSystem().getPlayer(0)?.coin + " " + GameClient.Instance.getGameSystem().getPlayer(1)?.coin + " bar " + (bar == null ? "none" : FishRun.Field<double>(bar, "d_LScore") + " " + FishRun.Field<double>(bar, "d_RScore")));
+                Assert.Equal((20.0, 10.0), (FishRun.Field<double>(bar, "d_LScore"), FishRun.Field<double>(bar, "d_RScore"))); // odds x bet: mine 2 x 10, the rival's 1 x 10
                 Assert.NotNull(Find<FHPKTourWindowWin>());
 
                 Find<FHPKTourWindowWin>().ClickBackToLobbyBtn();
                 Assert.True(Wait(() => Scene() == "FishHunterPKTournament" && Find<FHPKTourMatchStateItem>() != null, 5000), "back in the PK lobby: " + Scene());
+                Assert.Equal(9, UserData.Instance.m_dTicket);
                 Find<FHPKTourMatchStateItem>().OnClickButton();
                 Assert.True(Wait(() => Find<FHPKTourWindowWin>() != null, 3000), "the duel's result in the lobby");
                 EngineHost.RunFrames(2);
@@ -78,12 +74,23 @@ namespace Game.Tests
                 Find<FHPKTourWindowCollect>().ClickGetPrize();
                 Assert.True(Wait(() => me.Coin == coins + 20000 && UserData.Instance.m_dCoinNum == me.Coin, 3000), "prize paid: " + UserData.Instance.m_dCoinNum + " " + coins);
             }
-            finally
+            finally { End(server); }
+        }
+
+        [Fact]
+        public void RoomNeedingMoreTicketsThanHeldJoinsNoDuel()
+        {
+            var server = ToTicketPay(0); // the high room: 20 tickets, 10 held
+            try
             {
-                if (server != null) End(server);
-                Console.SetOut(console);
-                System.IO.File.WriteAllText("/tmp/fpk/log.txt", log.ToString());
+                Find<FHPKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
+                Assert.True(Wait(() => Find<FHPKTourMsgTicketPay>() == null, 300), "the pay window closes");
+                EngineHost.RunFrames(300);
+                Assert.Equal("FishHunterPKTournament", Scene());
+                Assert.Equal(10, UserData.Instance.m_dTicket);
+                Assert.Null(server.FindPlayer(NetCnct.Instance.ArkID).TableId);
             }
+            finally { End(server); }
         }
     }
 }
