@@ -62,8 +62,7 @@ namespace Game.Tests
                 Assert.NotNull(Find<FHPKTourWindowWin>());
 
                 Find<FHPKTourWindowWin>().ClickBackToLobbyBtn();
-                Assert.True(Wait(() => Scene() == "FishHunterPKTournament" && Find<FHPKTourMatchStateItem>() != null, 5000), "back in the PK lobby: " + Scene());
-                Assert.Equal(9, UserData.Instance.m_dTicket);
+                Assert.True(Wait(() => Scene() == "FishHunterPKTournament" && Find<FHPKTourMatchStateItem>() != null && UserData.Instance.m_dTicket == 9, 5000), "back in the PK lobby, the ticket paid: " + Scene() + " " + UserData.Instance.m_dTicket);
                 Find<FHPKTourMatchStateItem>().OnClickButton();
                 Assert.True(Wait(() => Find<FHPKTourWindowWin>() != null, 3000), "the duel's result in the lobby");
                 EngineHost.RunFrames(2);
