@@ -104,8 +104,9 @@ namespace Start
         // ---- the duel's table: the FishHunter scene in the "pk" room ----
         /// <summary>
         /// The table scene's objects for the room the fish game plays (GameLogic_Lobby's level). In the "pk" room: the PK host
-        /// and weapons, the top bar (bullets, both scores) and the time panel (both sides' time left, the final scores), no jackpot banner (a duel's game has no jackpot: PK's init never enables it), and the root the PK
-        /// result windows go under (a MessageRoot named FishPK_ResultWindowRoot), there before the table wakes.
+        /// and weapons, the top bar (bullets, both scores) and the time panel (both sides' time left, the final scores), no
+        /// jackpot banner (a duel's game has no jackpot: PK's init never enables it), and the root the PK result windows go
+        /// under (a MessageRoot named FishPK_ResultWindowRoot), there before the table wakes.
         /// </summary>
         static string[] FishPkTable(IEnumerable<string> objects)
         {
