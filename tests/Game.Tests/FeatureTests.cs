@@ -9,8 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs 18-19: the daily-mission event page, and the rules under the fortune wheel, the monopoly board
-    // and the league's points.
+    // The rules under the fortune wheel, the monopoly board and the league's points (the daily-mission page: EventTests).
     public class FeatureTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -19,76 +18,6 @@ namespace Game.Tests
         {
             EngineHost.Reset();
             server.Dispose();
-        }
-
-        // Replies can wait on a busy thread pool; network waits allow about 20 s.
-        static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
-
-        /// <summary>The program's own login (device), through NetCnct to the server stand-in.</summary>
-        StandInServer.Player Login()
-        {
-            return TestHost.LogIn(server, "features-device");
-        }
-
-        static JSON Send(CMD cmd, JSON data)
-        {
-            JSON reply = null;
-            NetCnct.Instance.SendCmd(cmd, data, (t, s, d, sn, w, e) => reply = d ?? new JSON());
-            Assert.True(Wait(() => reply != null));
-            return reply.ToJSON("data");
-        }
-
-        [Fact]
-        public void DailyMissionRewardIsCollectedOnceItsMissionIsDone()
-        {
-            StandInServer.Player player = Login();
-            EventSystemCtrl events = EventSystemCtrl.Instance;
-            events.Clean();
-            bool? menu = null;
-            JSON page = null;
-            events.m_OnGetEventPanelInfoCallback = ok => menu = ok;
-            events.m_OnGetSpecialEventInfoCallback = d => page = d;
-            events.SendGetEventPanelInfo();
-            Assert.True(Wait(() => menu != null));
-            Assert.True(menu);
-            Assert.Equal("daily_mission", events.EventMenuDataList[0].sCmd);
-
-            Func<DailyMissionRewardData> firstReward = () =>
-            {
-                page = null;
-                events.SendGetSpecialEventInfo(events.EventMenuDataList[0].sCmd);
-                Assert.True(Wait(() => page != null));
-                Assert.Equal("DailyMission", page.ToString("page"));
-                return new DailyMissionRewardData(page.ToArray<JSON>("reward_list")[0]);
-            };
-            var mission = new EventSystem_DailyMissionCtrl();
-            DailyMissionRewardData collected = null;
-            JSON delta = null;
-            bool answered = false;
-            Action<int> collect = no =>
-            {
-                answered = false;
-                mission.m_OnCollectDailyMissionReward = (r, d) => { collected = r; delta = d; answered = true; };
-                mission.SendCollectDailyMissionReward(no, "daily_mission");
-                Assert.True(Wait(() => answered));
-            };
-
-            // Not earned yet: the server refuses and the page's listener gets nothing.
-            Assert.Equal(DailyMissionRewardData.Status.CAN_NOT_COLLECT, firstReward()._Status);
-            collect(1);
-            Assert.Null(collected);
-
-            // Five spins finish the first mission; the reward can be collected, once.
-            for (int i = 0; i < 5; i++) Send(CMD.SPIN, new JSON());
-            Assert.Equal(DailyMissionRewardData.Status.CAN_COLLECT, firstReward()._Status);
-            double before = player.Coin;
-            collect(1);
-            Assert.Equal(DailyMissionRewardData.Status.COLLECTED, collected._Status);
-            Assert.Equal(5000, delta.ToJSON("delta_balance").ToDouble("coin"));
-            Assert.Equal(before + 5000, player.Coin);
-            collect(1);
-            Assert.Null(collected);
-            Assert.Equal(DailyMissionRewardData.Status.COLLECTED, firstReward()._Status);
         }
 
         /// <summary>Spins to the target and runs frames until the wheel stops; returns the frames taken.</summary>
