@@ -118,11 +118,12 @@ namespace Start
             s_Frames = 0;
         }
 
-        /// <summary>Runs the start's steps up to the run (login, loading, lobby, then slot or fish); true when reached.</summary>
+        /// <summary>Runs the start's steps up to the run (login, loading, lobby, then slot or fish; "page": the Login scene
+        /// until its login page is shown, before the Guest tap); true when reached.</summary>
         public static bool Run(string run)
         {
             int upTo = Array.IndexOf(Runs, run);
-            return Login()
+            return Login(run == "page")
                 && (upTo < 1 || Loading())
                 && (upTo < 2 || Lobby())
                 && (upTo < 3 || (run == "slot" ? Slot() : Fish()));
@@ -142,24 +143,26 @@ namespace Start
         }
 
         // ---- the runs ----
-        static bool Login()
+        static bool Login(bool pageOnly)
         {
             SceneManager.LoadScene("Login");
+            s_Seen.TryRemove("LOGIN", out _); // a start again in the same process (the saved login signs in by itself)
             bool tapped = false;
-            bool ok = Frames("guest login", () =>
+            bool ok = Frames(pageOnly ? "login page" : "guest login", () =>
             {
                 // The login page is up (LoginHost.ShowLoading(false)): tap Guest.
                 object host = Get("LoginHost");
                 if (!tapped && Field(host, "m_LoginPageObj") is GameObject page && page.activeSelf
                     && Field(host, "m_LoadingPageObj") is GameObject loading && !loading.activeSelf)
                 {
+                    if (pageOnly) return true;
                     tapped = true;
                     Say("login page shown: tap Guest");
                     Call(host, "GuestOrDeviceLogin");
                 }
                 return s_Seen.ContainsKey("LOGIN") && Scene() == "Loading";
             });
-            if (ok) Say("logged in as ark id " + ArkId());
+            if (ok && !pageOnly) Say("logged in as ark id " + ArkId());
             return ok;
         }
 

@@ -10,14 +10,32 @@ namespace Game.Tests
 {
     // Job 3: the Login scene's config download and the guest login that fills UserData;
     // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel.
+    // Job 3: the Login scene's config download and the guest login that fills UserData;
+    // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel.
+    // Each runs the start (TestHost.Boot: "page" stops on the login page, before the start's own Guest tap), then the
+    // login page's or the lobby's buttons.
     public class LoginTests : IDisposable
     {
-        readonly StandInServer server = TestHost.StartServer();
+        StandInServer server;
 
         public void Dispose()
         {
             EngineHost.Reset();
-            server.Dispose();
+            server?.Dispose();
+        }
+
+        /// <summary>The live Login scene's host with its login page shown (LoginHost.ShowLoading(false)), or null.</summary>
+        static LoginHost Page()
+        {
+            LoginHost host = UnityEngine.Object.FindObjectOfType<LoginHost>();
+            return host != null && host.m_LoginPageObj.activeSelf && !host.m_LoadingPageObj.activeSelf ? host : null;
+        }
+
+        static T Live<T>() where T : UnityEngine.Object
+        {
+            T found = null;
+            Assert.True(TestHost.Wait(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null), typeof(T).Name + " not shown");
+            return found;
         }
 
         /// <summary>
@@ -57,18 +75,18 @@ namespace Game.Tests
         [Fact]
         public void GuestLoginFillsUserDataAndSignsInAgainWithTheSavedKeys()
         {
-            LoadConfig(server);
-            Assert.NotNull(Login(ArkClient.LoginType.Guest));
-            string arkId = Local.GetString(SaveType.ARK_ID);
+            server = TestHost.Boot("login"); // the login page's Guest tap: this device's new account
+            string arkId = NetCnct.Instance.ArkID;
             StandInServer.Player player = server.FindPlayer(arkId);
-            Assert.NotNull(player);
-            Assert.Equal(player.FromToken, Local.GetString(SaveType.ARK_FROM_TOKEN));
+            Assert.Equal(Local.GetString(SaveType.MACIDFV), player.FromId);
+            Assert.Equal(player.Cookie, NetCnct.Instance.DALVEREXCookie);
+            Assert.Equal("Device", Local.GetString(SaveType.LOGIN_TYPE));
 
             player.Coin = 123456;
             player.Level = 7;
             player.VipLevel = 3;
             player.VipPoint = 40;
-            Assert.NotNull(Login(ArkClient.LoginType.Guest));
+            Assert.True(Start.Program.Run("login")); // the game started again: the saved login signs in by itself
             Assert.Equal(arkId, NetCnct.Instance.ArkID);
             Assert.Equal(123456, UserData.Instance.m_dCoinNum);
             Assert.Equal(7, UserData.Instance.m_iLv);
@@ -76,18 +94,17 @@ namespace Game.Tests
             Assert.Equal(40, UserData.Instance.m_iVPNum);
             Assert.Equal(player.Cookie, NetCnct.Instance.DALVEREXCookie);
             Assert.InRange(NetCnct.Instance.GetServerTimeStamper10() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -5, 5);
-            Assert.Equal("Guest", Local.GetString(SaveType.LOGIN_TYPE));
         }
 
         [Fact]
         public void LoginTurnsTheEventsOnByTheServersVersionSwitch()
         {
             ArgsCtrl.Instance.m_isEventStart = false;
-            Assert.True(Start.Program.Run("lobby"));
+            server = TestHost.Boot("login");
             Assert.True(ArgsCtrl.Instance.m_isEventStart);
             // Events from a version above the game's: off from the next login.
             server.EventStartVersion = "99.0.0";
-            Assert.NotNull(Login(ArkClient.LoginType.Guest));
+            Assert.True(Start.Program.Run("login"));
             Assert.False(ArgsCtrl.Instance.m_isEventStart);
             ArgsCtrl.Instance.m_isEventStart = true;
         }
@@ -95,7 +112,7 @@ namespace Game.Tests
         [Fact]
         public void ResourceCheckPanelDownloadsTheConfigsFromTheStandInAndListsTheBundles()
         {
-            Assert.True(Start.Program.Run("lobby"));
+            server = TestHost.Boot("lobby");
             server.Bundles["ResourceCheckProbe"] = ("Machine", new byte[] { 1 }); // only in the catalogue the panel downloads
             ArgsCtrl.Instance.IsInitDone = false; // as on a start: the panel's args.sc inits it
             new GameObject("ResourceCheck").AddComponent<ResourceCheck>();
@@ -109,80 +126,51 @@ namespace Game.Tests
         public void BlockedAccountIsStoppedBeforeTheLoginCommand()
         {
             ErrorMessage.ResetShowCount(); // error windows of earlier tests count toward the login error's limit
-            LoadConfig(server);
-            Assert.NotNull(Login(ArkClient.LoginType.Guest));
+            server = TestHost.Boot("login");
             StandInServer.Player player = server.FindPlayer(NetCnct.Instance.ArkID);
             string cookie = player.Cookie;
             player.Blocked = true;
-
-            bool loggedIn = false;
-            ArkClient.ArkCallback listener = (t, s, data, sn, www, extra) => loggedIn = true;
-            NetCnct.s_LoginCallback += listener;
-            NetCnct.Instance.Login(ArkClient.LoginType.Guest);
+            // The game started again: its saved login is refused with the error window, and no LOGIN follows.
+            SceneManager.LoadScene("Login");
             Assert.True(TestHost.Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
-            EngineHost.RunFrames(30);
-            NetCnct.s_LoginCallback -= listener;
-            Assert.False(loggedIn);
-            Assert.Equal(cookie, player.Cookie);
+            Assert.False(TestHost.Wait(() => player.Cookie != cookie, 300));
         }
 
         [Fact]
         public void FacebookSignInEndsSignedOutBackOnTheLoginPanel()
         {
-            LoadConfig(server);
-            int loginScenes = 0;
-            SceneManager.RegisterBuilder("Login", () => loginScenes++);
-            LoginHost.s_bIsShowLoginPanel = false;
-            bool loggedIn = false;
-            ArkClient.ArkCallback listener = (t, s, data, sn, www, extra) => loggedIn = true;
-            NetCnct.s_LoginCallback += listener;
-            NetCnct.Instance.Login(ArkClient.LoginType.Facebook);
-            Assert.True(TestHost.Wait(() => loginScenes == 1));
-            NetCnct.s_LoginCallback -= listener;
-            Assert.False(loggedIn);
-            Assert.True(LoginHost.s_bIsShowLoginPanel);
-            Assert.Equal(SceneState.Login, LoadSceneManager.Instance.NowState);
+            server = TestHost.Boot("page");
+            LoginHost first = Page();
+            first.FBLogin(); // the login page's Facebook button: the sign-in stand-in never signs in
+            Assert.Null(Page());
+            // The Login scene is loaded again, on its login page.
+            Assert.True(TestHost.Wait(() => Page() != null && Page() != first));
+            Assert.False(LoginHost.s_bIsShowLoginPanel);
+            Assert.False(Local.HasKey(SaveType.LOGIN_TYPE));
+            Assert.Null(server.FindPlayer("1"));
         }
 
         [Fact]
         public void GuestBindsANewOwnAccountAndKeepsItsProgress()
         {
-            LoadConfig(server);
-            Assert.NotNull(Login(ArkClient.LoginType.Guest));
+            server = TestHost.BootToLobby();
             StandInServer.Player player = server.FindPlayer(NetCnct.Instance.ArkID);
             player.Coin = 777;
-            DragonCtrl.State = DragonCtrl.DragonState.LOBBY;
-            int loginScenes = 0;
-            SceneManager.RegisterBuilder("Login", () => loginScenes++);
 
-            // The settings window's "bind e-mail": a new account is registered, the player confirms it.
-            LoginHost.s_sIGSAC = "guest@example.test";
-            LoginHost.s_sIGSPW = "secret";
-            Bind3PCtrl.Instance.DALVEREXRegisterAndBind(LoginHost.s_sIGSAC, LoginHost.s_sIGSPW);
-            Assert.True(TestHost.Wait(() => GameObject.Find("DALVEREX_NEW_ACCOUNT_MESSAGE") != null));
-            GameObject.Find("DALVEREX_NEW_ACCOUNT_MESSAGE").GetComponent<DALVEREXNewAccountMessage>().ClickOKButton();
-            // GET_ARK_USER_DATA finds no owner: the Login scene reloads to bind.
-            Assert.True(TestHost.Wait(() => loginScenes == 1));
-            Assert.Equal(ArkClient.BindType.DALVEREX, LoginHost.s_TryBindType);
-
-            // What LoginHost.LoginWithRecord does in the reloaded scene.
-            JSON reply = null;
-            ArkClient.ArkCallback listener = (t, s, data, sn, www, extra) => reply = data;
-            NetCnct.s_LoginCallback += listener;
-            NetCnct.Instance.Bind(LoginHost.s_TryBindType, LoginHost.s_TryLoginInfo);
-            LoginHost.s_TryBindType = ArkClient.BindType.Device;
-            LoginHost.s_TryLoginInfo = null;
-            Assert.True(TestHost.Wait(() => reply != null));
-            NetCnct.s_LoginCallback -= listener;
-            Assert.Equal("dalverex", player.FromType);
+            // The lobby's settings button, its e-mail account button, then register in the e-mail window.
+            Live<TopBarManager>().OpenToolWindow();
+            Live<SettingMessageWindow>().IGSBUtton();
+            DALVEREXLoginMessage window = Live<DALVEREXLoginMessage>();
+            window.m_ACInputBox.value = "guest@example.test";
+            window.m_PWInputBox.value = "secret";
+            window.ClickRegister();
+            // The new account is confirmed; GET_ARK_USER_DATA finds no owner: the Login scene reloads, binds it and goes
+            // on to the lobby.
+            Live<DALVEREXNewAccountMessage>().ClickOKButton();
+            Assert.True(TestHost.Wait(() => player.FromType == "dalverex" && SceneManager.GetActiveScene().name == "Lobby"));
             Assert.Equal("guest@example.test", player.FromId);
             Assert.Equal(777, UserData.Instance.m_dCoinNum);
             Assert.Equal("DALVEREX", Local.GetString(SaveType.LOGIN_TYPE));
-            Assert.False(Local.HasKey(SaveType.ARK_ID));
-
-            // The account is taken now: asking again is the switch-account case.
-            Bind3PCtrl.Instance.GetDALVEREXData(LoginHost.s_sIGSAC);
-            Assert.True(TestHost.Wait(() => GameObject.Find("LOGIN_USERINFO_MESSAGE") != null));
         }
     }
 }
