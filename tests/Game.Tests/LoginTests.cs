@@ -10,8 +10,6 @@ namespace Game.Tests
 {
     // Job 3: the Login scene's config download and the guest login that fills UserData;
     // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel.
-    // Job 3: the Login scene's config download and the guest login that fills UserData;
-    // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel.
     // Each runs the start (TestHost.Boot: "page" stops on the login page, before the start's own Guest tap), then the
     // login page's or the lobby's buttons.
     public class LoginTests : IDisposable
@@ -130,7 +128,8 @@ namespace Game.Tests
             StandInServer.Player player = server.FindPlayer(NetCnct.Instance.ArkID);
             string cookie = player.Cookie;
             player.Blocked = true;
-            // The game started again: its saved login is refused with the error window, and no LOGIN follows.
+            // The game started again (the start's first step: the Login scene): its saved login is refused with the
+            // error window, and no LOGIN follows.
             SceneManager.LoadScene("Login");
             Assert.True(TestHost.Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
             Assert.False(TestHost.Wait(() => player.Cookie != cookie, 300));
