@@ -22,6 +22,8 @@ public class ChatRoomMessageWindow : PopUpMessageBase
 
     public void InitData(PlayerMessageListData _Data)
     {
+        if (_Data == null)
+            return; // PopUpMessageCtrl's opening, which has no data for it: the opener's InitData follows
         m_Data = _Data;
         if (m_TitleLabel != null)
             m_TitleLabel.text = _Data.sName;

@@ -7,8 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The lobby's jobs through the game's own controllers, NetCnct and the server stand-in: the start-up
-    // queue (the daily dice bonus (14), the beginner's guide) and language (7), mail (15), machine jackpots (16) and
-    // rewarded ads (20); shop purchases are in ShopTests (through the lobby's shop window).
+    // queue (the daily dice bonus (14), the beginner's guide) and language (7), machine jackpots (16) and
+    // rewarded ads (20); shop purchases are in ShopTests (through the lobby's shop window), mail (15) in SocialTests.
     public class LobbyTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -102,44 +102,6 @@ namespace Game.Tests
             Assert.Equal(4010, guide.m_FocusObjDic["SpecialBonus"].GetComponent<UIPanel>().depth);
             UnityEngine.Object.FindObjectOfType<DownBarManager>().ClickSpecialBonusBtn();
             Assert.Equal("StepSB-CollectCoinWaiting", lobbyIntro.CurrentStep.m_Name);
-        }
-
-        [Fact]
-        public void MessageFromAChatReachesTheOtherPlayersMailBoxUntilDeleted()
-        {
-            string reader = LogIn("mail-reader").ArkId;
-            string writer = LogIn("mail-writer").ArkId;
-            int pushed = 0, deleted = 0;
-            var push = server.CmdHandlers["PUSH_MSG"];
-            var delete = server.CmdHandlers["DELETE_MSG"];
-            server.CmdHandlers["PUSH_MSG"] = (p, d) => { pushed++; return push(p, d); };
-            server.CmdHandlers["DELETE_MSG"] = (p, d) => { deleted++; return delete(p, d); };
-            var chat = new GameObject("CHAT_ROOM_MESSAGE").AddComponent<ChatRoomMessageWindow>();
-            chat.m_Input = new GameObject("m_Input").AddComponent<UIInput>();
-            chat.InitData(new PlayerMessageListData { m_sFriendCode = reader, m_iSendStatus = 1 });
-            chat.m_Input.value = "see you at the slots";
-            chat.ClickSendButton();
-            Assert.True(TestHost.Wait(() => pushed == 1));
-
-            LogIn("mail-reader");
-            var mail = new MailBoxPageCtrl();
-            bool pulled = false;
-            mail.OnSendPullMailBoxCallback = () => pulled = true;
-            mail.SendPullMailBox(0);
-            Assert.True(TestHost.Wait(() => pulled));
-            var entry = Assert.Single(mail.m_MessageListDataList);
-            Assert.Equal(writer, entry.m_sFriendCode);
-            Assert.Equal("see you at the slots", entry.m_sMessage);
-            Assert.Equal(1, entry.m_iUnread);
-            Assert.Equal(ThirdPartyType.GUEST, entry.m_ThirdPartyType);
-
-            mail.DelMessageItemByFriendCode(writer);
-            mail.SendDelMsg(writer);
-            Assert.True(TestHost.Wait(() => deleted == 1));
-            pulled = false;
-            mail.SendPullMailBox(0);
-            Assert.True(TestHost.Wait(() => pulled));
-            Assert.Empty(mail.m_MessageListDataList);
         }
 
         [Fact]

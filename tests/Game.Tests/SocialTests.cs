@@ -9,7 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     // Friends and the mail box from the lobby (21): the friends window of the down bar lists friends and requests, a row
-    // opens the player's profile, whose add button accepts a request; the top bar's mail box pulls gifts and messages.
+    // opens the player's profile, whose add button accepts a request and whose message button opens a chat (15); the top
+    // bar's mail box pulls gifts and messages.
     // Gifts between friends through the game's own controllers (the slot table's red envelopes: SlotTableTests). NetCnct
     // and the server stand-in throughout.
     public class SocialTests : IDisposable
@@ -63,8 +64,8 @@ namespace Game.Tests
             Assert.Equal(1, FriendListCtrl.Instance.FriendsCount);
 
             rows[0].OnClick(); // Ann's profile: her request, so its add button accepts it
-            Assert.True(TestHost.Wait(() => ProfileMessageCtrl.Instance.FriendData?.m_sFriendCode == ann.ArkId));
-            var profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>();
+            ProfileMessageWindow profile = null; // shown once her data came (the Ctrl keeps an earlier test's player until then)
+            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>())?.m_NickName.text == "Ann"));
             Assert.Equal((0, "Ann"), (ProfileMessageCtrl.Instance.FriendData.m_iFriendState, profile.m_NickName.text));
             profile.ClickAddFriendButton();
             Assert.True(TestHost.Wait(() => FriendListCtrl.Instance.FriendsCount == 2));
@@ -112,6 +113,62 @@ namespace Game.Tests
             window.m_TabButton.m_TabButtonList[1].SendMessage("OnClick"); // the messages tab
             var messages = Rows<MessageListItem>(window, 2);
             Assert.Equal(new[] { "hi from Ann", "hi from Bob" }, messages.Select(m => m.m_Message.text).OrderBy(m => m));
+        }
+
+        /// <summary>A player whose own device has signed in before (the server's /ark/login), so the game can log in as it.</summary>
+        StandInServer.Player DevicePlayer(string device, string nickname)
+        {
+            using var http = new System.Net.Http.HttpClient();
+            var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+                { ["from_type"] = "android", ["from_id"] = device, ["from_token"] = device, ["device_id"] = device });
+            string reply = http.PostAsync(server.HttpBaseUrl + "/ark/login", form).Result.Content.ReadAsStringAsync().Result;
+            var player = server.FindPlayer((string)JsonNode.Parse(reply)["ark_id"]);
+            player.Nickname = nickname;
+            return player;
+        }
+
+        [Fact]
+        public void MessageFromAFriendsProfileReachesTheirMailBoxUntilDeleted()
+        {
+            server.Dispose();
+            server = TestHost.BootToLobby();
+            var me = server.FindPlayer(NetCnct.Instance.ArkID);
+            var bob = DevicePlayer("chat-bob", "Bob");
+            Ask(me, bob, true);
+            int pushes = 0;
+            var push = server.CmdHandlers["PUSH_MSG"];
+            server.CmdHandlers["PUSH_MSG"] = (p, d) => { pushes++; return push(p, d); };
+
+            DownBarManager.MonoRef.ClickFriendButton();
+            Rows<PersonalSocialBox>(UnityEngine.Object.FindObjectOfType<FriendMessageWindow>(), 1)[0].OnClick(); // Bob's profile
+            ProfileMessageWindow profile = null;
+            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>())?.m_NickName.text == "Bob"));
+            profile.ClickSendMessageButton();
+            var chat = UnityEngine.Object.FindObjectOfType<ChatRoomMessageWindow>();
+            chat.ClickSendButton(); // nothing typed: nothing is sent
+            chat.m_Input.value = "see you at the slots";
+            chat.ClickSendButton();
+            Assert.Equal("see you at the slots", Rows<UILabel>(chat.m_Grid, 1)[0].text); // shown once the server took it
+            Assert.Equal(1, pushes);
+            chat.ClickXButton();
+            Assert.True(TestHost.Wait(() => chat == null));
+
+            TestHost.LogIn(server, "chat-bob", true); // Bob's turn
+            TopBarManager.MonoRef.OpenMailBoxWindow();
+            var window = UnityEngine.Object.FindObjectOfType<MailBoxMainMessageWindow>();
+            Assert.True(TestHost.Wait(() => window.m_TabButton.m_isTabOnSelectList[0])); // it opens on the gifts
+            window.m_TabButton.m_TabButtonList[1].SendMessage("OnClick"); // the messages tab
+            var row = Rows<MessageListItem>(window, 1)[0];
+            Assert.Equal((me.Nickname, "see you at the slots", true), (row.m_NameLabel.text, row.m_Message.text, row.m_NewMsgObj.activeSelf));
+            row.Click(); // Bob reads it: the chat window shows the talk, the row's new mark goes
+            Assert.Equal("see you at the slots", Rows<UILabel>(UnityEngine.Object.FindObjectOfType<ChatRoomMessageWindow>().m_Grid, 1)[0].text);
+            Assert.False(row.m_NewMsgObj.activeSelf);
+            var list = window.GetComponentInChildren<MessageGridListView>();
+            list.ClickEditButton();
+            row.DoRemove();
+            Rows<MessageListItem>(window, 0);
+            Assert.True(list.m_NoMessageLabel.gameObject.activeSelf);
+            Assert.True(TestHost.Wait(() => server.CmdHandlers["PULL_MAILBOX"](bob, new JsonObject())["mail_list"].AsArray().Count == 0));
         }
 
         /// <summary>A device login through NetCnct (in the lobby, as LobbyTests does it); returns the player's ark id.</summary>
