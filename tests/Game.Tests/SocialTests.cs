@@ -160,12 +160,12 @@ namespace Game.Tests
             window.m_TabButton.m_TabButtonList[1].SendMessage("OnClick"); // the messages tab
             var row = Rows<MessageListItem>(window, 1)[0];
             Assert.Equal((me.Nickname, "see you at the slots", true), (row.m_NameLabel.text, row.m_Message.text, row.m_NewMsgObj.activeSelf));
-            row.Click(); // Bob reads it: the chat window shows the talk, the row's new mark goes
+            row.Click(); // Bob reads it: the chat window shows the talk, the row's new mark goes off
             Assert.Equal("see you at the slots", Rows<UILabel>(UnityEngine.Object.FindObjectOfType<ChatRoomMessageWindow>().m_Grid, 1)[0].text);
             Assert.False(row.m_NewMsgObj.activeSelf);
             var list = window.GetComponentInChildren<MessageGridListView>();
             list.ClickEditButton();
-            row.DoRemove();
+            row.DoRemove(); // the row's remove button, shown in edit mode
             Rows<MessageListItem>(window, 0);
             Assert.True(list.m_NoMessageLabel.gameObject.activeSelf);
             Assert.True(TestHost.Wait(() => server.CmdHandlers["PULL_MAILBOX"](bob, new JsonObject())["mail_list"].AsArray().Count == 0));
