@@ -78,6 +78,32 @@ namespace Game.Tests
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             Assert.Single(replies["SPIN_EX"]);
         }
+
+        /// <summary>Presses spin on a board with 3 scatters and, once the down bar shows its start button, start.</summary>
+        void SpinIntoTheFreeGame()
+        {
+            Steer(2, 7, 7); // every 3-row window of [2,7,7] holds one scatter: reels 0-2 give 3
+            Bar.OnSpinClick(null, EventArgs.Empty);
+            Assert.True(TestHost.Wait(() => Bar.StartButton.activeSelf));
+            Assert.Equal(1, (int)replies["SPIN_EX"][0]["game_state"]["sg_state"]);
+        }
+
+        [Fact]
+        public void ScattersStartTheFreeGameWhoseServerRoundsRunToItsTotal()
+        {
+            double coins = Player.Coin, bet = SlotGameDataEx.s_dTotalBetValue;
+            SpinIntoTheFreeGame();
+            Bar.OnStartClick();
+            Assert.True(TestHost.Wait(() => Machine.GetNowPlayMode() == GamePlayMode.SpecialGame));
+            Assert.True(TestHost.Wait(() => Machine.GetNowPlayMode() == GamePlayMode.Normal && Ready(), 20000));
+
+            var fevers = replies["NEXT_FEVER_EX"];
+            Assert.Equal(1 + StandInServer.FreeSpins, fevers.Count);
+            Assert.Equal(3, (int)fevers[fevers.Count - 1]["sg_state"]);
+            double freeWin = (double)fevers[fevers.Count - 1]["total_win_amount"];
+            Assert.Equal(coins - bet + (double)replies["SPIN_EX"][0]["this_win_amount"] + freeWin, Player.Coin);
+            Assert.Equal(freeWin, Bar.WinNumberCounter.dTargetNumber);
+        }
     }
 
     // Bet change on a SlotGameEx machine entered from the start's slot run, through its bottom bar's buttons.
