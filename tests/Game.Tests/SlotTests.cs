@@ -22,7 +22,7 @@ namespace Game.Tests
 
         public SlotTests()
         {
-            foreach (string cmd in new[] { "SPIN_EX", "NEXT_FEVER_EX", "UPDATE_ACHIEVEMENT_SCORE" })
+            foreach (string cmd in new[] { "START_GAME_EX", "SPIN_EX", "NEXT_FEVER_EX", "UPDATE_ACHIEVEMENT_SCORE" })
             {
                 var handler = server.CmdHandlers[cmd];
                 replies[cmd] = new List<JsonObject>();
@@ -103,6 +103,30 @@ namespace Game.Tests
             double freeWin = (double)fevers[fevers.Count - 1]["total_win_amount"];
             Assert.Equal(coins - bet + (double)replies["SPIN_EX"][0]["this_win_amount"] + freeWin, Player.Coin);
             Assert.Equal(freeWin, Bar.WinNumberCounter.dTargetNumber);
+        }
+
+        // Leaving (the top bar's back button) while the free game waits for its start, and entering the machine again
+        // from the lobby (its bet window): START_GAME_EX's game_state (sg_state 4, RECOVERY) resumes the free game at
+        // the spins already played, and it runs to its end.
+        [Fact]
+        public void EnteringDuringAnUnfinishedFreeGameResumesIt()
+        {
+            string id = DragonCtrl.s_sNowMachineID;
+            SpinIntoTheFreeGame();
+            UnityEngine.Object.FindObjectOfType<TopBarMainRoot>().ClickBackButton();
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null)); // the lobby's start-up windows first
+            LobbyTests.RollAndCollectDailyBonus();
+            Assert.True(TestHost.Wait(() => LobbyHost.MonoRef.GetLobbyState() == LobbyHost.LobbyState.IDLE && !PopUpMessageCtrl.IsNowShowMessage()), LobbyHost.MonoRef.GetLobbyState() + "");
+            Assert.Empty(replies["NEXT_FEVER_EX"]);
+
+            MachineIconMenuManager.MonoRef.RemoteStartMachine(MachineCtrl.Instance.m_MachineDataList.First(m => m.m_sMachineID == id));
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>() != null));
+            UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>().m_SelectButton[0].m_On.SendMessage("OnClick");
+            Assert.True(TestHost.Wait(() => Machine != null && Machine.GetNowPlayMode() == GamePlayMode.SpecialGame));
+            Assert.Equal(4, (int)replies["START_GAME_EX"].Single()["game_state"]["sg_state"]);
+            Assert.True(TestHost.Wait(() => Machine.GetNowPlayMode() == GamePlayMode.Normal && Ready(), 20000));
+            Assert.Equal(StandInServer.FreeSpins, replies["NEXT_FEVER_EX"].Count);
+            Assert.Equal(3, (int)replies["NEXT_FEVER_EX"][StandInServer.FreeSpins - 1]["sg_state"]);
         }
     }
 
