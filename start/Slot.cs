@@ -55,7 +55,7 @@ namespace Start
         }
 
         /// <summary>
-        /// The machine scene's prefab, as SlotTests builds it, with blank art: a 5x3 wheel block (a symbol above and
+        /// The machine scene's prefab, with blank art: a 5x3 wheel block (a symbol above and
         /// below the frame), the award and bingo-frame controllers, the symbol table, the audio manager and G56's free game;
         /// and the contents of the Resources prefabs the platform's machine UI (MachineHostEx, MainGameUICloner) copies.
         /// </summary>

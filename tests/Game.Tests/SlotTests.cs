@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using Ark;
-using GameServer;
 using System.Text.Json.Nodes;
+using GameServer;
 using QUAVATO;
 using QUAVATO.SlotGameEx;
 using UnityEngine;
@@ -41,16 +39,16 @@ namespace Game.Tests
         static MainGameHostEx Machine => MainGameHostEx.MonoRef;
         static BottomBar Bar => UnityEngine.Object.FindObjectOfType<BottomBar>();
 
-        /// <summary>The machine's next boards: reels 0-2 hold only the given symbols (the server's strips for the machine the run entered).</summary>
-        void Steer(params int[] firstReels)
+        /// <summary>The machine's next boards: the first reels hold only the given symbols (the server's strips for the machine the run entered).</summary>
+        void Steer(int reels, params int[] strip)
         {
             Assert.Equal("dalverexWitchForest", DragonCtrl.s_sNowMachineID);
-            server.SlotStrips[DragonCtrl.s_sNowMachineID] = StandInServer.DefaultStrips.Select((s, r) => r < 3 ? firstReels : s).ToArray();
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = StandInServer.DefaultStrips.Select((s, r) => r < reels ? strip : s).ToArray();
         }
 
         static bool Ready() => Machine.NowGameStatus == MainGameHostEx.GameStatus.ReadyToSpin;
 
-        short[][] VisibleBoard()
+        static short[][] VisibleBoard()
         {
             var block = UnityEngine.Object.FindObjectOfType<WheelBlockControllerEx>();
             return Enumerable.Range(0, StandInServer.Reels).Select(r => Enumerable.Range(0, StandInServer.Rows)
@@ -60,7 +58,7 @@ namespace Game.Tests
         [Fact]
         public void SpinStopsOnTheServersBoardAndShowsItsWin()
         {
-            Steer(7); // every payline pays 3 or more of a kind
+            Steer(3, 7); // every payline pays 3 or more of a kind
             double coins = Player.Coin, bet = SlotGameDataEx.s_dTotalBetValue;
             Bar.OnSpinClick(null, EventArgs.Empty);
             Assert.Equal(MainGameHostEx.GameStatus.WaitForSpinRequestCallBack, Machine.NowGameStatus);
@@ -79,10 +77,10 @@ namespace Game.Tests
             Assert.Single(replies["SPIN_EX"]);
         }
 
-        /// <summary>Presses spin on a board with 3 scatters and, once the down bar shows its start button, start.</summary>
+        /// <summary>Presses spin on a board with 3 scatters: the free game is won, and the down bar shows its start button.</summary>
         void SpinIntoTheFreeGame()
         {
-            Steer(2, 7, 7); // every 3-row window of [2,7,7] holds one scatter: reels 0-2 give 3
+            Steer(3, 2, 7, 7); // every 3-row window of [2,7,7] holds one scatter: reels 0-2 give 3
             Bar.OnSpinClick(null, EventArgs.Empty);
             Assert.True(TestHost.Wait(() => Bar.StartButton.activeSelf));
             Assert.Equal(1, (int)replies["SPIN_EX"][0]["game_state"]["sg_state"]);
@@ -105,6 +103,26 @@ namespace Game.Tests
             Assert.Equal(freeWin, Bar.WinNumberCounter.dTargetNumber);
         }
 
+        // Job 10 (HudTests takes the goals' path to the server): the spin that reaches a goal (here the WIN goal, by a board
+        // of 7s) saves every goal's progress with its signature, and that saved file is what the sync sends.
+        [Fact]
+        public void AchievementGoalsCountSpinsAndSaveSignedProgress()
+        {
+            Steer(StandInServer.Reels, 7);
+            Bar.OnSpinClick(null, EventArgs.Empty);
+            JsonNode Goal(JsonNode pack, string id) => pack["achi_data"]["all_achievement_data"].AsArray().SingleOrDefault(g => (string)g["sub_achievement_id"] == id);
+            JsonNode Sent() => requests["UPDATE_ACHIEVEMENT_SCORE"].Select(r => r["achi_data_pack"][0]).FirstOrDefault(p => Goal(p, "000201") != null);
+            Assert.True(TestHost.Wait(() => Ready() && Sent() != null));
+
+            var pack = Sent();
+            var achi = pack["achi_data"];
+            Assert.Equal((double)replies["SPIN_EX"][0]["this_win_amount"], (double)Goal(pack, "000201")["delta_score"]);
+            Assert.Equal(1, (double)Goal(pack, "000102")["delta_score"]);
+            string signed = string.Concat(achi["all_achievement_data"].AsArray().Select(g => (string)g["sub_achievement_id"] + (double)g["remainder"] + (bool)g["is_max_level"] + (double)g["delta_score"]));
+            Assert.Equal(BaseFunc_Crypt.encodeRequest(signed + NetCnct.Instance.ArkID + (int)(double)achi["ts"], null), (string)pack["signature"]);
+            Assert.Equal(NetCnct.Instance.ArkID, (string)achi["user_id"]);
+        }
+
         // Leaving (the top bar's back button) while the free game waits for its start, and entering the machine again
         // from the lobby (its bet window): START_GAME_EX's game_state (sg_state 4, RECOVERY) resumes the free game at
         // the spins already played, and it runs to its end.
@@ -114,7 +132,7 @@ namespace Game.Tests
             string id = DragonCtrl.s_sNowMachineID;
             SpinIntoTheFreeGame();
             UnityEngine.Object.FindObjectOfType<TopBarMainRoot>().ClickBackButton();
-            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null)); // the lobby's start-up windows first
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null)); // the lobby's start-up windows, not taken before the slot run
             LobbyTests.RollAndCollectDailyBonus();
             Assert.True(TestHost.Wait(() => LobbyHost.MonoRef.GetLobbyState() == LobbyHost.LobbyState.IDLE && !PopUpMessageCtrl.IsNowShowMessage()), LobbyHost.MonoRef.GetLobbyState() + "");
             Assert.Empty(replies["NEXT_FEVER_EX"]);
