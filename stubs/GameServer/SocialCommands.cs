@@ -23,6 +23,8 @@
 //   GET_RED_ENVELOPE {trigger_user, win_type} -> a seat mate's big/mega/super win offers the asker one envelope of
 //        RedEnvelopeCoins for that win: {available (another player, such a win), type "free_gift", trigger_user, value,
 //        ad_avalible false (ads never load)}
+//   GET_SOCIAL_NOTICE -> the lobby's red dots: {gift_count (gifts not collected), msg_count (unread messages),
+//        friend_notice (a request to the player waits)}
 //   GET_FREE_RED_ENVELOPE {ad_watched, value} -> grabs the asker's oldest envelope of that value once: {value,
 //        user_info{coin}}; status 1 for none left.
 using System;
@@ -58,6 +60,11 @@ namespace GameServer
 			CmdHandlers["COLLECT_GIFT"] = CollectGift;
 			CmdHandlers["GET_RED_ENVELOPE"] = GetRedEnvelope;
 			CmdHandlers["GET_FREE_RED_ENVELOPE"] = GrabRedEnvelope;
+			CmdHandlers["GET_SOCIAL_NOTICE"] = (p, d) => new JsonObject
+			{
+				["gift_count"] = m_gifts.Count(g => g.To == p && !g.Collected), ["msg_count"] = m_mails.Count(m => m.to == p && !m.read),
+				["friend_notice"] = m_friendLinks.Any(l => l.To == p && !l.Accepted),
+			};
 		}
 
 		/// <summary>Another player, a device account of that nickname (as made by its own login).</summary>
