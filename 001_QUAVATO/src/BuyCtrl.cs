@@ -15,7 +15,7 @@ using UnityEngine;
 /// Reply data: product lists {"product_list":[{pay_id, product_id, price, currency_id,
 /// base_item{coin|gem|ticket, vip_point}, free_rate{...}, total_item{...}}]}, an order {"order_id"},
 /// a commit {"total_item"|"item_sum_up": {coin, gem, ticket, vip_point}, "user_info": {coin, gem,
-/// ticket, vip_level, vip_point}}, a sale {enable, left_time, left_number, total_number, ad_pic_url,
+/// ticket, vip_level, vip_point}, a lucky wheel offered "lucky_wheel" or spun "lucky_wheel_data" (RouletteData)}, a sale {enable, left_time, left_number, total_number, ad_pic_url,
 /// product_content[...]}.
 /// </summary>
 public class BuyCtrl
@@ -423,6 +423,10 @@ public class BuyCtrl
             return;
         }
         product.m_sEventName = data.ToString("event");
+        // A lucky wheel: offered with a shop purchase ("lucky_wheel", PurchaseManager's Roulette step shows it), spun by
+        // its own purchase ("lucky_wheel_data" with the hit_index, RouletteMono.BuyProductCallback).
+        if (data.fields.ContainsKey("lucky_wheel")) product.m_RouletteData.SetRouletteInitData(data.ToJSON("lucky_wheel"));
+        if (data.fields.ContainsKey("lucky_wheel_data")) product.m_RouletteData.SetRouletteResultData(data.ToJSON("lucky_wheel_data"));
         if (items != null)
         {
             product.m_dCoin = items.ToDouble("coin");

@@ -83,6 +83,7 @@ namespace GameServer
 				if (orderId != null && m_orders[orderId].product["stage"] != null) m_mapStage[p] = (int)m_orders[orderId].product["stage"] + 1;
 				return reply;
 			};
+			AddRouletteHandlers();
 		}
 
 		/// <summary>The player's deal products, or none when the deal is over (time out or bought out).</summary>

@@ -111,6 +111,41 @@ namespace Game.Tests
             Assert.False(left); // bought out
         }
 
+        [Fact]
+        public void AShopPurchaseOfTenDollarsOffersTheLuckyWheelWhoseSpinLandsOnTheServersHitAndIsCreditedOnce()
+        {
+            var player = Boot();
+            TopBarManager.MonoRef.OpenCoinShopWindow();
+            var shop = Shown<BuyCoinWindow>();
+            Assert.True(TestHost.Wait(() => shop.m_BuyList[3].m_PriceLabel.text != string.Empty));
+            shop.OnClickBuyBtn_2(); // 9.99, unpaid: no wheel
+            Assert.True(TestHost.Wait(() => !shop.IsBuying));
+            EngineHost.RunFrames(60);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<RouletteMono>());
+
+            PlatformStore.SetNextPurchasePaidForTest();
+            shop.OnClickBuyBtn_2();
+            var roulette = Shown<RouletteMono>(); // offered with the 9.99's coins: its base 499,500 coins, up to x10
+            Assert.True(TestHost.Wait(() => roulette.m_UIRoot.activeSelf));
+            Assert.Equal(("499,500", "x10"), (roulette.m_BaseCoinLabel.text, roulette.m_MaxMultiplierLabel.text));
+            double coins = player.Coin;
+            PlatformStore.SetNextPurchasePaidForTest();
+            roulette.BuyRouletteSale(); // its spin button
+            var wheel = roulette.m_Wheel.m_Wheel;
+            Assert.True(TestHost.Wait(() => roulette.m_ResultMultiplierLabel.text != string.Empty && !wheel.IsSpining));
+            double rate = (player.Coin - coins) / 499500;
+            float step = 360f / 8, angle = (float)Field(wheel, "m_fAccAngle") % 360;
+            int landed = (8 - (int)Math.Round(angle / step)) % 8;
+            Assert.Equal(rate.ToString(), roulette.m_ResultMultiplierLabel.text);
+            Assert.Equal(new[] { 1, 1.5, 2, 2.5, 3, 4, 5, 10 }[landed], rate);
+
+            roulette.CollectCoin(); // its OK button: the window closes and the win shows once
+            Assert.Equal(((long)(rate * 499500)).ToString("N0"), Shown<GetProductMessage>().m_ItemCoinLabel.text);
+            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == player.Coin));
+            Assert.Equal(coins + rate * 499500, player.Coin);
+            Assert.Empty(PlatformStore.GetUnfinishedReceipts());
+        }
+
         /// <summary>A field's value, or an array entry's when an index follows the name (name, [index], name ...).</summary>
         static object Field(object o, params object[] path)
         {
