@@ -70,24 +70,42 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TreasureMapGivesItsFreeStageAndSellsTheNextOnlyWhenPaid()
+        public void TreasureMapGivesItsFreeStageOnceAndSellsTheNextOnlyWhenPaid()
         {
             Boot();
             TreatureMapCtrl map = Find<TreatureMapCtrl>();
             Assert.True(Wait(() => map.m_TreatureBtn != null && map.m_TreatureBtn.gameObject.activeSelf)); // a sale is on
             map.m_TreatureBtn.SendMessage("OnClick");
-            Func<int, TreatureNode> stage = i => UnityEngine.Object.FindObjectsOfType<TreatureNode>().SingleOrDefault(n => n.name == "m_Nodes" + i);
-            Assert.True(Wait(() => stage(0)?.Free == true && stage(0).Collider.enabled));
+            // A stage of the map the ctrl shows last (a map shown again opens over the last one), once given its data.
+            var shownMap = typeof(TreatureMapCtrl).GetField("m_TreatureWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Func<int, TreatureNode> stage = i =>
+            {
+                var window = (TreatureMapWindow)shownMap.GetValue(map);
+                return window == null ? null : window.GetComponentsInChildren<TreatureNode>().FirstOrDefault(n => n.name == "m_Nodes" + i && !string.IsNullOrEmpty(n.campaign_id));
+            };
+            Assert.True(Wait(() => stage(0)?.Free == true && stage(0).Collider.enabled && stage(1)?.Collider.enabled == false)); // only the current stage
 
-            // The free stage pays its coins (the reward window shows them); the next, bought, stage unpaid: nothing, and the map
-            // closes.
-            double coin = Player.Coin, free = stage(0).coin;
+            // The free stage pays its coins (the reward window shows them); collected, the map is shown again with it done and
+            // shut, the bought stage next. That one unpaid: nothing, and its map closes.
+            double coin = Player.Coin, free = stage(0).coin, bought = stage(1).coin;
             Answered("TAKE_TREASURE_MAP_REWARD", () => stage(0).SendMessage("OnClick"));
             Assert.Equal(coin + free, Player.Coin);
-            Assert.NotNull(GameObject.Find("REWARD_MESSAGE"));
+            Find<RewardMessageWindow>().ClickCollectBtn();
+            Assert.True(Wait(() => stage(0)?.OK.activeSelf == true && !stage(0).Collider.enabled && stage(1).Collider.enabled));
+            Func<int> maps = () => UnityEngine.Object.FindObjectsOfType<TreatureMapWindow>().Length;
+            int shown = maps();
             Answered("MAKE_ORDER", () => stage(1).SendMessage("OnClick"));
             Assert.Equal(coin + free, Player.Coin);
-            Assert.True(Wait(() => Find<TreatureMapWindow>() == null));
+            Assert.True(Wait(() => maps() == shown - 1));
+
+            // Still on sale (the lobby button); paid, its coins are credited and, the bought window collected, the map moves on.
+            map.m_TreatureBtn.SendMessage("OnClick");
+            Assert.True(Wait(() => maps() == shown && stage(1)?.Collider.enabled == true));
+            PlatformStore.SetNextPurchasePaidForTest();
+            Answered("COMMIT_PURCHASE", () => stage(1).SendMessage("OnClick"));
+            Assert.Equal(coin + free + bought, Player.Coin);
+            Find<GetProductMessage>().OnGetClick();
+            Assert.True(Wait(() => stage(1)?.OK.activeSelf == true && !stage(1).Collider.enabled && stage(2).Free && stage(2).Collider.enabled));
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ark;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -9,16 +8,14 @@ namespace Game.Tests
 {
     // The shop from the lobby (21): the buy-coin window the top bar opens lists the products and orders through its buy
     // buttons, its pass card page, and the super deal window of the top bar's gift button, through BuyCtrl, NetCnct and
-    // the server stand-in (the store stays unpaid but for a test's one paid purchase). The treasure map (TreatureMapCtrl).
+    // the server stand-in (the store stays unpaid but for a test's one paid purchase); the lucky wheel (RouletteMono) a
+    // shop purchase offers.
     public class ShopTests : IDisposable
     {
         StandInServer server;
-        readonly System.IO.StringWriter log = new System.IO.StringWriter();
-        readonly System.IO.TextWriter console = Console.Out;
 
         public void Dispose()
         {
-            Console.SetOut(console);
             EngineHost.Reset();
             server?.Dispose();
         }
@@ -152,79 +149,6 @@ namespace Game.Tests
             foreach (object step in path)
                 o = step is int i ? ((Array)o).GetValue(i) : o.GetType().GetField((string)step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
             return o;
-        }
-
-        StandInServer.Player LogIn() // as LobbyTests' (in the lobby, with the Login scene's PingHost)
-        {
-            server = TestHost.StartServer();
-            Console.SetOut(log);
-            return TestHost.LogIn(server, "shop-device-" + Guid.NewGuid().ToString("N"), true);
-        }
-
-        /// <summary>The map as TreatureMapWindow lays it out (its art is downloaded, so the map is given its nodes here):
-        /// the Ctrl's GET_SALE_GAME_INFO reply, each stage through TreatureMap.SetNodeData.</summary>
-        TreatureNode[] ShowMap(TreatureMap map, TreatureNode[] nodes)
-        {
-            JSON reply = null;
-            NetCnct.Instance.SendCmd(CMD.GET_SALE_GAME_INFO, new JSON(), (t, st, data, sn, www, extra) => reply = data.ToJSON("data"), CmdData.LEVEL.NOMRAL, 0f);
-            Assert.True(TestHost.Wait(() => reply != null), log.ToString());
-            JSON[] campaigns = reply.ToJSON("treasure_map_sale").ToArray<JSON>("campaigns");
-            if (campaigns.Length == 0) return null;
-            JSON[] stages = campaigns[0].ToArray<JSON>("product_content");
-            map.SetMapStageID(campaigns[0].ToInt("stage_id"), campaigns[0].ToString("map_id"), campaigns[0].ToString("campaign_id"), stages.Length);
-            for (int i = 0; i < stages.Length; i++) map.SetNodeData(i, stages[i]);
-            return nodes;
-        }
-
-        [Fact]
-        public void TreasureMapTakesOnlyTheCurrentStageAFreeOneOnceAndABoughtOneOnlyOnAPaidCommit()
-        {
-            var player = LogIn();
-            BuyCtrl.Instance.Init();
-            Resources.Load<GameObject>("MapBtn").AddComponent<TreatureMapBtn>(); // the lobby button prefab; the reward window's texts
-            GameObject reward = Resources.Load<GameObject>("PopUpMessage/REWARD_MESSAGE");
-            reward.AddComponent<MultLangBehaviour>().m_ObjList.Add(reward);
-            foreach (string id in new[] { "titlecontent", "textcontent", "BtnText" })
-            {
-                var label = new GameObject(id).AddComponent<UILabel>();
-                label.transform.SetParent(reward.transform, false);
-                label.IsMultLang = true;
-                label.MultLangID = id;
-            }
-            var ctrl = new GameObject("TreatureMapCtrl").AddComponent<TreatureMapCtrl>();
-            Assert.True(TestHost.Wait(() => ctrl.m_TreatureBtn != null && ctrl.m_TreatureBtn.gameObject.activeSelf), log.ToString()); // a sale is on
-            var nodes = new TreatureNode[4];
-            for (int i = 0; i < nodes.Length; i++) nodes[i] = Resources.Load<GameObject>("TreasureNode" + i).AddComponent<TreatureNode>();
-            var map = Resources.Load<GameObject>("TreasureMap").AddComponent<TreatureMap>();
-            typeof(TreatureMap).GetField("m_Nodes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(map, nodes);
-
-            ShowMap(map, nodes);
-            Assert.Equal((true, true, false, false), (nodes[0].Free, nodes[0].Collider.enabled, nodes[1].Free, nodes[1].Collider.enabled));
-            Assert.Equal(29940, nodes[0].coin); // a tenth of the shop's 4.99 coins (299400 at the VIP 1 rate)
-            Assert.Equal(4.99, nodes[1].Product.m_dPrice);
-            ctrl.SendGetOrBuy(nodes[0]);
-            Assert.True(TestHost.Wait(() => GameObject.Find("REWARD_MESSAGE") != null), log.ToString());
-            Assert.Equal(100000 + 29940, player.Coin);
-
-            ShowMap(map, nodes); // claimed once: done and shut; the bought stage is next
-            Assert.Equal((true, false, true), (nodes[0].OK.activeSelf, nodes[0].Collider.enabled, nodes[1].Collider.enabled));
-            ArkClient.ResultStatus? status = null;
-            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
-            ctrl.SendGetOrBuy(nodes[1]);
-            Assert.True(TestHost.Wait(() => status != null), log.ToString());
-            Assert.Equal(ArkClient.ResultStatus.ThirdPartyCancel, status); // unpaid: nothing credited, still on sale
-            Assert.Equal(100000 + 29940, player.Coin);
-            Assert.True(ShowMap(map, nodes)[1].Collider.enabled);
-
-            status = null;
-            BuyCtrl.s_BuyProductCallback = (t, s, data, sn, www, extra) => status = s;
-            PlatformStore.SetNextPurchasePaidForTest();
-            ctrl.SendGetOrBuy(nodes[1]);
-            Assert.True(TestHost.Wait(() => status != null), log.ToString());
-            Assert.Equal(ArkClient.ResultStatus.Success, status);
-            Assert.Equal(100000 + 29940 + nodes[1].coin, player.Coin);
-            Assert.False(ShowMap(map, nodes)[1].Collider.enabled);
-            Assert.True(nodes[1].OK.activeSelf && nodes[2].Free && nodes[2].Collider.enabled);
         }
     }
 }
