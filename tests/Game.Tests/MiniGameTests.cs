@@ -48,8 +48,10 @@ namespace Game.Tests
             Boot();
             server.SpecialBonusCooldown = 0; // no wait between the bonuses here
             double coin = Player.Coin;
-            while (SpecialBonusCtrl.Instance.m_iSpecialBonusTime < 5)
+            while (SpecialBonusCtrl.Instance.m_iSpecialBonusTime < 4)
                 Answered("GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
+            // The fifth the window takes itself once its countdown runs out (a tap then would race it).
+            Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 5));
             Assert.Equal(coin + 5 * 2000, Player.Coin);
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
 

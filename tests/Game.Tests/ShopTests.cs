@@ -137,8 +137,10 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 1.5, 2, 2.5, 3, 4, 5, 10 }[landed], rate);
 
             roulette.CollectCoin(); // its OK button: the window closes and the win shows once
-            Assert.Equal(((long)(rate * 499500)).ToString("N0"), Shown<GetProductMessage>().m_ItemCoinLabel.text);
-            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == player.Coin));
+            var got = Shown<GetProductMessage>();
+            Assert.Equal(((long)(rate * 499500)).ToString("N0"), got.m_ItemCoinLabel.text);
+            got.OnGetClick();
+            Assert.True(TestHost.Wait(() => PurchaseManager.NowState == PurchaseManager.State.None && UserData.Instance.m_dCoinNum == player.Coin));
             Assert.Equal(coins + rate * 499500, player.Coin);
             Assert.Empty(PlatformStore.GetUnfinishedReceipts());
         }
