@@ -8,7 +8,8 @@
 //        (REFRESH_ACTIVITY_STORE_PAGE); group_competition and dragon_boat -> {page "GroupCompetition" / "DragonBoat",
 //        event, sent_time_gap} and the race (GET_GROUP_COMPETITION_RANK); the others go to the handler set before.
 //   COLLECT_ACTIVITY_MISSION_REWARD {mission_id, event} -> {mission_id, status 2, is_roulette false, delta_balance {coin,
-//        gem, ticket}} once the mission is done; refused (status_id 1) before, or when collected already.
+//        gem, ticket}} once the mission is done; refused (status_id 1) before, or when collected already. am2 also offers
+//        its wheel (is_roulette, MissionWheelCommands.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,6 +88,7 @@ namespace GameServer
 					["delta_balance"] = new JsonObject { ["coin"] = s_activityMissions[i].coin, ["gem"] = 0, ["ticket"] = 0 },
 				};
 			};
+			AddMissionWheelHandlers();
 		}
 	}
 }

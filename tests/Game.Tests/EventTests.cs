@@ -102,6 +102,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWheelMissionOpensItsRouletteWhosePaidSpinLandsOnTheServersHitOnce()
+        {
+            server = TestHost.Boot("lobby");
+            Player.Spins = 15;
+            Page<EventSystem_ActivityMissionPage>("activity_mission");
+            Assert.True(Wait(() => All<EventSystem_ActivityMissionItem>().Length == 2));
+            All<EventSystem_ActivityMissionItem>().Single(r => r.Data.sMissionID == "am2").ClickCollectRewardBtn();
+            PiggyBankRouletteMono wheel = null;
+            Assert.True(Wait(() => (wheel = Find<PiggyBankRouletteMono>()) != null && wheel.m_UIRoot.activeSelf));
+            Assert.Equal(("249,500", "x10", "$4.99"), (wheel.m_BaseCoinLabel.text, wheel.m_MaxMultiplierLabel.text, wheel.m_PriceLabel.text));
+
+            // The store answers unpaid: nothing is credited and the spin button comes back.
+            double coin = Player.Coin;
+            Answered("MAKE_ORDER", () => wheel.BuyRouletteSale());
+            Assert.True(wheel.m_SpinBtn.isEnabled);
+            Assert.Equal(coin, Player.Coin);
+
+            // Paid: the lights stop on the server's hit, whose rate times the base coins is credited once.
+            PlatformStore.SetNextPurchasePaidForTest();
+            wheel.BuyRouletteSale();
+            Assert.True(Wait(() => wheel.m_ResultMultiplierLabel.text != string.Empty));
+            double rate = (Player.Coin - coin) / 249500;
+            int lit = wheel.m_Wheel.m_TriangleList.FindIndex(t => t.m_LightObj.activeSelf);
+            Assert.Equal(new[] { 1, 1.5, 2, 2.5, 3, 4, 5, 10 }[lit], rate);
+            Assert.Equal(rate.ToString(), wheel.m_ResultMultiplierLabel.text);
+            wheel.CollectCoin();
+            GetProductMessage got = null;
+            Assert.True(Wait(() => (got = Find<GetProductMessage>()) != null));
+            Assert.Equal(((long)(rate * 249500)).ToString("N0"), got.m_ItemCoinLabel.text);
+            got.OnGetClick();
+            Assert.True(Wait(() => PurchaseManager.NowState == PurchaseManager.State.None && UserData.Instance.m_dCoinNum == Player.Coin));
+            Assert.Equal(coin + rate * 249500, Player.Coin);
+            Assert.Empty(PlatformStore.GetUnfinishedReceipts());
+        }
+
+        [Fact]
         public void BattlePassIsBoughtOnlyWhenPaidAndThenPaysItsTrack()
         {
             server = TestHost.Boot("lobby");
