@@ -39,7 +39,8 @@ namespace GameServer
 				reply["is_roulette"] = m_missionWheels.ContainsKey(p);
 				return reply;
 			};
-			var flashSale = CmdHandlers.TryGetValue("GET_FLASH_SALE", out var f) ? f : (p, d) => new JsonObject();
+			var flashSale = CmdHandlers.TryGetValue("GET_FLASH_SALE", out var f) ? f
+				: (p, d) => { System.Console.WriteLine("[server] no handler for GET_FLASH_SALE of event " + FeatStr(d, "event") + ": empty OK"); return new JsonObject(); };
 			CmdHandlers["GET_FLASH_SALE"] = (p, d) =>
 			{
 				if (FeatStr(d, "event") != "activity_mission_wheel") return flashSale(p, d);
