@@ -22,19 +22,6 @@ namespace Start
             Build("FishHunterPKTournament", new[] { "PKTournament.FHPKTourLobby", "PKTournament.FHPKTourWindowHandler", "PKTournament.FHPKTutorialCtrl", "TopBarMainRoot", "TopBarManager" });
         }
 
-        /// <summary>The lobby's room cards, one per room type (high, middle, low); a card's colours and backgrounds per room type.</summary>
-        [Holds("PKTournament.FHPKTourRoomsCtrl")]
-        static void FishPkRooms(Component rooms)
-        {
-            if (Entries(rooms, "m_RoomItemObj", 3, "PKTournament.FHPKTourRoomItem") is Array cards)
-                foreach (GameObject card in cards)
-                {
-                    Component item = card.GetComponent(T("PKTournament.FHPKTourRoomItem"));
-                    SetField(item, "m_RoomNameOutlineColor", new Color[3]);
-                    SetField(item, "m_RoomBGSpriteNameAry", new string[3]);
-                }
-        }
-
         /// <summary>The match list's grid and its row prefab (shown as it is copied); the winners' row prefab.</summary>
         [Holds("PKTournament.FHPKTourMatchesStateCtrl")]
         static void FishPkMatches(Component matches)

@@ -41,14 +41,15 @@ namespace Start
             NewObject("Message", null).tag = "Message";
         }
 
-        /// <summary>The lobby's room cards, one per room type (high, middle, low); a card's colours and backgrounds per room type.</summary>
-        [Holds("PKTournament.PKTourRoomsCtrl")]
+        /// <summary>The slot and fish PK lobbies' room cards, one per room type (high, middle, low); a card's colours and backgrounds per room type.</summary>
+        [Holds("PKTournament.PKTourRoomsCtrl", "PKTournament.FHPKTourRoomsCtrl")]
         static void PkRooms(Component rooms)
         {
-            if (Entries(rooms, "m_RoomItemObj", 3, "PKTournament.PKTourRoomItem") is Array cards)
+            string itemClass = rooms.GetType().FullName.Replace("RoomsCtrl", "RoomItem");
+            if (Entries(rooms, "m_RoomItemObj", 3, itemClass) is Array cards)
                 foreach (GameObject card in cards)
                 {
-                    Component item = card.GetComponent(T("PKTournament.PKTourRoomItem"));
+                    Component item = card.GetComponent(T(itemClass));
                     SetField(item, "m_RoomNameOutlineColor", new Color[3]);
                     SetField(item, "m_RoomBGSpriteNameAry", new string[3]);
                 }
