@@ -84,6 +84,7 @@ namespace Start
             s_Game = typeof(LoadSceneManager).Assembly;
             s_Server = server;
             s_RealTime = realTime;
+            EngineHost.ServersBusy = () => server.Busy; // the game's clock waits for the table socket's messages
             s_Seen.Clear();
             s_SceneObjects.Clear();
             // A machine's bundle (the catalogue lists it by the machine's name); the engine stand-in loads it as an empty bundle.

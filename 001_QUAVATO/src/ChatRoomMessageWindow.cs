@@ -7,7 +7,8 @@ using Ark;
 /// Chat with one player (opened from the mail list or a profile). InitData loads the talk with
 /// PULL_MSG (user_id; reply data "msg_list", each: msg, timestamp, is_self); the send button posts
 /// the input with PUSH_MSG (user_id, msg) while the player may be written to (send_msg_enable,
-/// m_iSendStatus 1) and shows it once the server has taken it.
+/// m_iSendStatus 1) and, once the server has taken it, loads the talk again. Only the newest PULL_MSG's
+/// reply is shown (the server may answer an older one later).
 /// </summary>
 public class ChatRoomMessageWindow : PopUpMessageBase
 {
@@ -19,6 +20,7 @@ public class ChatRoomMessageWindow : PopUpMessageBase
 
     private PlayerMessageListData m_Data;
     private readonly List<GameObject> m_MessageObjList = new List<GameObject>();
+    private int m_iPullSerial;
 
     public void InitData(PlayerMessageListData _Data)
     {
@@ -29,9 +31,19 @@ public class ChatRoomMessageWindow : PopUpMessageBase
             m_TitleLabel.text = _Data.sName;
         if (m_SendBtn != null)
             BaseFunc.SetButtonEnble(m_SendBtn, _Data.m_iSendStatus == 1);
+        PullMsg();
+    }
+
+    private void PullMsg()
+    {
         JSON cmd = new JSON();
-        cmd["user_id"] = _Data.m_sFriendCode;
-        NetCnct.Instance.SendCmd(CMD.PULL_MSG, cmd, PullMsgCallback);
+        cmd["user_id"] = m_Data.m_sFriendCode;
+        int serial = ++m_iPullSerial;
+        NetCnct.Instance.SendCmd(CMD.PULL_MSG, cmd, (t, st, data, sn, w, extra) =>
+        {
+            if (serial == m_iPullSerial)
+                PullMsgCallback(t, st, data, sn, w, extra);
+        });
     }
 
     private void PullMsgCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
@@ -56,7 +68,7 @@ public class ChatRoomMessageWindow : PopUpMessageBase
         NetCnct.Instance.SendCmd(CMD.PUSH_MSG, cmd, (t, st, data, sn, w, extra) =>
         {
             if (this != null && st == ArkClient.ResultStatus.SUCCESS && data != null && data.ToJSON("status").ToInt("id") == 0)
-                AddMessage(sMsg, true);
+                PullMsg();
         });
         m_Input.value = string.Empty;
     }

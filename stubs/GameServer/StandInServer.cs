@@ -104,6 +104,20 @@ namespace GameServer
 		readonly Dictionary<string, Player> m_byFrom = new Dictionary<string, Player>();
 		readonly Dictionary<string, string> m_accounts = new Dictionary<string, string>();
 		readonly List<TcpClient> m_clients = new List<TcpClient>();
+		int m_Reading; // socket reads whose messages are not yet handled
+
+		/// <summary>
+		/// True while a message sent to the table socket is unread or being handled (the test and start hosts let the
+		/// game's clock wait for it).
+		/// </summary>
+		public bool Busy
+		{
+			get
+			{
+				if (Volatile.Read(ref m_Reading) > 0) return true;
+				lock (m_clients) return m_clients.Any(c => { try { return c.Available > 0; } catch (Exception) { return false; } });
+			}
+		}
 		readonly Random m_random = new Random();
 		HttpListener m_http;
 		TcpListener m_socket;
@@ -672,7 +686,7 @@ namespace GameServer
 				try { client = await m_socket.AcceptTcpClientAsync(); }
 				catch (Exception) { return; }
 				lock (m_clients) m_clients.Add(client);
-				_ = Task.Run(() => ServeSocket(client));
+				new Thread(() => ServeSocket(client)) { IsBackground = true }.Start(); // it blocks on reads: not on the thread pool, whose few threads the replies need
 			}
 		}
 
@@ -740,12 +754,17 @@ namespace GameServer
 					{
 						WebSocketReceiveResult r = ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).GetAwaiter().GetResult();
 						if (r.MessageType == WebSocketMessageType.Close) break;
-						message.Append(Encoding.UTF8.GetString(buffer, 0, r.Count));
-						if (r.EndOfMessage)
+						Interlocked.Increment(ref m_Reading);
+						try
 						{
-							onMessage(message.ToString());
-							message.Clear();
+							message.Append(Encoding.UTF8.GetString(buffer, 0, r.Count));
+							if (r.EndOfMessage)
+							{
+								onMessage(message.ToString());
+								message.Clear();
+							}
 						}
+						finally { Interlocked.Decrement(ref m_Reading); }
 					}
 				}
 				else
@@ -753,11 +772,16 @@ namespace GameServer
 					do
 					{
 						int end;
-						while ((end = pending.IndexOf((byte)'\n')) >= 0)
+						Interlocked.Increment(ref m_Reading);
+						try
 						{
-							onMessage(Encoding.UTF8.GetString(pending.ToArray(), 0, end));
-							pending.RemoveRange(0, end + 1);
+							while ((end = pending.IndexOf((byte)'\n')) >= 0)
+							{
+								onMessage(Encoding.UTF8.GetString(pending.ToArray(), 0, end));
+								pending.RemoveRange(0, end + 1);
+							}
 						}
+						finally { Interlocked.Decrement(ref m_Reading); }
 						n = stream.Read(buffer, 0, buffer.Length);
 						pending.AddRange(buffer.Take(n));
 					} while (n > 0);

@@ -270,7 +270,7 @@ namespace GameServer
 			CmdHandlers["GET_LG_TIP"] = (p, d) =>
 			{
 				System.DateTime now = System.DateTime.UtcNow;
-				bool contest = now.Hour >= LeagueHours.From && now.Hour < LeagueHours.To, coming = !contest && (now.Hour + 1) % 24 == LeagueHours.From;
+				bool contest = now.Hour >= LeagueHours.From && now.Hour < LeagueHours.To, coming = !contest && LeagueHours.From < LeagueHours.To && (now.Hour + 1) % 24 == LeagueHours.From; // no hours: no league to come
 				System.DateTime until = now.Date.AddHours(contest ? LeagueHours.To : coming ? now.Hour + 1 : 0);
 				return new JsonObject
 				{

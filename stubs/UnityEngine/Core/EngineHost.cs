@@ -20,7 +20,19 @@ namespace UnityEngine
         /// <summary>Raised by Reset before objects are destroyed (scene builders clear themselves).</summary>
         public static event Action Resetting;
 
-        public static void RunFrame() => Engine.RunFrame(FrameTime, FrameStarted);
+        /// <summary>The host's servers on this machine still working on what the game sent them (set by the host).</summary>
+        public static Func<bool> ServersBusy { get; set; }
+
+        /// <summary>Runs one frame once the network has caught up: the simulated clock does not run on while a web
+        /// transfer (for up to 5 real seconds) or the host's servers are still at work, as on a fast network, so the
+        /// game's timers see the replies however slow the machine is.</summary>
+        public static void RunFrame()
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while ((Networking.WebTransfer.Busy(TimeSpan.FromSeconds(5)) || (ServersBusy?.Invoke() ?? false)) && clock.Elapsed.TotalSeconds < 5)
+                System.Threading.Thread.Sleep(1);
+            Engine.RunFrame(FrameTime, FrameStarted);
+        }
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }
         /// <summary>Runs frames until done() holds (checked before each frame) or maxFrames ran; returns done().</summary>
         public static bool RunUntil(Func<bool> done, int maxFrames)
