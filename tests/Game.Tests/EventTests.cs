@@ -41,18 +41,6 @@ namespace Game.Tests
             return Find<T>();
         }
 
-        /// <summary>Runs act and frames until the server has answered the command (and the reply had frames to arrive).</summary>
-        void Answered(string cmd, Action act)
-        {
-            var handler = server.CmdHandlers[cmd];
-            bool done = false;
-            server.CmdHandlers[cmd] = (p, d) => { var r = handler(p, d); done = true; return r; };
-            act();
-            Assert.True(Wait(() => done));
-            EngineHost.RunFrames(120);
-            server.CmdHandlers[cmd] = handler;
-        }
-
         [Fact]
         public void DailyRewardIsCollectedFromItsBoxOnceEarned()
         {
@@ -64,18 +52,18 @@ namespace Game.Tests
 
             // Tapped before it is earned: refused, nothing credited.
             double coin = Player.Coin;
-            Answered("COLLECT_DAILY_MISSION_REWARD", () => box().ClickCollectBtn());
+            TestHost.Answered(server, "COLLECT_DAILY_MISSION_REWARD", () => box().ClickCollectBtn());
             Assert.Equal(coin, Player.Coin);
 
             // Five spins finish the first mission; the page shown again lets the box collect its 5000 coins, once.
             Player.Spins = 5;
             Page<EventSystem_DailyMissionMainPage>("daily_mission");
             Assert.True(Wait(() => box().Data._Status == DailyMissionRewardData.Status.CAN_COLLECT));
-            Answered("COLLECT_DAILY_MISSION_REWARD", () => box().ClickCollectBtn());
+            TestHost.Answered(server, "COLLECT_DAILY_MISSION_REWARD", () => box().ClickCollectBtn());
             Assert.Equal(coin + 5000, Player.Coin);
             Assert.Equal(DailyMissionRewardData.Status.COLLECTED, box().Data._Status);
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
-            Answered("COLLECT_DAILY_MISSION_REWARD", () => box().ClickCollectBtn());
+            TestHost.Answered(server, "COLLECT_DAILY_MISSION_REWARD", () => box().ClickCollectBtn());
             Assert.Equal(coin + 5000, Player.Coin);
         }
 
@@ -92,12 +80,12 @@ namespace Game.Tests
 
             // The row not done yet is refused; the done one pays its 3000 coins once.
             double coin = Player.Coin;
-            Answered("COLLECT_ACTIVITY_MISSION_REWARD", () => row("am2").ClickCollectRewardBtn());
+            TestHost.Answered(server, "COLLECT_ACTIVITY_MISSION_REWARD", () => row("am2").ClickCollectRewardBtn());
             Assert.Equal(coin, Player.Coin);
-            Answered("COLLECT_ACTIVITY_MISSION_REWARD", () => row("am1").ClickCollectRewardBtn());
+            TestHost.Answered(server, "COLLECT_ACTIVITY_MISSION_REWARD", () => row("am1").ClickCollectRewardBtn());
             Assert.Equal(coin + 3000, Player.Coin);
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
-            Answered("COLLECT_ACTIVITY_MISSION_REWARD", () => row("am1").ClickCollectRewardBtn());
+            TestHost.Answered(server, "COLLECT_ACTIVITY_MISSION_REWARD", () => row("am1").ClickCollectRewardBtn());
             Assert.Equal(coin + 3000, Player.Coin);
         }
 
@@ -115,7 +103,7 @@ namespace Game.Tests
 
             // The store answers unpaid: nothing is credited and the spin button comes back.
             double coin = Player.Coin;
-            Answered("MAKE_ORDER", () => wheel.BuyRouletteSale());
+            TestHost.Answered(server, "MAKE_ORDER", () => wheel.BuyRouletteSale());
             Assert.True(wheel.m_SpinBtn.isEnabled);
             Assert.Equal(coin, Player.Coin);
 
@@ -147,16 +135,16 @@ namespace Game.Tests
             Assert.True(Wait(() => first() != null));
 
             // The store answers unpaid: the pass is not bought, and the first mission pays its free reward only.
-            Answered("MAKE_ORDER", () => page.OnClickBattlePassPurchase());
+            TestHost.Answered(server, "MAKE_ORDER", () => page.OnClickBattlePassPurchase());
             double coin = Player.Coin;
-            Answered("COLLECT_ACTIVITY_MISSION_BATTLE_PASS_REWARD", () => first().ClickCollectRewardBtn());
+            TestHost.Answered(server, "COLLECT_ACTIVITY_MISSION_BATTLE_PASS_REWARD", () => first().ClickCollectRewardBtn());
             Assert.Equal(coin + 1000, Player.Coin);
 
             // Paid: the server's commit unlocks the pass, the page comes again with it, and the mission pays its pass reward.
             PlatformStore.SetNextPurchasePaidForTest();
-            Answered("COMMIT_PURCHASE", () => page.OnClickBattlePassPurchase());
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => page.OnClickBattlePassPurchase());
             Assert.True(Wait(() => first()?.Data.m_isBattlePassActive == true));
-            Answered("COLLECT_ACTIVITY_MISSION_BATTLE_PASS_REWARD", () => first().ClickCollectRewardBtn());
+            TestHost.Answered(server, "COLLECT_ACTIVITY_MISSION_BATTLE_PASS_REWARD", () => first().ClickCollectRewardBtn());
             Assert.Equal(coin + 1000 + 5000, Player.Coin);
         }
 
@@ -173,7 +161,7 @@ namespace Game.Tests
             double coin = Player.Coin;
             for (int i = 1; i <= 2; i++)
             {
-                Answered("BUY_ACTIVITY_STORE_PRODUCT", () => pack().OnClickBuyBtn());
+                TestHost.Answered(server, "BUY_ACTIVITY_STORE_PRODUCT", () => pack().OnClickBuyBtn());
                 Assert.Equal(coin + 20000 * i, Player.Coin);
             }
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
@@ -186,16 +174,16 @@ namespace Game.Tests
         public void CheerOnPackIsBoughtOnlyWhenPaidAndLengthensTheBuff()
         {
             var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
-            Answered("GET_CHEER_ON_SALE", () => page.ClickCheerUp());
+            TestHost.Answered(server, "GET_CHEER_ON_SALE", () => page.ClickCheerUp());
             Func<EventSystem_CheerOnUnitPack> pack = () => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[0];
 
             // Unpaid: nothing credited (the window asks for its packs again, which opens them). Paid: the pack's coins and an
             // hour of buff.
             double coin = Player.Coin;
-            Answered("GET_CHEER_ON_SALE", () => Answered("MAKE_ORDER", () => pack().ClickPurchase()));
+            TestHost.Answered(server, "GET_CHEER_ON_SALE", () => TestHost.Answered(server, "MAKE_ORDER", () => pack().ClickPurchase()));
             Assert.Equal(coin, Player.Coin);
             PlatformStore.SetNextPurchasePaidForTest();
-            Answered("COMMIT_PURCHASE", () => pack().ClickPurchase());
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => pack().ClickPurchase());
             Assert.Equal(coin + 49500, Player.Coin);
             JSON rank = null;
             NetCnct.Instance.SendCmd(CMD.GET_CHEER_ON_SALE, new JSON(), (t, s, d, sn, w, e) => rank = d.ToJSON("data"));
@@ -232,7 +220,7 @@ namespace Game.Tests
             {
                 int from = token.currentIdx;
                 double coin = Player.Coin, gem = Player.Gem;
-                Answered("MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
+                TestHost.Answered(server, "MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
                 Assert.True(Wait(() => token.currentIdx != from && UserData.Instance.m_dCoinNum == Player.Coin && UserData.Instance.m_dGemNum == Player.Gem)); // the award shown
                 int to = token.currentIdx;
                 Assert.Equal(to % 5 == 0 ? (0, 5.0) : (1000 * to + (to < from ? 10000 : 0), 0.0), (Player.Coin - coin, Player.Gem - gem));
@@ -242,7 +230,7 @@ namespace Game.Tests
             // A fourth roll: no fragment left, refused; the token stays.
             int at = token.currentIdx;
             double left = Player.Coin;
-            Answered("MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
+            TestHost.Answered(server, "MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
             Assert.Equal((at, left), (token.currentIdx, Player.Coin));
         }
 

@@ -30,18 +30,6 @@ namespace Game.Tests
 
         void Boot() { server = TestHost.BootToLobby(); }
 
-        /// <summary>Runs act and frames until the server has answered the command (and the reply had frames to arrive).</summary>
-        void Answered(string cmd, Action act)
-        {
-            var handler = server.CmdHandlers[cmd];
-            bool done = false;
-            server.CmdHandlers[cmd] = (p, d) => { var r = handler(p, d); done = true; return r; };
-            act();
-            Assert.True(Wait(() => done));
-            EngineHost.RunFrames(120);
-            server.CmdHandlers[cmd] = handler;
-        }
-
         [Fact]
         public void SpecialBonusPaysFiveTurnsThenItsBoardDrawsASquareOnce()
         {
@@ -49,7 +37,7 @@ namespace Game.Tests
             server.SpecialBonusCooldown = 0; // no wait between the bonuses here
             double coin = Player.Coin;
             while (SpecialBonusCtrl.Instance.m_iSpecialBonusTime < 4)
-                Answered("GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
+                TestHost.Answered(server, "GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
             // The fifth the window takes itself once its countdown runs out (a tap then would race it).
             Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 5));
             Assert.Equal(coin + 5 * 2000, Player.Coin);
@@ -63,11 +51,11 @@ namespace Game.Tests
 
             // A draw pays the drawn square and starts the bonus over; a second draw is refused.
             coin = Player.Coin;
-            Answered("START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
+            TestHost.Answered(server, "START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
             LittleMarioGameCtrlV2.ResultData result = LittleMarioGameCtrlV2.Instance.NormalMarioResultData;
             Assert.Equal(board.InitTablePrizeDataAry[result.iWinSymbolIndexAry[0]].dValue, result.dWinCoin);
             Assert.Equal(coin + result.dWinCoin, Player.Coin);
-            Answered("START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
+            TestHost.Answered(server, "START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
             Assert.Equal(coin + result.dWinCoin, Player.Coin);
         }
 
@@ -90,13 +78,13 @@ namespace Game.Tests
             // The free stage pays its coins (the reward window shows them); collected, the map is shown again with it done and
             // shut, the bought stage next. That one unpaid: nothing, and its map closes.
             double coin = Player.Coin, free = stage(0).coin, bought = stage(1).coin;
-            Answered("TAKE_TREASURE_MAP_REWARD", () => stage(0).SendMessage("OnClick"));
+            TestHost.Answered(server, "TAKE_TREASURE_MAP_REWARD", () => stage(0).SendMessage("OnClick"));
             Assert.Equal(coin + free, Player.Coin);
             Find<RewardMessageWindow>().ClickCollectBtn();
             Assert.True(Wait(() => stage(0)?.OK.activeSelf == true && !stage(0).Collider.enabled && stage(1).Collider.enabled));
             Func<int> maps = () => UnityEngine.Object.FindObjectsOfType<TreatureMapWindow>().Length;
             int shown = maps();
-            Answered("MAKE_ORDER", () => stage(1).SendMessage("OnClick"));
+            TestHost.Answered(server, "MAKE_ORDER", () => stage(1).SendMessage("OnClick"));
             Assert.Equal(coin + free, Player.Coin);
             Assert.True(Wait(() => maps() == shown - 1));
 
@@ -104,7 +92,7 @@ namespace Game.Tests
             map.m_TreatureBtn.SendMessage("OnClick");
             Assert.True(Wait(() => maps() == shown && stage(1)?.Collider.enabled == true));
             PlatformStore.SetNextPurchasePaidForTest();
-            Answered("COMMIT_PURCHASE", () => stage(1).SendMessage("OnClick"));
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => stage(1).SendMessage("OnClick"));
             Assert.Equal(coin + free + bought, Player.Coin);
             Find<GetProductMessage>().OnGetClick();
             Assert.True(Wait(() => stage(1)?.OK.activeSelf == true && !stage(1).Collider.enabled && stage(2).Free && stage(2).Collider.enabled));
@@ -192,7 +180,7 @@ namespace Game.Tests
             // and both prices (10, 90) are now out of reach.
             double coin = Player.Coin;
             buttons[1].OnClickPriceBtn();
-            Answered("BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
+            TestHost.Answered(server, "BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
             Assert.Equal(5, Player.Gem);
             Assert.True(Player.Coin >= coin + 10 * 1000);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
@@ -210,13 +198,13 @@ namespace Game.Tests
 
             // Taco's reward tapped while it sails: refused. Nemo's: its 20000 coins, once (it sails again).
             double coin = Player.Coin;
-            Answered("GET_FISH_REWARD", () => boats[1].OnClickRewardBtn());
+            TestHost.Answered(server, "GET_FISH_REWARD", () => boats[1].OnClickRewardBtn());
             Assert.Equal(coin, Player.Coin);
             Assert.True(Wait(() => Find<FH_FishBoat.FH_FishBoatWindow>() == null)); // the window reports the refusal and closes
             Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
             Assert.True(Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
             EngineHost.RunFrames(60);
-            Answered("GET_FISH_REWARD", () => boats[0].OnClickRewardBtn());
+            TestHost.Answered(server, "GET_FISH_REWARD", () => boats[0].OnClickRewardBtn());
             Assert.Equal(coin + 20000, Player.Coin);
             Assert.NotNull(Find<FH_CachaponRewardWindow>());
         }
@@ -225,18 +213,18 @@ namespace Game.Tests
         public void GiftWheelSpinsOnlyWhenPaidAndLandsOnThePrizeItCredits()
         {
             FishLobby();
-            Answered("GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
+            TestHost.Answered(server, "GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
 
             // Unpaid: nothing credited, the window closes.
             double coin = Player.Coin;
-            Answered("MAKE_ORDER", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
+            TestHost.Answered(server, "MAKE_ORDER", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
             Assert.True(Wait(() => Find<FHMultLayerGift.FHMultLayerGiftWindow>() == null));
             Assert.Equal(coin, Player.Coin);
 
             // Paid: the server's prize is credited and the wheel stops on its segment (eight of 45 degrees).
-            Answered("GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
+            TestHost.Answered(server, "GET_FISH_HUNTER_LAYERED_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickMultGiftBtn());
             PlatformStore.SetNextPurchasePaidForTest();
-            Answered("COMMIT_PURCHASE", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickSpinWheel());
             long[] prizes = { 50000, 80000, 100000, 150000, 200000, 300000, 500000, 1000000 };
             int hit = Array.IndexOf(prizes, (long)(Player.Coin - coin));
             Assert.True(hit >= 0);

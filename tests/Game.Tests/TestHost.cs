@@ -16,6 +16,18 @@ namespace Game.Tests
             return EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, maxFrames);
         }
 
+        /// <summary>Runs act and frames until the server has answered the command (and the reply had frames to arrive).</summary>
+        public static void Answered(StandInServer server, string cmd, Action act)
+        {
+            var handler = server.CmdHandlers[cmd];
+            bool done = false;
+            server.CmdHandlers[cmd] = (p, d) => { var r = handler(p, d); done = true; return r; };
+            act();
+            Xunit.Assert.True(Wait(() => done));
+            EngineHost.RunFrames(120);
+            server.CmdHandlers[cmd] = handler;
+        }
+
         /// <summary>Logs in a device account through NetCnct (with the Login scene's PingHost, kept alive), in the lobby
         /// scene when asked; returns the server's player once the game's login callback has run.</summary>
         public static StandInServer.Player LogIn(StandInServer server, string device, bool inLobby = false)
