@@ -1,4 +1,4 @@
-// What the lobby's social and HUD windows hold (friends, profile, mail box, VIP, leaderboard, the jackpot-winner banner,
+// What the lobby's social and HUD windows hold (friends, profile, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
 // the machine icons' jackpot frames, the bet window's jackpot rules): the children, classes and array entries their
 // code looks up, no art. See Scenes.cs; the helpers are in Shop.cs.
 using System;
@@ -28,6 +28,33 @@ namespace Start
         {
             Shelved(window);
             OwnParts(window);
+        }
+
+        /// <summary>The gift options window: its four option rows (GiftOptionListItem, shown as the server's items come).</summary>
+        [Holds("GiftOptionMessageWindow")]
+        static void GiftOptionWindow(Component window)
+        {
+            Shelved(window);
+            SetField(window, "m_ItemAry", Parts(window, "GiftOptionListItem", 4, "option"));
+        }
+
+        /// <summary>A gift option row: its own shown part, a gift value and a gem cost label.</summary>
+        [Holds("GiftOptionListItem")]
+        static void GiftOptionRow(Component row)
+        {
+            OwnParts(row);
+            SetField(row, "m_GiftValueLabelAry", Parts(row, "UILabel", 1, "giftValue"));
+            SetField(row, "m_CostValueLabelAry", Parts(row, "UILabel", 1, "cost"));
+        }
+
+        /// <summary>The gift's confirm window: a coin picture per option position (the chosen one shows).</summary>
+        [Holds("SendGifMessageWindow")]
+        static void SendGiftWindow(Component window)
+        {
+            Shelved(window);
+            Array coins = Array.CreateInstance(typeof(Transform), 4);
+            for (int i = 0; i < coins.Length; i++) coins.SetValue(NewObject("coin" + i, window.transform).transform, i);
+            SetField(window, "m_CoinSpriteAry", coins);
         }
 
         /// <summary>A buff slot of the profile's buff bar (BuffsCtrl copies it from Resources "Buff").</summary>

@@ -14,7 +14,7 @@
 //        score, highest first {rank, nickname, score, reward{coin} (RankRewards by place), game_level, custom_country,
 //        user_id, third_party_info}, me (the asker's row; rank 0 off the list), is_league, vip_limit, count_down_time
 //        (seconds to the next UTC day on Daily, else 0), web_rank_active}; SlotWon records each slot spin's win (no day has
-//        rolled over here, so Yesterday is empty).
+//        rolled over here, so Yesterday is empty), League its wins while the league runs (TournamentCommands' LeagueHours).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,14 +31,18 @@ namespace GameServer
 		public int[] RankRewards = { 1000000, 500000, 200000 };
 		public int RankVipLimit = 2;
 
-		/// <summary>A slot spin's win for p: adds to today's and the all-time total win, raises the single-win bests.</summary>
+		/// <summary>A slot spin's win for p: adds to today's and the all-time total win (and league points while the league
+		/// runs), raises the single-win bests.</summary>
 		public void SlotWon(Player p, double win)
 		{
+			int hour = DateTime.UtcNow.Hour;
+			bool league = hour >= LeagueHours.From && hour < LeagueHours.To;
 			lock (m_rankScores)
-				foreach (string board in new[] { "Daily/TotalWin", "Total/TotalWin", "Daily/SingleWin", "Total/SingleWin" })
+				foreach (string board in new[] { "Daily/TotalWin", "Total/TotalWin", "Daily/SingleWin", "Total/SingleWin", "Daily/League", "Total/League" })
 				{
+					if (board.EndsWith("League") && !league) continue;
 					if (!m_rankScores.TryGetValue(board, out Dictionary<Player, double> scores)) m_rankScores[board] = scores = new Dictionary<Player, double>();
-					scores[p] = board.EndsWith("TotalWin") ? scores.GetValueOrDefault(p) + win : Math.Max(scores.GetValueOrDefault(p), win);
+					scores[p] = !board.EndsWith("SingleWin") ? scores.GetValueOrDefault(p) + win : Math.Max(scores.GetValueOrDefault(p), win);
 				}
 		}
 

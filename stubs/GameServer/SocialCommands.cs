@@ -1,9 +1,11 @@
 // The social commands of the game-server stand-in: friends, gem-to-coin gifts between them, profiles.
-// A friend code is the player's ark id.
+// A friend code is the player's ark id (8 digits).
 //   GET_FRIENDS -> {user_max_friend (40 + 10 per VIP level), user_friend_count (friends),
 //        occupy_friend_space_count (friends and requests both ways), max_friend_space, friend_list: the
 //        friends (status 2) and the requests to the player (status 1), in the order they were made:
 //        friend_id, nickname, game_level, status, third_party_info{type, id}}
+//   GET_RANDOM_USER -> {user_list: the other players that are no friends and not asked either way, the newest
+//        RandomUsers: nickname, game_level, user_id, third_party_info} (the add-friend page)
 //   ADD_FRIEND {id_code} -> a request to that player: {error_msg ("" sent), reach_add_limit (no space left)}
 //   ACCEPT_FRIEND {friend_id, is_accepted} -> answers that player's request: {friend_id, is_accepted};
 //        status 1 for no such request.
@@ -14,7 +16,8 @@
 //   GET_GIFT_INFO {type, receiver_id} -> {enable (friends), reach_person_limit (a gift to him today),
 //        reach_total_limit (GiftsPerDay sent today), vip_limit, default_msg, user_info{gem}, items: item_id,
 //        gem_cost, coin_sent (CoinsPerGem a gem)}
-//   SEND_GIFT {receiver_id, item_id, msg, type} -> takes the gems, puts the gift in his box: {user_info{gem}};
+//   SEND_GIFT {receiver_id, item_id, msg, type} -> takes the gems, puts the gift in his box: {result 1, gem_cost,
+//        reach_person_limit, reach_total_limit (after this gift), user_info{gem}};
 //        status 1 for not enough gems, no such item or a gift he may not get.
 //   PULL_GIFT_BOX {type[]} -> {gift_list: the gifts of those types not collected yet, newest first: gift_id,
 //        user_id, nickname, msg, coin_receive, timestamp, new_tag, can_collect, type, custom_country,
@@ -40,7 +43,7 @@ namespace GameServer
 		sealed class Gift { public int Id; public Player From, To; public string Msg, Type; public double Coin; public long Time; public bool Collected; }
 
 		public const double CoinsPerGem = 1000;
-		public const int GiftsPerDay = 5;
+		public const int GiftsPerDay = 5, RandomUsers = 10;
 		static readonly int[] s_giftGems = { 10, 50, 100 };
 		readonly List<FriendLink> m_friendLinks = new List<FriendLink>();
 		readonly List<Gift> m_gifts = new List<Gift>();
@@ -50,6 +53,11 @@ namespace GameServer
 		partial void AddSocialHandlers()
 		{
 			CmdHandlers["GET_FRIENDS"] = GetFriends;
+			CmdHandlers["GET_RANDOM_USER"] = (p, d) => new JsonObject
+			{
+				["user_list"] = new JsonArray(m_byArkId.Values.Where(u => u != p && !m_friendLinks.Any(l => Link(l, p, u.ArkId))).Reverse().Take(RandomUsers)
+					.Select(u => (JsonNode)new JsonObject { ["nickname"] = u.Nickname, ["game_level"] = u.Level, ["user_id"] = u.ArkId, ["third_party_info"] = ThirdParty(u) }).ToArray()),
+			};
 			CmdHandlers["ADD_FRIEND"] = AddFriend;
 			CmdHandlers["ACCEPT_FRIEND"] = AcceptFriend;
 			CmdHandlers["DELETE_FRIEND"] = (p, d) => m_friendLinks.RemoveAll(l => l.Accepted && Link(l, p, (string)d["friend_id"])) > 0 ? new JsonObject() : Refuse("not a friend");
@@ -180,7 +188,12 @@ namespace GameServer
 				Id = m_gifts.Count + 1, From = p, To = to, Msg = (string)data["msg"] ?? string.Empty, Type = (string)data["type"] ?? string.Empty,
 				Coin = gems * CoinsPerGem, Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
 			});
-			return new JsonObject { ["user_info"] = new JsonObject { ["gem"] = p.Gem } };
+			info = GiftInfo(p, data);
+			return new JsonObject
+			{
+				["result"] = 1, ["gem_cost"] = gems, ["reach_person_limit"] = info["reach_person_limit"].DeepClone(),
+				["reach_total_limit"] = info["reach_total_limit"].DeepClone(), ["user_info"] = new JsonObject { ["gem"] = p.Gem },
+			};
 		}
 
 		JsonObject PullGiftBox(Player p, JsonObject data)

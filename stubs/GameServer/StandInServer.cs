@@ -121,7 +121,8 @@ namespace GameServer
 		readonly Random m_random = new Random();
 		HttpListener m_http;
 		TcpListener m_socket;
-		int m_nextArkId = 1; // small ids keep ArkSocketClient.getSN exact (it packs the ark id into 10 bits)
+		int m_nextArkId = 1; // small ids keep ArkSocketClient.getSN exact (it packs the ark id into 10 bits); written as 8 digits, the
+		                     // friend code the game shows (settings, profile) and the add-friend search takes (SearchPlayerMessageWindow)
 
 		public StandInServer()
 		{
@@ -443,7 +444,7 @@ namespace GameServer
 		{
 			Player p = new Player
 			{
-				ArkId = (m_nextArkId++).ToString(), FromType = fromType, FromId = fromId, FromToken = fromToken,
+				ArkId = (m_nextArkId++).ToString("D8"), FromType = fromType, FromId = fromId, FromToken = fromToken,
 				CreateTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
 			};
 			p.Nickname = "Player" + p.ArkId;

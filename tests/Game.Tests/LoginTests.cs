@@ -146,7 +146,7 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => Page() != null && Page() != first));
             Assert.False(LoginHost.s_bIsShowLoginPanel);
             Assert.False(Local.HasKey(SaveType.LOGIN_TYPE));
-            Assert.Null(server.FindPlayer("1"));
+            Assert.Null(server.FindPlayer("00000001"));
         }
 
         [Fact]

@@ -10,8 +10,8 @@ namespace Game.Tests
 {
     // Friends and the mail box from the lobby (21): the friends window of the down bar lists friends and requests, a row
     // opens the player's profile, whose add button accepts a request and whose message button opens a chat (15); the top
-    // bar's mail box pulls gifts and messages.
-    // Gifts between friends through the game's own controllers (the slot table's red envelopes: SlotTableTests). NetCnct
+    // bar's mail box pulls gifts and messages; the add page finds a player by the friend code his settings show; a
+    // friend's profile sends a gift through the gift windows (the slot table's red envelopes: SlotTableTests). NetCnct
     // and the server stand-in throughout.
     public class SocialTests : IDisposable
     {
@@ -171,90 +171,93 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => server.CmdHandlers["PULL_MAILBOX"](bob, new JsonObject())["mail_list"].AsArray().Count == 0));
         }
 
-        /// <summary>A device login through NetCnct (in the lobby, as LobbyTests does it); returns the player's ark id.</summary>
-        string LogIn(string device)
+        static T Shown<T>() where T : Component
         {
-            if (LoadSceneManager.Instance.NowState != SceneState.Lobby)
-            {
-                LoadSceneManager.Instance.LoadScene(SceneState.Lobby, SceneState.Lobby, false);
-                Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby));
-            }
-            new GameObject("PingHost").AddComponent<PingHost>(); // the Login scene's, kept alive
-            Local.SetString(SaveType.MACIDFV, device);
-            NetCnct.Instance.ServerUrl = server.HttpBaseUrl;
-            bool done = false;
-            ArkClient.ArkCallback loggedIn = (t, st, data, sn, www, extra) => done = true;
-            NetCnct.s_LoginCallback += loggedIn;
-            NetCnct.Instance.Login(ArkClient.LoginType.Device);
-            Assert.True(TestHost.Wait(() => done));
-            NetCnct.s_LoginCallback -= loggedIn;
-            return NetCnct.Instance.ArkID;
+            T window = null;
+            Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null), typeof(T).Name + " not shown");
+            return window;
         }
 
-        static void AddFriend(string friendCode)
+        /// <summary>The friends window's row of that player, tapped: his profile, once his data came.</summary>
+        static ProfileMessageWindow Profile(int rows, int row, string nickname)
         {
-            string msg = null;
-            InviteFriendMessageCtrl.Instance.OnInviteFriendCallBack = m => msg = m;
-            InviteFriendMessageCtrl.Instance.SendAddFriend(friendCode);
-            Assert.True(TestHost.Wait(() => msg != null));
-            Assert.Equal(string.Empty, msg);
-        }
-
-        static void Accept(string friendCode)
-        {
-            bool accepted = false;
-            FriendRequestMessageCtrl.Instance.OnAccetpFriend = () => accepted = true;
-            FriendRequestMessageCtrl.Instance.SeneAcceptFriend(friendCode, true);
-            Assert.True(TestHost.Wait(() => accepted));
+            DownBarManager.MonoRef.ClickFriendButton();
+            Rows<PersonalSocialBox>(Shown<FriendMessageWindow>(), rows)[row].OnClick();
+            ProfileMessageWindow profile = null;
+            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>())?.m_NickName.text == nickname));
+            return profile;
         }
 
         [Fact]
-        public void GiftToAFriendCostsGemsOnlyBetweenFriendsAndOnceADay()
+        public void FriendFoundByTheCodeHisSettingsShowIsAskedAndAcceptsFromHisFriendList()
         {
-            string bob = LogIn("gift-bob");
-            string alice = LogIn("gift-alice");
-            server.FindPlayer(alice).Gem = 60;
-            AddFriend(bob);
-            var gifts = new GiftOptionMessageCtrl();
-            bool? enabled = null;
-            gifts.OnItemInfoCallBack = ok => enabled = ok;
-            gifts.SendGetGiftItemInfo(bob);
-            Assert.True(TestHost.Wait(() => enabled != null));
-            Assert.False(enabled); // not a friend yet
-            LogIn("gift-bob");
-            Accept(alice);
-            LogIn("gift-alice");
+            server.Dispose();
+            server = TestHost.BootToLobby();
+            var ann = DevicePlayer("add-ann", "Ann");
+            var bob = DevicePlayer("add-bob", "Bob");
+            TestHost.LogIn(server, "add-bob", true);
+            TopBarManager.MonoRef.OpenToolWindow(); // Bob's settings show his friend code
+            var settings = Shown<SettingMessageWindow>();
+            string code = null;
+            Assert.True(TestHost.Wait(() => (code = settings.m_FriendCodeLabel.text) != string.Empty));
+            settings.ClickXButton();
 
-            enabled = null;
-            gifts.SendGetGiftItemInfo(bob);
-            Assert.True(TestHost.Wait(() => enabled != null));
-            Assert.True(enabled);
-            Assert.Equal(60, gifts.dGemValue);
-            var item = gifts.ItemDataAry[2]; // 100 gems: more than alice has
-            JSON sent = null;
-            bool replied = false;
-            gifts.OnSendGiftCallBack = js => { sent = js; replied = true; };
-            gifts.SendSendGift(Gift(bob, item.sItemID));
-            Assert.True(TestHost.Wait(() => replied));
-            Assert.Equal(60, server.FindPlayer(alice).Gem);
-            item = gifts.ItemDataAry[1];
-            replied = false;
-            gifts.SendSendGift(Gift(bob, item.sItemID));
-            Assert.True(TestHost.Wait(() => replied));
-            Assert.Equal(60 - item.dCost, sent.ToJSON("user_info").ToDouble("gem"));
-            bool closed = false;
-            gifts.OnWindowClose = js => closed = true;
-            gifts.SendGetGiftItemInfo(bob);
-            Assert.True(TestHost.Wait(() => closed)); // one gift a day to him
+            // Ann types it on the friends window's add page: his profile (the code shown), whose add button asks him.
+            TestHost.LogIn(server, "add-ann", true);
+            DownBarManager.MonoRef.ClickFriendButton();
+            var friends = Shown<FriendMessageWindow>();
+            friends.m_TabButtonManager.m_TabButtonList[1].SendMessage("OnClick");
+            friends.m_AddFriendWindow.m_FriendCodeInputLabel.text = code;
+            friends.m_AddFriendWindow.ClickSearchButton();
+            ProfileMessageWindow profile = null;
+            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>())?.m_NickName.text == "Bob"));
+            Assert.Equal((code, -1), (profile.m_FriendCode.text, ProfileMessageCtrl.Instance.FriendData.m_iFriendState));
+            TestHost.Answered(server, "ADD_FRIEND", profile.ClickAddFriendButton);
+            profile.ClickXButton();
+            friends.ClickXButton();
+
+            // Bob's friend list shows her request; her profile's add button accepts it.
+            TestHost.LogIn(server, "add-bob", true);
+            profile = Profile(1, 0, "Ann");
+            profile.ClickAddFriendButton();
+            Assert.True(TestHost.Wait(() => FriendListCtrl.Instance.FriendsCount == 1));
+            Assert.Equal(1, server.CmdHandlers["GET_FRIENDS"](ann, new JsonObject())["user_friend_count"].GetValue<int>());
         }
 
-        static GiftOptionMessageCtrl.SendGiftData Gift(string receiver, string item)
+        [Fact]
+        public void GiftFromAFriendsProfileCostsGemsOnceADayAndReachesHisMailBox()
         {
-            JSON js = new JSON();
-            js["ReceiverID"] = receiver;
-            js["Msg"] = "for you";
-            js["ItemID"] = item;
-            return new GiftOptionMessageCtrl.SendGiftData(js);
+            server.Dispose();
+            server = TestHost.BootToLobby();
+            var bob = DevicePlayer("gift-bob", "Bob");
+            var alice = DevicePlayer("gift-alice", "Alice");
+            (alice.VipLevel, alice.Gem) = (2, 60); // gifts from VIP 2
+            Ask(alice, bob, true);
+            TestHost.LogIn(server, "gift-alice", true);
+
+            // Bob's profile, its gift button: the options the server offers, a gem cost each; the 50 gems one, confirmed.
+            var profile = Profile(1, 0, "Bob");
+            profile.ClickSendGiftButton();
+            var options = Shown<GiftOptionMessageWindow>().GetComponentsInChildren<GiftOptionListItem>(true);
+            Assert.True(TestHost.Wait(() => options[1].GetComponentInChildren<UILabel>(true).text == "50,000"));
+            options[1].ClickSendBtn();
+            TestHost.Answered(server, "SEND_GIFT", Shown<SendGifMessageWindow>().ClickConfirmBtn);
+            Assert.Equal((10, 10.0), (alice.Gem, UserData.Instance.m_dGemNum));
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<SendGifMessageWindow>() == null && UnityEngine.Object.FindObjectOfType<GiftOptionMessageWindow>() == null));
+
+            // One gift a day to him: the gift button's window closes at once.
+            TestHost.Answered(server, "GET_GIFT_INFO", profile.ClickSendGiftButton);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<GiftOptionMessageWindow>());
+            Assert.Equal(10, alice.Gem);
+
+            // Bob's mail box holds it, and collects it.
+            TestHost.LogIn(server, "gift-bob", true);
+            TopBarManager.MonoRef.OpenMailBoxWindow();
+            var gift = Rows<GiftListItem>(Shown<MailBoxMainMessageWindow>(), 1)[0];
+            Assert.Equal(("Alice", 50000.0), (gift.Data.sUserName, gift.Data.dGiftValue));
+            double coin = bob.Coin;
+            gift.ClickCollectBtn();
+            Assert.True(TestHost.Wait(() => bob.Coin == coin + 50000));
         }
     }
 }
