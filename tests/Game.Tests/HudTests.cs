@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     // VIP, leaderboard, jackpots and slot achievements from the start's runs (21), through the windows the lobby opens,
     // NetCnct and the server stand-in: the VIP page asks for the VIP table and the player's tier when its tab opens; the
-    // leaderboard shows the server's ranking and own row; the lobby's jackpot polling shows the pools on the machines
+    // leaderboard shows the server's ranking and own row, its league tab the league points; the lobby's jackpot polling shows the pools on the machines
     // and the high-roller icon and each new winner as a banner once; a slot machine brings the player's goals and a
     // spin that reaches one moves it to its next level.
     public class HudTests : IDisposable
@@ -104,6 +104,17 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => board.m_YourNormalRank.text == "3"));
             Assert.True(TestHost.Wait(() => names().SequenceEqual(new[] { "Bob", "Ann", "Me" })));
             Assert.Equal("3,000", board.m_YourNormalScore.text);
+
+            // The league tab ranks the league points the spins scored while the league runs, with the player's own row.
+            Func<string[]> league = () => board.m_LeagueGridView.GetComponentsInChildren<LeaderBlock>().Select(r => r.m_NameLabel.text).ToArray();
+            Tap(board.m_WinTypeTabManager, 0);
+            Assert.True(TestHost.Wait(() => league().SequenceEqual(new[] { "Bob", "Me", "Ann" })));
+            Assert.Equal(("Me", "5,500", "500,000"), (board.m_LeagueRankSelf.m_Block.m_NameLabel.text, board.m_LeagueRankSelf.m_Block.m_Score.text, board.m_LeagueRankSelf.m_Block.m_RewardCoinOutLine.text));
+            server.LeagueHours = (0, 0); // no league now: a spin scores no league points
+            server.SlotWon(server.AddPlayer("Cy"), 9999);
+            TestHost.Answered(server, "GET_RANK_DATA", () => Tap(board.m_WinTypeTabManager, 1));
+            TestHost.Answered(server, "GET_RANK_DATA", () => Tap(board.m_WinTypeTabManager, 0));
+            Assert.Equal(new[] { "Bob", "Me", "Ann" }, league());
 
             // Yesterday's board (league points) is empty: the no-data panel shows.
             Tap(board.m_TabManager, 1);
