@@ -1,12 +1,14 @@
 // Stand-in for the game server's special bonus (SpecialBonusWindow, SpecialBonusCtrl) and its board
 // (LittleMarioGameCtrlV2). The lobby's bonus pays SpecialBonusCoin times the player's level once its countdown
-// (SpecialBonusCooldown) has run out, and counts a turn; after five turns the board is played instead.
-//   GET_USER_SPECIAL_BONUS_INFO -> {sp_bonus_time (turns, 0-5), sp_get_countdown (seconds left)}
+// (SpecialBonusCooldown) has run out, and counts a turn; after five turns the board is played instead. Each countdown
+// sent is the wait as the game counts it: its count takes a second off at once (SpecialBonusWindow.Count), and only
+// GET_SPECIAL_BONUS's reader adds one back; the waits run on Clock (real seconds; a test may give it the game's).
+//   GET_USER_SPECIAL_BONUS_INFO -> {sp_bonus_time (turns, 0-5), sp_get_countdown (seconds left, plus one)}
 //   GET_SPECIAL_BONUS -> {bonus_amount, balance, sp_bonus_time, sp_get_countdown}; refused (status_id 1) while counting
 //        down or after five turns.
 // ENTER_MARIO_GAME_V2 lays out the board's prizes from the player's level, START_MARIO_GAME_V2 draws one cell
 // once the five turns are done and the countdown has run out, credits its value, clears the turns and starts
-// the next countdown (shorter with a higher VIP level).
+// the next countdown (MarioCooldown, shorter with a higher VIP level; sent plus one).
 // Scratch cards (SLCtrl/SLCardGameCtrl): BUY_SL_CARD sells what is left of a card's stock, charges its price
 // for each card sold and credits each card's prize (its spots showing the card's lucky number, drawn from its spots).
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
@@ -36,22 +38,25 @@ namespace GameServer
 			new object[] { "coin", 1000 }, new object[] { "coin", 2000 }, new object[] { "coin", 5000 }, new object[] { "coin", 10000 },
 			new object[] { "coin", 1000 }, new object[] { "coin", 3000 }, new object[] { "coin", 20000 }, new object[] { "jackpot", 100000 },
 		};
-		const int MarioCooldown = 3600, SpecialBonusCoin = 2000, SpecialBonusTurns = 5;
-		/// <summary>Seconds from one special bonus to the next.</summary>
-		public int SpecialBonusCooldown = 600;
+		const int SpecialBonusCoin = 2000, SpecialBonusTurns = 5;
+		/// <summary>Seconds from one special bonus to the next, and from a board's draw to the next bonus (at VIP level 1).</summary>
+		public int SpecialBonusCooldown = 600, MarioCooldown = 3600;
+		/// <summary>The special bonus's and the fishing boats' clock, in seconds.</summary>
+		public Func<double> Clock = () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
 
-		// Each player's bonus turns and when the next bonus (or draw) is allowed (Unix seconds).
-		readonly Dictionary<Player, (int turns, long ready)> m_specialBonus = new Dictionary<Player, (int, long)>();
+		// Each player's bonus turns and when the next bonus (or draw) is allowed (Clock's seconds).
+		readonly Dictionary<Player, (int turns, double ready)> m_specialBonus = new Dictionary<Player, (int, double)>();
 
+		/// <summary>The turns and the whole seconds still to wait.</summary>
 		(int turns, long left) SpecialBonus(Player p)
 		{
 			var b = m_specialBonus.GetValueOrDefault(p);
-			return (b.turns, Math.Max(0, b.ready - MarioNow()));
+			return (b.turns, (long)Math.Ceiling(Math.Max(0, b.ready - Clock())));
 		}
 
 		static double MarioValue(Player p, int cell) { return (int)s_marioCells[cell][1] * Math.Max(1, p.Level); }
 
-		static long MarioNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		long MarioNow() { return (long)Clock(); }
 
 		// Scratch cards on sale: id, price (in its currency), currency, stock when the server starts.
 		static readonly object[][] s_slCards = { new object[] { "card_stand01", 1000, "coin", 3 }, new object[] { "card_gem01", 10, "gem", 5 } };
@@ -183,14 +188,18 @@ namespace GameServer
 					["scratch_result"] = new JsonArray(cards), ["stock"] = (int)card[3] - sold - n,
 				};
 			};
-			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) => new JsonObject { ["sp_bonus_time"] = SpecialBonus(p).turns, ["sp_get_countdown"] = SpecialBonus(p).left };
+			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) =>
+			{
+				var b = SpecialBonus(p);
+				return new JsonObject { ["sp_bonus_time"] = b.turns, ["sp_get_countdown"] = b.left > 0 ? b.left + 1 : 0 };
+			};
 			CmdHandlers["GET_SPECIAL_BONUS"] = (p, d) =>
 			{
 				var b = SpecialBonus(p);
 				if (b.left > 0 || b.turns >= SpecialBonusTurns) return new JsonObject { ["status_id"] = 1, ["error"] = "not yet" };
 				double bonus = SpecialBonusCoin * Math.Max(1, p.Level);
 				p.Coin += bonus;
-				m_specialBonus[p] = (b.turns + 1, MarioNow() + SpecialBonusCooldown);
+				m_specialBonus[p] = (b.turns + 1, Clock() + SpecialBonusCooldown);
 				return new JsonObject { ["bonus_amount"] = bonus, ["balance"] = p.Coin, ["sp_bonus_time"] = b.turns + 1, ["sp_get_countdown"] = SpecialBonusCooldown };
 			};
 			CmdHandlers["ENTER_MARIO_GAME_V2"] = (p, d) => new JsonObject
@@ -207,12 +216,12 @@ namespace GameServer
 				double win = MarioValue(p, cell);
 				p.Coin += win;
 				int cooldown = MarioCooldown / Math.Max(1, p.VipLevel);
-				m_specialBonus[p] = (0, MarioNow() + cooldown);
+				m_specialBonus[p] = (0, Clock() + cooldown);
 				return new JsonObject
 				{
 					["win_symbol_idx"] = new JsonArray(cell), ["win_coin"] = win, ["win_gem"] = 0, ["win_ticket"] = 0,
 					["jackpot_win"] = (string)s_marioCells[cell][0] == "jackpot" ? win : 0, ["extra_coin_by_friends"] = 0, ["friend_count"] = 0,
-					["guess_game"] = false, ["sp_get_countdown"] = cooldown, ["balance"] = p.Coin,
+					["guess_game"] = false, ["sp_get_countdown"] = cooldown + 1, ["balance"] = p.Coin,
 				};
 			};
 		}

@@ -31,20 +31,29 @@ namespace Game.Tests
         void Boot() { server = TestHost.BootToLobby(); }
 
         [Fact]
-        public void SpecialBonusPaysFiveTurnsThenItsBoardDrawsASquareOnce()
+        public void SpecialBonusPaysFiveTurnsWhenItsButtonIsBackThenItsBoardDrawsASquareOnce()
         {
             Boot();
-            server.SpecialBonusCooldown = 0; // no wait between the bonuses here
+            server.SpecialBonusCooldown = 3;
+            server.MarioCooldown = 10;
+            server.Clock = () => Time.time; // the server waits on the game's clock (the test's frames run ahead of real time)
+            UIButton button = SpecialBonusWindow.MonoRef.m_SpecialBonusButton;
             double coin = Player.Coin;
-            while (SpecialBonusCtrl.Instance.m_iSpecialBonusTime < 4)
+            // Each tap once the button is back is taken (the server's wait is the countdown it sent).
+            for (int turn = 1; turn <= 4; turn++)
+            {
+                Assert.True(Wait(() => button.isEnabled));
                 TestHost.Answered(server, "GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
-            // The fifth the window takes itself once its countdown runs out (a tap then would race it).
+                Assert.Equal(turn, SpecialBonusCtrl.Instance.m_iSpecialBonusTime);
+            }
+            // The fifth the window takes itself once its countdown runs out.
             Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 5));
             Assert.Equal(coin + 5 * 2000, Player.Coin);
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
 
             // The sixth tap opens the board: the server's squares (the jackpot square 100000 x level 1).
             LittleMarioGameCtrlV2.InitData board = null;
+            Assert.True(Wait(() => button.isEnabled));
             Find<DownBarManager>().ClickSpecialBonusBtn();
             Assert.True(Wait(() => (board = LittleMarioGameCtrlV2.Instance.NormalMarioInitData) != null && Find<LittleMarioGameWindowV2>() != null));
             Assert.Equal(100000, board.dJackpotValue);
@@ -57,6 +66,10 @@ namespace Game.Tests
             Assert.Equal(coin + result.dWinCoin, Player.Coin);
             TestHost.Answered(server, "START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
             Assert.Equal(coin + result.dWinCoin, Player.Coin);
+            // The board's countdown over, the button's tap is a first turn again.
+            Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 0 && button.isEnabled));
+            TestHost.Answered(server, "GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
+            Assert.Equal(1, SpecialBonusCtrl.Instance.m_iSpecialBonusTime);
         }
 
         [Fact]
