@@ -374,6 +374,10 @@ namespace Start
             SetField(window, "m_BgParticleMaterial", new Material[1]);
         }
 
+        // The prize window of the gashapon and the fishing boats (PopUpMessage/FH_CachaponRewardWindow): its prize card prefab.
+        [Holds("Cachapon.FH_CachaponRewardWindow")]
+        static void PrizeWindow(Component window) { SetField(window, "m_RewardItemPrefab", Template("FH_CachaponRewardItem", "Cachapon.FH_CachaponRewardItemCtrl").gameObject); }
+
         // The fishing boats (PopUpMessage/FH_FISH_GAME_MSG): a mission board per boat, its name and look for each of the
         // three boat kinds (Nemo, Taco, Shark); the window's tip text.
         [Holds("FH_FishBoat.FH_FishBoatWindow")]

@@ -194,7 +194,7 @@ namespace GameServer
 				{
 					["machine_id"] = "gem_machine", ["user_currency_value"] = p.Gem, ["currency_type"] = "gem", ["bg_effect"] = 0, ["pic_url"] = string.Empty, ["currency_pic_url"] = string.Empty,
 					["price_list"] = new JsonArray(s_gashaponPrices.Select(x => (JsonNode)new JsonObject { ["draw_count"] = x[0], ["amount"] = x[1], ["free_draw_count"] = 0 }).ToArray()),
-					["super_win_list"] = new JsonArray(new JsonObject { ["named"] = "coin", ["amount"] = s_gashaponPrizes.Max() }),
+					["super_win_list"] = new JsonArray(new JsonObject { ["named"] = "Coin", ["amount"] = s_gashaponPrizes.Max() }),
 				}),
 			};
 			// Each draw pays one prize at random; short of gems, nothing is drawn (the game's status 352).
@@ -208,7 +208,7 @@ namespace GameServer
 				{
 					int prize = s_gashaponPrizes[m_random.Next(s_gashaponPrizes.Length)];
 					p.Coin += prize;
-					rewards.Add(new JsonObject { ["named"] = "coin", ["amount"] = prize });
+					rewards.Add(new JsonObject { ["named"] = "Coin", ["amount"] = prize });
 				}
 				return new JsonObject { ["currency_type"] = "gem", ["after_buy_currency_value"] = p.Gem, ["reward_list"] = rewards };
 			};

@@ -190,10 +190,13 @@ namespace Game.Tests
             Assert.Equal(Color.white, buttons[1].m_CurrencyLabel.color);
 
             // Draw it and confirm: the server charges 90 gems and pays ten prizes; the machine shows the 5 gems left
-            // and both prices (10, 90) are now out of reach.
+            // and both prices (10, 90) are now out of reach. The confirm panel, once up, is put away by its OK.
             double coin = Player.Coin;
             buttons[1].OnClickPriceBtn();
+            var confirm = (TweenScale)typeof(FH_CachaponWindow).GetField("m_ConfirmTweenScale", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<FH_CachaponWindow>());
+            Assert.True(Wait(() => !confirm.enabled));
             TestHost.Answered(server, "BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
+            Assert.Equal(Vector3.zero, confirm.transform.localScale);
             Assert.Equal(5, Player.Gem);
             Assert.True(Player.Coin >= coin + 10 * 1000);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
@@ -219,7 +222,14 @@ namespace Game.Tests
             EngineHost.RunFrames(60);
             TestHost.Answered(server, "GET_FISH_REWARD", () => boats[0].OnClickRewardBtn());
             Assert.Equal(coin + 20000, Player.Coin);
-            Assert.NotNull(Find<FH_CachaponRewardWindow>());
+            // Its prize window shows the coins; skipped and collected, the game's coins are the server's.
+            FH_CachaponRewardWindow prize = null;
+            Assert.True(Wait(() => (prize = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 1));
+            prize.ClickSkipAll();
+            prize.ClickCollectBtn();
+            Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
+            EngineHost.RunFrames(60);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
 
         [Fact]

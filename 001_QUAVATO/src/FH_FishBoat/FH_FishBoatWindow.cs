@@ -879,7 +879,7 @@ namespace FH_FishBoat
 
                 GameObject poMsgObj = PopUpMessageCtrl.ShowMessage(PopUpMessageCtrl.SocialPanelMessageType.FH_CachaponRewardWindow);
                 FH_CachaponRewardWindow rewardWindow = poMsgObj.GetComponent<FH_CachaponRewardWindow>();
-                rewardWindow.SetInit(jsData, CloseRewardWindowEvent, null, ChangeSoundIndex);
+                rewardWindow.SetInit(jsData, CloseRewardWindowEvent, null, ChangeSoundIndex, true);
 
                 if (m_XBtn != null)
                 {
