@@ -422,12 +422,30 @@ namespace Start
         static void ScratchCardGame(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.SLCardGameCtrl")); }
 
         // ---- the game centre (the lobby's gem centre button, through the Loading scene) ----
-        // Its scene: the centre's host, whose entrances are the centre's games, each with its tile prefab, its scene, what it
-        // costs and whether it pays gems.
-        static readonly object[][] s_CentreGames = { new object[] { "gem_slot", "COST_GEM", true }, new object[] { "gem_fish", "COST_COIN", false } };
+        // Its scene: the centre's host, whose entrances are the centre's gem games (the server's), each with its tile prefab, its
+        // scene (the game's id: LoadSceneManager opens "dalverex" + it), what it costs and whether it pays gems; and the scratch
+        // cards' entrance.
+        static readonly object[][] s_CentreGames =
+        {
+            new object[] { "SuperSeven", "COST_GEM", true }, new object[] { "Wonderland", "COST_COIN", false }, new object[] { "SpinRich", "COST_COIN", true },
+        };
+
+        /// <summary>The gem games' bundles (a game's, as a machine's: its scene file "dalverex" + the game's id).</summary>
+        static void CentreBundles()
+        {
+            foreach (string game in GameServer.StandInServer.CentreGames)
+            {
+                s_Server.Bundles[game] = ("Machine", System.Text.Encoding.UTF8.GetBytes(game));
+                s_Server.BundleFiles[game] = "dalverex" + game + ".assetbundle";
+            }
+        }
 
         [Scene("GameCenterLobby")]
-        static void GameCentreScene() { Build("GameCenterLobby", new[] { "GameCenter.GameCenterManager" }); }
+        static void GameCentreScene() { Build("GameCenterLobby", new[] { "GameCenter.GameCenterManager", "TopBarMainRoot", "TopBarManager" }); }
+
+        // A gem game's scene: the top bar, whose back button returns to the centre. The games' own classes are not in the game's code.
+        [Scene("SuperSeven"), Scene("Wonderland"), Scene("SpinRich")]
+        static void GemGameScene() { Build(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, new[] { "TopBarMainRoot", "TopBarManager" }); }
 
         [Holds("GameCenter.EntranceCtrl")]
         static void CentreEntrances(Component entrances)

@@ -101,6 +101,7 @@ namespace Start
             }
             s_Server.Bundles["bundle_game_center"] = ("Default", System.Text.Encoding.UTF8.GetBytes("game_center")); // the game centre's scene
             s_Server.BundleFiles["bundle_game_center"] = "game_center.assetbundle";
+            CentreBundles(); // the game centre's games (Events.cs)
             foreach (string cmd in new[] { "LOGIN", "ENTER_MAIN_LOBBY", "START_GAME_EX", "SPIN_EX", "ENTER_FH_LOBBY" }) WatchCmd(cmd);
             WatchSocket("weapon/w1");
             PointSettings();

@@ -14,8 +14,8 @@
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
 // holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
 // what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
-// The game centre (GameCenter.GameCenterManager): ENTER_GAME_CENTER -> {game_list [{game_id}]}, the centre's games (gem_poker
-// newer than the client's centre, which knows the other two).
+// The game centre (GameCenter.GameCenterManager): ENTER_GAME_CENTER -> {game_list [{game_id}]}, the centre's gem games (the
+// ones DragonCtrl.GetGameCenterGameSceneName knows), and scratch_lottery {status 1 (open)}, the scratch cards' entrance.
 // The fish lobby's fishing boats (FH_FishBoatWindow): two free boats (Nemo, Taco) sail for the player from the first look;
 // Nemo arrives after FishBoatSailSeconds, Taco an hour later; an arrived boat's reward (FishBoatCoin) is collected once,
 // then it sails again.
@@ -121,12 +121,16 @@ namespace GameServer
 			return Math.Max(0, at - MarioNow());
 		}
 
-		// The game centre's games (GameCenter.GameCenterManager's entrances), in order.
-		static readonly string[] s_centreGames = { "gem_slot", "gem_fish", "gem_poker" };
+		/// <summary>The game centre's gem games (GameCenter.GameCenterManager's entrances), in order.</summary>
+		public static readonly string[] CentreGames = { "SuperSeven", "Wonderland", "SpinRich" };
 
 		partial void AddMiniGameHandlers()
 		{
-			CmdHandlers["ENTER_GAME_CENTER"] = (p, d) => new JsonObject { ["game_list"] = new JsonArray(s_centreGames.Select(g => (JsonNode)new JsonObject { ["game_id"] = g }).ToArray()) };
+			CmdHandlers["ENTER_GAME_CENTER"] = (p, d) => new JsonObject
+			{
+				["game_list"] = new JsonArray(CentreGames.Select(g => (JsonNode)new JsonObject { ["game_id"] = g }).ToArray()),
+				["scratch_lottery"] = new JsonObject { ["status"] = 1 },
+			};
 			CmdHandlers["GET_FISHING_BOAT_STATUS"] = (p, d) => new JsonObject
 			{
 				["enable"] = true, ["speed_up_start_time"] = 0, ["speed_up_end_time"] = 0, ["paid_boat_list"] = new JsonArray(),

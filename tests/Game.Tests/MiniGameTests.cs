@@ -151,20 +151,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GameCentreShowsTheGamesItKnowsAndATileEntersItsGame()
+        public void GameCentreShowsTheServersGamesAndEachTileEntersItsGame()
         {
-            // The lobby's gem centre button: through the Loading scene (the centre's bundle) to the centre, which lists the
-            // server's games; the one this client does not know (gem_poker) gets no tile.
+            // The lobby's gem centre button: through the Loading scene (the centre's bundle) to the centre, a tile for each game the
+            // server lists; a tile's tap enters its game (its bundle, its scene), whose top bar's back returns to the centre.
             Boot();
             Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
-            GameCenter.EntranceItem[] tiles = null;
-            Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 2));
-            Assert.Equal(new[] { "gem_fish(Clone)", "gem_slot(Clone)" }, tiles.Select(t => t.name).OrderBy(n => n));
-
-            // A tile's tap enters its game (the gem game machine, through the Loading scene).
-            tiles.Single(t => t.name == "gem_slot(Clone)").OnClickAndEnterGame();
-            Assert.Equal("gem_slot", DragonCtrl.s_sGemGameMachineID);
-            Assert.True(Wait(() => LoadSceneManager.Instance.TagetStatus == SceneState.GemGameMachine));
+            foreach (string game in StandInServer.CentreGames)
+            {
+                GameCenter.EntranceItem[] tiles = null;
+                Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 3));
+                Assert.Equal(StandInServer.CentreGames.Select(g => g + "(Clone)").OrderBy(n => n), tiles.Select(t => t.name).OrderBy(n => n));
+                tiles.Single(t => t.name == game + "(Clone)").OnClickAndEnterGame();
+                Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GemGameMachine && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == game));
+                Assert.True(Wait(() => Find<TopBarManager>() != null));
+                Find<TopBarMainRoot>().ClickBackButton();
+                Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GameCenterLobby));
+            }
         }
 
         /// <summary>From the lobby, its fish entrance (the left pin window's deep sea button) to the fish lobby's start-up.</summary>

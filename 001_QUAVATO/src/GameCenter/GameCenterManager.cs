@@ -6,13 +6,15 @@ namespace GameCenter
     /// <summary>
     /// Scene host of the game centre (gem games): on start asks which games are open
     /// (ENTER_GAME_CENTER: data.game_list[{game_id}], data.lucky_winner) and adds an entrance for
-    /// each; plays the centre's music, which other windows can hold.
+    /// each, hands the scratch cards' entrance its state (data.scratch_lottery {status, msg}); plays
+    /// the centre's music, which other windows can hold.
     /// </summary>
     public class GameCenterManager : GameCenterBase
     {
         public static GameCenterManager Instance = null;
 
         public EntranceCtrl m_EntranceCtrl;
+        [SerializeField] private SLCardEntrance m_SLCardEntrance;
         [SerializeField] private LuckyWinnerUpdater m_LuckyWinnerUpdater;
         [SerializeField] private AudioCtrlManager m_AudioCtrlManager;
         [SerializeField] private string m_sBGMName = "BGM";
@@ -48,6 +50,10 @@ namespace GameCenter
             for (int i = 0; games != null && i < games.Length; i++)
             {
                 m_EntranceCtrl.AddItem(games[i].ToString("game_id"));
+            }
+            if (m_SLCardEntrance != null && data.fields.ContainsKey("scratch_lottery"))
+            {
+                m_SLCardEntrance.Root(data.ToJSON("scratch_lottery"));
             }
             if (m_LuckyWinnerUpdater != null && data.fields.ContainsKey("lucky_winner"))
             {
