@@ -417,9 +417,43 @@ namespace Start
             SetField(spinner, "m_SegmentAry", segments);
         }
 
-        // The scratch cards' game (its card window, the buying and scratching) carried by the SLCardGame prefab.
-        [Prefab("SLCardGame")]
-        static void ScratchCardGame(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.SLCardGameCtrl")); }
+        // The scratch cards' lobby (the game centre's scratch card entrance, through the Loading scene): its host and top bar, its menu's
+        // card tile; a tile's card window (PopUpMessage/SL_CARD_PACKAGE), carrying the card game (the buying and scratching).
+        [Scene("ScratchLotteryLobby")]
+        static void ScratchCardLobby() { Build("ScratchLotteryLobby", new[] { "ScratchLottory.SLLobbyHost", "TopBarMainRoot", "TopBarManager" }); }
+
+        [Holds("ScratchLottory.SLLobbyCardMenu")]
+        static void ScratchCardMenu(Component menu) { SetField(menu, "m_SLCardIconPrefab", Template("SLCardIcon", "ScratchLottory.SLCardIcon").gameObject); }
+
+        // The card window's panels, one for each of its states (INFOSTATE), and the info panel's prize list in English: its row and
+        // its rules text.
+        [Holds("ScratchLottory.CardInfoWindowManager")]
+        static void ScratchCardPanels(Component window)
+        {
+            Array panels = Array.CreateInstance(T("ScratchLottory.CardInfoWindowManager+WindowGobj"), Enum.GetValues(T("ScratchLottory.INFOSTATE")).Length);
+            for (int i = 0; i < panels.Length; i++) panels.SetValue(New("ScratchLottory.CardInfoWindowManager+WindowGobj"), i);
+            SetField(window, "m_Window", panels);
+        }
+
+        [Holds("ScratchLottory.CardInfoWindow")]
+        static void ScratchCardInfo(Component info)
+        {
+            GameObject templates = NewObject("Templates", info.transform), row = NewObject("PrizeRow", templates.transform), rules = NewObject("HowToPlay", info.transform);
+            Component label = row.AddComponent(T("UILabel"));
+            label.GetType().GetProperty("text").SetValue(label, "{0} x {1}"); // a row: value, number
+            rules.AddComponent(T("UILabel"));
+            templates.SetActive(false);
+            Array prizes = Array.CreateInstance(T("ScratchLottory.CardInfoWindow+PrizeMultiLan"), 1);
+            prizes.SetValue(New("ScratchLottory.CardInfoWindow+PrizeMultiLan", "m_Gobj", row, "m_PlayMethodGobj", rules, "m_ObjectLabel", label), 0);
+            SetField(info, "m_PrizeGobj", prizes);
+        }
+
+        [Prefab("PopUpMessage/SL_CARD_PACKAGE")]
+        static void ScratchCardWindow(GameObject prefab)
+        {
+            prefab.AddComponent(T("ScratchLottory.CardInfoWindowManager"));
+            prefab.AddComponent(T("ScratchLottory.SLCardGameCtrl"));
+        }
 
         // ---- the game centre (the lobby's gem centre button, through the Loading scene) ----
         // Its scene: the centre's host, whose entrances are the centre's gem games (the server's), each with its tile prefab, its
@@ -430,13 +464,18 @@ namespace Start
             new object[] { "SuperSeven", "COST_GEM", true }, new object[] { "Wonderland", "COST_COIN", false }, new object[] { "SpinRich", "COST_COIN", true },
         };
 
-        /// <summary>The gem games' bundles (a game's, as a machine's: its scene file "dalverex" + the game's id).</summary>
+        /// <summary>The gem games' bundles (a game's, as a machine's: its scene file "dalverex" + the game's id), the scratch cards' lobby's.</summary>
         static void CentreBundles()
         {
             foreach (string game in GameServer.StandInServer.CentreGames)
             {
                 s_Server.Bundles[game] = ("Machine", System.Text.Encoding.UTF8.GetBytes(game));
                 s_Server.BundleFiles[game] = "dalverex" + game + ".assetbundle";
+            }
+            foreach (string name in new[] { "scratch_lottery_lobby", "scratch_lottery_detail" }) // the scratch cards' lobby: its scene, its details
+            {
+                s_Server.Bundles["bundle_" + name] = ("Default", System.Text.Encoding.UTF8.GetBytes(name));
+                s_Server.BundleFiles["bundle_" + name] = name + ".assetbundle";
             }
         }
 

@@ -11,6 +11,10 @@
 // the next countdown (MarioCooldown, shorter with a higher VIP level; sent plus one).
 // Scratch cards (SLCtrl/SLCardGameCtrl): BUY_SL_CARD sells what is left of a card's stock, charges its price
 // for each card sold and credits each card's prize (its spots showing the card's lucky number, drawn from its spots).
+// ENTER_SL_LOBBY lists the cards (SLCardIconData: price, pictures under /pic/, sold out once the stock is gone),
+// GET_SPECIFY_SL_CARD_INFO {card_id} gives one card with its info (data: total_card_num left, times, hit_rate,
+// prize_structure [{value, number}] from its spot prizes), GET_FREE_SL_CARD_NOTICE has no free card to tell of,
+// GET_SL_CARD_NEWS_TICKER no news (cards {}).
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
 // holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
 // what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
@@ -62,6 +66,20 @@ namespace GameServer
 		static readonly object[][] s_slCards = { new object[] { "card_stand01", 1000, "coin", 3 }, new object[] { "card_gem01", 10, "gem", 5 } };
 		static readonly int[] s_slSpotPrizes = { 1, 2, 5, 10, 50, 200 }; // times the price
 		readonly Dictionary<string, int> m_slSold = new Dictionary<string, int>();
+
+		/// <summary>A card as the scratch cards' lobby lists it.</summary>
+		JsonObject SLCard(object[] card)
+		{
+			string id = (string)card[0];
+			bool gem = (string)card[2] == "gem";
+			return new JsonObject
+			{
+				["card_id"] = id, ["background_pic"] = HttpBaseUrl + "/pic/" + id + "_bg.png", ["cover_pic"] = HttpBaseUrl + "/pic/" + id + "_cover.png",
+				["logo_pic"] = HttpBaseUrl + "/pic/" + id + "_logo.png", ["sold_out"] = m_slSold.GetValueOrDefault(id) >= (int)card[3], ["is_free"] = false,
+				["free_card_to_use"] = false, ["price"] = new JsonObject { ["coin"] = gem ? 0 : (int)card[1], ["gem"] = gem ? (int)card[1] : 0 },
+				["type"] = 1, ["layout"] = 1, ["available_to_buy"] = true,
+			};
+		}
 
 		/// <summary>One card: six spots [number, prize, bingo] of numbers 1-9; the lucky number is one of them; each spot showing it pays its prize.</summary>
 		JsonObject SLScratch(int price)
@@ -190,8 +208,26 @@ namespace GameServer
 					["card_id"] = (string)card[0], ["user_buy_num"] = asked, ["actually_buy_num"] = n, ["actually_pay"] = new JsonObject { [(string)card[2]] = n * price },
 					["total_prize"] = prize, ["background_pic"] = string.Empty, ["cover_pic"] = string.Empty, ["type"] = 1, ["layout"] = 1,
 					["scratch_result"] = new JsonArray(cards), ["stock"] = (int)card[3] - sold - n,
+					["sold_out"] = sold + n >= (int)card[3], ["is_free"] = false, ["free_card_to_use"] = false, // the lobby's tile
 				};
 			};
+			CmdHandlers["ENTER_SL_LOBBY"] = (p, d) => new JsonObject { ["cards"] = new JsonArray(s_slCards.Select(c => (JsonNode)SLCard(c)).ToArray()) };
+			CmdHandlers["GET_SPECIFY_SL_CARD_INFO"] = (p, d) =>
+			{
+				object[] card = s_slCards.FirstOrDefault(c => (string)c[0] == FeatStr(d, "card_id"));
+				if (card == null) return new JsonObject { ["status_id"] = 2 };
+				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				JsonObject reply = SLCard(card);
+				reply["data"] = new JsonObject
+				{
+					["card_id"] = (string)card[0], ["total_card_num"] = (int)card[3] - m_slSold.GetValueOrDefault((string)card[0]), ["start_time"] = now - 86400,
+					["end_time"] = now + 86400, ["hit_rate"] = 50, ["how_to_play"] = "Scratch the spots showing the lucky number.",
+					["prize_structure"] = new JsonArray(s_slSpotPrizes.Reverse().Select(x => (JsonNode)new JsonObject { ["value"] = x * (int)card[1], ["number"] = (int)card[3] }).ToArray()),
+				};
+				return reply;
+			};
+			CmdHandlers["GET_FREE_SL_CARD_NOTICE"] = (p, d) => new JsonObject { ["has_notice"] = false };
+			CmdHandlers["GET_SL_CARD_NEWS_TICKER"] = (p, d) => new JsonObject { ["cards"] = new JsonObject(), ["frequency"] = 60 };
 			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) =>
 			{
 				var b = SpecialBonus(p);

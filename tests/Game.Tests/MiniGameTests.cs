@@ -112,42 +112,45 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScratchCardsAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
+        public void ScratchCardsFromTheGameCentreAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
         {
-            // The lobby (its top bar), then the scratch cards' game as its prefab holds it.
+            // The lobby's gem centre button, the centre's scratch card entrance, the cards' lobby: a tile for each card.
             Boot();
-            SLCtrl.Instance.Clean();
-            GameObject scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
-            EngineHost.RunFrame();
-            UserData.Instance.m_dCoinNum = Player.Coin;
-            double coins = Player.Coin;
+            Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
+            Assert.True(Wait(() => Find<GameCenter.SLCardEntrance>() != null && Find<GameCenter.SLCardEntrance>().GetComponentInChildren<UIButton>(true)?.enabled == true));
+            Find<GameCenter.SLCardEntrance>().Click();
+            SLCardIcon card = null;
+            Func<SLCardIcon> Card = () => UnityEngine.Object.FindObjectsOfType<SLCardIcon>().FirstOrDefault(c => c.Data?.sID == "card_stand01");
+            Assert.True(Wait(() => (card = Card()) != null && card.IsTextureReady));
 
-            // 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
+            // Its window, 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
+            double coins = UserData.Instance.m_dCoinNum;
+            Assert.Equal(Player.Coin, coins);
             JSON bought = null;
+            CardInfoWindow window = null;
+            Func<CardInfoWindow> Window = () =>
+            {
+                card.ClickCheckInfoBtn();
+                return TestHost.Wait(() => (window = Find<CardInfoWindow>()) != null && window.m_CardIDLabel.text == "card_stand01", 600) ? window : null;
+            };
+            Assert.NotNull(Window());
             SLCtrl.Instance.m_BuySLCallback += d => bought = d;
-            SLCardGameCtrl.MonoRef.BuyCard(5, "card_stand01", 5000, COST_TYPE.COIN);
+            for (int i = 0; i < 4; i++) { window.IncreaseCard(); window.AddCardBtnRelease(); }
+            window.BuyCard();
             Assert.True(Wait(() => bought != null));
             Assert.Equal(3, bought.ToInt("actually_buy_num"));
             Assert.Equal(coins - 3000, UserData.Instance.m_dCoinNum);
             Assert.NotNull(GameObject.Find("SL_SOLDOUT_MSG"));
 
-            // Leaving the cards credits their prizes (the server's total) once: the balance is the server's.
-            UnityEngine.Object.Destroy(scene);
-            EngineHost.RunFrame();
+            // Leaving the cards (the window's X) credits their prizes (the server's total) once: the balance is the server's.
+            SLCardGameCtrl.MonoRef.m_CardInfoCtrl.ClickXButton(null);
+            Assert.True(Wait(() => SLCardGameCtrl.MonoRef == null));
             Assert.Equal(coins - 3000 + bought.ToDouble("total_prize"), UserData.Instance.m_dCoinNum);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
 
-            // None left: nothing is charged and the card window closes.
-            scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
-            EngineHost.RunFrame();
-            GameObject window = SLCardGameCtrl.MonoRef.m_CardInfoCtrl.gameObject;
-            coins = UserData.Instance.m_dCoinNum;
-            bought = null;
-            SLCardGameCtrl.MonoRef.BuyCard(1, "card_stand01", 1000, COST_TYPE.COIN);
-            Assert.True(Wait(() => bought != null && window == null));
-            Assert.Equal(0, bought.ToInt("actually_buy_num"));
-            Assert.Equal(coins, UserData.Instance.m_dCoinNum);
-            Assert.Equal(coins, Player.Coin);
+            // None left: the tile is sold out and takes no tap.
+            Assert.True(Wait(() => (card = Card())?.Data.isSoldOut == true));
+            Assert.Null(Window());
         }
 
         [Fact]
