@@ -12,8 +12,8 @@ namespace Game.Tests
 {
     // The mini games from the start's lobby: the special bonus and its board (DownBarManager's button), the treasure map (its
     // lobby button), the bag (the event window's bag button); from the fish lobby (the lobby's fish entrance): the gashapon,
-    // the fishing boats, the layered gift's fortune wheel; the game centre (the lobby's gem centre button); scratch cards
-    // (SLCardGameCtrl, as its prefab holds it) bought.
+    // the fishing boats, the layered gift's fortune wheel; the game centre (the lobby's gem centre button) and its scratch
+    // cards (the centre's entrance, their lobby's tile, its card window).
     public class MiniGameTests : IDisposable
     {
         StandInServer server;
