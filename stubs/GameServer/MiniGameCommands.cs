@@ -1,19 +1,25 @@
 // Stand-in for the game server's special bonus (SpecialBonusWindow, SpecialBonusCtrl) and its board
 // (LittleMarioGameCtrlV2). The lobby's bonus pays SpecialBonusCoin times the player's level once its countdown
-// (SpecialBonusCooldown) has run out, and counts a turn; after five turns the board is played instead.
-//   GET_USER_SPECIAL_BONUS_INFO -> {sp_bonus_time (turns, 0-5), sp_get_countdown (seconds left)}
+// (SpecialBonusCooldown) has run out, and counts a turn; after five turns the board is played instead. Each countdown
+// sent is the wait as the game counts it: its count takes a second off at once (SpecialBonusWindow.Count), and only
+// GET_SPECIAL_BONUS's reader adds one back; the waits run on Clock (real seconds; a test may give it the game's).
+//   GET_USER_SPECIAL_BONUS_INFO -> {sp_bonus_time (turns, 0-5), sp_get_countdown (seconds left, plus one)}
 //   GET_SPECIAL_BONUS -> {bonus_amount, balance, sp_bonus_time, sp_get_countdown}; refused (status_id 1) while counting
 //        down or after five turns.
 // ENTER_MARIO_GAME_V2 lays out the board's prizes from the player's level, START_MARIO_GAME_V2 draws one cell
 // once the five turns are done and the countdown has run out, credits its value, clears the turns and starts
-// the next countdown (shorter with a higher VIP level).
+// the next countdown (MarioCooldown, shorter with a higher VIP level; sent plus one).
 // Scratch cards (SLCtrl/SLCardGameCtrl): BUY_SL_CARD sells what is left of a card's stock, charges its price
 // for each card sold and credits each card's prize (its spots showing the card's lucky number, drawn from its spots).
+// ENTER_SL_LOBBY lists the cards (SLCardIconData: price, pictures under /pic/, sold out once the stock is gone),
+// GET_SPECIFY_SL_CARD_INFO {card_id} gives one card with its info (data: total_card_num left, times, hit_rate,
+// prize_structure [{value, number}] from its spot prizes), GET_FREE_SL_CARD_NOTICE has no free card to tell of,
+// GET_SL_CARD_NEWS_TICKER no news (cards {}).
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
 // holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
 // what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
-// The game centre (GameCenter.GameCenterManager): ENTER_GAME_CENTER -> {game_list [{game_id}]}, the centre's games (gem_poker
-// newer than the client's centre, which knows the other two).
+// The game centre (GameCenter.GameCenterManager): ENTER_GAME_CENTER -> {game_list [{game_id}]}, the centre's gem games (the
+// ones DragonCtrl.GetGameCenterGameSceneName knows), and scratch_lottery {status 1 (open)}, the scratch cards' entrance.
 // The fish lobby's fishing boats (FH_FishBoatWindow): two free boats (Nemo, Taco) sail for the player from the first look;
 // Nemo arrives after FishBoatSailSeconds, Taco an hour later; an arrived boat's reward (FishBoatCoin) is collected once,
 // then it sails again.
@@ -36,27 +42,44 @@ namespace GameServer
 			new object[] { "coin", 1000 }, new object[] { "coin", 2000 }, new object[] { "coin", 5000 }, new object[] { "coin", 10000 },
 			new object[] { "coin", 1000 }, new object[] { "coin", 3000 }, new object[] { "coin", 20000 }, new object[] { "jackpot", 100000 },
 		};
-		const int MarioCooldown = 3600, SpecialBonusCoin = 2000, SpecialBonusTurns = 5;
-		/// <summary>Seconds from one special bonus to the next.</summary>
-		public int SpecialBonusCooldown = 600;
+		const int SpecialBonusCoin = 2000, SpecialBonusTurns = 5;
+		/// <summary>Seconds from one special bonus to the next, and from a board's draw to the next bonus (at VIP level 1).</summary>
+		public int SpecialBonusCooldown = 600, MarioCooldown = 3600;
+		/// <summary>The special bonus's and the fishing boats' clock, in seconds.</summary>
+		public Func<double> Clock = () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
 
-		// Each player's bonus turns and when the next bonus (or draw) is allowed (Unix seconds).
-		readonly Dictionary<Player, (int turns, long ready)> m_specialBonus = new Dictionary<Player, (int, long)>();
+		// Each player's bonus turns and when the next bonus (or draw) is allowed (Clock's seconds).
+		readonly Dictionary<Player, (int turns, double ready)> m_specialBonus = new Dictionary<Player, (int, double)>();
 
+		/// <summary>The turns and the whole seconds still to wait.</summary>
 		(int turns, long left) SpecialBonus(Player p)
 		{
 			var b = m_specialBonus.GetValueOrDefault(p);
-			return (b.turns, Math.Max(0, b.ready - MarioNow()));
+			return (b.turns, (long)Math.Ceiling(Math.Max(0, b.ready - Clock())));
 		}
 
 		static double MarioValue(Player p, int cell) { return (int)s_marioCells[cell][1] * Math.Max(1, p.Level); }
 
-		static long MarioNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		long MarioNow() { return (long)Clock(); }
 
 		// Scratch cards on sale: id, price (in its currency), currency, stock when the server starts.
 		static readonly object[][] s_slCards = { new object[] { "card_stand01", 1000, "coin", 3 }, new object[] { "card_gem01", 10, "gem", 5 } };
 		static readonly int[] s_slSpotPrizes = { 1, 2, 5, 10, 50, 200 }; // times the price
 		readonly Dictionary<string, int> m_slSold = new Dictionary<string, int>();
+
+		/// <summary>A card as the scratch cards' lobby lists it.</summary>
+		JsonObject SLCard(object[] card)
+		{
+			string id = (string)card[0];
+			bool gem = (string)card[2] == "gem";
+			return new JsonObject
+			{
+				["card_id"] = id, ["background_pic"] = HttpBaseUrl + "/pic/" + id + "_bg.png", ["cover_pic"] = HttpBaseUrl + "/pic/" + id + "_cover.png",
+				["logo_pic"] = HttpBaseUrl + "/pic/" + id + "_logo.png", ["sold_out"] = m_slSold.GetValueOrDefault(id) >= (int)card[3], ["is_free"] = false,
+				["free_card_to_use"] = false, ["price"] = new JsonObject { ["coin"] = gem ? 0 : (int)card[1], ["gem"] = gem ? (int)card[1] : 0 },
+				["type"] = 1, ["layout"] = 1, ["available_to_buy"] = true,
+			};
+		}
 
 		/// <summary>One card: six spots [number, prize, bingo] of numbers 1-9; the lucky number is one of them; each spot showing it pays its prize.</summary>
 		JsonObject SLScratch(int price)
@@ -116,12 +139,16 @@ namespace GameServer
 			return Math.Max(0, at - MarioNow());
 		}
 
-		// The game centre's games (GameCenter.GameCenterManager's entrances), in order.
-		static readonly string[] s_centreGames = { "gem_slot", "gem_fish", "gem_poker" };
+		/// <summary>The game centre's gem games (GameCenter.GameCenterManager's entrances), in order.</summary>
+		public static readonly string[] CentreGames = { "SuperSeven", "Wonderland", "SpinRich" };
 
 		partial void AddMiniGameHandlers()
 		{
-			CmdHandlers["ENTER_GAME_CENTER"] = (p, d) => new JsonObject { ["game_list"] = new JsonArray(s_centreGames.Select(g => (JsonNode)new JsonObject { ["game_id"] = g }).ToArray()) };
+			CmdHandlers["ENTER_GAME_CENTER"] = (p, d) => new JsonObject
+			{
+				["game_list"] = new JsonArray(CentreGames.Select(g => (JsonNode)new JsonObject { ["game_id"] = g }).ToArray()),
+				["scratch_lottery"] = new JsonObject { ["status"] = 1 },
+			};
 			CmdHandlers["GET_FISHING_BOAT_STATUS"] = (p, d) => new JsonObject
 			{
 				["enable"] = true, ["speed_up_start_time"] = 0, ["speed_up_end_time"] = 0, ["paid_boat_list"] = new JsonArray(),
@@ -181,16 +208,38 @@ namespace GameServer
 					["card_id"] = (string)card[0], ["user_buy_num"] = asked, ["actually_buy_num"] = n, ["actually_pay"] = new JsonObject { [(string)card[2]] = n * price },
 					["total_prize"] = prize, ["background_pic"] = string.Empty, ["cover_pic"] = string.Empty, ["type"] = 1, ["layout"] = 1,
 					["scratch_result"] = new JsonArray(cards), ["stock"] = (int)card[3] - sold - n,
+					["sold_out"] = sold + n >= (int)card[3], ["is_free"] = false, ["free_card_to_use"] = false, // the lobby's tile
 				};
 			};
-			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) => new JsonObject { ["sp_bonus_time"] = SpecialBonus(p).turns, ["sp_get_countdown"] = SpecialBonus(p).left };
+			CmdHandlers["ENTER_SL_LOBBY"] = (p, d) => new JsonObject { ["cards"] = new JsonArray(s_slCards.Select(c => (JsonNode)SLCard(c)).ToArray()) };
+			CmdHandlers["GET_SPECIFY_SL_CARD_INFO"] = (p, d) =>
+			{
+				object[] card = s_slCards.FirstOrDefault(c => (string)c[0] == FeatStr(d, "card_id"));
+				if (card == null) return new JsonObject { ["status_id"] = 2 };
+				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				JsonObject reply = SLCard(card);
+				reply["data"] = new JsonObject
+				{
+					["card_id"] = (string)card[0], ["total_card_num"] = (int)card[3] - m_slSold.GetValueOrDefault((string)card[0]), ["start_time"] = now - 86400,
+					["end_time"] = now + 86400, ["hit_rate"] = 50, ["how_to_play"] = "Scratch the spots showing the lucky number.",
+					["prize_structure"] = new JsonArray(s_slSpotPrizes.Reverse().Select(x => (JsonNode)new JsonObject { ["value"] = x * (int)card[1], ["number"] = (int)card[3] }).ToArray()),
+				};
+				return reply;
+			};
+			CmdHandlers["GET_FREE_SL_CARD_NOTICE"] = (p, d) => new JsonObject { ["has_notice"] = false };
+			CmdHandlers["GET_SL_CARD_NEWS_TICKER"] = (p, d) => new JsonObject { ["cards"] = new JsonObject(), ["frequency"] = 60 };
+			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) =>
+			{
+				var b = SpecialBonus(p);
+				return new JsonObject { ["sp_bonus_time"] = b.turns, ["sp_get_countdown"] = b.left > 0 ? b.left + 1 : 0 };
+			};
 			CmdHandlers["GET_SPECIAL_BONUS"] = (p, d) =>
 			{
 				var b = SpecialBonus(p);
 				if (b.left > 0 || b.turns >= SpecialBonusTurns) return new JsonObject { ["status_id"] = 1, ["error"] = "not yet" };
 				double bonus = SpecialBonusCoin * Math.Max(1, p.Level);
 				p.Coin += bonus;
-				m_specialBonus[p] = (b.turns + 1, MarioNow() + SpecialBonusCooldown);
+				m_specialBonus[p] = (b.turns + 1, Clock() + SpecialBonusCooldown);
 				return new JsonObject { ["bonus_amount"] = bonus, ["balance"] = p.Coin, ["sp_bonus_time"] = b.turns + 1, ["sp_get_countdown"] = SpecialBonusCooldown };
 			};
 			CmdHandlers["ENTER_MARIO_GAME_V2"] = (p, d) => new JsonObject
@@ -207,12 +256,12 @@ namespace GameServer
 				double win = MarioValue(p, cell);
 				p.Coin += win;
 				int cooldown = MarioCooldown / Math.Max(1, p.VipLevel);
-				m_specialBonus[p] = (0, MarioNow() + cooldown);
+				m_specialBonus[p] = (0, Clock() + cooldown);
 				return new JsonObject
 				{
 					["win_symbol_idx"] = new JsonArray(cell), ["win_coin"] = win, ["win_gem"] = 0, ["win_ticket"] = 0,
 					["jackpot_win"] = (string)s_marioCells[cell][0] == "jackpot" ? win : 0, ["extra_coin_by_friends"] = 0, ["friend_count"] = 0,
-					["guess_game"] = false, ["sp_get_countdown"] = cooldown, ["balance"] = p.Coin,
+					["guess_game"] = false, ["sp_get_countdown"] = cooldown + 1, ["balance"] = p.Coin,
 				};
 			};
 		}

@@ -12,8 +12,8 @@ namespace Game.Tests
 {
     // The mini games from the start's lobby: the special bonus and its board (DownBarManager's button), the treasure map (its
     // lobby button), the bag (the event window's bag button); from the fish lobby (the lobby's fish entrance): the gashapon,
-    // the fishing boats, the layered gift's fortune wheel; the game centre (the lobby's gem centre button); scratch cards
-    // (SLCardGameCtrl, as its prefab holds it) bought.
+    // the fishing boats, the layered gift's fortune wheel; the game centre (the lobby's gem centre button) and its scratch
+    // cards (the centre's entrance, their lobby's tile, its card window).
     public class MiniGameTests : IDisposable
     {
         StandInServer server;
@@ -31,20 +31,29 @@ namespace Game.Tests
         void Boot() { server = TestHost.BootToLobby(); }
 
         [Fact]
-        public void SpecialBonusPaysFiveTurnsThenItsBoardDrawsASquareOnce()
+        public void SpecialBonusPaysFiveTurnsWhenItsButtonIsBackThenItsBoardDrawsASquareOnce()
         {
             Boot();
-            server.SpecialBonusCooldown = 0; // no wait between the bonuses here
+            server.SpecialBonusCooldown = 3;
+            server.MarioCooldown = 10;
+            server.Clock = () => Time.time; // the server waits on the game's clock (the test's frames run ahead of real time)
+            UIButton button = SpecialBonusWindow.MonoRef.m_SpecialBonusButton;
             double coin = Player.Coin;
-            while (SpecialBonusCtrl.Instance.m_iSpecialBonusTime < 4)
+            // Each tap once the button is back is taken (the server's wait is the countdown it sent).
+            for (int turn = 1; turn <= 4; turn++)
+            {
+                Assert.True(Wait(() => button.isEnabled));
                 TestHost.Answered(server, "GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
-            // The fifth the window takes itself once its countdown runs out (a tap then would race it).
+                Assert.Equal(turn, SpecialBonusCtrl.Instance.m_iSpecialBonusTime);
+            }
+            // The fifth the window takes itself once its countdown runs out.
             Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 5));
             Assert.Equal(coin + 5 * 2000, Player.Coin);
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
 
             // The sixth tap opens the board: the server's squares (the jackpot square 100000 x level 1).
             LittleMarioGameCtrlV2.InitData board = null;
+            Assert.True(Wait(() => button.isEnabled));
             Find<DownBarManager>().ClickSpecialBonusBtn();
             Assert.True(Wait(() => (board = LittleMarioGameCtrlV2.Instance.NormalMarioInitData) != null && Find<LittleMarioGameWindowV2>() != null));
             Assert.Equal(100000, board.dJackpotValue);
@@ -57,6 +66,10 @@ namespace Game.Tests
             Assert.Equal(coin + result.dWinCoin, Player.Coin);
             TestHost.Answered(server, "START_MARIO_GAME_V2", () => Find<LittleMarioGameWindowV2>().ClickNormalMarioPlay());
             Assert.Equal(coin + result.dWinCoin, Player.Coin);
+            // The board's countdown over, the button's tap is a first turn again.
+            Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 0 && button.isEnabled));
+            TestHost.Answered(server, "GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
+            Assert.Equal(1, SpecialBonusCtrl.Instance.m_iSpecialBonusTime);
         }
 
         [Fact]
@@ -99,59 +112,65 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScratchCardsAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
+        public void ScratchCardsFromTheGameCentreAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
         {
-            // The lobby (its top bar), then the scratch cards' game as its prefab holds it.
+            // The lobby's gem centre button, the centre's scratch card entrance, the cards' lobby: a tile for each card.
             Boot();
-            SLCtrl.Instance.Clean();
-            GameObject scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
-            EngineHost.RunFrame();
-            UserData.Instance.m_dCoinNum = Player.Coin;
-            double coins = Player.Coin;
+            Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
+            Assert.True(Wait(() => Find<GameCenter.SLCardEntrance>() != null && Find<GameCenter.SLCardEntrance>().GetComponentInChildren<UIButton>(true)?.enabled == true));
+            Find<GameCenter.SLCardEntrance>().Click();
+            SLCardIcon card = null;
+            Func<SLCardIcon> Card = () => UnityEngine.Object.FindObjectsOfType<SLCardIcon>().FirstOrDefault(c => c.Data?.sID == "card_stand01");
+            Assert.True(Wait(() => (card = Card()) != null && card.IsTextureReady));
 
-            // 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
+            // Its window, 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
+            double coins = UserData.Instance.m_dCoinNum;
+            Assert.Equal(Player.Coin, coins);
             JSON bought = null;
+            CardInfoWindow window = null;
+            Func<CardInfoWindow> Window = () =>
+            {
+                card.ClickCheckInfoBtn();
+                return TestHost.Wait(() => (window = Find<CardInfoWindow>()) != null && window.m_CardIDLabel.text == "card_stand01", 600) ? window : null;
+            };
+            Assert.NotNull(Window());
             SLCtrl.Instance.m_BuySLCallback += d => bought = d;
-            SLCardGameCtrl.MonoRef.BuyCard(5, "card_stand01", 5000, COST_TYPE.COIN);
+            for (int i = 0; i < 4; i++) { window.IncreaseCard(); window.AddCardBtnRelease(); }
+            window.BuyCard();
             Assert.True(Wait(() => bought != null));
             Assert.Equal(3, bought.ToInt("actually_buy_num"));
             Assert.Equal(coins - 3000, UserData.Instance.m_dCoinNum);
             Assert.NotNull(GameObject.Find("SL_SOLDOUT_MSG"));
 
-            // Leaving the cards credits their prizes (the server's total) once: the balance is the server's.
-            UnityEngine.Object.Destroy(scene);
-            EngineHost.RunFrame();
+            // Leaving the cards (the window's X) credits their prizes (the server's total) once: the balance is the server's.
+            SLCardGameCtrl.MonoRef.m_CardInfoCtrl.ClickXButton(null);
+            Assert.True(Wait(() => SLCardGameCtrl.MonoRef == null));
             Assert.Equal(coins - 3000 + bought.ToDouble("total_prize"), UserData.Instance.m_dCoinNum);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
 
-            // None left: nothing is charged and the card window closes.
-            scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SLCardGame"));
-            EngineHost.RunFrame();
-            GameObject window = SLCardGameCtrl.MonoRef.m_CardInfoCtrl.gameObject;
-            coins = UserData.Instance.m_dCoinNum;
-            bought = null;
-            SLCardGameCtrl.MonoRef.BuyCard(1, "card_stand01", 1000, COST_TYPE.COIN);
-            Assert.True(Wait(() => bought != null && window == null));
-            Assert.Equal(0, bought.ToInt("actually_buy_num"));
-            Assert.Equal(coins, UserData.Instance.m_dCoinNum);
-            Assert.Equal(coins, Player.Coin);
+            // None left: the tile is sold out and takes no tap.
+            Assert.True(Wait(() => (card = Card())?.Data.isSoldOut == true));
+            Assert.Null(Window());
         }
 
         [Fact]
-        public void GameCentreShowsTheGamesItKnowsAndATileEntersItsGame()
+        public void GameCentreShowsTheServersGamesAndEachTileEntersItsGame()
         {
-            // The lobby's gem centre button: through the Loading scene (the centre's bundle) to the centre, which lists the
-            // server's games; the one this client does not know (gem_poker) gets no tile.
+            // The lobby's gem centre button: through the Loading scene (the centre's bundle) to the centre, a tile for each game the
+            // server lists; a tile's tap enters its game (its bundle, its scene), whose top bar's back returns to the centre.
             Boot();
             Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
-            GameCenter.EntranceItem[] tiles = null;
-            Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 2));
-            Assert.Equal(new[] { "gem_fish(Clone)", "gem_slot(Clone)" }, tiles.Select(t => t.name).OrderBy(n => n));
-
-            // A tile's tap enters its game (the gem game machine, through the Loading scene).
-            tiles.Single(t => t.name == "gem_slot(Clone)").OnClickAndEnterGame();
-            Assert.Equal("gem_slot", DragonCtrl.s_sGemGameMachineID);
-            Assert.True(Wait(() => LoadSceneManager.Instance.TagetStatus == SceneState.GemGameMachine));
+            foreach (string game in StandInServer.CentreGames)
+            {
+                GameCenter.EntranceItem[] tiles = null;
+                Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 3));
+                Assert.Equal(StandInServer.CentreGames.Select(g => g + "(Clone)").OrderBy(n => n), tiles.Select(t => t.name).OrderBy(n => n));
+                tiles.Single(t => t.name == game + "(Clone)").OnClickAndEnterGame();
+                Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GemGameMachine && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == game));
+                Assert.True(Wait(() => Find<TopBarManager>() != null));
+                Find<TopBarMainRoot>().ClickBackButton();
+                Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GameCenterLobby));
+            }
         }
 
         /// <summary>From the lobby, its fish entrance (the left pin window's deep sea button) to the fish lobby's start-up.</summary>
@@ -177,10 +196,13 @@ namespace Game.Tests
             Assert.Equal(Color.white, buttons[1].m_CurrencyLabel.color);
 
             // Draw it and confirm: the server charges 90 gems and pays ten prizes; the machine shows the 5 gems left
-            // and both prices (10, 90) are now out of reach.
+            // and both prices (10, 90) are now out of reach. The confirm panel, once up, is put away by its OK.
             double coin = Player.Coin;
             buttons[1].OnClickPriceBtn();
+            var confirm = (TweenScale)typeof(FH_CachaponWindow).GetField("m_ConfirmTweenScale", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<FH_CachaponWindow>());
+            Assert.True(Wait(() => !confirm.enabled));
             TestHost.Answered(server, "BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
+            Assert.Equal(Vector3.zero, confirm.transform.localScale);
             Assert.Equal(5, Player.Gem);
             Assert.True(Player.Coin >= coin + 10 * 1000);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
@@ -206,7 +228,14 @@ namespace Game.Tests
             EngineHost.RunFrames(60);
             TestHost.Answered(server, "GET_FISH_REWARD", () => boats[0].OnClickRewardBtn());
             Assert.Equal(coin + 20000, Player.Coin);
-            Assert.NotNull(Find<FH_CachaponRewardWindow>());
+            // Its prize window shows the coins; skipped and collected, the game's coins are the server's.
+            FH_CachaponRewardWindow prize = null;
+            Assert.True(Wait(() => (prize = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 1));
+            prize.ClickSkipAll();
+            prize.ClickCollectBtn();
+            Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
+            EngineHost.RunFrames(60);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
 
         [Fact]
