@@ -1,5 +1,5 @@
 // The lobby's content (what its scene and prefab files hold): the daily bonus window, the beginner's guide and its
-// dialog, and the rewarded-ad icon.
+// dialog, the rewarded-ad icon, the top bar's profile button and the lucky-day (birthday) window.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -101,5 +101,46 @@ namespace Start
 
         [Prefab("RewardAdIcon")]
         static void RewardAdIconPrefab(GameObject prefab) { prefab.AddComponent(T("RewardAdIconCtrl")); }
+
+        /// <summary>The top bar's player picture: its button opens the player's own profile.</summary>
+        [Holds("TopBarMainRoot")]
+        static void ProfileButton(Component bar) { NewObject("ProfileButton", bar.transform).AddComponent(T("FH_Profile")); }
+
+        /// <summary>The lucky-day (birthday) window: its error part on the window itself, and its date picker: a month and a
+        /// day wheel (a clipped scroll view each, dragged through its drag part) whose grid centres on labels "-", then
+        /// "01".. "12" or "31" (named as their text, as the picker sorts them); the picker's button is the window's send button.</summary>
+        [Holds("LuckyDayWindow")]
+        static void LuckyDayWindow(Component window)
+        {
+            window.gameObject.AddComponent(T("LuckyErrorWindow"));
+            Component picker = NewObject("m_DayScrollCtrl", window.transform).AddComponent(T("DayScrollCtrl"));
+            SetField(window, "m_DayScrollCtrl", picker);
+            Component send = NewObject("m_SendLuckyDayBtn", window.transform).AddComponent(T("UIButton"));
+            SetField(window, "m_SendLuckyDayBtn", send);
+            SetField(picker, "m_Btn", send);
+            SetField(picker, "m_DayNotUseObj", NewObject("m_DayNotUseObj", picker.transform));
+            foreach (var (part, n) in new[] { ("Month", 12), ("Day", 31) })
+            {
+                GameObject view = NewObject(part + "ScrollView", picker.transform);
+                view.AddComponent(T("UIPanel"));
+                Component scroll = view.AddComponent(T("UIScrollView"));
+                SetField(scroll, "movement", Enum.Parse(T("UIScrollView+Movement"), "Vertical"));
+                SetField(NewObject(part + "Drag", view.transform).AddComponent(T("UIDragScrollView")), "scrollView", scroll);
+                GameObject grid = NewObject(part + "Grid", view.transform);
+                grid.AddComponent(T("UIWrapContent"));
+                SetField(picker, "m_" + part + "ScrollView", scroll);
+                SetField(picker, "m_" + part + "Grid", grid.AddComponent(T("UICenterOnChild")));
+                for (int i = 0; i <= n; i++)
+                {
+                    string text = i == 0 ? "-" : i.ToString("00");
+                    GameObject label = NewObject(text, grid.transform);
+                    label.transform.localPosition = new Vector3(0f, -100f * i, 0f);
+                    SetField(label.AddComponent(T("UILabel")), "mText", text);
+                    if (i == 0) SetField(picker, "m_" + part + "DefaultObj", label);
+                    if (part == "Day" && i == 1) SetField(picker, "m_DayOneObj", label.transform);
+                    if (part == "Day" && i >= 30) SetField(picker, i == 30 ? "m_ThirtyObj" : "m_ThirtyOneObj", label);
+                }
+            }
+        }
     }
 }

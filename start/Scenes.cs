@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UObject = UnityEngine.Object;
@@ -119,22 +118,13 @@ namespace Start
         [Scene("Lobby")] static void LobbyScene() { Build("Lobby", LobbyObjects.Prepend("LobbyHost").ToArray()); }
         [Scene("RichLobby")] static void RichLobbyScene() { Build("RichLobby", LobbyObjects.Prepend("RichLobbyHost").ToArray()); }
 
-        // The texts the runs' scenes show (Txt name: English text): the Comm table of the LoadMultLangSetting prefab, which the Loading scene loads.
-        static readonly Dictionary<string, string> Texts = new Dictionary<string, string> { { "GAME_BET_CHOISE_UNLOCK_AT", "UNLOCK AT {0}" },
-            { "DAILY_BONUS_VER2_SKIP_RESULT_TXT", "Skip" }, { "DAILY_BONUS_VER2_COLLECT", "Collect" }, { "NEED_MORE_VP", "{0} VP to go" },
-            { "PASS_CARD_WAS_PRICE", "Was ${0}" }, { "PASS_CARD_PAY_TIP_DATE", "${0} for 30 days" },
-            { "PASS_CARD_PAY_TIP_PRICE", "${0} for 30 days" }, { "PASS_CARD_ANNOUNCEMENT_RENEW_DATE", "Renews on {0}" },
-            { "FH_BET_UI_TOTALBET_TXT", "BET {0}" },
-            { "CACHAPON_DRAW_LABEL", "x{0}" }, { "CACHAPON_CONFIRM", "Draw {0}?" }, { "FH_FISH_BOAT_TIPS", "Boats: {0}" } };
-
+        // The Comm text table (the texts every window shows, by Txt number), shipped as Resources/MultLang/Comm_en.json.
         [Prefab("LoadMultLangSetting")]
         static void LanguageTexts(GameObject prefab)
         {
-            var texts = new JsonObject();
-            foreach (var t in Texts) texts[((int)Enum.Parse(T("Txt"), t.Key)).ToString()] = new JsonObject { ["Text"] = t.Value };
             Component c = prefab.AddComponent(T("LoadMultLangSetting"));
             SetField(c, "m_MultLangSet", Enum.Parse(T("MultLangSet"), "Comm"));
-            SetField(c, "m_txtData", new[] { new TextAsset(texts.ToJsonString()) });
+            SetField(c, "m_txtData", new[] { Resources.Load<TextAsset>("MultLang/Comm_en") });
         }
 
         /// <summary>

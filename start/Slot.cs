@@ -45,7 +45,6 @@ namespace Start
         /// <summary>The scenes of the lobby's SlotGameEx machines (the server's games, "dalverex" + bundle name, but those a [Scene] method builds): each is BuildMachine.</summary>
         static void RegisterMachineScenes()
         {
-            Texts["GAME_BET_CHOISE_TOTAL_BET"] = "TOTAL BET {0}"; // the bet window's buttons
             foreach (string name in StandInServer.GameNames)
             {
                 string scene = (string)T("DragonCtrl").GetMethod("GetMachineSceneName").Invoke(null, new object[] { "dalverex" + name });

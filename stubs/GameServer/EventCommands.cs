@@ -171,6 +171,7 @@ namespace GameServer
 
 		partial void AddEventHandlers()
 		{
+			AddLobbyGiftHandlers();
 			CmdHandlers["GET_CHEER_ON_SALE"] = (p, d) =>
 			{
 				var c = Cheer(p);

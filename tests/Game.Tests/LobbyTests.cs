@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     // The lobby's jobs through the game's own controllers, NetCnct and the server stand-in: the start-up
     // queue (the daily dice bonus (14), the beginner's guide) and language (7), machine jackpots (16) and
-    // rewarded ads (20); shop purchases are in ShopTests (through the lobby's shop window), mail (15) in SocialTests.
+    // rewarded ads (20), the texts of refusal and error windows, the lucky-day gift; shop purchases are in ShopTests (through the lobby's shop window), mail (15) in SocialTests.
     public class LobbyTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
@@ -57,7 +57,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DailyBonusOpensInTheLobbyItsRollCreditsOnceAndASecondRollIsRefused()
+        public void DailyBonusOpensInTheLobbyAndItsRollCredits()
         {
             var player = Boot();
             Assert.NotNull(GameObject.Find("DAILY_BONUS_MESSAGE_VER2")); // opened by the lobby's start-up work
@@ -68,15 +68,82 @@ namespace Game.Tests
             Assert.Equal(result.m_iBasicAward + result.m_iLoginComboBonus + result.m_iVIPBonus, award);
             Assert.Equal(serverCoins + award, player.Coin);
             Assert.Equal(coins + award, UserData.Instance.m_dCoinNum);
+        }
 
-            // Rolled today: refused with its status, nothing credited, the last result kept.
-            int? refused = null;
-            DailyBonusVer2Ctrl.Instance.OnGetDailyPlaySicboData = id => refused = id;
-            DailyBonusVer2Ctrl.Instance.SendPlaySicboDataCmd("0");
-            Assert.True(TestHost.Wait(() => refused != null));
-            Assert.Equal(700, refused);
-            Assert.Equal(serverCoins + award, player.Coin);
-            Assert.Same(result, DailyBonusVer2Ctrl.Instance.m_DailyBonusVer2GameResultData);
+        /// <summary>The text of the string window shown now (the shipped text table's), once shown.</summary>
+        static string Shown(string words)
+        {
+            PopUpStringMessageWindow window = null;
+            Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<PopUpStringMessageWindow>()) != null));
+            Assert.Contains(words, window.m_MsgLabel.text);
+            return window.m_MsgLabel.text;
+        }
+
+        [Fact]
+        public void RefusalAndErrorWindowsShowTheirTexts()
+        {
+            var player = Boot();
+            // Rolled on another device meanwhile: the open daily bonus window's dice are refused (700), its words shown, nothing credited.
+            server.CmdHandlers["PLAY_DAILY_SICBO"](player, new System.Text.Json.Nodes.JsonObject());
+            double coins = player.Coin;
+            GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>().OnClickDiceShakeBtn();
+            Shown("already rolled today");
+            Assert.Equal(coins, player.Coin);
+            UnityEngine.Object.FindObjectOfType<PopUpStringMessageWindow>().ClickOKButton(); // closes the daily bonus too
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") == null));
+
+            // The settings' e-mail account window: a login with no e-mail address shows the format error's words.
+            UnityEngine.Object.FindObjectOfType<TopBarManager>().OpenToolWindow();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<SettingMessageWindow>() != null));
+            UnityEngine.Object.FindObjectOfType<SettingMessageWindow>().IGSBUtton();
+            DALVEREXLoginMessage login = null;
+            Assert.True(TestHost.Wait(() => (login = UnityEngine.Object.FindObjectOfType<DALVEREXLoginMessage>()) != null));
+            login.m_ACInputBox.value = "no address";
+            login.m_PWInputBox.value = "secret";
+            login.ClickLogin();
+            Shown("valid e-mail");
+        }
+
+        /// <summary>The top bar's player picture (the own profile), then the profile's birthday button: the lucky-day window.</summary>
+        static LuckyDayWindow OpenLuckyDay()
+        {
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            ProfileMessageWindow profile = null;
+            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>()) != null));
+            profile.ClickBirthDayButton();
+            LuckyDayWindow window = null;
+            Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<LuckyDayWindow>()) != null));
+            EngineHost.RunFrames(60);
+            // Each wheel dragged once: it leaves "-" for its first entry, January the first.
+            foreach (string part in new[] { "Month", "Day" })
+            {
+                GameObject drag = window.transform.Find("m_DayScrollCtrl/" + part + "ScrollView/" + part + "Drag").gameObject;
+                UICamera.Notify(drag, "OnPress", true);
+                UICamera.Notify(drag, "OnPress", false);
+            }
+            return window;
+        }
+
+        [Fact]
+        public void LuckyDayGiftShowsFromTheProfileAndPaysOnce()
+        {
+            var player = Boot();
+            RollAndCollectDailyBonus();
+            LuckyDayWindow window = OpenLuckyDay();
+            Assert.True(TestHost.Wait(() => window.m_CoinLabel.text == "5,000")); // the gift, by the player's level
+            Assert.True(window.m_SendLuckyDayBtn.isEnabled);
+            double coins = player.Coin;
+            TestHost.Answered(server, "CHANGE_USER_BIRTHDAY", () => window.SendBirthDay());
+            Assert.Equal(coins + 5000, player.Coin);
+            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<LuckyDayWindow>() == null));
+
+            // Once: the window again offers no gift, and its send is refused with nothing paid.
+            window = OpenLuckyDay();
+            Assert.Equal("", window.m_CoinLabel.text);
+            TestHost.Answered(server, "CHANGE_USER_BIRTHDAY", () => window.SendBirthDay());
+            Shown("Error Code: 2");
+            Assert.Equal(coins + 5000, player.Coin);
         }
 
         [Fact]

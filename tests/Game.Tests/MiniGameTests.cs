@@ -252,11 +252,12 @@ namespace Game.Tests
             info.CardCalculateBtnRelease();
             Assert.Equal("5", info.m_ItemUseNumLabel.text);
 
-            // Using them spends all 5 and pays 5 x 2000; the bag reloads without them, on the next item.
+            // Using them spends all 5 and pays 5 x 2000, to the game's coins too; the bag reloads without them, on the next item.
             double before = Player.Coin;
             info.ClickCostBtn();
             Assert.True(Wait(() => info.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_bag"));
             Assert.Equal(before + 10000, Player.Coin);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             Assert.True(info.m_CostButton.isEnabled);
             Assert.Equal("1", info.m_ItemUseNumLabel.text);
         }
