@@ -147,6 +147,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TreasureBowlFilledByAPurchaseIsPaidAndShownAtTheNextStartOnce()
+        {
+            var player = Boot();
+            RollAndCollectDailyBonus();
+            // A paid 4.99 shop purchase (above the bowl's 0.99): a tenth of its 299,400 coins goes into the bowl.
+            TopBarManager.MonoRef.OpenCoinShopWindow();
+            BuyCoinWindow shop = null;
+            Assert.True(TestHost.Wait(() => (shop = UnityEngine.Object.FindObjectOfType<BuyCoinWindow>())?.m_BuyList[3].m_PriceLabel.text.Length > 0));
+            double coins = player.Coin;
+            PlatformStore.SetNextPurchasePaidForTest();
+            shop.OnClickBuyBtn_1();
+            Assert.True(TestHost.Wait(() => player.Coin == coins + 299400));
+
+            // The next start: entering the lobby pays the bowl, whose window the lobby shows first.
+            Assert.True(Start.Program.Run("lobby"));
+            TreasureBowlWindow bowl = null;
+            Assert.True(TestHost.Wait(() => (bowl = UnityEngine.Object.FindObjectOfType<TreasureBowlWindow>()) != null));
+            Assert.Equal("29,940", bowl.m_CoinLabel.text);
+            Assert.Equal((coins + 299400 + 29940, coins + 299400 + 29940), (player.Coin, UserData.Instance.m_dCoinNum));
+
+            // Closed, the down bar's bowl button shows it again, nothing paid again.
+            bowl.ClickXButton(null);
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<TreasureBowlWindow>() == null));
+            DownBarManager.MonoRef.ClickTreasureBowlEventBtn();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<TreasureBowlWindow>()?.m_CoinLabel.text == "29,940"));
+            Assert.Equal(coins + 299400 + 29940, player.Coin);
+        }
+
+        [Fact]
         public void BeginnersGuideFollowsTheDailyBonusAndLeadsToTheSpecialBonus()
         {
             Boot();
