@@ -158,7 +158,7 @@ namespace Game.Tests
             double coins = player.Coin;
             PlatformStore.SetNextPurchasePaidForTest();
             shop.OnClickBuyBtn_1();
-            Assert.True(TestHost.Wait(() => player.Coin == coins + 299400));
+            Assert.True(TestHost.Wait(() => player.Coin == coins + 299400 && !BuyCtrl.Instance.IsBuying && !shop.IsBuying));
 
             // The next start: entering the lobby pays the bowl, whose window the lobby shows first.
             Assert.True(Start.Program.Run("lobby"));
