@@ -1,5 +1,5 @@
 // The lobby's gifts of the game-server stand-in: the lucky-day (birthday) gift (LuckyDayCtrl, LuckyDayWindow, opened by the
-// profile window's birthday button) and the bag's paid items reaching the game's coins.
+// profile window's birthday button), the bag's paid items reaching the game's coins and the treasure bowl.
 //   GET_BIRTHDAY_STATUS -> {enable (1 while the player's birthday is not set), coin_reward (LuckyDayCoin x level)}
 //   CHANGE_USER_BIRTHDAY {birthday "MMDD"} -> sets it and credits coin_reward once: {coin_reward, user_info}; refused
 //        (status_id 2) once set or for a date that is no day of the year.
