@@ -54,9 +54,9 @@ namespace Start
             SetField(icon, "m_DimondObject", NewObject("m_DimondObject", icon.transform).AddComponent<Image>().gameObject);
         }
 
-        /// <summary>A skill's prefab in the table's bundle ("Skill_" and the skill) carries the skill's class.</summary>
-        [Prefab("games:Skill_Lock")]
-        static void LockSkill(GameObject prefab) { prefab.AddComponent(T("JallaNia.SkillLock")); }
+        /// <summary>A skill's prefab in the table's bundle ("Skill_" and the skill: the skill bar's six) carries the skill's class ("Skill" and the skill).</summary>
+        [Prefab("games:Skill_Lock"), Prefab("games:Skill_Violent"), Prefab("games:Skill_Thunder"), Prefab("games:Skill_ThunderTwo"), Prefab("games:Skill_Summon"), Prefab("games:Skill_Freeze")]
+        static void BarSkill(GameObject prefab) { prefab.AddComponent(T("JallaNia.Skill" + prefab.name.Substring("Skill_".Length))); }
 
         [Prefab("games:Skill_Ts_skc_electric")]
         static void ElectricCard(GameObject prefab) { prefab.AddComponent(T("JallaNia.Skc_SkillElectric")); }
@@ -111,9 +111,13 @@ namespace Start
             SetField(seat, "m_WeaponCardUI_electric", panel);
         }
 
-        /// <summary>The lock's sign, one picture per language the skill picks (CHT, CHS, others, JP).</summary>
-        [Holds("JallaNia.SkillLock")]
-        static void LockSigns(Component skill) { SetField(skill, "LockLangSprite", new Sprite[4]); }
+        /// <summary>A skill's sign, one picture per language the skill picks (CHT, CHS, others, JP).</summary>
+        [Holds("JallaNia.SkillLock", "JallaNia.SkillViolent", "JallaNia.SkillThunder", "JallaNia.SkillSummon", "JallaNia.SkillFreeze")]
+        static void SkillSigns(Component skill)
+        {
+            foreach (string signs in new[] { "LockLangSprite", "ThunderLangSprite", "m_MultLangSignSprite", "FreezeLangSprite" })
+                if (FieldOf(skill.GetType(), signs) != null) SetField(skill, signs, new Sprite[4]);
+        }
 
         /// <summary>
         /// A catch's win, shown where the fish died: a text in a font, with its fade animator, carrying the award text's class
@@ -127,6 +131,10 @@ namespace Start
             Component text = prefab.AddComponent(T("JallaNia.AwardMoneyText"));
             foreach (string font in new[] { "m_myFont", "m_otherFont", "m_featureFont" }) SetField(text, font, new Font());
         }
+
+        /// <summary>The freeze's ice flower on a frozen fish (the table's bundle): a picture (the freeze sizes its flowers by its area).</summary>
+        [Prefab("games:IceFlowerEffect")]
+        static void IceFlower(GameObject prefab) { NewObject("Ice", prefab.transform).AddComponent<SpriteRenderer>(); }
 
         /// <summary>The flames on a fish a weapon card's shot kills (the table's bundle).</summary>
         [Prefab("games:FireExplosionEffect")]

@@ -3,7 +3,8 @@
 // sk_icons: the player's stock of each skill item asked for, its price in gems, the VIP level it needs
 // ("lock" when the player's is below). sk_lock, sk_violent, sk_freeze, sk_summon, sk_thunder, sk_thunder2:
 // one use of the item, or of its price in gems when none is left; status 2 below its VIP level, 1 with
-// neither an item nor the gems; a use lasts the skill's seconds ("time"). skc_icons: the player's weapon cards of
+// neither an item nor the gems; a use lasts the skill's seconds ("time"; the freeze's "freeze_time", with the fish it
+// stops, "fishes": all on the table). skc_icons: the player's weapon cards of
 // each level and the bet each level fires at; skc_electric_switch, skc_drill_switch: equip (taking the cards) or put away.
 // skc_electric_hit: the equipped electric cannon's one shot, on the fish its beam hit (the request's "fish" still on the
 // table): every one of them is caught. It pays (the card's own odds + the fish's odds) x the level's bet x the cards
@@ -170,7 +171,13 @@ namespace GameServer
 						else if (items.GetValueOrDefault(sk.Id) > 0) items[sk.Id]--;
 						else if (s.Player.Gem >= sk.Gems) s.Player.Gem -= sk.Gems;
 						else status = 1;
-						return new JsonObject { ["status"] = status, ["seat"] = 0, ["time"] = status == 0 ? sk.Seconds : 0, ["gem"] = s.Player.Gem, ["id"] = sk.Id };
+						JsonObject reply = new JsonObject { ["status"] = status, ["seat"] = 0, ["time"] = status == 0 ? sk.Seconds : 0, ["gem"] = s.Player.Gem, ["id"] = sk.Id };
+						if (sk.Cmd == "sk_freeze") // the freeze's time and the fish it stops: every fish on the table
+						{
+							reply["freeze_time"] = reply["time"].DeepClone();
+							reply["fishes"] = new JsonArray(status == 0 ? m_tableFish.Keys.Select(f => (JsonNode)f).ToArray() : new JsonNode[0]);
+						}
+						return reply;
 					}
 				};
 			}

@@ -180,6 +180,12 @@ namespace Game.Tests
                 Assert.False(FishMaintainer.Instance.GetFishBySID(beside).isKilled);
                 Assert.Equal(win, Field<double>(UnityEngine.Object.FindObjectOfType<WeaponCardDeclaredBoard>(), "m_FinalCoin"));
                 Assert.Equal(1, shots());
+
+                // The card's skill ends (its time is up) and gives the seat back: the auto-fire button shoots.
+                Func<int> fired = run.Count("weapon/w1");
+                Assert.True(TestHost.Wait(() => WeaponManager.Instance.m_WeaponUIManager[seat].UsingSkills.Count == 0 && !WeaponManager.Instance.m_bIsSelfUsingSK));
+                PlayerUIManager.Instance.AutoShoot();
+                Assert.True(TestHost.Wait(() => fired() >= 3));
             }
         }
     }

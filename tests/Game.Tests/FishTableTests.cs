@@ -156,6 +156,29 @@ namespace Game.Tests
             }
         }
 
+        // The freeze icon's tap: the server takes one of the two items and stops the table's fish for its time; the label
+        // counts down, the fish stands still, and when the freeze ends the auto-fire button shoots again.
+        [Fact]
+        public void FreezeStopsTheFishForItsTimeThenAutoFireShoots()
+        {
+            using (var run = new FishRun())
+            {
+                var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
+                SkillIcon freeze = bar.GetSkillIcon(ESkillType.Freeze);
+                Text count = FishRun.Field<Text>(freeze, "m_CountLabel");
+                int sid = run.Server.SpawnFish(0, 50, 50, 90, 100);
+                Assert.True(TestHost.Wait(() => count.text == "2" && FishMaintainer.Instance.GetFishBySID(sid) != null));
+                bar.OnClickItem(freeze);
+                Assert.True(TestHost.Wait(() => count.text == "1" && FishMaintainer.Instance.GetFishBySID(sid).isPause));
+                Assert.Equal(1, run.Server.FishItems(run.Me)[30003]);
+                Assert.True(TestHost.Wait(() => !FishMaintainer.Instance.GetFishBySID(sid).isPause, 2000)); // the server's 5 s
+
+                Func<int> shots = run.Count("weapon/w1");
+                PlayerUIManager.Instance.AutoShoot();
+                Assert.True(TestHost.Wait(() => shots() >= 3));
+            }
+        }
+
         [Fact]
         public void AutoFireStopsAtTwentyLiveBulletsWithTheBulletLimitMessage()
         {
