@@ -22,7 +22,8 @@ namespace Start
         // scenes: the table's code asks it whether the tables are in; the fish lobby's PreloadAssetBundleManager
         // destroys it on the way out). The table scene has a
         // second camera, tagged CanvasCamera (MainGameHandler takes its UI camera by that tag), and the ShowAwardsManager
-        // that each catch's FishDieEvent (raised by WeaponSystem with no check) goes to.
+        // that each catch's FishDieEvent (raised by WeaponSystem with no check) goes to, and the top bar (its root and manager), whose coin bank
+        // the table's coin shop (BuyCoinWindow) updates as it opens.
         [Scene("FishHunter_Init")]
         static void FishInitScene() { Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck" }, new[] { "TableLoader" }); }
 
@@ -37,7 +38,7 @@ namespace Start
             new GameObject("CanvasCamera") { tag = "CanvasCamera" }.AddComponent<Camera>();
             Build("FishHunter", FishPkTable(new[] { "ValriZo.FishHunter", "JallaNia.SceneLoading", "JallaNia.MainGameHandler", "JallaNia.InputController",
                 "JallaNia.WeaponManager", "JallaNia.PlayerUIManager", "JallaNia.ShowAwardsManager", "JallaNia.PopWindow_Global", "JallaNia.EffectPreloadHandler", "JallaNia.LanguageManager",
-                "UnitySteer2D.Behaviors.FishMaintainer" }.Concat(TablePanels)));
+                "UnitySteer2D.Behaviors.FishMaintainer", "TopBarMainRoot", "TopBarManager" }.Concat(TablePanels)));
             // The "waiting for a player" picture, one per language PlayerUIManager picks (EN, CHT, CHS, JP), shown
             // by each seat's waiting hint image.
             object ui = Get("JallaNia.PlayerUIManager");

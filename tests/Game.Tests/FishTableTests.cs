@@ -147,9 +147,11 @@ namespace Game.Tests
                     Assert.Equal(left.ToString(), count.text);
                     Assert.True(TestHost.Wait(() => !WeaponManager.Instance.m_bLockSkill && !lockIcon.IsUsing && !lockIcon.IsClickLocked && !lockIcon.RejectSkUsing));
                 }
-                // No lock left and no gems for one: nothing is sent, the coin shop opens.
+                // No lock left and no gems for one: nothing is sent, the coin shop opens with its products and VIP points.
                 bar.OnClickItem(lockIcon);
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() != null));
+                var shop = UnityEngine.Object.FindObjectOfType<BuyCoinWindow>();
+                Assert.True(TestHost.Wait(() => FishRun.Field<UILabel>(shop, "m_VipPointLabel").text.Contains(" / ")));
                 Assert.Equal(2, sent());
                 Assert.False(WeaponManager.Instance.m_bLockSkill);
                 Assert.Equal(0, run.Me.Gem);
