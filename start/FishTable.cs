@@ -136,6 +136,10 @@ namespace Start
         [Prefab("games:IceFlowerEffect")]
         static void IceFlower(GameObject prefab) { NewObject("Ice", prefab.transform).AddComponent<SpriteRenderer>(); }
 
+        /// <summary>A dropped coin (the drops' coin prefab): the coin it shows, with its bounce animator.</summary>
+        [Holds("JallaNia.ShowDropCoin")]
+        static void DropCoin(Component coin) { NewObject("Coin", coin.transform).AddComponent<Animator>(); }
+
         /// <summary>The flames on a fish a weapon card's shot kills (the table's bundle).</summary>
         [Prefab("games:FireExplosionEffect")]
         static void FishFlames(GameObject prefab) { prefab.AddComponent(T("JallaNia.FishBurnEffect")); }

@@ -158,6 +158,27 @@ namespace Game.Tests
             }
         }
 
+        // The start's fish run for a player the server left 250 coins: after its shot and catch the seat's money is the
+        // credit; the auto-fire button then fires what that money pays for, stops and opens the coin shop.
+        [Fact]
+        public void SeatMoneyCountsTheCatchAndTooFewCoinsStopAutoFireAndOpenTheShop()
+        {
+            using (var run = new FishRun(run: "lobby"))
+            {
+                run.Me.Coin = 250;
+                Assert.True(Start.Program.Run("fish"));
+                GameSystem game = GameClient.Instance.getGameSystem();
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(game.getMainPlayerSeat());
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == run.Me.Coin && game.getMainPlayer().coin == run.Me.Coin));
+                double left = run.Me.Coin;
+                Func<int> shots = run.Count("weapon/w1");
+                PlayerUIManager.Instance.AutoShoot();
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() != null));
+                Assert.False(WeaponManager.Instance.m_bAutoShootOn);
+                Assert.Equal((int)(left / 100), shots());
+            }
+        }
+
         // The freeze icon's tap: the server takes one of the two items and stops the table's fish for its time; the label
         // counts down, the fish stands still, and when the freeze ends the auto-fire button shoots again.
         [Fact]

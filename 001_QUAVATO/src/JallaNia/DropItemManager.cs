@@ -28,11 +28,39 @@ namespace JallaNia
             Instance = this;
         }
 
+        void Start()
+        {
+            if (ShowAwardsManager.Instance != null)
+            {
+                ShowAwardsManager.Instance.DropItemEvent += OnDropItem;
+            }
+        }
+
         void OnDestroy()
         {
+            if (ShowAwardsManager.Instance != null)
+            {
+                ShowAwardsManager.Instance.DropItemEvent -= OnDropItem;
+            }
             if (Instance == this)
             {
                 Instance = null;
+            }
+        }
+
+        /// <summary>
+        /// A catch's drop (ShowAwardsManager.DropItemEvent, after delay seconds): each fish's coins fly to the seat. A catch
+        /// shown by itself (ShowUI) counts its win into the seat's money as they land; a feature's kills are paid by its board.
+        /// </summary>
+        void OnDropItem(FishDieEventArgs arg, float delay)
+        {
+            foreach (DieFishData fish in arg.DieFishDataList)
+            {
+                if (arg.ShowUI && PlayerUIManager.Instance != null)
+                {
+                    PlayerUIManager.Instance.DoDelayHUDCoin(fish.Wins, arg.PlaySeat, delay + m_StayTime + m_FlyTime);
+                }
+                DropCoins(fish.Odds, fish.Wins, fish.WinType, arg.PlaySeat, fish.Pos, -1, -1, 0, delay);
             }
         }
 
