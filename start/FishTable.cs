@@ -330,8 +330,8 @@ namespace Start
 
         /// <summary>
         /// The tutorial's UI: the menu's info button, the fake bet's two effects, the two quest boards with their
-        /// animators and text, the three coins, the help's page, the buttons it switches (lock target, true bet, skill)
-        /// and the won money's text.
+        /// animators and text, the three coins, the help's page, the buttons it switches (lock target, true bet, skill),
+        /// the won money's text and the shoot point (the turtle's shot button).
         /// </summary>
         [Holds("JallaNia.FH_TutorialUI")]
         static void TutorialUI(Component ui)
@@ -345,6 +345,10 @@ namespace Start
             SetField(ui, "m_PageGobjList", new System.Collections.Generic.List<GameObject> { NewObject("InfoPage", ui.transform) });
             foreach (string button in new[] { "m_LockTigger", "m_TrueBet", "m_SkillBtn" }) SetField(ui, button, NewObject(button, ui.transform).AddComponent<Button>().gameObject);
             SetField(ui, "m_AddMoney", NewObject("m_AddMoney", ui.transform).AddComponent<Text>().gameObject);
+            GameObject shoot = NewObject("m_ShootPoint", ui.transform); // the shot's button: hidden until the lesson asks for the shot (step 6)
+            shoot.AddComponent<Button>();
+            shoot.SetActive(false);
+            SetField(ui, "m_ShootPoint", shoot);
         }
 
         static GameObject[] Slots(Component c, string name, int n) { return Enumerable.Range(0, n).Select(i => NewObject(name + i, c.transform)).ToArray(); }

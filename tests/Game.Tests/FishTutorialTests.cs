@@ -59,15 +59,17 @@ namespace Game.Tests
                 Assert.True(Field<GameObject>(board, "m_NotYetObj").activeSelf);
                 Lesson(board, b => b.OnClickTutorialFirstBtn());
                 Assert.True(TestHost.Wait(() => Said() == "TUTORIAL_DIALOGUE_0"));
+                GameObject shootPoint = Field<GameObject>(ui, "m_ShootPoint");
+                Assert.False(shootPoint.activeInHierarchy); // no shot before the lesson asks for it
                 Tap(); Tap(); Tap(); // the seat, the bet, then the bet button to tap
                 Assert.Equal("TUTORIAL_DIALOGUE_3", Said());
                 tutorial.ClickAddBet();
                 Assert.True(TestHost.Wait(() => Said() == "TUTORIAL_DIALOGUE_4"));
                 Assert.Equal("1K", Field<Text>(ui, "m_FakeBetText").text);
                 Tap(); Tap(); // step 6: the turtle swims in and the shot is asked for
-                Assert.True(TestHost.Wait(() => Field<GameObject>(ui, "m_ShootPoint").activeSelf));
+                Assert.True(TestHost.Wait(() => shootPoint.activeInHierarchy));
 
-                weapon.OnClickShootBtn();
+                weapon.OnClickShootBtn(); // the shoot point's tap
                 Assert.Equal("999,000", Field<Text>(ui, "m_PlayerMoney").text);
                 Assert.True(TestHost.Wait(() => Said() == "TUTORIAL_DIALOGUE_9")); // the quest done, step 7
                 Assert.Equal("1,017,000", Field<Text>(ui, "m_PlayerMoney").text);
