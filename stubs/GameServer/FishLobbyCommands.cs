@@ -5,7 +5,9 @@
 // FishRoomLvLimit gets the rookie room too (the others show their lock); each room lists the table's bets
 // with their level and VIP needs, and asks to buy coins when the player can't pay its lowest bet; the PK
 // duel's entrance tile comes as "pk_room" (FishPk.cs). A
-// tutorial is finished when the request's "tutorial_id_list" names it.
+// tutorial is finished when the request's "tutorial_id_list" names it. A room's players ("player_num", and
+// GET_FH_PLAYER_COUNT's count per room name) are the players seated at a fish table of that room (FishRooms).
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -17,8 +19,18 @@ namespace GameServer
 		public int FishRoomLvLimit = 10;
 		static readonly string[] s_fishTutorials = { "T000001", "T000002" };
 
+		/// <summary>The room of the fish table each player took (table/any's "type"), and how many sit at a table of a room.</summary>
+		public readonly Dictionary<Player, string> FishRooms = new Dictionary<Player, string>();
+
+		int FishRoomPlayers(string room)
+		{
+			lock (m_lock) return FishRooms.Count(r => r.Value == room && r.Key.TableId == "T1");
+		}
+
 		partial void AddFishLobbyHandlers()
 		{
+			CmdHandlers["GET_FH_PLAYER_COUNT"] = (p, d) =>
+				new JsonObject(new[] { "rookie", "normal", "vip", "king_taco" }.Select(r => KeyValuePair.Create(r, (JsonNode)FishRoomPlayers(r))));
 			CmdHandlers["RESOLVE_TABLE_GAME"] = (p, d) =>
 			{
 				bool levelUp = false;
@@ -28,7 +40,6 @@ namespace GameServer
 			CmdHandlers["ENTER_FH_LOBBY"] = (p, d) =>
 			{
 				string[] done = (d["tutorial_id_list"] as JsonArray ?? new JsonArray()).Select(t => (string)t).ToArray();
-				int players = m_byArkId.Values.Count(x => x.TableId != null);
 				JsonArray rooms = new JsonArray();
 				foreach (string room in new[] { "rookie", "normal", "vip" }.Skip(p.Level < FishRoomLvLimit ? 0 : 1))
 				{
@@ -37,7 +48,7 @@ namespace GameServer
 						bets.Add(new JsonObject { ["bet_value"] = FishBetList[i], ["limit_lv"] = FishBetLevel[i], ["limit_vip_lv"] = FishBetVip[i] });
 					rooms.Add(new JsonObject
 					{
-						["room_name"] = room, ["enable"] = true, ["player_num"] = players, ["is_show_buy_coin"] = p.Coin < FishBetList[0], ["bet_list"] = bets,
+						["room_name"] = room, ["enable"] = true, ["player_num"] = FishRoomPlayers(room), ["is_show_buy_coin"] = p.Coin < FishBetList[0], ["bet_list"] = bets,
 					});
 				}
 				return new JsonObject

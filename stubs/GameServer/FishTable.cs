@@ -1,7 +1,7 @@
 // Stand-in for the game server (continued): the fish table's "player", "dailyrank", "fish" and
 // "weapon" socket commands, on the session's player (seat 0, alone at the table). The systems send
 // these without "sn", so the answers go out as pushes {"sys","cmd","data"}.
-// Table: "any" seats the player at seat 0 and pushes join_table; init_game is pushed back;
+// Table: "any" seats the player at seat 0 at a table of the room it names ("type") and pushes join_table; init_game is pushed back;
 // init_player is answered with the seated players, then update_table tells the table as it stands.
 // Gun skins: get_weapon_skins tells each skin's seconds left (-1 for ever, 0 not owned); change_weapon_skin equips an owned one.
 // Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
@@ -81,7 +81,7 @@ namespace GameServer
 			// Seating (as the server's own table/any) then join_table; init_game opens the table: the jackpot on, no ranking.
 			SocketHandlers["table/any"] = (s, d) =>
 			{
-				lock (m_lock) s.Player.TableId = "T1";
+				lock (m_lock) { s.Player.TableId = "T1"; FishRooms[s.Player] = (string)d["type"] ?? "normal"; }
 				Push(s, "game", "join_table", new JsonObject { ["game_id"] = s.Player.TableId, ["seat"] = 0 });
 				return new JsonObject { ["status"] = 0, ["table_id"] = s.Player.TableId };
 			};

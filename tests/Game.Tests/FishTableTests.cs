@@ -179,6 +179,26 @@ namespace Game.Tests
             }
         }
 
+        // The lobby's fish entrance: the fish lobby's room tiles show the players seated at that room's tables, and the
+        // room menu's poll (GET_FH_PLAYER_COUNT) shows one who sits down later.
+        [Fact]
+        public void FishLobbyRoomsShowThePlayersAtTheirTables()
+        {
+            using (var run = new FishRun(run: "lobby"))
+            {
+                void Seat(string room) { var p = run.Server.AddPlayer(room); p.TableId = "T1"; run.Server.FishRooms[p] = room; }
+                Seat("vip"); Seat("vip"); Seat("normal");
+                UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Func<string, string> shown = room => UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>()
+                    .First(t => t.RoomInfo.m_RoomType.ToString() == room).m_PlayerNumLabel.text;
+                Assert.True(TestHost.Wait(() => shown("vip") == "2" && shown("normal") == "1"));
+                Assert.Equal(string.Empty, shown("rookie"));
+                Seat("rookie");
+                Assert.True(TestHost.Wait(() => shown("rookie") == "1"));
+            }
+        }
+
         // The freeze icon's tap: the server takes one of the two items and stops the table's fish for its time; the label
         // counts down, the fish stands still, and when the freeze ends the auto-fire button shoots again.
         [Fact]
