@@ -132,6 +132,18 @@ namespace Start
             foreach (string font in new[] { "m_myFont", "m_otherFont", "m_featureFont" }) SetField(text, font, new Font());
         }
 
+        /// <summary>The gems a seat pays or gets, jumping out of it (the table's bundle): a text carrying the gem text's class.</summary>
+        [Prefab("games:AddGemText")]
+        static void SeatGemText(GameObject prefab) { prefab.AddComponent<Text>(); prefab.AddComponent(T("JallaNia.AddGemText")); }
+
+        /// <summary>The thunder skills' beam on the seat's gun (the table's bundle): a child carrying the beam's class, with the beam it stretches.</summary>
+        [Prefab("games:Thunder_WeaponEffect"), Prefab("games:ThunderTwo_WeaponEffect")]
+        static void ThunderBeam(GameObject prefab)
+        {
+            Component line = NewObject("Line", prefab.transform).AddComponent(T("JallaNia.SkillThunderLine"));
+            SetField(line, "m_FromObj", NewObject("m_FromObj", line.transform));
+        }
+
         /// <summary>The freeze's ice flower on a frozen fish (the table's bundle): a picture (the freeze sizes its flowers by its area).</summary>
         [Prefab("games:IceFlowerEffect")]
         static void IceFlower(GameObject prefab) { NewObject("Ice", prefab.transform).AddComponent<SpriteRenderer>(); }

@@ -4,7 +4,7 @@
 // ("lock" when the player's is below). sk_lock, sk_violent, sk_freeze, sk_summon, sk_thunder, sk_thunder2:
 // one use of the item, or of its price in gems when none is left; status 2 below its VIP level, 1 with
 // neither an item nor the gems; a use lasts the skill's seconds ("time"; the freeze's "freeze_time", with the fish it
-// stops, "fishes": all on the table). skc_icons: the player's weapon cards of
+// stops, "fishes": all on the table; the summon's fish, "fish_data", which it puts on the table). skc_icons: the player's weapon cards of
 // each level and the bet each level fires at; skc_electric_switch, skc_drill_switch: equip (taking the cards) or put away.
 // skc_electric_hit: the equipped electric cannon's one shot, on the fish its beam hit (the request's "fish" still on the
 // table): every one of them is caught. It pays (the card's own odds + the fish's odds) x the level's bet x the cards
@@ -30,6 +30,8 @@ namespace GameServer
 			new FishSkill { Id = 30005, Cmd = "sk_thunder", Gems = 20, Vip = 1, Seconds = 5 },
 			new FishSkill { Id = 30006, Cmd = "sk_thunder2", Gems = 30, Vip = 3, Seconds = 5 },
 		};
+		/// <summary>The fish a summon brings (its type and odds).</summary>
+		public int FishSummonType = 0, FishSummonOdds = 10;
 		/// <summary>The items a new player has (item id: count), and each player's items.</summary>
 		public Dictionary<int, int> FishItemGift = new Dictionary<int, int> { { 30001, 2 }, { 30003, 2 } };
 		readonly Dictionary<Player, Dictionary<int, int>> m_fishItems = new Dictionary<Player, Dictionary<int, int>>();
@@ -172,6 +174,12 @@ namespace GameServer
 						else if (s.Player.Gem >= sk.Gems) s.Player.Gem -= sk.Gems;
 						else status = 1;
 						JsonObject reply = new JsonObject { ["status"] = status, ["seat"] = 0, ["time"] = status == 0 ? sk.Seconds : 0, ["gem"] = s.Player.Gem, ["id"] = sk.Id };
+						if (sk.Cmd == "sk_summon" && status == 0) // the summoned fish, put on the table (the client places it)
+						{
+							int id = m_nextFishId++;
+							m_tableFish[id] = new TableFish { Data = new JsonObject { ["id"] = id, ["type"] = FishSummonType, ["x"] = 50, ["y"] = 50, ["o"] = 0, ["size"] = 1, ["frame"] = FishFrame() }, Odds = FishSummonOdds };
+							reply["fish_data"] = new JsonArray(new JsonObject { ["id"] = id, ["type"] = FishSummonType, ["num"] = 1, ["x"] = 0, ["y"] = 0 });
+						}
 						if (sk.Cmd == "sk_freeze") // the freeze's time and the fish it stops: every fish on the table
 						{
 							reply["freeze_time"] = reply["time"].DeepClone();
