@@ -179,16 +179,19 @@ namespace Game.Tests
             }
         }
 
-        // The lobby's fish entrance: the fish lobby's room tiles show the players seated at that room's tables, and the
-        // room menu's poll (GET_FH_PLAYER_COUNT) shows one who sits down later.
+        // Players seated at fish tables (GET_FH_PLAYER_COUNT): the lobby's fish entrance shows them all; through it, the fish
+        // lobby's room tiles show each room's, and the room menu's poll shows one who sits down later.
         [Fact]
         public void FishLobbyRoomsShowThePlayersAtTheirTables()
         {
-            using (var run = new FishRun(run: "lobby"))
+            using (var run = new FishRun(run: "page"))
             {
                 void Seat(string room) { var p = run.Server.AddPlayer(room); p.TableId = "T1"; run.Server.FishRooms[p] = room; }
                 Seat("vip"); Seat("vip"); Seat("normal");
-                UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+                Assert.True(Start.Program.Run("lobby"));
+                LobbyLeftPinWindow pin = UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow;
+                Assert.True(TestHost.Wait(() => pin.m_PlayerCount.text == "3"));
+                pin.ClickTreasureOfDeepSeaBtn();
                 Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Func<string, string> shown = room => UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>()
                     .First(t => t.RoomInfo.m_RoomType.ToString() == room).m_PlayerNumLabel.text;
@@ -266,7 +269,7 @@ namespace Game.Tests
     /// The README's fish run (TestHost.Boot("fish")) to the table, in a fresh data folder as the start's own run has
     /// (a folder left by an earlier run holds a bundle list the next run's downloads trip on); the table's socket is
     /// closed and the folder deleted at the end. The room is the start's choice of room (Start.Program.FishRoom); the
-    /// run may stop earlier ("lobby").
+    /// run may stop earlier ("lobby", "page": a test may then go on with Start.Program.Run).
     /// </summary>
     sealed class FishRun : IDisposable
     {
