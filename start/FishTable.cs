@@ -80,6 +80,10 @@ namespace Start
             SetField(NewObject("Container", prefab.transform).AddComponent(T("JallaNia.BulletElectricContainer")), "m_BulletElectric", bullet);
         }
 
+        /// <summary>The violent skill's cannons (guns 51001 and 51002 of the gun table: the normal guns' violent forms) carry the violent gun's class.</summary>
+        [Prefab("games:GunViolent001"), Prefab("games:GunViolent002")]
+        static void ViolentGun(GameObject prefab) { prefab.AddComponent(T("JallaNia.GunViolentManager")); }
+
         /// <summary>A weapon card's win board (the table's bundle): on screen (a rect transform), carrying the weapon card board's class.</summary>
         [Prefab("games:WeaponDeclare")]
         static void WeaponCardBoard(GameObject prefab)

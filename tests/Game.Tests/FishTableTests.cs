@@ -225,8 +225,9 @@ namespace Game.Tests
             }
         }
 
-        // A VIP 3 player with gems (the start's fish run after the server gave them): the thunder and summon icons' taps
-        // each take their price in gems; thunder runs its beam for its time and ends, summon brings the server's fish.
+        // A VIP 3 player with gems (the start's fish run after the server gave them): the violent, thunder and summon icons'
+        // taps each take their price in gems; violent (its cannon) and thunder (its beam) run for their time and end,
+        // summon brings the server's fish.
         [Fact]
         public void GemSkillsRunOnTheTableAndEnd()
         {
@@ -237,13 +238,16 @@ namespace Game.Tests
                 Assert.True(Start.Program.Run("fish"));
                 var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
                 var skills = WeaponManager.Instance.m_WeaponUIManager[GameClient.Instance.getGameSystem().getMainPlayerSeat()].UsingSkills;
-                bar.OnClickItem(bar.GetSkillIcon(ESkillType.Thunder));
-                Assert.True(TestHost.Wait(() => WeaponManager.Instance.GetSkillType(ESkillType.Thunder) && run.Me.Gem == 80));
-                Assert.True(TestHost.Wait(() => skills.Count == 0));
+                foreach (var (skill, gems) in new[] { (ESkillType.Violent, 90), (ESkillType.Thunder, 70) })
+                {
+                    bar.OnClickItem(bar.GetSkillIcon(skill));
+                    Assert.True(TestHost.Wait(() => WeaponManager.Instance.GetSkillType(skill) && run.Me.Gem == gems));
+                    Assert.True(TestHost.Wait(() => skills.Count == 0));
+                }
                 bar.OnClickItem(bar.GetSkillIcon(ESkillType.Summon));
                 Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(2) != null)); // the run's catch was fish 1
                 Assert.True(TestHost.Wait(() => skills.Count == 0));
-                Assert.Equal(70, run.Me.Gem);
+                Assert.Equal(60, run.Me.Gem);
             }
         }
 
