@@ -54,9 +54,9 @@ namespace Start
             SetField(icon, "m_DimondObject", NewObject("m_DimondObject", icon.transform).AddComponent<Image>().gameObject);
         }
 
-        /// <summary>A skill's prefab in the table's bundle ("Skill_" and the skill) carries the skill's class.</summary>
-        [Prefab("games:Skill_Lock")]
-        static void LockSkill(GameObject prefab) { prefab.AddComponent(T("JallaNia.SkillLock")); }
+        /// <summary>A skill's prefab in the table's bundle ("Skill_" and the skill: the skill bar's six) carries the skill's class ("Skill" and the skill).</summary>
+        [Prefab("games:Skill_Lock"), Prefab("games:Skill_Violent"), Prefab("games:Skill_Thunder"), Prefab("games:Skill_ThunderTwo"), Prefab("games:Skill_Summon"), Prefab("games:Skill_Freeze")]
+        static void BarSkill(GameObject prefab) { prefab.AddComponent(T("JallaNia.Skill" + prefab.name.Substring("Skill_".Length))); }
 
         [Prefab("games:Skill_Ts_skc_electric")]
         static void ElectricCard(GameObject prefab) { prefab.AddComponent(T("JallaNia.Skc_SkillElectric")); }
@@ -79,6 +79,10 @@ namespace Start
             SetField(bullet, "m_Bound", box);
             SetField(NewObject("Container", prefab.transform).AddComponent(T("JallaNia.BulletElectricContainer")), "m_BulletElectric", bullet);
         }
+
+        /// <summary>The violent skill's cannons (guns 51001 and 51002 of the gun table: the normal guns' violent forms) carry the violent gun's class.</summary>
+        [Prefab("games:GunViolent001"), Prefab("games:GunViolent002")]
+        static void ViolentGun(GameObject prefab) { prefab.AddComponent(T("JallaNia.GunViolentManager")); }
 
         /// <summary>A weapon card's win board (the table's bundle): on screen (a rect transform), carrying the weapon card board's class.</summary>
         [Prefab("games:WeaponDeclare")]
@@ -111,9 +115,13 @@ namespace Start
             SetField(seat, "m_WeaponCardUI_electric", panel);
         }
 
-        /// <summary>The lock's sign, one picture per language the skill picks (CHT, CHS, others, JP).</summary>
-        [Holds("JallaNia.SkillLock")]
-        static void LockSigns(Component skill) { SetField(skill, "LockLangSprite", new Sprite[4]); }
+        /// <summary>A skill's sign, one picture per language the skill picks (CHT, CHS, others, JP).</summary>
+        [Holds("JallaNia.SkillLock", "JallaNia.SkillViolent", "JallaNia.SkillThunder", "JallaNia.SkillSummon", "JallaNia.SkillFreeze")]
+        static void SkillSigns(Component skill)
+        {
+            foreach (string signs in new[] { "LockLangSprite", "ThunderLangSprite", "m_MultLangSignSprite", "FreezeLangSprite" })
+                if (FieldOf(skill.GetType(), signs) != null) SetField(skill, signs, new Sprite[4]);
+        }
 
         /// <summary>
         /// A catch's win, shown where the fish died: a text in a font, with its fade animator, carrying the award text's class
@@ -127,6 +135,26 @@ namespace Start
             Component text = prefab.AddComponent(T("JallaNia.AwardMoneyText"));
             foreach (string font in new[] { "m_myFont", "m_otherFont", "m_featureFont" }) SetField(text, font, new Font());
         }
+
+        /// <summary>The gems a seat pays or gets, jumping out of it (the table's bundle): a text carrying the gem text's class.</summary>
+        [Prefab("games:AddGemText")]
+        static void SeatGemText(GameObject prefab) { prefab.AddComponent<Text>(); prefab.AddComponent(T("JallaNia.AddGemText")); }
+
+        /// <summary>The thunder skills' beam on the seat's gun (the table's bundle): a child carrying the beam's class, with the beam it stretches.</summary>
+        [Prefab("games:Thunder_WeaponEffect"), Prefab("games:ThunderTwo_WeaponEffect")]
+        static void ThunderBeam(GameObject prefab)
+        {
+            Component line = NewObject("Line", prefab.transform).AddComponent(T("JallaNia.SkillThunderLine"));
+            SetField(line, "m_FromObj", NewObject("m_FromObj", line.transform));
+        }
+
+        /// <summary>The freeze's ice flower on a frozen fish (the table's bundle): a picture (the freeze sizes its flowers by its area).</summary>
+        [Prefab("games:IceFlowerEffect")]
+        static void IceFlower(GameObject prefab) { NewObject("Ice", prefab.transform).AddComponent<SpriteRenderer>(); }
+
+        /// <summary>A dropped coin (the drops' coin prefab): the coin it shows, with its bounce animator.</summary>
+        [Holds("JallaNia.ShowDropCoin")]
+        static void DropCoin(Component coin) { NewObject("Coin", coin.transform).AddComponent<Animator>(); }
 
         /// <summary>The flames on a fish a weapon card's shot kills (the table's bundle).</summary>
         [Prefab("games:FireExplosionEffect")]
@@ -318,8 +346,8 @@ namespace Start
 
         /// <summary>
         /// The tutorial's UI: the menu's info button, the fake bet's two effects, the two quest boards with their
-        /// animators and text, the three coins, the help's page, the buttons it switches (lock target, true bet, skill)
-        /// and the won money's text.
+        /// animators and text, the three coins, the help's page, the buttons it switches (lock target, true bet, skill),
+        /// the won money's text and the shoot point (the turtle's shot button).
         /// </summary>
         [Holds("JallaNia.FH_TutorialUI")]
         static void TutorialUI(Component ui)
@@ -333,6 +361,10 @@ namespace Start
             SetField(ui, "m_PageGobjList", new System.Collections.Generic.List<GameObject> { NewObject("InfoPage", ui.transform) });
             foreach (string button in new[] { "m_LockTigger", "m_TrueBet", "m_SkillBtn" }) SetField(ui, button, NewObject(button, ui.transform).AddComponent<Button>().gameObject);
             SetField(ui, "m_AddMoney", NewObject("m_AddMoney", ui.transform).AddComponent<Text>().gameObject);
+            GameObject shoot = NewObject("m_ShootPoint", ui.transform); // the shot's button: hidden until the lesson asks for the shot (step 6)
+            shoot.AddComponent<Button>();
+            shoot.SetActive(false);
+            SetField(ui, "m_ShootPoint", shoot);
         }
 
         static GameObject[] Slots(Component c, string name, int n) { return Enumerable.Range(0, n).Select(i => NewObject(name + i, c.transform)).ToArray(); }

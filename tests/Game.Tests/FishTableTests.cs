@@ -147,12 +147,107 @@ namespace Game.Tests
                     Assert.Equal(left.ToString(), count.text);
                     Assert.True(TestHost.Wait(() => !WeaponManager.Instance.m_bLockSkill && !lockIcon.IsUsing && !lockIcon.IsClickLocked && !lockIcon.RejectSkUsing));
                 }
-                // No lock left and no gems for one: nothing is sent, the coin shop opens.
+                // No lock left and no gems for one: nothing is sent, the coin shop opens with its products and VIP points.
                 bar.OnClickItem(lockIcon);
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() != null));
+                var shop = UnityEngine.Object.FindObjectOfType<BuyCoinWindow>();
+                Assert.True(TestHost.Wait(() => FishRun.Field<UILabel>(shop, "m_VipPointLabel").text.Contains(" / ")));
                 Assert.Equal(2, sent());
                 Assert.False(WeaponManager.Instance.m_bLockSkill);
                 Assert.Equal(0, run.Me.Gem);
+            }
+        }
+
+        // The start's fish run for a player the server left 250 coins: after its shot and catch the seat's money is the
+        // credit; the auto-fire button then fires what that money pays for, stops and opens the coin shop.
+        [Fact]
+        public void SeatMoneyCountsTheCatchAndTooFewCoinsStopAutoFireAndOpenTheShop()
+        {
+            using (var run = new FishRun(run: "lobby"))
+            {
+                run.Me.Coin = 250;
+                Assert.True(Start.Program.Run("fish"));
+                GameSystem game = GameClient.Instance.getGameSystem();
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(game.getMainPlayerSeat());
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == run.Me.Coin && game.getMainPlayer().coin == run.Me.Coin));
+                double left = run.Me.Coin;
+                Func<int> shots = run.Count("weapon/w1");
+                PlayerUIManager.Instance.AutoShoot();
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() != null));
+                Assert.False(WeaponManager.Instance.m_bAutoShootOn);
+                Assert.Equal((int)(left / 100), shots());
+            }
+        }
+
+        // Players seated at fish tables (GET_FH_PLAYER_COUNT): the lobby's fish entrance shows them all; through it, the fish
+        // lobby's room tiles show each room's, and the room menu's poll shows one who sits down later.
+        [Fact]
+        public void FishLobbyRoomsShowThePlayersAtTheirTables()
+        {
+            using (var run = new FishRun(run: "page"))
+            {
+                void Seat(string room) { var p = run.Server.AddPlayer(room); p.TableId = "T1"; run.Server.FishRooms[p] = room; }
+                Seat("vip"); Seat("vip"); Seat("normal");
+                Assert.True(Start.Program.Run("lobby"));
+                LobbyLeftPinWindow pin = UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow;
+                Assert.True(TestHost.Wait(() => pin.m_PlayerCount.text == "3"));
+                pin.ClickTreasureOfDeepSeaBtn();
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Func<string, string> shown = room => UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>()
+                    .First(t => t.RoomInfo.m_RoomType.ToString() == room).m_PlayerNumLabel.text;
+                Assert.True(TestHost.Wait(() => shown("vip") == "2" && shown("normal") == "1"));
+                Assert.Equal(string.Empty, shown("rookie"));
+                Seat("rookie");
+                Assert.True(TestHost.Wait(() => shown("rookie") == "1"));
+            }
+        }
+
+        // The freeze icon's tap: the server takes one of the two items and stops the table's fish for its time; the label
+        // counts down, the fish stands still, and when the freeze ends the auto-fire button shoots again.
+        [Fact]
+        public void FreezeStopsTheFishForItsTimeThenAutoFireShoots()
+        {
+            using (var run = new FishRun())
+            {
+                var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
+                SkillIcon freeze = bar.GetSkillIcon(ESkillType.Freeze);
+                Text count = FishRun.Field<Text>(freeze, "m_CountLabel");
+                int sid = run.Server.SpawnFish(0, 50, 50, 90, 100);
+                Assert.True(TestHost.Wait(() => count.text == "2" && FishMaintainer.Instance.GetFishBySID(sid) != null));
+                bar.OnClickItem(freeze);
+                Assert.True(TestHost.Wait(() => count.text == "1" && FishMaintainer.Instance.GetFishBySID(sid).isPause));
+                Assert.Equal(1, run.Server.FishItems(run.Me)[30003]);
+                Assert.True(TestHost.Wait(() => !FishMaintainer.Instance.GetFishBySID(sid).isPause, 2000)); // the server's 5 s
+
+                Func<int> shots = run.Count("weapon/w1");
+                PlayerUIManager.Instance.AutoShoot();
+                Assert.True(TestHost.Wait(() => shots() >= 3));
+            }
+        }
+
+        // A VIP 3 player with gems (the start's fish run after the server gave them): the violent, thunder and summon icons'
+        // taps each take their price in gems; violent (its cannon) and thunder (its beam) run for their time and end,
+        // summon brings the server's fish.
+        [Fact]
+        public void GemSkillsRunOnTheTableAndEnd()
+        {
+            using (var run = new FishRun(run: "lobby"))
+            {
+                run.Me.Gem = 100;
+                run.Me.VipLevel = 3;
+                Assert.True(Start.Program.Run("fish"));
+                var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
+                var skills = WeaponManager.Instance.m_WeaponUIManager[GameClient.Instance.getGameSystem().getMainPlayerSeat()].UsingSkills;
+                foreach (var (skill, gems) in new[] { (ESkillType.Violent, 90), (ESkillType.Thunder, 70) })
+                {
+                    bar.OnClickItem(bar.GetSkillIcon(skill));
+                    Assert.True(TestHost.Wait(() => WeaponManager.Instance.GetSkillType(skill) && run.Me.Gem == gems));
+                    Assert.True(TestHost.Wait(() => skills.Count == 0));
+                }
+                bar.OnClickItem(bar.GetSkillIcon(ESkillType.Summon));
+                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(2) != null)); // the run's catch was fish 1
+                Assert.True(TestHost.Wait(() => skills.Count == 0));
+                Assert.Equal(60, run.Me.Gem);
             }
         }
 
@@ -178,7 +273,7 @@ namespace Game.Tests
     /// The README's fish run (TestHost.Boot("fish")) to the table, in a fresh data folder as the start's own run has
     /// (a folder left by an earlier run holds a bundle list the next run's downloads trip on); the table's socket is
     /// closed and the folder deleted at the end. The room is the start's choice of room (Start.Program.FishRoom); the
-    /// run may stop earlier ("lobby").
+    /// run may stop earlier ("lobby", "page": a test may then go on with Start.Program.Run).
     /// </summary>
     sealed class FishRun : IDisposable
     {
