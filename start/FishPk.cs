@@ -22,24 +22,11 @@ namespace Start
             Build("FishHunterPKTournament", new[] { "PKTournament.FHPKTourLobby", "PKTournament.FHPKTourWindowHandler", "PKTournament.FHPKTutorialCtrl", "TopBarMainRoot", "TopBarManager" });
         }
 
-        /// <summary>The match list's grid and its row prefab (shown as it is copied); the winners' row prefab.</summary>
-        [Holds("PKTournament.FHPKTourMatchesStateCtrl")]
-        static void FishPkMatches(Component matches)
-        {
-            if (Field(matches, "m_GridObj") != null) return;
-            SetField(matches, "m_GridObj", Part(matches.gameObject, "UIGrid").gameObject);
-            GameObject row = NewObject("FHPKTourMatchStateItem", Assets()); // a prefab: its copies (the rows) wake, it doesn't
-            Fill(row.AddComponent(T("PKTournament.FHPKTourMatchStateItem")), 1);
-            SetField(matches, "m_MatchStatePrefab", row);
-        }
-
+        /// <summary>The winners' row prefab (the match list's is the slot PK lobby's, Tournaments.cs).</summary>
         [Holds("PKTournament.FHPKTourLeaderBoardCtrl")]
         static void FishPkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.FHPKTourLeaderBoardItem")); }
 
-        /// <summary>A match row's background names and a winner row's frames and colours, one per room type (low, middle, high).</summary>
-        [Holds("PKTournament.FHPKTourMatchStateItem")]
-        static void FishPkMatchRow(Component row) { SetField(row, "m_RoomTypeSpriteNameList", new string[3]); }
-
+        /// <summary>A winner row's frames and colours, one per room type (low, middle, high).</summary>
         [Holds("PKTournament.FHPKTourLeaderBoardItem")]
         static void FishPkWinnerRow(Component row)
         {
@@ -50,36 +37,6 @@ namespace Start
         /// <summary>The ticket info's buy buttons (as the slot PK lobby's).</summary>
         [Holds("PKTournament.FHTicketInfoCtrl")]
         static void FishPkTicketInfo(Component info) { TicketInfo(info); }
-
-        /// <summary>
-        /// The fish PK windows the handler opens by name (in the lobby, and in the duel's FHPKWindowHandler): the ticket pay
-        /// window (its buttons' colliders, the round panels it lays out), the battle result with its four panels (win, lose,
-        /// tie, unfinished) and the prize's collect window.
-        /// </summary>
-        [Holds("PKTournament.FHPKTourWindowHandler")]
-        static void FishPkWindows(Component handler)
-        {
-            if (Entries(handler, "m_MsgPrefabList", 3) is not Array windows) return;
-            string[] names = { "TicketPay", "FHBattleResult", "CollectPrize" };
-            SetField(handler, "m_MsgNameList", names);
-            for (int i = 0; i < names.Length; i++)
-            {
-                ((GameObject)windows.GetValue(i)).name = names[i];
-                ((GameObject)windows.GetValue(i)).SetActive(false); // closed until opened
-            }
-            GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
-            Component ticket = pay.AddComponent(T("PKTournament.FHPKTourMsgTicketPay"));
-            Entries(ticket, "m_RoundObjAry", 3);
-            Entries(ticket, "m_ShinyFrame", 1);
-            Fill(ticket, 1);
-            foreach (string button in new[] { "m_JoinRoundOneBtn", "m_RoundOneFreePassBtn" }) ((Component)Field(ticket, button)).gameObject.AddComponent<BoxCollider>();
-            ((GameObject)Field(ticket, "m_BG1Obj")).AddComponent(T("UISprite"));
-            Component battle = result.AddComponent(T("PKTournament.FHPKTourMsgBattleResult"));
-            SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament.FHPKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
-            foreach (Component panel in (Array)Field(battle, "m_Window")) Fill(panel, 1);
-            Fill(battle, 1);
-            Fill(((GameObject)windows.GetValue(2)).AddComponent(T("PKTournament.FHPKTourWindowCollect")), 1);
-        }
 
         /// <summary>The won duel's round light and the lost duel's buttons (as the slot PK's panels).</summary>
         [Holds("PKTournament.FHPKTourWindowWin")] static void FishPkRoundLight(Component panel) { PkRoundLight(panel); }

@@ -125,7 +125,8 @@ namespace Start
             { "PASS_CARD_WAS_PRICE", "Was ${0}" }, { "PASS_CARD_PAY_TIP_DATE", "${0} for 30 days" },
             { "PASS_CARD_PAY_TIP_PRICE", "${0} for 30 days" }, { "PASS_CARD_ANNOUNCEMENT_RENEW_DATE", "Renews on {0}" },
             { "FH_BET_UI_TOTALBET_TXT", "BET {0}" },
-            { "CACHAPON_DRAW_LABEL", "x{0}" }, { "CACHAPON_CONFIRM", "Draw {0}?" }, { "FH_FISH_BOAT_TIPS", "Boats: {0}" } };
+            { "CACHAPON_DRAW_LABEL", "x{0}" }, { "CACHAPON_CONFIRM", "Draw {0}?" }, { "FH_FISH_BOAT_TIPS", "Boats: {0}" },
+            { "PK_BUY_TICKET_AMOUNT", "{0} tickets" } };
 
         [Prefab("LoadMultLangSetting")]
         static void LanguageTexts(GameObject prefab)

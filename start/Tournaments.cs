@@ -55,44 +55,58 @@ namespace Start
                 }
         }
 
-        /// <summary>The match list's grid and its item prefab; the winners' grid's item prefab.</summary>
-        [Holds("PKTournament.PKTourMatchesStateCtrl")]
+        /// <summary>The slot and fish PK lobbies' match list: its grid and its row prefab (shown as it is copied).</summary>
+        [Holds("PKTournament.PKTourMatchesStateCtrl", "PKTournament.FHPKTourMatchesStateCtrl")]
         static void PkMatches(Component matches)
         {
             if (Field(matches, "m_GridObj") != null) return;
             SetField(matches, "m_GridObj", Part(matches.gameObject, "UIGrid").gameObject);
-            SetField(matches, "m_MatchStatePrefab", Item(matches, "PKTournament.PKTourMatchStateItem"));
+            string rowClass = matches.GetType().FullName.Replace("MatchesStateCtrl", "MatchStateItem");
+            GameObject row = NewObject(rowClass.Substring(rowClass.IndexOf('.') + 1), Assets()); // a prefab: its copies (the rows) wake, it doesn't
+            Fill(row.AddComponent(T(rowClass)), 1);
+            SetField(matches, "m_MatchStatePrefab", row);
         }
+
+        /// <summary>The winners' grid's item prefab.</summary>
+        /// <summary>A slot or fish match row's background names, one per room type (low, middle, high).</summary>
+        [Holds("PKTournament.PKTourMatchStateItem", "PKTournament.FHPKTourMatchStateItem")]
+        static void PkMatchRow(Component row) { SetField(row, "m_RoomTypeSpriteNameList", new string[3]); }
 
         [Holds("PKTournament.PKTourLeaderBoardCtrl")]
         static void PkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.PKTourLeaderBoardItem")); }
 
         /// <summary>
-        /// The PK windows the handler opens by name (in the PK lobby and in the machine's PKWindowHandler): the ticket
-        /// pay window (its buttons' colliders, the three round panels it lays out, the first round's frame) and the
-        /// battle result with its four result panels (win, lose, tie, unfinished); and the PK tutorial beside them.
+        /// The slot and fish PK windows the handler opens by name (in the PK lobbies, and in a battle's PKWindowHandler or
+        /// the duel's FHPKWindowHandler): the ticket pay window (its buttons' colliders, the three round panels it lays out,
+        /// the first round's frame), the battle result with its four result panels (win, lose, tie, unfinished) and the won
+        /// prize's collect window; beside the slot ones, the PK tutorial. The fish classes are the slot ones with "FH" before
+        /// them (the fish result window's name too).
         /// </summary>
-        [Holds("PKTournament.PKTourWindowHandler")]
+        [Holds("PKTournament.PKTourWindowHandler", "PKTournament.FHPKTourWindowHandler")]
         static void PkWindows(Component handler)
         {
-            if (Entries(handler, "m_MsgPrefabList", 2) is not Array windows) return;
-            SetField(handler, "m_MsgNameList", new[] { "TicketPay", "BattleResult" });
+            if (Entries(handler, "m_MsgPrefabList", 3) is not Array windows) return;
+            string fh = handler.GetType().Name.StartsWith("FH") ? "FH" : "";
+            string[] names = { "TicketPay", fh + "BattleResult", "CollectPrize" };
+            SetField(handler, "m_MsgNameList", names);
+            for (int i = 0; i < names.Length; i++)
+            {
+                ((GameObject)windows.GetValue(i)).name = names[i];
+                ((GameObject)windows.GetValue(i)).SetActive(false); // closed until opened
+            }
             GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
-            pay.name = "TicketPay";
-            result.name = "BattleResult";
-            pay.SetActive(false); // closed until opened
-            result.SetActive(false);
-            Component ticket = pay.AddComponent(T("PKTournament.PKTourMsgTicketPay"));
+            Component ticket = pay.AddComponent(T("PKTournament." + fh + "PKTourMsgTicketPay"));
             Entries(ticket, "m_RoundObjAry", 3);
             Entries(ticket, "m_ShinyFrame", 1);
             Fill(ticket, 1);
             foreach (string button in new[] { "m_JoinRoundOneBtn", "m_RoundOneFreePassBtn" }) ((Component)Field(ticket, button)).gameObject.AddComponent<BoxCollider>();
             ((GameObject)Field(ticket, "m_BG1Obj")).AddComponent(T("UISprite"));
-            Component battle = result.AddComponent(T("PKTournament.PKTourMsgBattleResult"));
-            SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament.PKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
+            Component battle = result.AddComponent(T("PKTournament." + fh + "PKTourMsgBattleResult"));
+            SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament." + fh + "PKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
             foreach (Component panel in (Array)Field(battle, "m_Window")) Fill(panel, 1);
             Fill(battle, 1);
-            Fill(Part(handler.gameObject, "PKTournament.PKTutorialCtrl"), 1);
+            Fill(((GameObject)windows.GetValue(2)).AddComponent(T("PKTournament." + fh + "PKTourWindowCollect")), 1);
+            if (fh == "") Fill(Part(handler.gameObject, "PKTournament.PKTutorialCtrl"), 1);
         }
 
         /// <summary>The top bar's anchor (a machine's PK and arena bars move the main bar out of sight through it).</summary>
@@ -119,6 +133,10 @@ namespace Start
             light.AddComponent(T("NGUISpriteChange"));
             SetField(bar, "m_RoundLightUI", light);
         }
+
+        /// <summary>The slot and fish won battle's buttons, each of its own (the panel shows one of next round and get prize).</summary>
+        [Holds("PKTournament.PKTourWindowWin", "PKTournament.FHPKTourWindowWin")]
+        static void PkWinButtons(Component panel) { if (Field(panel, "m_GetPrizeBtn") == null) Buttons(panel, "m_LobbyBtn", "m_NextRoundBtn", "m_GetPrizeBtn"); }
 
         /// <summary>The lost battle's buttons (their colliders go off while a request is out).</summary>
         [Holds("PKTournament.PKTourWindowLose")]
@@ -171,6 +189,10 @@ namespace Start
             SetField(info, "m_BuyButtonDic", buttons);
         }
 
+        /// <summary>The PK ticket shop (PopUpMessage/BUY_TICKET_MESSAGE): a product slot for each of the server's three ticket products.</summary>
+        [Holds("BuyTicketMessage")]
+        static void TicketShop(Component shop) { if (((Array)Field(shop, "m_ProductUIAry"))?.Length is null or 0) SetField(shop, "m_ProductUIAry", Array.CreateInstance(T("PKTournament.ProductUI"), 3)); }
+
         // The tournament centre scene: its manager (which asks the centre's state on its start) with the entrance tiles.
         [Scene("TournamentCenter")]
         static void TournamentCentreScene() { Build("TournamentCenter", new[] { "TournamentCenter.TournamentCenterManager", "TopBarMainRoot", "TopBarManager" }); }
@@ -202,6 +224,14 @@ namespace Start
         static void ArenaTabs(Component tabs)
         {
             if (Entries(tabs, "m_TabBrefabs", 1, "Arena.ArenaTab") is Array a) ((GameObject)a.GetValue(0)).SetActive(false);
+        }
+
+        /// <summary>The champions board's boxes (three), each with its name's outline colour per background (one: skin 0).</summary>
+        [Holds("Arena.ArenaLobbyWinnerManager")]
+        static void ArenaChampions(Component board)
+        {
+            if (Entries(board, "m_WinnerBoxes", 3, "Arena.ArenaWinnerPlayerBox") is Array boxes)
+                foreach (Component box in boxes) SetField(box, "m_TextOutlineColorList", new Color[1]);
         }
 
         [Holds("Arena.ArenaLobbyRoomManager")]
@@ -280,9 +310,14 @@ namespace Start
             if (Field(window, "m_GameFinishedLabelRoot") == null) SetField(window, "m_GameFinishedLabelRoot", NewObject("GameFinishedLabel", window.transform).transform);
         }
 
-        /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out.</summary>
+        /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out;
+        /// the rank's count-up lasts a second (a count-up of no time never plays).</summary>
         [Holds("League.LGIngameRacingBarWindow", "NumberAnimationCurve")]
-        static void LeagueRankBar(Component bar) { Own(bar); }
+        static void LeagueRankBar(Component bar)
+        {
+            Own(bar);
+            if (Field(bar, "m_RankLabelAnimation") is Component rank) SetField(rank, "m_fAnimationTime", 1f);
+        }
 
         /// <summary>
         /// The group competition's page (in the event window): its extra reward tip (a child of its own) and its race; the race

@@ -29,7 +29,9 @@ namespace GameServer
 
 		// PK rooms: type, ticket, line bet, prize of a won round.
 		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000 }, new object[] { "mid", 3, 25, 80000 }, new object[] { "high", 5, 100, 300000 } };
-		const int PkSpins = 10, PkSeconds = 180;
+		// A battle is one round (no next round is served: a won round's prize is collected in the PK lobby); the lose panel
+		// offers a retry for the room's tickets for PkRetrySeconds.
+		const int PkSpins = 10, PkSeconds = 180, PkRetrySeconds = 60;
 		// Daily missions: name, target, what it counts (spins or level); rewards: coin, missions needed.
 		static readonly object[][] s_missions = { new object[] { "Spin 5 times", 5, "spin" }, new object[] { "Spin 20 times", 20, "spin" }, new object[] { "Reach level 3", 3, "level" } };
 		static readonly int[][] s_dailyRewards = { new[] { 5000, 1 }, new[] { 20000, 2 }, new[] { 50000, 3 } };
@@ -133,12 +135,14 @@ namespace GameServer
 				if (b == null) return null;
 				int result = PkResult(b);
 				double prize = result == 1 ? PkPrize(b) : 0;
+				JsonObject user = PkUser(p.ArkId, p.Nickname);
+				user["ticket"] = Feature(p).Ticket; // the lose panel's tickets held
 				return new JsonObject
 				{
 					["opponent_done"] = b.OppLeftSpin <= 0, ["player_win_result"] = result, ["round_no"] = b.Round, ["battle_id"] = b.Id,
-					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = PkUser(p.ArkId, p.Nickname), ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
-					["pre_prize"] = 0, ["cur_prize"] = prize, ["total_prize"] = prize, ["can_next_round"] = result == 1, ["can_get_prize"] = result == 1 && !b.Prized,
-					["can_retry"] = result != 1,
+					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = user, ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
+					["pre_prize"] = 0, ["cur_prize"] = prize, ["total_prize"] = prize, ["can_next_round"] = false, ["can_get_prize"] = result == 1 && !b.Prized,
+					["can_retry"] = result != 1, ["retry_ticket"] = (int)s_pkRooms.First(r => (string)r[0] == b.Room)[1], ["retry_left_time"] = PkRetrySeconds,
 				};
 			};
 			CmdHandlers["PK_GET_PRIZE"] = (p, d) =>

@@ -62,6 +62,7 @@ namespace GameServer
 			AddCentreHandlers();
 			AddTournamentMachineHandlers();
 			AddLeagueHandlers();
+			AddPkListHandlers();
 			CmdHandlers["ENTER_ARENA_LOBBY"] = (p, d) =>
 			{
 				long end = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
@@ -242,12 +243,12 @@ namespace GameServer
 namespace GameServer
 {
 	// The league (LGCtrl): a daily race of the machines' slot wins (the leaderboard's daily total win), run during
-	// LeagueHours of each UTC day; the player's rank is among the league's other players (LeagueRivals' points), the
-	// first LeaguePrizes ranks are paid.
+	// LeagueHours of each UTC day in rounds of an hour (the window counts a round's time down in minutes and seconds); the
+	// player's rank is among the league's other players (LeagueRivals' points), the first LeaguePrizes ranks are paid.
 	//   GET_LG_SETTING {} -> {synchronize_time, update_rank_time_during, show_up_master_hint_time,
 	//        rank_display_elite_threhold, rank_display_master_threhold, master_get_prize_vip_limit, lg_level_threshold}
-	//   GET_LG_TIP {game_id} -> {status (contest in LeagueHours, coming in the hour before, else offline), left_time (to the
-	//        contest's end, or start), player_lg_level (1: elite), level_prize [master, elite], total_player_num}
+	//   GET_LG_TIP {game_id} -> {status (contest in LeagueHours, coming in the hour before, else offline), left_time (seconds to the
+	//        round's end, or the contest's start), player_lg_level (1: elite), level_prize [master, elite], total_player_num}
 	//   GET_LG_RANK {game_id} -> {user_rank, user_point, total_player_num, prize_list_len}
 	public sealed partial class StandInServer
 	{
@@ -271,7 +272,7 @@ namespace GameServer
 			{
 				System.DateTime now = System.DateTime.UtcNow;
 				bool contest = now.Hour >= LeagueHours.From && now.Hour < LeagueHours.To, coming = !contest && LeagueHours.From < LeagueHours.To && (now.Hour + 1) % 24 == LeagueHours.From; // no hours: no league to come
-				System.DateTime until = now.Date.AddHours(contest ? LeagueHours.To : coming ? now.Hour + 1 : 0);
+				System.DateTime until = now.Date.AddHours(now.Hour + 1); // the round's end, or the contest's start
 				return new JsonObject
 				{
 					["status"] = contest ? "contest" : coming ? "coming" : "offline", ["left_time"] = contest || coming ? (int)(until - now).TotalSeconds : 0,
@@ -285,6 +286,136 @@ namespace GameServer
 				{
 					["user_rank"] = 1 + LeagueRivals.Count(x => x > points), ["user_point"] = points, ["total_player_num"] = LeagueRivals.Length + 1, ["prize_list_len"] = LeaguePrizes,
 				};
+			};
+		}
+	}
+}
+
+namespace GameServer
+{
+	// The PK notices, lists and ticket shop around the PK lobbies (LobbyLeftPinWindow, PKTourCtrl, PKTourLobby), from the PK
+	// battles played (the slot battles of FeatureCommands.cs, kept here as they are joined, and FishPk.cs's fish duels);
+	// and the arena's champions (TournamentCommands.cs's seats). No free pass is given (the rooms' freepass is 0).
+	//   GET_PK_INFO {channel} -> {enable (now in PkHours), free_pass_left_days 0}
+	//   GET_PK_FREEPASS_REWARD {} -> {pkpass_reward 0, free_pass_run_out false, next_take_left_time -1 (none to come)}
+	//   GET_PK_WINNER_LIST {} -> {update_frequency 0, winner_list[{battle_id, battle_type, win_coin, winner_user_info}]}:
+	//        every player's won battles, slot and fish
+	//   GET_USER_PK_BATTLE_LIST {} -> {update_frequency 0, user_battle_list[{battle_id, battle_type, status (0 in play,
+	//        2 reckoned)}]}: the player's battles, slot and fish
+	//   PK_UPDATE_USER_BATTLE_LIST -> FishPk.cs's list (the fish duels) and the player's slot battles {battle_id,
+	//        battle_type "slots", room_type, round_no, status (0 in play, 2 ended: its result to see, 4 prize collected),
+	//        player_win_result, scores, opponent_user_info, coin_reward}
+	//   GET_TICKET_PRODUCT_LIST {pay_type} -> {product_list: the ticket products {product_id, pay_id, price, base_item and
+	//        total_item {ticket, coin 0, vip_point}}, products: the same by product id}
+	//   MAKE_ORDER {pay_id of a ticket product} -> an order; its COMMIT_PURCHASE (the shop's: a paid receipt, once)
+	//        credits the tickets: game{after_user_data{ticket}}
+	//   GET_ARENA_ALL_CHAMPION_LIST {} -> {center_champion_data{C1: the finished seats that ranked first, newest first
+	//        [{user_id, nickname, country, third_party_info, room_id, win_prize, champion_skin_id 0, cost_type "coin",
+	//        announce_flag true}]}}
+	public sealed partial class StandInServer
+	{
+		// Ticket products: pay id, price, tickets.
+		static readonly (string pay, double price, int tickets)[] s_ticketProducts = { ("ticket01", 0.99, 5), ("ticket02", 4.99, 30), ("ticket03", 9.99, 70) };
+		readonly List<(Player player, PkBattle battle)> m_pkPlayed = new List<(Player, PkBattle)>();
+
+		static JsonObject TicketProduct((string pay, double price, int tickets) t)
+		{
+			JsonObject item = new JsonObject { ["ticket"] = t.tickets, ["coin"] = 0L, ["vip_point"] = (int)System.Math.Ceiling(t.price * 4) };
+			return new JsonObject
+			{
+				["product_id"] = t.pay, ["pay_id"] = t.pay, ["pay_type"] = "GooglePlay", ["currency_id"] = "USD", ["price"] = t.price,
+				["base_item"] = item, ["free_rate"] = new JsonObject { ["ticket"] = 100 }, ["total_item"] = item.DeepClone(),
+			};
+		}
+
+		/// <summary>The PK battles of a player (null: every player's) that ended, slot and fish: (id, type, player, won, prize).</summary>
+		IEnumerable<(string id, string type, Player player, bool won, bool ended, double prize)> PkBattles(Player only)
+		{
+			foreach (var x in m_pkPlayed.Where(x => only == null || x.player == only))
+				yield return (x.battle.Id, "slots", x.player, PkResult(x.battle) == 1, x.battle.LeftSpin <= 0 || PkLeftTime(x.battle) <= 0, PkPrize(x.battle));
+			foreach (FishDuel x in m_fishDuels.Where(x => only == null || x.Player == only).ToList())
+				yield return (x.Id, "fish", x.Player, x.Ended && DuelResult(x) == 1, x.Ended, x.Prize);
+		}
+
+		void AddPkListHandlers()
+		{
+			CmdHandlers["GET_PK_INFO"] = (p, d) => new JsonObject { ["enable"] = System.DateTime.UtcNow.Hour >= PkHours.From && System.DateTime.UtcNow.Hour < PkHours.To, ["free_pass_left_days"] = 0 };
+			CmdHandlers["GET_PK_FREEPASS_REWARD"] = (p, d) => new JsonObject { ["pkpass_reward"] = 0, ["free_pass_run_out"] = false, ["next_take_left_time"] = -1 };
+			CmdHandlers["GET_PK_WINNER_LIST"] = (p, d) => new JsonObject
+			{
+				["update_frequency"] = 0,
+				["winner_list"] = new JsonArray(PkBattles(null).Where(x => x.won).Select(x => (JsonNode)new JsonObject
+				{
+					["battle_id"] = x.id, ["battle_type"] = x.type, ["win_coin"] = x.prize, ["winner_user_info"] = PkUser(x.player.ArkId, x.player.Nickname),
+				}).ToArray()),
+			};
+			CmdHandlers["GET_USER_PK_BATTLE_LIST"] = (p, d) => new JsonObject
+			{
+				["update_frequency"] = 0,
+				["user_battle_list"] = new JsonArray(PkBattles(p).Select(x => (JsonNode)new JsonObject { ["battle_id"] = x.id, ["battle_type"] = x.type, ["status"] = x.ended ? 2 : 0 }).ToArray()),
+			};
+			var join = CmdHandlers["PK_JOIN_ROUND"];
+			CmdHandlers["PK_JOIN_ROUND"] = (p, d) =>
+			{
+				JsonObject reply = join(p, d);
+				PkBattle b = Feature(p).Battle;
+				if (b != null && (string)reply?["battle_id"] == b.Id) m_pkPlayed.Add((p, b));
+				return reply;
+			};
+			var battles = CmdHandlers["PK_UPDATE_USER_BATTLE_LIST"];
+			CmdHandlers["PK_UPDATE_USER_BATTLE_LIST"] = (p, d) =>
+			{
+				JsonObject reply = battles(p, d);
+				foreach (PkBattle b in m_pkPlayed.Where(x => x.player == p).Select(x => x.battle))
+				{
+					bool ended = b.LeftSpin <= 0 || PkLeftTime(b) <= 0;
+					reply["user_battle_list"].AsArray().Add(new JsonObject
+					{
+						["battle_id"] = b.Id, ["battle_type"] = "slots", ["room_type"] = b.Room, ["round_no"] = b.Round, ["status"] = b.Prized ? 4 : ended ? 2 : 0,
+						["player_win_result"] = PkResult(b), ["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
+						["coin_reward"] = b.Prized ? PkPrize(b) : 0,
+					});
+				}
+				return reply;
+			};
+
+			CmdHandlers["GET_TICKET_PRODUCT_LIST"] = (p, d) => new JsonObject
+			{
+				["product_list"] = new JsonArray(s_ticketProducts.Select(t => (JsonNode)TicketProduct(t)).ToArray()),
+				["products"] = new JsonObject(s_ticketProducts.Select(t => new KeyValuePair<string, JsonNode>(t.pay, TicketProduct(t)))),
+				["is_special_sale"] = false,
+			};
+			var makeOrder = CmdHandlers["MAKE_ORDER"];
+			CmdHandlers["MAKE_ORDER"] = (p, d) =>
+			{
+				var ticket = s_ticketProducts.FirstOrDefault(t => t.pay == FeatStr(d, "pay_id"));
+				if (ticket.pay == null) return makeOrder(p, d);
+				string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
+				m_orders[orderId] = (p, TicketProduct(ticket), false);
+				return new JsonObject { ["order_id"] = orderId, ["pay_id"] = ticket.pay };
+			};
+			var commit = CmdHandlers["COMMIT_PURCHASE"];
+			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
+			{
+				JsonObject reply = commit(p, d);
+				JsonNode tickets = reply["order_id"] != null ? m_orders[(string)reply["order_id"]].product["total_item"]?["ticket"] : null;
+				if (tickets == null) return reply;
+				Feature(p).Ticket += (int)tickets;
+				reply["game"] = new JsonObject { ["after_user_data"] = new JsonObject { ["ticket"] = Feature(p).Ticket } };
+				return reply;
+			};
+
+			CmdHandlers["GET_ARENA_ALL_CHAMPION_LIST"] = (p, d) => new JsonObject
+			{
+				["center_champion_data"] = new JsonObject
+				{
+					["C1"] = new JsonArray(m_arenaSeats.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).Select(x => (x.Key, x.Value)).OrderByDescending(x => int.Parse(x.Item2.Sn.Substring(4)))
+						.Select(x => (player: x.Item1, seat: x.Item2)).Select(x => (JsonNode)new JsonObject
+					{
+						["user_id"] = x.player.ArkId, ["nickname"] = x.player.Nickname, ["country"] = "US", ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty },
+						["room_id"] = x.seat.Room, ["win_prize"] = ArenaPrize(x.seat), ["champion_skin_id"] = 0, ["cost_type"] = "coin", ["announce_flag"] = true,
+					}).ToArray()),
+				},
 			};
 		}
 	}

@@ -60,27 +60,73 @@ namespace Game.Tests
             return Find<TournamentEntrance>();
         }
 
-        // The PK button opens the PK lobby; a room's join and the ticket window's round-one button pay the room's tickets
-        // and start the battle on the room's machine, whose spins (PK_SPIN_EX) score the round until its spins are used;
-        // then the battle result shows the panel of the server's outcome. The spins cost no coins.
-        [Fact]
-        public void PkRoundRunsFromTheLobbyToItsResultOnASlotMachine()
+        /// <summary>The lobby's PK button and a room's join, to the ticket window; every board of the room's machine wins three
+        /// of a kind on each line, and the opponent's boards count rivalRate times.</summary>
+        PKTourMsgTicketPay PkLobbyRoom(double rivalRate)
         {
-            StandInServer.Player player = Boot();
-            double coins = player.Coin;
+            server.SlotStrips["dalverexDayOfTheDead"] = StandInServer.DefaultStrips.Select((s, r) => r < 3 ? new[] { 4 } : new[] { 5, 6 }).ToArray();
+            server.PkRivalRate = rivalRate;
             Find<LobbyLeftPinWindow>().ClickPKTournamentBtn();
             Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourRoomItem>() != null), log.ToString());
             Find<PKTourRoomsCtrl>().m_RoomItemObj[1].GetComponent<PKTourRoomItem>().ClickJoinRoomBtn();
             Assert.True(Wait(() => Find<PKTourMsgTicketPay>() != null));
-            Find<PKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
-            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
+            return Find<PKTourMsgTicketPay>();
+        }
 
+        /// <summary>The ticket window's round-one button, to the room's machine, spun until the battle result shows; returns its panel.</summary>
+        T PkBattle<T>(PKTourMsgTicketPay pay) where T : PKTourResultWindow
+        {
+            pay.ClickJoinRoomAndSelectRoundOneBtn();
+            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
             Assert.True(SpinUntil(() => Find<PKTourMsgBattleResult>() != null), log.ToString());
-            var battle = server.PkBattleOf(player).Value;
-            Assert.Equal(0, battle.LeftSpins);
-            string outcome = battle.Score > battle.Opponent ? "WinResult" : battle.Score == battle.Opponent ? "TieResult" : "LoseResult";
-            Assert.Equal(outcome, Assert.Single(Find<PKTourMsgBattleResult>().m_Window, w => w.gameObject.activeSelf).GetResultType());
+            return Assert.IsType<T>(Assert.Single(Find<PKTourMsgBattleResult>().m_Window, w => w.gameObject.activeSelf));
+        }
+
+        // A PK round on a slot machine, won: its spins (PK_SPIN_EX) score the round until they are used, at no coins; the
+        // win panel leads back to the PK lobby, whose match row shows the result again, and its get-prize opens the prize's
+        // window, whose collect pays the room's prize once. The lobby's top bar has asked the server's won battles
+        // (GET_PK_WINNER_LIST), which the game notes as seen.
+        [Fact]
+        public void PkRoundWonOnASlotMachineHasItsPrizeCollectedOnceInThePkLobby()
+        {
+            StandInServer.Player player = Boot();
+            double coins = player.Coin;
+            PkBattle<PKTourWindowWin>(PkLobbyRoom(0)).ClickBackToLobbyBtn();
+            Assert.Equal(0, server.PkBattleOf(player).Value.LeftSpins);
             Assert.Equal(coins, player.Coin);
+
+            Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourMatchStateItem>() != null), log.ToString());
+            Find<PKTourMatchStateItem>().OnClickButton();
+            Assert.True(Wait(() => Find<PKTourWindowWin>()?.m_GetPrizeBtn.gameObject.activeSelf == true));
+            EngineHost.RunFrame(); // the window's start
+            Find<PKTourWindowWin>().ClickGetPrize();
+            Assert.True(Wait(() => Find<PKTourWindowCollect>() != null));
+            PKTourWindowCollect prize = Find<PKTourWindowCollect>();
+            TestHost.Answered(server, "PK_GET_PRIZE", () => { prize.ClickGetPrize(); prize.ClickGetPrize(); }); // a double tap
+            Assert.True(Wait(() => !prize.gameObject.activeSelf));
+            Assert.Equal(coins + 80000, player.Coin);
+            Assert.Contains("B1", Local.GetString(SaveType.PK_TOUR_WINNER_LIST_SHOW));
+        }
+
+        // PK tickets: the ticket window's buy button opens the ticket shop with the server's products; a purchase the store
+        // answers unpaid credits nothing, a paid one its tickets (5) once. A lost round's panel shows the tickets held and the
+        // retry's cost (the room's tickets).
+        [Fact]
+        public void PkTicketsAreBoughtOnlyWhenPaidAndTheLostRoundShowsThoseHeld()
+        {
+            StandInServer.Player player = Boot();
+            PKTourMsgTicketPay pay = PkLobbyRoom(2);
+            TestHost.Answered(server, "GET_TICKET_PRODUCT_LIST", () => pay.OpenBuyTicketWindow());
+            ProductUI product = Find<BuyTicketMessage>().m_ProductUIAry[0];
+            Assert.Equal("$ .99", product.m_PriceLabel.text);
+            TestHost.Answered(server, "MAKE_ORDER", () => product.OnBuyClick());
+            Assert.True(Wait(() => !BuyCtrl.Instance.IsBuying));
+            PlatformStore.SetNextPurchasePaidForTest();
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => product.OnBuyClick());
+            Assert.Equal("15", pay.m_PlayerCureentTicketsNum.text);
+
+            PKTourWindowLose lose = PkBattle<PKTourWindowLose>(pay);
+            Assert.Equal(("12", "3"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RetryTicketUI.text));
         }
 
         // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
