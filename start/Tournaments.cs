@@ -311,12 +311,14 @@ namespace Start
         }
 
         /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out;
-        /// the rank's count-up lasts a second (a count-up of no time never plays).</summary>
+        /// the rank's count-up counts on the rank's label for a second (a count-up of no time never plays).</summary>
         [Holds("League.LGIngameRacingBarWindow", "NumberAnimationCurve")]
         static void LeagueRankBar(Component bar)
         {
             Own(bar);
-            if (Field(bar, "m_RankLabelAnimation") is Component rank) SetField(rank, "m_fAnimationTime", 1f);
+            if (Field(bar, "m_RankLabelAnimation") is not Component rank) return;
+            SetField(rank, "m_fAnimationTime", 1f);
+            SetField(rank, "m_ActionLabel", Field(bar, "m_RankLabel"));
         }
 
         /// <summary>

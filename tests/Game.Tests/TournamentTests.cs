@@ -32,6 +32,9 @@ namespace Game.Tests
 
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
+        /// <summary>A window's own field (its labels and parts are not public).</summary>
+        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+
         /// <summary>The start's lobby, with the game's log kept for a failure's message; returns the server's player.</summary>
         StandInServer.Player Boot()
         {
@@ -130,11 +133,13 @@ namespace Game.Tests
         }
 
         // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
-        // tappable), the fish tournament open in its season, the arena open.
+        // tappable), the fish tournament open in its season, the arena open; back in the lobby (the top bar's back button),
+        // its PK button shows PK coming soon (GET_PK_INFO).
         [Fact]
         public void TournamentCentreShowsTheServersSchedule()
         {
             Boot();
+            Assert.False(Find<LobbyLeftPinWindow>().m_ComingSoonObj.activeSelf);
             server.PkHours = (0, 0);
             server.FishSeason = (DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(1));
             TournamentEntrance centre = Centre();
@@ -143,16 +148,20 @@ namespace Game.Tests
             Assert.True(centre.m_FishEntranceItem.GetComponent<BoxCollider>().enabled);
             Assert.False(centre.m_FishEntranceItem.m_ComingSoonGO.activeSelf);
             Assert.False(centre.m_ArenaEntranceItem.m_UnderMaintenanceGO.activeSelf);
+            Find<TopBarMainRoot>().ClickBackButton();
+            Assert.True(Wait(() => Find<LobbyLeftPinWindow>()?.m_ComingSoonObj.activeSelf == true), log.ToString());
         }
 
         // The centre's arena tile opens the arena lobby; a room's tile downloads its game, then opens the room's window,
         // whose join takes a seat for the room's tickets and starts the room's machine on the seat's balance (ARENA_SPIN_EX;
-        // the player's coins stay) until it can't pay a bet: the finished window shows. Back in the arena lobby, the run's
-        // prize (by its score's rank) waits in its window and is collected once.
+        // the player's coins stay) until it can't pay a bet: the finished window shows. Every board wins (five times the bet),
+        // which ranks the run first. Back in the arena lobby, the run's prize waits in its window and is collected once, and
+        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST).
         [Fact]
         public void ArenaRunPlaysItsBalanceToTheEndAndItsPrizeIsCollectedOnce()
         {
             StandInServer.Player player = Boot();
+            server.SlotStrips["dalverexWitchForest"] = StandInServer.DefaultStrips.Select((s, r) => r < 3 ? new[] { 4 } : new[] { 5, 6 }).ToArray();
             double coins = player.Coin;
             Centre().m_ArenaEntranceItem.ClickButtonAndEnterScene();
             Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaLobbyRoom>() != null), log.ToString());
@@ -168,22 +177,22 @@ namespace Game.Tests
             Assert.True(SpinUntil(() => Find<ArenaGameFinishedWindow>() != null), log.ToString());
             Assert.Equal(0, ArenaCtrl.s_monoRef.GetBalance());
             Assert.Equal(coins, player.Coin);
-            double score = ArenaCtrl.s_monoRef.GetUIScore();
-            int rank = 1 + new[] { 250.0, 50 }.Count(x => x > score);
 
             Find<ArenaGameFinishedWindow>().ClickToLobby();
             Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString());
             ArenaCollectPrizeWindow prize = Find<ArenaCollectPrizeWindow>();
             prize.OnClickCollect();
-            double paid = coins + new[] { 50000, 20000, 10000 }[rank - 1];
-            Assert.True(Wait(() => player.Coin == paid));
+            Assert.True(Wait(() => player.Coin == coins + 50000));
             prize.OnClickCollect();
             Assert.True(Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
-            Assert.Equal(paid, player.Coin);
+            Assert.Equal(coins + 50000, player.Coin);
+            var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
+            Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
         }
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
-        // the league's players by the day's wins; out of the league's hours it goes offline.
+        // the league's players by the day's wins (its rank label counts up to it), the round's time left in minutes and
+        // seconds; out of the league's hours it goes offline.
         [Fact]
         public void LeagueShowsItsStateAndThePlayersRankInAMachine()
         {
@@ -196,6 +205,11 @@ namespace Game.Tests
             Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName(machine.m_sMachineID) && Find<League.LGIngameRacingWindow>() != null), log.ToString());
             Assert.Equal(League.LGState.CONTEST, League.LGCtrl.s_monoRef.State);
             Assert.Equal(1 + server.LeagueRivals.Count(x => x > 0), League.LGCtrl.s_monoRef.UserRank);
+            var rank = (UILabel)Own(Find<League.LGIngameRacingBarWindow>(), "m_RankLabel");
+            Assert.True(Wait(() => rank.text == League.LGCtrl.s_monoRef.UserRank.ToString()), rank.text);
+            var time = (UILabel)Own(Find<League.LGIngameMainWindow>(), "m_TipLabel");
+            Assert.True(Wait(() => time.text != string.Empty));
+            Assert.Matches("^[0-5][0-9]:[0-5][0-9]$", time.text); // the round's minutes and seconds
 
             server.LeagueHours = (0, 0);
             Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.OFFLINE));
