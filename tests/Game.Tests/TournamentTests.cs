@@ -88,7 +88,7 @@ namespace Game.Tests
         // A PK round on a slot machine, won: its spins (PK_SPIN_EX) score the round until they are used, at no coins; the
         // win panel leads back to the PK lobby, whose match row shows the result again, and its get-prize opens the prize's
         // window, whose collect pays the room's prize once. The lobby's top bar has asked the server's won battles
-        // (GET_PK_WINNER_LIST), which the game notes as seen.
+        // (GET_PK_WINNER_LIST) and the player's (GET_USER_PK_BATTLE_LIST), which the game notes as seen.
         [Fact]
         public void PkRoundWonOnASlotMachineHasItsPrizeCollectedOnceInThePkLobby()
         {
@@ -109,6 +109,7 @@ namespace Game.Tests
             Assert.True(Wait(() => !prize.gameObject.activeSelf));
             Assert.Equal(coins + 80000, player.Coin);
             Assert.Contains("B1", Local.GetString(SaveType.PK_TOUR_WINNER_LIST_SHOW));
+            Assert.NotEmpty(Local.GetString(SaveType.PK_TOUR_FINISH_LIST_SHOW)); // noted once GET_USER_PK_BATTLE_LIST lists a battle
         }
 
         // PK tickets: the ticket window's buy button opens the ticket shop with the server's products; a purchase the store
