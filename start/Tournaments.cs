@@ -67,11 +67,11 @@ namespace Start
             SetField(matches, "m_MatchStatePrefab", row);
         }
 
-        /// <summary>The winners' grid's item prefab.</summary>
         /// <summary>A slot or fish match row's background names, one per room type (low, middle, high).</summary>
         [Holds("PKTournament.PKTourMatchStateItem", "PKTournament.FHPKTourMatchStateItem")]
         static void PkMatchRow(Component row) { SetField(row, "m_RoomTypeSpriteNameList", new string[3]); }
 
+        /// <summary>The winners' grid's item prefab.</summary>
         [Holds("PKTournament.PKTourLeaderBoardCtrl")]
         static void PkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.PKTourLeaderBoardItem")); }
 

@@ -328,13 +328,13 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>The PK battles of a player (null: every player's) that ended, slot and fish: (id, type, player, won, prize).</summary>
-		IEnumerable<(string id, string type, Player player, bool won, bool ended, double prize)> PkBattles(Player only)
+		/// <summary>The PK battles of a player (null: every player's), slot and fish.</summary>
+		List<(string id, string type, Player player, bool won, bool ended, double prize)> PkBattles(Player only)
 		{
-			foreach (var x in m_pkPlayed.Where(x => only == null || x.player == only))
-				yield return (x.battle.Id, "slots", x.player, PkResult(x.battle) == 1, x.battle.LeftSpin <= 0 || PkLeftTime(x.battle) <= 0, PkPrize(x.battle));
-			foreach (FishDuel x in m_fishDuels.Where(x => only == null || x.Player == only).ToList())
-				yield return (x.Id, "fish", x.Player, x.Ended && DuelResult(x) == 1, x.Ended, x.Prize);
+			lock (m_lock)
+				return m_pkPlayed.Where(x => only == null || x.player == only)
+					.Select(x => (x.battle.Id, "slots", x.player, PkResult(x.battle) == 1, x.battle.LeftSpin <= 0 || PkLeftTime(x.battle) <= 0, PkPrize(x.battle)))
+					.Concat(m_fishDuels.Where(x => only == null || x.Player == only).Select(x => (x.Id, "fish", x.Player, x.Ended && DuelResult(x) == 1, x.Ended, (double)x.Prize))).ToList();
 		}
 
 		void AddPkListHandlers()
@@ -409,12 +409,12 @@ namespace GameServer
 			{
 				["center_champion_data"] = new JsonObject
 				{
-					["C1"] = new JsonArray(m_arenaSeats.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).Select(x => (x.Key, x.Value)).OrderByDescending(x => int.Parse(x.Item2.Sn.Substring(4)))
-						.Select(x => (player: x.Item1, seat: x.Item2)).Select(x => (JsonNode)new JsonObject
-					{
-						["user_id"] = x.player.ArkId, ["nickname"] = x.player.Nickname, ["country"] = "US", ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty },
-						["room_id"] = x.seat.Room, ["win_prize"] = ArenaPrize(x.seat), ["champion_skin_id"] = 0, ["cost_type"] = "coin", ["announce_flag"] = true,
-					}).ToArray()),
+					["C1"] = new JsonArray(m_arenaSeats.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).OrderByDescending(x => int.Parse(x.Value.Sn.Substring(4)))
+						.Select(x => (JsonNode)new JsonObject
+						{
+							["user_id"] = x.Key.ArkId, ["nickname"] = x.Key.Nickname, ["country"] = "US", ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty },
+							["room_id"] = x.Value.Room, ["win_prize"] = ArenaPrize(x.Value), ["champion_skin_id"] = 0, ["cost_type"] = "coin", ["announce_flag"] = true,
+						}).ToArray()),
 				},
 			};
 		}

@@ -3,8 +3,8 @@
 //   PK_START_GAME_EX {game_id, pk_battle_id} -> START_GAME_EX's reply with pk_data {pk_battle_begin_left_time 0,
 //        pk_battle_line_bet_value (the room's), pk_player_left_spin, pk_player_left_time}; another battle: 802.
 //   PK_SPIN_EX {pk_battle_id} -> a board at the battle's line bet (no coins taken): its win is the player's score; the
-//        opponent plays a board of its own (its win times PkRivalRate). pk_data {pk_player_score, pk_player_left_spin, pk_player_left_time}.
-//        No spin or time left: 805 (the round has ended). The opponent's last board is its win status in
+//        opponent plays a board of its own (its win times PkRivalRate). pk_data {pk_player_score, pk_player_left_spin,
+//        pk_player_left_time}. No spin or time left: 805 (the round has ended). The opponent's last board is its win status in
 //        PK_GET_BATTLE_STATUS (opponent_win_status 1 big, 2 mega, 3 super: 10, 25, 50 times the total bet; the
 //        opponent plays no free games: opponent_game_status 0).
 //   ARENA_START_GAME_EX {room_id, seat_sn, game_id} -> START_GAME_EX's reply with arena_info {balance, score, is_finished};
