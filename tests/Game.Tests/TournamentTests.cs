@@ -149,8 +149,8 @@ namespace Game.Tests
             Assert.True(centre.m_FishEntranceItem.GetComponent<BoxCollider>().enabled);
             Assert.False(centre.m_FishEntranceItem.m_ComingSoonGO.activeSelf);
             Assert.False(centre.m_ArenaEntranceItem.m_UnderMaintenanceGO.activeSelf);
-            Find<TopBarMainRoot>().ClickBackButton();
-            Assert.True(Wait(() => Find<LobbyLeftPinWindow>()?.m_ComingSoonObj.activeSelf == true), log.ToString());
+            TestHost.Answered(server, "GET_PK_INFO", () => Find<TopBarMainRoot>().ClickBackButton());
+            Assert.True(Find<LobbyLeftPinWindow>().m_ComingSoonObj.activeSelf);
         }
 
         // The centre's arena tile opens the arena lobby; a room's tile downloads its game, then opens the room's window,
