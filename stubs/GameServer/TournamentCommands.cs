@@ -397,10 +397,9 @@ namespace GameServer
 			var commit = CmdHandlers["COMMIT_PURCHASE"];
 			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
 			{
-				JsonObject reply = commit(p, d);
-				JsonNode tickets = reply["order_id"] != null ? m_orders[(string)reply["order_id"]].product["total_item"]?["ticket"] : null;
-				if (tickets == null) return reply;
-				Feature(p).Ticket += (int)tickets;
+				JsonObject reply = commit(p, d), product = reply["order_id"] != null ? m_orders[(string)reply["order_id"]].product : null;
+				if (!s_ticketProducts.Any(t => t.pay == (string)product?["pay_id"])) return reply;
+				Feature(p).Ticket += (int)product["total_item"]["ticket"];
 				reply["game"] = new JsonObject { ["after_user_data"] = new JsonObject { ["ticket"] = Feature(p).Ticket } };
 				return reply;
 			};
