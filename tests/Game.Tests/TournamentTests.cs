@@ -118,13 +118,14 @@ namespace Game.Tests
         [Fact]
         public void PkTicketsAreBoughtOnlyWhenPaidAndTheLostRoundShowsThoseHeld()
         {
-            StandInServer.Player player = Boot();
+            Boot();
             PKTourMsgTicketPay pay = PkLobbyRoom(2);
             TestHost.Answered(server, "GET_TICKET_PRODUCT_LIST", () => pay.OpenBuyTicketWindow());
             ProductUI product = Find<BuyTicketMessage>().m_ProductUIAry[0];
             Assert.Equal("$ .99", product.m_PriceLabel.text);
             TestHost.Answered(server, "MAKE_ORDER", () => product.OnBuyClick());
             Assert.True(Wait(() => !BuyCtrl.Instance.IsBuying));
+            Assert.Equal("10", pay.m_PlayerCureentTicketsNum.text);
             PlatformStore.SetNextPurchasePaidForTest();
             TestHost.Answered(server, "COMMIT_PURCHASE", () => product.OnBuyClick());
             Assert.Equal("15", pay.m_PlayerCureentTicketsNum.text);
