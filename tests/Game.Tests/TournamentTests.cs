@@ -32,6 +32,9 @@ namespace Game.Tests
 
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
+        /// <summary>A window's own field (its labels and parts are not public).</summary>
+        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+
         /// <summary>The start's lobby, with the game's log kept for a failure's message; returns the server's player.</summary>
         StandInServer.Player Boot()
         {
@@ -60,35 +63,85 @@ namespace Game.Tests
             return Find<TournamentEntrance>();
         }
 
-        // The PK button opens the PK lobby; a room's join and the ticket window's round-one button pay the room's tickets
-        // and start the battle on the room's machine, whose spins (PK_SPIN_EX) score the round until its spins are used;
-        // then the battle result shows the panel of the server's outcome. The spins cost no coins.
-        [Fact]
-        public void PkRoundRunsFromTheLobbyToItsResultOnASlotMachine()
+        /// <summary>The lobby's PK button and a room's join, to the ticket window; every board of the room's machine wins three
+        /// of a kind on each line, and the opponent's boards count rivalRate times.</summary>
+        PKTourMsgTicketPay PkLobbyRoom(double rivalRate)
         {
-            StandInServer.Player player = Boot();
-            double coins = player.Coin;
+            server.SlotStrips["dalverexDayOfTheDead"] = StandInServer.DefaultStrips.Select((s, r) => r < 3 ? new[] { 4 } : new[] { 5, 6 }).ToArray();
+            server.PkRivalRate = rivalRate;
             Find<LobbyLeftPinWindow>().ClickPKTournamentBtn();
             Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourRoomItem>() != null), log.ToString());
             Find<PKTourRoomsCtrl>().m_RoomItemObj[1].GetComponent<PKTourRoomItem>().ClickJoinRoomBtn();
             Assert.True(Wait(() => Find<PKTourMsgTicketPay>() != null));
-            Find<PKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
-            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
+            return Find<PKTourMsgTicketPay>();
+        }
 
+        /// <summary>The ticket window's round-one button, to the room's machine, spun until the battle result shows; returns its panel.</summary>
+        T PkBattle<T>(PKTourMsgTicketPay pay) where T : PKTourResultWindow
+        {
+            pay.ClickJoinRoomAndSelectRoundOneBtn();
+            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
             Assert.True(SpinUntil(() => Find<PKTourMsgBattleResult>() != null), log.ToString());
-            var battle = server.PkBattleOf(player).Value;
-            Assert.Equal(0, battle.LeftSpins);
-            string outcome = battle.Score > battle.Opponent ? "WinResult" : battle.Score == battle.Opponent ? "TieResult" : "LoseResult";
-            Assert.Equal(outcome, Assert.Single(Find<PKTourMsgBattleResult>().m_Window, w => w.gameObject.activeSelf).GetResultType());
+            return Assert.IsType<T>(Assert.Single(Find<PKTourMsgBattleResult>().m_Window, w => w.gameObject.activeSelf));
+        }
+
+        // A PK round on a slot machine, won: its spins (PK_SPIN_EX) score the round until they are used, at no coins; the
+        // win panel leads back to the PK lobby, whose match row shows the result again, and its get-prize opens the prize's
+        // window, whose collect pays the room's prize once. The lobby's top bar has asked the server's won battles
+        // (GET_PK_WINNER_LIST) and the player's (GET_USER_PK_BATTLE_LIST), which the game notes as seen.
+        [Fact]
+        public void PkRoundWonOnASlotMachineHasItsPrizeCollectedOnceInThePkLobby()
+        {
+            StandInServer.Player player = Boot();
+            double coins = player.Coin;
+            PkBattle<PKTourWindowWin>(PkLobbyRoom(0)).ClickBackToLobbyBtn();
+            Assert.Equal(0, server.PkBattleOf(player).Value.LeftSpins);
             Assert.Equal(coins, player.Coin);
+
+            Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourMatchStateItem>() != null), log.ToString());
+            Find<PKTourMatchStateItem>().OnClickButton();
+            Assert.True(Wait(() => Find<PKTourWindowWin>()?.m_GetPrizeBtn.gameObject.activeSelf == true));
+            EngineHost.RunFrame(); // the window's start
+            Find<PKTourWindowWin>().ClickGetPrize();
+            Assert.True(Wait(() => Find<PKTourWindowCollect>() != null));
+            PKTourWindowCollect prize = Find<PKTourWindowCollect>();
+            TestHost.Answered(server, "PK_GET_PRIZE", () => { prize.ClickGetPrize(); prize.ClickGetPrize(); }); // a double tap
+            Assert.True(Wait(() => !prize.gameObject.activeSelf));
+            Assert.Equal(coins + 80000, player.Coin);
+            Assert.Contains("B1", Local.GetString(SaveType.PK_TOUR_WINNER_LIST_SHOW));
+            Assert.NotEmpty(Local.GetString(SaveType.PK_TOUR_FINISH_LIST_SHOW)); // noted once GET_USER_PK_BATTLE_LIST lists a battle
+        }
+
+        // PK tickets: the ticket window's buy button opens the ticket shop with the server's products; a purchase the store
+        // answers unpaid credits nothing, a paid one its tickets (5) once. A lost round's panel shows the tickets held and the
+        // retry's cost (the room's tickets).
+        [Fact]
+        public void PkTicketsAreBoughtOnlyWhenPaidAndTheLostRoundShowsThoseHeld()
+        {
+            Boot();
+            PKTourMsgTicketPay pay = PkLobbyRoom(2);
+            TestHost.Answered(server, "GET_TICKET_PRODUCT_LIST", () => pay.OpenBuyTicketWindow());
+            ProductUI product = Find<BuyTicketMessage>().m_ProductUIAry[0];
+            Assert.Equal("$ .99", product.m_PriceLabel.text);
+            TestHost.Answered(server, "MAKE_ORDER", () => product.OnBuyClick());
+            Assert.True(Wait(() => !BuyCtrl.Instance.IsBuying));
+            Assert.Equal("10", pay.m_PlayerCureentTicketsNum.text);
+            PlatformStore.SetNextPurchasePaidForTest();
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => product.OnBuyClick());
+            Assert.Equal("15", pay.m_PlayerCureentTicketsNum.text);
+
+            PKTourWindowLose lose = PkBattle<PKTourWindowLose>(pay);
+            Assert.Equal(("12", "3"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RetryTicketUI.text));
         }
 
         // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
-        // tappable), the fish tournament open in its season, the arena open.
+        // tappable), the fish tournament open in its season, the arena open; back in the lobby (the top bar's back button),
+        // its PK button shows PK coming soon (GET_PK_INFO).
         [Fact]
         public void TournamentCentreShowsTheServersSchedule()
         {
             Boot();
+            Assert.False(Find<LobbyLeftPinWindow>().m_ComingSoonObj.activeSelf);
             server.PkHours = (0, 0);
             server.FishSeason = (DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(1));
             TournamentEntrance centre = Centre();
@@ -97,16 +150,20 @@ namespace Game.Tests
             Assert.True(centre.m_FishEntranceItem.GetComponent<BoxCollider>().enabled);
             Assert.False(centre.m_FishEntranceItem.m_ComingSoonGO.activeSelf);
             Assert.False(centre.m_ArenaEntranceItem.m_UnderMaintenanceGO.activeSelf);
+            TestHost.Answered(server, "GET_PK_INFO", () => Find<TopBarMainRoot>().ClickBackButton());
+            Assert.True(Find<LobbyLeftPinWindow>().m_ComingSoonObj.activeSelf);
         }
 
         // The centre's arena tile opens the arena lobby; a room's tile downloads its game, then opens the room's window,
         // whose join takes a seat for the room's tickets and starts the room's machine on the seat's balance (ARENA_SPIN_EX;
-        // the player's coins stay) until it can't pay a bet: the finished window shows. Back in the arena lobby, the run's
-        // prize (by its score's rank) waits in its window and is collected once.
+        // the player's coins stay) until it can't pay a bet: the finished window shows. Every board wins (five times the bet),
+        // which ranks the run first. Back in the arena lobby, the run's prize waits in its window and is collected once, and
+        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST).
         [Fact]
         public void ArenaRunPlaysItsBalanceToTheEndAndItsPrizeIsCollectedOnce()
         {
             StandInServer.Player player = Boot();
+            server.SlotStrips["dalverexWitchForest"] = StandInServer.DefaultStrips.Select((s, r) => r < 3 ? new[] { 4 } : new[] { 5, 6 }).ToArray();
             double coins = player.Coin;
             Centre().m_ArenaEntranceItem.ClickButtonAndEnterScene();
             Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaLobbyRoom>() != null), log.ToString());
@@ -122,22 +179,22 @@ namespace Game.Tests
             Assert.True(SpinUntil(() => Find<ArenaGameFinishedWindow>() != null), log.ToString());
             Assert.Equal(0, ArenaCtrl.s_monoRef.GetBalance());
             Assert.Equal(coins, player.Coin);
-            double score = ArenaCtrl.s_monoRef.GetUIScore();
-            int rank = 1 + new[] { 250.0, 50 }.Count(x => x > score);
 
             Find<ArenaGameFinishedWindow>().ClickToLobby();
             Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString());
             ArenaCollectPrizeWindow prize = Find<ArenaCollectPrizeWindow>();
             prize.OnClickCollect();
-            double paid = coins + new[] { 50000, 20000, 10000 }[rank - 1];
-            Assert.True(Wait(() => player.Coin == paid));
+            Assert.True(Wait(() => player.Coin == coins + 50000));
             prize.OnClickCollect();
             Assert.True(Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
-            Assert.Equal(paid, player.Coin);
+            Assert.Equal(coins + 50000, player.Coin);
+            var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
+            Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
         }
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
-        // the league's players by the day's wins; out of the league's hours it goes offline.
+        // the league's players by the day's wins (its rank label counts up to it), the round's time left in minutes and
+        // seconds; out of the league's hours it goes offline.
         [Fact]
         public void LeagueShowsItsStateAndThePlayersRankInAMachine()
         {
@@ -150,6 +207,11 @@ namespace Game.Tests
             Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName(machine.m_sMachineID) && Find<League.LGIngameRacingWindow>() != null), log.ToString());
             Assert.Equal(League.LGState.CONTEST, League.LGCtrl.s_monoRef.State);
             Assert.Equal(1 + server.LeagueRivals.Count(x => x > 0), League.LGCtrl.s_monoRef.UserRank);
+            var rank = (UILabel)Own(Find<League.LGIngameRacingBarWindow>(), "m_RankLabel");
+            Assert.True(Wait(() => rank.text == League.LGCtrl.s_monoRef.UserRank.ToString()), rank.text);
+            var time = (UILabel)Own(Find<League.LGIngameMainWindow>(), "m_TipLabel");
+            Assert.True(Wait(() => time.text != string.Empty));
+            Assert.Matches("^[0-5][0-9]:[0-5][0-9]$", time.text); // the round's minutes and seconds
 
             server.LeagueHours = (0, 0);
             Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.OFFLINE));
