@@ -174,6 +174,7 @@ public class BuyCtrl
         info.m_iBaseVP = baseItem.ToInt("vip_point");
         info.m_dFreeRateVP = freeRate.ToDouble("vip_point");
         info.m_iTotalVP = total.ToInt("vip_point");
+        info.m_bIsTacoPackage = item.ToBoolean("appear_win"); // the player bought before (TacoCtrl: a taco package, not a first purchase)
         info.m_bAvailable = true;
         JSON local = Instance.GetLocalPriceProductInfo(info.m_sPayID);
         if (local != null)

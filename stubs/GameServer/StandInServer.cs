@@ -146,6 +146,7 @@ namespace GameServer
 			AddTournamentHandlers();
 			AddHudHandlers();
 			AddMiniJackpotHandlers();
+			AddSaleHandlers();
 		}
 
 		/// <summary>

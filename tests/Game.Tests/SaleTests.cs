@@ -1,0 +1,66 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The sales: from the fish lobby (the lobby's fish entrance), its item page's package sale (the left icon's button); from the
+    // lobby, the coin shop's resale (offered when the shop closes without a purchase after an earlier one). Each shows the server's
+    // products; the store stays unpaid but for a test's one paid purchase, which credits once.
+    public class SaleTests : IDisposable
+    {
+        StandInServer server;
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            server?.Dispose();
+        }
+
+        static bool Wait(Func<bool> done) => TestHost.Wait(done);
+        static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+        StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
+
+        static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+
+        [Fact]
+        public void FishItemPageSellsThePackageOnlyWhenPaidOnceEachAndItsIconAsksOnceAMinute()
+        {
+            server = TestHost.BootToLobby();
+            int asked = 0;
+            var package = server.CmdHandlers["GET_FISH_HUNTER_PACKAGE_SALE"];
+            server.CmdHandlers["GET_FISH_HUNTER_PACKAGE_SALE"] = (p, d) => { asked++; return package(p, d); };
+            Find<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+            FishHunterLobbyMain left = null; // its item page icon shows once the package sale is on
+            Assert.True(Wait(() => (left = Find<FishHunterLobbyMain>()) != null && ((GameObject[])Field(left.m_LeftRoot, "m_SwitchIconAry"))[2].activeSelf));
+            EngineHost.RunFrames(600); // ten seconds: no second ask
+            Assert.Equal(1, asked);
+
+            TestHost.Answered(server, "GET_FISH_HUNTER_PACKAGE_SALE", () => left.m_LeftRoot.OnClickItemPageBtn());
+            var page = Find<FH_ItemPage.FH_ItemPageMessage>();
+            IList products = (IList)Field(((IList)Field(page, "m_ItemContentList"))[0], "m_ProductList");
+            Assert.Equal(new[] { "USD 0.99", "USD 4.99", "USD 9.99" }, products.Cast<object>().Select(g => ((UILabel)Field(g, "m_PriceLabel")).text));
+            Assert.Equal("108,900", ((UILabel)Field(products[0], "m_CoinLabel")).text); // twice the 0.99's coins (at VIP 1: 110%)
+
+            double coin = Player.Coin;
+            TestHost.Answered(server, "GET_FISH_HUNTER_PACKAGE_SALE", () => page.OnBuyBtnClick_0()); // unpaid: the page asks again
+            Assert.Equal(coin, Player.Coin);
+            Assert.True(((UIButton)Field(products[0], "m_Button")).isEnabled);
+
+            PlatformStore.SetNextPurchasePaidForTest();
+            page.OnBuyBtnClick_0();
+            Assert.True(Wait(() => Player.Coin == coin + 108900 && Find<GetProductMessage>() != null));
+            Find<GetProductMessage>().OnGetClick(); // the purchase's window: the page asks again, the product is sold
+            Assert.True(Wait(() => !((UIButton)Field(products[0], "m_Button")).isEnabled));
+            Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
+            PlatformStore.SetNextPurchasePaidForTest();
+            page.OnBuyBtnClick_0(); // bought: its button is off, nothing more credited
+            EngineHost.RunFrames(120);
+            Assert.Equal(coin + 108900, Player.Coin);
+        }
+    }
+}
