@@ -38,5 +38,36 @@ namespace Start
             SetField(page, "m_ItemContentList", list);
             SetField(page, "m_fVoluemAry", new[] { 1f, 1f });
         }
+    
+        /// <summary>The sale page (PopUpMessage/FLASH_SALE_MESSAGE: flash, taco, resale and discount sales): its normal layout's
+        /// widgets for up to three products, and where the one- and three-product layouts put them.</summary>
+        [Holds("FlashSalePage")]
+        static void FlashSalePage(Component page)
+        {
+            Shelved(page);
+            SetField(page, "m_NormalUIWidges", Widgets(T("FlashSalePage+UIWidgesLayout"), NewObject("m_NormalUIWidges", page.transform).transform, 3));
+            SetField(page, "m_NormalLayoutSetting1P", Widgets(T("FlashSaleLayoutSetting"), NewObject("m_NormalLayoutSetting1P", page.transform).transform, 1));
+            SetField(page, "m_NormalLayoutSetting3P", Widgets(T("FlashSaleLayoutSetting"), NewObject("m_NormalLayoutSetting3P", page.transform).transform, 3));
+        }
+
+        /// <summary>An object of the type (a component on parent, or a [Serializable] one) whose object and component fields
+        /// each get a child of parent carrying that class, n of them for an array.</summary>
+        static object Widgets(Type type, Transform parent, int n)
+        {
+            object o = typeof(Component).IsAssignableFrom(type) ? parent.gameObject.AddComponent(type) : Activator.CreateInstance(type);
+            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            {
+                Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
+                Array parts = Array.CreateInstance(t, f.FieldType.IsArray ? n : 1);
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    GameObject go = NewObject(f.Name + i, parent);
+                    parts.SetValue(t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : (object)go.AddComponent(t), i);
+                }
+                f.SetValue(o, f.FieldType.IsArray ? parts : parts.GetValue(0));
+            }
+            return o;
+        }
     }
 }

@@ -62,5 +62,47 @@ namespace Game.Tests
             EngineHost.RunFrames(120);
             Assert.Equal(coin + 108900, Player.Coin);
         }
+    
+        [Fact]
+        public void CoinShopClosedAfterAPurchaseOffersTheResaleWhichCreditsOnlyWhenPaidAndOnce()
+        {
+            server = TestHost.BootToLobby();
+            TopBarManager.MonoRef.OpenCoinShopWindow(); // no purchase yet: closed, no resale
+            Assert.True(Wait(() => Find<BuyCoinWindow>() != null && Find<BuyCoinWindow>().m_BuyList[1].m_PriceLabel.text != string.Empty));
+            var shop = Find<BuyCoinWindow>();
+            PlatformStore.SetNextPurchasePaidForTest();
+            shop.OnClickBuyBtn_1(); // 4.99: 299,400 coins
+            Assert.True(Wait(() => Find<GetProductMessage>() != null));
+            Find<GetProductMessage>().OnGetClick();
+            Assert.True(Wait(() => PurchaseManager.NowState == PurchaseManager.State.None));
+            shop.ClickXButton();
+            Assert.True(Wait(() => Find<BuyCoinWindow>() == null));
+            EngineHost.RunFrames(60);
+            Assert.Null(Find<FlashSalePage>());
+
+            double coin = Player.Coin;
+            FlashSalePage Resale()
+            {
+                TestHost.Answered(server, "GET_FLASH_SALE", () => TopBarManager.MonoRef.OpenCoinShopWindow());
+                Find<BuyCoinWindow>().ClickXButton(); // closed without a purchase: the resale of the 4.99, half its coins more
+                FlashSalePage page = null;
+                Assert.True(Wait(() => (page = Find<FlashSalePage>()) != null && page.StateNow == FlashSalePage.States.Idle));
+                Assert.Equal(("449,100", "USD 4.99"), (page.m_NormalUIWidges.CoinLabels[0].text, page.m_NormalUIWidges.PriceLabels[0].text));
+                return page;
+            }
+            Resale().m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick"); // unpaid: the page closes, nothing credited
+            Assert.True(Wait(() => Find<FlashSalePage>() == null));
+            Assert.Equal(coin, Player.Coin);
+
+            PlatformStore.SetNextPurchasePaidForTest();
+            Resale().m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick");
+            Assert.True(Wait(() => Player.Coin == coin + 449100 && Find<GetProductMessage>() != null));
+            Find<GetProductMessage>().OnGetClick();
+            Assert.True(Wait(() => PurchaseManager.NowState == PurchaseManager.State.None && UserData.Instance.m_dCoinNum == Player.Coin));
+            TestHost.Answered(server, "GET_FLASH_SALE", () => TopBarManager.MonoRef.OpenCoinShopWindow()); // bought: no resale now
+            Find<BuyCoinWindow>().ClickXButton();
+            EngineHost.RunFrames(60);
+            Assert.Null(Find<FlashSalePage>());
+        }
     }
 }
