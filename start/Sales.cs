@@ -69,5 +69,34 @@ namespace Start
             }
             return o;
         }
+    
+        /// <summary>The fish lobby's flash sale button (shown while the fish flash sale is on).</summary>
+        [Holds("FishHunterLobbyMain")]
+        static void FishFlashSaleButton(Component lobby) { Fill(NewObject("FlashSaleButton", lobby.transform).AddComponent(T("FishHunterFlashSaleButton")), 0); }
+
+        /// <summary>The fish flash sale page (FishHunterFlashSalePage): a layout per product count (one to three), each one template
+        /// (layout type 0) with a product group per product, whose buy button takes taps (a collider).</summary>
+        [Holds("FishHunterFlashSalePage")]
+        static void FishFlashSalePage(Component page)
+        {
+            Shelved(page);
+            IList layouts = (IList)Field(page, "m_SaleLayOuts");
+            Type group = T("FishHunterFlashSalePage+ProductUIGroup");
+            for (int n = 1; n <= 3; n++)
+            {
+                GameObject root = NewObject("layout" + n, page.transform);
+                object template = New("FishHunterFlashSalePage+TemplateSetting", "m_UIRoot", root);
+                IList groups = (IList)Field(template, "m_productUIGroup");
+                for (int i = 0; i < n; i++)
+                {
+                    object g = Serialized(group, NewObject("product" + i, root.transform).transform);
+                    ((Component)Field(g, "m_buyItemButton")).gameObject.AddComponent<BoxCollider>();
+                    groups.Add(g);
+                }
+                object layout = New("FishHunterFlashSalePage+SaleLayOutSetting");
+                ((IList)Field(layout, "m_TemplateList")).Add(template);
+                layouts.Add(layout);
+            }
+        }
     }
 }

@@ -695,7 +695,7 @@ public class BuyCtrl
 
     public void ShowFHItemFlashSalePage(bool bIsNeedAnchor, Action onClose)
     {
-        GameObject page = PopUpMessageCtrl.ShowFlashSalePopUpMessage(PopUpMessageCtrl.ToolPanelType.FLASH_SALE_MESSAGE, s_FHItemSaleInfo, bIsNeedAnchor, true);
+        GameObject page = PopUpMessageCtrl.ShowFlashSalePopUpMessage(PopUpMessageCtrl.ToolPanelType.FLASH_SALE_MESSAGE, s_FHItemSaleInfo, bIsNeedAnchor, true, onClose);
         if (page == null && onClose != null)
         {
             onClose();

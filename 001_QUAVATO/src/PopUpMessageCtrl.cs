@@ -97,6 +97,7 @@ public static class PopUpMessageCtrl
         { "BUY_COIN_MESSAGE", "BuyCoinWindow" }, { "BUY_COIN_MESSAGE_PORTRAIT", "BuyCoinWindow" },
         { "GET_PRODUCT_MESSAGE", "GetProductMessage" }, { "VIP_UPGRADE_MESSAGE", "VipUpgradeMessageWindow" },
         { "FLASH_SALE_MESSAGE", "FlashSalePage" }, { "FH_TACO_SALE_MESSAGE", "FishHunterTacoPage" },
+        { "FH_FLASH_SALE_MESSAGE", "FishHunterFlashSalePage" }, { "FH_ITEM_FLASH_SALE_MESSAGE", "FishHunterItemFlashSalePage" },
         { "NEWS_MESSAGE", "NewsMessage" }, { "TERMS_OF_SERVICE", "TermsOfServiceWindow" },
         { "EVENT_SYSTEM_MESSAGE", "SolleZa.EventSystemMessageWindow" }, { "LOGIN_USERINFO_MESSAGE", "LoginUserInfoMessage" },
         { "GAME_REVIEW_MESSAGE", "GameReviewMessageWindow" }, { "BUY_TICKET_MESSAGE", "BuyTicketMessage" },
@@ -445,8 +446,18 @@ public static class PopUpMessageCtrl
         return Open(type.ToString(), false, vipInfo, product, vipType);
     }
 
-    public static GameObject ShowFlashSalePopUpMessage(ToolPanelType type, FlashSaleInfo info, bool bIsNeedAnchor, bool bIsFishHunter)
+    public static GameObject ShowFlashSalePopUpMessage(ToolPanelType type, FlashSaleInfo info, bool bIsNeedAnchor, bool bIsFishHunter, Action onClose = null)
     {
+        // The fish hunter's flash sale and its in-game item sale have pages of their own (their init takes the page's
+        // data, the item page also its close callback).
+        if (info != null && info.m_EventType == ProductInfo.EventKind.Fish_Hunter_Sale)
+        {
+            return Open("FH_FLASH_SALE_MESSAGE", false, info, new JSON());
+        }
+        if (info != null && info.m_EventType == ProductInfo.EventKind.Fish_Hunter_Ingame_Sale)
+        {
+            return Open("FH_ITEM_FLASH_SALE_MESSAGE", false, info, new JSON(), onClose);
+        }
         return Open(type.ToString(), false, info, bIsFishHunter);
     }
 

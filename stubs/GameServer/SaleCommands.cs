@@ -7,7 +7,7 @@
 //     ReSale: after a credited shop purchase, that product with half its coins more.
 //     vip_level_up: while the player's VIP level is above the one its last VIP sale was bought at (from 1): the 9.99 product, coins x2.
 //     Discount: while a lucky wheel is on offer (RouletteCommands): the wheel's product, coins x1.3.
-//     Taco_Now and Fish_Hunter_Taco: the day's 4.99 product, coins x1.5.
+//     Taco_Now, Fish_Hunter_Taco and fish_hunter_ad_taco (FH_FlashTacoSalePage): the day's 4.99 product, coins x1.5.
 //     Fish_Hunter_Sale: the fish first purchase, until one is bought: the 0.99, 4.99 and 9.99 products, coins x3.
 //     Fish_Hunter_Ingame_Sale: the day's 0.99 product, coins x2.
 //     Fish_Hunter_Weapon_Sale: off (it sells a weekly title's weapon; the stand-in's players hold none).
@@ -109,7 +109,7 @@ namespace GameServer
 			};
 		}
 
-		static readonly string[] s_sales = { "ReSale", "vip_level_up", "Discount", "Taco_Now", "Fish_Hunter_Taco", "Fish_Hunter_Sale", "Fish_Hunter_Ingame_Sale", "Fish_Hunter_Weapon_Sale" };
+		static readonly string[] s_sales = { "ReSale", "vip_level_up", "Discount", "Taco_Now", "Fish_Hunter_Taco", "fish_hunter_ad_taco", "Fish_Hunter_Sale", "Fish_Hunter_Ingame_Sale", "Fish_Hunter_Weapon_Sale" };
 
 		static string SaleKey(JsonObject product) => (string)product["flash_sale_id"] + "/" + (string)product["pay_id"];
 
@@ -134,7 +134,7 @@ namespace GameServer
 					if (!m_wheelOffers.TryGetValue(p, out JsonObject wheel)) return new JsonObject[0];
 					(offer, instance) = (new[] { (shop.First(x => (string)x["pay_id"] == (string)wheel["product_id"]), 1.3) }, (string)wheel["pay_id"] + wheel.GetHashCode());
 					break;
-				case "Taco_Now": case "Fish_Hunter_Taco": (offer, instance) = (new[] { (shop[1], 1.5) }, SaleDay); break;
+				case "Taco_Now": case "Fish_Hunter_Taco": case "fish_hunter_ad_taco": (offer, instance) = (new[] { (shop[1], 1.5) }, SaleDay); break;
 				case "Fish_Hunter_Sale": (offer, instance) = (new[] { (shop[0], 3.0), (shop[1], 3.0), (shop[2], 3.0) }, "first"); break;
 				case "Fish_Hunter_Ingame_Sale": (offer, instance) = (new[] { (shop[0], 2.0) }, SaleDay); break;
 				case "Fish_Hunter_Weapon_Sale": return new JsonObject[0];

@@ -8,7 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The sales: from the fish lobby (the lobby's fish entrance), its item page's package sale (the left icon's button); from the
+    // The sales: from the fish lobby (the lobby's fish entrance), its item page's package sale (the left icon's button, asked once a
+    // minute) and its flash sale (the flash sale button); from the
     // lobby, the coin shop's resale (offered when the shop closes without a purchase after an earlier one). Each shows the server's
     // products; the store stays unpaid but for a test's one paid purchase, which credits once.
     public class SaleTests : IDisposable
@@ -28,7 +29,7 @@ namespace Game.Tests
         static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
         [Fact]
-        public void FishItemPageSellsThePackageOnlyWhenPaidOnceEachAndItsIconAsksOnceAMinute()
+        public void FishLobbySalesTheItemPagesPackageAndTheFlashSaleCreditOnlyWhenPaidAndOnce()
         {
             server = TestHost.BootToLobby();
             int asked = 0;
@@ -57,10 +58,27 @@ namespace Game.Tests
             Find<GetProductMessage>().OnGetClick(); // the purchase's window: the page asks again, the product is sold
             Assert.True(Wait(() => !((UIButton)Field(products[0], "m_Button")).isEnabled));
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
+            page.ClickXButton();
+
+            // The flash sale (the fish first purchase) from the lobby's flash sale button: three products at thrice their coins.
+            var button = Find<FishHunterFlashSaleButton>();
+            FishHunterFlashSalePage sale = null;
+            TestHost.Answered(server, "GET_FLASH_SALE", () => button.OnClickButton());
+            Assert.True(Wait(() => (sale = Find<FishHunterFlashSalePage>()) != null && sale.StateNow == FishHunterFlashSalePage.States.Idle));
+            IList groups = (IList)Field(((IList)Field(((IList)Field(sale, "m_SaleLayOuts"))[2], "m_TemplateList"))[0], "m_productUIGroup");
+            Assert.Equal(new[] { "USD 0.99", "USD 4.99", "USD 9.99" }, groups.Cast<object>().Select(g => ((UILabel)Field(g, "m_priceLabel")).text));
+            Assert.Equal("163,350", ((UILabel)Field(groups[0], "m_coinLabel")).text);
+            coin = Player.Coin;
+            sale.OnBuyButtonClick(0); // unpaid: the page stays, nothing credited
+            Assert.True(Wait(() => sale.StateNow == FishHunterFlashSalePage.States.Idle && !BuyCtrl.Instance.IsBuying));
+            Assert.Equal(coin, Player.Coin);
             PlatformStore.SetNextPurchasePaidForTest();
-            page.OnBuyBtnClick_0(); // bought: its button is off, nothing more credited
-            EngineHost.RunFrames(120);
-            Assert.Equal(coin + 108900, Player.Coin);
+            sale.OnBuyButtonClick(0);
+            Assert.True(Wait(() => Player.Coin == coin + 163350 && Find<FishHunterFlashSalePage>() == null && Find<GetProductMessage>() != null));
+            Find<GetProductMessage>().OnGetClick();
+            TestHost.Answered(server, "GET_FLASH_SALE", () => button.OnClickButton()); // bought: the sale is off, no page
+            Assert.False(BuyCtrl.s_FHFlashSaleInfo.enable);
+            Assert.Null(Find<FishHunterFlashSalePage>());
         }
     
         [Fact]
