@@ -682,10 +682,11 @@ public class BuyCtrl
         }
     }
 
-    /// <summary>A taco skill icon opens the fish taco sale when one is on; true when it did.</summary>
+    /// <summary>A skill icon with none of its item left opens the fish taco sale when one is on that sells the skill's item; true
+    /// when it did.</summary>
     public bool SkillTacoFHFlashSale(JallaNia.ESkillType skill)
     {
-        if (!s_FHTacoSaleInfo.enable)
+        if (!s_FHTacoSaleInfo.enable || s_FHTacoSaleInfo.product_content == null || !Array.Exists(s_FHTacoSaleInfo.product_content, p => p.m_ItemFlashSaleIcon == skill))
         {
             return false;
         }

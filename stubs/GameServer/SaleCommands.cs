@@ -6,13 +6,15 @@
 //        bought before)}]}; enable false and no products while the player's state offers none. Each sale is bought once:
 //     ReSale: after a credited shop purchase, that product with half its coins more.
 //     vip_level_up: while the player's VIP level is above the one its last VIP sale was bought at (from 1): the 9.99 product, coins x2.
-//     Discount: while a lucky wheel is on offer (RouletteCommands): the wheel's product, coins x1.3.
+//     Discount: after a shop purchase that offered the lucky wheel (RouletteCommands), that product with 30% more coins.
+//     Flash_Sale: the day's 9.99 product, coins x2.
 //     Taco_Now, Fish_Hunter_Taco and fish_hunter_ad_taco (FH_FlashTacoSalePage): the day's 4.99 product, coins x1.5.
 //     Fish_Hunter_Sale: the fish first purchase, until one is bought: the 0.99, 4.99 and 9.99 products, coins x3.
 //     Fish_Hunter_Ingame_Sale: the day's 0.99 product, coins x2.
 //     Fish_Hunter_Weapon_Sale: off (it sells a weekly title's weapon; the stand-in's players hold none).
 //   Other events go to the handler set before.
 //   FLASH_SALE_POP_UP {flash_sale_id, event, choose} -> {} (a log).
+//   ASK_FLASH_SALE_LEFT_NUM {flash_sale_id} -> {left_number (1 while on sale, else 0), total_number 1, update_frequency 10}.
 //   GET_FISH_HUNTER_PACKAGE_SALE -> the day's package: {view_type 1, sale_list: three {product_content [product]} (the 0.99, 4.99 and
 //        9.99 products, coins x2), can_buy_status [1 on sale, 0 bought], reward_status (0 until the three are bought, 1 then, 2
 //        collected), reward_id, reward_item_list [{named "Coin", amount: the 0.99's coins}], left_time, event_limit false}.
@@ -31,6 +33,7 @@ namespace GameServer
 	{
 		readonly HashSet<string> m_salesBought = new HashSet<string>(); // flash_sale_id/pay_id
 		readonly Dictionary<Player, (string order, JsonObject product)> m_lastShopBuy = new Dictionary<Player, (string, JsonObject)>();
+		readonly Dictionary<Player, (string order, JsonObject product)> m_lastWheelBuy = new Dictionary<Player, (string, JsonObject)>();
 		readonly Dictionary<Player, int> m_vipSaleLevel = new Dictionary<Player, int>();
 		static string SaleDay => DateTime.UtcNow.ToString("yyyyMMdd");
 		static int ToNextDay() => (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds;
@@ -52,6 +55,11 @@ namespace GameServer
 				};
 			};
 			CmdHandlers["FLASH_SALE_POP_UP"] = (p, d) => new JsonObject();
+			CmdHandlers["ASK_FLASH_SALE_LEFT_NUM"] = (p, d) => new JsonObject
+			{
+				["left_number"] = s_sales.SelectMany(e => SaleProducts(p, e)).Any(x => (string)x["flash_sale_id"] == FeatStr(d, "flash_sale_id")) ? 1 : 0,
+				["total_number"] = 1, ["update_frequency"] = 10,
+			};
 			CmdHandlers["GET_FISH_HUNTER_PACKAGE_SALE"] = (p, d) =>
 			{
 				JsonObject[] products = Package(p);
@@ -104,12 +112,16 @@ namespace GameServer
 					if (evt == "vip_level_up") m_vipSaleLevel[p] = p.VipLevel;
 					reply["event"] = evt == "package" ? "fish_hunter_package_sale" : evt.ToLowerInvariant();
 				}
-				else if (product?["pay_type"] != null && product["wheel"] == null) m_lastShopBuy[p] = ((string)reply["order_id"], product);
+				else if (product?["pay_type"] != null && product["wheel"] == null)
+				{
+					m_lastShopBuy[p] = ((string)reply["order_id"], product);
+					if (reply["lucky_wheel"] != null) m_lastWheelBuy[p] = ((string)reply["order_id"], product);
+				}
 				return reply;
 			};
 		}
 
-		static readonly string[] s_sales = { "ReSale", "vip_level_up", "Discount", "Taco_Now", "Fish_Hunter_Taco", "fish_hunter_ad_taco", "Fish_Hunter_Sale", "Fish_Hunter_Ingame_Sale", "Fish_Hunter_Weapon_Sale" };
+		static readonly string[] s_sales = { "ReSale", "vip_level_up", "Discount", "Flash_Sale", "Taco_Now", "Fish_Hunter_Taco", "fish_hunter_ad_taco", "Fish_Hunter_Sale", "Fish_Hunter_Ingame_Sale", "Fish_Hunter_Weapon_Sale" };
 
 		static string SaleKey(JsonObject product) => (string)product["flash_sale_id"] + "/" + (string)product["pay_id"];
 
@@ -131,9 +143,10 @@ namespace GameServer
 					(offer, instance) = (new[] { (shop[2], 2.0) }, "vip" + p.VipLevel);
 					break;
 				case "Discount":
-					if (!m_wheelOffers.TryGetValue(p, out JsonObject wheel)) return new JsonObject[0];
-					(offer, instance) = (new[] { (shop.First(x => (string)x["pay_id"] == (string)wheel["product_id"]), 1.3) }, (string)wheel["pay_id"] + wheel.GetHashCode());
+					if (!m_lastWheelBuy.TryGetValue(p, out var wheel)) return new JsonObject[0];
+					(offer, instance) = (new[] { (wheel.product, 1.3) }, wheel.order);
 					break;
+				case "Flash_Sale": (offer, instance) = (new[] { (shop[2], 2.0) }, SaleDay); break;
 				case "Taco_Now": case "Fish_Hunter_Taco": case "fish_hunter_ad_taco": (offer, instance) = (new[] { (shop[1], 1.5) }, SaleDay); break;
 				case "Fish_Hunter_Sale": (offer, instance) = (new[] { (shop[0], 3.0), (shop[1], 3.0), (shop[2], 3.0) }, "first"); break;
 				case "Fish_Hunter_Ingame_Sale": (offer, instance) = (new[] { (shop[0], 2.0) }, SaleDay); break;

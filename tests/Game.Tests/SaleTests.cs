@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The sales: from the fish lobby (the lobby's fish entrance), its item page's package sale (the left icon's button, asked once a
-    // minute) and its flash sale (the flash sale button); from the
-    // lobby, the coin shop's resale (offered when the shop closes without a purchase after an earlier one). Each shows the server's
+    // minute) and its flash sale (the flash sale button); from the lobby, the discount offered when a shop purchase's lucky wheel is
+    // declined (its close) and the coin shop's resale (offered when the shop closes without a purchase after an earlier one). Each shows the server's
     // products; the store stays unpaid but for a test's one paid purchase, which credits once.
     public class SaleTests : IDisposable
     {
@@ -82,39 +82,48 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void CoinShopClosedAfterAPurchaseOffersTheResaleWhichCreditsOnlyWhenPaidAndOnce()
+        public void LobbySalesTheDiscountOfADeclinedWheelAndTheCoinShopsResaleCreditOnlyWhenPaidAndOnce()
         {
             server = TestHost.BootToLobby();
-            TopBarManager.MonoRef.OpenCoinShopWindow(); // no purchase yet: closed, no resale
-            Assert.True(Wait(() => Find<BuyCoinWindow>() != null && Find<BuyCoinWindow>().m_BuyList[1].m_PriceLabel.text != string.Empty));
+            TopBarManager.MonoRef.OpenCoinShopWindow();
+            Assert.True(Wait(() => Find<BuyCoinWindow>() != null && Find<BuyCoinWindow>().m_BuyList[2].m_PriceLabel.text != string.Empty));
             var shop = Find<BuyCoinWindow>();
             PlatformStore.SetNextPurchasePaidForTest();
-            shop.OnClickBuyBtn_1(); // 4.99: 299,400 coins
+            shop.OnClickBuyBtn_2(); // 9.99: 649,350 coins and the lucky wheel
+            RouletteMono wheel = null;
+            Assert.True(Wait(() => (wheel = Find<RouletteMono>()) != null && wheel.m_UIRoot.activeSelf));
+            double coin = Player.Coin;
+            wheel.ClickXButton(); // declined: the 9.99's coins shown, then the discount, the 9.99 with 30% more coins
             Assert.True(Wait(() => Find<GetProductMessage>() != null));
             Find<GetProductMessage>().OnGetClick();
+            FlashSalePage page = null;
+            Assert.True(Wait(() => (page = Find<FlashSalePage>()) != null && page.StateNow == FlashSalePage.States.Idle));
+            Assert.Equal(("844,155", "USD 9.99"), (page.m_NormalUIWidges.CoinLabels[0].text, page.m_NormalUIWidges.PriceLabels[0].text));
+            PlatformStore.SetNextPurchasePaidForTest();
+            page.m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick");
+            Assert.True(Wait(() => Player.Coin == coin + 844155 && Find<GetProductMessage>() != null));
+            Find<GetProductMessage>().OnGetClick();
             Assert.True(Wait(() => PurchaseManager.NowState == PurchaseManager.State.None));
-            shop.ClickXButton();
+            shop.ClickXButton(); // bought: no resale on this close
             Assert.True(Wait(() => Find<BuyCoinWindow>() == null));
             EngineHost.RunFrames(60);
             Assert.Null(Find<FlashSalePage>());
 
-            double coin = Player.Coin;
+            coin = Player.Coin;
             FlashSalePage Resale()
             {
                 TestHost.Answered(server, "GET_FLASH_SALE", () => TopBarManager.MonoRef.OpenCoinShopWindow());
-                Find<BuyCoinWindow>().ClickXButton(); // closed without a purchase: the resale of the 4.99, half its coins more
-                FlashSalePage page = null;
+                Find<BuyCoinWindow>().ClickXButton(); // closed without a purchase: the resale of the 9.99, half its coins more
                 Assert.True(Wait(() => (page = Find<FlashSalePage>()) != null && page.StateNow == FlashSalePage.States.Idle));
-                Assert.Equal(("449,100", "USD 4.99"), (page.m_NormalUIWidges.CoinLabels[0].text, page.m_NormalUIWidges.PriceLabels[0].text));
+                Assert.Equal("974,025", page.m_NormalUIWidges.CoinLabels[0].text);
                 return page;
             }
             Resale().m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick"); // unpaid: the page closes, nothing credited
             Assert.True(Wait(() => Find<FlashSalePage>() == null));
             Assert.Equal(coin, Player.Coin);
-
             PlatformStore.SetNextPurchasePaidForTest();
             Resale().m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick");
-            Assert.True(Wait(() => Player.Coin == coin + 449100 && Find<GetProductMessage>() != null));
+            Assert.True(Wait(() => Player.Coin == coin + 974025 && Find<GetProductMessage>() != null));
             Find<GetProductMessage>().OnGetClick();
             Assert.True(Wait(() => PurchaseManager.NowState == PurchaseManager.State.None && UserData.Instance.m_dCoinNum == Player.Coin));
             TestHost.Answered(server, "GET_FLASH_SALE", () => TopBarManager.MonoRef.OpenCoinShopWindow()); // bought: no resale now
