@@ -5,7 +5,9 @@
 //        base_item {coin, vip_point}, free_rate {coin, vip_point}, total_item {coin, vip_point}, bag_item [], appear_win (the player
 //        bought before)}]}; enable false and no products while the player's state offers none. Each sale is bought once:
 //     ReSale: after a credited shop purchase, that product with half its coins more.
-//     vip_level_up: while the player's VIP level is above the one its last VIP sale was bought at (from 1): the 9.99 product, coins x2.
+//     vip_level_up: while the player's VIP level is above the one its last VIP sale was bought at (from 1): the 9.99 product, coins x2;
+//        GET_SUPER_DEAL's list shows it too (PurchaseManager asks for it after a purchase that raised the VIP level): one more deal
+//        {event "vip_level_up", left_time, left_number 1, layout_type 0 (one offer), ad_pic_url, product_content}.
 //     Discount: after a shop purchase that offered the lucky wheel (RouletteCommands), that product with 30% more coins.
 //     Flash_Sale: the day's 9.99 product, coins x2.
 //     Taco_Now, Fish_Hunter_Taco and fish_hunter_ad_taco (FH_FlashTacoSalePage): the day's 4.99 product, coins x1.5.
@@ -55,6 +57,19 @@ namespace GameServer
 				};
 			};
 			CmdHandlers["FLASH_SALE_POP_UP"] = (p, d) => new JsonObject();
+			var superDeal = CmdHandlers["GET_SUPER_DEAL"];
+			CmdHandlers["GET_SUPER_DEAL"] = (p, d) =>
+			{
+				JsonObject reply = superDeal(p, d);
+				JsonObject[] vip = SaleProducts(p, "vip_level_up");
+				if (vip.Length > 0)
+					reply["super_deal_list"].AsArray().Add(new JsonObject
+					{
+						["event"] = "vip_level_up", ["left_time"] = ToNextDay(), ["left_number"] = 1, ["layout_type"] = 0,
+						["ad_pic_url"] = HttpBaseUrl + "/pic/vip_level_up", ["product_content"] = new JsonArray(vip.Select(x => (JsonNode)x).ToArray()),
+					});
+				return reply;
+			};
 			CmdHandlers["ASK_FLASH_SALE_LEFT_NUM"] = (p, d) => new JsonObject
 			{
 				["left_number"] = s_sales.SelectMany(e => SaleProducts(p, e)).Any(x => (string)x["flash_sale_id"] == FeatStr(d, "flash_sale_id")) ? 1 : 0,

@@ -9,9 +9,10 @@ using Xunit;
 namespace Game.Tests
 {
     // The sales: from the fish lobby (the lobby's fish entrance), its item page's package sale (the left icon's button, asked once a
-    // minute) and its flash sale (the flash sale button); from the lobby, the discount offered when a shop purchase's lucky wheel is
-    // declined (its close) and the coin shop's resale (offered when the shop closes without a purchase after an earlier one). Each shows the server's
-    // products; the store stays unpaid but for a test's one paid purchase, which credits once.
+    // minute) and its flash sale (the flash sale button); from the lobby's coin shop, the discount offered when a purchase's lucky wheel
+    // is declined (its close), the VIP-up sale (the super deal window after a purchase that raised the VIP level) and the resale
+    // (offered when the shop closes without a purchase after an earlier one). Each shows the server's products; the store stays
+    // unpaid but for a test's one paid purchase, which credits once.
     public class SaleTests : IDisposable
     {
         StandInServer server;
@@ -27,6 +28,8 @@ namespace Game.Tests
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
 
         static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+        /// <summary>A super deal banner's first offer's coins (its single-offer layout).</summary>
+        static string DealCoins(SuperDealMsg m) => ((UILabel)Field(((Array)Field(((Array)Field(m, "m_SuperDealObjInfoAry")).GetValue(0), "m_ProductObjGroupAry")).GetValue(0), "m_CoinLabel")).text;
 
         [Fact]
         public void FishLobbySalesTheItemPagesPackageAndTheFlashSaleCreditOnlyWhenPaidAndOnce()
@@ -80,14 +83,15 @@ namespace Game.Tests
             Assert.False(BuyCtrl.s_FHFlashSaleInfo.enable);
             Assert.Null(Find<FishHunterFlashSalePage>());
         }
-    
+
         [Fact]
-        public void LobbySalesTheDiscountOfADeclinedWheelAndTheCoinShopsResaleCreditOnlyWhenPaidAndOnce()
+        public void LobbySalesTheDeclinedWheelsDiscountTheVipUpSaleAndTheCoinShopsResaleCreditOnlyWhenPaidAndOnce()
         {
             server = TestHost.BootToLobby();
             TopBarManager.MonoRef.OpenCoinShopWindow();
             Assert.True(Wait(() => Find<BuyCoinWindow>() != null && Find<BuyCoinWindow>().m_BuyList[2].m_PriceLabel.text != string.Empty));
             var shop = Find<BuyCoinWindow>();
+            Player.VipPoint = 480; // VIP level 2 at 550: the 9.99's 40 VP and the discount's 40 raise it
             PlatformStore.SetNextPurchasePaidForTest();
             shop.OnClickBuyBtn_2(); // 9.99: 649,350 coins and the lucky wheel
             RouletteMono wheel = null;
@@ -102,6 +106,16 @@ namespace Game.Tests
             PlatformStore.SetNextPurchasePaidForTest();
             page.m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick");
             Assert.True(Wait(() => Player.Coin == coin + 844155 && Find<GetProductMessage>() != null));
+            Find<GetProductMessage>().OnGetClick();
+            Assert.True(Wait(() => Find<VipUpgradeMessageWindow>() != null));
+            Find<VipUpgradeMessageWindow>().ClickXButton(); // the VIP level went up to 2
+            // Then the super deal window shows the VIP-up sale: the 9.99 at VIP 2 (140%) with twice its coins.
+            SuperDealMsg vip = null;
+            Assert.True(Wait(() => (vip = UnityEngine.Object.FindObjectsOfType<SuperDealMsg>().FirstOrDefault(m => DealCoins(m) == "1,398,600")) != null));
+            coin = Player.Coin;
+            PlatformStore.SetNextPurchasePaidForTest();
+            vip.ClickBuyBtn0();
+            Assert.True(Wait(() => Player.Coin == coin + 1398600 && Find<GetProductMessage>() != null));
             Find<GetProductMessage>().OnGetClick();
             Assert.True(Wait(() => PurchaseManager.NowState == PurchaseManager.State.None));
             shop.ClickXButton(); // bought: no resale on this close
