@@ -98,5 +98,15 @@ namespace Start
                 layouts.Add(layout);
             }
         }
+    
+        /// <summary>The fish taco page and the fish in-game item sale page: one product each, whose buy button takes taps (a collider).</summary>
+        [Holds("FishHunterTacoPage", "FishHunterItemFlashSalePage")]
+        static void FishSaleBuyButton(Component page)
+        {
+            Shelved(page);
+            GameObject button = NewObject("m_buyItemButton", page.transform);
+            button.AddComponent<BoxCollider>();
+            SetField(page, "m_buyItemButton", button.AddComponent<UIButton>());
+        }
     }
 }
