@@ -174,6 +174,7 @@ public class BuyCtrl
         info.m_iBaseVP = baseItem.ToInt("vip_point");
         info.m_dFreeRateVP = freeRate.ToDouble("vip_point");
         info.m_iTotalVP = total.ToInt("vip_point");
+        info.m_bIsTacoPackage = item.ToBoolean("appear_win"); // the player bought before (TacoCtrl: a taco package, not a first purchase)
         info.m_bAvailable = true;
         JSON local = Instance.GetLocalPriceProductInfo(info.m_sPayID);
         if (local != null)
@@ -681,10 +682,11 @@ public class BuyCtrl
         }
     }
 
-    /// <summary>A taco skill icon opens the fish taco sale when one is on; true when it did.</summary>
+    /// <summary>A skill icon with none of its item left opens the fish taco sale when one is on that sells the skill's item; true
+    /// when it did.</summary>
     public bool SkillTacoFHFlashSale(JallaNia.ESkillType skill)
     {
-        if (!s_FHTacoSaleInfo.enable)
+        if (!s_FHTacoSaleInfo.enable || s_FHTacoSaleInfo.product_content == null || !Array.Exists(s_FHTacoSaleInfo.product_content, p => p.m_ItemFlashSaleIcon == skill))
         {
             return false;
         }
@@ -694,7 +696,7 @@ public class BuyCtrl
 
     public void ShowFHItemFlashSalePage(bool bIsNeedAnchor, Action onClose)
     {
-        GameObject page = PopUpMessageCtrl.ShowFlashSalePopUpMessage(PopUpMessageCtrl.ToolPanelType.FLASH_SALE_MESSAGE, s_FHItemSaleInfo, bIsNeedAnchor, true);
+        GameObject page = PopUpMessageCtrl.ShowFlashSalePopUpMessage(PopUpMessageCtrl.ToolPanelType.FLASH_SALE_MESSAGE, s_FHItemSaleInfo, bIsNeedAnchor, true, onClose);
         if (page == null && onClose != null)
         {
             onClose();

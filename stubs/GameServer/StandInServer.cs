@@ -147,6 +147,7 @@ namespace GameServer
 			AddTournamentHandlers();
 			AddHudHandlers();
 			AddMiniJackpotHandlers();
+			AddSaleHandlers();
 		}
 
 		/// <summary>
