@@ -8,7 +8,7 @@
 //        the last), remainder (the next level's), is_max_level (the last was reached)}}; ids not the player's current
 //        goals are left out.
 // An id is the goal kind's four digits and the level's two. The BET chain's "000506" is one this client bans
-// (AchievementDataCenter): it never reports it.
+// (AchievementDataCenter): it never reports it. The settings (Config) carry the client's sync and save rates.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -23,6 +23,9 @@ namespace GameServer
 			("WIN", new[] { ("000201", 5000.0), ("000202", 50000.0) }),
 			("BET", new[] { ("000506", 10000.0) }),
 		};
+		/// <summary>The settings' achievement_update_rate and achievement_save_rate: the seconds between the client's syncs
+		/// (UPDATE_ACHIEVEMENT_SCORE) and between its saves of the goals' progress (its timers count once a second).</summary>
+		public int AchievementUpdateRate = 120, AchievementSaveRate = 5;
 		readonly Dictionary<Player, (int level, double left)[]> m_achievements = new Dictionary<Player, (int, double)[]>();
 
 		/// <summary>The player's current goals: id -> what is left to reach it (a finished chain has none).</summary>

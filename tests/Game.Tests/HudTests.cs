@@ -7,11 +7,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // VIP, leaderboard, jackpots and slot achievements from the start's runs (21), through the windows the lobby opens,
+    // VIP, leaderboard and jackpots from the start's runs (21), through the windows the lobby opens,
     // NetCnct and the server stand-in: the VIP page asks for the VIP table and the player's tier when its tab opens; the
     // leaderboard shows the server's ranking and own row; the lobby's jackpot polling shows the pools on the machines
-    // and the high-roller icon and each new winner as a banner once; a slot machine brings the player's goals and a
-    // spin that reaches one moves it to its next level.
+    // and the high-roller icon and each new winner as a banner once (the slot achievements: SlotTests).
     public class HudTests : IDisposable
     {
         StandInServer server;
@@ -145,20 +144,6 @@ namespace Game.Tests
             Assert.True(shownUntil(1));
             Assert.False(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotHUD>() != null, 60 * 25));
             Assert.Equal(new[] { "Dee" }, banners);
-        }
-
-        [Fact]
-        public void SlotMachineBringsThePlayersGoalsAndASpinReachingOneMovesItToItsNextLevel()
-        {
-            var player = Boot("slot"); // the machine's start and one spin
-            var goals = SlotAchievementCalculator.Instance.SlotAchievementDataList;
-            Assert.True(TestHost.Wait(() => goals.Any(g => g.m_sAchievementID == "000102")), string.Join(",", goals.Select(g => g.m_sAchievementID)));
-            var onServer = server.Achievements(player);
-            Assert.Equal(new[] { "000102", "000201", "000506" }, onServer.Keys.OrderBy(k => k));
-            Assert.Equal(10, onServer["000102"]); // one spin reached "000101": the next level's ten
-            Assert.Equal(10000, onServer["000506"]); // a goal this client bans: never reported
-            Assert.Equal(new[] { "000102", "000201" }, goals.Select(g => g.m_sAchievementID).OrderBy(k => k));
-            Assert.Equal(onServer["000201"], goals.First(g => g.m_sAchievementID == "000201").m_dRemainder);
         }
     }
 }

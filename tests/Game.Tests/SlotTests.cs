@@ -16,16 +16,15 @@ namespace Game.Tests
     public class SlotTests : IDisposable
     {
         readonly StandInServer server = TestHost.Boot("slot");
-        readonly Dictionary<string, List<JsonObject>> replies = new Dictionary<string, List<JsonObject>>(), requests = new Dictionary<string, List<JsonObject>>();
+        readonly Dictionary<string, List<JsonObject>> replies = new Dictionary<string, List<JsonObject>>();
 
         public SlotTests()
         {
-            foreach (string cmd in new[] { "START_GAME_EX", "SPIN_EX", "NEXT_FEVER_EX", "UPDATE_ACHIEVEMENT_SCORE" })
+            foreach (string cmd in new[] { "START_GAME_EX", "SPIN_EX", "NEXT_FEVER_EX" })
             {
                 var handler = server.CmdHandlers[cmd];
                 replies[cmd] = new List<JsonObject>();
-                requests[cmd] = new List<JsonObject>();
-                server.CmdHandlers[cmd] = (p, d) => { requests[cmd].Add(d); var r = handler(p, d); replies[cmd].Add(r); return r; };
+                server.CmdHandlers[cmd] = (p, d) => { var r = handler(p, d); replies[cmd].Add(r); return r; };
             }
         }
 
@@ -103,21 +102,42 @@ namespace Game.Tests
             Assert.Equal(freeWin, Bar.WinNumberCounter.dTargetNumber);
         }
 
-        // Job 10 (HudTests takes the goals' path to the server): the spin that reaches a goal (here the WIN goal, by a board
-        // of 7s) saves every goal's progress with its signature, and that saved file is what the sync sends.
+        // Job 10: the machine's start brings the player's goals (the BET goal this client bans is never reported); the
+        // run's spin reached "000101", which synced at once and moved it to its next level. Each spin through the down bar
+        // counts toward the SPIN goal and its win toward the WIN goal, and the syncs come at the server's update rate, each
+        // carrying all progress since the last (also a spin just before it), in a signed pack.
         [Fact]
-        public void AchievementGoalsCountSpinsAndSaveSignedProgress()
+        public void AchievementGoalsCountEverySpinAndWinAndSyncAtTheServersRate()
         {
-            Steer(StandInServer.Reels, 7);
-            Bar.OnSpinClick(null, EventArgs.Empty);
-            JsonNode Goal(JsonNode pack, string id) => pack["achi_data"]["all_achievement_data"].AsArray().SingleOrDefault(g => (string)g["sub_achievement_id"] == id);
-            JsonNode Sent() => requests["UPDATE_ACHIEVEMENT_SCORE"].Select(r => r["achi_data_pack"][0]).FirstOrDefault(p => Goal(p, "000201") != null);
-            Assert.True(TestHost.Wait(() => Ready() && Sent() != null));
+            var goals = SlotAchievementCalculator.Instance;
+            Assert.True(TestHost.Wait(() => goals.SlotAchievementDataList.Any(g => g.m_sAchievementID == "000102")));
+            var start = server.Achievements(Player);
+            Assert.Equal(new[] { "000102", "000201", "000506" }, start.Keys.OrderBy(k => k));
+            Assert.Equal((10, 10000), (start["000102"], start["000506"]));
+            Assert.Equal(new[] { "000102", "000201" }, goals.SlotAchievementDataList.Select(g => g.m_sAchievementID).OrderBy(k => k));
+            var synced = new List<(float time, JsonObject sent)>();
+            var handler = server.CmdHandlers["UPDATE_ACHIEVEMENT_SCORE"];
+            server.CmdHandlers["UPDATE_ACHIEVEMENT_SCORE"] = (p, d) => { lock (synced) synced.Add((Time.time, d)); return handler(p, d); };
+            JsonNode Goal(int sync, string id) => synced[sync].sent["achi_data_pack"][0]["achi_data"]["all_achievement_data"].AsArray().Single(g => (string)g["sub_achievement_id"] == id);
+            double Won(int spin) => (double)replies["SPIN_EX"][spin]["this_win_amount"];
 
-            var pack = Sent();
+            // Two spins, then the next sync; a third spin 2 s before the sync after it.
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 7, 7, 7, 3, 3 }.Select(id => new[] { id }).ToArray(); // three 7s on every payline
+            for (int spin = 0; spin < 3; spin++)
+            {
+                if (spin == 2) Assert.True(TestHost.Wait(() => synced.Count == 1 && goals.SyneTimer <= 2));
+                Bar.OnSpinClick(null, EventArgs.Empty);
+                Assert.True(TestHost.Wait(() => replies["SPIN_EX"].Count == spin + 1 && Ready()));
+            }
+            Assert.True(TestHost.Wait(() => synced.Count >= 2 && server.Achievements(Player)["000102"] == 7));
+            Assert.InRange(synced[1].time - synced[0].time, server.AchievementUpdateRate - 0.1f, server.AchievementUpdateRate + 1.1f);
+            Assert.Equal((2.0, Won(0) + Won(1)), ((double)Goal(0, "000102")["delta_score"], (double)Goal(0, "000201")["delta_score"]));
+            Assert.Equal((1.0, Won(2)), ((double)Goal(1, "000102")["delta_score"], (double)Goal(1, "000201")["delta_score"]));
+            Assert.Equal(start["000201"] - Won(0) - Won(1) - Won(2), server.Achievements(Player)["000201"]);
+            Assert.True(TestHost.Wait(() => goals.SlotAchievementDataList.All(g => g.m_dRemainder == server.Achievements(Player)[g.m_sAchievementID])));
+
+            var pack = synced[1].sent["achi_data_pack"][0];
             var achi = pack["achi_data"];
-            Assert.Equal((double)replies["SPIN_EX"][0]["this_win_amount"], (double)Goal(pack, "000201")["delta_score"]);
-            Assert.Equal(1, (double)Goal(pack, "000102")["delta_score"]);
             string signed = string.Concat(achi["all_achievement_data"].AsArray().Select(g => (string)g["sub_achievement_id"] + (double)g["remainder"] + (bool)g["is_max_level"] + (double)g["delta_score"]));
             Assert.Equal(BaseFunc_Crypt.encodeRequest(signed + NetCnct.Instance.ArkID + (int)(double)achi["ts"], null), (string)pack["signature"]);
             Assert.Equal(NetCnct.Instance.ArkID, (string)achi["user_id"]);
