@@ -14,7 +14,8 @@
 //     numbers a card, column * 3 + row)}: draws BingoBalls distinct balls of 1..BingoMax; each ball
 //     that completes a line of a card pays BingoOdds x line bet and cancels the card's hit lines the
 //     new line holds -> command_name, game_data{fall_balls, award_list[{fall_index, card_id,
-//     win{id, win_amount, total_win_amount (the card's), odds, cancel_hit_line}}], collect true,
+//     win{id, win_amount, total_win_amount (the round's so far), odds, cancel_hit_line}}] in the
+//     balls' order (then the cards'), collect true,
 //     win_type, total_win, card_sg_status (1 for a card that made the full card: its bonus is due),
 //     special_game_id (the first such card or -1)}, social_data{balance, single_win}. No new draw while
 //     a bonus is due. BINGO_SG (G96's bonus picks): see BingoSg.
@@ -105,7 +106,7 @@ namespace GameServer
 			BingoRound round = m_bingo[p] = new BingoRound { LineBet = lineBet, CardWin = new double[cards.Length], SgStatus = new int[cards.Length] };
 			int[] balls = Enumerable.Range(1, BingoMax).OrderBy(_ => m_random.Next()).Take(BingoBalls).ToArray();
 			// Each ball that completes a line of a card pays it; a line holding earlier hit lines of the card cancels them.
-			JsonArray awards = new JsonArray();
+			var wins = new List<(int fall, int card, JsonObject win, double paid)>();
 			double total = 0;
 			for (int c = 0; c < cards.Length; c++)
 			{
@@ -120,19 +121,24 @@ namespace GameServer
 						if (hit.Contains(l) || !line.Any(i => cards[c][i] == balls[f]) || !line.All(i => drawn.Contains(cards[c][i]))) continue;
 						int[] cancel = hit.Where(h => BingoLines[h].All(line.Contains)).ToArray();
 						double win = BingoOdds(l) * lineBet;
-						cardWin += win - cancel.Sum(h => BingoOdds(h) * lineBet);
+						double paid = win - cancel.Sum(h => BingoOdds(h) * lineBet);
+						cardWin += paid;
 						hit.RemoveAll(cancel.Contains);
 						hit.Add(l);
-						awards.Add(new JsonObject
-						{
-							["fall_index"] = f, ["card_id"] = c,
-							["win"] = new JsonObject { ["id"] = l, ["win_amount"] = win, ["total_win_amount"] = cardWin, ["odds"] = BingoOdds(l), ["cancel_hit_line"] = new JsonArray(cancel.Select(h => (JsonNode)h).ToArray()) },
-						});
+						wins.Add((f, c, new JsonObject { ["id"] = l, ["win_amount"] = win, ["odds"] = BingoOdds(l), ["cancel_hit_line"] = new JsonArray(cancel.Select(h => (JsonNode)h).ToArray()) }, paid));
 					}
 				}
 				total += cardWin;
 				round.CardWin[c] = cardWin;
 				round.SgStatus[c] = hit.Contains(BingoLines.Length - 1) ? 1 : 0;
+			}
+			// In the order the balls fall (the client shows a ball's awards as it falls), each with the round's win so far.
+			JsonArray awards = new JsonArray();
+			double shown = 0;
+			foreach (var w in wins.OrderBy(x => x.fall).ThenBy(x => x.card))
+			{
+				w.win["total_win_amount"] = shown += w.paid;
+				awards.Add(new JsonObject { ["fall_index"] = w.fall, ["card_id"] = w.card, ["win"] = w.win });
 			}
 			p.Coin += total - totalBet;
 			p.Spins++;

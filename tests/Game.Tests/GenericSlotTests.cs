@@ -186,25 +186,30 @@ namespace Game.Tests
         }
 
         // G96 bingo from the lobby: the down bar's play button sends the four cards with the draw (BINGO_MG_FALL_BALL);
-        // the balls fall on them, the lines they complete are paid at the round's end (the server's win) and the
-        // machine stands by again. With 45 of 75 balls drawn most rounds pay a line, and hardly any a full card.
+        // the balls fall on them, the lines they complete are paid at the round's end (the server's win), the down bar
+        // shows the round's win (of every card that pays) and the machine stands by again. With 50 of 75 balls drawn
+        // most rounds pay lines on more than one card, and hardly any a full card.
         [Fact]
-        public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsComplete()
+        public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsCompleteAndShowsTheirTotal()
         {
-            server.BingoBalls = 45;
+            server.BingoBalls = 50;
             Lobby.Enter("dalverexBingoBingo");
             var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
-            var play = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>().m_PlayBtnEvent;
+            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             double coins = Player.Coin, won = 0;
-            int rounds = 0;
-            while (won == 0 && rounds < 10)
+            int rounds = 0, cardsPaid = 0;
+            while (cardsPaid < 2 && rounds < 10)
             {
-                won += (double)Round(play, "BINGO_MG_FALL_BALL")["total_win"];
+                var round = Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
+                double win = (double)round["total_win"];
+                won += win;
                 rounds++;
+                cardsPaid = round["award_list"].AsArray().Select(a => (int)a["card_id"]).Distinct().Count();
                 Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+                if (win > 0) Assert.Equal(win, bar.WinNumberCounter.dTargetNumber);
             }
-            Assert.True(won > 0);
+            Assert.True(cardsPaid >= 2);
             Assert.Equal(coins - 4 * 5 * rounds + won, Player.Coin);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
