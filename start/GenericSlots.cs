@@ -30,7 +30,8 @@ namespace Start
             var window = UnityEngine.Object.FindObjectOfType(T("MachineSelectBetMessageWindow"));
             var button = (Field(window, "m_SelectButton") as IList)?.Cast<Component>().ElementAtOrDefault(bet);
             if (button == null) return false;
-            ((GameObject)Field(button, "m_On")).SendMessage("OnClick");
+            var jackpot = (GameObject)Field(button, "m_JackPotOn"); // a jackpot bet's state (the machine's pool reached), else the plain one
+            (jackpot.activeSelf ? jackpot : (GameObject)Field(button, "m_On")).SendMessage("OnClick");
             return true;
         }
 

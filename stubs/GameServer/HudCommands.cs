@@ -6,10 +6,13 @@
 //   GET_JP_INFO (LobbyCommands') also carries winner_info {winner_history: the wins
 //        newest first {jp_id, create_time, user_id, nickname (the winner's then), game_id, jp_coin, jp_type,
 //        third_party_info{type, id}}}; JackpotWon records a win.
-//   GET_NEW_JP_STATUS -> {jp_list: the pools GET_JP_INFO tells of, each {game_id, jp_type, coin, rate (JackpotRate a
-//        second, the count-up between asks), min_bet, event, must_hit_by, life_time (seconds to a limit's end)}, and
+//   GET_NEW_JP_STATUS -> {jp_list: the pools GET_JP_INFO tells of, a linked GRAND pool with its major and minor counters
+//        (JackpotCounters), each {game_id, jp_type, coin, rate (JackpotRate a second, the count-up between asks), min_bet,
+//        event, must_hit_by, life_time (seconds to a limit's end), num_type (jackpot_3 for the three counters, ingame)}, and
 //        the top bar's high-roller pools (game_id "topbar", jp_type hrc_layer_a: all the linked GRAND pools together,
 //        hrc_layer_b: half of that; min_bet TopbarMinBet)}
+//   GET_IN_GAME_JP_STATUS {game_id} -> {"0", "1"...: the game's counters in that order (none for a game without a pool),
+//        jp_winners: the game's winners, newest first (as winner_history's)}
 //   GET_RANK_DATA {range Daily|Yesterday|Total, sort_by TotalWin|SingleWin|League} -> {rank_list: the players by
 //        score, highest first {rank, nickname, score, reward{coin} (RankRewards by place), game_level, custom_country,
 //        user_id, third_party_info}, me (the asker's row; rank 0 off the list), is_league, vip_limit, count_down_time
@@ -87,6 +90,7 @@ namespace GameServer
 				};
 			};
 			CmdHandlers["GET_NEW_JP_STATUS"] = JackpotStatus;
+			CmdHandlers["GET_IN_GAME_JP_STATUS"] = InGameJackpotStatus;
 			AddAchievementHandlers();
 			var jpInfo = CmdHandlers["GET_JP_INFO"];
 			CmdHandlers["GET_JP_INFO"] = (p, d) =>
@@ -96,6 +100,26 @@ namespace GameServer
 					reply["winner_info"] = new JsonObject { ["winner_history"] = new JsonArray(m_jackpotWins.Select(w => w.DeepClone()).ToArray()) };
 				return reply;
 			};
+		}
+
+		/// <summary>A pool's counters as a machine shows them: a linked GRAND pool's grand, major and minor (a fifth and a
+		/// twentieth of it, which the mahjong jackpot pays), an in-game pool's own.</summary>
+		static (string type, long coin)[] JackpotCounters(JsonNode pool)
+		{
+			long coin = pool["jp_coin"].GetValue<long>();
+			return (string)pool["jp_type"] == "grand" ? new[] { ("grand", coin), ("major", coin / 5), ("minor", coin / 20) } : new[] { ((string)pool["jp_type"], coin) };
+		}
+
+		/// <summary>GET_IN_GAME_JP_STATUS {game_id}: the game's counters by index ("0", "1"...) and its jackpot winners.</summary>
+		JsonObject InGameJackpotStatus(Player p, JsonObject data)
+		{
+			JsonObject info = JackpotInfo(p, data), reply = new JsonObject();
+			string game = (string)data["game_id"];
+			var counters = info["jp_info"].AsArray().Concat(info["ingame_jp"].AsArray()).Where(j => (string)j["game_id"] == game).SelectMany(JackpotCounters).ToArray();
+			for (int i = 0; i < counters.Length; i++) reply[i.ToString()] = counters[i].coin;
+			lock (m_jackpotWins)
+				reply["jp_winners"] = new JsonArray(m_jackpotWins.Where(w => (string)w["game_id"] == game).Select(w => w.DeepClone()).ToArray());
+			return reply;
 		}
 
 		JsonObject JackpotStatus(Player p, JsonObject data)
@@ -109,12 +133,14 @@ namespace GameServer
 				JsonObject e = pool["jp_event"] as JsonObject;
 				long coin = pool["jp_coin"].GetValue<long>();
 				if ((string)pool["jp_type"] == "grand") linked += coin;
-				list.Add(new JsonObject
-				{
-					["game_id"] = pool["game_id"].DeepClone(), ["jp_type"] = pool["jp_type"].DeepClone(), ["coin"] = coin, ["rate"] = JackpotRate, ["min_bet"] = 0,
-					["event"] = e != null ? e["event"].DeepClone() : "normal", ["must_hit_by"] = e?["must_hit_by"]?.DeepClone() ?? 0,
-					["life_time"] = e != null && (string)e["event"] == "limit" ? pool["end_time"].GetValue<long>() - now : 0,
-				});
+				foreach (var counter in JackpotCounters(pool))
+					list.Add(new JsonObject
+					{
+						["game_id"] = pool["game_id"].DeepClone(), ["jp_type"] = counter.type, ["coin"] = counter.coin, ["rate"] = JackpotRate, ["min_bet"] = 0,
+						["event"] = e != null ? e["event"].DeepClone() : "normal", ["must_hit_by"] = e?["must_hit_by"]?.DeepClone() ?? 0,
+						["life_time"] = e != null && (string)e["event"] == "limit" ? pool["end_time"].GetValue<long>() - now : 0,
+						["num_type"] = (string)pool["jp_type"] == "grand" ? "jackpot_3" : "ingame",
+					});
 			}
 			foreach (var layer in new[] { ("hrc_layer_a", linked), ("hrc_layer_b", linked / 2) })
 				list.Add(new JsonObject { ["game_id"] = "topbar", ["jp_type"] = layer.Item1, ["coin"] = layer.Item2, ["rate"] = JackpotRate, ["min_bet"] = TopbarMinBet, ["event"] = "normal" });

@@ -3,8 +3,8 @@
 // pool (GET_JP_INFO's jp_info), by a player whose VIP level reaches the pool's vip_limit, hits the jackpot with
 // MahjongJackpotChance: the server draws the prize and the tiles the player will pick, credits the prize at once and records
 // the win (JackpotWon); the picks only show it.
-//   SPIN_EX -> also social_data{jackpot_win{jp_type, jp_coin, Mahjong_mini_game{grand, major, minor (the pool, a fifth and a
-//        twentieth of it; "progressive"), mini, bonus (MiniJackpotBets and BonusJackpotBets times the total bet; "fixed"):
+//   SPIN_EX -> also social_data{jackpot_win{jp_type, jp_coin, Mahjong_mini_game{grand, major, minor (the pool's counters as the machine shows
+//        them, JackpotCounters; "progressive"), mini, bonus (MiniJackpotBets and BonusJackpotBets times the total bet; "fixed"):
 //        {coin, type}, player_hands: one suit letter per pick (G green, R red, W white, I ingot, F fu; no more of a suit than
 //        the board's 18 tiles hold, 3 3 3 4 5), ending on the third tile of the won suit (green grand, red major, white
 //        minor, ingot mini; fu only fills hands, as the client's JackpotType names no bonus; no other suit gets three), and
@@ -46,12 +46,10 @@ namespace GameServer
 			JsonNode pool = info["jp_info"].AsArray().FirstOrDefault(j => (string)j["game_id"] == p.GameId);
 			if (pool == null || p.VipLevel < (int)info["vip_limit"] || m_random.NextDouble() >= MahjongJackpotChance) return;
 			int betId = (int)data["bet_id"];
-			double totalBet = s_bets.First(b => b[0] == betId)[1] * Paylines.Length, grand = (long)pool["jp_coin"];
-			var prizes = new Dictionary<string, (double coin, string type)>
-			{
-				["grand"] = (grand, "progressive"), ["major"] = (Math.Floor(grand / 5), "progressive"), ["minor"] = (Math.Floor(grand / 20), "progressive"),
-				["mini"] = (MiniJackpotBets * totalBet, "fixed"), ["bonus"] = (BonusJackpotBets * totalBet, "fixed"),
-			};
+			double totalBet = s_bets.First(b => b[0] == betId)[1] * Paylines.Length;
+			var prizes = JackpotCounters(pool).ToDictionary(c => c.type, c => (coin: (double)c.coin, type: "progressive"));
+			prizes["mini"] = (MiniJackpotBets * totalBet, "fixed");
+			prizes["bonus"] = (BonusJackpotBets * totalBet, "fixed");
 			int roll = m_random.Next(100);
 			var won = s_jackpotSuits.First(s => (roll -= s.weight) < 0);
 			// The other suits' tiles (two at most each), shuffled with two of the won suit; its third comes last.

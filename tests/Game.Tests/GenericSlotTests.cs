@@ -241,7 +241,8 @@ namespace Game.Tests
         {
             var machine = MachineCtrl.Instance.m_MachineDataList.First(m => m.m_sMachineID == machineId);
             UnityEngine.Object.FindObjectOfType<MachineIconMenuManager>().RemoteStartMachine(machine);
-            UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>().m_SelectButton[0].m_On.SendMessage("OnClick");
+            var bet = UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>().m_SelectButton[0];
+            (bet.m_JackPotOn.activeSelf ? bet.m_JackPotOn : bet.m_On).SendMessage("OnClick"); // a jackpot bet's or a plain one's
             Assert.True(TestHost.Wait(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == DragonCtrl.GetMachineSceneName(machineId)));
         }
     }

@@ -10,6 +10,8 @@ namespace Game.Tests
 {
     // The mahjong jackpot: from the start's slot run, a spin the server pays with it opens its window (MachineHostEx.JackpotShow);
     // the info page's start button, the player's tile taps to the hand the server dealt, then the win message's collect button.
+    // The linked machine's pools: its bet window's buttons take their jackpot state, its jackpot bar and winner list show the
+    // server's (GET_NEW_JP_STATUS, GET_IN_GAME_JP_STATUS).
     public class MiniJackpotTests : IDisposable
     {
         StandInServer server;
@@ -23,6 +25,35 @@ namespace Game.Tests
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
         static double Shown => TopBarManager.MonoRef.m_CoinBank.m_CoinNumber.dTargetNumber;
+
+        // From the lobby: the machine's tap opens its bet window, whose bet buttons are jackpot bets (the pool's three counters,
+        // every bet reaching its minimum); a bet enters the machine, whose jackpot bar shows the server's grand, major and minor
+        // (counting up between asks), and its winner list a jackpot won on it after the entry.
+        [Fact]
+        public void BetWindowsButtonsAndTheMachinesBarAndWinnersShowTheServersPools()
+        {
+            server = TestHost.BootToLobby();
+            var player = server.FindPlayer(NetCnct.Instance.ArkID);
+            var machine = MachineCtrl.Instance.m_MachineDataList.First(m => m.m_sMachineID == "dalverexWitchForest");
+            MachineIconMenuManager.MonoRef.RemoteStartMachine(machine);
+            Assert.True(Wait(() => Find<MachineSelectBetMessageWindow>() != null));
+            var button = Find<MachineSelectBetMessageWindow>().m_SelectButton[0];
+            Assert.Equal((false, true), (button.m_On.activeSelf, button.m_JackPotOn.activeSelf));
+            Assert.Equal("TOTAL BET " + machine.m_BetInfoJS[0].ToInt("total_bet"), button.m_JackpotBetInfoLabel.text);
+
+            button.m_JackPotOn.SendMessage("OnClick");
+            Assert.True(Wait(() => Find<Machine.JP.TopBarJP>() != null));
+            var bar = Find<Machine.JP.TopBarJP>();
+            long grand = (long)server.CmdHandlers["GET_JP_INFO"](player, new JsonObject())["jp_info"].AsArray().First(j => (string)j["game_id"] == machine.m_sMachineID)["jp_coin"];
+            Func<UILabel, double> shown = label => double.Parse(label.text, System.Globalization.NumberStyles.Number);
+            Assert.True(Wait(() => shown(bar.m_GrandPriceLabel) >= grand));
+            Assert.InRange(shown(bar.m_GrandPriceLabel), grand, grand + 60); // counted up at 5 a second between the 10 s asks
+            Assert.InRange(shown(bar.m_MajorPriceLabel), grand / 5, grand / 5 + 60);
+            Assert.InRange(shown(bar.m_MinorPriceLabel), grand / 20, grand / 20 + 60);
+
+            server.JackpotWon(server.AddPlayer("Ann"), machine.m_sMachineID, 80000, "major");
+            Assert.True(Wait(() => MachineHostEx.Instance.m_WinnerInfoList?[0].Any(w => w.m_sUserName == "Ann" && w.m_dWinNumber == 80000) == true));
+        }
 
         [Fact]
         public void SpinHittingTheJackpotPlaysItsPicksToThePrizeThePlayerIsPaid()

@@ -159,7 +159,7 @@ namespace Game.Tests
 
             MachineIconMenuManager.MonoRef.RemoteStartMachine(MachineCtrl.Instance.m_MachineDataList.First(m => m.m_sMachineID == id));
             Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>() != null));
-            UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>().m_SelectButton[0].m_On.SendMessage("OnClick");
+            UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>().m_SelectButton[0].m_JackPotOn.SendMessage("OnClick");
             Assert.True(TestHost.Wait(() => Machine != null && Machine.GetNowPlayMode() == GamePlayMode.SpecialGame));
             Assert.Equal(4, (int)replies["START_GAME_EX"].Single()["game_state"]["sg_state"]);
             Assert.True(TestHost.Wait(() => Machine.GetNowPlayMode() == GamePlayMode.Normal && Ready(), 20000));
