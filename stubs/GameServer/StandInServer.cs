@@ -4,7 +4,8 @@
 // HTTP (HttpBaseUrl = "http://127.0.0.1:<port>"):
 //   GET  /services/region/detect      -> {"country":"US","ip":"127.0.0.1","region":"US"}
 //   GET  /config/args.sc, args_cn.sc   -> one JSON object (the format DownloadConfig reads): the
-//        ArgsCtrl.InitData keys (cmd_time, resend_*, errormsg_times_max, ...), the StatusCtrl keys
+//        ArgsCtrl.InitData keys (cmd_time, resend_*, errormsg_times_max, achievement_update_rate and
+//        achievement_save_rate (AchievementCommands), ...), the StatusCtrl keys
 //        (maintenance false) and the addresses "server_url", "cn_server_url", "social_server_url",
 //        "cn_social_server_url" (all HttpBaseUrl), "backup_host_urls" [HttpBaseUrl],
 //        "asset_config": "asset.sc".
