@@ -4,7 +4,8 @@
 // HTTP (HttpBaseUrl = "http://127.0.0.1:<port>"):
 //   GET  /services/region/detect      -> {"country":"US","ip":"127.0.0.1","region":"US"}
 //   GET  /config/args.sc, args_cn.sc   -> one JSON object (the format DownloadConfig reads): the
-//        ArgsCtrl.InitData keys (cmd_time, resend_*, errormsg_times_max, ...), the StatusCtrl keys
+//        ArgsCtrl.InitData keys (cmd_time, resend_*, errormsg_times_max, achievement_update_rate and
+//        achievement_save_rate (AchievementCommands), ...), the StatusCtrl keys
 //        (maintenance false) and the addresses "server_url", "cn_server_url", "social_server_url",
 //        "cn_social_server_url" (all HttpBaseUrl), "backup_host_urls" [HttpBaseUrl],
 //        "asset_config": "asset.sc".
@@ -345,6 +346,7 @@ namespace GameServer
 				["resend_times_max"] = 3, ["resend_total_during_max"] = 45,
 				["resend_ncube_during"] = 0.1, ["resend_ncube_during_max"] = 20,
 				["errormsg_times_max"] = 3, ["ban_cmd_fail_threshold"] = 4,
+				["achievement_update_rate"] = AchievementUpdateRate, ["achievement_save_rate"] = AchievementSaveRate,
 				["no_show_logo_area"] = new JsonArray(), ["is_ingame_community_open_android"] = true,
 			};
 		}
