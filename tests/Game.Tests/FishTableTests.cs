@@ -159,9 +159,10 @@ namespace Game.Tests
         }
 
         // The start's fish run for a player the server left 250 coins: after its shot and catch the seat's money is the
-        // credit; the auto-fire button then fires what that money pays for, stops and opens the coin shop.
+        // credit; the auto-fire button then fires what that money pays for, stops and offers coins: the fish first
+        // purchase (TacoCtrl.CheckFishHunterTacoPopUp), which the server offers until one is bought.
         [Fact]
-        public void SeatMoneyCountsTheCatchAndTooFewCoinsStopAutoFireAndOpenTheShop()
+        public void SeatMoneyCountsTheCatchAndTooFewCoinsStopAutoFireAndOfferCoins()
         {
             using (var run = new FishRun(run: "lobby"))
             {
@@ -173,7 +174,7 @@ namespace Game.Tests
                 double left = run.Me.Coin;
                 Func<int> shots = run.Count("weapon/w1");
                 PlayerUIManager.Instance.AutoShoot();
-                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() != null));
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<FishHunterFlashSalePage>() != null));
                 Assert.False(WeaponManager.Instance.m_bAutoShootOn);
                 Assert.Equal((int)(left / 100), shots());
             }
