@@ -28,9 +28,15 @@ namespace Start
         static void FishInitScene() { Build("FishHunter_Init", new[] { "JallaNia.SceneLoading", "EnterFishHunterCheck" }, new[] { "TableLoader" }); }
 
         /// <summary>The loading page's root is the loading object itself: it hides as the page closes (and stops its wait for the
-        /// table), a download shows it again (SceneLoading.DownloadStart, OnGoBack).</summary>
+        /// table), a download shows it again (SceneLoading.DownloadStart, OnGoBack). Its error panel shows only with an error.</summary>
         [Holds("JallaNia.SceneLoading")]
-        static void LoadingPageRoot(Component loading) { SetField(loading, "m_LoadingRoot", loading.gameObject); }
+        static void LoadingPageRoot(Component loading)
+        {
+            SetField(loading, "m_LoadingRoot", loading.gameObject);
+            GameObject error = NewObject("ErrorMsg", loading.transform);
+            error.SetActive(false);
+            SetField(loading, "ErrorMsg", error);
+        }
 
         [Scene("FishHunter")]
         static void FishTableScene()

@@ -7,6 +7,8 @@
 // duel's entrance tile comes as "pk_room" (FishPk.cs). A
 // tutorial is finished when the request's "tutorial_id_list" names it. A room's players ("player_num", and
 // GET_FH_PLAYER_COUNT's count per room name) are the players seated at a fish table of that room (FishRooms).
+// CLICK_TABLE_GAME (the fish entrance) refuses with status 28 a player already seated at a fish or fish PK table;
+// GET_FH_LOADING_PICTURE gives the fish loading scene's picture (a blank one under /pic/).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -29,6 +31,11 @@ namespace GameServer
 
 		partial void AddFishLobbyHandlers()
 		{
+			CmdHandlers["CLICK_TABLE_GAME"] = (p, d) =>
+			{
+				return p.TableId == "T1" || (p.TableId?.StartsWith("PK") ?? false) ? new JsonObject { ["status_id"] = 28, ["error"] = "already at a fish table" } : new JsonObject();
+			};
+			CmdHandlers["GET_FH_LOADING_PICTURE"] = (p, d) => new JsonObject { ["picture_url"] = HttpBaseUrl + "/pic/fh_loading.png" };
 			CmdHandlers["GET_FH_PLAYER_COUNT"] = (p, d) =>
 				new JsonObject(new[] { "rookie", "normal", "vip", "king_taco" }.Select(r => KeyValuePair.Create(r, (JsonNode)FishRoomPlayers(r))));
 			CmdHandlers["RESOLVE_TABLE_GAME"] = (p, d) =>

@@ -203,6 +203,24 @@ namespace Game.Tests
             }
         }
 
+        // A player the server has at a fish table already (another device): the fish lobby's room tile leads to the table
+        // scene, whose entry check (CLICK_TABLE_GAME status 28) shows the loading page's error and joins no table.
+        [Fact]
+        public void FishEntranceRefusesAPlayerAlreadyAtAFishTable()
+        {
+            using (var run = new FishRun(run: "lobby"))
+            {
+                run.Me.TableId = "T1";
+                UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().First(t => t.RoomInfo.m_RoomType.ToString() == "rookie").SendMessage("EnterRoomBtnClick"); // the tile's button
+                Assert.True(TestHost.Wait(() => SceneLoading.instance != null && SceneLoading.instance.ErrorMsg.activeInHierarchy));
+                Assert.Equal("You are already playing at a fish table.", SceneLoading.instance.m_ErrorMsgText.text);
+                EngineHost.RunFrames(300);
+                Assert.False(SceneLoading.instance.Restriction); // the table never opens
+            }
+        }
+
         // The freeze icon's tap: the server takes one of the two items and stops the table's fish for its time; the label
         // counts down, the fish stands still, and when the freeze ends the auto-fire button shoots again.
         [Fact]
