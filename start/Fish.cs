@@ -14,6 +14,9 @@ namespace Start
     {
         // Fields of the fish table scene that hold a prefab of their own: its contents are filled as a scene object's.
         static readonly string[] PrefabFields = { "PlayerUICtrl.m_WeaponCardMgr" };
+        // The fish whose prefabs the table's bundles hold (each in its own bundle, named as its type without "enumType_"): type 0,
+        // and type 16, a double fish (its kind is one of FishRules.IsDoubleFish's: Fish2D's type n is of kind n).
+        static readonly string[] FishPrefabs = { "Gurnard", "Shark" };
         // Arrays the code sizes (e.g. one weapon card tier button per WeaponCardLevel) whose every slot the prefab fills.
         static readonly string[] SlotFields = { "WeaponCardButton.m_TierBtns" };
 
@@ -51,20 +54,23 @@ namespace Start
             SetField(ui, "m_WaitPlayerWord", new Sprite[4]);
             foreach (object seat in (Array)Field(ui, "m_PlayerUI")) ((GameObject)Field(seat, "m_WaitingHint")).AddComponent<UnityEngine.UI.Image>();
             // The table's camera is 640 high (the ocean takes its size from it). The table's prefabs come from the
-            // fish bundles (OceanKing/games and one per fish type): the fish with its sprite and its hit area, then
+            // fish bundles (OceanKing/games and one per fish type): the fish (FishPrefabs) with its sprite and its hit area, then
             // the gun and its bullet (whose fish field refers to the fish prefab, not to a fish of its own).
             Camera.main.orthographicSize = 320;
             string dir = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
             var games = AssetBundle.LoadFromFile(Path.Combine(dir, "games"));
-            var fish = (GameObject)AssetBundle.LoadFromFile(Path.Combine(dir, "gurnard")).LoadAsset("Gurnard");
-            NewObject("Sprite", fish.transform).AddComponent(T("SpriteLayerHandler"));
-            Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
-            ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
-            foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
-            // The fish's state looks (Fish2D ends them on every death): the handler and its "freeze" child.
-            GameObject mask = NewObject("Mask", fish.transform);
-            NewObject("freeze", mask.transform);
-            mask.AddComponent(T("FishMaskStatusHandler"));
+            foreach (string name in FishPrefabs)
+            {
+                var fish = (GameObject)AssetBundle.LoadFromFile(Path.Combine(dir, name.ToLower())).LoadAsset(name);
+                NewObject("Sprite", fish.transform).AddComponent(T("SpriteLayerHandler"));
+                Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
+                ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
+                foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
+                // The fish's state looks (Fish2D ends them on every death): the handler and its "freeze" child.
+                GameObject mask = NewObject("Mask", fish.transform);
+                NewObject("freeze", mask.transform);
+                mask.AddComponent(T("FishMaskStatusHandler"));
+            }
             foreach (string gun in new[] { "Gun001", "Gun002" }) // the normal guns (the gun table's rows)
             {
                 ((GameObject)games.LoadAsset(gun)).AddComponent(T("JallaNia.GunManager"));
@@ -81,7 +87,7 @@ namespace Start
         {
             string bundles = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
             Directory.CreateDirectory(bundles);
-            foreach (string file in new[] { "fishhunter.scene", "fh_tutorial.scene", "games", "gurnard" }) File.WriteAllBytes(Path.Combine(bundles, file), new byte[] { 1 });
+            foreach (string file in new[] { "fishhunter.scene", "fh_tutorial.scene", "games" }.Concat(FishPrefabs.Select(f => f.ToLower()))) File.WriteAllBytes(Path.Combine(bundles, file), new byte[] { 1 });
             T("AssetBundles.AssetBundleManager").GetMethod("SetSourceAssetBundleURL").Invoke(null, new object[] { bundles });
         }
 

@@ -84,6 +84,10 @@ namespace Start
         [Prefab("games:GunViolent001"), Prefab("games:GunViolent002")]
         static void ViolentGun(GameObject prefab) { prefab.AddComponent(T("JallaNia.GunViolentManager")); }
 
+        /// <summary>The violent cannons' bullets (the gun table's 51001 and 51002 rows name them) carry the violent bullet's class.</summary>
+        [Prefab("games:Bullet_GunViolent001"), Prefab("games:Bullet_GunViolent002")]
+        static void ViolentBullet(GameObject prefab) { prefab.AddComponent(T("JallaNia.BulletViolent")); }
+
         /// <summary>A weapon card's win board (the table's bundle): on screen (a rect transform), carrying the weapon card board's class.</summary>
         [Prefab("games:WeaponDeclare")]
         static void WeaponCardBoard(GameObject prefab)

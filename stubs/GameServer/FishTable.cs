@@ -8,8 +8,9 @@
 // next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
-// Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w2 adds the bet
-// to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
+// Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w4 (the violent skill's
+// volley at its locked fish) takes the bet for each of its bullets ("1") and echoes it the same way; w2 adds
+// the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
 // Jackpot: every shot adds FishJackpotRate of its bet to the pool; get_jackpot_info tells the pool and
 // the bet and VIP level it takes. Emoji ("social"): get_emojis counts the stickers of each pack the
 // player's VIP level opens; emoji shows one of them at the seat, at most once in FishEmojiCd seconds.
@@ -163,6 +164,19 @@ namespace GameServer
 					shot["3"] = s.Player.Coin;
 				}
 				Push(s, "weapon", "w1", shot);
+				return null;
+			};
+			SocketHandlers["weapon/w4"] = (s, d) =>
+			{
+				JsonObject volley = (JsonObject)d.DeepClone();
+				lock (m_lock)
+				{
+					double bet = FishBet(s.Player);
+					foreach (JsonNode n in d["1"] as JsonArray ?? new JsonArray())
+						if (s.Player.Coin >= bet) { s.Player.Coin -= bet; FishJackpot += bet * FishJackpotRate; }
+					volley["3"] = s.Player.Coin;
+				}
+				Push(s, "weapon", "w4", volley);
 				return null;
 			};
 			SocketHandlers["weapon/w2"] = (s, d) =>

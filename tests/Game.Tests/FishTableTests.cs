@@ -246,7 +246,8 @@ namespace Game.Tests
 
         // A VIP 3 player with gems (the start's fish run after the server gave them): the violent, thunder and summon icons'
         // taps each take their price in gems; violent (its cannon) and thunder (its beam) run for their time and end,
-        // summon brings the server's fish.
+        // summon brings the server's fish. The violent cannon fires volleys (weapon/w4) at the fish it locks, each bullet
+        // charged the bet; its bullets' hits catch the fish, and the seat's money is the server's credit.
         [Fact]
         public void GemSkillsRunOnTheTableAndEnd()
         {
@@ -257,16 +258,41 @@ namespace Game.Tests
                 Assert.True(Start.Program.Run("fish"));
                 var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
                 var skills = WeaponManager.Instance.m_WeaponUIManager[GameClient.Instance.getGameSystem().getMainPlayerSeat()].UsingSkills;
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                int sid = run.Server.SpawnFish(0, 50, 50, 90, 3); // the run's catch was fish 1
+                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(sid) != null));
+                Func<int> volleys = run.Count("weapon/w4");
                 foreach (var (skill, gems) in new[] { (ESkillType.Violent, 90), (ESkillType.Thunder, 70) })
                 {
                     bar.OnClickItem(bar.GetSkillIcon(skill));
                     Assert.True(TestHost.Wait(() => WeaponManager.Instance.GetSkillType(skill) && run.Me.Gem == gems));
                     Assert.True(TestHost.Wait(() => skills.Count == 0));
                 }
+                Assert.True(volleys() > 0);
+                Assert.Equal(100 + 300, run.Server.FishWins[run.Me]);
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == run.Me.Coin));
                 bar.OnClickItem(bar.GetSkillIcon(ESkillType.Summon));
-                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(2) != null)); // the run's catch was fish 1
+                Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(3) != null));
                 Assert.True(TestHost.Wait(() => skills.Count == 0));
                 Assert.Equal(60, run.Me.Gem);
+            }
+        }
+
+        // A double fish (type 16, the shark: its kind is one of FishRules.IsDoubleFish's) shot until caught: its win comes
+        // through the double fish's award (the fish pulled to the seat, then its coins) into the seat's money, the server's credit.
+        [Fact]
+        public void DoubleFishCatchReachesTheSeatMoney()
+        {
+            using (var run = new FishRun())
+            {
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                FishDieEventArgs caught = null;
+                GameClient.Instance.getWeaponSystem().FishDieEvent += e => caught = e;
+                int sid = run.Server.SpawnFish(16, 50, 50, 90, 3);
+                Assert.True(ShootAt(sid, () => caught != null));
+                Assert.True(FishRules.IsDoubleFish((Fish2D.enumFishKind)caught.DieFishDataList[0].Kind));
+                Assert.Equal(100 + 300, run.Server.FishWins[run.Me]);
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == run.Me.Coin));
             }
         }
 

@@ -343,7 +343,7 @@ namespace UnitySteer2D.Behaviors
             Fish2D hit = null;
             foreach (Fish2D fish in m_Fishes)
             {
-                if (fish != null && fish.IsAttackable() && fish.GetDetermineCollider(pos) != null
+                if (fish != null && fish.IsAttackable() && fish.ColliderHandler != null && fish.ColliderHandler.GetAllCollider().Exists(c => c.InRange(pos))
                     && (hit == null || fish.GetRenderPiority() > hit.GetRenderPiority()))
                 {
                     hit = fish;
