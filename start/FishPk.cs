@@ -22,17 +22,9 @@ namespace Start
             Build("FishHunterPKTournament", new[] { "PKTournament.FHPKTourLobby", "PKTournament.FHPKTourWindowHandler", "PKTournament.FHPKTutorialCtrl", "TopBarMainRoot", "TopBarManager" });
         }
 
-        /// <summary>The winners' row prefab (the match list's is the slot PK lobby's, Tournaments.cs).</summary>
+        /// <summary>The winners' row prefab (the match list's and the rows' content are the slot PK lobby's, Tournaments.cs).</summary>
         [Holds("PKTournament.FHPKTourLeaderBoardCtrl")]
         static void FishPkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.FHPKTourLeaderBoardItem")); }
-
-        /// <summary>A winner row's frames and colours, one per room type (low, middle, high).</summary>
-        [Holds("PKTournament.FHPKTourLeaderBoardItem")]
-        static void FishPkWinnerRow(Component row)
-        {
-            SetField(row, "m_FrameRoomTypeNameList", new string[3]);
-            SetField(row, "m_TextOutlineColorList", new Color[3]);
-        }
 
         /// <summary>The ticket info's buy buttons (as the slot PK lobby's).</summary>
         [Holds("PKTournament.FHTicketInfoCtrl")]

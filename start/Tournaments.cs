@@ -75,6 +75,14 @@ namespace Start
         [Holds("PKTournament.PKTourLeaderBoardCtrl")]
         static void PkWinners(Component winners) { if (Field(winners, "m_LeaderPlayerPrefab") == null) SetField(winners, "m_LeaderPlayerPrefab", Item(winners, "PKTournament.PKTourLeaderBoardItem")); }
 
+        /// <summary>A slot or fish winner row's frames and colours, one per room type (low, middle, high).</summary>
+        [Holds("PKTournament.PKTourLeaderBoardItem", "PKTournament.FHPKTourLeaderBoardItem")]
+        static void PkWinnerRow(Component row)
+        {
+            SetField(row, "m_FrameRoomTypeNameList", new string[3]);
+            SetField(row, "m_TextOutlineColorList", new Color[3]);
+        }
+
         /// <summary>
         /// The slot and fish PK windows the handler opens by name (in the PK lobbies, and in a battle's PKWindowHandler or
         /// the duel's FHPKWindowHandler): the ticket pay window (its buttons' colliders, the three round panels it lays out,
@@ -138,17 +146,15 @@ namespace Start
         [Holds("PKTournament.PKTourWindowWin", "PKTournament.FHPKTourWindowWin")]
         static void PkWinButtons(Component panel) { if (Field(panel, "m_GetPrizeBtn") == null) Buttons(panel, "m_LobbyBtn", "m_NextRoundBtn", "m_GetPrizeBtn"); }
 
-        /// <summary>The lost battle's buttons (their colliders go off while a request is out).</summary>
+        /// <summary>The lost battle's buttons, each of its own (the panel shows one of get prize and lobby; their colliders go off
+        /// while a request is out).</summary>
         [Holds("PKTournament.PKTourWindowLose")]
         static void PkLoseButtons(Component panel)
         {
-            foreach (string button in new[] { "m_LobbyBtnObj", "m_GetBtnObj", "m_RetryBtnObj", "m_RetryDownBtnObj" })
-                if (Field(panel, button) == null)
-                {
-                    GameObject go = NewObject(button.Substring(2), panel.transform);
-                    go.AddComponent<BoxCollider>();
-                    SetField(panel, button, go);
-                }
+            if (Field(panel, "m_GetBtnObj") != null) return;
+            Buttons(panel, "m_LobbyBtn", "m_GetPrizeBtn", "m_RetryBtn", "m_RetryDownBtn");
+            foreach (var (obj, button) in new[] { ("m_LobbyBtnObj", "m_LobbyBtn"), ("m_GetBtnObj", "m_GetPrizeBtn"), ("m_RetryBtnObj", "m_RetryBtn"), ("m_RetryDownBtnObj", "m_RetryDownBtn") })
+                SetField(panel, obj, ((Component)Field(panel, button)).gameObject);
         }
 
         /// <summary>The tug-of-war bar's two sides (each a bar sprite).</summary>

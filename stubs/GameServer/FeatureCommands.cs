@@ -2,6 +2,11 @@
 // (the opponent plays one random spin for each of the player's, the result comes from the scores),
 // the daily-mission event page (missions read the player's spins and level) and the gashapon machine
 // (draws paid in gems). Tickets, battles and collected rewards are kept per player in this file.
+//   PK_NEXT_ROUND {battle_id} -> {game_id, game_name}: a won round of a battle with more rounds; PK_RETRY {battle_id} -> the
+//        same: a lost round past the first, not collected, or 804 (tickets short); else 802. PK_JOIN_ROUND {next_battle_id or
+//        retry_battle_id} -> {battle_id}: the battle's next round, or its round again for the room's tickets.
+//   PK_UPDATE_WINNER_LIST {battle_type "slots"} -> {battle_winner_list[{battle_id, room_type, winner_user_info}]}: the won
+//        slot battles (the fish duels' are FishPk.cs's).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,11 +32,12 @@ namespace GameServer
 			public readonly HashSet<int> Collected = new HashSet<int>();
 		}
 
-		// PK rooms: type, ticket, line bet, prize of a won round.
+		// PK rooms: type, tickets (to join, and to retry a round), line bet, prize of a won round (the prize list: it times the rounds won).
 		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000 }, new object[] { "mid", 3, 25, 80000 }, new object[] { "high", 5, 100, 300000 } };
-		// A battle is one round (no next round is served: a won round's prize is collected in the PK lobby); the lose panel
-		// offers a retry for the room's tickets for PkRetrySeconds.
-		const int PkSpins = 10, PkSeconds = 180, PkRetrySeconds = 60;
+		// A battle has PkRounds rounds (the rooms' prize lists: the prize reached by each round won); a won round goes on to the
+		// next, the last one's prize is collected in the PK lobby. A lost round keeps the prize of the rounds won before it;
+		// past the first round, the lose panel offers it again for the room's tickets for PkRetrySeconds.
+		const int PkSpins = 10, PkSeconds = 180, PkRetrySeconds = 60, PkRounds = 5;
 		// Daily missions: name, target, what it counts (spins or level); rewards: coin, missions needed.
 		static readonly object[][] s_missions = { new object[] { "Spin 5 times", 5, "spin" }, new object[] { "Spin 20 times", 20, "spin" }, new object[] { "Reach level 3", 3, "level" } };
 		static readonly int[][] s_dailyRewards = { new[] { 5000, 1 }, new[] { 20000, 2 }, new[] { 50000, 3 } };
@@ -64,21 +70,44 @@ namespace GameServer
 				["room_list"] = new JsonArray(s_pkRooms.Select(r => (JsonNode)new JsonObject
 				{
 					["room_id"] = (string)r[0], ["room_type"] = (string)r[0], ["basic_ticket"] = (int)r[1], ["prize_pool"] = (int)r[3] * 10,
-					["prize_list"] = new JsonArray(Enumerable.Range(1, 5).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(),
+					["prize_list"] = new JsonArray(Enumerable.Range(1, PkRounds).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(),
 					["combine_fee"] = new JsonObject { ["ticket"] = (int)r[1], ["freepass"] = 0 }, ["begin_round"] = 1, ["freepass"] = 0, ["take_interval"] = 0, ["pkpass_left_time"] = 0,
 					["max_pkpass_limit"] = 0, ["pkpass_final_date"] = string.Empty, ["free_pass_run_out"] = true,
 				}).ToArray()),
 			};
-			// The room picks the machine: low, mid, high play the first, second, third game.
 			CmdHandlers["PK_ASK_JOIN_ROUND"] = (p, d) =>
 			{
 				int room = Array.FindIndex(s_pkRooms, r => (string)r[0] == FeatStr(d, "room_id"));
 				if (room < 0 || Feature(p).Ticket < (int)s_pkRooms[room][1]) return null;
-				return new JsonObject { ["game_id"] = s_games[room][0], ["game_name"] = s_games[room][1] };
+				return PkGame((string)s_pkRooms[room][0]);
+			};
+			CmdHandlers["PK_NEXT_ROUND"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				return b == null || !PkCanNext(b) ? new JsonObject { ["status_id"] = 802 } : PkGame(b.Room);
+			};
+			CmdHandlers["PK_RETRY"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				if (b == null || !PkCanRetry(b)) return new JsonObject { ["status_id"] = 802 };
+				return Feature(p).Ticket < PkTickets(b) ? new JsonObject { ["status_id"] = 804 } : PkGame(b.Room);
 			};
 			CmdHandlers["PK_JOIN_ROUND"] = (p, d) =>
 			{
 				FeatureState f = Feature(p);
+				string next = FeatStr(d, "next_battle_id"), retry = FeatStr(d, "retry_battle_id");
+				if (next != string.Empty || retry != string.Empty)
+				{
+					PkBattle b = PkFind(p, next + retry);
+					if (b == null || !(next != string.Empty ? PkCanNext(b) : PkCanRetry(b) && f.Ticket >= PkTickets(b))) return new JsonObject { ["status_id"] = 802 };
+					if (next != string.Empty) b.Round++;
+					else f.Ticket -= PkTickets(b);
+					b.Score = b.OppScore = 0;
+					b.LeftSpin = b.OppLeftSpin = PkSpins;
+					b.End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds;
+					m_pkOppWinStatus.Remove(b);
+					return new JsonObject { ["battle_id"] = b.Id };
+				}
 				object[] room = s_pkRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
 				if (room == null || f.Ticket < (int)room[1]) return null;
 				f.Ticket -= (int)room[1];
@@ -134,22 +163,21 @@ namespace GameServer
 				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
 				if (b == null) return null;
 				int result = PkResult(b);
-				double prize = result == 1 ? PkPrize(b) : 0;
 				JsonObject user = PkUser(p.ArkId, p.Nickname);
 				user["ticket"] = Feature(p).Ticket; // the lose panel's tickets held
 				return new JsonObject
 				{
 					["opponent_done"] = b.OppLeftSpin <= 0, ["player_win_result"] = result, ["round_no"] = b.Round, ["battle_id"] = b.Id,
 					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = user, ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
-					["pre_prize"] = 0, ["cur_prize"] = prize, ["total_prize"] = prize, ["can_next_round"] = false, ["can_get_prize"] = result == 1 && !b.Prized,
-					["can_retry"] = result != 1, ["retry_ticket"] = (int)s_pkRooms.First(r => (string)r[0] == b.Room)[1], ["retry_left_time"] = PkRetrySeconds,
+					["pre_prize"] = PkRoomPrize(b) * (b.Round - 1), ["cur_prize"] = result == 1 ? PkRoomPrize(b) : 0, ["total_prize"] = PkPrize(b), ["can_next_round"] = PkCanNext(b),
+					["can_get_prize"] = PkPrizeDue(b), ["can_retry"] = PkCanRetry(b), ["retry_ticket"] = PkTickets(b), ["retry_left_time"] = PkRetrySeconds,
 				};
 			};
 			CmdHandlers["PK_GET_PRIZE"] = (p, d) =>
 			{
 				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
 				if (b == null) return null;
-				if (PkResult(b) == 1 && !b.Prized)
+				if (PkPrizeDue(b))
 				{
 					b.Prized = true;
 					p.Coin += PkPrize(b);
@@ -216,6 +244,18 @@ namespace GameServer
 				}
 				return new JsonObject { ["currency_type"] = "gem", ["after_buy_currency_value"] = p.Gem, ["reward_list"] = rewards };
 			};
+			CmdHandlers["PK_UPDATE_WINNER_LIST"] = (p, d) =>
+			{
+				lock (m_lock)
+					return new JsonObject
+					{
+						["update_frequency"] = 0,
+						["battle_winner_list"] = new JsonArray(m_pkPlayed.Where(x => PkResult(x.battle) == 1).Select(x => (JsonNode)new JsonObject
+						{
+							["battle_id"] = x.battle.Id, ["room_type"] = x.battle.Room, ["winner_user_info"] = PkUser(x.player.ArkId, x.player.Nickname),
+						}).ToArray()),
+					};
+			};
 			AddFishPkHandlers(); // battle_type "fish": the fish duel (FishPk.cs)
 		}
 
@@ -236,14 +276,33 @@ namespace GameServer
 			return (double)b.LineBet * Lines(b.GameId) * (roll < 60 ? 0 : roll < 90 ? 1 : roll < 98 ? 5 : 20);
 		}
 
-		/// <summary>0 lose, 1 win, 2 tie, once both sides are out of spins (or time); 0 before.</summary>
-		static int PkResult(PkBattle b)
+		/// <summary>Both sides of the round are out of spins (or time).</summary>
+		static bool PkDone(PkBattle b) { return (b.LeftSpin <= 0 || PkLeftTime(b) <= 0) && (b.OppLeftSpin <= 0 || PkLeftTime(b) <= 0); }
+
+		/// <summary>0 lose, 1 win, 2 tie, once the round is done; 0 before.</summary>
+		static int PkResult(PkBattle b) { return !PkDone(b) ? 0 : b.Score > b.OppScore ? 1 : b.Score == b.OppScore ? 2 : 0; }
+
+		static object[] PkRoom(string room) { return s_pkRooms.First(r => (string)r[0] == room); }
+
+		static int PkTickets(PkBattle b) { return (int)PkRoom(b.Room)[1]; }
+
+		static double PkRoomPrize(PkBattle b) { return (int)PkRoom(b.Room)[3]; }
+
+		/// <summary>The room's machine (low, mid, high play the first, second, third game).</summary>
+		static JsonObject PkGame(string room)
 		{
-			bool done = (b.LeftSpin <= 0 || PkLeftTime(b) <= 0) && (b.OppLeftSpin <= 0 || PkLeftTime(b) <= 0);
-			return !done ? 0 : b.Score > b.OppScore ? 1 : b.Score == b.OppScore ? 2 : 0;
+			string[] game = s_games[Array.IndexOf(s_pkRooms, PkRoom(room))];
+			return new JsonObject { ["game_id"] = game[0], ["game_name"] = game[1] };
 		}
 
-		static double PkPrize(PkBattle b) { return (int)s_pkRooms.First(r => (string)r[0] == b.Room)[3] * b.Round; }
+		/// <summary>The prize the done round leaves: the prize list's entry of the rounds won (this one's too when won).</summary>
+		static double PkPrize(PkBattle b) { return !PkDone(b) ? 0 : PkRoomPrize(b) * (PkResult(b) == 1 ? b.Round : b.Round - 1); }
+
+		static bool PkCanNext(PkBattle b) { return PkResult(b) == 1 && b.Round < PkRounds; }
+
+		static bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > 1 && !b.Prized; }
+
+		static bool PkPrizeDue(PkBattle b) { return PkPrize(b) > 0 && !PkCanNext(b) && !b.Prized; }
 
 		static int DailyMissionCount(Player p, int i) { return (string)s_missions[i][2] == "spin" ? p.Spins : p.Level; }
 

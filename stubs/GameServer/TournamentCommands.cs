@@ -359,7 +359,7 @@ namespace GameServer
 			{
 				JsonObject reply = join(p, d);
 				PkBattle b = Feature(p).Battle;
-				if (b != null && (string)reply?["battle_id"] == b.Id) m_pkPlayed.Add((p, b));
+				if (b != null && (string)reply?["battle_id"] == b.Id && !m_pkPlayed.Contains((p, b))) m_pkPlayed.Add((p, b)); // a next round or retry: the same battle
 				return reply;
 			};
 			var battles = CmdHandlers["PK_UPDATE_USER_BATTLE_LIST"];

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Tournaments from the start's lobby, through the buttons a player taps: a PK round on a slot machine from the join to
+    // Tournaments from the start's lobby, through the buttons a player taps: a PK battle's rounds on a slot machine from the join to
     // its result, the tournament centre's tiles from the server's schedule, an arena run to its finish and its prize, the
     // league's state and rank in a machine; and the group competition's scores.
     public class TournamentTests : IDisposable
@@ -76,62 +76,82 @@ namespace Game.Tests
             return Find<PKTourMsgTicketPay>();
         }
 
-        /// <summary>The ticket window's round-one button, to the room's machine, spun until the battle result shows; returns its panel.</summary>
-        T PkBattle<T>(PKTourMsgTicketPay pay) where T : PKTourResultWindow
+        /// <summary>A tap that starts a PK round (the ticket window's round-one button, a panel's next round or retry), to the
+        /// room's machine with the round's spins, spun until the round's result shows; returns its panel.</summary>
+        T PkRound<T>(StandInServer.Player player, Action tap) where T : PKTourResultWindow
         {
-            pay.ClickJoinRoomAndSelectRoundOneBtn();
-            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
+            tap();
+            Assert.True(Wait(() => server.PkBattleOf(player)?.LeftSpins == 10 && Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
             Assert.True(SpinUntil(() => Find<PKTourMsgBattleResult>() != null), log.ToString());
+            Assert.True(Wait(() => !PKTourCtrl.Instance.IsInvoking("CheckStatusAtOnce"))); // the round's last check, 4 s after its last spin
             return Assert.IsType<T>(Assert.Single(Find<PKTourMsgBattleResult>().m_Window, w => w.gameObject.activeSelf));
         }
 
-        // A PK round on a slot machine, won: its spins (PK_SPIN_EX) score the round until they are used, at no coins; the
-        // win panel leads back to the PK lobby, whose match row shows the result again, and its get-prize opens the prize's
-        // window, whose collect pays the room's prize once. The lobby's top bar has asked the server's won battles
-        // (GET_PK_WINNER_LIST) and the player's (GET_USER_PK_BATTLE_LIST), which the game notes as seen.
+        // A PK battle on a slot machine: its spins (PK_SPIN_EX) score the round at no coins; a won round's panel offers the
+        // next round (the room's prize list has five). Back in the PK lobby, its winner list shows the player's won battle
+        // (PK_UPDATE_WINNER_LIST, slots) and the lobby's top bar has asked the won battles (GET_PK_WINNER_LIST) and the
+        // player's (GET_USER_PK_BATTLE_LIST), which the game notes as seen. The match row's next round plays round two; lost,
+        // its match row collects the prize of the round won before it (the room's first prize) once.
         [Fact]
-        public void PkRoundWonOnASlotMachineHasItsPrizeCollectedOnceInThePkLobby()
+        public void PkBattleGoesOnToItsNextRoundAndALostRoundKeepsThePrizeWonBefore()
         {
             StandInServer.Player player = Boot();
             double coins = player.Coin;
-            PkBattle<PKTourWindowWin>(PkLobbyRoom(0)).ClickBackToLobbyBtn();
+            PKTourMsgTicketPay pay = PkLobbyRoom(0);
+            PKTourWindowWin won = PkRound<PKTourWindowWin>(player, pay.ClickJoinRoomAndSelectRoundOneBtn);
+            Assert.True(won.m_NextRoundBtn.gameObject.activeSelf);
             Assert.Equal(0, server.PkBattleOf(player).Value.LeftSpins);
             Assert.Equal(coins, player.Coin);
+            won.ClickBackToLobbyBtn();
+            Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourLeaderBoardItem>()?.m_PlayerNameLabel.text == player.Nickname), log.ToString());
+            Assert.Contains("B1", Local.GetString(SaveType.PK_TOUR_WINNER_LIST_SHOW));
+            Assert.NotEmpty(Local.GetString(SaveType.PK_TOUR_FINISH_LIST_SHOW)); // noted once GET_USER_PK_BATTLE_LIST lists a battle
 
+            Find<PKTourMatchStateItem>().OnClickButton();
+            Assert.True(Wait(() => Find<PKTourWindowWin>()?.m_NextRoundBtn.gameObject.activeSelf == true));
+            server.PkRivalRate = 2;
+            PKTourWindowLose lose = PkRound<PKTourWindowLose>(player, Find<PKTourWindowWin>().ClickNextRoundBtn);
+            Assert.Equal(("2", "80,000"), (lose.m_RoundUI.text, lose.m_AccuPrizeUI.text));
+            lose.ClickBackToLobbyBtn();
             Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourMatchStateItem>() != null), log.ToString());
             Find<PKTourMatchStateItem>().OnClickButton();
-            Assert.True(Wait(() => Find<PKTourWindowWin>()?.m_GetPrizeBtn.gameObject.activeSelf == true));
+            Assert.True(Wait(() => Find<PKTourWindowLose>()?.m_GetPrizeBtn.gameObject.activeSelf == true));
             EngineHost.RunFrame(); // the window's start
-            Find<PKTourWindowWin>().ClickGetPrize();
+            Find<PKTourWindowLose>().ClickGetPrize();
             Assert.True(Wait(() => Find<PKTourWindowCollect>() != null));
             PKTourWindowCollect prize = Find<PKTourWindowCollect>();
             TestHost.Answered(server, "PK_GET_PRIZE", () => { prize.ClickGetPrize(); prize.ClickGetPrize(); }); // a double tap
             Assert.True(Wait(() => !prize.gameObject.activeSelf));
             Assert.Equal(coins + 80000, player.Coin);
-            Assert.Contains("B1", Local.GetString(SaveType.PK_TOUR_WINNER_LIST_SHOW));
-            Assert.NotEmpty(Local.GetString(SaveType.PK_TOUR_FINISH_LIST_SHOW)); // noted once GET_USER_PK_BATTLE_LIST lists a battle
         }
 
-        // PK tickets: the ticket window's buy button opens the ticket shop with the server's products; a purchase the store
-        // answers unpaid credits nothing, a paid one its tickets (5) once. A lost round's panel shows the tickets held and the
-        // retry's cost (the room's tickets).
+        // PK tickets: a round past the first, lost, is played again by the lose panel's retry for the room's tickets (3),
+        // which the panel shows with those held; with too few, the retry opens the ticket shop with the server's products
+        // instead. A purchase the store answers unpaid credits nothing, a paid one its tickets (5) once.
         [Fact]
-        public void PkTicketsAreBoughtOnlyWhenPaidAndTheLostRoundShowsThoseHeld()
+        public void PkLostRoundIsRetriedForTheRoomsTicketsAndTicketsAreBoughtOnlyWhenPaid()
         {
-            Boot();
-            PKTourMsgTicketPay pay = PkLobbyRoom(2);
-            TestHost.Answered(server, "GET_TICKET_PRODUCT_LIST", () => pay.OpenBuyTicketWindow());
+            StandInServer.Player player = Boot();
+            PKTourMsgTicketPay pay = PkLobbyRoom(0);
+            PKTourWindowWin won = PkRound<PKTourWindowWin>(player, pay.ClickJoinRoomAndSelectRoundOneBtn);
+            server.PkRivalRate = 2;
+            PKTourWindowLose lose = PkRound<PKTourWindowLose>(player, won.ClickNextRoundBtn);
+            foreach (string held in new[] { "7", "4" })
+            {
+                Assert.Equal((held, "3", "2"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RetryTicketUI.text, lose.m_RoundUI.text));
+                Assert.True(lose.m_RetryBtnObj.activeSelf);
+                lose = PkRound<PKTourWindowLose>(player, lose.ClickRetryBtn);
+            }
+            Assert.Equal(("1", "2"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
+            TestHost.Answered(server, "GET_TICKET_PRODUCT_LIST", () => lose.ClickRetryBtn());
             ProductUI product = Find<BuyTicketMessage>().m_ProductUIAry[0];
             Assert.Equal("$ .99", product.m_PriceLabel.text);
             TestHost.Answered(server, "MAKE_ORDER", () => product.OnBuyClick());
             Assert.True(Wait(() => !BuyCtrl.Instance.IsBuying));
-            Assert.Equal("10", pay.m_PlayerCureentTicketsNum.text);
+            Assert.Equal("1", lose.m_PlayerCurrentTicketsLabel.text);
             PlatformStore.SetNextPurchasePaidForTest();
             TestHost.Answered(server, "COMMIT_PURCHASE", () => product.OnBuyClick());
-            Assert.Equal("15", pay.m_PlayerCureentTicketsNum.text);
-
-            PKTourWindowLose lose = PkBattle<PKTourWindowLose>(pay);
-            Assert.Equal(("12", "3"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RetryTicketUI.text));
+            Assert.Equal("6", lose.m_PlayerCurrentTicketsLabel.text);
         }
 
         // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
