@@ -5,6 +5,8 @@
 //   PK_NEXT_ROUND {battle_id} -> {game_id, game_name}: a won round of a battle with more rounds; PK_RETRY {battle_id} -> the
 //        same: a lost round past the first, not collected, or 804 (tickets short); else 802. PK_JOIN_ROUND {next_battle_id or
 //        retry_battle_id} -> {battle_id}: the battle's next round, or its round again for the room's tickets.
+//   PK_PLAY_AGAIN {battle_id} -> {game_id, game_name}: a tied round, not collected; else 802. PK_JOIN_ROUND {play_battle_id}
+//        -> {battle_id}: the tied round played again, at no tickets (the join sends ticket 0; the tie panel shows no cost).
 //   PK_UPDATE_WINNER_LIST {battle_type "slots"} -> {battle_winner_list[{battle_id, room_type, winner_user_info}]}: the won
 //        slot battles (the fish duels' are FishPk.cs's).
 using System;
@@ -92,16 +94,21 @@ namespace GameServer
 				if (b == null || !PkCanRetry(b)) return new JsonObject { ["status_id"] = 802 };
 				return Feature(p).Ticket < PkTickets(b) ? new JsonObject { ["status_id"] = 804 } : PkGame(b.Room);
 			};
+			CmdHandlers["PK_PLAY_AGAIN"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				return b == null || !PkCanPlayAgain(b) ? new JsonObject { ["status_id"] = 802 } : PkGame(b.Room);
+			};
 			CmdHandlers["PK_JOIN_ROUND"] = (p, d) =>
 			{
 				FeatureState f = Feature(p);
-				string next = FeatStr(d, "next_battle_id"), retry = FeatStr(d, "retry_battle_id");
-				if (next != string.Empty || retry != string.Empty)
+				string next = FeatStr(d, "next_battle_id"), retry = FeatStr(d, "retry_battle_id"), again = FeatStr(d, "play_battle_id");
+				if (next != string.Empty || retry != string.Empty || again != string.Empty)
 				{
-					PkBattle b = PkFind(p, next + retry);
-					if (b == null || !(next != string.Empty ? PkCanNext(b) : PkCanRetry(b) && f.Ticket >= PkTickets(b))) return new JsonObject { ["status_id"] = 802 };
+					PkBattle b = PkFind(p, next + retry + again);
+					if (b == null || !(next != string.Empty ? PkCanNext(b) : retry != string.Empty ? PkCanRetry(b) && f.Ticket >= PkTickets(b) : PkCanPlayAgain(b))) return new JsonObject { ["status_id"] = 802 };
 					if (next != string.Empty) b.Round++;
-					else f.Ticket -= PkTickets(b);
+					else if (retry != string.Empty) f.Ticket -= PkTickets(b);
 					b.Score = b.OppScore = 0;
 					b.LeftSpin = b.OppLeftSpin = PkSpins;
 					b.End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds;
@@ -301,6 +308,8 @@ namespace GameServer
 		static bool PkCanNext(PkBattle b) { return PkResult(b) == 1 && b.Round < PkRounds; }
 
 		static bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > 1 && !b.Prized; }
+
+		static bool PkCanPlayAgain(PkBattle b) { return PkResult(b) == 2 && !b.Prized; }
 
 		static bool PkPrizeDue(PkBattle b) { return PkPrize(b) > 0 && !PkCanNext(b) && !b.Prized; }
 

@@ -154,6 +154,20 @@ namespace Game.Tests
             Assert.Equal("6", lose.m_PlayerCurrentTicketsLabel.text);
         }
 
+        // A tied round (the rival's boards count as the player's) shows the tie panel, whose play-again (PK_PLAY_AGAIN) plays
+        // the same round again at no tickets: lost this time, its panel shows round one and the tickets held after the join.
+        [Fact]
+        public void PkTiedRoundIsPlayedAgainFromTheTiePanel()
+        {
+            StandInServer.Player player = Boot();
+            PKTourMsgTicketPay pay = PkLobbyRoom(1);
+            PKTourWindowTie tie = PkRound<PKTourWindowTie>(player, pay.ClickJoinRoomAndSelectRoundOneBtn);
+            Assert.Equal("1", tie.m_RoundUI.text);
+            server.PkRivalRate = 2;
+            PKTourWindowLose lose = PkRound<PKTourWindowLose>(player, tie.ClickPlayAgainBtn);
+            Assert.Equal(("7", "1"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
+        }
+
         // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
         // tappable), the fish tournament open in its season, the arena open; back in the lobby (the top bar's back button),
         // its PK button shows PK coming soon (GET_PK_INFO).
