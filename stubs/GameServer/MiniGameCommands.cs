@@ -14,7 +14,7 @@
 // ENTER_SL_LOBBY lists the cards (SLCardIconData: price, pictures under /pic/, sold out once the stock is gone),
 // GET_SPECIFY_SL_CARD_INFO {card_id} gives one card with its info (data: total_card_num left, times, hit_rate,
 // prize_structure [{value, number}] from its spot prizes), GET_FREE_SL_CARD_NOTICE has no free card to tell of,
-// GET_SL_CARD_NEWS_TICKER no news (cards {}).
+// GET_SL_CARD_NEWS_TICKER each card's latest wins (cards {card_id: {content: ["<nickname> won <prize>", ... the last 5]}}).
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
 // holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
 // what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
@@ -66,6 +66,7 @@ namespace GameServer
 		static readonly object[][] s_slCards = { new object[] { "card_stand01", 1000, "coin", 3 }, new object[] { "card_gem01", 10, "gem", 5 } };
 		static readonly int[] s_slSpotPrizes = { 1, 2, 5, 10, 50, 200 }; // times the price
 		readonly Dictionary<string, int> m_slSold = new Dictionary<string, int>();
+		readonly Dictionary<string, List<string>> m_slNews = new Dictionary<string, List<string>>(); // card id -> its latest wins
 
 		/// <summary>A card as the scratch cards' lobby lists it.</summary>
 		JsonObject SLCard(object[] card)
@@ -203,6 +204,12 @@ namespace GameServer
 				double prize = cards.Sum(c => (double)c["prize"]);
 				if (gem) p.Gem -= n * price; else p.Coin -= n * price;
 				p.Coin += prize;
+				if (prize > 0)
+				{
+					if (!m_slNews.TryGetValue((string)card[0], out List<string> news)) m_slNews[(string)card[0]] = news = new List<string>();
+					news.Add(p.Nickname + " won " + prize.ToString("N0"));
+					if (news.Count > 5) news.RemoveAt(0);
+				}
 				return new JsonObject
 				{
 					["card_id"] = (string)card[0], ["user_buy_num"] = asked, ["actually_buy_num"] = n, ["actually_pay"] = new JsonObject { [(string)card[2]] = n * price },
@@ -227,7 +234,11 @@ namespace GameServer
 				return reply;
 			};
 			CmdHandlers["GET_FREE_SL_CARD_NOTICE"] = (p, d) => new JsonObject { ["has_notice"] = false };
-			CmdHandlers["GET_SL_CARD_NEWS_TICKER"] = (p, d) => new JsonObject { ["cards"] = new JsonObject(), ["frequency"] = 60 };
+			CmdHandlers["GET_SL_CARD_NEWS_TICKER"] = (p, d) => new JsonObject
+			{
+				["cards"] = new JsonObject(m_slNews.Select(x => KeyValuePair.Create(x.Key, (JsonNode)new JsonObject { ["content"] = new JsonArray(x.Value.Select(l => (JsonNode)l).ToArray()) }))),
+				["frequency"] = 60,
+			};
 			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) =>
 			{
 				var b = SpecialBonus(p);

@@ -114,14 +114,21 @@ namespace Game.Tests
         [Fact]
         public void ScratchCardsFromTheGameCentreAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
         {
-            // The lobby's gem centre button, the centre's scratch card entrance, the cards' lobby: a tile for each card.
+            // The lobby's gem centre button, the centre's scratch card entrance, the cards' lobby: a tile for each card, its
+            // ticker telling of the card's latest wins (another player's, bought before).
             Boot();
+            var other = server.AddPlayer("scratch-other");
+            other.Gem = 10;
+            var otherBuy = server.CmdHandlers["BUY_SL_CARD"](other, new System.Text.Json.Nodes.JsonObject { ["card_id"] = "card_gem01", ["cost_type"] = "gem", ["amount"] = 1 });
             Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
             Assert.True(Wait(() => Find<GameCenter.SLCardEntrance>() != null && Find<GameCenter.SLCardEntrance>().GetComponentInChildren<UIButton>(true)?.enabled == true));
             Find<GameCenter.SLCardEntrance>().Click();
             SLCardIcon card = null;
             Func<SLCardIcon> Card = () => UnityEngine.Object.FindObjectsOfType<SLCardIcon>().FirstOrDefault(c => c.Data?.sID == "card_stand01");
             Assert.True(Wait(() => (card = Card()) != null && card.IsTextureReady));
+            SLCardIcon gemCard = UnityEngine.Object.FindObjectsOfType<SLCardIcon>().First(c => c.Data?.sID == "card_gem01");
+            Assert.True(Wait(() => gemCard.GetComponentInChildren<NewsTicker>(true)?.GetComponentInChildren<UILabel>(true)?.text
+                == other.Nickname + " won " + ((double)otherBuy["total_prize"]).ToString("N0")));
 
             // Its window, 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
             double coins = UserData.Instance.m_dCoinNum;
