@@ -4,8 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Uses the player's bag items: spends an item on the server (USE_ITEM; the coins it pays reach the
-/// game's coins) and, in a slot machine,
-/// shows the pop-up of a free game started by an item card.
+/// game's coins) and, in a slot machine, shows the pop-up of a free game started by an item card.
 /// </summary>
 public class GameItemManager
 {
@@ -35,7 +34,9 @@ public class GameItemManager
                     // The items' pay: user_info's coin is the new balance, as the game's other reward replies give it.
                     UserData.Instance.m_dCoinNum = arkData.ToJSON("data").ToJSON("user_info").ToDouble("coin");
                     if (TopBarMainRoot.MonoRef != null)
+                    {
                         TopBarMainRoot.MonoRef.UpdateCoinBank(UserData.Instance.m_dCoinNum, true);
+                    }
                 }
                 if (callback != null)
                 {

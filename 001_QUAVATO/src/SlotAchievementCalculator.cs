@@ -492,9 +492,8 @@ public class SlotAchievementCalculator
 	/// </summary>
 	public void SendSyncAllAchievementData(bool _isClean = false)
 	{
-		// Save first, so the file holds every delta the reset below clears (a spin after the last timed
-		// save was lost); then lock before reading the file so saves made during the request go to the backup.
 		SaveSlotAchievementDataToDevice();
+		// Lock before reading the file so saves made during the request go to the backup.
 		m_isFileLock			= true;
 		m_iSyncTimer			= m_iSyncRate;
 

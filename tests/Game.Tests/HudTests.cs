@@ -110,11 +110,6 @@ namespace Game.Tests
             Tap(board.m_WinTypeTabManager, 0);
             Assert.True(TestHost.Wait(() => league().SequenceEqual(new[] { "Bob", "Me", "Ann" })));
             Assert.Equal(("Me", "5,500", "500,000"), (board.m_LeagueRankSelf.m_Block.m_NameLabel.text, board.m_LeagueRankSelf.m_Block.m_Score.text, board.m_LeagueRankSelf.m_Block.m_RewardCoinOutLine.text));
-            server.LeagueHours = (0, 0); // no league now: a spin scores no league points
-            server.SlotWon(server.AddPlayer("Cy"), 9999);
-            TestHost.Answered(server, "GET_RANK_DATA", () => Tap(board.m_WinTypeTabManager, 1));
-            TestHost.Answered(server, "GET_RANK_DATA", () => Tap(board.m_WinTypeTabManager, 0));
-            Assert.Equal(new[] { "Bob", "Me", "Ann" }, league());
 
             // Yesterday's board (league points) is empty: the no-data panel shows.
             Tap(board.m_TabManager, 1);

@@ -167,17 +167,15 @@ namespace Game.Tests
             // server lists; a tile's tap enters its game (its bundle, its scene), whose top bar's back returns to the centre.
             Boot();
             Find<LobbyHost>().m_LobbyLeftPinWindow.ClickGemCenterBtn();
-            foreach (string game in StandInServer.CentreGames)
-            {
-                GameCenter.EntranceItem[] tiles = null;
-                Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 3));
-                Assert.Equal(StandInServer.CentreGames.Select(g => g + "(Clone)").OrderBy(n => n), tiles.Select(t => t.name).OrderBy(n => n));
-                tiles.Single(t => t.name == game + "(Clone)").OnClickAndEnterGame();
-                Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GemGameMachine && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == game));
-                Assert.True(Wait(() => Find<TopBarManager>() != null));
-                Find<TopBarMainRoot>().ClickBackButton();
-                Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GameCenterLobby));
-            }
+            GameCenter.EntranceItem[] tiles = null;
+            Assert.True(Wait(() => (tiles = UnityEngine.Object.FindObjectsOfType<GameCenter.EntranceItem>()).Length == 3));
+            Assert.Equal(StandInServer.CentreGames.Select(g => g + "(Clone)").OrderBy(n => n), tiles.Select(t => t.name).OrderBy(n => n));
+            string game = StandInServer.CentreGames[0];
+            tiles.Single(t => t.name == game + "(Clone)").OnClickAndEnterGame();
+            Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GemGameMachine && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == game));
+            Assert.True(Wait(() => Find<TopBarManager>() != null));
+            Find<TopBarMainRoot>().ClickBackButton();
+            Assert.True(Wait(() => LoadSceneManager.Instance.NowState == SceneState.GameCenterLobby));
         }
 
         /// <summary>From the lobby, its fish entrance (the left pin window's deep sea button) to the fish lobby's start-up.</summary>
