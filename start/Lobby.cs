@@ -106,6 +106,15 @@ namespace Start
         [Holds("TopBarMainRoot")]
         static void ProfileButton(Component bar) { NewObject("ProfileButton", bar.transform).AddComponent(T("FH_Profile")); }
 
+        /// <summary>A machine icon's lock: a tap on a locked machine plays its animation (MachineIcon.PlayLockAnimation).</summary>
+        [Holds("MachineIcon")]
+        static void MachineIconLock(Component icon)
+        {
+            GameObject lockObj = NewObject("m_LockScaleObj", icon.transform);
+            lockObj.AddComponent<Animation>();
+            SetField(icon, "m_LockScaleObj", lockObj);
+        }
+
         /// <summary>The lucky-day (birthday) window: its error part on the window itself, and its date picker: a month and a
         /// day wheel (a clipped scroll view each, dragged through its drag part) whose grid centres on labels "-", then
         /// "01".. "12" or "31" (named as their text, as the picker sorts them); the picker's button is the window's send button.</summary>

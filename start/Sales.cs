@@ -1,5 +1,5 @@
-// What the sales' windows hold (the fish lobby's left icons and its item page, the sale pages): the children, classes and array
-// entries their code looks up, no art. See Scenes.cs.
+// What the sales' windows hold (the fish lobby's left icons and its item page, the sale pages, the lobby's flash sale buttons): the
+// children, classes and array entries their code looks up, no art. See Scenes.cs.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -70,6 +70,22 @@ namespace Start
             return o;
         }
     
+        /// <summary>The lobby's flash sale root (a lobby scene object): its two buttons, the limited-number one (total_number above
+        /// 0) and the limited-time one, each a tap button (UIButton), both hidden until the root shows the one the sale asks for.</summary>
+        [Holds("FlashSaleRoot")]
+        static void FlashSaleButtons(Component root)
+        {
+            foreach (var (field, type) in new[] { ("LimitCanBuyNumberBtn", "LimitNumberSaleButton"), ("LimitTimeBtn", "FlashSaleButton") })
+            {
+                GameObject button = NewObject(field, root.transform);
+                button.SetActive(false);
+                button.AddComponent<UIButton>();
+                Component c = button.AddComponent(T(type));
+                Fill(c, 0);
+                SetField(root, field, c);
+            }
+        }
+
         /// <summary>The fish lobby's flash sale button (shown while the fish flash sale is on).</summary>
         [Holds("FishHunterLobbyMain")]
         static void FishFlashSaleButton(Component lobby) { Fill(NewObject("FlashSaleButton", lobby.transform).AddComponent(T("FishHunterFlashSaleButton")), 0); }

@@ -37,7 +37,7 @@ namespace Start
         static readonly string[] LoginKept = { "CommSound", "IEnumeraterQueue", "HUDManager", "PKTournament.PKTourCtrl", "PKTournament.FHPKTourCtrl", "JallaNia.GameLogic_Lobby" };
         // The Loading scene: the host, and the machines' top bar (MachineHostEx enables it there) with its piggy bank.
         static readonly string[] LoadingObjects = { "LoadingHost", "TopBarMainRoot", "TopBarManager", "PiggyBankCtrl" };
-        static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager", "TreatureMapCtrl" };
+        static readonly string[] LobbyObjects = { "TopBarMainRoot", "TopBarManager", "DownBarManager", "MachineIconMenuManager", "TreatureMapCtrl", "FlashSaleRoot" };
         // Scene objects a run can't go without (the rest are left out with a note when not in the build).
         static readonly Dictionary<string, string[]> Needs = new Dictionary<string, string[]>
         {
@@ -125,6 +125,16 @@ namespace Start
             Component c = prefab.AddComponent(T("LoadMultLangSetting"));
             SetField(c, "m_MultLangSet", Enum.Parse(T("MultLangSet"), "Comm"));
             SetField(c, "m_txtData", new[] { Resources.Load<TextAsset>("MultLang/Comm_en") });
+        }
+
+        /// <summary>The Login scene's text-table loader (LoginHost.m_MultLangObj, switched on as the login starts): the same
+        /// loader as the Loading scene's prefab, so the login page's windows show their texts.</summary>
+        [Holds("LoginHost")]
+        static void LoginTexts(Component host)
+        {
+            GameObject loader = NewObject("m_MultLangObj", host.transform);
+            LanguageTexts(loader);
+            SetField(host, "m_MultLangObj", loader);
         }
 
         /// <summary>

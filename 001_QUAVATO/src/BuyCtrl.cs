@@ -562,8 +562,9 @@ public class BuyCtrl
         });
     }
 
-    /// <summary>The flash sale button: fetches the sale (and what is left of it) and tells the flash
-    /// sale listeners; false when it is known to be off.</summary>
+    /// <summary>The flash sale button (and the VIP window's buy-now): fetches the sale (and what is left
+    /// of it), tells the flash sale listeners (FlashSaleRoot, while it waits for the sale) and opens the
+    /// sale page with the server's products; false when it is known to be off.</summary>
     public static bool FlashSalePopUp(bool bFromVipWindow)
     {
         if (s_FlashSaleInfo.m_isGetData && !s_FlashSaleInfo.enable)
@@ -573,7 +574,17 @@ public class BuyCtrl
         Instance.RequestSale(s_FlashSaleInfo, () =>
         {
             if (s_FlashSaleInfoCallback != null) s_FlashSaleInfoCallback(null, s_FlashSaleInfo);
-            if (s_FlashSaleInfo.enable && s_FlashSaleInfo.product_content.Length > 0) Instance.SendAskFlashSaleLeftNum(s_FlashSaleInfo.product_content[0].m_sFlashSaleID);
+            if (!s_FlashSaleInfo.enable || s_FlashSaleInfo.product_content.Length == 0)
+            {
+                return;
+            }
+            Instance.SendAskFlashSaleLeftNum(s_FlashSaleInfo.product_content[0].m_sFlashSaleID);
+            // The page as the other sales open theirs (TacoCtrl, PurchaseManager): the count it can buy, its time left, its layout.
+            GameObject page = PopUpMessageCtrl.ShowFlashSalePopUpMessage(PopUpMessageCtrl.ToolPanelType.FLASH_SALE_MESSAGE, s_FlashSaleInfo, true, false);
+            FlashSalePage sale = page.GetComponent<FlashSalePage>();
+            sale.ResetCanBuyNumber(s_FlashSaleInfo.total_number > 0 ? s_FlashSaleInfo.total_number : s_FlashSaleInfo.left_number);
+            sale.ResetCountDownTime(s_FlashSaleInfo.left_time);
+            sale.Layout = GetFlashSaleLayoutType(s_FlashSaleInfo);
         });
         return true;
     }

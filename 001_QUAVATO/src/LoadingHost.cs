@@ -1796,14 +1796,16 @@ public class LoadingHost : MonoBehaviour
 
     public void OnDownloadAssetError(AstData _AstData, bool _isOK)
     {
+        // An error can come before SwitchScreen picks the page (0.2 s after init): it goes on the default (landscape) page.
+        LoadingPage page = m_TempLoadingPageRoot != null ? m_TempLoadingPageRoot : LoadingPageRoot;
         if (_isOK)
         {
-            m_TempLoadingPageRoot.m_ErrorLabel.enabled = false;
+            page.m_ErrorLabel.enabled = false;
         }
         else
         {
-            m_TempLoadingPageRoot.m_ErrorLabel.text = _AstData.m_sID + " Error.";
-            m_TempLoadingPageRoot.m_ErrorLabel.enabled = true;
+            page.m_ErrorLabel.text = _AstData.m_sID + " Error.";
+            page.m_ErrorLabel.enabled = true;
         }
     }
     private void ShowErrorMsg(ErrorType errType, JSON dataJson, int iErrorCode, ArkConnModule www , CMD CmdName = CMD.DEFAULT)

@@ -9,7 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     // Job 3: the Login scene's config download and the guest login that fills UserData;
-    // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel.
+    // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel; issue 37: the login page's
+    // texts (the Login scene's text-table loader).
     // Each runs the start (TestHost.Boot: "page" stops on the login page, before the start's own Guest tap), then the
     // login page's or the lobby's buttons.
     public class LoginTests : IDisposable
@@ -133,6 +134,22 @@ namespace Game.Tests
             SceneManager.LoadScene("Login");
             Assert.True(TestHost.Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
             Assert.False(TestHost.Wait(() => player.Cookie != cookie, 300));
+        }
+
+        [Fact]
+        public void LoginPagesEmailWindowsShowTheirTexts()
+        {
+            server = TestHost.Boot("page");
+            Page().DALVEREXLogin(); // the login page's e-mail button
+            DALVEREXLoginMessage window = Live<DALVEREXLoginMessage>();
+            window.ClickLogin(); // empty fields: the format error
+            Assert.Contains("valid e-mail", Live<PopUpStringMessageWindow>().m_MsgLabel.text);
+            Live<PopUpStringMessageWindow>().ClickOKButton();
+            window.m_ACInputBox.value = "nobody@example.test";
+            window.m_PWInputBox.value = "secret";
+            window.ClickLogin(); // no such account: the refusal's error window
+            ErrorMessage error = Live<ErrorMessage>();
+            Assert.Equal(("4004", "The network is unstable, please try again."), (error.m_ErrCodeLabel.text, error.m_ErrLabel.text));
         }
 
         [Fact]

@@ -85,6 +85,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LobbyFlashSaleFromTheVipWindowsBuyNowCreditsOnlyWhenPaidAndOnce()
+        {
+            server = TestHost.BootToLobby();
+            // The lobby's flash sale root has the server's sale: its limited-number button shows.
+            Assert.True(Wait(() => FlashSaleRoot.Instance.FlashSaleButtonCtrl is LimitNumberSaleButton b && b.gameObject.activeSelf));
+            FlashSalePage BuyNow() // the down bar's VIP button, then its buy-now (at VIP 1, on the discount tab): the flash sale page
+            {
+                DownBarManager.MonoRef.ClickVipBtn();
+                Assert.True(Wait(() => Find<VipAllInfoMessageWindow>() != null));
+                Find<VipAllInfoMessageWindow>().ClickBuyNowButton();
+                FlashSalePage sale = null;
+                Assert.True(Wait(() => (sale = Find<FlashSalePage>()) != null && sale.StateNow == FlashSalePage.States.Idle));
+                return sale;
+            }
+            FlashSalePage page = BuyNow(); // the day's 9.99 with twice its coins
+            Assert.Equal(("1,298,700", "USD 9.99"), (page.m_NormalUIWidges.CoinLabels[0].text, page.m_NormalUIWidges.PriceLabels[0].text));
+            double coin = Player.Coin;
+            page.m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick"); // unpaid: the page closes, nothing credited
+            Assert.True(Wait(() => Find<FlashSalePage>() == null));
+            Assert.Equal(coin, Player.Coin);
+            PlatformStore.SetNextPurchasePaidForTest();
+            BuyNow().m_NormalUIWidges.BuyItemButtons[0].SendMessage("OnClick");
+            Assert.True(Wait(() => Player.Coin == coin + 1298700 && Find<GetProductMessage>() != null));
+            Find<GetProductMessage>().OnGetClick();
+            Assert.True(Wait(() => PurchaseManager.NowState == PurchaseManager.State.None && !FlashSaleRoot.Instance.LimitCanBuyNumberBtn.gameObject.activeSelf));
+            // Bought: the sale is off, the buy-now opens the coin shop.
+            DownBarManager.MonoRef.ClickVipBtn();
+            Assert.True(Wait(() => Find<VipAllInfoMessageWindow>() != null));
+            Find<VipAllInfoMessageWindow>().ClickBuyNowButton();
+            Assert.True(Wait(() => Find<BuyCoinWindow>() != null));
+            Assert.Null(Find<FlashSalePage>());
+            Assert.Equal(coin + 1298700, Player.Coin);
+        }
+
+        [Fact]
         public void LobbySalesTheDeclinedWheelsDiscountTheVipUpSaleAndTheCoinShopsResaleCreditOnlyWhenPaidAndOnce()
         {
             server = TestHost.BootToLobby();
