@@ -1,5 +1,5 @@
 // The lobby's content (what its scene and prefab files hold): the daily bonus window, the beginner's guide and its
-// dialog, the rewarded-ad icon, the top bar's profile button and the lucky-day (birthday) window.
+// dialog, the rewarded-ad icon, the top bar's profile button, a machine icon's lock and the lucky-day (birthday) window.
 using System;
 using System.Collections;
 using UnityEngine;
