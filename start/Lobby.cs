@@ -1,5 +1,5 @@
 // The lobby's content (what its scene and prefab files hold): the daily bonus window, the beginner's guide and its
-// dialog, the rewarded-ad icon, the top bar's profile button and the lucky-day (birthday) window.
+// dialog, the rewarded-ad icon, the top bar's profile button, a machine icon's lock and the lucky-day (birthday) window.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -105,6 +105,15 @@ namespace Start
         /// <summary>The top bar's player picture: its button opens the player's own profile.</summary>
         [Holds("TopBarMainRoot")]
         static void ProfileButton(Component bar) { NewObject("ProfileButton", bar.transform).AddComponent(T("FH_Profile")); }
+
+        /// <summary>A machine icon's lock: a tap on a locked machine plays its animation (MachineIcon.PlayLockAnimation).</summary>
+        [Holds("MachineIcon")]
+        static void MachineIconLock(Component icon)
+        {
+            GameObject lockObj = NewObject("m_LockScaleObj", icon.transform);
+            lockObj.AddComponent<Animation>();
+            SetField(icon, "m_LockScaleObj", lockObj);
+        }
 
         /// <summary>The lucky-day (birthday) window: its error part on the window itself, and its date picker: a month and a
         /// day wheel (a clipped scroll view each, dragged through its drag part) whose grid centres on labels "-", then
