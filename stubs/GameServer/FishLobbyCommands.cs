@@ -35,6 +35,7 @@ namespace GameServer
 			{
 				return p.TableId == "T1" || (p.TableId?.StartsWith("PK") ?? false) ? new JsonObject { ["status_id"] = 28, ["error"] = "already at a fish table" } : new JsonObject();
 			};
+			AddFishPurchaseHandlers(); // FishTable.cs: the shop's commit is in
 			CmdHandlers["GET_FH_LOADING_PICTURE"] = (p, d) => new JsonObject { ["picture_url"] = HttpBaseUrl + "/pic/fh_loading.png" };
 			CmdHandlers["GET_FH_PLAYER_COUNT"] = (p, d) =>
 				new JsonObject(new[] { "rookie", "normal", "vip", "king_taco" }.Select(r => KeyValuePair.Create(r, (JsonNode)FishRoomPlayers(r))));

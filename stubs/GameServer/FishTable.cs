@@ -4,6 +4,9 @@
 // Table: "any" seats the player at seat 0 at a table of the room it names ("type") and pushes join_table; init_game is pushed back;
 // init_player is answered with the seated players, then update_table tells the table as it stands.
 // Gun skins: get_weapon_skins tells each skin's seconds left (-1 for ever, 0 not owned); change_weapon_skin equips an owned one.
+// Coins: reflash_coin adds its coin and gem to the player's, but for type Buy (a purchase or a collected reward, credited by
+// its own command: it only asks for the balance). A purchase committed at a fish table (COMMIT_PURCHASE / COMMIT_RECEIPT)
+// also gives game {product_item {coin, gem}}: the product's, which the table's FishSale sends back with reflash_coin.
 // Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
 // next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
@@ -126,8 +129,11 @@ namespace GameServer
 			{
 				lock (m_lock)
 				{
-					s.Player.Coin += (double?)d["coin"] ?? 0;
-					s.Player.Gem += (double?)d["gem"] ?? 0;
+					if ((string)d["type"] != "Buy") // a purchase's (or collected reward's) coins were credited by its own command
+					{
+						s.Player.Coin += (double?)d["coin"] ?? 0;
+						s.Player.Gem += (double?)d["gem"] ?? 0;
+					}
 					return FishBets(s.Player, new JsonObject { ["coin"] = s.Player.Coin, ["gem"] = s.Player.Gem, ["vip_lv"] = s.Player.VipLevel });
 				}
 			};
@@ -232,6 +238,21 @@ namespace GameServer
 					return null;
 				};
 			}
+		}
+
+		/// <summary>A purchase committed while the player sits at a fish table: the reply's game part gives the table (FishSale) the
+		/// product's coins and gems, product_item {coin, gem}, which it sends back with reflash_coin (type Buy). Chained on the
+		/// shop's commit (AddFishLobbyHandlers).</summary>
+		void AddFishPurchaseHandlers()
+		{
+			var commit = CmdHandlers["COMMIT_PURCHASE"];
+			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
+			{
+				JsonObject reply = commit(p, d);
+				if (!(reply["total_item"] is JsonObject total) || !(p.TableId == "T1" || (p.TableId?.StartsWith("PK") ?? false))) return reply;
+				reply["game"] = new JsonObject { ["product_item"] = new JsonObject { ["coin"] = total["coin"]?.DeepClone() ?? 0, ["gem"] = total["gem"]?.DeepClone() ?? 0 } };
+				return reply;
+			};
 		}
 
 		/// <summary>How many of the table's bets (from the lowest on) the player's level and VIP level reach.</summary>

@@ -160,7 +160,8 @@ namespace Game.Tests
 
         // The start's fish run for a player the server left 250 coins: after its shot and catch the seat's money is the
         // credit; the auto-fire button then fires what that money pays for, stops and offers coins: the fish first
-        // purchase (TacoCtrl.CheckFishHunterTacoPopUp), which the server offers until one is bought.
+        // purchase (TacoCtrl.CheckFishHunterTacoPopUp), which the server offers until one is bought. Unpaid, it credits nothing;
+        // paid, its coins reach the seat's money once (the commit's game.product_item, sent back with reflash_coin) and auto-fire shoots again.
         [Fact]
         public void SeatMoneyCountsTheCatchAndTooFewCoinsStopAutoFireAndOfferCoins()
         {
@@ -174,9 +175,23 @@ namespace Game.Tests
                 double left = run.Me.Coin;
                 Func<int> shots = run.Count("weapon/w1");
                 PlayerUIManager.Instance.AutoShoot();
-                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<FishHunterFlashSalePage>() != null));
+                FishHunterFlashSalePage sale = null;
+                Assert.True(TestHost.Wait(() => (sale = UnityEngine.Object.FindObjectOfType<FishHunterFlashSalePage>()) != null && sale.StateNow == FishHunterFlashSalePage.States.Idle));
                 Assert.False(WeaponManager.Instance.m_bAutoShootOn);
                 Assert.Equal((int)(left / 100), shots());
+                left = run.Me.Coin;
+                sale.OnBuyButtonClick(0); // unpaid: nothing credited
+                Assert.True(TestHost.Wait(() => sale.StateNow == FishHunterFlashSalePage.States.Idle && !BuyCtrl.Instance.IsBuying));
+                Assert.Equal(left, run.Me.Coin);
+                PlatformStore.SetNextPurchasePaidForTest();
+                sale.OnBuyButtonClick(0); // paid: the product's 163,350 coins, once, on the server, in the game and at the seat
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<GetProductMessage>() != null));
+                UnityEngine.Object.FindObjectOfType<GetProductMessage>().OnGetClick();
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == left + 163350 && game.getMainPlayer().coin == left + 163350));
+                Assert.Equal(left + 163350, run.Me.Coin);
+                PlayerUIManager.Instance.AutoShoot();
+                int fired = shots();
+                Assert.True(TestHost.Wait(() => shots() > fired + 2));
             }
         }
 

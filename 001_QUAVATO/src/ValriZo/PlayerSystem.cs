@@ -283,19 +283,15 @@ namespace ValriZo
             }
         }
 
+        /// <summary>The server's coins, gems and VIP level after a refresh go to the listeners, not to the main player: each
+        /// listener credits its own amount (AddMoneyToList: FishSale, the rank and level-up awards) and FishSale compares
+        /// the seat's coins plus the purchase with the server's and takes a new VIP level.</summary>
         void onReflashCoin(JSON data)
         {
             double coin = data.ToDouble("coin");
             double gem = data.ToDouble("gem");
             int vip = data.ToInt("vip_lv");
             SetBetList(data);
-            Player player = getMainPlayer();
-            if (player != null)
-            {
-                player.coin = coin;
-                player.gem = (int)gem;
-                player.vip_lv = vip;
-            }
             if (OnReFlashEvent != null)
             {
                 OnReFlashEvent(coin, gem, vip);
