@@ -10,9 +10,10 @@ namespace Start
     public static partial class Program
     {
         // The table's panels (scene objects of the FishHunter scene, besides Fish.cs's): the system message banner,
-        // the skill bar, the drops (which hold the skill bar for the skills' icons), the jackpot banner and the daily ranking.
+        // the skill bar, the drops (which hold the skill bar for the skills' icons), the jackpot banner, the daily ranking and
+        // the in-game sale's button.
         static readonly string[] TablePanels = { "JallaNia.SystemMsgManager", "JallaNia.SkillUIManager", "JallaNia.DropItemManager",
-            "JallaNia.JackpotManager", "JallaNia.DailyRankManager" };
+            "JallaNia.JackpotManager", "JallaNia.DailyRankManager", "JallaNia.FishHunterInGameSaleButton" };
         // The gun skins the gun shop lists (the server's skins; 50001 and 50002 are the gun table's normal guns).
         static readonly int[] GunSkins = { 50001, 50002, 50003 };
         // The emoji packs whose stickers the seats' sticker menus hold (the server's packs), six stickers each.
@@ -26,6 +27,19 @@ namespace Start
             SetField(banner, "m_Msg", msg);
             SetField(banner, "m_MsgBg", NewObject("m_MsgBg", msg.transform).AddComponent<RectTransform>().gameObject.AddComponent<Image>());
             SetField(banner, "m_MsgContent", NewObject("m_MsgContent", msg.transform).AddComponent<RectTransform>().gameObject.AddComponent<Text>());
+        }
+
+        /// <summary>The in-game sale's button (a tap opens the fish flash sale): its gift and its text root, which holds the countdown;
+        /// both hidden until the sale's info shows them.</summary>
+        [Holds("JallaNia.FishHunterInGameSaleButton")]
+        static void InGameSaleButton(Component button)
+        {
+            GameObject gift = NewObject("m_NormalGift", button.transform), text = NewObject("m_TextRoot", button.transform);
+            SetField(button, "m_NormalGift", gift);
+            SetField(button, "m_TextRoot", text);
+            SetField(button, "m_CountDownText", NewObject("m_CountDownText", text.transform).AddComponent<Text>());
+            gift.SetActive(false);
+            text.SetActive(false);
         }
 
         /// <summary>

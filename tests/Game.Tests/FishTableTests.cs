@@ -195,6 +195,20 @@ namespace Game.Tests
             }
         }
 
+        // The in-game sale's button while the fish first purchase runs (a new player's): its gift and countdown show; its tap opens the sale's page.
+        [Fact]
+        public void InGameSaleButtonShowsWhileTheSaleRunsAndOpensItsPage()
+        {
+            using (var run = new FishRun())
+            {
+                var button = UnityEngine.Object.FindObjectOfType<FishHunterInGameSaleButton>();
+                Text count = FishRun.Field<Text>(button, "m_CountDownText");
+                Assert.True(TestHost.Wait(() => FishRun.Field<GameObject>(button, "m_NormalGift").activeInHierarchy && count.gameObject.activeInHierarchy && count.text != ""));
+                button.OnButtonClick();
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<FishHunterFlashSalePage>() != null));
+            }
+        }
+
         // Players seated at fish tables (GET_FH_PLAYER_COUNT): the lobby's fish entrance shows them all; through it, the fish
         // lobby's room tiles show each room's, and the room menu's poll shows one who sits down later.
         [Fact]
