@@ -238,6 +238,8 @@ namespace Game.Tests
             // Its prize window shows the coins; skipped and collected, the game's coins are the server's.
             FH_CachaponRewardWindow prize = null;
             Assert.True(Wait(() => (prize = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 1));
+            ItemObjCtrl card = prize.GetComponentInChildren<ItemObjCtrl>();
+            Assert.True(card.m_AllObject.activeSelf && card.m_SpAmountLabel.text == "20,000"); // its card shows the amount
             prize.ClickSkipAll();
             prize.ClickCollectBtn();
             Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
