@@ -106,8 +106,8 @@ namespace Start
 
         /// <summary>
         /// A G53 part's prefab content, blank: each serialized object field left empty gets one (a GameObject with the
-        /// tweens, sprite and sprite animation the code takes; a component, filled so to depth), each such array 16 of them
-        /// (4 white sprites of a Hercules figure, 20 lock sprites), other arrays none.
+        /// tweens, sprite (the Hercules figure's a filled one) and sprite animation the code takes; a component, filled so to
+        /// depth), each such array 16 of them (4 white sprites of a Hercules figure, 20 lock sprites), other arrays none.
         /// </summary>
         static Component G53Content(Component c, int depth)
         {
@@ -125,7 +125,7 @@ namespace Start
                         GameObject go = NewObject(f.Name + i, c.transform);
                         if (et == typeof(GameObject))
                         {
-                            foreach (string k in new[] { "TweenAlpha", "TweenFill", "UISprite", "UISpriteAnimation" }) go.AddComponent(T(k));
+                            foreach (string k in new[] { "TweenAlpha", "TweenFill", f.Name == "m_HerculesObj" ? "UIFilledSprite" : "UISprite", "UISpriteAnimation" }) go.AddComponent(T(k));
                             items.SetValue(go, i);
                         }
                         else items.SetValue(depth > 0 ? G53Content(go.AddComponent(et), depth - 1) : go.AddComponent(et), i);

@@ -163,6 +163,14 @@ namespace Game.Tests
             Assert.Equal(1 + StandInServer.FeverRespins, levels);
             Assert.Equal(MainGameHostPlus_Grid.PlayMode.NormalPlayMode, host.NowPlayMode);
             Assert.Equal(coins + GameData.Instance.ThisWinNum, Player.Coin);
+            var log = new System.IO.StringWriter(); // the next spin carries the fever's figures off with its reels, with no throw
+            var console = Console.Out;
+            Console.SetOut(log);
+            tapSpin();
+            Assert.True(TestHost.Wait(() => !host.IsReadyToSpin()) && TestHost.Wait(() => host.IsReadyToSpin()));
+            EngineHost.RunFrames(600);
+            Console.SetOut(console);
+            Assert.False(log.ToString().Contains("Exception: "), log.ToString());
         }
 
         // A generic game's round: the play button's press, and the game_data of the server's reply to that command.
