@@ -8,7 +8,8 @@
 //        third_party_info{type, id}}}; JackpotWon records a win.
 //   GET_NEW_JP_STATUS -> {jp_list: the pools GET_JP_INFO tells of, a linked GRAND pool with its major and minor counters
 //        (JackpotCounters), each {game_id, jp_type, coin, rate (JackpotRate a second, the count-up between asks), min_bet,
-//        event, must_hit_by, life_time (seconds to a limit's end), num_type (jackpot_3 for the three counters, ingame)}, and
+//        event, must_hit_by, life_time (seconds to a limit's end), num_type (jackpot_3 for the three counters, ingame)}, the
+//        pool again as jp_type ingame for a game without its own in-game pool (the figure of the game's bet window), and
 //        the top bar's high-roller pools (game_id "topbar", jp_type hrc_layer_a: all the linked GRAND pools together,
 //        hrc_layer_b: half of that; min_bet TopbarMinBet)}
 //   GET_IN_GAME_JP_STATUS {game_id} -> {"0", "1"...: the game's counters in that order (none for a game without a pool),
@@ -132,12 +133,15 @@ namespace GameServer
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			JsonArray list = new JsonArray();
 			long linked = 0;
+			var ownPools = info["ingame_jp"].AsArray().Select(j => (string)j["game_id"]).ToHashSet();
 			foreach (JsonObject pool in info["jp_info"].AsArray().Concat(info["ingame_jp"].AsArray()).Select(x => x.AsObject()))
 			{
 				JsonObject e = pool["jp_event"] as JsonObject;
 				long coin = pool["jp_coin"].GetValue<long>();
 				if ((string)pool["jp_type"] == "grand") linked += coin;
-				foreach (var counter in JackpotCounters(pool))
+				var counters = JackpotCounters(pool).ToList();
+				if (!ownPools.Contains((string)pool["game_id"])) counters.Add(("ingame", coin)); // the machine's pool, as its bet window reads it
+				foreach (var counter in counters)
 					list.Add(new JsonObject
 					{
 						["game_id"] = pool["game_id"].DeepClone(), ["jp_type"] = counter.type, ["coin"] = counter.coin, ["rate"] = JackpotRate, ["min_bet"] = 0,

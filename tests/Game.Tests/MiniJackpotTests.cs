@@ -27,8 +27,9 @@ namespace Game.Tests
         static double Shown => TopBarManager.MonoRef.m_CoinBank.m_CoinNumber.dTargetNumber;
 
         // From the lobby: the machine's tap opens its bet window, whose bet buttons are jackpot bets (the pool's three counters,
-        // every bet reaching its minimum); a bet enters the machine, whose jackpot bar shows the server's grand, major and minor
-        // (counting up between asks), and its winner list a jackpot won on it after the entry.
+        // every bet reaching its minimum) and whose jackpot figure is the server's pool; a bet enters the machine, whose jackpot
+        // bar shows the server's grand, major and minor (counting up between asks), and its winner list a jackpot won on it
+        // after the entry.
         [Fact]
         public void BetWindowsButtonsAndTheMachinesBarAndWinnersShowTheServersPools()
         {
@@ -37,15 +38,19 @@ namespace Game.Tests
             var machine = MachineCtrl.Instance.m_MachineDataList.First(m => m.m_sMachineID == "dalverexWitchForest");
             MachineIconMenuManager.MonoRef.RemoteStartMachine(machine);
             Assert.True(Wait(() => Find<MachineSelectBetMessageWindow>() != null));
-            var button = Find<MachineSelectBetMessageWindow>().m_SelectButton[0];
+            var window = Find<MachineSelectBetMessageWindow>();
+            var button = window.m_SelectButton[0];
             Assert.Equal((false, true), (button.m_On.activeSelf, button.m_JackPotOn.activeSelf));
             Assert.Equal("TOTAL BET " + machine.m_BetInfoJS[0].ToInt("total_bet"), button.m_JackpotBetInfoLabel.text);
+            long grand = (long)server.CmdHandlers["GET_JP_INFO"](player, new JsonObject())["jp_info"].AsArray().First(j => (string)j["game_id"] == machine.m_sMachineID)["jp_coin"];
+            Func<UILabel, double> shown = label => double.TryParse(label.text, System.Globalization.NumberStyles.Number, null, out double v) ? v : 0;
+            var pool = window.m_JackpotRuleAry.Single(r => r.gameObject.activeSelf).m_JPCoinLabel; // the window's jackpot figure: the machine's pool
+            Assert.True(Wait(() => shown(pool) >= grand));
+            Assert.InRange(shown(pool), grand, grand + 60);
 
             button.m_JackPotOn.SendMessage("OnClick");
             Assert.True(Wait(() => Find<Machine.JP.TopBarJP>() != null));
             var bar = Find<Machine.JP.TopBarJP>();
-            long grand = (long)server.CmdHandlers["GET_JP_INFO"](player, new JsonObject())["jp_info"].AsArray().First(j => (string)j["game_id"] == machine.m_sMachineID)["jp_coin"];
-            Func<UILabel, double> shown = label => double.Parse(label.text, System.Globalization.NumberStyles.Number);
             Assert.True(Wait(() => shown(bar.m_GrandPriceLabel) >= grand));
             Assert.InRange(shown(bar.m_GrandPriceLabel), grand, grand + 60); // counted up at 5 a second between the 10 s asks
             Assert.InRange(shown(bar.m_MajorPriceLabel), grand / 5, grand / 5 + 60);
