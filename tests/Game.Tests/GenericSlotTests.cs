@@ -163,7 +163,10 @@ namespace Game.Tests
             Assert.Equal(1 + StandInServer.FeverRespins, levels);
             Assert.Equal(MainGameHostPlus_Grid.PlayMode.NormalPlayMode, host.NowPlayMode);
             Assert.Equal(coins + GameData.Instance.ThisWinNum, Player.Coin);
-            var log = new System.IO.StringWriter(); // the next spin carries the fever's figures off with its reels, with no throw
+            // The next spin, tapped at once (a big win: its win effect shows), carries the fever's figures off with its reels,
+            // with no throw.
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select(s => new[] { 7, 7, 7 }).ToArray();
+            var log = new System.IO.StringWriter();
             var console = Console.Out;
             Console.SetOut(log);
             tapSpin();

@@ -42,6 +42,7 @@ namespace ALLAVEX
         public event Func<int[], bool> Event_SpinEnd;
 
         private bool m_bFeverStarted;
+        private bool m_bFeverEnded;
 
         public EffectManager EffectController { get { return m_EffectManager; } }
         public bool IsStopOnTime { get { return m_IsStopOnTime; } }
@@ -72,6 +73,12 @@ namespace ALLAVEX
             if (IsFever && m_FeverGame != null)
             {
                 m_FeverGame.EnterFeverGame(m_GameState.m_DataDic);
+            }
+            else if (m_bFeverEnded)
+            {
+                // The fever's round ends once the start game reply has set the reels, so no spin turns them before it.
+                m_bFeverEnded = false;
+                EndRound();
             }
         }
 
@@ -122,7 +129,7 @@ namespace ALLAVEX
             {
                 m_bFeverStarted = false;
                 IsFever = false;
-                EndRound();
+                m_bFeverEnded = true;
                 GDKLinker.Instance.SendStartGame();
             }
         }
