@@ -163,6 +163,17 @@ namespace Game.Tests
             Assert.Equal(1 + StandInServer.FeverRespins, levels);
             Assert.Equal(MainGameHostPlus_Grid.PlayMode.NormalPlayMode, host.NowPlayMode);
             Assert.Equal(coins + GameData.Instance.ThisWinNum, Player.Coin);
+            // The next spin, tapped at once (a big win: its win effect shows), carries the fever's figures off with its reels,
+            // with no throw.
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select(s => new[] { 7, 7, 7 }).ToArray();
+            var log = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            tapSpin();
+            Assert.True(TestHost.Wait(() => !host.IsReadyToSpin()) && TestHost.Wait(() => host.IsReadyToSpin()));
+            EngineHost.RunFrames(600);
+            Console.SetOut(console);
+            Assert.False(log.ToString().Contains("Exception: "), log.ToString());
         }
 
         // A generic game's round: the play button's press, and the game_data of the server's reply to that command.
