@@ -451,9 +451,40 @@ namespace Start
         [Prefab("PopUpMessage/SL_CARD_PACKAGE")]
         static void ScratchCardWindow(GameObject prefab)
         {
+            prefab.AddComponent(T("UIPanel")); // the card is laid over its depth
             prefab.AddComponent(T("ScratchLottory.CardInfoWindowManager"));
             prefab.AddComponent(T("ScratchLottory.SLCardGameCtrl"));
         }
+
+        // A bought card (the card window's "ScratchCard"), its numbers' module (type 1, layout 1: six spots), the panels laid
+        // beside it (the cards' results and their total, to collect or none won; a single card's draw button: hidden until the
+        // window shows them) and a list row.
+        [Prefab("ScratchCard")]
+        static void ScratchCard(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.ScratchCardCtrl")); }
+
+        [Prefab("ScratchCardType1_1")]
+        static void ScratchCardSpots(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.ScratchCardType1")); }
+
+        [Holds("ScratchLottory.ScratchCardType1")]
+        static void ScratchCardSpotGroups(Component module) { SetField(module, "m_ScratchCardNumberGroupAry", Array.CreateInstance(T("ScratchCardNumberGroup"), 6)); }
+
+        [Prefab("OtherResult")]
+        static void ScratchCardResults(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.CardOtherResult")); prefab.SetActive(false); }
+
+        [Prefab("OtherFinish"), Prefab("OtherSingleFinish")]
+        static void ScratchCardCollect(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.CardOtherFinish")); prefab.SetActive(false); }
+
+        [Prefab("OtherFinishNoGain"), Prefab("OtherSingleFinishNoGain")]
+        static void ScratchCardNoGain(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.CardOtherNoGain")); prefab.SetActive(false); }
+
+        [Prefab("OtherSingleRedeem")]
+        static void ScratchCardDraw(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.CardOtherSingleRedeem")); prefab.SetActive(false); }
+
+        [Holds("ScratchLottory.CardOtherFinish")]
+        static void ScratchCardCollectButton(Component panel) { Inner(panel, "m_BtnGobj", "UIButton"); }
+
+        [Holds("ScratchLottory.CardResultWindow")]
+        static void ScratchCardResultRow(Component window) { SetField(window, "m_ResultItemGobj", Template("SLCardResultItem", "ScratchLottory.CardResultWindowItem").gameObject); }
 
         // ---- the game centre (the lobby's gem centre button, through the Loading scene) ----
         // Its scene: the centre's host, whose entrances are the centre's gem games (the server's), each with its tile prefab, its

@@ -127,7 +127,8 @@ public static class PopUpMessageCtrl
         { "JALRINEX_VIDEO", "jalriNexVideoPopupMsg" }, { "InGame_Room_Remind_Msg", "InGameRemindMsg" },
         { "ARENA_HOW_TO_PLAY_WINDOE", "ArenaHowToPlayWindow" }, { "ARENA_ROOM_INFO_WINDOW", "Arena.ArenaRoomInfoWindow" },
         { "ArenaGameFinishedWindow", "Arena.ArenaGameFinishedWindow" },
-        { "SL_CARD_PACKAGE", "SLCardPackagePopMsg" }, { "SL_SOLDOUT_MSG", "SoldOutPopMsg" },
+        { "SL_CARD_PACKAGE", "ScratchLottory.CardInfoWindowManager" }, { "SL_SOLDOUT_MSG", "SoldOutPopMsg" },
+        { "SL_CARD_GETPRIZE", "ScratchLottory.ScratchCardGetPrize" },
         { "SL_LUCKY_WINNERS_WINDOW", "ScratchLottory.SLLuckyWinnersWindow" }, { "FH_LEADERBOARD_MESSAGE", "FH_LeaderBoardControl" },
         { "FH_LOBBY_TO_FISHLOBBY_WINDOW", "FH_LobbyTutorialToFish" }, { "FH_TACO_SALE_MESSAGE_V2", "FH_FlashTacoSalePage" },
         { "FH_FISH_GAME_INFO_MSG", "FH_FishBoat.FH_FishBoatInfoWindow" }, { "FH_FISH_GAME_MSG", "FH_FishBoat.FH_FishBoatWindow" },
@@ -230,12 +231,18 @@ public static class PopUpMessageCtrl
 
     /// <summary>Calls the window's init method that takes the most of the given data (the
     /// caller's trailing flags may be left over; parameters the caller did not give get their
-    /// default, or null/false/0), preferring the one that needs the fewest such defaults.</summary>
+    /// default, or null/false/0), preferring the one that needs the fewest such defaults. A caller
+    /// that gives no data (all null) inits the window itself, with its data (TreatureMapCtrl,
+    /// GroupCompetitionCtrl, DailyBonusVer2Ctrl): then none is called.</summary>
     private static void HandData(GameObject go, object[] data)
     {
         if (data == null)
         {
             data = new object[] { null };
+        }
+        if (Array.TrueForAll(data, o => o == null))
+        {
+            return;
         }
         MethodInfo best = null;
         MonoBehaviour bestTarget = null;

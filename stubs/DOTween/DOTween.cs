@@ -84,7 +84,7 @@ namespace DG.Tweening
             {
                 completed = true;
                 onComplete?.Invoke();
-                if (autoKill && parent == null) Kill();
+                if (autoKill && parent == null) this.Kill();
             }
         }
 
@@ -96,7 +96,7 @@ namespace DG.Tweening
             {
                 completed = true;
                 onComplete?.Invoke();
-                if (autoKill && parent == null) Kill();
+                if (autoKill && parent == null) this.Kill();
             }
         }
 
@@ -108,7 +108,7 @@ namespace DG.Tweening
             completed = false;
         }
 
-        public void Kill(bool complete = false)
+        internal void KillTween(bool complete)
         {
             if (!active) return;
             if (complete) CompleteNow();

@@ -49,5 +49,7 @@ namespace DG.Tweening
     {
         public static T Play<T>(this T t) where T : Tween { if (t.active) t.isPlaying = true; return t; }
         public static T Pause<T>(this T t) where T : Tween { if (t.active) t.isPlaying = false; return t; }
+        /// <summary>As DOTween's: a tween not made yet (null) is let be.</summary>
+        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.KillTween(complete); }
     }
 }

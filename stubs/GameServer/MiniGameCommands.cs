@@ -10,7 +10,8 @@
 // once the five turns are done and the countdown has run out, credits its value, clears the turns and starts
 // the next countdown (MarioCooldown, shorter with a higher VIP level; sent plus one).
 // Scratch cards (SLCtrl/SLCardGameCtrl): BUY_SL_CARD sells what is left of a card's stock, charges its price
-// for each card sold and credits each card's prize (its spots showing the card's lucky number, drawn from its spots).
+// for each card sold and credits each card's prize (its spots showing the card's lucky number: SLHitRate percent of the cards
+// have it on a spot, the others on none and pay nothing); the reply's pictures are the card's (as its tile's).
 // ENTER_SL_LOBBY lists the cards (SLCardIconData: price, pictures under /pic/, sold out once the stock is gone),
 // GET_SPECIFY_SL_CARD_INFO {card_id} gives one card with its info (data: total_card_num left, times, hit_rate,
 // prize_structure [{value, number}] from its spot prizes), GET_FREE_SL_CARD_NOTICE has no free card to tell of,
@@ -82,11 +83,16 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>One card: six spots [number, prize, bingo] of numbers 1-9; the lucky number is one of them; each spot showing it pays its prize.</summary>
+		/// <summary>Percent of the cards that win (their info's hit_rate).</summary>
+		public int SLHitRate = 50;
+
+		/// <summary>One card: six spots [number, prize, bingo] of numbers 1-9; each spot showing the lucky number pays its prize. A winning
+		/// card (SLHitRate of them) has it on a spot, a losing one on none.</summary>
 		JsonObject SLScratch(int price)
 		{
 			int[] numbers = Enumerable.Range(0, 6).Select(i => m_random.Next(1, 10)).ToArray();
-			int lucky = numbers[m_random.Next(numbers.Length)];
+			int[] lose = Enumerable.Range(1, 9).Except(numbers).ToArray();
+			int lucky = m_random.Next(100) < SLHitRate ? numbers[m_random.Next(numbers.Length)] : lose[m_random.Next(lose.Length)];
 			double prize = 0;
 			JsonArray spots = new JsonArray();
 			foreach (int number in numbers)
@@ -95,7 +101,7 @@ namespace GameServer
 				if (number == lucky) prize += spotPrize;
 				spots.Add(new JsonObject { ["0"] = number.ToString(), ["1"] = spotPrize.ToString(), ["2"] = number == lucky });
 			}
-			string win = prize < 10 * price ? "normal" : prize < 50 * price ? "minor" : prize < 200 * price ? "major" : "grand";
+			string win = prize == 0 ? "none" : prize < 10 * price ? "normal" : prize < 50 * price ? "minor" : prize < 200 * price ? "major" : "grand";
 			return new JsonObject { ["lucky_number"] = lucky, ["result"] = spots, ["prize"] = prize, ["win_result"] = win };
 		}
 
@@ -210,10 +216,11 @@ namespace GameServer
 					news.Add(p.Nickname + " won " + prize.ToString("N0"));
 					if (news.Count > 5) news.RemoveAt(0);
 				}
+				JsonObject tile = SLCard(card); // its pictures are the card's
 				return new JsonObject
 				{
 					["card_id"] = (string)card[0], ["user_buy_num"] = asked, ["actually_buy_num"] = n, ["actually_pay"] = new JsonObject { [(string)card[2]] = n * price },
-					["total_prize"] = prize, ["background_pic"] = string.Empty, ["cover_pic"] = string.Empty, ["type"] = 1, ["layout"] = 1,
+					["total_prize"] = prize, ["background_pic"] = (string)tile["background_pic"], ["cover_pic"] = (string)tile["cover_pic"], ["type"] = 1, ["layout"] = 1,
 					["scratch_result"] = new JsonArray(cards), ["stock"] = (int)card[3] - sold - n,
 					["sold_out"] = sold + n >= (int)card[3], ["is_free"] = false, ["free_card_to_use"] = false, // the lobby's tile
 				};
@@ -228,7 +235,7 @@ namespace GameServer
 				reply["data"] = new JsonObject
 				{
 					["card_id"] = (string)card[0], ["total_card_num"] = (int)card[3] - m_slSold.GetValueOrDefault((string)card[0]), ["start_time"] = now - 86400,
-					["end_time"] = now + 86400, ["hit_rate"] = 50, ["how_to_play"] = "Scratch the spots showing the lucky number.",
+					["end_time"] = now + 86400, ["hit_rate"] = SLHitRate, ["how_to_play"] = "Scratch the spots showing the lucky number.",
 					["prize_structure"] = new JsonArray(s_slSpotPrizes.Reverse().Select(x => (JsonNode)new JsonObject { ["value"] = x * (int)card[1], ["number"] = (int)card[3] }).ToArray()),
 				};
 				return reply;
@@ -250,7 +257,8 @@ namespace GameServer
 				if (b.left > 0 || b.turns >= SpecialBonusTurns) return new JsonObject { ["status_id"] = 1, ["error"] = "not yet" };
 				double bonus = SpecialBonusCoin * Math.Max(1, p.Level);
 				p.Coin += bonus;
-				m_specialBonus[p] = (b.turns + 1, Clock() + SpecialBonusCooldown);
+				// The wait ends a moment before the countdown sent, so the claim the game sends itself when its count ends is taken.
+				m_specialBonus[p] = (b.turns + 1, Clock() + SpecialBonusCooldown - 0.5);
 				return new JsonObject { ["bonus_amount"] = bonus, ["balance"] = p.Coin, ["sp_bonus_time"] = b.turns + 1, ["sp_get_countdown"] = SpecialBonusCooldown };
 			};
 			CmdHandlers["ENTER_MARIO_GAME_V2"] = (p, d) => new JsonObject

@@ -112,11 +112,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScratchCardsFromTheGameCentreAreChargedAsSoldAndTheirPrizesCreditedOnLeaving()
+        public void ScratchCardsFromTheGameCentreAreChargedAsSoldScratchedAndTheirPrizesCreditedOnce()
         {
             // The lobby's gem centre button, the centre's scratch card entrance, the cards' lobby: a tile for each card, its
             // ticker telling of the card's latest wins (another player's, bought before).
             Boot();
+            server.SLHitRate = 100; // every card wins
             var other = server.AddPlayer("scratch-other");
             other.Gem = 10;
             var otherBuy = server.CmdHandlers["BUY_SL_CARD"](other, new System.Text.Json.Nodes.JsonObject { ["card_id"] = "card_gem01", ["cost_type"] = "gem", ["amount"] = 1 });
@@ -130,29 +131,48 @@ namespace Game.Tests
             Assert.True(Wait(() => gemCard.GetComponentInChildren<NewsTicker>(true)?.GetComponentInChildren<UILabel>(true)?.text
                 == other.Nickname + " won " + ((double)otherBuy["total_prize"]).ToString("N0")));
 
-            // Its window, 5 asked, 3 left in stock: 3 are sold and charged (1000 each), and the sold-out message shows.
+            // Its window: one card (1000); built, its draw button scratches it, and its prize (the server's, shown on its collect
+            // panel; a big win's window closed) collected closes the window, credited once.
             double coins = UserData.Instance.m_dCoinNum;
             Assert.Equal(Player.Coin, coins);
             JSON bought = null;
             CardInfoWindow window = null;
             Func<CardInfoWindow> Window = () =>
             {
-                card.ClickCheckInfoBtn();
+                Card().ClickCheckInfoBtn();
                 return TestHost.Wait(() => (window = Find<CardInfoWindow>()) != null && window.m_CardIDLabel.text == "card_stand01", 600) ? window : null;
             };
             Assert.NotNull(Window());
             SLCtrl.Instance.m_BuySLCallback += d => bought = d;
+            window.BuyCard();
+            Assert.True(Wait(() => Find<CardOtherSingleRedeem>() != null));
+            Assert.Equal(coins - 1000, UserData.Instance.m_dCoinNum);
+            Find<CardOtherSingleRedeem>().ClickSingleRedeemBtn();
+            CardOtherFinish collect = null;
+            Assert.True(Wait(() => { Find<ScratchCardGetPrize>()?.ClickXButton(); return (collect = Find<CardOtherFinish>()) != null; }));
+            double prize = bought.ToDouble("total_prize");
+            Assert.Equal(prize.ToString("N0"), collect.m_FinishTotalPrizeLabel.text);
+            collect.ClickCollectBtn();
+            Assert.True(Wait(() => SLCardGameCtrl.MonoRef == null));
+            Assert.Equal(coins - 1000 + prize, UserData.Instance.m_dCoinNum);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
+
+            // None winning: 5 asked, 2 left in stock: 2 are sold and charged, the sold-out message shows; closed, both are scratched,
+            // and the none-won panel's button closes the window, nothing credited.
+            server.SLHitRate = 0;
+            bought = null;
+            Assert.NotNull(Window());
             for (int i = 0; i < 4; i++) { window.IncreaseCard(); window.AddCardBtnRelease(); }
             window.BuyCard();
             Assert.True(Wait(() => bought != null));
-            Assert.Equal(3, bought.ToInt("actually_buy_num"));
-            Assert.Equal(coins - 3000, UserData.Instance.m_dCoinNum);
-            Assert.NotNull(GameObject.Find("SL_SOLDOUT_MSG"));
-
-            // Leaving the cards (the window's X) credits their prizes (the server's total) once: the balance is the server's.
-            SLCardGameCtrl.MonoRef.m_CardInfoCtrl.ClickXButton(null);
+            Assert.Equal(2, bought.ToInt("actually_buy_num"));
+            Assert.Equal(coins - 3000 + prize, UserData.Instance.m_dCoinNum);
+            Find<SoldOutPopMsg>().ClickXButton();
+            CardOtherNoGain none = null;
+            Assert.True(Wait(() => (none = Find<CardOtherNoGain>()) != null));
+            none.ClickNoGainBtn();
             Assert.True(Wait(() => SLCardGameCtrl.MonoRef == null));
-            Assert.Equal(coins - 3000 + bought.ToDouble("total_prize"), UserData.Instance.m_dCoinNum);
+            Assert.Equal(coins - 3000 + prize, UserData.Instance.m_dCoinNum);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
 
             // None left: the tile is sold out and takes no tap.
