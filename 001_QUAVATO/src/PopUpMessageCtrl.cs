@@ -233,17 +233,15 @@ public static class PopUpMessageCtrl
     /// caller's trailing flags may be left over; parameters the caller did not give get their
     /// default, or null/false/0), preferring the one that needs the fewest such defaults. A caller
     /// that gives no data (all null) inits the window itself, with its data (TreatureMapCtrl,
-    /// GroupCompetitionCtrl, DailyBonusVer2Ctrl): then none is called.</summary>
+    /// GroupCompetitionCtrl, DailyBonusVer2Ctrl): then only an InitUI of the data alone is called
+    /// (RecoveryMessage and BuyCoinWindow take a missing one).</summary>
     private static void HandData(GameObject go, object[] data)
     {
         if (data == null)
         {
             data = new object[] { null };
         }
-        if (Array.TrueForAll(data, o => o == null))
-        {
-            return;
-        }
+        bool bNoData = Array.TrueForAll(data, o => o == null);
         MethodInfo best = null;
         MonoBehaviour bestTarget = null;
         int iBestUsed = 0, iBestFilled = 0;
@@ -251,11 +249,11 @@ public static class PopUpMessageCtrl
         {
             foreach (MethodInfo mi in mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (Array.IndexOf(s_InitMethodNames, mi.Name) < 0)
+                ParameterInfo[] ps = mi.GetParameters();
+                if (Array.IndexOf(s_InitMethodNames, mi.Name) < 0 || (bNoData && !(mi.Name == "InitUI" && ps.Length == 1)))
                 {
                     continue;
                 }
-                ParameterInfo[] ps = mi.GetParameters();
                 int iUsed = Fits(ps, data);
                 int iFilled = ps.Length - iUsed;
                 if (iUsed > iBestUsed || (iUsed == iBestUsed && iUsed > 0 && iFilled < iBestFilled))
