@@ -140,6 +140,7 @@ namespace Game.Tests
         public void LoginPagesEmailWindowsShowTheirTexts()
         {
             server = TestHost.Boot("page");
+            Assert.True(Page().m_MultLangObj.GetComponent<LoadMultLangSetting>().IsInit()); // the page loads the texts itself
             Page().DALVEREXLogin(); // the login page's e-mail button
             DALVEREXLoginMessage window = Live<DALVEREXLoginMessage>();
             window.ClickLogin(); // empty fields: the format error
