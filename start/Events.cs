@@ -413,7 +413,12 @@ namespace Start
             Component spinner = (Component)Field(wheel, "m_Wheel");
             SetField(spinner, "m_iSegmentsCount", GiftWheelPrizes);
             Array segments = Array.CreateInstance(T("FortuneWheel.Segment"), GiftWheelPrizes);
-            for (int i = 0; i < segments.Length; i++) segments.SetValue(NewObject("Segment" + i, spinner.transform).AddComponent(T("FortuneWheel.Segment")), i);
+            for (int i = 0; i < segments.Length; i++)
+            {
+                Component segment = NewObject("Segment" + i, spinner.transform).AddComponent(T("FortuneWheel.Segment"));
+                Inner(segment, "m_DarkSprite", "UISprite"); // the overlay dimming the slices that did not win
+                segments.SetValue(segment, i);
+            }
             SetField(spinner, "m_SegmentAry", segments);
         }
 
