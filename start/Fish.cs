@@ -99,12 +99,13 @@ namespace Start
             SetField(lobby, "ServerCNUrl", s_Server.HttpBaseUrl);
         }
 
-        // The fish lobby scene (FishHunterLobby, a SceneState): its hub, the room menu and the preload manager. The menu's
+        // The fish lobby scene (FishHunterLobby, a SceneState): its hub, the room menu, the preload manager and the leaderboard's
+        // button (FH_LeaderBoardBtn, which opens the leaderboard window and shows its round's time). The menu's
         // room prefabs, one per FishHunterRoomInfo.RoomType in that order, are tiles carrying FishHunterRoomMenuItem.
         [Scene("FishHunterLobby")]
         static void BuildFishLobby()
         {
-            Build("FishHunterLobby", new[] { "FishHunterLobbyMain", "FishHunterRoomMenu", "PreloadAssetBundleManager" });
+            Build("FishHunterLobby", new[] { "FishHunterLobbyMain", "FishHunterRoomMenu", "PreloadAssetBundleManager", "FH_LeaderBoardBtn" });
             Array rooms = Array.CreateInstance(typeof(GameObject), Enum.GetNames(T("FishHunterRoomInfo+RoomType")).Length);
             for (int i = 0; i < rooms.Length; i++)
             {
@@ -115,6 +116,23 @@ namespace Start
                 rooms.SetValue(room, i);
             }
             SetField(Get("FishHunterRoomMenu"), "m_RoomItem", rooms);
+        }
+
+        /// <summary>The fish lobby's leaderboard window: its row prefabs (the top three's and the others'), kept under an inactive
+        /// holder so that they don't show as rows (their copies do), and its two tabs (the round now, the round before).</summary>
+        [Holds("FH_LeaderBoardControl")]
+        static void FishLeaderBoard(Component window)
+        {
+            GameObject prefabs = NewObject("Prefabs", window.transform);
+            prefabs.SetActive(false);
+            foreach (string field in new[] { "m_Top3RaceItem", "m_RaceItemPrefab" })
+            {
+                Component row = NewObject(field, prefabs.transform).AddComponent(T("FH_LeaderBoardItem"));
+                SetField(row, "m_FHLeaderBoardControl", window); // the window sets it on each copy
+                Fill(row, 1);
+                SetField(window, field, row);
+            }
+            SetField(window, "m_TabGO", new[] { NewObject("CurrentTab", window.transform), NewObject("PreviousTab", window.transform) });
         }
 
         /// <summary>The fish lobby's room the fish run enters ("rookie", the one a new player is offered first; or "normal", "vip").</summary>

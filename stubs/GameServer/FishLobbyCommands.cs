@@ -9,6 +9,10 @@
 // GET_FH_PLAYER_COUNT's count per room name) are the players seated at a fish table of that room (FishRooms).
 // CLICK_TABLE_GAME (the fish entrance) refuses with status 28 a player already seated at a fish or fish PK table;
 // GET_FH_LOADING_PICTURE gives the fish loading scene's picture (a blank one under /pic/).
+// GET_FH_RANK (the fish lobby's leaderboard): "range" 0, the day's round, ranks the players by the coins they won at
+// the fish tables today (FishWins, as the table's daily ranking), each with the reward of its place (FishRankRewards),
+// "me" the asker's row (rank 0 off the list), "joined" whether the asker is on it, the round's time left to midnight
+// (UTC); range 1, the round before, has no record here (an empty list).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -39,6 +43,26 @@ namespace GameServer
 			CmdHandlers["GET_FH_LOADING_PICTURE"] = (p, d) => new JsonObject { ["picture_url"] = HttpBaseUrl + "/pic/fh_loading.png" };
 			CmdHandlers["GET_FH_PLAYER_COUNT"] = (p, d) =>
 				new JsonObject(new[] { "rookie", "normal", "vip", "king_taco" }.Select(r => KeyValuePair.Create(r, (JsonNode)FishRoomPlayers(r))));
+			CmdHandlers["GET_FH_RANK"] = (p, d) =>
+			{
+				lock (m_lock)
+				{
+					List<Player> ranked = (int?)d["range"] == 1 ? new List<Player>() : FishWins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
+					JsonObject Row(Player q, int rank) => new JsonObject
+					{
+						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["third_party_info"] = ThirdParty(q), ["level"] = q.Level, ["vip_level"] = q.VipLevel,
+						["country"] = "US", ["score"] = rank > 0 ? FishWins[q] : 0, ["rank"] = rank,
+						["reward"] = new JsonObject { ["coin"] = rank >= 1 && rank <= FishRankRewards.Length ? FishRankRewards[rank - 1] : 0 },
+					};
+					System.DateTime now = System.DateTime.UtcNow;
+					return new JsonObject
+					{
+						["rank_list"] = new JsonArray(ranked.Select((q, i) => (JsonNode)Row(q, i + 1)).ToArray()), ["me"] = Row(p, ranked.IndexOf(p) + 1),
+						["joined"] = ranked.Contains(p) ? 1 : 0, ["time_left"] = (int)(now.Date.AddDays(1) - now).TotalSeconds, ["total_time"] = 86400,
+						["vip_limit"] = 0, ["title"] = "Daily Ocean Rank",
+					};
+				}
+			};
 			CmdHandlers["RESOLVE_TABLE_GAME"] = (p, d) =>
 			{
 				bool levelUp = false;

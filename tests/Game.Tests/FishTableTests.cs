@@ -232,6 +232,26 @@ namespace Game.Tests
             }
         }
 
+        // The table's back button to the fish lobby, whose leaderboard button (FH_LeaderBoardBtn) opens the day's round: the
+        // players ranked by their wins at the tables (the run's catch, 100; another player's 5,000), each with its place's reward.
+        [Fact]
+        public void FishLobbyLeaderboardRanksTheDaysTableWinsAfterLeavingTheTable()
+        {
+            using (var run = new FishRun())
+            {
+                run.Server.FishWins[run.Server.AddPlayer("Rival")] = 5000;
+                UnityEngine.Object.FindObjectOfType<FishHunter>().OnClickGoToLobby();
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Assert.Null(run.Me.TableId);
+                UnityEngine.Object.FindObjectOfType<FH_LeaderBoardBtn>().OnBtnCick();
+                FH_LeaderBoardControl board = null;
+                FH_LeaderBoardItem[] rows = null;
+                Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<FH_LeaderBoardControl>()) != null && (rows = board.m_NormalParent.GetComponentsInChildren<FH_LeaderBoardItem>()).Length > 0));
+                Assert.Equal(new[] { "Rival 5,000 50,000", run.Me.Nickname + " 100 20,000" }, rows.Select(r => r.m_NameLabel.text + " " + r.m_ScoreLable.text + " " + r.m_RewardLabel.text));
+                Assert.Equal("2", board.m_RaceItem.m_RankNoLabel.text); // the player's own row
+            }
+        }
+
         // A player the server has at a fish table already (another device): the fish lobby's room tile leads to the table
         // scene, whose entry check (CLICK_TABLE_GAME status 28) shows the loading page's error and joins no table.
         [Fact]
