@@ -99,13 +99,14 @@ namespace Start
             SetField(lobby, "ServerCNUrl", s_Server.HttpBaseUrl);
         }
 
-        // The fish lobby scene (FishHunterLobby, a SceneState): its hub, the room menu, the preload manager and the leaderboard's
-        // button (FH_LeaderBoardBtn, which opens the leaderboard window and shows its round's time). The menu's
+        // The fish lobby scene (FishHunterLobby, a SceneState): its hub, the room menu, the preload manager, the leaderboard's
+        // button (FH_LeaderBoardBtn, which opens the leaderboard window and shows its round's time) and the top bar (root and
+        // manager: coins, the coin shop, the back button to the lobby). The menu's
         // room prefabs, one per FishHunterRoomInfo.RoomType in that order, are tiles carrying FishHunterRoomMenuItem.
         [Scene("FishHunterLobby")]
         static void BuildFishLobby()
         {
-            Build("FishHunterLobby", new[] { "FishHunterLobbyMain", "FishHunterRoomMenu", "PreloadAssetBundleManager", "FH_LeaderBoardBtn" });
+            Build("FishHunterLobby", new[] { "FishHunterLobbyMain", "FishHunterRoomMenu", "PreloadAssetBundleManager", "FH_LeaderBoardBtn", "TopBarMainRoot", "TopBarManager" });
             Array rooms = Array.CreateInstance(typeof(GameObject), Enum.GetNames(T("FishHunterRoomInfo+RoomType")).Length);
             for (int i = 0; i < rooms.Length; i++)
             {
