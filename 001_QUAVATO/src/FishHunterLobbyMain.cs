@@ -8,7 +8,8 @@ using UnityEngine;
 /// room tiles, and the PK duel's entrance tile from "pk_room" {"status" (FishHunterPKRoomInfo.Status),
 /// "free_pass", "unfinished_battle"}), then shows the level-up that LoadingHost fetched (LevelUpCtrl.DisplayLevelUp).
 /// When that is done (LvUpRewardFinish) it enters the room asked for on the way back from a
-/// table (GameLogic_Lobby.initData) and opens a fish-boat window that was held back meanwhile.
+/// table (GameLogic_Lobby.initData) or the tutorial (its room choice, isTutorialGoToRookieFlag)
+/// and opens a fish-boat window that was held back meanwhile.
 /// </summary>
 public class FishHunterLobbyMain : MonoBehaviour
 {
@@ -140,6 +141,12 @@ public class FishHunterLobbyMain : MonoBehaviour
         {
             JallaNia.GameLogic_Lobby.Instance.initData = null;
             EnterRoomDirect(initData.m_roomType, initData.m_bIsShowBuyCoin);
+        }
+        else if (JallaNia.GameLogic_Lobby.Instance != null && JallaNia.GameLogic_Lobby.Instance.isTutorialGoToRookieFlag)
+        {
+            // The tutorial's enter-room button chose the room (FH_TutorialManager.EnterRoomBtnClick): on to its table.
+            JallaNia.GameLogic_Lobby.Instance.isTutorialGoToRookieFlag = false;
+            LoadSceneManager.Instance.LoadScene("FishHunter_Init", false);
         }
 
         if (m_bFishBoatPopUpWaiting)

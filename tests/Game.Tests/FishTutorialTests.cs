@@ -95,7 +95,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SkillLessonLocksTheSharkAndPausesUntilEachTap()
+        public void SkillLessonLocksTheSharkAndPausesUntilEachTapAndItsRewardBoardEntersTheRookieRoom()
         {
             using (var run = new FishRun(null, "lobby"))
             {
@@ -122,6 +122,10 @@ namespace Game.Tests
                 Assert.Equal("225,000", Field<Text>(ui, "m_PlayerMoney").text);
                 Assert.True(Field<GameObject>(ui, "m_RewardSkillItem").activeSelf);
                 Assert.Equal("Send", PlayerPrefs.GetString("Tutorial002"));
+
+                tutorial.EnterRoomBtnClick(); // the reward board's enter-room button: through the fish lobby to a rookie table
+                Assert.True(TestHost.Wait(() => run.Me.TableId != null && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "FishHunter"));
+                Assert.Equal("rookie", run.Server.FishRooms[run.Me]);
             }
         }
     }
