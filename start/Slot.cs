@@ -110,7 +110,38 @@ namespace Start
             SetField(free, "m_WheelManager", wheels);
             SetField(free, "m_AwardCtrl", award);
             SetField(free, "m_FreeGameScenery", new GameObject("FreeGameScenery"));
+            InfoBoard(root);
             root.SetActive(true);
+        }
+
+        /// <summary>
+        /// The machine's info board (the paytable its down bar's info button opens: InfoController): its page dots, drag
+        /// board, its style tools and two pages, the symbols' and the odds' (a box per paying symbol of the server's pay table, by its id).
+        /// </summary>
+        static void InfoBoard(GameObject root)
+        {
+            Component info = Part(root, "QUAVATO.InfoController"), board = Part(info.gameObject, "QUAVATO.GameInfoBoard");
+            Component dots = Part(board.gameObject, "QUAVATO.PageBallCtrl"), dot = Part(dots.gameObject, "QUAVATO.PageBallItem");
+            SetField(dot, "m_PageBallCtrl", dots);
+            SetField(dot, "BallObj", dot.gameObject.AddComponent(T("TweenScale")));
+            SetField(dots, "m_BallBase", dot);
+            GameObject pages = NewObject("Pages", board.transform);
+            SetField(board, "m_Indicator", dots);
+            SetField(board, "m_DragBoard", NewObject("DragBoard", board.transform));
+            SetField(board, "m_ContentBoard", pages);
+            Type pageType = T("QUAVATO.GameInfoPage+PageTypeList");
+            SetField(Part(pages, "QUAVATO.GameInfoPage"), "PageType", Enum.Parse(pageType, "Symbol"));
+            Component odds = Part(pages, "QUAVATO.GameInfoPage");
+            SetField(odds, "PageType", Enum.Parse(pageType, "ODDS"));
+            foreach (var pay in StandInServer.SlotOdds.Where(o => o.Value.Any(v => v > 0)))
+            {
+                Component box = Part(odds.gameObject, "QUAVATO.GameInfoOddBox");
+                SetField(box, "OddIndex", pay.Key);
+                NewObject("Value", box.transform).AddComponent(T("UILabel"));
+            }
+            SetField(info, "m_InfoBoard", board);
+            SetField(info, "m_SwitchAtlasTool", board.gameObject.AddComponent(T("QUAVATO.SwitchAtlasTool"))); // the platform's style (CustomSettingData)
+            SetField(info, "m_PanelRedepthTool", board.gameObject.AddComponent(T("QUAVATO.PanelRedepthTool")));
         }
 
         /// <summary>The auto-spin menu's item template: a count button (its labels, a click sender and a collider) it copies per count.</summary>

@@ -102,6 +102,20 @@ namespace Game.Tests
             Assert.Equal(freeWin, Bar.WinNumberCounter.dTargetNumber);
         }
 
+        // The down bar's info button opens the machine's paytable, whose odds page shows the server's pay table
+        // (START_GAME_EX's odds); its close button closes it.
+        [Fact]
+        public void InfoButtonOpensThePayTableWithTheServersOdds()
+        {
+            var board = Machine.GetComponentInChildren<GameInfoBoard>(true);
+            Bar.OnInfoClick();
+            Assert.True(board.gameObject.activeSelf);
+            var seven = board.GetComponentsInChildren<GameInfoOddBox>(true).Single(b => b.OddIndex == 7);
+            Assert.Equal(string.Join("\n", new[] { 4, 3, 2 }.Select(n => (n + 1) + "." + StandInServer.SlotOdds[7][n])), seven.ValueLabel.text);
+            board.OnCloseClick();
+            Assert.True(TestHost.Wait(() => !board.gameObject.activeSelf));
+        }
+
         // Job 10: the machine's start brings the player's goals (the BET goal this client bans is never reported); the
         // run's spin reached "000101", which synced at once and moved it to its next level. Each spin through the down bar
         // counts toward the SPIN goal and its win toward the WIN goal, and the syncs come at the server's update rate, each

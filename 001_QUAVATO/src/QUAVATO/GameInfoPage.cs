@@ -70,7 +70,7 @@ namespace QUAVATO
             if (OddsDic == null)
                 return;
 
-            GameInfoOddBox[] AllOddBoxs = GetComponentsInChildren<GameInfoOddBox>();
+            GameInfoOddBox[] AllOddBoxs = GetComponentsInChildren<GameInfoOddBox>(true);
             int MaxCount = AllOddBoxs.Length;
 
             for (int i = 0; i < MaxCount; i++)
