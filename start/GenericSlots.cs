@@ -48,6 +48,9 @@ namespace Start
             MachineUIPrefabs();
             OldDownBar();
             Build("Game53_Hercules_MG", new[] { "UICamera", "ALLAVEX.InputHandler", "ALLAVEX.MainGameUICloner" });
+            var agent = UnityEngine.Object.FindObjectOfType(T("ALLAVEX.MainGameUIAgent")); // the cloner's copy of the down bar
+            foreach (string b in new[] { "AddBetButton", "DecBetButton" }) // the bet buttons the agent doesn't aim: at the scene's input handler
+                SetField(((Component)Field(agent, b)).GetComponent(T("UIButtonMessage")), "target", ((Component)Get("ALLAVEX.InputHandler")).gameObject);
             var root = new GameObject("G53");
             root.SetActive(false);
             root.AddComponent(T("ALLAVEX.MainGameAgent"));
@@ -137,13 +140,14 @@ namespace Start
 
         /// <summary>
         /// The older framework's down bar (InGameDownBar_Robin, which MainGameUIAgent drives): its buttons carry the message
-        /// the agent aims at the input handler (spin, stop and start presses; the others' names the art would set).
+        /// the agent aims at the input handler (spin, stop and start presses, bet +/- and max bet; the others' names the art would set).
         /// </summary>
         static void OldDownBar()
         {
             Component bar = Prefab("InGameDownBar_Robin", "ALLAVEX.MainGameUIAgent");
             foreach (var b in new[] { ("SpinButton", "SpinRequestIfAvailable"), ("StopButton", "StopRequestIfAvailable"), ("StartButton", "StartPressIfAvailable"),
-                ("MaxBetButton", ""), ("SmallMaxBetButton", ""), ("FastSpinButton", ""), ("InfoButton", ""), ("BagButton", "") })
+                ("MaxBetButton", "MaxBetIfAvailable"), ("SmallMaxBetButton", "MaxBetIfAvailable"), ("AddBetButton", "AddBetIfAvailable"), ("DecBetButton", "DecBetIfAvailable"),
+                ("FastSpinButton", ""), ("InfoButton", ""), ("BagButton", "") })
             {
                 object button = Field(bar, b.Item1);
                 GameObject go = button as GameObject ?? ((Component)button).gameObject;

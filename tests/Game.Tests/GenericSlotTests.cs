@@ -91,6 +91,29 @@ namespace Game.Tests
             }
         }
 
+        // Older framework: the down bar's bet buttons step through the bets the player's level opens (bet - stops at the
+        // first, max bet takes the highest), and the next spin takes the bet shown.
+        [Fact]
+        public void OlderMachineBetButtonsSetTheBetTheSpinTakes()
+        {
+            Player.Level = 3; // line bets 5, 10 and 25 open
+            server.SlotStrips["dalverexHercules"] = new[] { 3, 4, 5, 6, 7 }.Select(id => new[] { id }).ToArray(); // boards that pay nothing
+            var host = EnterG53(out _, out Action tapSpin);
+            var ui = UnityEngine.Object.FindObjectOfType<MainGameUIAgent>();
+            var data = GameData.Instance;
+            double first = data.sceneData.BetList[0] * data.sceneData.Lines;
+            ui.DecBetButton.gameObject.SendMessage("OnClick");
+            Assert.Equal(0, data.sceneData.BetIndex);
+            ui.AddBetButton.gameObject.SendMessage("OnClick");
+            Assert.Equal(2 * first, data.CurrentTotalBet);
+            ui.MaxBetButton.gameObject.SendMessage("OnClick");
+            Assert.Equal(5 * first, data.CurrentTotalBet);
+            double coins = Player.Coin;
+            tapSpin();
+            Assert.True(TestHost.Wait(() => host.IsReadyToSpin()));
+            Assert.Equal(coins - 5 * first, Player.Coin);
+        }
+
         // Older framework: a spin the player's coins can't pay is refused by the server (status id 4): the game shows
         // its error message and takes no coins.
         [Fact]

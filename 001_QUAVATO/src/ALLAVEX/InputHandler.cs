@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ALLAVEX
 {
     /// <summary>
-    /// The older framework's bet and spin controls: the bet index (and its labels), and the
+    /// The older framework's bet and spin controls: the bet index (and its labels), its bet buttons, and the
     /// spin, stop and start presses, each acted on only when the main game host is in the
     /// state for it. A spin press is announced through SpinCallBackEvent.
     /// </summary>
@@ -134,6 +134,23 @@ namespace ALLAVEX
             else if (_host != null && _host.IsShowSpinResult())
             {
                 _host.forceWinNumAnimStop();
+            }
+        }
+
+        /// <summary>The bet buttons: one bet up or down, or the highest bet open (the scene's BetIndexMin..BetIndexMax), while the machine is ready to spin.</summary>
+        public void AddBetIfAvailable() { ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndex + 1); }
+
+        public void DecBetIfAvailable() { ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndex - 1); }
+
+        public void MaxBetIfAvailable() { ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndexMax); }
+
+        void ChangeBetIfAvailable(int BetIndex)
+        {
+            IMainGameHost _host = Host;
+            GameData.SceneData _scene = GameData.Instance.sceneData;
+            if (_host != null && _host.IsReadyToSpin() && BetIndex >= _scene.BetIndexMin && BetIndex <= _scene.BetIndexMax && BetIndex != _scene.BetIndex)
+            {
+                SetBetIndex(BetIndex);
             }
         }
 
