@@ -1,5 +1,5 @@
 // The lobby's content (what its scene and prefab files hold): the daily bonus window, the beginner's guide and its
-// dialog, the rewarded-ad icon, the top bar's profile button, a machine icon's lock and the lucky-day (birthday) window.
+// dialog, the rewarded-ad icon, the top bar's profile button, the news window, a machine icon's lock and the lucky-day (birthday) window.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -105,6 +105,11 @@ namespace Start
         /// <summary>The top bar's player picture: its button opens the player's own profile.</summary>
         [Holds("TopBarMainRoot")]
         static void ProfileButton(Component bar) { NewObject("ProfileButton", bar.transform).AddComponent(T("FH_Profile")); }
+
+        /// <summary>The news (web page) window: its page part, which the windows that open it (the top bar's news, the pass card's
+        /// rules, the league's about) hand the page's address to.</summary>
+        [Prefab("PopUpMessage/NEWS_MESSAGE")]
+        static void NewsWindow(GameObject prefab) { Part(prefab, "NewsWeb"); }
 
         /// <summary>A machine icon's lock: a tap on a locked machine plays its animation (MachineIcon.PlayLockAnimation).</summary>
         [Holds("MachineIcon")]

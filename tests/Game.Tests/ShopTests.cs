@@ -65,6 +65,10 @@ namespace Game.Tests
             TopBarManager.MonoRef.OpenCoinShopWindow(false, "pass_card");
             var page = Shown<BuyPassCardWindow>();
             Assert.True(TestHost.Wait(() => page.m_CoinUILabel.text == "49,900")); // a day's pay: a fifth of the shop's 4.99 coins
+            page.OnClickTellMeMoreBtn(); // the rules' web page window
+            var rules = Shown<NewsMessage>();
+            Assert.NotNull(rules.GetComponentInChildren<NewsWeb>());
+            rules.ClickXButton();
             page.OnClickBuyBtn(); // unpaid
             Assert.True(TestHost.Wait(() => !PassCardCtrl.Instance.m_bIsBuying));
             Assert.False(PassCardCtrl.Instance._bIsSubScribed);
