@@ -137,6 +137,23 @@ namespace Start
             SetField(host, "m_MultLangObj", loader);
         }
 
+        /// <summary>The login page's terms window: a language group per tab (English, traditional and simplified Chinese), each
+        /// with its agree text, check mark and agree button.</summary>
+        [Holds("TermsOfServiceWindow")]
+        static void TermsWindow(Component window)
+        {
+            Type group = T("TermsOfServiceWindow+TermsMultiLangGobjGroup");
+            Array groups = Array.CreateInstance(group, 3);
+            for (int i = 0; i < groups.Length; i++)
+            {
+                GameObject agree = NewObject("AgreeBtn" + i, window.transform);
+                groups.SetValue(New(group.FullName, "m_AgreeTextGroupGobj", NewObject("AgreeText" + i, window.transform),
+                    "m_CheckMarkGobj", NewObject("CheckMark" + i, window.transform), "m_AgreeBtnCollider", agree.AddComponent<BoxCollider>(),
+                    "m_AgreeBtnBg", agree.AddComponent(T("UISprite"))), i);
+            }
+            SetField(window, "m_TermsMultiLangGobjAry", groups);
+        }
+
         /// <summary>
         /// One scene: a camera tagged MainCamera, an EventSystem, a MessageRoot, one root object per listed class
         /// (named as the class, as GameObject.Find looks it up) and the kept ones under a DontDestroyOnLoad root,

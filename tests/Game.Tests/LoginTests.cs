@@ -154,6 +154,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoginPagesTermsLinkOpensTheTermsWindowWhoseAgreeClosesIt()
+        {
+            server = TestHost.Boot("page");
+            Page().OpenTermsWindow(); // the login page's terms link
+            TermsOfServiceWindow terms = Live<TermsOfServiceWindow>();
+            Assert.EndsWith("lang=en", terms.m_sMultiUr[0]); // the English page first
+            terms.OnClickAgreeBtn();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<TermsOfServiceWindow>() == null));
+        }
+
+        [Fact]
         public void FacebookSignInEndsSignedOutBackOnTheLoginPanel()
         {
             server = TestHost.Boot("page");
