@@ -13,6 +13,10 @@
 //   GET_USER_DISPLAY_INFO {user_id} -> that player's profile (user_id "" for no such player); friend_state
 //        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself;
 //        send_gift_enable: friends and no gift to him today.
+//        The asker's own profile has rename_status {enable 1, cost_gem (RenameCost: the first rename free, then
+//        RenameGems), next_reset_time 0}.
+//   CHANGE_USER_NICKNAME {nickname, cost_gem} -> renames the asker, taking the cost: {nickname, user_info}; status 2101
+//        for an empty name, 2102 for a cost other than RenameCost, 2001 for too few gems.
 //   GET_GIFT_INFO {type, receiver_id} -> {enable (friends), reach_person_limit (a gift to him today),
 //        reach_total_limit (GiftsPerDay sent today), vip_limit, default_msg, user_info{gem}, items: item_id,
 //        gem_cost, coin_sent (CoinsPerGem a gem)}
@@ -43,10 +47,11 @@ namespace GameServer
 		sealed class Gift { public int Id; public Player From, To; public string Msg, Type; public double Coin; public long Time; public bool Collected; }
 
 		public const double CoinsPerGem = 1000;
-		public const int GiftsPerDay = 5, RandomUsers = 10;
+		public const int GiftsPerDay = 5, RandomUsers = 10, RenameGems = 100;
 		static readonly int[] s_giftGems = { 10, 50, 100 };
 		readonly List<FriendLink> m_friendLinks = new List<FriendLink>();
 		readonly List<Gift> m_gifts = new List<Gift>();
+		readonly Dictionary<Player, int> m_renames = new Dictionary<Player, int>();
 		static readonly Dictionary<string, double> s_redEnvelopeCoins = new Dictionary<string, double> { ["big_win"] = 1000, ["mega_win"] = 2000, ["super_win"] = 5000 };
 		readonly List<(Player To, double Value)> m_redEnvelopes = new List<(Player, double)>();
 
@@ -62,6 +67,7 @@ namespace GameServer
 			CmdHandlers["ACCEPT_FRIEND"] = AcceptFriend;
 			CmdHandlers["DELETE_FRIEND"] = (p, d) => m_friendLinks.RemoveAll(l => l.Accepted && Link(l, p, (string)d["friend_id"])) > 0 ? new JsonObject() : Refuse("not a friend");
 			CmdHandlers["GET_USER_DISPLAY_INFO"] = UserDisplayInfo;
+			CmdHandlers["CHANGE_USER_NICKNAME"] = ChangeNickname;
 			CmdHandlers["GET_GIFT_INFO"] = GiftInfo;
 			CmdHandlers["SEND_GIFT"] = SendGift;
 			CmdHandlers["PULL_GIFT_BOX"] = PullGiftBox;
@@ -153,7 +159,23 @@ namespace GameServer
 			info["third_party_info"] = ThirdParty(u);
 			info["send_gift_enable"] = state == 1 && !m_gifts.Any(g => g.From == p && g.To == u && Today(g.Time));
 			info["send_msg_enable"] = 1;
+			if (u == p) info["rename_status"] = new JsonObject { ["enable"] = 1, ["cost_gem"] = RenameCost(p), ["next_reset_time"] = 0 };
 			return info;
+		}
+
+		int RenameCost(Player p) { return m_renames.ContainsKey(p) ? RenameGems : 0; }
+
+		JsonObject ChangeNickname(Player p, JsonObject data)
+		{
+			string name = ((string)data["nickname"] ?? string.Empty).Trim();
+			int cost = RenameCost(p);
+			if (name.Length == 0) return new JsonObject { ["status_id"] = 2101, ["error"] = "empty name" };
+			if ((int?)data["cost_gem"] != cost) return new JsonObject { ["status_id"] = 2102, ["error"] = "cost expired" };
+			if (p.Gem < cost) return new JsonObject { ["status_id"] = 2001, ["error"] = "gem not enough" };
+			p.Gem -= cost;
+			p.Nickname = name;
+			m_renames[p] = m_renames.TryGetValue(p, out int n) ? n + 1 : 1;
+			return new JsonObject { ["nickname"] = name, ["user_info"] = UserStatus(p) };
 		}
 
 		JsonObject GiftInfo(Player p, JsonObject data)

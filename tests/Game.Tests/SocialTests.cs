@@ -225,6 +225,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OwnProfilesEditNameButtonRenamesThePlayerTheFirstTimeFree()
+        {
+            var me = Boot();
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn(); // the top bar's player picture
+            ProfileMessageWindow profile = Shown<ProfileMessageWindow>();
+            Assert.True(TestHost.Wait(() => profile.m_EditNickName.gameObject.activeSelf));
+            profile.ClickEditNickNameButton();
+            ChangeNickNameMessage rename = Shown<ChangeNickNameMessage>();
+            rename.GetComponentInChildren<UIInput>(true).value = "Neo";
+            TestHost.Answered(server, "CHANGE_USER_NICKNAME", rename.OnClickOkBtn);
+            Assert.Equal(("Neo", 0.0), (me.Nickname, me.Gem));
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectsOfType<ProfileMessageWindow>().Any(w => w.m_NickName.text == "Neo"))); // shown again
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ChangeNickNameMessage>());
+        }
+
+        [Fact]
         public void GiftFromAFriendsProfileCostsGemsOnceADayAndReachesHisMailBox()
         {
             server.Dispose();
