@@ -5,7 +5,7 @@
 //   GET  /services/region/detect      -> {"country":"US","ip":"127.0.0.1","region":"US"}
 //   GET  /config/args.sc, args_cn.sc   -> one JSON object (the format DownloadConfig reads): the
 //        ArgsCtrl.InitData keys (cmd_time, resend_*, errormsg_times_max, achievement_update_rate and
-//        achievement_save_rate (AchievementCommands), ...), the StatusCtrl keys
+//        achievement_save_rate (AchievementCommands), max_vp_point (the VIP table's last point, HudCommands), ...), the StatusCtrl keys
 //        (maintenance false) and the addresses "server_url", "cn_server_url", "social_server_url",
 //        "cn_social_server_url" (all HttpBaseUrl), "backup_host_urls" [HttpBaseUrl],
 //        "asset_config": "asset.sc".
@@ -347,6 +347,7 @@ namespace GameServer
 				["resend_ncube_during"] = 0.1, ["resend_ncube_during_max"] = 20,
 				["errormsg_times_max"] = 3, ["ban_cmd_fail_threshold"] = 4,
 				["achievement_update_rate"] = AchievementUpdateRate, ["achievement_save_rate"] = AchievementSaveRate,
+				["max_vp_point"] = 6 * VipLevelPoints,
 				["no_show_logo_area"] = new JsonArray(), ["is_ingame_community_open_android"] = true,
 			};
 		}

@@ -44,6 +44,7 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => shop.m_BuyList[3].m_PriceLabel.text != string.Empty));
             Assert.Equal(new[] { "0.99", "4.99", "9.99", "19.99", "", "" }, shop.m_BuyList.Select(r => r.m_PriceLabel.text));
             Assert.Equal("299,400", shop.m_BuyList[1].m_TotalCoinsLabel.text); // 4.99's coins at the VIP 1 rate of 120%
+            Assert.Equal("0 / 3300", shop.m_VipPointLabel.text); // the VIP points toward the table's last
 
             shop.OnClickBuyBtn_1(); // the store answers unpaid: nothing credited
             Assert.True(TestHost.Wait(() => !shop.IsBuying));
