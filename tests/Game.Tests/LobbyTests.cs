@@ -125,6 +125,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HighRollerIconEntersTheHighRollerLobbyAndTheBackButtonReturns()
+        {
+            Boot();
+            UnityEngine.Object.FindObjectOfType<HRCIcon>().Click();
+            Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.RichLobby && RichLobbyHost.MonoRef != null));
+            TopBarManager.MonoRef.BackToLobby();
+            Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby && LobbyHost.MonoRef != null));
+        }
+
+        [Fact]
         public void LuckyDayGiftShowsFromTheProfileAndPaysOnce()
         {
             var player = Boot();
