@@ -2,6 +2,8 @@
 //   ENTER_MAIN_LOBBY's loading_order (LoadingOrder): DAILY_BONUS while not rolled today, then TUTORIAL (the beginner's
 //        guide) for a player with no exp yet; new_daily_bonus: true (the dice bonus).
 //   ENTER_HRC_LOBBY (the lobby's high-roller icon) -> the high-roller lobby: ENTER_MAIN_LOBBY's reply (the same machines).
+//   FORCE_LOGOUT_ALL_DEVICE (the settings' log-out of all devices) -> drops the player's ark token, so every device's
+//        session ends (its next request: invalid token): {success true}.
 //   GET_DAILY_SICBO_INFO -> {enable (not rolled today), point_multiple (by level), day_count (login
 //        streak), extra_bonus[7] (gift days), login_day_odds[7], special_award[6] (triple odds per face),
 //        vip_bonus_odds[] (per VIP level, %)}
@@ -44,6 +46,7 @@ namespace GameServer
 		partial void AddLobbyHandlers()
 		{
 			CmdHandlers["ENTER_HRC_LOBBY"] = EnterMainLobby;
+			CmdHandlers["FORCE_LOGOUT_ALL_DEVICE"] = (p, d) => { p.ArkToken = null; return new JsonObject { ["success"] = true }; };
 			CmdHandlers["GET_DAILY_SICBO_INFO"] = DailySicboInfo;
 			CmdHandlers["PLAY_DAILY_SICBO"] = PlayDailySicbo;
 			CmdHandlers["GET_REWARD_AD_INFO"] = (p, d) => new JsonObject

@@ -135,6 +135,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SettingsLogOutOfAllDevicesEndsTheSessionOnTheLoginPage()
+        {
+            var player = Boot();
+            UnityEngine.Object.FindObjectOfType<TopBarManager>().OpenToolWindow();
+            SettingMessageWindow settings = null;
+            Assert.True(TestHost.Wait(() => (settings = UnityEngine.Object.FindObjectOfType<SettingMessageWindow>()) != null));
+            settings.ForceLogoutAllDevice();
+            Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Login));
+            Assert.Null(player.ArkToken); // no device's session goes on
+            Assert.False(Local.HasKey(SaveType.LOGIN_TYPE));
+        }
+
+        [Fact]
         public void LuckyDayGiftShowsFromTheProfileAndPaysOnce()
         {
             var player = Boot();
