@@ -356,6 +356,10 @@ namespace Start
             ((GameObject)Field(Field(Field(bag, "m_ItemGrid"), "m_GridWrapContent"), "m_TargetItem")).AddComponent(T("Items.ItemRow"));
         }
 
+        // The bag's selected item panel: its own item tile (not the "Item" prefab that event pages load).
+        [Holds("Items.BagItemInfo")]
+        static void BagItemIcon(Component info) { Asset(info, "m_ItemIcon", "Items.ItemObjCtrl"); }
+
         // ---- the fish lobby's mini games ----
 
         // The fish lobby's right-hand buttons (the gashapon's among them), under its hub.

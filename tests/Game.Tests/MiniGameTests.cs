@@ -294,12 +294,17 @@ namespace Game.Tests
         {
             Boot();
             Player.Level = 2;
-            // The lobby's event window, its bag button: the server's first item (5 coin boxes of 1000 x level 1) is selected.
+            // The lobby's event window on its monopoly page (its board's spaces show the item prefab), its bag button: the
+            // server's first item (5 coin boxes of 1000 x level 1) is selected, and the grid's rows list both items.
             Find<TopBarManager>().PopupEventWindow();
             Assert.True(Wait(() => Find<SolleZa.EventSystemPageBase>() != null));
+            UnityEngine.Object.FindObjectsOfType<SolleZa.EventSystemEventMenuItem>().Single(m => m.GetData.sCmd == "monopoly").ClickMenuItem();
+            Assert.True(Wait(() => Find<SolleZa.EventSystemPageBase>()?.GetType().Name == "EventSystem_MonopolyWindow" && Find<ItemObjCtrl>() != null));
             Find<SolleZa.EventSystemMessageWindow>().ClickBagBtn();
             BagItemInfo info = null;
             Assert.True(Wait(() => (info = Find<BagWindowCtrl>()?.m_BagItemInfo)?.m_ItemIcon.m_ItemInfoDynamic?.ID == "coin_box"));
+            Assert.Equal(new[] { "coin_box", "coin_bag" }, Find<BagWindowCtrl>().GetComponentsInChildren<ItemRow>()
+                .SelectMany(r => r.GetComponentsInChildren<ItemObjCtrl>()).Select(i => i.m_ItemInfoDynamic?.ID).Where(id => id != null));
 
             // Holding + steps the count up to the 5 owned, no further.
             Assert.True(info.m_CostButton.isEnabled);
