@@ -191,6 +191,14 @@ namespace Game.Tests
             Assert.InRange(rank.ToDouble("total_cheer_on_time"), 3590, 3600);
         }
 
+        // The group competition page's read-more opens the race's rules in the web page window.
+        [Fact]
+        public void GroupCompetitionReadMoreOpensTheRulesPage()
+        {
+            Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition").ClickReadMore();
+            Assert.NotNull(Find<NewsMessage>().GetComponentInChildren<NewsWeb>());
+        }
+
         [Fact]
         public void DragonBoatRaceSetsTheLeadingTeamsBoatAhead()
         {
