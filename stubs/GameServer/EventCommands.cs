@@ -25,7 +25,8 @@
 // PiggyMaxPerLevel times the player's level; breaking it is a purchase (not served here).
 //   GET_PIGGY_BANK_INFO -> {enable, is_full (savings at the cap)}
 //   GET_SPECIAL_EVENT_INFO {event: "piggy_bank"} -> {page "PiggyBank", event, count_down_time (to UTC
-//        midnight), pic_url, current_reward, max_reward}; other events go to the handler set before.
+//        midnight), pic_url (a picture under /pic/), current_reward, max_reward}; other events go to the
+//        handler set before.
 // The group competition's cheer-on sale (EventSystem_CheerOnMessageCtrl): three packs of the day, each a
 // purchase that gives coins and VIP points and lengthens the player's score buff; the player joins a team
 // (round robin) on first asking.
@@ -215,7 +216,7 @@ namespace GameServer
 			CmdHandlers["GET_SPECIAL_EVENT_INFO"] = (p, d) => FeatStr(d, "event") != "piggy_bank" ? eventPage(p, d) : new JsonObject
 			{
 				["page"] = "PiggyBank", ["event"] = "piggy_bank", ["count_down_time"] = (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds,
-				["pic_url"] = string.Empty, ["current_reward"] = PiggySaved(p), ["max_reward"] = PiggyMax(p),
+				["pic_url"] = HttpBaseUrl + "/pic/piggy_bank.png", ["current_reward"] = PiggySaved(p), ["max_reward"] = PiggyMax(p),
 			};
 			CmdHandlers["REFRESH_ACTIVITY_STORE_PAGE"] = (p, d) =>
 			{

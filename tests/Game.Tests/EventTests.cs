@@ -255,6 +255,7 @@ namespace Game.Tests
             var labels = Find<EventSystem_PiggyBankPage>().GetComponentsInChildren<UILabel>(true).ToDictionary(l => l.name, l => l.text);
             Assert.Equal((Player.Exp * 0.1).ToString("N0"), labels["m_BankMoneyLabel"]);
             Assert.Equal((100 * Player.Level).ToString("N0"), labels["m_MaxBankMoneyLabel"]);
+            Assert.True(Find<EventSystem_PiggyBankPage>().GetComponentInChildren<UITexture>(true).mainTexture != null); // its picture, downloaded
         }
     }
 }
