@@ -290,8 +290,16 @@ namespace Start
         // The arena's prize window (opened in the arena lobby for each finished run whose prize waits).
         [Prefab("PopUpMessage/ArenaCollectPrizeWindow")] static void ArenaPrizeWindow(GameObject prefab) { Prefab("PopUpMessage/ArenaCollectPrizeWindow", "Arena.ArenaCollectPrizeWindow"); }
 
-        /// <summary>Rows deep in the arena bar (its rank rows and prize rows): their own widgets, which the bar's depth leaves out.</summary>
-        [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem")]
+        // The arena lobby's history window (PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW): its row template, hidden (the window copies it).
+        [Prefab("PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW")]
+        static void ArenaHistoryWindow(GameObject prefab)
+        {
+            ((Component)Field(Prefab("PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW", "Arena.ArenaPlayerHistory"), "m_ItemPrefab")).gameObject.SetActive(false);
+        }
+
+        /// <summary>Rows deep in the arena bar (its rank rows and prize rows) and the history window's row: their own widgets, which
+        /// the bar's depth leaves out.</summary>
+        [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem", "Arena.ArenaRoomHistoryItem")]
         static void ArenaRows(Component row) { Own(row); }
 
         /// <summary>The arena bar's own rank row: its moves (out of the list, into it, sideways), each an animation curve.</summary>

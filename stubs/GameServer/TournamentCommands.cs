@@ -12,6 +12,8 @@
 //   ENTER_ARENA_ROOM {room_id} -> the seat (a new one for the fee; the unfinished one again: recovery_flag), or 714
 //        (tickets short), 716 (no such room). ARENA_GIVE_UP, GET_ARENA_LIVE_INFO, COLLECT_ARENA_PRIZE {room_id, seat_sn}:
 //        another seat 717; a prize not due (unfinished, collected) 718.
+//   GET_ARENA_USER_HISTORY {} -> {history[{room_id, rank, user_id, nickname, country, third_party_info, score,
+//        prize{coin}}]: the player's finished run}
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -128,6 +130,15 @@ namespace GameServer
 					["user"] = new JsonObject { ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["rank"] = ArenaRank(s.Score), ["score"] = s.Score },
 					["neighbor_front"] = others(true), ["neighbor_behind"] = others(false), ["reload_interval"] = 5,
 				};
+			};
+			CmdHandlers["GET_ARENA_USER_HISTORY"] = (p, d) => new JsonObject
+			{
+				["history"] = new JsonArray(m_arenaSeats.Where(x => x.Key == p && x.Value.Finished).Select(x => (JsonNode)new JsonObject
+				{
+					["room_id"] = x.Value.Room, ["rank"] = ArenaRank(x.Value.Score), ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["country"] = "US",
+					["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty }, ["score"] = x.Value.Score,
+					["prize"] = new JsonObject { ["coin"] = ArenaPrize(x.Value) },
+				}).ToArray()),
 			};
 			CmdHandlers["COLLECT_ARENA_PRIZE"] = (p, d) =>
 			{

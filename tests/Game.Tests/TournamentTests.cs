@@ -224,6 +224,11 @@ namespace Game.Tests
             Assert.Equal(coins + 50000, player.Coin);
             var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
             Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
+            // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player and score.
+            Find<ArenaLobby>().OnClickHistoryBtn();
+            ArenaRoomHistoryItem run = null;
+            Assert.True(Wait(() => (run = Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().SingleOrDefault()) != null));
+            Assert.Equal((player.Nickname, "500"), (run.m_UserNameLabel.text, run.m_ScoreLabel.text));
         }
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
