@@ -86,16 +86,16 @@ namespace Start
         /// <summary>
         /// The slot and fish PK windows the handler opens by name (in the PK lobbies, and in a battle's PKWindowHandler or
         /// the duel's FHPKWindowHandler): the ticket pay window (its buttons' colliders, the three round panels it lays out,
-        /// the first round's frame), the battle result with its four result panels (win, lose, tie, unfinished) and the won
-        /// prize's collect window; beside the slot ones, the PK tutorial. The fish classes are the slot ones with "FH" before
-        /// them (the fish result window's name too).
+        /// the first round's frame), the battle result with its four result panels (win, lose, tie, unfinished), the won
+        /// prize's collect window, a room's prize list and the how-to-play; beside the slot ones, the PK tutorial. The fish
+        /// classes are the slot ones with "FH" before them (the fish result window's name too).
         /// </summary>
         [Holds("PKTournament.PKTourWindowHandler", "PKTournament.FHPKTourWindowHandler")]
         static void PkWindows(Component handler)
         {
-            if (Entries(handler, "m_MsgPrefabList", 3) is not Array windows) return;
+            if (Entries(handler, "m_MsgPrefabList", 5) is not Array windows) return;
             string fh = handler.GetType().Name.StartsWith("FH") ? "FH" : "";
-            string[] names = { "TicketPay", fh + "BattleResult", "CollectPrize" };
+            string[] names = { "TicketPay", fh + "BattleResult", "CollectPrize", "PrizeInfo", "HowToPlay" };
             SetField(handler, "m_MsgNameList", names);
             for (int i = 0; i < names.Length; i++)
             {
@@ -114,6 +114,12 @@ namespace Start
             foreach (Component panel in (Array)Field(battle, "m_Window")) Fill(panel, 1);
             Fill(battle, 1);
             Fill(((GameObject)windows.GetValue(2)).AddComponent(T("PKTournament." + fh + "PKTourWindowCollect")), 1);
+            // A room's prize list (its rounds' prizes, from a row prefab) and the ticket info's how-to-play: one class for both lobbies.
+            Component prizes = ((GameObject)windows.GetValue(3)).AddComponent(T("PKTournament.PKTourMsgRoomPrizeInfo"));
+            SetField(prizes, "m_RoundPrizeItemPrefab", Template("PKRoundPrizeItem", "PKTournament.PKTourRoundPrizeItem").gameObject);
+            Fill(prizes, 1);
+            ((GameObject)Field(prizes, "m_RoundPrizeGridObj")).AddComponent(T("UIGrid"));
+            Fill(((GameObject)windows.GetValue(4)).AddComponent(T("PKTournament.PKTourMsgHowToPlay")), 1);
             if (fh == "") Fill(Part(handler.gameObject, "PKTournament.PKTutorialCtrl"), 1);
         }
 

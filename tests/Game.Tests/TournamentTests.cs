@@ -168,6 +168,20 @@ namespace Game.Tests
             Assert.Equal(("7", "1"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
         }
 
+        // A PK room's prize button lists its rounds' prizes (PK_UPDATE_ROOM_INFO): the last round's apart, the others by round.
+        [Fact]
+        public void PkRoomPrizeInfoListsItsRoundsPrizes()
+        {
+            Boot();
+            Find<LobbyLeftPinWindow>().ClickPKTournamentBtn();
+            Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourRoomItem>() != null), log.ToString());
+            Find<PKTourRoomsCtrl>().m_RoomItemObj[1].GetComponent<PKTourRoomItem>().ClickPrizeInfoBtn();
+            PKTourMsgRoomPrizeInfo info = null;
+            Assert.True(Wait(() => (info = Find<PKTourMsgRoomPrizeInfo>())?.m_PrizeItemList.Count == 4), log.ToString());
+            Assert.Equal("400,000", info.m_FinalRoundPrizeLabel.text);
+            Assert.Equal(new[] { "320,000", "240,000", "160,000", "80,000" }, info.m_PrizeItemList.Select(i => i.GetComponent<PKTourRoundPrizeItem>().m_WinPrizeLabel.text));
+        }
+
         // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
         // tappable), the fish tournament open in its season, the arena open; back in the lobby (the top bar's back button),
         // its PK button shows PK coming soon (GET_PK_INFO).
