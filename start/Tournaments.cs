@@ -367,6 +367,16 @@ namespace Start
             if (Field(marquee, "m_TextMultLang") == null) SetField(marquee, "m_TextMultLang", LabelTexts(NewObject("Text", marquee.transform), "{0} {1} {2}", "MarqueeText"));
         }
 
+        /// <summary>The group competition's lobby announcement (PopUpMessage/XMAS_SLEIGH_RACE_POPUP): its end countdown laid out
+        /// by a widget grid, the player's team name and a text colour per team (three).</summary>
+        [Holds("GroupCompetition.GroupCompetitionAnnouncement")]
+        static void GroupCompetitionAnnouncement(Component window)
+        {
+            Asset(window, "m_EndTimeCountDown", "CountDownTimer").gameObject.AddComponent(T("UIWidgetGrid"));
+            LangTexts(window, "m_GroupNameMultLang", "TeamName");
+            SetField(window, "m_TeamTextColor", new Color32[] { new Color32(255, 80, 80, 255), new Color32(80, 160, 255, 255), new Color32(80, 220, 80, 255) });
+        }
+
         [Holds("GroupCompetition.EventSystem_GroupCompetitionTeam")]
         static void GroupCompetitionTeam(Component team) { if (Field(team, "m_MovingCurve") == null) SetField(team, "m_MovingCurve", AnimationCurve.Linear(0, 0, 1, 1)); }
 

@@ -271,6 +271,20 @@ namespace Game.Tests
             Assert.True(Wait(() => Find<League.LGIngameRacingWindow>() == null));
         }
 
+        // The lobby's group competition announcement (the start-up's GROUP_COMPETITION work) names the player's team, and its
+        // button opens the event window on the competition's page.
+        [Fact]
+        public void GroupCompetitionAnnouncementNamesTheTeamAndOpensItsPage()
+        {
+            Boot();
+            GroupCompetitionCtrl.Instance.SendGetCompetitionAnnouncement();
+            GroupCompetitionAnnouncement popup = null;
+            Assert.True(Wait(() => (popup = Find<GroupCompetitionAnnouncement>()) != null), log.ToString());
+            Assert.Matches("^Team [1-3]$", popup.m_GroupNameMultLang.FindLabel("TeamName").text);
+            popup.OpenEventWindow();
+            Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
+        }
+
         // The group competition: a competition spin (DragonBoatCtrl) adds to the player's contribution and the
         // team's score; GroupCompetitionCtrl sends the last announcement's serial, so the next reply holds only
         // newer ones, and asks the contribution rank only once it knows the event.
