@@ -226,11 +226,20 @@ namespace Start
         {
             SetField(window, "m_PackAry", Array.CreateInstance(T("SolleZa.EventSystem_CheerOnUnitPack"), 3));
             LangTexts(window, "m_RateText", "RateText");
+            LabelFormat(((Component)Field(window, "m_RateText")).GetComponentsInChildren(T("UILabel"), true)[0], "Score x{0}"); // the rate's format
         }
 
-        // A pack's buff flies to the timer as a particle on a curve.
+        // A pack's buff flies to the timer as a particle on a curve; its score rate's label holds the rate's format.
         [Holds("SolleZa.EventSystem_CheerOnUnitPack")]
-        static void CheerOnPack(Component pack) { Asset(pack, "m_CollectParticleTempObject", "BezierCurve"); }
+        static void CheerOnPack(Component pack)
+        {
+            Asset(pack, "m_CollectParticleTempObject", "BezierCurve");
+            Inner(pack, "m_ScoreRateLabel", "UILabel");
+            LabelFormat((Component)Field(pack, "m_ScoreRateLabel"), "Score x{0}");
+        }
+
+        /// <summary>Sets a label's text: the format its code fills in.</summary>
+        static void LabelFormat(Component label, string format) { label.GetType().GetProperty("text").SetValue(label, format); }
 
         // The dragon boat race (PopUpMessage/DRAGONBOAT_RACING_MESSAGE): a boat for each of the three teams; the boats and the
         // flag move along a curve (linear).

@@ -176,6 +176,7 @@ namespace Game.Tests
             var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
             TestHost.Answered(server, "GET_CHEER_ON_SALE", () => page.ClickCheerUp());
             Func<EventSystem_CheerOnUnitPack> pack = () => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[0];
+            Assert.Equal("Score x2", pack().GetComponentsInChildren<UILabel>().Single(l => l.name == "m_ScoreRateLabel").text); // the pack's rate
 
             // Unpaid: nothing credited (the window asks for its packs again, which opens them). Paid: the pack's coins and an
             // hour of buff.
