@@ -508,6 +508,19 @@ namespace Start
         [Holds("ScratchLottory.CardResultWindow")]
         static void ScratchCardResultRow(Component window) { SetField(window, "m_ResultItemGobj", Template("SLCardResultItem", "ScratchLottory.CardResultWindowItem").gameObject); }
 
+        // The scratch cards' lucky winners (the lobby's button, PopUpMessage/SL_LUCKY_WINNERS_WINDOW): a panel per card (from
+        // its prefab) with its texts (formats) and its winner rows' prefabs (the player's own, the others').
+        [Holds("ScratchLottory.SLLuckyWinnersWindowCtrl")]
+        static void LuckyWinners(Component window) { SetField(window, "m_LuckyWindowGobj", Template("SLLuckyWinnersCard", "ScratchLottory.SLLuckyWinnersWindow").gameObject); }
+
+        [Holds("ScratchLottory.SLLuckyWinnersWindow")]
+        static void LuckyWinnersCard(Component card)
+        {
+            SetField(card, "m_MultLang", LabelTexts(NewObject("m_MultLang", card.transform), "{0}", "grand_coin", "card_price", "date", "sold_num"));
+            SetField(card, "m_OwnItemGobj", Template("SLLuckyWinnerOwn", "ScratchLottory.HonorWindowItem").gameObject);
+            SetField(card, "m_OtherItemGobj", Template("SLLuckyWinnerOther", "ScratchLottory.HonorWindowItem").gameObject);
+        }
+
         // ---- the game centre (the lobby's gem centre button, through the Loading scene) ----
         // Its scene: the centre's host, whose entrances are the centre's gem games (the server's), each with its tile prefab, its
         // scene (the game's id: LoadSceneManager opens "dalverex" + it), what it costs and whether it pays gems; and the scratch

@@ -129,7 +129,7 @@ public static class PopUpMessageCtrl
         { "ArenaGameFinishedWindow", "Arena.ArenaGameFinishedWindow" },
         { "SL_CARD_PACKAGE", "ScratchLottory.CardInfoWindowManager" }, { "SL_SOLDOUT_MSG", "SoldOutPopMsg" },
         { "SL_CARD_GETPRIZE", "ScratchLottory.ScratchCardGetPrize" },
-        { "SL_LUCKY_WINNERS_WINDOW", "ScratchLottory.SLLuckyWinnersWindow" }, { "FH_LEADERBOARD_MESSAGE", "FH_LeaderBoardControl" },
+        { "SL_LUCKY_WINNERS_WINDOW", "ScratchLottory.SLLuckyWinnersWindowCtrl" }, { "FH_LEADERBOARD_MESSAGE", "FH_LeaderBoardControl" },
         { "FH_LOBBY_TO_FISHLOBBY_WINDOW", "FH_LobbyTutorialToFish" }, { "FH_TACO_SALE_MESSAGE_V2", "FH_FlashTacoSalePage" },
         { "FH_FISH_GAME_INFO_MSG", "FH_FishBoat.FH_FishBoatInfoWindow" }, { "FH_FISH_GAME_MSG", "FH_FishBoat.FH_FishBoatWindow" },
         { "FH_MULT_GIFT", "FHMultLayerGift.FHMultLayerGiftWindow" }, { "FH_ITEM_PAGE_MESSAGE", "FH_ItemPage.FH_ItemPageMessage" },

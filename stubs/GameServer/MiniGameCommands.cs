@@ -16,6 +16,9 @@
 // GET_SPECIFY_SL_CARD_INFO {card_id} gives one card with its info (data: total_card_num left, times, hit_rate,
 // prize_structure [{value, number}] from its spot prizes), GET_FREE_SL_CARD_NOTICE has no free card to tell of,
 // GET_SL_CARD_NEWS_TICKER each card's latest wins (cards {card_id: {content: ["<nickname> won <prize>", ... the last 5]}}).
+// GET_SL_CARD_HISTORY lists the cards (card_history [{card_id, grand_coin (its top spot prize), price, lunched_time,
+// lunched_card_num (sold), its pictures}]), GET_SL_CARD_WINNER_LIST {card_id} the players who won on it (winner_list
+// [{user_id, nickname, custom_country, third_party_info}]).
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
 // holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
 // what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
@@ -68,6 +71,7 @@ namespace GameServer
 		static readonly int[] s_slSpotPrizes = { 1, 2, 5, 10, 50, 200 }; // times the price
 		readonly Dictionary<string, int> m_slSold = new Dictionary<string, int>();
 		readonly Dictionary<string, List<string>> m_slNews = new Dictionary<string, List<string>>(); // card id -> its latest wins
+		readonly Dictionary<string, List<Player>> m_slWinners = new Dictionary<string, List<Player>>(); // card id -> who won on it
 
 		/// <summary>A card as the scratch cards' lobby lists it.</summary>
 		JsonObject SLCard(object[] card)
@@ -215,6 +219,8 @@ namespace GameServer
 					if (!m_slNews.TryGetValue((string)card[0], out List<string> news)) m_slNews[(string)card[0]] = news = new List<string>();
 					news.Add(p.Nickname + " won " + prize.ToString("N0"));
 					if (news.Count > 5) news.RemoveAt(0);
+					if (!m_slWinners.TryGetValue((string)card[0], out List<Player> winners)) m_slWinners[(string)card[0]] = winners = new List<Player>();
+					if (!winners.Contains(p)) winners.Add(p);
 				}
 				JsonObject tile = SLCard(card); // its pictures are the card's
 				return new JsonObject
@@ -245,6 +251,26 @@ namespace GameServer
 			{
 				["cards"] = new JsonObject(m_slNews.Select(x => KeyValuePair.Create(x.Key, (JsonNode)new JsonObject { ["content"] = new JsonArray(x.Value.Select(l => (JsonNode)l).ToArray()) }))),
 				["frequency"] = 60,
+			};
+			CmdHandlers["GET_SL_CARD_HISTORY"] = (p, d) => new JsonObject
+			{
+				["card_history"] = new JsonArray(s_slCards.Select(c =>
+				{
+					JsonObject card = SLCard(c);
+					return (JsonNode)new JsonObject
+					{
+						["card_id"] = (string)c[0], ["grand_coin"] = s_slSpotPrizes.Max() * (int)c[1], ["price"] = card["price"].DeepClone(),
+						["lunched_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400, ["lunched_card_num"] = m_slSold.GetValueOrDefault((string)c[0]),
+						["logo_pic"] = (string)card["logo_pic"], ["background_pic"] = (string)card["background_pic"], ["cover_pic"] = (string)card["cover_pic"],
+					};
+				}).ToArray()),
+			};
+			CmdHandlers["GET_SL_CARD_WINNER_LIST"] = (p, d) => new JsonObject
+			{
+				["winner_list"] = new JsonArray(m_slWinners.GetValueOrDefault(FeatStr(d, "card_id"), new List<Player>()).Select(w => (JsonNode)new JsonObject
+				{
+					["user_id"] = w.ArkId, ["nickname"] = w.Nickname, ["custom_country"] = "US", ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty },
+				}).ToArray()),
 			};
 			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) =>
 			{

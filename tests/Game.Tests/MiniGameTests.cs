@@ -178,6 +178,10 @@ namespace Game.Tests
             // None left: the tile is sold out and takes no tap.
             Assert.True(Wait(() => (card = Card())?.Data.isSoldOut == true));
             Assert.Null(Window());
+
+            // The lobby's lucky winners: a panel per card, the first (this card) opened on its winners, the player among them.
+            Find<SLLobbyHost>().ClickLuckyWinnersBtn();
+            Assert.True(Wait(() => UnityEngine.Object.FindObjectsOfType<HonorWindowItem>().Any(h => h.m_NameLabel.text == Player.Nickname)));
         }
 
         [Fact]
