@@ -200,6 +200,7 @@ namespace Start
         {
             LangTexts(item, "m_ProductName", "name");
             LangTexts(item, "m_BuyValueLable", "buyValue");
+            LabelFormat(((Component)Field(item, "m_BuyValueLable")).GetComponentsInChildren(T("UILabel"), true)[0], "{0}/{1}"); // left of the day's limit
         }
 
         [Prefab("Event_ActivityStore")]

@@ -165,6 +165,7 @@ namespace Game.Tests
                 Assert.Equal(coin + 20000 * i, Player.Coin);
             }
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
+            Assert.Equal("0/2", pack().GetComponentsInChildren<UILabel>().Single(l => l.name == "buyValue").text); // none left of the 2
             pack().OnClickBuyBtn();
             EngineHost.RunFrames(120);
             Assert.Equal(coin + 40000, Player.Coin);
