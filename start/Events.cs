@@ -286,7 +286,8 @@ namespace Start
         [Holds("Monopoly.MainGame.Token")]
         static void MonopolyToken(Component token) { SetField(token, "m_AnimationCurve", AnimationCurve.Linear(0, 0, 1, 1)); }
 
-        // The monopoly page's texts: the pick-a-card tip, a round award's rounds, the rolls left; a round award's slide.
+        // The monopoly page's texts: the pick-a-card tip, a round award's rounds and the rolls left (their formats); a round
+        // award's slide.
         [Holds("Monopoly.ShowAward.PickCardAward")]
         static void MonopolyCards(Component cards) { LangTexts(cards, "m_TipMLB", "Tip"); }
 
@@ -294,13 +295,18 @@ namespace Start
         static void MonopolyRoundAward(Component award)
         {
             LangTexts(award, "m_PassStartTimesMLB", "FinishRound");
+            LabelFormat(((Component)Field(award, "m_PassStartTimesMLB")).GetComponentsInChildren(T("UILabel"), true)[0], "Finish {0} rounds");
             SetField(award, "m_nextTaskChangeAnimaCurve", AnimationCurve.Linear(0, 0, 1, 1));
             Inner(award, "m_CompleteTA", "TweenAlpha"); // (deeper in the page than the prefab's own fill reaches)
             Inner(award, "m_ItemTrans");
         }
 
         [Holds("Monopoly.UI.DiceFragment")]
-        static void MonopolyRolls(Component dice) { LangTexts(dice, "m_RollTimesMLB", "RollTimes"); }
+        static void MonopolyRolls(Component dice)
+        {
+            LangTexts(dice, "m_RollTimesMLB", "RollTimes");
+            LabelFormat(((Component)Field(dice, "m_RollTimesMLB")).GetComponentsInChildren(T("UILabel"), true)[0], "x{0}"); // the rolls the fragments make
+        }
 
         [Prefab("Event_Announcement")]
         static void AnnouncementPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_AnnouncementWindow", "Announcement"); }

@@ -223,6 +223,8 @@ namespace Game.Tests
             var page = Page<Monopoly.EventSystem_MonopolyWindow>("monopoly");
             Monopoly.MainGame.Token token = page.m_MainGameCtrl.m_Token;
             Assert.True(Wait(() => token.currentIdx == 0 && All<Monopoly.MainGame.Space>().Length == 20));
+            Func<string> rolls = () => page.GetComponentsInChildren<UILabel>().Single(l => l.name == "RollTimes").text;
+            Assert.Equal("x3", rolls());
 
             // Three fragments, three rolls: each moves the token by the server's points and pays the space (coins: 1000 x its
             // index, every fifth 5 gems; passing the start 10000 more).
@@ -237,7 +239,8 @@ namespace Game.Tests
                 EngineHost.RunFrames(300);
             }
 
-            // A fourth roll: no fragment left, refused; the token stays.
+            // A fourth roll: no fragment left (none shown), refused; the token stays.
+            Assert.Equal("x0", rolls());
             int at = token.currentIdx;
             double left = Player.Coin;
             TestHost.Answered(server, "MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
