@@ -11,8 +11,9 @@ using Xunit;
 namespace Game.Tests
 {
     // Tournaments from the start's lobby, through the buttons a player taps: a PK battle's rounds on a slot machine from the join to
-    // its result, the tournament centre's tiles from the server's schedule, an arena run to its finish and its prize, the
-    // league's state and rank in a machine; and the group competition's scores.
+    // its result, a PK room's prize list, the tournament centre's tiles from the server's schedule, an arena run to its finish,
+    // its prize and the lobby's history, the league's state and rank in a machine; and the group competition's scores and its
+    // lobby announcement.
     public class TournamentTests : IDisposable
     {
         StandInServer server;
