@@ -166,6 +166,8 @@ namespace Game.Tests
             }
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
             Assert.Equal("0/2", pack().GetComponentsInChildren<UILabel>().Single(l => l.name == "buyValue").text); // none left of the 2
+            UILabel storeCoins = Find<EventSystem_ActivityStoreWindow>().GetComponentsInChildren<UILabel>().Single(l => l.transform.parent.name == "m_ActivityStoreCoin");
+            Assert.True(Wait(() => storeCoins.text == "50"), storeCoins.text); // the page's store coins: 150 less 2 x 50
             pack().OnClickBuyBtn();
             EngineHost.RunFrames(120);
             Assert.Equal(coin + 40000, Player.Coin);
