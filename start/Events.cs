@@ -93,6 +93,10 @@ namespace Start
             SetField(window, "m_UIPanelSortList", panels);
         }
 
+        // The web page window (PopUpMessage/NEWS_MESSAGE) a page's "read more" opens: its web panel.
+        [Holds("NewsMessage")]
+        static void NewsWindow(Component window) { NewObject("Web", window.transform).AddComponent(T("NewsWeb")); }
+
         [Holds("SolleZa.EventSystemEventMenu")]
         static void EventMenu(Component menu)
         {
@@ -196,6 +200,7 @@ namespace Start
         {
             LangTexts(item, "m_ProductName", "name");
             LangTexts(item, "m_BuyValueLable", "buyValue");
+            LabelFormat(((Component)Field(item, "m_BuyValueLable")).GetComponentsInChildren(T("UILabel"), true)[0], "{0}/{1}"); // left of the day's limit
         }
 
         [Prefab("Event_ActivityStore")]
@@ -205,6 +210,7 @@ namespace Start
         static void ActivityStoreParts(Component page)
         {
             SetField(page, "m_ProductItemTemp", Template("Event_ActivityStore/Product", "SolleZa.EventSystem_ActivityStoreProductItem").transform);
+            SetField(Asset(page, "m_ActivityStoreCoin", "NumberAnimationCurve"), "m_fAnimationTime", 1f); // the store coins' count-up (of no time it never plays)
         }
 
         [Prefab("Event_PiggyBank")]
@@ -222,11 +228,20 @@ namespace Start
         {
             SetField(window, "m_PackAry", Array.CreateInstance(T("SolleZa.EventSystem_CheerOnUnitPack"), 3));
             LangTexts(window, "m_RateText", "RateText");
+            LabelFormat(((Component)Field(window, "m_RateText")).GetComponentsInChildren(T("UILabel"), true)[0], "Score x{0}"); // the rate's format
         }
 
-        // A pack's buff flies to the timer as a particle on a curve.
+        // A pack's buff flies to the timer as a particle on a curve; its score rate's label holds the rate's format.
         [Holds("SolleZa.EventSystem_CheerOnUnitPack")]
-        static void CheerOnPack(Component pack) { Asset(pack, "m_CollectParticleTempObject", "BezierCurve"); }
+        static void CheerOnPack(Component pack)
+        {
+            Asset(pack, "m_CollectParticleTempObject", "BezierCurve");
+            Inner(pack, "m_ScoreRateLabel", "UILabel");
+            LabelFormat((Component)Field(pack, "m_ScoreRateLabel"), "Score x{0}");
+        }
+
+        /// <summary>Sets a label's text: the format its code fills in.</summary>
+        static void LabelFormat(Component label, string format) { label.GetType().GetProperty("text").SetValue(label, format); }
 
         // The dragon boat race (PopUpMessage/DRAGONBOAT_RACING_MESSAGE): a boat for each of the three teams; the boats and the
         // flag move along a curve (linear).
@@ -272,7 +287,8 @@ namespace Start
         [Holds("Monopoly.MainGame.Token")]
         static void MonopolyToken(Component token) { SetField(token, "m_AnimationCurve", AnimationCurve.Linear(0, 0, 1, 1)); }
 
-        // The monopoly page's texts: the pick-a-card tip, a round award's rounds, the rolls left; a round award's slide.
+        // The monopoly page's texts: the pick-a-card tip, a round award's rounds and the rolls left (their formats); a round
+        // award's slide.
         [Holds("Monopoly.ShowAward.PickCardAward")]
         static void MonopolyCards(Component cards) { LangTexts(cards, "m_TipMLB", "Tip"); }
 
@@ -280,13 +296,18 @@ namespace Start
         static void MonopolyRoundAward(Component award)
         {
             LangTexts(award, "m_PassStartTimesMLB", "FinishRound");
+            LabelFormat(((Component)Field(award, "m_PassStartTimesMLB")).GetComponentsInChildren(T("UILabel"), true)[0], "Finish {0} rounds");
             SetField(award, "m_nextTaskChangeAnimaCurve", AnimationCurve.Linear(0, 0, 1, 1));
             Inner(award, "m_CompleteTA", "TweenAlpha"); // (deeper in the page than the prefab's own fill reaches)
             Inner(award, "m_ItemTrans");
         }
 
         [Holds("Monopoly.UI.DiceFragment")]
-        static void MonopolyRolls(Component dice) { LangTexts(dice, "m_RollTimesMLB", "RollTimes"); }
+        static void MonopolyRolls(Component dice)
+        {
+            LangTexts(dice, "m_RollTimesMLB", "RollTimes");
+            LabelFormat(((Component)Field(dice, "m_RollTimesMLB")).GetComponentsInChildren(T("UILabel"), true)[0], "x{0}"); // the rolls the fragments make
+        }
 
         [Prefab("Event_Announcement")]
         static void AnnouncementPage(GameObject prefab) { Page(prefab, "SolleZa.EventSystem_AnnouncementWindow", "Announcement"); }
@@ -355,6 +376,10 @@ namespace Start
             Component bag = prefab.AddComponent(T("Items.BagWindowCtrl"));
             ((GameObject)Field(Field(Field(bag, "m_ItemGrid"), "m_GridWrapContent"), "m_TargetItem")).AddComponent(T("Items.ItemRow"));
         }
+
+        // The bag's selected item panel: its own item tile (not the "Item" prefab that event pages load).
+        [Holds("Items.BagItemInfo")]
+        static void BagItemIcon(Component info) { Asset(info, "m_ItemIcon", "Items.ItemObjCtrl"); }
 
         // ---- the fish lobby's mini games ----
 
@@ -490,6 +515,19 @@ namespace Start
 
         [Holds("ScratchLottory.CardResultWindow")]
         static void ScratchCardResultRow(Component window) { SetField(window, "m_ResultItemGobj", Template("SLCardResultItem", "ScratchLottory.CardResultWindowItem").gameObject); }
+
+        // The scratch cards' lucky winners (the lobby's button, PopUpMessage/SL_LUCKY_WINNERS_WINDOW): a panel per card (from
+        // its prefab) with its texts (formats) and its winner rows' prefabs (the player's own, the others').
+        [Holds("ScratchLottory.SLLuckyWinnersWindowCtrl")]
+        static void LuckyWinners(Component window) { SetField(window, "m_LuckyWindowGobj", Template("SLLuckyWinnersCard", "ScratchLottory.SLLuckyWinnersWindow").gameObject); }
+
+        [Holds("ScratchLottory.SLLuckyWinnersWindow")]
+        static void LuckyWinnersCard(Component card)
+        {
+            SetField(card, "m_MultLang", LabelTexts(NewObject("m_MultLang", card.transform), "{0}", "grand_coin", "card_price", "date", "sold_num"));
+            SetField(card, "m_OwnItemGobj", Template("SLLuckyWinnerOwn", "ScratchLottory.HonorWindowItem").gameObject);
+            SetField(card, "m_OtherItemGobj", Template("SLLuckyWinnerOther", "ScratchLottory.HonorWindowItem").gameObject);
+        }
 
         // ---- the game centre (the lobby's gem centre button, through the Loading scene) ----
         // Its scene: the centre's host, whose entrances are the centre's gem games (the server's), each with its tile prefab, its

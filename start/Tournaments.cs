@@ -86,16 +86,16 @@ namespace Start
         /// <summary>
         /// The slot and fish PK windows the handler opens by name (in the PK lobbies, and in a battle's PKWindowHandler or
         /// the duel's FHPKWindowHandler): the ticket pay window (its buttons' colliders, the three round panels it lays out,
-        /// the first round's frame), the battle result with its four result panels (win, lose, tie, unfinished) and the won
-        /// prize's collect window; beside the slot ones, the PK tutorial. The fish classes are the slot ones with "FH" before
-        /// them (the fish result window's name too).
+        /// the first round's frame), the battle result with its four result panels (win, lose, tie, unfinished), the won
+        /// prize's collect window, a room's prize list and the how-to-play; beside the slot ones, the PK tutorial. The fish
+        /// classes are the slot ones with "FH" before them (the fish result window's name too).
         /// </summary>
         [Holds("PKTournament.PKTourWindowHandler", "PKTournament.FHPKTourWindowHandler")]
         static void PkWindows(Component handler)
         {
-            if (Entries(handler, "m_MsgPrefabList", 3) is not Array windows) return;
+            if (Entries(handler, "m_MsgPrefabList", 5) is not Array windows) return;
             string fh = handler.GetType().Name.StartsWith("FH") ? "FH" : "";
-            string[] names = { "TicketPay", fh + "BattleResult", "CollectPrize" };
+            string[] names = { "TicketPay", fh + "BattleResult", "CollectPrize", "PrizeInfo", "HowToPlay" };
             SetField(handler, "m_MsgNameList", names);
             for (int i = 0; i < names.Length; i++)
             {
@@ -114,6 +114,12 @@ namespace Start
             foreach (Component panel in (Array)Field(battle, "m_Window")) Fill(panel, 1);
             Fill(battle, 1);
             Fill(((GameObject)windows.GetValue(2)).AddComponent(T("PKTournament." + fh + "PKTourWindowCollect")), 1);
+            // A room's prize list (its rounds' prizes, from a row prefab) and the ticket info's how-to-play: one class for both lobbies.
+            Component prizes = ((GameObject)windows.GetValue(3)).AddComponent(T("PKTournament.PKTourMsgRoomPrizeInfo"));
+            SetField(prizes, "m_RoundPrizeItemPrefab", Template("PKRoundPrizeItem", "PKTournament.PKTourRoundPrizeItem").gameObject);
+            Fill(prizes, 1);
+            ((GameObject)Field(prizes, "m_RoundPrizeGridObj")).AddComponent(T("UIGrid"));
+            Fill(((GameObject)windows.GetValue(4)).AddComponent(T("PKTournament.PKTourMsgHowToPlay")), 1);
             if (fh == "") Fill(Part(handler.gameObject, "PKTournament.PKTutorialCtrl"), 1);
         }
 
@@ -290,8 +296,16 @@ namespace Start
         // The arena's prize window (opened in the arena lobby for each finished run whose prize waits).
         [Prefab("PopUpMessage/ArenaCollectPrizeWindow")] static void ArenaPrizeWindow(GameObject prefab) { Prefab("PopUpMessage/ArenaCollectPrizeWindow", "Arena.ArenaCollectPrizeWindow"); }
 
-        /// <summary>Rows deep in the arena bar (its rank rows and prize rows): their own widgets, which the bar's depth leaves out.</summary>
-        [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem")]
+        // The arena lobby's history window (PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW): its row template, hidden (the window copies it).
+        [Prefab("PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW")]
+        static void ArenaHistoryWindow(GameObject prefab)
+        {
+            ((Component)Field(Prefab("PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW", "Arena.ArenaPlayerHistory"), "m_ItemPrefab")).gameObject.SetActive(false);
+        }
+
+        /// <summary>Rows deep in the arena bar (its rank rows and prize rows) and the history window's row: their own widgets, which
+        /// the bar's depth leaves out.</summary>
+        [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem", "Arena.ArenaRoomHistoryItem")]
         static void ArenaRows(Component row) { Own(row); }
 
         /// <summary>The arena bar's own rank row: its moves (out of the list, into it, sideways), each an animation curve.</summary>
@@ -351,6 +365,16 @@ namespace Start
         static void GroupCompetitionMarquee(Component marquee)
         {
             if (Field(marquee, "m_TextMultLang") == null) SetField(marquee, "m_TextMultLang", LabelTexts(NewObject("Text", marquee.transform), "{0} {1} {2}", "MarqueeText"));
+        }
+
+        /// <summary>The group competition's lobby announcement (PopUpMessage/XMAS_SLEIGH_RACE_POPUP): its end countdown laid out
+        /// by a widget grid, the player's team name and a text colour per team (three).</summary>
+        [Holds("GroupCompetition.GroupCompetitionAnnouncement")]
+        static void GroupCompetitionAnnouncement(Component window)
+        {
+            Asset(window, "m_EndTimeCountDown", "CountDownTimer").gameObject.AddComponent(T("UIWidgetGrid"));
+            LangTexts(window, "m_GroupNameMultLang", "TeamName");
+            SetField(window, "m_TeamTextColor", new Color32[] { new Color32(255, 80, 80, 255), new Color32(80, 160, 255, 255), new Color32(80, 220, 80, 255) });
         }
 
         [Holds("GroupCompetition.EventSystem_GroupCompetitionTeam")]

@@ -165,6 +165,9 @@ namespace Game.Tests
                 Assert.Equal(coin + 20000 * i, Player.Coin);
             }
             Assert.True(Wait(() => UserData.Instance.m_dCoinNum == Player.Coin));
+            Assert.Equal("0/2", pack().GetComponentsInChildren<UILabel>().Single(l => l.name == "buyValue").text); // none left of the 2
+            UILabel storeCoins = Find<EventSystem_ActivityStoreWindow>().GetComponentsInChildren<UILabel>().Single(l => l.transform.parent.name == "m_ActivityStoreCoin");
+            Assert.True(Wait(() => storeCoins.text == "50"), storeCoins.text); // the page's store coins: 150 less 2 x 50
             pack().OnClickBuyBtn();
             EngineHost.RunFrames(120);
             Assert.Equal(coin + 40000, Player.Coin);
@@ -176,6 +179,7 @@ namespace Game.Tests
             var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
             TestHost.Answered(server, "GET_CHEER_ON_SALE", () => page.ClickCheerUp());
             Func<EventSystem_CheerOnUnitPack> pack = () => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[0];
+            Assert.Equal("Score x2", pack().GetComponentsInChildren<UILabel>().Single(l => l.name == "m_ScoreRateLabel").text); // the pack's rate
 
             // Unpaid: nothing credited (the window asks for its packs again, which opens them). Paid: the pack's coins and an
             // hour of buff.
@@ -189,6 +193,14 @@ namespace Game.Tests
             NetCnct.Instance.SendCmd(CMD.GET_CHEER_ON_SALE, new JSON(), (t, s, d, sn, w, e) => rank = d.ToJSON("data"));
             Assert.True(Wait(() => rank != null));
             Assert.InRange(rank.ToDouble("total_cheer_on_time"), 3590, 3600);
+        }
+
+        // The group competition page's read-more opens the race's rules in the web page window.
+        [Fact]
+        public void GroupCompetitionReadMoreOpensTheRulesPage()
+        {
+            Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition").ClickReadMore();
+            Assert.NotNull(Find<NewsMessage>().GetComponentInChildren<NewsWeb>());
         }
 
         [Fact]
@@ -213,6 +225,8 @@ namespace Game.Tests
             var page = Page<Monopoly.EventSystem_MonopolyWindow>("monopoly");
             Monopoly.MainGame.Token token = page.m_MainGameCtrl.m_Token;
             Assert.True(Wait(() => token.currentIdx == 0 && All<Monopoly.MainGame.Space>().Length == 20));
+            Func<string> rolls = () => page.GetComponentsInChildren<UILabel>().Single(l => l.name == "RollTimes").text;
+            Assert.Equal("x3", rolls());
 
             // Three fragments, three rolls: each moves the token by the server's points and pays the space (coins: 1000 x its
             // index, every fifth 5 gems; passing the start 10000 more).
@@ -227,7 +241,8 @@ namespace Game.Tests
                 EngineHost.RunFrames(300);
             }
 
-            // A fourth roll: no fragment left, refused; the token stays.
+            // A fourth roll: no fragment left (none shown), refused; the token stays.
+            Assert.Equal("x0", rolls());
             int at = token.currentIdx;
             double left = Player.Coin;
             TestHost.Answered(server, "MONOPOLY_ROLL_DICE", () => page.NormalPressRollButton());
@@ -247,6 +262,7 @@ namespace Game.Tests
             var labels = Find<EventSystem_PiggyBankPage>().GetComponentsInChildren<UILabel>(true).ToDictionary(l => l.name, l => l.text);
             Assert.Equal((Player.Exp * 0.1).ToString("N0"), labels["m_BankMoneyLabel"]);
             Assert.Equal((100 * Player.Level).ToString("N0"), labels["m_MaxBankMoneyLabel"]);
+            Assert.True(Find<EventSystem_PiggyBankPage>().GetComponentInChildren<UITexture>(true).mainTexture != null); // its picture, downloaded
         }
     }
 }

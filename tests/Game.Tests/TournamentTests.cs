@@ -11,8 +11,9 @@ using Xunit;
 namespace Game.Tests
 {
     // Tournaments from the start's lobby, through the buttons a player taps: a PK battle's rounds on a slot machine from the join to
-    // its result, the tournament centre's tiles from the server's schedule, an arena run to its finish and its prize, the
-    // league's state and rank in a machine; and the group competition's scores.
+    // its result, a PK room's prize list, the tournament centre's tiles from the server's schedule, an arena run to its finish,
+    // its prize and the lobby's history, the league's state and rank in a machine; and the group competition's scores and its
+    // lobby announcement.
     public class TournamentTests : IDisposable
     {
         StandInServer server;
@@ -168,6 +169,20 @@ namespace Game.Tests
             Assert.Equal(("7", "1"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
         }
 
+        // A PK room's prize button lists its rounds' prizes (PK_UPDATE_ROOM_INFO): the last round's apart, the others by round.
+        [Fact]
+        public void PkRoomPrizeInfoListsItsRoundsPrizes()
+        {
+            Boot();
+            Find<LobbyLeftPinWindow>().ClickPKTournamentBtn();
+            Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourRoomItem>() != null), log.ToString());
+            Find<PKTourRoomsCtrl>().m_RoomItemObj[1].GetComponent<PKTourRoomItem>().ClickPrizeInfoBtn();
+            PKTourMsgRoomPrizeInfo info = null;
+            Assert.True(Wait(() => (info = Find<PKTourMsgRoomPrizeInfo>())?.m_PrizeItemList.Count == 4), log.ToString());
+            Assert.Equal("400,000", info.m_FinalRoundPrizeLabel.text);
+            Assert.Equal(new[] { "320,000", "240,000", "160,000", "80,000" }, info.m_PrizeItemList.Select(i => i.GetComponent<PKTourRoundPrizeItem>().m_WinPrizeLabel.text));
+        }
+
         // The centre's tiles hold what the server's schedule does: PK closed outside its hours (under maintenance, not
         // tappable), the fish tournament open in its season, the arena open; back in the lobby (the top bar's back button),
         // its PK button shows PK coming soon (GET_PK_INFO).
@@ -224,6 +239,11 @@ namespace Game.Tests
             Assert.Equal(coins + 50000, player.Coin);
             var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
             Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
+            // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player and score.
+            Find<ArenaLobby>().OnClickHistoryBtn();
+            ArenaRoomHistoryItem run = null;
+            Assert.True(Wait(() => (run = Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().SingleOrDefault()) != null));
+            Assert.Equal((player.Nickname, "500"), (run.m_UserNameLabel.text, run.m_ScoreLabel.text));
         }
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
@@ -250,6 +270,20 @@ namespace Game.Tests
             server.LeagueHours = (0, 0);
             Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.OFFLINE));
             Assert.True(Wait(() => Find<League.LGIngameRacingWindow>() == null));
+        }
+
+        // The lobby's group competition announcement (the start-up's GROUP_COMPETITION work) names the player's team, and its
+        // button opens the event window on the competition's page.
+        [Fact]
+        public void GroupCompetitionAnnouncementNamesTheTeamAndOpensItsPage()
+        {
+            Boot();
+            GroupCompetitionCtrl.Instance.SendGetCompetitionAnnouncement();
+            GroupCompetitionAnnouncement popup = null;
+            Assert.True(Wait(() => (popup = Find<GroupCompetitionAnnouncement>()) != null), log.ToString());
+            Assert.Matches("^Team [1-3]$", popup.m_GroupNameMultLang.FindLabel("TeamName").text);
+            popup.OpenEventWindow();
+            Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
         }
 
         // The group competition: a competition spin (DragonBoatCtrl) adds to the player's contribution and the
