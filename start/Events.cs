@@ -93,10 +93,6 @@ namespace Start
             SetField(window, "m_UIPanelSortList", panels);
         }
 
-        // The web page window (PopUpMessage/NEWS_MESSAGE) a page's "read more" opens: its web panel.
-        [Holds("NewsMessage")]
-        static void NewsWindow(Component window) { NewObject("Web", window.transform).AddComponent(T("NewsWeb")); }
-
         [Holds("SolleZa.EventSystemEventMenu")]
         static void EventMenu(Component menu)
         {

@@ -107,7 +107,7 @@ namespace Start
         static void ProfileButton(Component bar) { NewObject("ProfileButton", bar.transform).AddComponent(T("FH_Profile")); }
 
         /// <summary>The news (web page) window: its page part, which the windows that open it (the top bar's news, the pass card's
-        /// rules, the league's about) hand the page's address to.</summary>
+        /// rules, the league's about, an event page's read-more) hand the page's address to.</summary>
         [Prefab("PopUpMessage/NEWS_MESSAGE")]
         static void NewsWindow(GameObject prefab) { Part(prefab, "NewsWeb"); }
 
