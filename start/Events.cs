@@ -206,7 +206,7 @@ namespace Start
         static void ActivityStoreParts(Component page)
         {
             SetField(page, "m_ProductItemTemp", Template("Event_ActivityStore/Product", "SolleZa.EventSystem_ActivityStoreProductItem").transform);
-            SetField(Asset(page, "m_ActivityStoreCoin", "NumberAnimationCurve"), "m_fAnimationTime", 1f); // the store coins' count-up (of no time it never plays)
+            Asset(page, "m_ActivityStoreCoin", "NumberAnimationCurve"); // the store coins' count-up
         }
 
         [Prefab("Event_PiggyBank")]
