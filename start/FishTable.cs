@@ -19,6 +19,11 @@ namespace Start
         // The emoji packs whose stickers the seats' sticker menus hold (the server's packs), six stickers each.
         static readonly string[] StickerPacks = { "fish", "vip" };
 
+        /// <summary>The fish game's static text table (the table's, the duel's and the tutorial's LanguageManager): the texts by
+        /// key, in English (Resources/MultLang/FishStatic_en.json).</summary>
+        [Holds("JallaNia.LanguageManager")]
+        static void FishTexts(Component language) { SetField(language, "m_StaticStringTable", Resources.Load<TextAsset>("MultLang/FishStatic_en")); }
+
         /// <summary>The system message banner: the message, its background picture and its text (laid out on screen: rect transforms).</summary>
         [Holds("JallaNia.SystemMsgManager")]
         static void MessageBanner(Component banner)

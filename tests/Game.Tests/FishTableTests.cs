@@ -360,7 +360,7 @@ namespace Game.Tests
                 double coin = run.Me.Coin;
                 // The auto-fire button; the sea holds no fish, so every bullet stays on the table.
                 PlayerUIManager.Instance.AutoShoot();
-                Assert.True(TestHost.Wait(() => banner.text == "SYS_BULLET_MAX")); // the banner's text (the key: no text table here)
+                Assert.True(TestHost.Wait(() => banner.text == "Too many bullets on the table.")); // the banner's text (SYS_BULLET_MAX)
                 // The run's first shot is still on the table: 19 more reach the server, each taking the bet.
                 Assert.True(TestHost.Wait(() => shots() == 19 && run.Me.Coin == coin - 19 * 100));
                 Assert.Equal(20, FishRun.Field<int>(WeaponManager.Instance, "m_iLiveBulletNum"));

@@ -58,20 +58,20 @@ namespace Game.Tests
                 FH_LobbyTutorial board = FishLobbyBoard();
                 Assert.True(Field<GameObject>(board, "m_NotYetObj").activeSelf);
                 Lesson(board, b => b.OnClickTutorialFirstBtn());
-                Assert.True(TestHost.Wait(() => Said() == "TUTORIAL_DIALOGUE_0"));
+                Assert.True(TestHost.Wait(() => Said() == "Welcome to Fish Hunter! Let me show you how to play."));
                 GameObject shootPoint = Field<GameObject>(ui, "m_ShootPoint");
                 Assert.False(shootPoint.activeInHierarchy); // no shot before the lesson asks for it
                 Tap(); Tap(); Tap(); // the seat, the bet, then the bet button to tap
-                Assert.Equal("TUTORIAL_DIALOGUE_3", Said());
+                Assert.Equal("Tap the bet button to raise your bet.", Said());
                 tutorial.ClickAddBet();
-                Assert.True(TestHost.Wait(() => Said() == "TUTORIAL_DIALOGUE_4"));
+                Assert.True(TestHost.Wait(() => Said() == "A higher bet wins more coins."));
                 Assert.Equal("1K", Field<Text>(ui, "m_FakeBetText").text);
                 Tap(); Tap(); // step 6: the turtle swims in and the shot is asked for
                 Assert.True(TestHost.Wait(() => shootPoint.activeInHierarchy));
 
                 weapon.OnClickShootBtn(); // the shoot point's tap
                 Assert.Equal("999,000", Field<Text>(ui, "m_PlayerMoney").text);
-                Assert.True(TestHost.Wait(() => Said() == "TUTORIAL_DIALOGUE_9")); // the quest done, step 7
+                Assert.True(TestHost.Wait(() => Said() == "Well done! You caught the turtle.")); // the quest done, step 7
                 Assert.Equal("1,017,000", Field<Text>(ui, "m_PlayerMoney").text);
                 Assert.Equal("Send", PlayerPrefs.GetString("Tutorial001"));
                 Assert.Equal(UserData.Instance.m_sArkID, PlayerPrefs.GetString("UserID"));
@@ -80,7 +80,7 @@ namespace Game.Tests
                 ui.OnClickInfoBtn();
                 Assert.True(TestHost.Wait(() => Field<GameObject>(ui, "m_InfoPageGobj").activeSelf));
                 ui.SwitchPage(true); // the last page closes the help and goes on
-                Assert.Equal("TUTORIAL_DIALOGUE_11", Said());
+                Assert.Equal("Now you know the fish.", Said());
                 Tap();
                 Assert.True(TestHost.Wait(() => Field<GameObject>(ui, "m_NextTutorialBtn").activeSelf));
                 Assert.True(Field<GameObject>(ui, "m_GoHomeBtn").activeSelf);
@@ -100,7 +100,7 @@ namespace Game.Tests
             using (var run = new FishRun(null, "lobby"))
             {
                 Lesson(FishLobbyBoard(), b => b.OnClickTutorialSecondBtn());
-                Assert.True(TestHost.Wait(() => Said() == "TUTORIAL_DIALOGUE_100")); // after the greeting
+                Assert.True(TestHost.Wait(() => Said() == "Now let's learn the skills.")); // after the greeting
                 Tap(); Tap(); // step 102: the sharks swim in, then the game stops at the bet button
                 Assert.True(TestHost.Wait(() => Time.timeScale == 0));
                 Assert.Equal("500", Field<Text>(ui, "m_Bet").text);
@@ -111,14 +111,14 @@ namespace Game.Tests
 
                 ui.OnClickSkillLock(); // 30 locked shots, 1,000 each, then step 103 stops the game for the target switch
                 Assert.True(TestHost.Wait(() => Time.timeScale == 0));
-                Assert.Equal("TUTORIAL_DIALOGUE_103", Said());
+                Assert.Equal("Tap to lock on the other shark.", Said());
                 Assert.Equal("70,000", Field<Text>(ui, "m_PlayerMoney").text);
                 Assert.True(Field<GameObject>(ui, "m_LockChangeTargetBtn").activeSelf);
                 ui.OnClickChangeTarget();
                 Assert.True(TestHost.Wait(() => Field<GameObject>(ui, "m_LockTigger").activeSelf));
                 weapon.OnClickChangeLockBtn(); // 5 shots at the second shark catch it: the award counts up
                 Assert.Equal(1f, Time.timeScale);
-                Assert.True(TestHost.Wait(() => Field<Text>(dialogue, "m_RewardText").text == "TUTORIAL_DIALOGUE_104"));
+                Assert.True(TestHost.Wait(() => Field<Text>(dialogue, "m_RewardText").text == "You caught the shark! Take this skill as a reward."));
                 Assert.Equal("225,000", Field<Text>(ui, "m_PlayerMoney").text);
                 Assert.True(Field<GameObject>(ui, "m_RewardSkillItem").activeSelf);
                 Assert.Equal("Send", PlayerPrefs.GetString("Tutorial002"));
