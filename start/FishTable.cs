@@ -274,11 +274,15 @@ namespace Start
             Fill(shop, 1);
         }
 
-        /// <summary>The tool panel (its buttons and their texts slide in and out: laid out on screen, rect transforms).</summary>
+        /// <summary>The tool panel (its buttons and their texts slide in and out: laid out on screen, rect transforms; its
+        /// arrow fades with the panel's alpha toggle, whose pictures here are none).</summary>
         [Holds("JallaNia.TogglePosition")]
         static void ToolPanel(Component panel)
         {
             panel.gameObject.AddComponent<RectTransform>();
+            Component fade = panel.gameObject.AddComponent(T("JallaNia.ToggleAlpha"));
+            SetField(fade, "m_TargetFadeIn", new Image[0]);
+            SetField(fade, "m_TargetFadeOut", new Image[0]);
             SetField(panel, "UIToolTextObj", NewObject("UIToolTextObj", panel.transform).AddComponent<RectTransform>().gameObject);
         }
 

@@ -241,6 +241,10 @@ namespace Game.Tests
             using (var run = new FishRun())
             {
                 run.Server.FishWins[run.Server.AddPlayer("Rival")] = 5000;
+                var tools = UnityEngine.Object.FindObjectOfType<TogglePosition>();
+                tools.OnClickTrigger(); // the tool panel's arrow slides it out (its alpha toggle with it)
+                Assert.True(tools.State);
+                EngineHost.RunFrames(60);
                 UnityEngine.Object.FindObjectOfType<FishHunter>().OnClickGoToLobby();
                 Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Assert.Null(run.Me.TableId);
