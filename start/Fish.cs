@@ -136,6 +136,21 @@ namespace Start
             SetField(window, "m_TabGO", new[] { NewObject("CurrentTab", window.transform), NewObject("PreviousTab", window.transform) });
         }
 
+        /// <summary>A fishing boat's info window (its board's info button): the prefabs of its list's section title and prize row.</summary>
+        [Holds("FH_FishBoat.FH_FishBoatInfoWindow")]
+        static void FishBoatInfo(Component window)
+        {
+            SetField(window, "m_TitlePrefab", Template("FH_FishBoatInfoTitle", "FH_FishBoat.FH_FishBoatInfoItem").gameObject);
+            SetField(window, "m_ContentPrefab", Template("FH_FishBoatInfoContent", "FH_FishBoat.FH_FishBoatInfoItem").gameObject);
+        }
+
+        /// <summary>A boat info row: its name and amount labels.</summary>
+        [Holds("FH_FishBoat.FH_FishBoatInfoItem")]
+        static void FishBoatInfoRow(Component row)
+        {
+            SetField(row, "m_InfoItem", New("FH_FishBoat.FH_FishBoatInfoItem+LabelData", "m_Label", Part(row.gameObject, "UILabel"), "m_NumLabel", Part(NewObject("Num", row.transform), "UILabel")));
+        }
+
         /// <summary>The fish lobby's room the fish run enters ("rookie", the one a new player is offered first; or "normal", "vip").</summary>
         public static string FishRoom = "rookie";
 

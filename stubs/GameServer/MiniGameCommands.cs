@@ -29,6 +29,8 @@
 // then it sails again.
 //   GET_FISHING_BOAT_STATUS -> {enable, speed_up_start_time, speed_up_end_time, free_boat_list[{boat_id, reward_id,
 //        boat_type (0 Nemo, 1 Taco), status (2 sailing, 3 arrived), wait_time (seconds left)}], paid_boat_list []}
+//   GET_FISHING_BOAT_INFO {boat_id, pay_type} -> {info, guaranteed_win_list [{named "Coin", amount_min, amount_max}] (the
+//        boat's reward), choose_one_win_list [], rare_win_list []}; an unknown boat refused (status_id 1).
 //   GET_FISH_REWARD {reason_id 2, reward_id} -> {reward_data_list[{item_list[{named "Coin", amount}]}], user_info {coin}};
 //        refused (status_id 1) while the boat sails.
 using System;
@@ -167,6 +169,11 @@ namespace GameServer
 				{
 					["boat_id"] = b, ["reward_id"] = b + "-reward", ["boat_type"] = i, ["status"] = BoatLeft(p, i) > 0 ? 2 : 3, ["wait_time"] = BoatLeft(p, i),
 				}).ToArray()),
+			};
+			CmdHandlers["GET_FISHING_BOAT_INFO"] = (p, d) => Array.IndexOf(s_boats, FeatStr(d, "boat_id")) < 0 ? new JsonObject { ["status_id"] = 1 } : new JsonObject
+			{
+				["info"] = "", ["choose_one_win_list"] = new JsonArray(), ["rare_win_list"] = new JsonArray(),
+				["guaranteed_win_list"] = new JsonArray(new JsonObject { ["named"] = "Coin", ["amount_min"] = FishBoatCoin, ["amount_max"] = FishBoatCoin }),
 			};
 			CmdHandlers["GET_FISH_REWARD"] = (p, d) =>
 			{

@@ -267,6 +267,9 @@ namespace Game.Tests
             Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
             EngineHost.RunFrames(60);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
+            // A board's info button: the boat's info window lists its prize (the coins).
+            boats[1].OnClickInfoBtn();
+            Assert.True(Wait(() => UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatInfoItem>().SelectMany(r => r.GetComponentsInChildren<UILabel>()).Any(l => l.text == "20000")));
         }
 
         [Fact]
