@@ -37,6 +37,10 @@ namespace Start
             list.Add(Serialized(content, root.transform, c));
             SetField(page, "m_ItemContentList", list);
             SetField(page, "m_fVoluemAry", new[] { 1f, 1f });
+            Inner(page, "m_RefreshTimer", "CountDownTimer"); // the package's time left (to the next day) in hours, minutes and seconds
+            Component timer = (Component)Field(page, "m_RefreshTimer");
+            SetField(timer, "m_TimerLabel", Part(timer.gameObject, "UILabel"));
+            SetField(timer, "m_TimeFormat", Enum.Parse(T("CountDownTimer+TimeFormat"), "HH_MM_ss"));
         }
     
         /// <summary>The sale page (PopUpMessage/FLASH_SALE_MESSAGE: flash, taco, resale and discount sales): its normal layout's

@@ -49,6 +49,7 @@ namespace Game.Tests
             IList products = (IList)Field(((IList)Field(page, "m_ItemContentList"))[0], "m_ProductList");
             Assert.Equal(new[] { "USD 0.99", "USD 4.99", "USD 9.99" }, products.Cast<object>().Select(g => ((UILabel)Field(g, "m_PriceLabel")).text));
             Assert.Equal("108,900", ((UILabel)Field(products[0], "m_CoinLabel")).text); // twice the 0.99's coins (at VIP 1: 110%)
+            Assert.Matches(@"^\d\d:\d\d:\d\d$", ((CountDownTimer)Field(page, "m_RefreshTimer")).m_TimerLabel.text); // the time to the next day
 
             double coin = Player.Coin;
             TestHost.Answered(server, "GET_FISH_HUNTER_PACKAGE_SALE", () => page.OnBuyBtnClick_0()); // unpaid: the page asks again
