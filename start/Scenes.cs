@@ -127,12 +127,12 @@ namespace Start
             SetField(c, "m_txtData", new[] { Resources.Load<TextAsset>("MultLang/Comm_en") });
         }
 
-        /// <summary>The Login scene's text-table loader (LoginHost.m_MultLangObj, switched on as the login starts): the same
-        /// loader as the Loading scene's prefab, so the login page's windows show their texts.</summary>
         /// <summary>A count-up's time: a second (the art sets it; a count-up of no time never plays, and its label stays empty).</summary>
         [Holds("NumberAnimationCurve")]
         static void CountUpTime(Component countUp) { if ((float)Field(countUp, "m_fAnimationTime") <= 0) SetField(countUp, "m_fAnimationTime", 1f); }
 
+        /// <summary>The Login scene's text-table loader (LoginHost.m_MultLangObj, switched on as the login starts): the same
+        /// loader as the Loading scene's prefab, so the login page's windows show their texts.</summary>
         [Holds("LoginHost")]
         static void LoginTexts(Component host)
         {

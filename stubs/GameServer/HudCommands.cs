@@ -58,7 +58,7 @@ namespace GameServer
 				{
 					["jp_id"] = "jp" + m_jackpotWins.Count, ["create_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["user_id"] = p.ArkId,
 					["nickname"] = p.Nickname, ["game_id"] = gameId, ["jp_coin"] = coin, ["jp_type"] = jpType,
-					["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = p.ArkId },
+					["third_party_info"] = ThirdParty(p),
 				});
 		}
 
@@ -83,7 +83,7 @@ namespace GameServer
 				Func<Player, double, int, JsonObject> row = (q, score, rank) => new JsonObject
 				{
 					["rank"] = rank, ["nickname"] = q.Nickname, ["score"] = score, ["reward"] = new JsonObject { ["coin"] = rank >= 1 && rank <= RankRewards.Length ? RankRewards[rank - 1] : 0 },
-					["game_level"] = q.Level, ["custom_country"] = string.Empty, ["user_id"] = q.ArkId, ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = q.ArkId },
+					["game_level"] = q.Level, ["custom_country"] = string.Empty, ["user_id"] = q.ArkId, ["third_party_info"] = ThirdParty(q),
 				};
 				int mine = ranked.FindIndex(s => s.Key == p) + 1;
 				DateTime now = DateTime.UtcNow;

@@ -136,7 +136,7 @@ namespace GameServer
 				["history"] = new JsonArray(m_arenaSeats.Where(x => x.Key == p && x.Value.Finished).Select(x => (JsonNode)new JsonObject
 				{
 					["room_id"] = x.Value.Room, ["rank"] = ArenaRank(x.Value.Score), ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["country"] = "US",
-					["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty }, ["score"] = x.Value.Score,
+					["third_party_info"] = ThirdParty(p), ["score"] = x.Value.Score,
 					["prize"] = new JsonObject { ["coin"] = ArenaPrize(x.Value) },
 				}).ToArray()),
 			};
@@ -422,7 +422,7 @@ namespace GameServer
 					["C1"] = new JsonArray(m_arenaSeats.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).OrderByDescending(x => int.Parse(x.Value.Sn.Substring(4)))
 						.Select(x => (JsonNode)new JsonObject
 						{
-							["user_id"] = x.Key.ArkId, ["nickname"] = x.Key.Nickname, ["country"] = "US", ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty },
+							["user_id"] = x.Key.ArkId, ["nickname"] = x.Key.Nickname, ["country"] = "US", ["third_party_info"] = ThirdParty(x.Key),
 							["room_id"] = x.Value.Room, ["win_prize"] = ArenaPrize(x.Value), ["champion_skin_id"] = 0, ["cost_type"] = "coin", ["announce_flag"] = true,
 						}).ToArray()),
 				},

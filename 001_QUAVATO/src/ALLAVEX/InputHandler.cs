@@ -138,13 +138,22 @@ namespace ALLAVEX
         }
 
         /// <summary>The bet buttons: one bet up or down, or the highest bet open (the scene's BetIndexMin..BetIndexMax), while the machine is ready to spin.</summary>
-        public void AddBetIfAvailable() { ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndex + 1); }
+        public void AddBetIfAvailable()
+        {
+            ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndex + 1);
+        }
 
-        public void DecBetIfAvailable() { ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndex - 1); }
+        public void DecBetIfAvailable()
+        {
+            ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndex - 1);
+        }
 
-        public void MaxBetIfAvailable() { ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndexMax); }
+        public void MaxBetIfAvailable()
+        {
+            ChangeBetIfAvailable(GameData.Instance.sceneData.BetIndexMax);
+        }
 
-        void ChangeBetIfAvailable(int BetIndex)
+        private void ChangeBetIfAvailable(int BetIndex)
         {
             IMainGameHost _host = Host;
             GameData.SceneData _scene = GameData.Instance.sceneData;
