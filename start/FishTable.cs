@@ -204,6 +204,16 @@ namespace Start
             NewObject("BoxCollider", jp.transform);
         }
 
+        /// <summary>The table jackpot's award board (the table's bundle; JackpotManager spawns it for the winner): its board's animator,
+        /// the won coins' text, the collect button and the coin drop.</summary>
+        [Prefab("games:JACKPOT")]
+        static void JackpotAwardBoard(GameObject prefab)
+        {
+            prefab.AddComponent<RectTransform>();
+            NewObject("Board", prefab.transform).AddComponent<Animator>();
+            Fill(prefab.AddComponent(T("JallaNia.JackpotWinner")), 0);
+        }
+
         /// <summary>
         /// The daily ranking: its panel (shown by the first page), the top three rows and the player's own, the now and
         /// last tabs (each with its "Image"), a picture per language (EN, CHT, CHS, JP) of each tab and time label.

@@ -11,7 +11,8 @@
 //   PK_UPDATE_ROOM_INFO -> {update_frequency, cur_battle_type "fish", room_list[{room_id, room_type, basic_ticket,
 //        prize_pool, prize_list, combine_fee{ticket, freepass}, extend_ticket []}]}
 //   PK_ASK_JOIN_ROUND {room_id} -> {game_id, game_name}, or 802 (tickets short); PK_JOIN_ROUND {room_id} -> {battle_id}
-//        (the room's tickets paid); PK_GET_BATTLE_STATUS {battle_id} -> {battle_begin_left_time 0: the rival is there}
+//        (the room's tickets paid), or {play_battle_id}: a new duel in a tied duel's room at no tickets, once per tie;
+//   PK_PLAY_AGAIN {battle_id} (a tied duel's) -> {game_id, game_name}, or 802 (not a tie, or played again already); PK_GET_BATTLE_STATUS {battle_id} -> {battle_begin_left_time 0: the rival is there}
 //   PK_GET_BATTLE_RESULT {battle_id} -> {opponent_done, player_win_result (0 lose, 1 win, 2 tie), round_no, scores,
 //        user infos, cur/total_prize, can_get_prize, can_next_round false}, or 806 (not ended yet)
 //   PK_UPDATE_USER_BATTLE_LIST -> {user_battle_list[{battle_id, room_type, status (0 in progress, 2 ended: its result
@@ -40,7 +41,7 @@ namespace GameServer
 			public int Bet, Prize, Bullets, RivalBullets, RivalShots;
 			public double Score, RivalScore;
 			public DateTime End;
-			public bool Started, Ended, Prized;
+			public bool Started, Ended, Prized, Replayed;
 			public Timer Clock;
 		}
 
@@ -82,11 +83,20 @@ namespace GameServer
 					if (room == null || Feature(p).Ticket < (int)room[1]) return new JsonObject { ["status_id"] = 802, ["error"] = "ticket not enough" };
 					return new JsonObject { ["game_id"] = "FishHunter", ["game_name"] = "FishHunter" };
 				},
+				["PK_PLAY_AGAIN"] = (p, d) =>
+				{
+					FishDuel x = Duel(p, FeatStr(d, "battle_id"));
+					if (x == null || !x.Ended || DuelResult(x) != 2 || x.Replayed) return new JsonObject { ["status_id"] = 802, ["error"] = "no tied duel to play again" };
+					return new JsonObject { ["game_id"] = "FishHunter", ["game_name"] = "FishHunter" };
+				},
 				["PK_JOIN_ROUND"] = (p, d) =>
 				{
-					object[] room = s_fishPkRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
-					if (room == null || Feature(p).Ticket < (int)room[1]) return new JsonObject { ["status_id"] = 802, ["error"] = "ticket not enough" };
-					Feature(p).Ticket -= (int)room[1];
+					FishDuel tied = Duel(p, FeatStr(d, "play_battle_id"));
+					object[] room = s_fishPkRooms.FirstOrDefault(r => (string)r[0] == (tied != null ? tied.Room : FeatStr(d, "room_id")));
+					if (tied != null && (!tied.Ended || DuelResult(tied) != 2 || tied.Replayed)) return new JsonObject { ["status_id"] = 802, ["error"] = "no tied duel to play again" };
+					if (room == null || tied == null && Feature(p).Ticket < (int)room[1]) return new JsonObject { ["status_id"] = 802, ["error"] = "ticket not enough" };
+					if (tied != null) tied.Replayed = true; // a tie's play-again: the same room at no tickets
+					else Feature(p).Ticket -= (int)room[1];
 					var duel = new FishDuel
 					{
 						Id = "F" + m_nextBattle++, Room = (string)room[0], Player = p, Bet = (int)room[2], Prize = (int)room[3], Bullets = FishPkBullets, RivalBullets = FishPkBullets,

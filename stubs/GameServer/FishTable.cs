@@ -6,7 +6,8 @@
 // Gun skins: get_weapon_skins tells each skin's seconds left (-1 for ever, 0 not owned); change_weapon_skin equips an owned one.
 // Coins: reflash_coin adds its coin and gem to the player's, but for type Buy (a purchase or a collected reward, credited by
 // its own command: it only asks for the balance). A purchase committed at a fish table (COMMIT_PURCHASE / COMMIT_RECEIPT)
-// also gives game {product_item {coin, gem}}: the product's, which the table's FishSale sends back with reflash_coin.
+// also gives game {product_item {coin, gem}}: the product's, which the table's FishSale sends back with reflash_coin; for a
+// sale's order, game.event too: the sale's event in lower case (fish_hunter_sale: the fish first purchase).
 // Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
 // next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
@@ -15,7 +16,10 @@
 // volley at its locked fish) takes the bet for each of its bullets ("1") and echoes it the same way; w2 adds
 // the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
 // Jackpot: every shot adds FishJackpotRate of its bet to the pool; get_jackpot_info tells the pool and
-// the bet and VIP level it takes. Emoji ("social"): get_emojis counts the stickers of each pack the
+// the bet and VIP level it takes. A w1 shot at that bet and VIP level (not in the rookie room) that fills the pool to
+// FishJackpotHit wins it: credited once, pushed to the table as jackpot/win_jackpot {win, jp (the pool again from
+// FishJackpotSeed), seat, win_info {get_reward, user_info}}; get_jackpot_history lists the wins {history [{get_reward,
+// type 0, user_info}]}, the latest first. Emoji ("social"): get_emojis counts the stickers of each pack the
 // player's VIP level opens; emoji shows one of them at the seat, at most once in FishEmojiCd seconds.
 // Daily rank: "now" ranks the players by the coins they won at the table today (FishWins).
 using System;
@@ -44,6 +48,10 @@ namespace GameServer
 		/// <summary>The table jackpot's pool, the part of each shot's bet it takes, and the bet and VIP level it pays to.</summary>
 		public double FishJackpot = 1000000, FishJackpotRate = 0.01;
 		public int FishJackpotBet = 200, FishJackpotVip = 1;
+		/// <summary>The pool a qualifying shot (at the bet and VIP level it pays to) must fill it to, to win it; the pool it starts again from.</summary>
+		public double FishJackpotHit = 2000000, FishJackpotSeed = 1000000;
+		/// <summary>The table jackpot's wins, the latest first: the winner and the coins won.</summary>
+		public readonly List<(Player Winner, double Win)> FishJackpotWins = new List<(Player, double)>();
 		/// <summary>Emoji packs: name, the VIP level that opens it, how many stickers it holds.</summary>
 		public object[][] FishEmojiPacks = { new object[] { "fish", 0, 6 }, new object[] { "vip", 3, 6 } };
 		public int FishEmojiCd = 3;
@@ -162,14 +170,17 @@ namespace GameServer
 			};
 			SocketHandlers["weapon/w1"] = (s, d) =>
 			{
-				JsonObject shot = (JsonObject)d.DeepClone();
+				JsonObject shot = (JsonObject)d.DeepClone(), won = null;
+				List<Session> seated;
 				lock (m_lock)
 				{
 					double bet = FishBet(s.Player);
-					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; FishJackpot += bet * FishJackpotRate; }
+					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); }
 					shot["3"] = s.Player.Coin;
+					seated = m_fishSessions.ToList();
 				}
 				Push(s, "weapon", "w1", shot);
+				if (won != null) foreach (Session t in seated) Push(t, "jackpot", "win_jackpot", (JsonObject)won.DeepClone());
 				return null;
 			};
 			SocketHandlers["weapon/w4"] = (s, d) =>
@@ -206,6 +217,14 @@ namespace GameServer
 				}
 				Push(s, "weapon", "w2", blast);
 				return null;
+			};
+			SocketHandlers["jackpot/get_jackpot_history"] = (s, d) =>
+			{
+				lock (m_lock)
+					return new JsonObject
+					{
+						["history"] = new JsonArray(FishJackpotWins.Select(w => (JsonNode)new JsonObject { ["get_reward"] = w.Win, ["type"] = 0, ["user_info"] = JackpotUser(w.Winner) }).ToArray()),
+					};
 			};
 			SocketHandlers["jackpot/get_jackpot_info"] = (s, d) =>
 			{
@@ -251,7 +270,30 @@ namespace GameServer
 				JsonObject reply = commit(p, d);
 				if (!(reply["total_item"] is JsonObject total) || !(p.TableId == "T1" || (p.TableId?.StartsWith("PK") ?? false))) return reply;
 				reply["game"] = new JsonObject { ["product_item"] = new JsonObject { ["coin"] = total["coin"]?.DeepClone() ?? 0, ["gem"] = total["gem"]?.DeepClone() ?? 0 } };
+				string sale = reply["order_id"] != null ? (string)m_orders[(string)reply["order_id"]].product["sale_event"] : null;
+				if (sale != null) reply["game"]["event"] = sale.ToLowerInvariant(); // a bought sale's (the in-game sale button hides on fish_hunter_sale)
 				return reply;
+			};
+		}
+
+		/// <summary>A shot that fills the pool to FishJackpotHit, at the bet and VIP level the pool pays to, wins it: the pool is credited
+		/// to the player once, kept in the wins and starts again from FishJackpotSeed. Returns win_jackpot's data, or null. Locked by the caller.</summary>
+		JsonObject FishJackpotWin(Player p, double bet)
+		{
+			if (FishJackpot < FishJackpotHit || bet < FishJackpotBet || p.VipLevel < FishJackpotVip || FishRooms.GetValueOrDefault(p) == "rookie") return null;
+			double win = FishJackpot;
+			p.Coin += win;
+			FishJackpotWins.Insert(0, (p, win));
+			FishJackpot = FishJackpotSeed;
+			return new JsonObject { ["win"] = win, ["jp"] = FishJackpot, ["seat"] = 0, ["win_info"] = new JsonObject { ["get_reward"] = win, ["user_info"] = JackpotUser(p) } };
+		}
+
+		static JsonObject JackpotUser(Player p)
+		{
+			return new JsonObject
+			{
+				["user_id"] = int.Parse(p.ArkId).ToString(), ["nickname"] = p.Nickname, ["country"] = "US", ["vip_lv"] = p.VipLevel, // the table's id (init_player's, a number) ["level"] = p.Level, ["coin"] = p.Coin,
+				["third_party_info"] = new JsonObject { ["type"] = p.FromType ?? string.Empty, ["id"] = p.FromId ?? string.Empty },
 			};
 		}
 

@@ -27,11 +27,17 @@
 // The fish lobby's fishing boats (FH_FishBoatWindow): two free boats (Nemo, Taco) sail for the player from the first look;
 // Nemo arrives after FishBoatSailSeconds, Taco an hour later; an arrived boat's reward (FishBoatCoin) is collected once,
 // then it sails again.
+// A paid boat (boat_type 2, "vip") is on sale for the shop's 4.99 product; bought, it sails FishPaidBoatSails times (each two
+// hours more than Nemo's), then is on sale again.
 //   GET_FISHING_BOAT_STATUS -> {enable, speed_up_start_time, speed_up_end_time, free_boat_list[{boat_id, reward_id,
-//        boat_type (0 Nemo, 1 Taco), status (2 sailing, 3 arrived), wait_time (seconds left)}], paid_boat_list []}
+//        boat_type (0 Nemo, 1 Taco), status (2 sailing, 3 arrived), wait_time (seconds left)}], paid_boat_list [the paid boat
+//        {boat_id, reward_id, boat_type, status (0 on sale, 2, 3), wait_time, total_reward_times, current_reward_times (sails
+//        collected), pay_id, product_id, price, currency_id}]}
+//   MAKE_ORDER {event fish_hunter_fishing_boat_sale, flash_sale_id (the boat's id), pay_id} -> an order ({error} while bought);
+//        its commit (as the shop's: VIP points, no coins) sets the boat sailing.
 //   GET_FISHING_BOAT_INFO {boat_id, pay_type} -> {info, guaranteed_win_list [{named "Coin", amount_min, amount_max}] (the
 //        boat's reward), choose_one_win_list [], rare_win_list []}; an unknown boat refused (status_id 1).
-//   GET_FISH_REWARD {reason_id 2, reward_id} -> {reward_data_list[{item_list[{named "Coin", amount}]}], user_info {coin}};
+//   GET_FISH_REWARD {reason_id 2 (3: the paid boat's), reward_id} -> {reward_data_list[{item_list[{named "Coin", amount}]}], user_info {coin}};
 //        refused (status_id 1) while the boat sails.
 using System;
 using System.Collections.Generic;
@@ -146,6 +152,57 @@ namespace GameServer
 		static readonly string[] s_boats = { "nemo", "taco" };
 		readonly Dictionary<(Player, int), long> m_boatArrival = new Dictionary<(Player, int), long>();
 
+		/// <summary>The paid boat (its boat_type 2): the shop's 4.99 product buys FishPaidBoatSails sails; the sails collected of the bought ones.</summary>
+		const string PaidBoatId = "vip";
+		public int FishPaidBoatSails = 3;
+		readonly Dictionary<Player, int> m_paidBoatSails = new Dictionary<Player, int>();
+
+		/// <summary>The paid boat as the boat window reads it: on sale (status 0) with its product, or bought: sailing (2) or arrived (3).</summary>
+		JsonObject PaidBoat(Player p)
+		{
+			JsonObject shop = GetProductList(p, new JsonObject())["product_list"][1].AsObject();
+			bool bought = m_paidBoatSails.TryGetValue(p, out int sails);
+			long left = bought ? BoatLeft(p, s_boats.Length) : 0;
+			return new JsonObject
+			{
+				["boat_id"] = PaidBoatId, ["reward_id"] = PaidBoatId + "-reward", ["boat_type"] = 2, ["status"] = !bought ? 0 : left > 0 ? 2 : 3, ["wait_time"] = left,
+				["total_reward_times"] = FishPaidBoatSails, ["current_reward_times"] = sails, ["pay_id"] = shop["pay_id"].DeepClone(),
+				["product_id"] = shop["product_id"].DeepClone(), ["price"] = shop["price"].DeepClone(), ["currency_id"] = shop["currency_id"].DeepClone(),
+			};
+		}
+
+		/// <summary>The paid boat's order (MAKE_ORDER {event fish_hunter_fishing_boat_sale, flash_sale_id = boat_id}), refused while it is
+		/// bought; its commit (as the shop's: the product's VIP points, no coins) sets it sailing. Called by AddSaleHandlers, in front of
+		/// the shop's deal orders (which take any other flash_sale_id).</summary>
+		void AddFishBoatSaleHandlers()
+		{
+			var makeOrder = CmdHandlers["MAKE_ORDER"];
+			CmdHandlers["MAKE_ORDER"] = (p, d) =>
+			{
+				if (FeatStr(d, "event") != "fish_hunter_fishing_boat_sale") return makeOrder(p, d);
+				JsonObject boat = PaidBoat(p);
+				if (FeatStr(d, "flash_sale_id") != PaidBoatId || (int)boat["status"] != 0) return new JsonObject { ["error"] = "no boat on sale" };
+				string orderId = "order-" + p.ArkId + "-" + m_nextOrder++;
+				JsonObject shop = GetProductList(p, new JsonObject())["product_list"][1].AsObject();
+				m_orders[orderId] = (p, new JsonObject
+				{
+					["boat"] = PaidBoatId, ["pay_id"] = boat["pay_id"].DeepClone(), ["product_id"] = boat["product_id"].DeepClone(), ["price"] = boat["price"].DeepClone(),
+					["total_item"] = new JsonObject { ["coin"] = 0L, ["vip_point"] = shop["total_item"]["vip_point"].DeepClone(), ["gem"] = 0, ["ticket"] = 0 },
+				}, false);
+				return new JsonObject { ["order_id"] = orderId, ["pay_id"] = boat["pay_id"].DeepClone() };
+			};
+			var commit = CmdHandlers["COMMIT_PURCHASE"];
+			CmdHandlers["COMMIT_PURCHASE"] = CmdHandlers["COMMIT_RECEIPT"] = (p, d) =>
+			{
+				JsonObject reply = commit(p, d), product = reply["order_id"] != null ? m_orders[(string)reply["order_id"]].product : null;
+				if (product?["boat"] == null) return reply;
+				m_paidBoatSails[p] = 0;
+				m_boatArrival.Remove((p, s_boats.Length)); // it sails from now
+				reply["event"] = "fish_hunter_fishing_boat_sale";
+				return reply;
+			};
+		}
+
 		long BoatLeft(Player p, int boat)
 		{
 			if (!m_boatArrival.TryGetValue((p, boat), out long at)) m_boatArrival[(p, boat)] = at = MarioNow() + FishBoatSailSeconds + 3600 * boat;
@@ -164,7 +221,7 @@ namespace GameServer
 			};
 			CmdHandlers["GET_FISHING_BOAT_STATUS"] = (p, d) => new JsonObject
 			{
-				["enable"] = true, ["speed_up_start_time"] = 0, ["speed_up_end_time"] = 0, ["paid_boat_list"] = new JsonArray(),
+				["enable"] = true, ["speed_up_start_time"] = 0, ["speed_up_end_time"] = 0, ["paid_boat_list"] = new JsonArray(PaidBoat(p)),
 				["free_boat_list"] = new JsonArray(s_boats.Select((b, i) => (JsonNode)new JsonObject
 				{
 					["boat_id"] = b, ["reward_id"] = b + "-reward", ["boat_type"] = i, ["status"] = BoatLeft(p, i) > 0 ? 2 : 3, ["wait_time"] = BoatLeft(p, i),
@@ -177,9 +234,10 @@ namespace GameServer
 			};
 			CmdHandlers["GET_FISH_REWARD"] = (p, d) =>
 			{
-				int i = Array.IndexOf(s_boats, FeatStr(d, "reward_id").Replace("-reward", ""));
-				if (i < 0 || BoatLeft(p, i) > 0) return new JsonObject { ["status_id"] = 1, ["error"] = "sailing" };
+				int i = Array.IndexOf(s_boats.Append(PaidBoatId).ToArray(), FeatStr(d, "reward_id").Replace("-reward", ""));
+				if (i < 0 || i == s_boats.Length && !m_paidBoatSails.ContainsKey(p) || BoatLeft(p, i) > 0) return new JsonObject { ["status_id"] = 1, ["error"] = "sailing" };
 				m_boatArrival.Remove((p, i));
+				if (i == s_boats.Length && ++m_paidBoatSails[p] >= FishPaidBoatSails) m_paidBoatSails.Remove(p); // its sails used: on sale again
 				p.Coin += FishBoatCoin;
 				return new JsonObject
 				{

@@ -42,6 +42,7 @@ namespace GameServer
 
 		void AddSaleHandlers()
 		{
+			AddFishBoatSaleHandlers(); // MiniGameCommands.cs: the paid boat's order, in front of the shop's deal orders
 			var flashSale = CmdHandlers["GET_FLASH_SALE"];
 			CmdHandlers["GET_FLASH_SALE"] = (p, d) =>
 			{

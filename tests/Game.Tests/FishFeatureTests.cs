@@ -42,6 +42,35 @@ namespace Game.Tests
             }
         }
 
+        // A shot at the gate's bet that fills the pool to the server's hit wins it: credited once on the server, its award board shows
+        // the win, and the winners' list (asked after the win, shown by the banner's tap) lists it.
+        [Fact]
+        public void ShotFillingThePoolToTheServersHitWinsTheJackpotAndTheWinnersListShowsIt()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
+                PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
+                Assert.True(TestHost.Wait(() => !Field<GameObject>(jp, "m_DisableObj").activeSelf));
+                run.Server.FishJackpotHit = run.Server.FishJackpot + 1; // this shot's 2 fill it
+                double coin = run.Me.Coin, pool = run.Server.FishJackpot + 2;
+                TapSea();
+                JackpotWinner board = null;
+                Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
+                Assert.Equal(pool.ToString("N0"), Field<Text>(board, "m_AwardText").text);
+                Assert.Equal(coin - 200 + pool, run.Me.Coin);
+                Assert.Equal(1000000, run.Server.FishJackpot);
+                JackpotListBox first = Field<JackpotListBox>(jp, "m_FirstBox");
+                Assert.True(TestHost.Wait(() => first.gameObject.activeSelf));
+                Assert.Equal((run.Me.Nickname, pool.ToString("N0")), (Field<Text>(first, "m_NameText").text, Field<Text>(first, "m_AwardText").text));
+                board.OnGetClick();
+                EngineHost.RunFrames(150);
+                jp.OnJackpotClick(); // the banner's tap: the winners' list slides in
+                Assert.True(TestHost.Wait(() => Field<GameObject>(jp, "m_Openview").activeSelf && Field<bool>(jp, "m_IsWinnerListShowing")));
+                Assert.Single(run.Server.FishJackpotWins);
+            }
+        }
+
         [Fact]
         public void EmojiFromThePacksTheVipLevelOpensShowsAtTheSeatOncePerServerCooldown()
         {

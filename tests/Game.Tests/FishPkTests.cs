@@ -77,6 +77,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TiedDuelsPlayAgainStartsANewDuelInItsRoomAtNoTickets()
+        {
+            var server = ToTicketPay(2); // the low room: 1 ticket
+            try
+            {
+                server.FishPkSeconds = 2;
+                server.FishPkRivalAim = 0; // neither side scores: a tie
+                var me = server.FindPlayer(NetCnct.Instance.ArkID);
+                Find<FHPKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
+                Assert.True(Wait(() => Find<FHPKTourWindowTie>() != null, 20000), "the tie panel");
+                string tied = FishRun.Field<string>(Find<FHPKTourWindowTie>(), "m_strBattleID");
+                EngineHost.RunFrames(2);
+                Find<FHPKTourWindowTie>().ClickPlayAgainBtn();
+                Assert.True(Wait(() => me.TableId != null && me.TableId != "PK" + tied && Scene() == "FishHunter" && GameClient.Instance.getGameSystem().getMainPlayer() != null, 10000), "a new duel: " + me.TableId);
+            }
+            finally { End(server); }
+        }
+
+        [Fact]
         public void RoomNeedingMoreTicketsThanHeldJoinsNoDuel()
         {
             var server = ToTicketPay(0); // the high room: 20 tickets, 10 held

@@ -195,17 +195,23 @@ namespace Game.Tests
             }
         }
 
-        // The in-game sale's button while the fish first purchase runs (a new player's): its gift and countdown show; its tap opens the sale's page.
+        // The in-game sale's button while the fish first purchase runs (a new player's): its gift and countdown show; its tap opens
+        // the sale's page, where a paid purchase hides the button (the commit's game.event fish_hunter_sale).
         [Fact]
-        public void InGameSaleButtonShowsWhileTheSaleRunsAndOpensItsPage()
+        public void InGameSaleButtonShowsWhileTheSaleRunsAndOpensItsPageWhoseBoughtSaleHidesIt()
         {
             using (var run = new FishRun())
             {
                 var button = UnityEngine.Object.FindObjectOfType<FishHunterInGameSaleButton>();
                 Text count = FishRun.Field<Text>(button, "m_CountDownText");
-                Assert.True(TestHost.Wait(() => FishRun.Field<GameObject>(button, "m_NormalGift").activeInHierarchy && count.gameObject.activeInHierarchy && count.text != ""));
+                GameObject gift = FishRun.Field<GameObject>(button, "m_NormalGift");
+                Assert.True(TestHost.Wait(() => gift.activeInHierarchy && count.gameObject.activeInHierarchy && count.text != ""));
                 button.OnButtonClick();
-                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<FishHunterFlashSalePage>() != null));
+                FishHunterFlashSalePage sale = null;
+                Assert.True(TestHost.Wait(() => (sale = UnityEngine.Object.FindObjectOfType<FishHunterFlashSalePage>()) != null && sale.StateNow == FishHunterFlashSalePage.States.Idle));
+                PlatformStore.SetNextPurchasePaidForTest();
+                sale.OnBuyButtonClick(0);
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<GetProductMessage>() != null && !gift.activeInHierarchy && !count.gameObject.activeInHierarchy));
             }
         }
 

@@ -272,6 +272,29 @@ namespace Game.Tests
             Assert.True(Wait(() => UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatInfoItem>().SelectMany(r => r.GetComponentsInChildren<UILabel>()).Any(l => l.text == "20000")));
         }
 
+        // The paid boat's board (the server's paid_boat_list): its buy button's order is refused unpaid; paid, once, the boat sails.
+        [Fact]
+        public void PaidBoatIsRefusedUnpaidAndPaidOnceSails()
+        {
+            FishLobby();
+            Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
+            FH_FishBoat.FH_FishBoatMissionBoard vip = null;
+            Assert.True(Wait(() => (vip = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>().FirstOrDefault(b => b.name == "VipBoat")) != null));
+            Func<int> status = () => (int)typeof(FH_FishBoat.FH_FishBoatMissionBoard).GetField("m_iStatus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vip);
+            Assert.True(Wait(() => status() == 0)); // on sale
+            EngineHost.RunFrames(60);
+            int points = Player.VipPoint;
+            vip.OnClickBuyBtn();
+            Assert.True(Wait(() => !BuyCtrl.Instance.IsBuying));
+            EngineHost.RunFrames(120);
+            Assert.Equal(0, status());
+            Assert.Equal(points, Player.VipPoint);
+            PlatformStore.SetNextPurchasePaidForTest();
+            vip.OnClickBuyBtn();
+            Assert.True(Wait(() => status() == 2)); // sailing
+            Assert.Equal(points + 20, Player.VipPoint); // the 4.99 product's points, once
+        }
+
         [Fact]
         public void GiftWheelSpinsOnlyWhenPaidAndLandsOnThePrizeItCredits()
         {

@@ -151,7 +151,8 @@ namespace JallaNia
         /// <summary>The offline tutorial's scene.</summary>
         public const string TutorialScene = "FH_Tutorial";
 
-        /// <summary>Leaves the fish table: for the fish lobby, or where a PK duel's exit set the stage (FHPKTourCtrl.PKStage: its lobby, the login).</summary>
+        /// <summary>Leaves the fish table: for the fish lobby, or where a PK duel's exit set the stage (FHPKTourCtrl.PKStage: its lobby, the login,
+        /// or a new duel from the table: Replay_PK, its socket closed and the duel's table loaded as FHPKTourCtrl.EnterGame does from outside it).</summary>
         public void GotoUnloadScene()
         {
             PKTournament.FHPKTourCtrl pk = PKTournament.FHPKTourCtrl.Instance;
@@ -159,6 +160,11 @@ namespace JallaNia
                 pk.ToPKLobby();
             else if (pk != null && pk.PKStage == PKTournament.LoadingStage.GotoLoginLobby)
                 pk.ToLoginLobby();
+            else if (pk != null && pk.PKStage == PKTournament.LoadingStage.Replay_PK)
+            {
+                ValriZo.GameClient.Instance.ExitGame(); // the ended duel's table socket: the new duel's table joins anew
+                LoadSceneManager.Instance.LoadScene("FishHunter_Init", false);
+            }
             else
                 GotoLobby();
         }
