@@ -1,4 +1,4 @@
-// What the lobby's social and HUD windows hold (friends, profile, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
+// What the lobby's social and HUD windows hold (friends, profile and its achievements tab, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
 // the machine icons' jackpot frames, the bet window's jackpot rules): the children, classes and array entries their
 // code looks up, no art. See Scenes.cs; the helpers are in Shop.cs.
 using System;
@@ -22,13 +22,37 @@ namespace Start
             SetField(window, "m_FriendListWindow", list);
         }
 
-        /// <summary>The profile window: its parts shown or hidden by the player's friend state are children of their own.</summary>
+        /// <summary>The profile window: its parts shown or hidden by the player's friend state are children of their own; its
+        /// two tabs (profile, achievements) and the achievements page (hidden until its tab), which carries the achievements
+        /// window.</summary>
         [Holds("ProfileMessageWindow")]
         static void ProfileMessageWindow(Component window)
         {
-            Shelved(window);
+            GameObject go = Shelved(window);
             OwnParts(window);
+            SetField(window, "m_TabButtonManager", Tabs(window, go, "Tabs", 2, "TabBtnClick"));
+            GameObject page = NewObject("m_AchievementPageObj", window.transform);
+            page.SetActive(false);
+            Fill(page.AddComponent(T("AchievementMessageWindow")), 0);
+            SetField(window, "m_AchievementPageObj", page);
         }
+
+        /// <summary>The achievements window: its roots (menu, summary bars, latest icons, detail rows) are children of their own.</summary>
+        [Holds("AchievementMessageWindow")]
+        static void AchievementWindow(Component window) { OwnParts(window); }
+
+        /// <summary>The achievements window's bundle prefabs: a menu button (a category, a sub-category), a summary bar, a
+        /// latest achievement's icon, a detail row and a detail page's category title.</summary>
+        [Prefab("AchievementMenuBtn_Prefab"), Prefab("AchievementMenuContentBtn_Prefab")]
+        static void AchievementMenuButton(GameObject prefab) { prefab.AddComponent(T("AchievementMenuBtn")); }
+        [Prefab("AchievementSummeryBar_Prefab")]
+        static void AchievementSummaryBar(GameObject prefab) { prefab.AddComponent(T("AchievementSummeryBar")); }
+        [Prefab("AchievementLatestIcon_Prefab")]
+        static void AchievementLatestIcon(GameObject prefab) { prefab.AddComponent(T("AchievementLatestIcon")); }
+        [Prefab("AchievementDetailBar_Prefab")]
+        static void AchievementDetailRow(GameObject prefab) { prefab.AddComponent(T("AchievementDetail")); }
+        [Prefab("AchievementDetailTitle_Prefab")]
+        static void AchievementDetailTitle(GameObject prefab) { prefab.AddComponent(T("AchievementDetailTitle")); }
 
         /// <summary>The gift options window: its four option rows (GiftOptionListItem, shown as the server's items come).</summary>
         [Holds("GiftOptionMessageWindow")]

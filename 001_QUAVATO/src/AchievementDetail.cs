@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One achievement row on the detail page: picture, title, text, progress and reward, with a
-/// collect button while the reward can be collected (COLLECT_ACHIEVEMENT_REWARD through
+/// collect button while the reached achievement's reward can be collected (GET_ACHIEVEMENT_REWARD through
 /// AchievementMessageCtrl). A click on the picture enlarges it; PicScale(false) puts it back.
 /// </summary>
 public class AchievementDetail : MonoBehaviour
@@ -17,6 +17,13 @@ public class AchievementDetail : MonoBehaviour
     [SerializeField] public float m_fFocusScale = 1.5f;
 
     public AchievementDetailData m_Data = null;
+
+    /// <summary>Shown, it has the window build the next queued row (the window builds its rows one after another).</summary>
+    void Start()
+    {
+        if (AchievementMessageWindow.MonoRef != null)
+            AchievementMessageWindow.MonoRef.CreateNextDetailObj();
+    }
 
     public void InitUI(AchievementDetailData _Data)
     {
@@ -34,15 +41,21 @@ public class AchievementDetail : MonoBehaviour
         if (m_RewardLabel != null)
             m_RewardLabel.text = _Data.m_iReward > 0 ? _Data.m_iReward.ToString("N0") : string.Empty;
         if (m_CollectButton != null)
-            m_CollectButton.SetActive(_Data.m_isCanCollect);
+            m_CollectButton.SetActive(CanCollect());
         if (m_RewardEffect != null)
             m_RewardEffect.SetActive(false);
     }
 
     public void OnClickCollect()
     {
-        if (m_Data != null && m_Data.m_isCanCollect)
+        if (CanCollect())
             AchievementMessageCtrl.Instance.SendCollectAcReward(m_Data.m_sID);
+    }
+
+    /// <summary>Its reward waits: reached (progress at its max, as AchievementMessageCtrl puts it first) and not collected.</summary>
+    bool CanCollect()
+    {
+        return m_Data != null && m_Data.m_isCanCollect && m_Data.m_dCurrent >= m_Data.m_dMax;
     }
 
     /// <summary>The reward was collected: the button goes and the reward effect plays.</summary>

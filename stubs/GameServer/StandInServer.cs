@@ -499,7 +499,10 @@ namespace GameServer
 				JsonObject reply = handler(p, data) ?? new JsonObject();
 				int id = reply["status_id"] != null ? (int)reply["status_id"] : 0;
 				reply.Remove("status_id");
-				return Envelope(id, id == 0 ? "OK" : (string)reply["error"] ?? "error", reply);
+				string msg = id == 0 ? "OK" : (string)reply["error"] ?? "error";
+				// A reply whose only member is a "data" list is sent as that list (the envelope's data is an array).
+				if (reply.Count == 1 && reply["data"] is JsonArray list) { reply.Remove("data"); return Envelope(id, msg, list); }
+				return Envelope(id, msg, reply);
 			}
 		}
 
@@ -509,7 +512,7 @@ namespace GameServer
 				return string.Concat(hmac.ComputeHash(Encoding.UTF8.GetBytes(data)).Select(b => b.ToString("x2")));
 		}
 
-		static JsonObject Envelope(int id, string msg, JsonObject data)
+		static JsonObject Envelope(int id, string msg, JsonNode data)
 		{
 			return new JsonObject { ["status"] = new JsonObject { ["id"] = id, ["msg"] = msg }, ["data"] = data };
 		}
