@@ -92,8 +92,9 @@ public class AchievementDataCenter
     /// </summary>
     public bool CheckAchievementIsReady()
     {
-        // This is not ready until the parsing coroutine finishes. Callers get false and must ask
-        // again later. Only one coroutine is started at a time.
+        // This is not ready until the parsing coroutine finishes. It runs at once up to its first
+        // yield, so the call that starts it can already answer ready; otherwise callers get false
+        // and must ask again later. Only one coroutine is started at a time.
         if (!m_isReady) 
         {
             string strLang = GetLang();
@@ -105,7 +106,7 @@ public class AchievementDataCenter
                 {
                     m_InitCor = Ark.ArkUtility.StartAsyncAndReturn(InitDic(textData));
                 }
-                return false;
+                return m_isReady;
             }
             else 
             {

@@ -244,26 +244,25 @@ namespace Game.Tests
         public void OwnProfilesAchievementsTabListsTheServersProgressAndPaysAReachedOnesRewardOnce()
         {
             var me = Boot();
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            ProfileMessageWindow profile = Shown<ProfileMessageWindow>();
+            Assert.True(TestHost.Wait(() => profile.m_AchievementPoint.text == "0")); // none reached
+            profile.m_TabButtonManager.m_TabButtonList[1].SendMessage("OnClick"); // the achievements tab
+            AchievementMessageWindow window = Shown<AchievementMessageWindow>();
+            AchievementMenuBtn[] menu = Rows<AchievementMenuBtn>(window.m_BtnRoot, 3); // the sub-categories hidden
+            Assert.Equal(new[] { "Summary", "General", "Game" }, menu.Select(b => b.m_Data.m_sTitle));
+            Assert.Equal(new[] { "Summary", "General", "Game" }, Rows<AchievementSummeryBar>(window.m_SummeryRoot, 3).Select(b => b.name));
+            menu[2].Click(); // Game: its spins and wins, none reached
+            AchievementDetail[] rows = Rows<AchievementDetail>(window.m_DetailRoot, 5);
+            Assert.Equal("0/1", rows.Single(r => r.m_Data.m_sID == "000101").m_ProgressLabel.text);
+            Assert.DoesNotContain(rows, r => r.m_CollectButton.activeSelf);
+
             // The settings' rate-our-app: the server counts its achievement, "000701", reached.
             UnityEngine.Object.FindObjectOfType<TopBarManager>().OpenToolWindow();
             SettingMessageWindow settings = Shown<SettingMessageWindow>();
             TestHost.Answered(server, "UPDATE_ACHIEVEMENT_SCORE_ON_GENERAL", settings.RateOurAppButton);
             Assert.DoesNotContain("000701", server.Achievements(me).Keys);
             settings.ClickXButton();
-
-            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
-            ProfileMessageWindow profile = Shown<ProfileMessageWindow>();
-            Assert.True(TestHost.Wait(() => profile.m_AchievementPoint.text == "10")); // its points
-            profile.m_TabButtonManager.m_TabButtonList[1].SendMessage("OnClick"); // the achievements tab
-            AchievementMessageWindow window = Shown<AchievementMessageWindow>();
-            AchievementMenuBtn[] menu = Rows<AchievementMenuBtn>(window.m_BtnRoot, 3); // the sub-categories hidden
-            Assert.Equal(new[] { "Summary", "General", "Game" }, menu.Select(b => b.m_Data.m_sTitle));
-            Assert.Equal(new[] { "Summary", "General", "Game" }, Rows<AchievementSummeryBar>(window.m_SummeryRoot, 3).Select(b => b.name));
-
-            menu[2].Click(); // Game: its spins and wins, none reached
-            AchievementDetail[] rows = Rows<AchievementDetail>(window.m_DetailRoot, 5);
-            Assert.Equal("0/1", rows.Single(r => r.m_Data.m_sID == "000101").m_ProgressLabel.text);
-            Assert.DoesNotContain(rows, r => r.m_CollectButton.activeSelf);
             menu[1].Click(); // General: the rate-our-app, reached, its reward waiting
             AchievementDetail row = Rows<AchievementDetail>(window.m_DetailRoot, 1)[0];
             Assert.Equal(("000701", "1/1", "2,000", true), (row.m_Data.m_sID, row.m_ProgressLabel.text, row.m_RewardLabel.text, row.m_CollectButton.activeSelf));
