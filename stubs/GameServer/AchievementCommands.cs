@@ -46,11 +46,11 @@ namespace GameServer
 		/// <summary>Each player's levels reached: id -> when (unix seconds), its reward collected; in the order reached.</summary>
 		readonly Dictionary<Player, List<(string id, long time, bool collected)>> m_achievementsReached = new Dictionary<Player, List<(string, long, bool)>>();
 
-		/// <summary>The player's current goals: id -> what is left to reach it (a finished chain has none).</summary>
+		/// <summary>The player's current slot goals: id -> what is left to reach it (a finished chain has none).</summary>
 		public Dictionary<string, double> Achievements(Player p)
 		{
 			lock (m_achievements)
-				return AchievementState(p).Select((s, c) => (s, c)).Where(x => x.s.level < s_achievementChains[x.c].levels.Length)
+				return AchievementState(p).Select((s, c) => (s, c)).Where(x => x.s.level < s_achievementChains[x.c].levels.Length && s_achievementChains[x.c].rule.Length > 0)
 					.ToDictionary(x => s_achievementChains[x.c].levels[x.s.level].id, x => x.s.left);
 		}
 
@@ -75,10 +75,7 @@ namespace GameServer
 				JsonObject reply = startGame(p, d);
 				JsonArray goals = new JsonArray();
 				foreach (var goal in Achievements(p))
-				{
-					string rule = s_achievementChains.First(c => c.levels.Any(l => l.id == goal.Key)).rule;
-					if (rule.Length > 0) goals.Add(new JsonObject { ["sub_achievement_id"] = goal.Key, ["rule"] = rule, ["remainder"] = goal.Value });
-				}
+					goals.Add(new JsonObject { ["sub_achievement_id"] = goal.Key, ["rule"] = AchievementLevel(goal.Key).rule, ["remainder"] = goal.Value });
 				if (reply["social_data"] == null) reply["social_data"] = new JsonObject();
 				reply["social_data"]["achievement_info"] = goals;
 				return reply;

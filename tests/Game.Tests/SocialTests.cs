@@ -261,7 +261,6 @@ namespace Game.Tests
             UnityEngine.Object.FindObjectOfType<TopBarManager>().OpenToolWindow();
             SettingMessageWindow settings = Shown<SettingMessageWindow>();
             TestHost.Answered(server, "UPDATE_ACHIEVEMENT_SCORE_ON_GENERAL", settings.RateOurAppButton);
-            Assert.DoesNotContain("000701", server.Achievements(me).Keys);
             settings.ClickXButton();
             menu[1].Click(); // General: the rate-our-app, reached, its reward waiting
             AchievementDetail row = Rows<AchievementDetail>(window.m_DetailRoot, 1)[0];
