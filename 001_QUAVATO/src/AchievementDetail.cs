@@ -52,10 +52,12 @@ public class AchievementDetail : MonoBehaviour
             AchievementMessageCtrl.Instance.SendCollectAcReward(m_Data.m_sID);
     }
 
-    /// <summary>Its reward waits: reached (progress at its max, as AchievementMessageCtrl puts it first) and not collected.</summary>
+    /// <summary>Its reward waits: on the player's own profile, reached (progress at its max, as AchievementMessageCtrl puts
+    /// it first) and not collected.</summary>
     bool CanCollect()
     {
-        return m_Data != null && m_Data.m_isCanCollect && m_Data.m_dCurrent >= m_Data.m_dMax;
+        return m_Data != null && m_Data.m_isCanCollect && m_Data.m_dCurrent >= m_Data.m_dMax
+            && ProfileMessageCtrl.Instance.m_sThisProfileFriendCode == UserData.Instance.m_sArkID;
     }
 
     /// <summary>The reward was collected: the button goes and the reward effect plays.</summary>
