@@ -11,8 +11,9 @@ namespace Game.Tests
     // Friends and the mail box from the lobby (21): the friends window of the down bar lists friends and requests, a row
     // opens the player's profile, whose add button accepts a request and whose message button opens a chat (15); the top
     // bar's mail box pulls gifts and messages; the add page finds a player by the friend code his settings show; a
-    // friend's profile sends a gift through the gift windows (the slot table's red envelopes: SlotTableTests). NetCnct
-    // and the server stand-in throughout.
+    // friend's profile sends a gift through the gift windows (the slot table's red envelopes: SlotTableTests); the own
+    // profile's achievements tab lists the server's achievements and pays a reached one's reward once. NetCnct and the
+    // server stand-in throughout.
     public class SocialTests : IDisposable
     {
         StandInServer server = TestHost.StartServer();
