@@ -11,8 +11,9 @@ namespace Game.Tests
     // Friends and the mail box from the lobby (21): the friends window of the down bar lists friends and requests, a row
     // opens the player's profile, whose add button accepts a request and whose message button opens a chat (15); the top
     // bar's mail box pulls gifts and messages; the add page finds a player by the friend code his settings show; a
-    // friend's profile sends a gift through the gift windows (the slot table's red envelopes: SlotTableTests). NetCnct
-    // and the server stand-in throughout.
+    // friend's profile sends a gift through the gift windows (the slot table's red envelopes: SlotTableTests); the own
+    // profile's achievements tab lists the server's achievements and pays a reached one's reward once. NetCnct and the
+    // server stand-in throughout.
     public class SocialTests : IDisposable
     {
         StandInServer server = TestHost.StartServer();
@@ -238,6 +239,48 @@ namespace Game.Tests
             Assert.Equal(("Neo", 0.0), (me.Nickname, me.Gem));
             Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectsOfType<ProfileMessageWindow>().Any(w => w.m_NickName.text == "Neo"))); // shown again
             Assert.Null(UnityEngine.Object.FindObjectOfType<ChangeNickNameMessage>());
+        }
+
+        [Fact]
+        public void OwnProfilesAchievementsTabListsTheServersProgressAndPaysAReachedOnesRewardOnce()
+        {
+            var me = Boot();
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            ProfileMessageWindow profile = Shown<ProfileMessageWindow>();
+            Assert.True(TestHost.Wait(() => profile.m_AchievementPoint.text == "0")); // none reached
+            profile.m_TabButtonManager.m_TabButtonList[1].SendMessage("OnClick"); // the achievements tab
+            AchievementMessageWindow window = Shown<AchievementMessageWindow>();
+            AchievementMenuBtn[] menu = Rows<AchievementMenuBtn>(window.m_BtnRoot, 3); // the sub-categories hidden
+            Assert.Equal(new[] { "Summary", "General", "Game" }, menu.Select(b => b.m_Data.m_sTitle));
+            Assert.Equal(new[] { "Summary", "General", "Game" }, Rows<AchievementSummeryBar>(window.m_SummeryRoot, 3).Select(b => b.name));
+            menu[2].Click(); // Game: its spins and wins, none reached
+            AchievementDetail[] rows = Rows<AchievementDetail>(window.m_DetailRoot, 5);
+            Assert.Equal("0/1", rows.Single(r => r.m_Data.m_sID == "000101").m_ProgressLabel.text);
+            Assert.DoesNotContain(rows, r => r.m_CollectButton.activeSelf);
+
+            // The settings' rate-our-app: the server counts its achievement, "000701", reached.
+            UnityEngine.Object.FindObjectOfType<TopBarManager>().OpenToolWindow();
+            SettingMessageWindow settings = Shown<SettingMessageWindow>();
+            TestHost.Answered(server, "UPDATE_ACHIEVEMENT_SCORE_ON_GENERAL", settings.RateOurAppButton);
+            settings.ClickXButton();
+            menu[1].Click(); // General: the rate-our-app, reached, its reward waiting
+            AchievementDetail row = Rows<AchievementDetail>(window.m_DetailRoot, 1)[0];
+            Assert.Equal(("000701", "1/1", "2,000", true), (row.m_Data.m_sID, row.m_ProgressLabel.text, row.m_RewardLabel.text, row.m_CollectButton.activeSelf));
+            double coins = me.Coin;
+            TestHost.Answered(server, "GET_ACHIEVEMENT_REWARD", row.OnClickCollect);
+            Assert.Equal((coins + 2000, coins + 2000), (me.Coin, UserData.Instance.m_dCoinNum));
+            Assert.False(row.m_CollectButton.activeSelf);
+
+            // Once: shown again (after the spins' page) collected, and a second claim is refused with nothing paid.
+            window.m_BtnRoot.GetComponentsInChildren<AchievementMenuBtn>().Single(b => b.m_Data.m_sTitle == "Spins").Click();
+            Rows<AchievementDetail>(window.m_DetailRoot, 3);
+            menu[1].Click();
+            Assert.False(Rows<AchievementDetail>(window.m_DetailRoot, 1)[0].m_CollectButton.activeSelf);
+            int? refused = null; // the reply's status
+            NetCnct.Instance.SendCmd(CMD.GET_ACHIEVEMENT_REWARD, new JSON { ["sub_achievement_id"] = "000701" }, (t, s, reply, sn, w, x) => refused = reply.ToJSON("status").ToInt("id"));
+            Assert.True(TestHost.Wait(() => refused != null));
+            Assert.Equal(1, refused);
+            Assert.Equal(coins + 2000, me.Coin);
         }
 
         [Fact]
