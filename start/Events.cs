@@ -399,6 +399,10 @@ namespace Start
         [Holds("Cachapon.FH_CachaponRewardWindow")]
         static void PrizeWindow(Component window) { SetField(window, "m_RewardItemPrefab", Template("FH_CachaponRewardItem", "Cachapon.FH_CachaponRewardItemCtrl").gameObject); }
 
+        // A prize card: its own item tile (not the "Item" prefab that the fish sale and item pages load).
+        [Holds("Cachapon.FH_CachaponRewardItemCtrl")]
+        static void PrizeCardItem(Component card) { Asset(card, "m_RewardItem", "Items.ItemObjCtrl"); }
+
         // The fishing boats (PopUpMessage/FH_FISH_GAME_MSG): a mission board per boat, its name and look for each of the
         // three boat kinds (Nemo, Taco, Shark); the window's tip text.
         [Holds("FH_FishBoat.FH_FishBoatWindow")]
@@ -452,7 +456,7 @@ namespace Start
         static void ScratchCardMenu(Component menu) { SetField(menu, "m_SLCardIconPrefab", Template("SLCardIcon", "ScratchLottory.SLCardIcon").gameObject); }
 
         // The card window's panels, one for each of its states (INFOSTATE), and the info panel's prize list in English: its row and
-        // its rules text.
+        // its rules text; its lower right text's hit rate label (a format).
         [Holds("ScratchLottory.CardInfoWindowManager")]
         static void ScratchCardPanels(Component window)
         {
@@ -472,6 +476,7 @@ namespace Start
             Array prizes = Array.CreateInstance(T("ScratchLottory.CardInfoWindow+PrizeMultiLan"), 1);
             prizes.SetValue(New("ScratchLottory.CardInfoWindow+PrizeMultiLan", "m_Gobj", row, "m_PlayMethodGobj", rules, "m_ObjectLabel", label), 0);
             SetField(info, "m_PrizeGobj", prizes);
+            SetField(info, "m_RightDownLabelFormat", LabelTexts(NewObject("m_RightDownLabelFormat", info.transform), "{0}%", "hit_rate"));
         }
 
         [Prefab("PopUpMessage/SL_CARD_PACKAGE")]
@@ -505,6 +510,11 @@ namespace Start
 
         [Prefab("OtherSingleRedeem")]
         static void ScratchCardDraw(GameObject prefab) { prefab.AddComponent(T("ScratchLottory.CardOtherSingleRedeem")); prefab.SetActive(false); }
+
+        // The big-prize window (PopUpMessage/SL_CARD_GETPRIZE): a card of its own (not the "ScratchCard" prefab the card window
+        // copies for each bought card).
+        [Holds("ScratchLottory.ScratchCardGetPrize")]
+        static void BigPrizeCard(Component window) { Asset(window, "m_Card", "ScratchLottory.ScratchCardCtrl"); }
 
         [Holds("ScratchLottory.CardOtherFinish")]
         static void ScratchCardCollectButton(Component panel) { Inner(panel, "m_BtnGobj", "UIButton"); }

@@ -131,7 +131,7 @@ namespace Game.Tests
             Assert.True(Wait(() => gemCard.GetComponentInChildren<NewsTicker>(true)?.GetComponentInChildren<UILabel>(true)?.text
                 == other.Nickname + " won " + ((double)otherBuy["total_prize"]).ToString("N0")));
 
-            // Its window: one card (1000); built, its draw button scratches it, and its prize (the server's, shown on its collect
+            // Its window (the card's hit rate): one card (1000); built, its draw button scratches it, and its prize (the server's, shown on its collect
             // panel; a big win's window closed) collected closes the window, credited once.
             double coins = UserData.Instance.m_dCoinNum;
             Assert.Equal(Player.Coin, coins);
@@ -143,6 +143,7 @@ namespace Game.Tests
                 return TestHost.Wait(() => (window = Find<CardInfoWindow>()) != null && window.m_CardIDLabel.text == "card_stand01", 600) ? window : null;
             };
             Assert.NotNull(Window());
+            Assert.Equal("100%", window.m_RightDownLabelFormat.FindLabel("hit_rate").text); // the card's hit rate
             SLCtrl.Instance.m_BuySLCallback += d => bought = d;
             window.BuyCard();
             Assert.True(Wait(() => Find<CardOtherSingleRedeem>() != null));
@@ -157,8 +158,8 @@ namespace Game.Tests
             Assert.Equal(coins - 1000 + prize, UserData.Instance.m_dCoinNum);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
 
-            // None winning: 5 asked, 2 left in stock: 2 are sold and charged, the sold-out message shows; closed, both are scratched,
-            // and the none-won panel's button closes the window, nothing credited.
+            // None winning: 5 asked, 2 left in stock: 2 are sold and charged (the card after the big prize's has its own six spots),
+            // the sold-out message shows; closed, both are scratched, and the none-won panel's button closes the window, nothing credited.
             server.SLHitRate = 0;
             bought = null;
             Assert.NotNull(Window());
@@ -166,6 +167,8 @@ namespace Game.Tests
             window.BuyCard();
             Assert.True(Wait(() => bought != null));
             Assert.Equal(2, bought.ToInt("actually_buy_num"));
+            Assert.True(Wait(() => SLCardGameCtrl.MonoRef.GetComponentInChildren<ScratchCardCtrl>()?.GetComponentInChildren<ScratchCardTypeBase>() != null));
+            Assert.Equal(6, SLCardGameCtrl.MonoRef.GetComponentInChildren<ScratchCardCtrl>().GetComponentsInChildren<ScratchCardNumberGroup>(true).Length); // its own six spots
             Assert.Equal(coins - 3000 + prize, UserData.Instance.m_dCoinNum);
             Find<SoldOutPopMsg>().ClickXButton();
             CardOtherNoGain none = null;
@@ -241,6 +244,10 @@ namespace Game.Tests
         public void FishingBoatPaysAnArrivedBoatOnceAndNotOneStillSailing()
         {
             FishLobby();
+            // The item page opened and closed first (it loads the "Item" tile prefab).
+            TestHost.Answered(server, "GET_FISH_HUNTER_PACKAGE_SALE", () => Find<FishHunterLobbyMain>().m_LeftRoot.OnClickItemPageBtn());
+            Find<FH_ItemPage.FH_ItemPageMessage>().ClickXButton();
+            Assert.True(Wait(() => Find<FH_ItemPage.FH_ItemPageMessage>() == null));
             server.FishBoatSailSeconds = 0; // Nemo is in; Taco sails an hour more
             Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
             FH_FishBoat.FH_FishBoatMissionBoard[] boats = null;
