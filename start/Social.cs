@@ -145,6 +145,10 @@ namespace Start
             }
         }
 
+        /// <summary>The leaderboard's own league rank: a row of its own (not the "LeaderBlock" prefab the lists copy).</summary>
+        [Holds("LeagueRankSelf")]
+        static void LeagueOwnRank(Component self) { if (Field(self, "m_Block") == null) OwnPart(self, "m_Block"); }
+
         /// <summary>The HUD manager's banners: the jackpot winner's (a prefab named as its HUD_MSG_GOBJ_NAME, carrying JackpotHUD).</summary>
         [Holds("HUDManager")]
         static void HudBanners(Component hud)

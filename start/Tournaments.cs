@@ -296,6 +296,10 @@ namespace Start
         // The arena's prize window (opened in the arena lobby for each finished run whose prize waits).
         [Prefab("PopUpMessage/ArenaCollectPrizeWindow")] static void ArenaPrizeWindow(GameObject prefab) { Prefab("PopUpMessage/ArenaCollectPrizeWindow", "Arena.ArenaCollectPrizeWindow"); }
 
+        /// <summary>The prize window's rank text: a label of its own (a format) under a multi-language part of its own.</summary>
+        [Holds("Arena.ArenaCollectPrizeWindow")]
+        static void ArenaPrizeRank(Component window) { if (Field(window, "m_Rank") == null) SetField(window, "m_Rank", LabelTexts(NewObject("m_Rank", window.transform), "{0}", "Rank")); }
+
         // The arena lobby's history window (PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW): its row template, hidden (the window copies it).
         [Prefab("PopUpMessage/ARENA_HISTORY_PLAYER_WINDOW")]
         static void ArenaHistoryWindow(GameObject prefab)
@@ -342,13 +346,15 @@ namespace Start
         }
 
         /// <summary>
-        /// The group competition's page (in the event window): its extra reward tip (a child of its own) and its race; the race
+        /// The group competition's page (in the event window): its extra reward tip and its countdowns (children of its own) and its race; the race
         /// holds one team per group (three) and its flag, each team (and the race) its moving curve.
         /// </summary>
         [Holds("GroupCompetition.EventSystem_GroupCompetitionMainPage")]
         static void GroupCompetitionPage(Component page)
         {
             if (Field(page, "m_ExtraRewardTipObj") == null) SetField(page, "m_ExtraRewardTipObj", NewObject("ExtraRewardTip", page.transform).transform);
+            foreach (string part in new[] { "m_EndTimeCountDown", "m_CheerUpTime", "m_CDTimerUIWidgetGrid" }) // its own countdowns (the race's end, the cheer-on's)
+                if (Field(page, part) == null) OwnPart(page, part);
         }
 
         [Holds("GroupCompetition.EventSystem_GroupCompetitionRacingCtrl")]

@@ -237,6 +237,8 @@ namespace Game.Tests
             prize.OnClickCollect();
             Assert.True(Wait(() => GameObject.Find("ERROR_STRING_MESSAGE") != null));
             Assert.Equal(coins + 50000, player.Coin);
+            ErrorMessage error = GameObject.Find("ERROR_STRING_MESSAGE").GetComponent<ErrorMessage>(); // it shows its message
+            Assert.Contains(error.GetComponentsInChildren<UILabel>(true), l => l == error.m_ErrLabel && l.text != "");
             var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
             Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
             // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player and score.
@@ -283,7 +285,9 @@ namespace Game.Tests
             Assert.True(Wait(() => (popup = Find<GroupCompetitionAnnouncement>()) != null), log.ToString());
             Assert.Matches("^Team [1-3]$", popup.m_GroupNameMultLang.FindLabel("TeamName").text);
             popup.OpenEventWindow();
-            Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
+            EventSystem_GroupCompetitionMainPage page = null; // it shows its own end countdown
+            Assert.True(Wait(() => (page = Find<EventSystem_GroupCompetitionMainPage>()) != null && page.m_EndTimeCountDown.m_TimerLabel.text != ""), log.ToString());
+            Assert.Contains(page.m_EndTimeCountDown.m_TimerLabel, page.GetComponentsInChildren<UILabel>(true));
         }
 
         // The group competition: a competition spin (DragonBoatCtrl) adds to the player's contribution and the
