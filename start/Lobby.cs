@@ -1,5 +1,5 @@
 // The lobby's content (what its scene and prefab files hold): the daily bonus window, the beginner's guide and its
-// dialog, the rewarded-ad icon, the top bar's profile button, the news window, a machine icon's lock and the lucky-day (birthday) window.
+// dialog, the rewarded-ad icon, the top bar's profile button and coins, the news window, a machine icon's lock and the lucky-day (birthday) window.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -105,6 +105,20 @@ namespace Start
         /// <summary>The top bar's player picture: its button opens the player's own profile.</summary>
         [Holds("TopBarMainRoot")]
         static void ProfileButton(Component bar) { NewObject("ProfileButton", bar.transform).AddComponent(T("FH_Profile")); }
+
+        /// <summary>The top bar's coins: its count-up shows whole coins with separators ("111,660", as the other coin labels), the art's
+        /// setting. Made here, as the bank's other fields are filled only after this.</summary>
+        [Holds("TopBarCoinBank")]
+        static void TopBarCoins(Component bank)
+        {
+            if (Field(bank, "m_CoinNumber") != null) return;
+            GameObject label = NewObject("m_CoinNumber", bank.transform);
+            Component coins = label.AddComponent(T("NumberAnimation"));
+            SetField(coins, "m_TargetnNumberUI", label.AddComponent(T("UILabel")));
+            SetField(coins, "m_isInteger", true);
+            SetField(coins, "m_isThousandSeparator", true);
+            SetField(bank, "m_CoinNumber", coins);
+        }
 
         /// <summary>The news (web page) window: its page part, which the windows that open it (the top bar's news, the pass card's
         /// rules, the league's about, an event page's read-more) hand the page's address to.</summary>

@@ -1,4 +1,4 @@
-// What the lobby's social and HUD windows hold (friends, profile, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
+// What the lobby's social and HUD windows hold (friends, profile and its flag list, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
 // the machine icons' jackpot frames, the bet window's jackpot rules): the children, classes and array entries their
 // code looks up, no art. See Scenes.cs; the helpers are in Shop.cs.
 using System;
@@ -28,6 +28,16 @@ namespace Start
         {
             Shelved(window);
             OwnParts(window);
+        }
+
+        /// <summary>The profile's flag list: its tab manager, whose tabs (the flags, copies of a prefab carrying FlagBtn, added by the
+        /// window) message the window's TabButtonPress.</summary>
+        [Holds("FlagSelectMessageWindow")]
+        static void FlagSelectWindow(Component window)
+        {
+            GameObject go = Shelved(window);
+            SetField(window, "m_TabButtonManager", Tabs(window, go, "Tabs", 0, "TabButtonPress"));
+            SetField(window, "m_FlagPrefab", Prefab("FlagBtn", "FlagBtn").gameObject);
         }
 
         /// <summary>The gift options window: its four option rows (GiftOptionListItem, shown as the server's items come).</summary>

@@ -8,6 +8,7 @@
 //     "backup_host_urls":  ["http://..."] (optional)
 //     "asset_config":      file name of the bundle catalogue under <config base url>/config/ (default "asset.sc",
 //                          format in AstHandler)
+//   GET <config base url>/config/flag.sc     the flag config (FlagCtrl.InitFlagData), fetched with the bundle catalogue
 // The config base URL is a setting: DownloadConfig.s_sConfigBaseUrl, or else the PlayerPrefs key
 // "CONFIG_BASE_URL". There is no built-in address: with neither set, no config is fetched and the
 // login waits.
@@ -21,7 +22,7 @@ using UnityEngine;
 /// Region choice and config download of the Login scene: LoginHost decides global or China
 /// (SetIsStableGlobal/SetIsCN) and calls AllConfigStart, which fetches args.sc, fills the server
 /// URLs of NetCnct, hands the config to ArgsCtrl and StatusCtrl, then fetches the bundle catalogue
-/// for AstHandler.
+/// for AstHandler and the flag config for FlagCtrl.
 /// </summary>
 public class DownloadConfig : MonoBehaviour
 {
@@ -132,6 +133,10 @@ public class DownloadConfig : MonoBehaviour
         if (string.IsNullOrEmpty(sAssetConfig)) sAssetConfig = "asset.sc";
         Downloader dl = new Downloader(GetConfigBaseUrl() + "/config/" + sAssetConfig, AstHandler.Instance.InitData, Downloader.FileType.Config, sAssetConfig, null, string.Empty, 3);
         dl.Start();
+        // The flag config (FlagCtrl: the countries keyed by their key, each {no, code, filename, en, zh-hant, zh-hans}; "FA"
+        // the unknown one), for the profile's flag list and every flag shown.
+        Downloader flags = new Downloader(GetConfigBaseUrl() + "/config/flag.sc", FlagCtrl.Instance.InitFlagData, Downloader.FileType.Config, "flag.sc", null, string.Empty, 3);
+        flags.Start();
 
         // Set last: LoginHost starts the login once a server URL is there.
         net.ServerUrl = m_bIsCN ? sCNServer : sServer;

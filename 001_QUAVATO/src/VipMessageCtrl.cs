@@ -63,6 +63,12 @@ public class VipMessageCtrl
             {
                 m_VipInfoJSList.Add(vipInfoList[i]);
             }
+            // The player's tier's rates (its row's odds) go to the VIPInfo the tier boxes (VIPInfoMono) read.
+            JSON tierJson = user.m_iVIPLv >= 1 && user.m_iVIPLv <= vipInfoList.Length ? vipInfoList[user.m_iVIPLv - 1] : new JSON();
+            user.m_VIPInfo.m_fBuyCoinRate = tierJson.ToFloat("buy_coin_odds");
+            user.m_VIPInfo.m_fVPRate = tierJson.ToFloat("add_point_odds");
+            user.m_VIPInfo.m_fSharePostRate = tierJson.ToFloat("share_post_odds");
+            user.m_VIPInfo.m_fDailyRate = tierJson.ToFloat(ArgsCtrl.Instance.m_isDailyBounsVer2 ? "daily_sicbo_odds" : "daily_bonus_odds");
 
             // Listeners run only after the table is rebuilt, so they can read VipInfoJSList
             // directly.

@@ -1,6 +1,7 @@
 // The lobby's commands of the game-server stand-in: the lobby's start-up windows, the daily dice bonus and the shop's orders.
-//   ENTER_MAIN_LOBBY's loading_order (LoadingOrder): DAILY_BONUS while not rolled today, then TUTORIAL (the beginner's
-//        guide) for a player with no exp yet; new_daily_bonus: true (the dice bonus).
+//   ENTER_MAIN_LOBBY's loading_order (LoadingOrder): DAILY_BONUS while not rolled today, TUTORIAL (the beginner's guide)
+//        for a player with no exp yet, then GROUP_COMPETITION (the running race's announcement) for a player on a team of
+//        the group competition (EventCommands' Cheer: joined on first asking); new_daily_bonus: true (the dice bonus).
 //   ENTER_HRC_LOBBY (the lobby's high-roller icon) -> the high-roller lobby: ENTER_MAIN_LOBBY's reply (the same machines).
 //   FORCE_LOGOUT_ALL_DEVICE (the settings' log-out of all devices) -> drops the player's ark token, so every device's
 //        session ends (its next request: invalid token): {success true}.
@@ -77,6 +78,7 @@ namespace GameServer
 			JsonArray order = new JsonArray();
 			if (!RolledToday(p)) order.Add("DAILY_BONUS");
 			if (p.Exp == 0) order.Add("TUTORIAL");
+			if (m_cheers.ContainsKey(p)) order.Add("GROUP_COMPETITION"); // the group competition runs each day (GET_GROUP_COMPETITION_RANK)
 			return order;
 		}
 

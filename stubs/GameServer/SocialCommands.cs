@@ -15,6 +15,9 @@
 //        send_gift_enable: friends and no gift to him today.
 //        The asker's own profile has rename_status {enable 1, cost_gem (RenameCost: the first rename free, then
 //        RenameGems), next_reset_time 0}.
+//   SET_USER_DISPLAY_COUNTRY {country} -> the asker's shown country (Player.Country, his profile's and user_info's
+//        custom_country) set to that key of the flag config (FlagConfig, /config/flag.sc): {custom_country, user_info};
+//        status 2103 for a key not in it.
 //   CHANGE_USER_NICKNAME {nickname, cost_gem} -> renames the asker, taking the cost: {nickname, user_info}; status 2101
 //        for an empty name, 2102 for a cost other than RenameCost, 2001 for too few gems.
 //   GET_GIFT_INFO {type, receiver_id} -> {enable (friends), reach_person_limit (a gift to him today),
@@ -52,6 +55,14 @@ namespace GameServer
 		readonly List<FriendLink> m_friendLinks = new List<FriendLink>();
 		readonly List<Gift> m_gifts = new List<Gift>();
 		readonly Dictionary<Player, int> m_renames = new Dictionary<Player, int>();
+		/// <summary>The flag config (FlagCtrl.InitFlagData's text): the countries a player may show, keyed by country (flag.sc beside this file).</summary>
+		public static readonly byte[] FlagConfig = ReadResource("flag.sc");
+
+		static byte[] ReadResource(string name)
+		{
+			using (var stream = typeof(StandInServer).Assembly.GetManifestResourceStream(name))
+			using (var bytes = new System.IO.MemoryStream()) { stream.CopyTo(bytes); return bytes.ToArray(); }
+		}
 		static readonly Dictionary<string, double> s_redEnvelopeCoins = new Dictionary<string, double> { ["big_win"] = 1000, ["mega_win"] = 2000, ["super_win"] = 5000 };
 		readonly List<(Player To, double Value)> m_redEnvelopes = new List<(Player, double)>();
 
@@ -68,6 +79,13 @@ namespace GameServer
 			CmdHandlers["DELETE_FRIEND"] = (p, d) => m_friendLinks.RemoveAll(l => l.Accepted && Link(l, p, (string)d["friend_id"])) > 0 ? new JsonObject() : Refuse("not a friend");
 			CmdHandlers["GET_USER_DISPLAY_INFO"] = UserDisplayInfo;
 			CmdHandlers["CHANGE_USER_NICKNAME"] = ChangeNickname;
+			CmdHandlers["SET_USER_DISPLAY_COUNTRY"] = (p, d) =>
+			{
+				string country = (string)d["country"] ?? string.Empty;
+				if (!JsonNode.Parse(FlagConfig).AsObject().ContainsKey(country)) return new JsonObject { ["status_id"] = 2103, ["error"] = "no such country" };
+				p.Country = country;
+				return new JsonObject { ["custom_country"] = country, ["user_info"] = UserStatus(p) };
+			};
 			CmdHandlers["GET_GIFT_INFO"] = GiftInfo;
 			CmdHandlers["SEND_GIFT"] = SendGift;
 			CmdHandlers["PULL_GIFT_BOX"] = PullGiftBox;

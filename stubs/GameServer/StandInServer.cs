@@ -12,6 +12,7 @@
 //   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": [{id, type, kb,
 //        files: [{name, md5}]}]}, one asset per entry of Bundles (file name from BundleFiles or the name);
 //        GET /bundle/<file> -> its bytes. GET /pic/<name> -> a blank picture (a sale's picture).
+//   GET  /config/flag.sc               -> the flag config (SocialCommands' FlagConfig: flag.sc beside this file).
 //   FailNext > 0: that many next requests get HTTP 503 (an outage).
 //   POST /ark/login    from_type, from_id, from_token, device_id
 //                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new, block (Player.Blocked)}
@@ -53,7 +54,7 @@ namespace GameServer
 			public string ArkId, ArkToken, FromType, FromId, FromToken, Cookie, TableId;
 			public double Coin = 100000, Gem = 0;
 			public int Level = 1, Exp = 0, VipLevel = 1, VipPoint = 0, Spins = 0;
-			public string Nickname = string.Empty, GameId = string.Empty;
+			public string Nickname = string.Empty, GameId = string.Empty, Country = "US";
 			public long CreateTime;
 			public bool Blocked;
 		}
@@ -272,6 +273,7 @@ namespace GameServer
 				else if (path.StartsWith("/pic/")) { raw = BlankPicture; reply = new JsonObject(); }
 				else if (path.EndsWith("/services/region/detect"))
 					reply = new JsonObject { ["country"] = "US", ["ip"] = "127.0.0.1", ["region"] = "US" };
+				else if (path.EndsWith("/config/flag.sc")) { raw = FlagConfig; reply = new JsonObject(); }
 				else if (path.EndsWith("/config/asset.sc"))
 					reply = AssetCatalogue();
 				else if (path.StartsWith("/config/"))
@@ -536,7 +538,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["coin"] = p.Coin, ["gem"] = p.Gem, ["game_level"] = p.Level, ["exp"] = p.Exp, ["vip_level"] = p.VipLevel,
-				["vip_point"] = p.VipPoint, ["nickname"] = p.Nickname, ["custom_country"] = "US", ["ip_country"] = "US",
+				["vip_point"] = p.VipPoint, ["nickname"] = p.Nickname, ["custom_country"] = p.Country, ["ip_country"] = "US",
 				["ip_city"] = string.Empty, ["create_time"] = p.CreateTime, ["user_id"] = p.ArkId,
 			};
 		}

@@ -62,6 +62,8 @@ namespace Game.Tests
             Assert.Equal(800, UserData.Instance.m_iVPNum);
             Assert.Equal(new[] { "0", "550", "1,100", "1,650", "2,200", "2,750" }, page.m_VipInfo.Select(r => r.m_PointToReach.text));
             Assert.Equal("x1.2", page.m_VipInfo[1].m_BuyingCoins.text);
+            var now = page.m_NowVipMono; // the tier now's box: its row's rates (coins, VP, share post, daily bonus)
+            Assert.Equal(("x1.2", "x1", "x1", "x1.2"), (now.m_BuyCoinRateLabel.text, now.m_VPRateLabel.text, now.m_SharePostRateLabel.text, now.m_DailyRateLabel.text));
             Assert.Equal(("800 / 1,100", "300 VP to go"), (page.m_VipPointLabel.text, page.m_NeedVipPoint.text));
             Assert.Equal(("crown2", "crown3"), (page.m_NowVipMono.m_SymbolSp.mSprite.spriteName, page.m_NextVipMono.m_SymbolSp.mSprite.spriteName));
             Assert.Same(page.m_VipInfo[1].transform, page.m_NowVIPBg.parent);

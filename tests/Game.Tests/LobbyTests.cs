@@ -68,6 +68,10 @@ namespace Game.Tests
             Assert.Equal(result.m_iBasicAward + result.m_iLoginComboBonus + result.m_iVIPBonus, award);
             Assert.Equal(serverCoins + award, player.Coin);
             Assert.Equal(coins + award, UserData.Instance.m_dCoinNum);
+            // The top bar counts up to them in whole coins with separators.
+            UILabel topBar = UnityEngine.Object.FindObjectOfType<TopBarManager>().m_CoinBank.m_CoinNumber.m_TargetnNumberUI;
+            Assert.True(TestHost.Wait(() => topBar.text == (coins + award).ToString("N0")), topBar.text);
+            Assert.Contains(",", topBar.text);
         }
 
         /// <summary>The text of the string window shown now (the shipped text table's), once shown.</summary>

@@ -240,6 +240,31 @@ namespace Game.Tests
             Assert.Null(UnityEngine.Object.FindObjectOfType<ChangeNickNameMessage>());
         }
 
+        // The own profile's flag button lists the flag config's countries; a flag tapped and confirmed sets the player's country
+        // (SET_USER_DISPLAY_COUNTRY), which the server keeps: the profile shows it, and shows it again when opened anew.
+        [Fact]
+        public void OwnProfilesFlagListSetsTheCountryTheServerKeeps()
+        {
+            var me = Boot();
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            ProfileMessageWindow profile = Shown<ProfileMessageWindow>();
+            Assert.True(TestHost.Wait(() => profile.m_CountryName.text == "USA"), profile.m_CountryName.text); // the server's first country
+            profile.ClickFlagButton();
+            FlagSelectMessageWindow window = Shown<FlagSelectMessageWindow>();
+            FlagBtn[] flags = Rows<FlagBtn>(window, 6);
+            Assert.Equal(("Flag_of_the_United_States", "United States"), (flags[0].m_Flag.spriteName, window.m_ChooseCountryLabel.text));
+            flags[3].SendMessage("OnClick");
+            Assert.Equal("Japan", window.m_ChooseCountryLabel.text);
+            TestHost.Answered(server, "SET_USER_DISPLAY_COUNTRY", window.ClickOKButton);
+            Assert.Equal("JP", me.Country);
+            Assert.Equal(("Flag_of_Japan", "JPN"), (profile.m_Flag.spriteName, profile.m_CountryName.text));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<FlagSelectMessageWindow>());
+            profile.ClickXButton();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>() == null));
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>()?.m_CountryName.text == "JPN"));
+        }
+
         [Fact]
         public void GiftFromAFriendsProfileCostsGemsOnceADayAndReachesHisMailBox()
         {

@@ -272,16 +272,26 @@ namespace Game.Tests
             Assert.True(Wait(() => Find<League.LGIngameRacingWindow>() == null));
         }
 
-        // The lobby's group competition announcement (the start-up's GROUP_COMPETITION work) names the player's team, and its
-        // button opens the event window on the competition's page.
+        // A player on a team of the running group competition (he opened its page from the top bar's event window) is told of
+        // it at the game's next start: the lobby's start-up (its GROUP_COMPETITION work, after the day's dice are rolled) shows
+        // the announcement, which names the player's team, and its button opens the event window on the competition's page.
         [Fact]
         public void GroupCompetitionAnnouncementNamesTheTeamAndOpensItsPage()
         {
-            Boot();
-            GroupCompetitionCtrl.Instance.SendGetCompetitionAnnouncement();
+            Console.SetOut(log);
+            server = TestHost.BootToLobby();
+            Find<TopBarManager>().PopupEventWindow();
+            Func<SolleZa.EventSystemEventMenuItem> item = () => UnityEngine.Object.FindObjectsOfType<SolleZa.EventSystemEventMenuItem>().SingleOrDefault(m => m.GetData.sCmd == "group_competition");
+            Assert.True(Wait(() => item() != null));
+            item().ClickMenuItem();
+            Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
+            Assert.Null(Find<GroupCompetitionAnnouncement>());
+            Assert.True(Start.Program.Run("lobby"), log.ToString()); // the game started again (the saved login signs in by itself)
             GroupCompetitionAnnouncement popup = null;
             Assert.True(Wait(() => (popup = Find<GroupCompetitionAnnouncement>()) != null), log.ToString());
-            Assert.Matches("^Team [1-3]$", popup.m_GroupNameMultLang.FindLabel("TeamName").text);
+            Assert.Equal(LobbyHost.LobbyState.GROUP_COMPETITION, LobbyHost.MonoRef.GetLobbyState());
+            var team = server.CmdHandlers["GET_GROUP_COMPETITION_RANK"](server.FindPlayer(NetCnct.Instance.ArkID), new System.Text.Json.Nodes.JsonObject())["my_group"];
+            Assert.Equal("Team " + ((int)team + 1), popup.m_GroupNameMultLang.FindLabel("TeamName").text);
             popup.OpenEventWindow();
             Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
         }
