@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Ark;
 
 /// <summary>
-/// Process-wide holder of the VIP level table; it also writes the player's tier and points into
-/// UserData.
+/// Process-wide holder of the VIP level table; it also writes the player's tier, points and the
+/// tier's rates into UserData.
 /// </summary>
 public class VipMessageCtrl
 {

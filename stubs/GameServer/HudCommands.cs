@@ -83,7 +83,7 @@ namespace GameServer
 				Func<Player, double, int, JsonObject> row = (q, score, rank) => new JsonObject
 				{
 					["rank"] = rank, ["nickname"] = q.Nickname, ["score"] = score, ["reward"] = new JsonObject { ["coin"] = rank >= 1 && rank <= RankRewards.Length ? RankRewards[rank - 1] : 0 },
-					["game_level"] = q.Level, ["custom_country"] = string.Empty, ["user_id"] = q.ArkId, ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = q.ArkId },
+					["game_level"] = q.Level, ["custom_country"] = q.Country, ["user_id"] = q.ArkId, ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = q.ArkId },
 				};
 				int mine = ranked.FindIndex(s => s.Key == p) + 1;
 				DateTime now = DateTime.UtcNow;

@@ -276,7 +276,7 @@ namespace GameServer
 			{
 				["winner_list"] = new JsonArray(m_slWinners.GetValueOrDefault(FeatStr(d, "card_id"), new List<Player>()).Select(w => (JsonNode)new JsonObject
 				{
-					["user_id"] = w.ArkId, ["nickname"] = w.Nickname, ["custom_country"] = "US", ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty },
+					["user_id"] = w.ArkId, ["nickname"] = w.Nickname, ["custom_country"] = w.Country, ["third_party_info"] = new JsonObject { ["type"] = "guest", ["id"] = string.Empty },
 				}).ToArray()),
 			};
 			CmdHandlers["GET_USER_SPECIAL_BONUS_INFO"] = (p, d) =>

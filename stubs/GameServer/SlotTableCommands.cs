@@ -130,7 +130,7 @@ namespace GameServer
 					seats[i.ToString()] = new JsonObject
 					{
 						["user_id"] = p.ArkId, ["gift_data"] = gifts,
-						["extra_data"] = new JsonObject { ["nickname"] = p.Nickname, ["game_level"] = p.Level, ["vip_level"] = p.VipLevel, ["third_party_info"] = ThirdParty(p), ["custom_country"] = "US" },
+						["extra_data"] = new JsonObject { ["nickname"] = p.Nickname, ["game_level"] = p.Level, ["vip_level"] = p.VipLevel, ["third_party_info"] = ThirdParty(p), ["custom_country"] = p.Country },
 					};
 				}
 				to = Seated(t).ToList();

@@ -245,7 +245,7 @@ namespace GameServer
 				{
 					["gift_id"] = g.Id.ToString(), ["user_id"] = g.From.ArkId, ["nickname"] = g.From.Nickname, ["msg"] = g.Msg,
 					["coin_receive"] = g.Coin, ["timestamp"] = g.Time, ["new_tag"] = Today(g.Time), ["can_collect"] = true,
-					["type"] = g.Type, ["custom_country"] = "US", ["third_party_info"] = ThirdParty(g.From),
+					["type"] = g.Type, ["custom_country"] = g.From.Country, ["third_party_info"] = ThirdParty(g.From),
 				});
 			return new JsonObject { ["gift_list"] = list };
 		}
