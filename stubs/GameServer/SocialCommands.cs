@@ -63,6 +63,7 @@ namespace GameServer
 			using (var stream = typeof(StandInServer).Assembly.GetManifestResourceStream(name))
 			using (var bytes = new System.IO.MemoryStream()) { stream.CopyTo(bytes); return bytes.ToArray(); }
 		}
+
 		static readonly Dictionary<string, double> s_redEnvelopeCoins = new Dictionary<string, double> { ["big_win"] = 1000, ["mega_win"] = 2000, ["super_win"] = 5000 };
 		readonly List<(Player To, double Value)> m_redEnvelopes = new List<(Player, double)>();
 
