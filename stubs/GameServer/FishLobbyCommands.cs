@@ -51,7 +51,7 @@ namespace GameServer
 					JsonObject Row(Player q, int rank) => new JsonObject
 					{
 						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["third_party_info"] = ThirdParty(q), ["level"] = q.Level, ["vip_level"] = q.VipLevel,
-						["country"] = "US", ["score"] = rank > 0 ? FishWins[q] : 0, ["rank"] = rank,
+						["country"] = q.Country, ["score"] = rank > 0 ? FishWins[q] : 0, ["rank"] = rank,
 						["reward"] = new JsonObject { ["coin"] = rank >= 1 && rank <= FishRankRewards.Length ? FishRankRewards[rank - 1] : 0 },
 					};
 					System.DateTime now = System.DateTime.UtcNow;

@@ -198,7 +198,7 @@ namespace GameServer
 					init = new JsonObject
 					{
 						["bet"] = x.Bet, ["round"] = "1",
-						["player_data"] = new JsonObject { ["seat"] = 0, ["name"] = s.Player.Nickname, ["country"] = "US", ["score"] = x.Score, ["bullets"] = x.Bullets, ["third_party_type"] = "guest" },
+						["player_data"] = new JsonObject { ["seat"] = 0, ["name"] = s.Player.Nickname, ["country"] = s.Player.Country, ["score"] = x.Score, ["bullets"] = x.Bullets, ["third_party_type"] = "guest" },
 						["opp_data"] = new JsonObject { ["seat"] = 1, ["name"] = "Rival", ["country"] = "US", ["score"] = x.RivalScore, ["bullets"] = x.RivalBullets, ["online"] = 1 },
 					};
 				}

@@ -292,7 +292,7 @@ namespace GameServer
 		{
 			return new JsonObject
 			{
-				["user_id"] = int.Parse(p.ArkId).ToString(), ["nickname"] = p.Nickname, ["country"] = "US", ["vip_lv"] = p.VipLevel, // the table's id (init_player's, a number) ["level"] = p.Level, ["coin"] = p.Coin,
+				["user_id"] = int.Parse(p.ArkId).ToString(), ["nickname"] = p.Nickname, ["country"] = p.Country, ["vip_lv"] = p.VipLevel, // the table's id (init_player's, a number) ["level"] = p.Level, ["coin"] = p.Coin,
 				["third_party_info"] = new JsonObject { ["type"] = p.FromType ?? string.Empty, ["id"] = p.FromId ?? string.Empty },
 			};
 		}
@@ -321,7 +321,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["seat"] = 0, ["id"] = p.ArkId, ["name"] = p.Nickname, ["coin"] = p.Coin, ["gem"] = p.Gem,
-				["vip_lv"] = p.VipLevel, ["level"] = p.Level, ["weapon"] = FishWeapon(p), ["country"] = "US", ["fb_id"] = string.Empty, ["bet_value"] = FishBet(p),
+				["vip_lv"] = p.VipLevel, ["level"] = p.Level, ["weapon"] = FishWeapon(p), ["country"] = p.Country, ["fb_id"] = string.Empty, ["bet_value"] = FishBet(p),
 			};
 		}
 
@@ -338,7 +338,7 @@ namespace GameServer
 					["total"] = ranked.Count,
 					["leader"] = new JsonArray(ranked.Skip(start).Take((int?)d["count"] ?? ranked.Count).Select((q, i) => (JsonNode)new JsonObject
 					{
-						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["country"] = "US", ["level"] = q.Level, ["vip_level"] = q.VipLevel,
+						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["country"] = q.Country, ["level"] = q.Level, ["vip_level"] = q.VipLevel,
 						["score"] = FishWins[q], ["rank"] = start + i + 1, ["coin"] = q.Coin, ["gem"] = q.Gem, ["reward"] = Reward(start + i + 1),
 						["third_party_info"] = new JsonObject { ["type"] = q.FromType ?? string.Empty, ["id"] = q.FromId ?? string.Empty },
 					}).ToArray()),
