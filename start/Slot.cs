@@ -34,9 +34,19 @@ namespace Start
                 Say("tap Spin");
                 Call(FieldOf(T("MachineHostEx"), "m_InputCtrlEx").GetValue(null), "OnClickSpinButton");
             }, () => s_Seen.ContainsKey("SPIN_EX")))) return false;
-            // Shown: the wheels stopped on the server's board and its award played out (the machine is ready again).
+            // Shown: the wheels stopped on the server's board and its award played out (the machine is ready again); a big
+            // win's share-win window (BigWinMessage) is closed by its close button.
             object host = T("QUAVATO.MainGameHostEx").GetField("MonoRef").GetValue(null);
-            if (!Frames("spin shown", () => Field(host, "NowGameStatus").ToString() == "ReadyToSpin")) return false;
+            if (!Frames("spin shown", () =>
+            {
+                UObject share = UObject.FindObjectOfType(T("BigWinMessage"));
+                if (share != null)
+                {
+                    Say("share-win window: " + Field(share, "m_BigWinType") + " " + Field(Field(share, "m_WinCoinLabel"), "text") + "; tap its close");
+                    Call(share, "OnClickXButton");
+                }
+                return share == null && Field(host, "NowGameStatus").ToString() == "ReadyToSpin";
+            })) return false;
             var board = (List<short[]>)Call(UObject.FindObjectOfType(T("QUAVATO.WheelBlockControllerEx")), "GetResultAry");
             Say("board " + string.Join(" | ", board.Select(r => string.Join(" ", r))) + "; coins " + s_Server.FindPlayer(ArkId()).Coin);
             return true;
@@ -142,6 +152,21 @@ namespace Start
             SetField(info, "m_InfoBoard", board);
             SetField(info, "m_SwitchAtlasTool", board.gameObject.AddComponent(T("QUAVATO.SwitchAtlasTool"))); // the platform's style (CustomSettingData)
             SetField(info, "m_PanelRedepthTool", board.gameObject.AddComponent(T("QUAVATO.PanelRedepthTool")));
+        }
+
+        /// <summary>The share-win window's machine icon (BigWinMessage's Awake copies it under its icon root).</summary>
+        [Prefab("SHARE_WIN_MESSAGE_ICON_M_Prefab")]
+        static void ShareWinIcon(GameObject prefab) { prefab.AddComponent(T("MachineIcon_M_Pic")); }
+
+        /// <summary>The share-win window's title sprites, a frame each: the big win's by BigWinType (bigwin, megawin, superwin), the
+        /// jackpot's (jackpot, grand, major, minor).</summary>
+        [Holds("BigWinMessage")]
+        static void ShareWinWindow(Component window)
+        {
+            Inner(window, "m_BigWinSp", "UISprite", "NGUISpriteChange");
+            ((List<string>)Field(Field(window, "m_BigWinSp"), "m_sprites")).AddRange(new[] { "bigwin", "megawin", "superwin" });
+            Inner(window, "m_JackpotWinSp", "UISprite", "NGUISpriteChange");
+            ((List<string>)Field(Field(window, "m_JackpotWinSp"), "m_sprites")).AddRange(new[] { "jackpot", "grand", "major", "minor" });
         }
 
         /// <summary>The auto-spin menu's item template: a count button (its labels, a click sender and a collider) it copies per count.</summary>

@@ -493,6 +493,12 @@ public static class PopUpMessageCtrl
 
     public static GameObject ShowMachineEffectPopUpMessage(MachineEffectMessageType type, JSON data, bool _bIsLock = true, bool _bIsDarkCover = true, Action finishCallback = null)
     {
+        // The share-win window's InitUI takes the data and a flag (whether its close raises its finish callback): the lock
+        // flag, which its callers all set. Given the callback instead, its InitUI would not fit and the base SetData would run.
+        if (type == MachineEffectMessageType.SHARE_WIN_MESSAGE)
+        {
+            return Open(type.ToString(), false, data, _bIsLock);
+        }
         return Open(type.ToString(), false, data, finishCallback);
     }
 

@@ -1,6 +1,6 @@
 // The slot achievements of the game-server stand-in: each player's goals, a chain of levels per goal kind.
 //   START_GAME_EX (SlotCommands') also carries social_data{achievement_info: the player's goal of each chain
-//        {sub_achievement_id, rule (SPIN, WIN, BET: a SlotAchievementRule), remainder}}; a finished chain sends none.
+//        {sub_achievement_id, rule (SPIN, WIN, BET, BIG_WIN: a SlotAchievementRule), remainder}}; a finished chain sends none.
 //   UPDATE_ACHIEVEMENT_SCORE {achi_data_pack: [{achi_data{all_achievement_data: [{sub_achievement_id, remainder,
 //        is_max_level, delta_score}], user_id, ts}, signature}]} -> each current goal's delta_score is taken off its
 //        remainder: {all_achievement_data: per goal {sub_achievement_id, remainder, is_max_level}, or once it is reached
@@ -21,6 +21,7 @@ namespace GameServer
 		{
 			("SPIN", new[] { ("000101", 1.0), ("000102", 10.0), ("000103", 50.0) }),
 			("WIN", new[] { ("000201", 5000.0), ("000202", 50000.0) }),
+			("BIG_WIN", new[] { ("000301", 3.0), ("000302", 10.0) }),
 			("BET", new[] { ("000506", 10000.0) }),
 		};
 		/// <summary>The settings' achievement_update_rate and achievement_save_rate: the seconds between the client's syncs

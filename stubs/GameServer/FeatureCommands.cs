@@ -5,6 +5,9 @@
 //   PK_NEXT_ROUND {battle_id} -> {game_id, game_name}: a won round of a battle with more rounds; PK_RETRY {battle_id} -> the
 //        same: a lost round past the first, not collected, or 804 (tickets short); else 802. PK_JOIN_ROUND {next_battle_id or
 //        retry_battle_id} -> {battle_id}: the battle's next round, or its round again for the room's tickets.
+//   PK_RETRYD {battle_id} -> {game_id, game_name}: a lost round that PK_RETRY takes, in a room that prices the retry-down
+//        (the round below the lost one, for the room's retry-down tickets), or 804 (tickets short); else 802.
+//        PK_JOIN_ROUND {retryd_battle_id} -> {battle_id}: the battle goes on from that round, the tickets taken then.
 //   PK_PLAY_AGAIN {battle_id} -> {game_id, game_name}: a tied round, not collected; else 802. PK_JOIN_ROUND {play_battle_id}
 //        -> {battle_id}: the tied round played again, at no tickets (the join sends ticket 0; the tie panel shows no cost).
 //   PK_UPDATE_WINNER_LIST {battle_type "slots"} -> {battle_winner_list[{battle_id, room_type, winner_user_info}]}: the won
@@ -34,8 +37,9 @@ namespace GameServer
 			public readonly HashSet<int> Collected = new HashSet<int>();
 		}
 
-		// PK rooms: type, tickets (to join, and to retry a round), line bet, prize of a won round (the prize list: it times the rounds won).
-		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000 }, new object[] { "mid", 3, 25, 80000 }, new object[] { "high", 5, 100, 300000 } };
+		// PK rooms: type, tickets (to join, and to retry a round), line bet, prize of a won round (the prize list: it times the rounds won),
+		// tickets to retry down (a lost round's retry from the round below it; 0: the room offers none).
+		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000, 0 }, new object[] { "mid", 3, 25, 80000, 2 }, new object[] { "high", 5, 100, 300000, 3 } };
 		// A battle has PkRounds rounds (the rooms' prize lists: the prize reached by each round won); a won round goes on to the
 		// next, the last one's prize is collected in the PK lobby. A lost round keeps the prize of the rounds won before it;
 		// past the first round, the lose panel offers it again for the room's tickets for PkRetrySeconds.
@@ -94,6 +98,12 @@ namespace GameServer
 				if (b == null || !PkCanRetry(b)) return new JsonObject { ["status_id"] = 802 };
 				return Feature(p).Ticket < PkTickets(b) ? new JsonObject { ["status_id"] = 804 } : PkGame(b.Room);
 			};
+			CmdHandlers["PK_RETRYD"] = (p, d) =>
+			{
+				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
+				if (b == null || !PkCanRetryDown(b)) return new JsonObject { ["status_id"] = 802 };
+				return Feature(p).Ticket < PkDownTickets(b) ? new JsonObject { ["status_id"] = 804 } : PkGame(b.Room);
+			};
 			CmdHandlers["PK_PLAY_AGAIN"] = (p, d) =>
 			{
 				PkBattle b = PkFind(p, FeatStr(d, "battle_id"));
@@ -102,13 +112,19 @@ namespace GameServer
 			CmdHandlers["PK_JOIN_ROUND"] = (p, d) =>
 			{
 				FeatureState f = Feature(p);
-				string next = FeatStr(d, "next_battle_id"), retry = FeatStr(d, "retry_battle_id"), again = FeatStr(d, "play_battle_id");
-				if (next != string.Empty || retry != string.Empty || again != string.Empty)
+				string next = FeatStr(d, "next_battle_id"), retry = FeatStr(d, "retry_battle_id"), again = FeatStr(d, "play_battle_id"), down = FeatStr(d, "retryd_battle_id");
+				if (next != string.Empty || retry != string.Empty || again != string.Empty || down != string.Empty)
 				{
-					PkBattle b = PkFind(p, next + retry + again);
-					if (b == null || !(next != string.Empty ? PkCanNext(b) : retry != string.Empty ? PkCanRetry(b) && f.Ticket >= PkTickets(b) : PkCanPlayAgain(b))) return new JsonObject { ["status_id"] = 802 };
+					PkBattle b = PkFind(p, next + retry + again + down);
+					if (b == null || !(next != string.Empty ? PkCanNext(b) : retry != string.Empty ? PkCanRetry(b) && f.Ticket >= PkTickets(b)
+						: down != string.Empty ? PkCanRetryDown(b) && f.Ticket >= PkDownTickets(b) : PkCanPlayAgain(b))) return new JsonObject { ["status_id"] = 802 };
 					if (next != string.Empty) b.Round++;
 					else if (retry != string.Empty) f.Ticket -= PkTickets(b);
+					else if (down != string.Empty)
+					{
+						f.Ticket -= PkDownTickets(b);
+						b.Round--;
+					}
 					b.Score = b.OppScore = 0;
 					b.LeftSpin = b.OppLeftSpin = PkSpins;
 					b.End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds;
@@ -178,6 +194,7 @@ namespace GameServer
 					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = user, ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
 					["pre_prize"] = PkRoomPrize(b) * (b.Round - 1), ["cur_prize"] = result == 1 ? PkRoomPrize(b) : 0, ["total_prize"] = PkPrize(b), ["can_next_round"] = PkCanNext(b),
 					["can_get_prize"] = PkPrizeDue(b), ["can_retry"] = PkCanRetry(b), ["retry_ticket"] = PkTickets(b), ["retry_left_time"] = PkRetrySeconds,
+					["can_retry_down"] = PkCanRetryDown(b), ["retry_down_round"] = b.Round - 1, ["retry_down_ticket"] = PkDownTickets(b),
 				};
 			};
 			CmdHandlers["PK_GET_PRIZE"] = (p, d) =>
@@ -295,6 +312,8 @@ namespace GameServer
 
 		static double PkRoomPrize(PkBattle b) { return (int)PkRoom(b.Room)[3]; }
 
+		static int PkDownTickets(PkBattle b) { return (int)PkRoom(b.Room)[4]; }
+
 		/// <summary>The room's machine (low, mid, high play the first, second, third game).</summary>
 		static JsonObject PkGame(string room)
 		{
@@ -308,6 +327,8 @@ namespace GameServer
 		static bool PkCanNext(PkBattle b) { return PkResult(b) == 1 && b.Round < PkRounds; }
 
 		static bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > 1 && !b.Prized; }
+
+		static bool PkCanRetryDown(PkBattle b) { return PkCanRetry(b) && PkDownTickets(b) > 0; }
 
 		static bool PkCanPlayAgain(PkBattle b) { return PkResult(b) == 2 && !b.Prized; }
 

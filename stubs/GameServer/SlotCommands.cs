@@ -11,10 +11,13 @@
 //   SPIN_EX {bet_id, bet_lines_or_ways} -> takes line bet x lines from the coins, pays the line
 //     wins: wheel_blocks[{id, result_wheels, bingo[], bingo_type 0}], this/total_win_amount,
 //     win_type, game_state{sg_state 1, current_sg_id 0} on a trigger, social_data{balance, single_win, user_status,
-//     game_level_info (LevelUpInfo) when the spin levels the player up}.
+//     game_level_info (LevelUpInfo) when the spin levels the player up, big_win_info (BigWinInfo) for a big win}.
 //   NEXT_FEVER_EX {sg_id} -> sg_state 1 (INIT: sg_map "0" spins done, "1" total, "3" strips),
 //     then per free spin sg_state 2, 3 on the last (sg_map "2" the spin's wheel block; with the
-//     last, "3" the main game strips); this_win_amount, total_win_amount (the free game's sum).
+//     last, "3" the main game strips); this_win_amount, total_win_amount (the free game's sum), social_data{balance,
+//     big_win_info for a big win of the spin}.
+//   SHARE_COUPON {coupon_id} -> {}: the share-win window's coupon of a big win (shared or closed), taken once; another
+//     player's, an unknown or a taken one: status 1.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,6 +59,9 @@ namespace GameServer
 			return info;
 		}
 
+		/// <summary>The big wins' coupons (coupon_id -> its player, taken by SHARE_COUPON).</summary>
+		readonly Dictionary<string, (Player player, bool shared)> m_coupons = new Dictionary<string, (Player, bool)>();
+
 		/// <summary>A player's unfinished free game.</summary>
 		sealed class FreeGame { public int Done, Total, LineBet, BetId; public double Won; public bool Started; }
 		readonly Dictionary<Player, FreeGame> m_freeGames = new Dictionary<Player, FreeGame>();
@@ -65,6 +71,16 @@ namespace GameServer
 			CmdHandlers["START_GAME_EX"] = StartGameEx;
 			CmdHandlers["SPIN_EX"] = SpinEx;
 			CmdHandlers["NEXT_FEVER_EX"] = NextFeverEx;
+			CmdHandlers["SHARE_COUPON"] = (p, d) =>
+			{
+				string id = (string)d["coupon_id"] ?? string.Empty;
+				lock (m_coupons)
+				{
+					if (!m_coupons.TryGetValue(id, out var c) || c.player != p || c.shared) return new JsonObject { ["status_id"] = 1, ["error"] = "no such coupon" };
+					m_coupons[id] = (p, true);
+				}
+				return new JsonObject();
+			};
 			AddSlotTableHandlers(); // the slot table's seats, emoji and gifts (SlotTableCommands.cs)
 		}
 
@@ -140,8 +156,30 @@ namespace GameServer
 			return new JsonObject { ["id"] = 0, ["result_wheels"] = Numbered(board), ["bingo"] = bingo, ["bingo_type"] = 0 };
 		}
 
-		/// <summary>win_type from the win over the total bet: 0 none, 1 normal, 4 big (10x), 7 golden (50x).</summary>
-		static int WinTypeOf(double win, double totalBet) { return win <= 0 ? 0 : win >= totalBet * 50 ? 7 : win >= totalBet * 10 ? 4 : 1; }
+		/// <summary>The multiples of the total bet a win is big (10), mega (25) and super (50) from: the client's win sounds
+		/// (WinEffectManager's big_win from 10 times the bet, mega_win from 25, super_win from 50).</summary>
+		static readonly (int times, string type)[] s_bigWins = { (50, "superwin"), (25, "megawin"), (10, "bigwin") };
+
+		/// <summary>win_type from the win over the total bet: 0 none, 1 normal, 4 big, 5 mega, 6 super (s_bigWins).</summary>
+		static int WinTypeOf(double win, double totalBet) { return win <= 0 ? 0 : win >= totalBet * 50 ? 6 : win >= totalBet * 25 ? 5 : win >= totalBet * 10 ? 4 : 1; }
+
+		/// <summary>
+		/// social_data.big_win_info of a win at or past the big-win multiple of the total bet (s_bigWins), for the share-win
+		/// window (BigWinMessage) and the achievements: {type (bigwin, megawin, superwin), big_win (the win), coupon_id (a new
+		/// coupon of the player's)}; null below it.
+		/// </summary>
+		JsonObject BigWinInfo(Player p, double win, double totalBet)
+		{
+			string type = s_bigWins.Where(b => win >= totalBet * b.times).Select(b => b.type).FirstOrDefault();
+			if (win <= 0 || type == null) return null;
+			string coupon;
+			lock (m_coupons)
+			{
+				coupon = "C" + (m_coupons.Count + 1);
+				m_coupons[coupon] = (p, false);
+			}
+			return new JsonObject { ["type"] = type, ["big_win"] = win, ["coupon_id"] = coupon };
+		}
 
 		JsonObject SpinEx(Player p, JsonObject data)
 		{
@@ -166,6 +204,8 @@ namespace GameServer
 				["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win, ["user_status"] = UserStatus(p) },
 			};
 			if (p.Level > level) reply["social_data"]["game_level_info"] = LevelUpInfo(p, level);
+			JsonObject bigWin = BigWinInfo(p, win, totalBet);
+			if (bigWin != null) reply["social_data"]["big_win_info"] = bigWin;
 			int scatters = board.Sum(reel => reel.Skip(1).Take(Rows).Count(s => s == Scatter));
 			if (scatters >= 3)
 			{
@@ -198,10 +238,13 @@ namespace GameServer
 			map["0"] = fg.Done;
 			map["2"] = block;
 			if (end) map["3"] = Numbered(strips);
+			JsonObject social = new JsonObject { ["balance"] = p.Coin };
+			JsonObject bigWin = BigWinInfo(p, win, fg.LineBet * Paylines.Length);
+			if (bigWin != null) social["big_win_info"] = bigWin;
 			return new JsonObject
 			{
 				["sg_id"] = 0, ["sg_state"] = end ? 3 : 2, ["sg_map"] = map, ["this_win_amount"] = win, ["total_win_amount"] = fg.Won,
-				["win_type"] = WinTypeOf(win, fg.LineBet * Paylines.Length), ["social_data"] = new JsonObject { ["balance"] = p.Coin },
+				["win_type"] = WinTypeOf(win, fg.LineBet * Paylines.Length), ["social_data"] = social,
 			};
 		}
 	}

@@ -66,6 +66,7 @@ namespace Game.Tests
             server = TestHost.Boot("slot");
             var player = server.FindPlayer(NetCnct.Instance.ArkID);
             server.MahjongJackpotChance = 1;
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 3, 4, 5, 6, 7 }.Select(id => new[] { id }).ToArray(); // boards that pay nothing (no big win's share window first)
             JsonNode social = null;
             var spin = server.CmdHandlers["SPIN_EX"];
             server.CmdHandlers["SPIN_EX"] = (p, d) => { var r = spin(p, d); social = r["social_data"]; return r; };

@@ -45,7 +45,12 @@ namespace Game.Tests
             server.SlotStrips[DragonCtrl.s_sNowMachineID] = StandInServer.DefaultStrips.Select((s, r) => r < reels ? strip : s).ToArray();
         }
 
-        static bool Ready() => Machine.NowGameStatus == MainGameHostEx.GameStatus.ReadyToSpin;
+        /// <summary>The machine is ready to spin again; a big win's share-win window is closed first (its close button).</summary>
+        static bool Ready()
+        {
+            UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton();
+            return Machine.NowGameStatus == MainGameHostEx.GameStatus.ReadyToSpin;
+        }
 
         static short[][] VisibleBoard()
         {
@@ -74,6 +79,34 @@ namespace Game.Tests
             Assert.Equal(coins - bet + win, Player.Coin);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             Assert.Single(replies["SPIN_EX"]);
+        }
+
+        // Job 45: a spin whose win passes the big-win multiple (10 times the total bet: SPIN_EX's social_data.big_win_info)
+        // opens the share-win window after the round with its type and amount, and counts toward the big-win goal; its close
+        // takes the window's coupon (SHARE_COUPON). A small win (5 times the bet) opens none and counts nothing.
+        [Fact]
+        public void BigWinOpensTheShareWindowWithItsTypeAndAmountAndCountsForTheBigWinGoal()
+        {
+            var goals = SlotAchievementCalculator.Instance;
+            double Left() => goals.SlotAchievementDataList.Single(g => g.m_Rule == SlotAchievementRule.BIG_WIN).m_dRemainder;
+            Assert.True(TestHost.Wait(() => goals.SlotAchievementDataList.Any(g => g.m_Rule == SlotAchievementRule.BIG_WIN)));
+            double left = Left(), bet = SlotGameDataEx.s_dTotalBetValue;
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 7, 7, 7, 3, 3 }.Select(id => new[] { id }).ToArray(); // three 7s on every payline
+            Bar.OnSpinClick(null, EventArgs.Empty);
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            Assert.Equal(20 * bet, (double)replies["SPIN_EX"][0]["this_win_amount"]);
+            Assert.Equal(("bigwin", (20 * bet).ToString("N0"), "Fantastic!"), (share.m_BigWinSp.mSprite.spriteName, share.m_WinCoinLabel.text, share.m_TitleLabel.text));
+            Assert.Equal(left - 1, Left());
+            TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(Ready));
+
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 3, 3, 3, 4, 5 }.Select(id => new[] { id }).ToArray(); // three 3s on every payline
+            Bar.OnSpinClick(null, EventArgs.Empty);
+            Assert.True(TestHost.Wait(() => replies["SPIN_EX"].Count == 2 && Machine.NowGameStatus == MainGameHostEx.GameStatus.ReadyToSpin));
+            Assert.Equal(5 * bet, (double)replies["SPIN_EX"][1]["this_win_amount"]);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<BigWinMessage>());
+            Assert.Equal(left - 1, Left());
         }
 
         /// <summary>Presses spin on a board with 3 scatters: the free game is won, and the down bar shows its start button.</summary>
@@ -126,9 +159,9 @@ namespace Game.Tests
             var goals = SlotAchievementCalculator.Instance;
             Assert.True(TestHost.Wait(() => goals.SlotAchievementDataList.Any(g => g.m_sAchievementID == "000102")));
             var start = server.Achievements(Player);
-            Assert.Equal(new[] { "000102", "000201", "000506" }, start.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "000102", "000201", "000301", "000506" }, start.Keys.OrderBy(k => k));
             Assert.Equal((10, 10000), (start["000102"], start["000506"]));
-            Assert.Equal(new[] { "000102", "000201" }, goals.SlotAchievementDataList.Select(g => g.m_sAchievementID).OrderBy(k => k));
+            Assert.Equal(new[] { "000102", "000201", "000301" }, goals.SlotAchievementDataList.Select(g => g.m_sAchievementID).OrderBy(k => k));
             var synced = new List<(float time, JsonObject sent)>();
             var handler = server.CmdHandlers["UPDATE_ACHIEVEMENT_SCORE"];
             server.CmdHandlers["UPDATE_ACHIEVEMENT_SCORE"] = (p, d) => { lock (synced) synced.Add((Time.time, d)); return handler(p, d); };
@@ -136,7 +169,7 @@ namespace Game.Tests
             double Won(int spin) => (double)replies["SPIN_EX"][spin]["this_win_amount"];
 
             // Two spins, then the next sync; a third spin 2 s before the sync after it.
-            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 7, 7, 7, 3, 3 }.Select(id => new[] { id }).ToArray(); // three 7s on every payline
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 3, 3, 3, 4, 5 }.Select(id => new[] { id }).ToArray(); // three 3s on every payline
             for (int spin = 0; spin < 3; spin++)
             {
                 if (spin == 2) Assert.True(TestHost.Wait(() => synced.Count == 1 && goals.SyneTimer <= 2));
