@@ -153,7 +153,7 @@ namespace Start
         static void PkWinButtons(Component panel) { if (Field(panel, "m_GetPrizeBtn") == null) Buttons(panel, "m_LobbyBtn", "m_NextRoundBtn", "m_GetPrizeBtn"); }
 
         /// <summary>The lost battle's buttons, each of its own (the panel shows one of get prize and lobby; their colliders go off
-        /// while a request is out).</summary>
+        /// while a request is out); the retry's and the retry-down's each show their round (a label on the button).</summary>
         [Holds("PKTournament.PKTourWindowLose")]
         static void PkLoseButtons(Component panel)
         {
@@ -161,6 +161,12 @@ namespace Start
             Buttons(panel, "m_LobbyBtn", "m_GetPrizeBtn", "m_RetryBtn", "m_RetryDownBtn");
             foreach (var (obj, button) in new[] { ("m_LobbyBtnObj", "m_LobbyBtn"), ("m_GetBtnObj", "m_GetPrizeBtn"), ("m_RetryBtnObj", "m_RetryBtn"), ("m_RetryDownBtnObj", "m_RetryDownBtn") })
                 SetField(panel, obj, ((Component)Field(panel, button)).gameObject);
+            foreach (var (rounds, button) in new[] { ("m_RetryRoundNumAry", "m_RetryBtn"), ("m_RetryDownRoundNumAry", "m_RetryDownBtn") })
+            {
+                Array labels = Array.CreateInstance(T("UILabel"), 1);
+                labels.SetValue(Part(((Component)Field(panel, button)).gameObject, "UILabel"), 0);
+                SetField(panel, rounds, labels);
+            }
         }
 
         /// <summary>The tug-of-war bar's two sides (each a bar sprite).</summary>

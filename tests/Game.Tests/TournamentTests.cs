@@ -128,7 +128,9 @@ namespace Game.Tests
 
         // PK tickets: a round past the first, lost, is played again by the lose panel's retry for the room's tickets (3),
         // which the panel shows with those held; with too few, the retry opens the ticket shop with the server's products
-        // instead. A purchase the store answers unpaid credits nothing, a paid one its tickets (5) once.
+        // instead. A purchase the store answers unpaid credits nothing, a paid one its tickets (5) once. The panel also offers
+        // the room's retry-down (round one, 2 tickets): with too few it opens the ticket shop too (no PK_RETRYD); with the
+        // bought tickets it plays on from round one (PK_RETRYD, then the join by retryd_battle_id), its tickets taken once.
         [Fact]
         public void PkLostRoundIsRetriedForTheRoomsTicketsAndTicketsAreBoughtOnlyWhenPaid()
         {
@@ -140,7 +142,8 @@ namespace Game.Tests
             foreach (string held in new[] { "7", "4" })
             {
                 Assert.Equal((held, "3", "2"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RetryTicketUI.text, lose.m_RoundUI.text));
-                Assert.True(lose.m_RetryBtnObj.activeSelf);
+                Assert.True(lose.m_RetryBtnObj.activeSelf && lose.m_RetryDownBtnObj.activeSelf);
+                Assert.Equal(("2", "1"), (lose.m_RetryDownTicketUI.text, lose.m_RetryDownRoundNumAry[0].text));
                 lose = PkRound<PKTourWindowLose>(player, lose.ClickRetryBtn);
             }
             Assert.Equal(("1", "2"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
@@ -150,9 +153,17 @@ namespace Game.Tests
             TestHost.Answered(server, "MAKE_ORDER", () => product.OnBuyClick());
             Assert.True(Wait(() => !BuyCtrl.Instance.IsBuying));
             Assert.Equal("1", lose.m_PlayerCurrentTicketsLabel.text);
+            int retried = 0;
+            var retryDown = server.CmdHandlers["PK_RETRYD"];
+            server.CmdHandlers["PK_RETRYD"] = (p, d) => { retried++; return retryDown(p, d); };
+            TestHost.Answered(server, "GET_TICKET_PRODUCT_LIST", () => lose.ClickRetryDownBtn());
+            Assert.Equal(0, retried);
             PlatformStore.SetNextPurchasePaidForTest();
             TestHost.Answered(server, "COMMIT_PURCHASE", () => product.OnBuyClick());
             Assert.Equal("6", lose.m_PlayerCurrentTicketsLabel.text);
+            lose = PkRound<PKTourWindowLose>(player, lose.ClickRetryDownBtn);
+            Assert.Equal((1, "4", "1"), (retried, lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
+            Assert.False(lose.m_RetryDownBtnObj.activeSelf);
         }
 
         // A tied round (the rival's boards count as the player's) shows the tie panel, whose play-again (PK_PLAY_AGAIN) plays
