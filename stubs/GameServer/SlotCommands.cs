@@ -14,8 +14,8 @@
 //     game_level_info (LevelUpInfo) when the spin levels the player up, big_win_info (BigWinInfo) for a big win}.
 //   NEXT_FEVER_EX {sg_id} -> sg_state 1 (INIT: sg_map "0" spins done, "1" total, "3" strips),
 //     then per free spin sg_state 2, 3 on the last (sg_map "2" the spin's wheel block; with the
-//     last, "3" the main game strips); this_win_amount, total_win_amount (the free game's sum), social_data{balance,
-//     big_win_info for a big win of the spin}.
+//     last, "3" the main game strips); this_win_amount, total_win_amount (the free game's sum), social_data{balance; with
+//     the last, big_win_info when the free game's sum is a big win (the machine shows one share-win window a round)}.
 //   SHARE_COUPON {coupon_id} -> {}: the share-win window's coupon of a big win (shared or closed), taken once; another
 //     player's, an unknown or a taken one: status 1.
 using System;
@@ -239,7 +239,7 @@ namespace GameServer
 			map["2"] = block;
 			if (end) map["3"] = Numbered(strips);
 			JsonObject social = new JsonObject { ["balance"] = p.Coin };
-			JsonObject bigWin = BigWinInfo(p, win, fg.LineBet * Paylines.Length);
+			JsonObject bigWin = end ? BigWinInfo(p, fg.Won, fg.LineBet * Paylines.Length) : null;
 			if (bigWin != null) social["big_win_info"] = bigWin;
 			return new JsonObject
 			{
