@@ -1,7 +1,7 @@
 // The achievements of the game-server stand-in: each player's goals, a chain of levels per goal kind, and the profile's
 // achievements tab (the levels reached, their points and coin rewards).
 //   START_GAME_EX (SlotCommands') also carries social_data{achievement_info: the player's slot goal of each chain
-//        {sub_achievement_id, rule (SPIN, WIN, BET: a SlotAchievementRule), remainder}}; a finished chain sends none.
+//        {sub_achievement_id, rule (SPIN, WIN, BIG_WIN, BET: a SlotAchievementRule), remainder}}; a finished chain sends none.
 //   UPDATE_ACHIEVEMENT_SCORE {achi_data_pack: [{achi_data{all_achievement_data: [{sub_achievement_id, remainder,
 //        is_max_level, delta_score}], user_id, ts}, signature}]} -> each current slot goal's delta_score is taken off its
 //        remainder: {all_achievement_data: per goal {sub_achievement_id, remainder, is_max_level}, or once it is reached
@@ -36,6 +36,7 @@ namespace GameServer
 		{
 			("Game", "SPIN", new[] { ("000101", 1.0, 10, 1000.0), ("000102", 10.0, 20, 5000.0), ("000103", 50.0, 50, 20000.0) }),
 			("Game", "WIN", new[] { ("000201", 5000.0, 10, 1000.0), ("000202", 50000.0, 50, 20000.0) }),
+			("Game", "BIG_WIN", new[] { ("000301", 3.0, 10, 2000.0), ("000302", 10.0, 20, 10000.0) }),
 			("Game", "BET", new[] { ("000506", 10000.0, 10, 1000.0) }),
 			("General", "", new[] { ("000701", 1.0, 10, 2000.0) }),
 		};
