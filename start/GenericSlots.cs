@@ -218,8 +218,9 @@ namespace Start
         }
 
         /// <summary>
-        /// The match-3 board: 5 columns (the stand-in's M3Cols) of 5 shown symbols and 5 waiting above, columns 0-4 in use, and
-        /// the fall of a spin and of an elimination (their speeds).
+        /// The match-3 board: 5 columns (the stand-in's M3Cols) of 5 shown symbols and 5 waiting above (and above them 5 more
+        /// places, where an elimination's new symbols enter), columns 0-4 in use, and the fall of a spin and of an elimination
+        /// (their speeds). A symbol's animator holds its clips' events the round waits on.
         /// </summary>
         [Holds("QUAVATO.M3G_WheelBlockCtrl")]
         static void Match3Board(Component block)
@@ -229,20 +230,25 @@ namespace Start
             {
                 Component wheel = Part(block.gameObject, "QUAVATO.M3G_Wheel");
                 wheel.transform.localPosition = new Vector3(c * 100, 0, 0);
-                foreach (var row in new[] { ("m_TopSymbolAry", 600), ("m_VsblSymbolAry", 0) })
+                foreach (var row in new[] { ("m_TopSymbolAry", 600 + 100 * StandInServer.M3Rows, 2 * StandInServer.M3Rows), ("m_VsblSymbolAry", 0, StandInServer.M3Rows) })
                 {
-                    Array symbols = Array.CreateInstance(T("QUAVATO.M3G_Symbol"), StandInServer.M3Rows);
+                    Array symbols = Array.CreateInstance(T("QUAVATO.M3G_Symbol"), row.Item3);
                     for (int r = 0; r < symbols.Length; r++)
                     {
                         Component symbol = Part(wheel.gameObject, "QUAVATO.G94_Symbol");
                         SetField(symbol, "m_Image", symbol.gameObject.AddComponent<UnityEngine.UI.Image>());
-                        SetField(symbol, "m_Anime", symbol.gameObject.AddComponent<Animator>()); // its stop, vanish and reshow clips
+                        Animator anime = symbol.gameObject.AddComponent<Animator>(); // its stop, vanish and reshow clips
+                        ClipEvent(anime, "Brake", "BrakeAnimaEnd"); // the brake's end brings the symbol to rest (a falling diamond's after its own stop)
+                        ClipEvent(anime, "DiamondStop", "DiamondStopEnd");
+                        SetField(symbol, "m_Anime", anime);
+                        Fill(symbol, 1); // its collect and wild-change images, its particles
                         symbol.transform.localPosition = new Vector3(0, row.Item2 + 200 - r * 100, 0);
                         symbols.SetValue(symbol, r);
                     }
                     SetField(wheel, row.Item1, symbols);
                 }
-                SetField(wheel, "m_ReadyToFallPos", new Vector3(0, 1200, 0));
+                SetField(wheel, "m_iTopSymVsblMinIndex", (short)StandInServer.M3Rows); // the top's first rows wait for an elimination's new symbols
+                SetField(wheel, "m_ReadyToFallPos", new Vector3(0, 1800, 0));
                 wheels.SetValue(wheel, c);
             }
             SetField(block, "m_WheelAry", wheels);
@@ -251,6 +257,16 @@ namespace Start
             var falls = (IList)Field(Field(block, "m_FallParamList"), "List");
             foreach (string name in new[] { "SpinFall", "EliminateFall" })
                 falls.Add(New("QUAVATO.GenericGameDataSet.M3G_FallingParam", "m_FallingName", name, "m_fBeginSpeed", 50f, "m_fGravity", 10f, "m_fTargetSpeed", 200f));
+        }
+
+        /// <summary>G94's award: the win text it shows over each run (a text) and the win figures' font.</summary>
+        [Holds("QUAVATO.G94_AwardCtrl")]
+        static void G94Award(Component award)
+        {
+            Component text = Template("G94_AwardText", "QUAVATO.G94_CollectTextCtrl");
+            if (((Array)Field(text, "m_TextAry"))?.Length is null or 0) SetField(text, "m_TextAry", new[] { text.gameObject.AddComponent<UnityEngine.UI.Text>() });
+            SetField(award, "m_AwardTextAnime", text.gameObject);
+            SetField(award, "m_AwardNumFontAry", new[] { new Font() });
         }
 
         /// <summary>The generic down bar's prefab name (the down bar input copies it) and its anchor.</summary>

@@ -298,5 +298,11 @@ namespace Start
             for (int i = 0; i < fields.Length; i += 2) SetField(o, (string)fields[i], fields[i + 1]);
             return o;
         }
+
+        /// <summary>An animator state's clip, as the art's: it calls the method at its end (a second, as every state here).</summary>
+        static void ClipEvent(Animator animator, string state, string function)
+        {
+            animator.SetStateClip(state, new AnimationClip { name = state, events = new[] { new AnimationEvent { time = 1f, functionName = function } } });
+        }
     }
 }

@@ -340,9 +340,10 @@ namespace GameServer
 		/// M3G_MG_SPIN takes the bet and drops a new board; M3G_MG_FALL (while the last board had runs)
 		/// removes the runs' cells, the rest falls and the symbols above fill each column from the top.
 		/// Each reply: pre_fall_symbols (what waits above each column), result_symbols (the columns, top
-		/// to bottom), fall_symbols (per column, the rows' new symbols or 0; FALL only), eliminate_list
+		/// to bottom), fall_symbols (per column, M3Rows places above the waiting symbols: 0, then the new ones that
+		/// enter them, top to bottom; FALL only), eliminate_list
 		/// [{symbol_id, pos (per column, 1 for each cell of a run of 3 or more in a row or column),
-		/// win}], this_win, total_win (the round's), win_type, feature_data{collect_level 0, collect_count};
+		/// win}], this_win, total_win (the round's), win_type, feature_data{collect_level 1 (the first level: no collect symbols here), collect_count 0};
 		/// the last board of a round with M3SgScatters scatters: special_game_symbols (1 at each).
 		/// </summary>
 		JsonObject Match3(Player p, string name, JsonObject data)
@@ -431,9 +432,10 @@ namespace GameServer
 					int n = M3Rows - kept.Count;
 					List<int> drop = round.Above[c].Skip(round.Above[c].Count - n).ToList();
 					round.Above[c].RemoveRange(round.Above[c].Count - n, n);
-					round.Above[c].InsertRange(0, Enumerable.Range(0, n).Select(_ => m_random.Next(1, M3Symbols + 1)));
+					List<int> added = Enumerable.Range(0, n).Select(_ => m_random.Next(1, M3Symbols + 1)).ToList();
+					round.Above[c].InsertRange(0, added);
 					round.Board[c] = drop.Concat(kept).ToList();
-					fall.Add(new JsonArray(Enumerable.Range(0, M3Rows).Select(r => (JsonNode)(r < n ? drop[r] : 0)).ToArray()));
+					fall.Add(new JsonArray(Enumerable.Range(0, M3Rows).Select(r => (JsonNode)(r < M3Rows - n ? 0 : added[r - (M3Rows - n)])).ToArray()));
 				}
 			}
 			// Runs: 3 or more of a symbol in a row or a column.
@@ -465,7 +467,7 @@ namespace GameServer
 			{
 				["pre_fall_symbols"] = Columns(round.Above), ["result_symbols"] = Columns(round.Board), ["eliminate_list"] = eliminate,
 				["this_win"] = win, ["total_win"] = round.Won, ["win_type"] = round.Won <= 0 ? 0 : round.Won >= round.TotalBet * 10 ? 4 : 1,
-				["feature_data"] = new JsonObject { ["collect_level"] = 0, ["collect_count"] = 0 },
+				["feature_data"] = new JsonObject { ["collect_level"] = 1, ["collect_count"] = 0 },
 			};
 			if (fall != null) game["fall_symbols"] = fall;
 			return game;

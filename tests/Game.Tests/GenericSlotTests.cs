@@ -249,21 +249,38 @@ namespace Game.Tests
         }
 
         // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board
-        // onto the columns' symbols. (The symbols come to rest on their brake clip's event, which the art holds.)
+        // onto the columns' symbols, which come to rest on their brake clip's event; a board's runs are eliminated and the
+        // rest falls (M3G_MG_FALL) until a board has none. The round's win, paid by the server, shows on the down bar and the
+        // machine stands by (the win cleared): the play button takes the next spin (rounds until one has had a fall).
         [Fact]
-        public void Match3SpinFromTheLobbyTakesTheBetAndDropsTheServersBoard()
+        public void Match3RoundFromTheLobbyFallsToItsEndShowsItsWinAndTakesTheNextSpin()
         {
+            server.M3SgScatters = StandInServer.M3Cols * StandInServer.M3Rows + 1; // no special game
             Lobby.Enter("dalverexGummyParty");
             var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
-            var play = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().m_PlayBtnEvent;
+            var bar = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>();
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
-            double coins = Player.Coin;
-            var spin = Round(play, "M3G_MG_SPIN");
-            var board = spin["result_symbols"].AsArray().Select(c => c.AsArray().Select(v => (int)v)).ToArray();
+            JsonNode last = null;
+            int falls = 0, rounds = 0;
+            var answer = server.CmdHandlers["GG_PROCESS"];
+            server.CmdHandlers["GG_PROCESS"] = (p, d) => { var r = answer(p, d); last = r["game_data"]?.DeepClone(); falls += (string)d["command_name"] == "M3G_MG_FALL" ? 1 : 0; return r; };
             int[] Shown(M3G_Wheel w) => Field<M3G_Symbol[]>(w, "m_VsblSymbolAry").Select(x => Field<M3G_SymbolSetting.SymbolSettingInfo>(x, "m_SymbolInfo")?.SymbolID ?? 0).ToArray();
             var wheels = UnityEngine.Object.FindObjectOfType<M3G_WheelBlockCtrl>().m_WheelAry;
-            Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
-            Assert.Equal(coins - 4 * 5 + (double)spin["this_win"], Player.Coin); // the first bet (4 x 5) and the board's runs
+            while (falls == 0 && rounds < 5)
+            {
+                double coins = Player.Coin;
+                var spin = Round(bar.m_PlayBtnEvent, "M3G_MG_SPIN");
+                rounds++;
+                var board = spin["result_symbols"].AsArray().Select(c => c.AsArray().Select(v => (int)v)).ToArray();
+                Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
+                Assert.True(TestHost.Wait(() => Stage(host) == "PlatformTime")); // the round's end, handed to the platform
+                double won = (double)last["total_win"];
+                Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's runs
+                Assert.Equal(won, bar.WinNumberCounter.dTargetNumber);
+                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            }
+            Assert.True(falls > 0);
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
     }
 

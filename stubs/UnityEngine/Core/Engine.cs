@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the player loop. Keeps every live GameObject and MonoBehaviour and runs,
-// frame by frame, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame coroutines and
-// delayed Destroy, as Unity orders them. Exceptions thrown by game code are logged and the loop goes on.
+// frame by frame, Start, FixedUpdate, Update, Invoke, coroutines, animation events, LateUpdate, OnGUI, end-of-frame
+// coroutines and delayed Destroy, as Unity orders them. Exceptions thrown by game code are logged and the loop goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -387,6 +387,7 @@ namespace UnityEngine
             foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_EnabledCalled && mb.m_Started) Call(mb, Msg.Update);
             RunInvokes();
             ResumeCoroutines(Phase.Update);
+            Animator.FireEvents();
             foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_EnabledCalled && mb.m_Started) Call(mb, Msg.LateUpdate);
             GUIHost.Pass(() => { foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_EnabledCalled && mb.m_Started) Call(mb, Msg.OnGUI); });
             ResumeCoroutines(Phase.EndOfFrame);
@@ -410,7 +411,7 @@ namespace UnityEngine
         {
             // Objects made by OnDestroy while others go (a singleton asked for again) are destroyed too.
             for (int pass = 0; pass < 10 && RootGameObjects().Count > 0; pass++) foreach (var go in RootGameObjects()) DestroyNow(go);
-            s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear();
+            s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear(); Animator.s_WithEvents.Clear();
         }
     }
 }

@@ -1,5 +1,9 @@
 // Stand-in for the Unity engine (Animator, Animation and their parts): keeps the parameters and the
-// state asked for; no clips exist, so every state lasts one second of game time and nothing moves.
+// state asked for; no clips exist, so every state lasts one second of game time and nothing moves. The host
+// may give a state the clip the art's controller plays there with its events (AnimationEvent: a method sent,
+// as Unity does, to the animator's object's components as the state's time passes the event's time, in the
+// frame after Update), and a bool parameter that takes the animator into a state (an any-state transition).
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -42,12 +46,15 @@ namespace UnityEngine
     {
         internal const float StateLength = 1f;
 
-        class LayerState { public int hash; public float time; public float since; public float weight; }
+        class LayerState { public int hash; public float time; public float since; public float weight; public float fired = -1f; }
 
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         readonly Dictionary<string, AnimatorControllerParameterType> types = new Dictionary<string, AnimatorControllerParameterType>();
         readonly Dictionary<int, LayerState> layers = new Dictionary<int, LayerState>();
         bool playback = true;
+        readonly Dictionary<int, AnimationClip> clips = new Dictionary<int, AnimationClip>();
+        readonly Dictionary<string, string> transitions = new Dictionary<string, string>();
+        internal static readonly List<Animator> s_WithEvents = new List<Animator>();
 
         public float speed { get; set; } = 1f;
         public bool isInitialized { get { return gameObject.activeInHierarchy; } }
@@ -69,7 +76,12 @@ namespace UnityEngine
         void Set(string name, object value, AnimatorControllerParameterType type) { values[name] = value; types[name] = type; }
         T Get<T>(string name) { object v; return values.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
 
-        public void SetBool(string name, bool value) { Set(name, value, AnimatorControllerParameterType.Bool); }
+        public void SetBool(string name, bool value)
+        {
+            Set(name, value, AnimatorControllerParameterType.Bool);
+            string state;
+            if (value && transitions.TryGetValue(name, out state)) Play(state);
+        }
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetInteger(string name, int value) { Set(name, value, AnimatorControllerParameterType.Int); }
         public void SetTrigger(string name) { Set(name, true, AnimatorControllerParameterType.Trigger); }
@@ -101,8 +113,12 @@ namespace UnityEngine
         {
             var s = Advance(layer);
             if (s.hash != stateNameHash || !float.IsNegativeInfinity(normalizedTime))
+            {
                 s.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * StateLength;
+                s.fired = s.time > 0f ? s.time : -1f; // a state played from its start fires its events at time 0 too
+            }
             s.hash = stateNameHash;
+            if (clips.ContainsKey(stateNameHash) && !s_WithEvents.Contains(this)) s_WithEvents.Add(this);
         }
 
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
@@ -120,7 +136,57 @@ namespace UnityEngine
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
-            return new[] { new AnimatorClipInfo { clip = new AnimationClip { length = StateLength } } };
+            AnimationClip clip;
+            return new[] { new AnimatorClipInfo { clip = clips.TryGetValue(Advance(layerIndex).hash, out clip) ? clip : new AnimationClip() } };
+        }
+
+        /// <summary>The host's part (the art's controller; not a Unity API): the clip the state plays, with its events.</summary>
+        public void SetStateClip(string state, AnimationClip clip) { clips[StringToHash(state)] = clip; }
+        /// <summary>The host's part (not a Unity API): the bool parameter, set true, takes the animator into the state.</summary>
+        public void SetTransition(string boolParameter, string state) { transitions[boolParameter] = state; }
+
+        /// <summary>The frame's animation events: each playing state's clip events whose time the state passed since the last frame
+        /// (while the animator's object is active and it is enabled), sent to the object's components.</summary>
+        internal static void FireEvents()
+        {
+            foreach (var a in s_WithEvents.ToArray())
+            {
+                if (a.m_Destroyed) { s_WithEvents.Remove(a); continue; }
+                foreach (var layer in new List<int>(a.layers.Keys))
+                {
+                    var s = a.Advance(layer);
+                    float from = s.fired;
+                    int hash = s.hash;
+                    s.fired = s.time;
+                    AnimationClip clip;
+                    if (!a.isActiveAndEnabled || a.m_GameObject.m_Transform.root.m_GameObject.m_Blank || !a.clips.TryGetValue(hash, out clip)) continue;
+                    foreach (var e in clip.events)
+                        if (e.time > from && e.time <= s.time && s.hash == hash && a.isActiveAndEnabled) Send(a.m_GameObject, e, clip);
+                }
+            }
+        }
+
+        /// <summary>As Unity: the method of the event's name on each of the object's components, taking nothing, the event, or its
+        /// parameter of the method's type (float, int or an enum, string, object).</summary>
+        static void Send(GameObject go, AnimationEvent e, AnimationClip clip)
+        {
+            bool any = false;
+            foreach (var mb in go.GetComponents<MonoBehaviour>())
+            {
+                var m = Engine.FindMethod(mb.GetType(), e.functionName, 1);
+                object[] args = null;
+                if (m != null)
+                {
+                    var t = m.GetParameters()[0].ParameterType;
+                    args = new[] { t == typeof(AnimationEvent) ? e : t == typeof(float) ? e.floatParameter : t == typeof(int) ? e.intParameter
+                        : t.IsEnum ? Enum.ToObject(t, e.intParameter) : t == typeof(string) ? e.stringParameter : (object)e.objectReferenceParameter };
+                }
+                else m = Engine.FindMethod(mb.GetType(), e.functionName, 0);
+                if (m == null) continue;
+                any = true;
+                Engine.Invoke(mb, m, args);
+            }
+            if (!any) Debug.LogError("AnimationEvent '" + e.functionName + "' on animation '" + clip.name + "' on object '" + go.name + "' has no receiver!");
         }
 
         /// <summary>Any state name may be played here, so every state exists.</summary>
@@ -139,7 +205,19 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
-        public float length { get; internal set; }
+        public float length { get; internal set; } = Animator.StateLength;
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+        public void AddEvent(AnimationEvent evt) { var l = new List<AnimationEvent>(events) { evt }; events = l.ToArray(); }
+    }
+
+    public sealed class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
     }
 
     public sealed class AnimationState
