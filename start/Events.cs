@@ -383,7 +383,9 @@ namespace Start
         [Holds("FishHunterLobbyMain")]
         static void FishLobbyRightButtons(Component lobby) { NewObject("RightRoot", lobby.transform).AddComponent(T("FH_LobbyRightRoot")); }
 
-        // The gashapon (PopUpMessage/FH_CACHAPON): its machine and price button prefabs, one machine background material.
+        // The gashapon (PopUpMessage/FH_CACHAPON): its machine and price button prefabs, one machine background material; its
+        // animator with the clip event relay on one object: a bought draw ("winend") takes it to its closing clip, whose event
+        // (PlayTarget) opens the prize window.
         [Prefab("PopUpMessage/FH_CACHAPON")]
         static void GashaponWindow(GameObject prefab) { prefab.AddComponent(T("Cachapon.FH_CachaponWindow")); }
 
@@ -393,6 +395,21 @@ namespace Start
             SetField(window, "m_FHMachinePrefab", Template("FH_CachaponMachine", "Cachapon.FH_CachaponMachineCtrl").gameObject);
             SetField(window, "m_BtnPrefab", Template("FH_CachaponBtn", "Cachapon.FH_CachaponBtnCtrl").gameObject);
             SetField(window, "m_BgParticleMaterial", new Material[1]);
+            Animator animator = AnimationEvents(window, "m_WindowAniEvent", "Cachapon.FH_CachaponAniEvent", "m_WindowAni");
+            animator.SetTransition("winend", "CachaponUI_end");
+            ClipEvent(animator, "CachaponUI_end", "PlayTarget");
+        }
+
+        // A gashapon machine: its animator with the clip event relay; the draw's clip on the machine shows the prizes at its end (MachineEnd).
+        [Holds("Cachapon.FH_CachaponMachineCtrl")]
+        static void GashaponMachine(Component machine) { ClipEvent(AnimationEvents(machine, "m_AniEvent", "Cachapon.FH_CachaponAniEvent", "m_MachineAni"), "Cachapon_Machine_End", "MachineEnd"); }
+
+        /// <summary>Sets the component's clip event relay (a part of its prefab, of the class) and its animator, on the relay's object; returns the animator.</summary>
+        static Animator AnimationEvents(Component host, string relay, string type, string animator)
+        {
+            Animator a = Asset(host, relay, type).gameObject.AddComponent<Animator>();
+            SetField(host, animator, a);
+            return a;
         }
 
         // The prize window of the gashapon and the fishing boats (PopUpMessage/FH_CachaponRewardWindow): its prize card prefab.

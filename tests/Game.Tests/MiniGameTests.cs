@@ -211,7 +211,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GashaponDrawSpendsTheMachinesGemsAndPricesOutOfReachTurnRed()
+        public void GashaponDrawSpendsTheMachinesGemsAndItsPrizeWindowCreditsThePrizes()
         {
             FishLobby();
             Player.Gem = 95;
@@ -224,7 +224,7 @@ namespace Game.Tests
             Assert.Equal("90", buttons[1].m_CurrencyLabel.text);
             Assert.Equal(Color.white, buttons[1].m_CurrencyLabel.color);
 
-            // Draw it and confirm: the server charges 90 gems and pays ten prizes; the machine shows the 5 gems left
+            // Draw it and confirm: the server charges 90 gems and pays ten prizes (coins); the machine shows the 5 gems left
             // and both prices (10, 90) are now out of reach. The confirm panel, once up, is put away by its OK.
             double coin = Player.Coin;
             buttons[1].OnClickPriceBtn();
@@ -235,6 +235,16 @@ namespace Game.Tests
             Assert.Equal(5, Player.Gem);
             Assert.True(Player.Coin >= coin + 10 * 1000);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
+            // The draw's clip opens the prize window with its ten cards; skipped and collected, the game's coins are the
+            // server's, and the gashapon takes draws again (its close button back).
+            FH_CachaponRewardWindow prize = null;
+            Assert.True(Wait(() => (prize = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 10));
+            prize.ClickSkipAll();
+            prize.ClickCollectBtn();
+            Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
+            Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
+            var close = (BoxCollider)typeof(FH_CachaponWindow).GetField("m_CloseBtnCollider", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<FH_CachaponWindow>());
+            Assert.Equal(Vector3.one, close.transform.localScale);
         }
 
         [Fact]

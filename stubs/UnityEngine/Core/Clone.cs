@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Instantiate. Copies a GameObject with its components and children the
 // way Unity's serializer does: serialized fields (public or [SerializeField], not [NonSerialized]) are
 // copied, [Serializable] classes, arrays and lists are copied deeply, and references to objects inside the
-// copied hierarchy point at the copies. Engine-made components copy all their fields.
+// copied hierarchy point at the copies. Engine-made components copy all their fields (their tables into their own).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -122,13 +122,21 @@ namespace UnityEngine
 
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
+            bool engine = src is Component && src.GetType().Assembly == s_Engine;
             foreach (var f in Fields(src.GetType()))
             {
-                try { f.SetValue(dst, CopyValue(f.GetValue(src), map, depth)); }
+                try { f.SetValue(dst, engine && f.GetValue(src) is IDictionary d ? CopyTable(d, map, depth) : CopyValue(f.GetValue(src), map, depth)); }
                 catch (Exception) { /* a field the clone can't take keeps its constructed value */ }
             }
         }
-        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        /// <summary>An engine-made component's table (an Animator's parameters, states and clips): the copy's own.</summary>
+        static IDictionary CopyTable(IDictionary d, Dictionary<Object, Object> map, int depth)
+        {
+            var nd = (IDictionary)NewInstance(d.GetType());
+            foreach (DictionaryEntry e in d) nd[e.Key] = CopyValue(e.Value, map, depth + 1);
+            return nd;
+        }
+                static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
         {
             switch (v)
             {
