@@ -425,11 +425,14 @@ namespace Start
             LangTexts(window, "m_TipMult", "tip_text");
         }
 
+        // A boat's board: its name and look per boat kind; its door's animator with the clip event relay (the door's clip reports
+        // its end, DoorOpenOver, after which the board shows a sailing boat's countdown or an arrived one's reward button).
         [Holds("FH_FishBoat.FH_FishBoatMissionBoard")]
         static void FishBoatBoard(Component board)
         {
             SetField(board, "m_BoatNameAry", Array.CreateInstance(T("MultLangBehaviour"), 3));
             SetField(board, "m_BoatSkinAry", new GameObject[3]);
+            ClipEvent(AnimationEvents(board, "m_AnimationCtrl", "FH_FishBoat.FH_FishBoatBoardAniCtrl", "m_DoorAnimation"), "FishGame_DoorAni", "DoorOpenOver");
         }
 
         // The layered gift (PopUpMessage/FH_MULT_GIFT): its two gifts and its fortune wheel, eight prizes (an award label and a

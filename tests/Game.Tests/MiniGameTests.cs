@@ -256,6 +256,9 @@ namespace Game.Tests
             FH_FishBoat.FH_FishBoatMissionBoard[] boats = null;
             Assert.True(Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
             EngineHost.RunFrames(60);
+            // Once its door's clip is over, Taco's board counts down its hour at sea.
+            CountDownTimer timer = null;
+            Assert.True(Wait(() => (timer = boats[1].GetComponentInChildren<CountDownTimer>()) != null && timer.getCountDownTime() is > 3500 and < 3600 && timer.m_TimerLabel.text != string.Empty));
 
             // Taco's reward tapped while it sails: refused. Nemo's: its 20000 coins, once (it sails again).
             double coin = Player.Coin;
