@@ -196,7 +196,7 @@ namespace Start
             // The main game's music per feature level (its clips in the audio manager, which plays through its source pool).
             string[] music = Enumerable.Range(1, 3).Select(l => "mg_music_" + l).ToArray();
             SetField(Get("QUAVATO.G94_GameHost"), "m_MG_BGM_KeyList", music);
-            GameMusic((Component)Get("QUAVATO.SlotAudioManager"), music);
+            GameMusic((Component)Get("QUAVATO.SlotAudioManager"), music.Append("sg_music").ToArray()); // and the special game's
         }
 
         [Holds("QUAVATO.M3G_SymbolSetting")]
@@ -292,10 +292,14 @@ namespace Start
             SetField(dots, "m_BallBase", dot);
         }
 
-        /// <summary>G94's free game board: its Spine keys' six slots (in, loop, out of the board and of its extra part) and the extra part's key per language (en, zh_Hant, zh_Hans, ja).</summary>
+        /// <summary>G94's free game board: its Spine keys' six slots (in, loop, out of the board and of its extra part) and the extra part's key per language (en, zh_Hant, zh_Hans, ja);
+        /// its animator, whose closing clip ("Out") ends with the board's end (OnAnimeEnd).</summary>
         [Holds("QUAVATO.G94_FreeGameBoardCtrl")]
         static void G94FreeGameBoard(Component board)
         {
+            Animator animator = board.gameObject.AddComponent<Animator>();
+            ClipEvent(animator, "Out", "OnAnimeEnd");
+            SetField(board, "m_Animator", animator);
             Component keys = Part(board.gameObject, "QUAVATO.SpineAnimationCtrlEventKey");
             Array slots = Array.CreateInstance(T("QUAVATO.SpineAnimationCtrlEventKey+SpineAnimationCtrlInfo"), 6);
             for (int i = 0; i < slots.Length; i++) slots.SetValue(New("QUAVATO.SpineAnimationCtrlEventKey+SpineAnimationCtrlInfo"), i);
@@ -303,6 +307,19 @@ namespace Start
             SetField(board, "m_SpineKeyCtrl", keys);
             foreach (string f in new[] { "m_ExtraInKeyAry", "m_ExtraLoopKeyAry", "m_ExtraOutKeyAry" })
                 SetField(board, f, new[] { "en", "zh_Hant", "zh_Hans", "ja" }.Select(l => f.Substring(8, f.Length - 14) + "_" + l).ToArray());
+        }
+
+        /// <summary>G94's special game: its result board (you win) and the board's animator, whose clip, played as the board shows, starts
+        /// the way back to the main game at its loop (OnAnimeStartLoopEvent) and closes the board at its end (OnAnimeEndEvent).</summary>
+        [Holds("QUAVATO.G94_SpecialGameCtrl")]
+        static void G94SpecialGame(Component game)
+        {
+            Component board = Part(game.gameObject, "QUAVATO.G94_AnimeEvent");
+            board.gameObject.SetActive(false);
+            Animator animator = board.gameObject.AddComponent<Animator>();
+            ClipEvent(animator, "Show", "OnAnimeStartLoopEvent", "OnAnimeEndEvent");
+            animator.SetDefaultState("Show");
+            SetField(game, "m_YouWinBoard", board);
         }
 
         /// <summary>G94's next-level board: a board, check mark and toggle per collect level (its three collect symbols), its close text per language.</summary>

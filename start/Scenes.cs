@@ -299,10 +299,11 @@ namespace Start
             return o;
         }
 
-        /// <summary>An animator state's clip, as the art's: it calls the method at its end (a second, as every state here).</summary>
-        static void ClipEvent(Animator animator, string state, string function)
+        /// <summary>An animator state's clip, as the art's: it calls the methods one after another, evenly over its second (as every
+        /// state lasts here), the last at its end.</summary>
+        static void ClipEvent(Animator animator, string state, params string[] functions)
         {
-            animator.SetStateClip(state, new AnimationClip { name = state, events = new[] { new AnimationEvent { time = 1f, functionName = function } } });
+            animator.SetStateClip(state, new AnimationClip { name = state, events = functions.Select((f, i) => new AnimationEvent { time = (i + 1f) / functions.Length, functionName = f }).ToArray() });
         }
     }
 }

@@ -250,37 +250,42 @@ namespace Game.Tests
 
         // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board
         // onto the columns' symbols, which come to rest on their brake clip's event; a board's runs are eliminated and the
-        // rest falls (M3G_MG_FALL) until a board has none. The round's win, paid by the server, shows on the down bar and the
-        // machine stands by (the win cleared): the play button takes the next spin (rounds until one has had a fall).
+        // rest falls (M3G_MG_FALL) until a board has none. A last board with a scatter starts the special game: its board's
+        // closing clip leads to its spins (M3G_SG) to the server's last, and its result board shows the round's win (paid by
+        // the server) until its clip's end hands back to the main game, which stands by: the play button takes the next spin.
         [Fact]
-        public void Match3RoundFromTheLobbyFallsToItsEndShowsItsWinAndTakesTheNextSpin()
+        public void Match3RoundFromTheLobbyFallsThroughItsSpecialGameShowsItsWinAndTakesTheNextSpin()
         {
-            server.M3SgScatters = StandInServer.M3Cols * StandInServer.M3Rows + 1; // no special game
+            server.M3SgScatters = 1; // a scatter on the round's last board
             Lobby.Enter("dalverexGummyParty");
             var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
-            var bar = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>();
+            var play = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().m_PlayBtnEvent;
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             JsonNode last = null;
-            int falls = 0, rounds = 0;
+            int falls = 0, specials = 0;
             var answer = server.CmdHandlers["GG_PROCESS"];
-            server.CmdHandlers["GG_PROCESS"] = (p, d) => { var r = answer(p, d); last = r["game_data"]?.DeepClone(); falls += (string)d["command_name"] == "M3G_MG_FALL" ? 1 : 0; return r; };
+            server.CmdHandlers["GG_PROCESS"] = (p, d) =>
+            {
+                var r = answer(p, d);
+                last = r["game_data"]?.DeepClone();
+                falls += last?["fall_symbols"] != null ? 1 : 0;
+                specials += (string)d["command_name"] == "M3G_SG" ? 1 : 0;
+                return r;
+            };
+            double coins = Player.Coin;
+            var spin = Round(play, "M3G_MG_SPIN");
+            var board = spin["result_symbols"].AsArray().Select(c => c.AsArray().Select(v => (int)v)).ToArray();
             int[] Shown(M3G_Wheel w) => Field<M3G_Symbol[]>(w, "m_VsblSymbolAry").Select(x => Field<M3G_SymbolSetting.SymbolSettingInfo>(x, "m_SymbolInfo")?.SymbolID ?? 0).ToArray();
             var wheels = UnityEngine.Object.FindObjectOfType<M3G_WheelBlockCtrl>().m_WheelAry;
-            while (falls == 0 && rounds < 5)
-            {
-                double coins = Player.Coin;
-                var spin = Round(bar.m_PlayBtnEvent, "M3G_MG_SPIN");
-                rounds++;
-                var board = spin["result_symbols"].AsArray().Select(c => c.AsArray().Select(v => (int)v)).ToArray();
-                Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
-                Assert.True(TestHost.Wait(() => Stage(host) == "PlatformTime")); // the round's end, handed to the platform
-                double won = (double)last["total_win"];
-                Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's runs
-                Assert.Equal(won, bar.WinNumberCounter.dTargetNumber);
-                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
-            }
-            Assert.True(falls > 0);
+            Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
+            Assert.True(TestHost.Wait(() => Stage(host) == "SpecialGame"));
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            Assert.True(falls > 0 && specials > StandInServer.M3SgSpins); // its start and its spins (and their falls)
+            double won = (double)last["total_win"];
+            Assert.Equal(won.ToString("N0"), Field<UnityEngine.UI.Text>(UnityEngine.Object.FindObjectOfType<G94_SpecialGameCtrl>(), "m_YouWinNum").text);
+            Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's runs
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
+            Round(play, "M3G_MG_SPIN");
         }
     }
 

@@ -2,7 +2,8 @@
 // state asked for; no clips exist, so every state lasts one second of game time and nothing moves. The host
 // may give a state the clip the art's controller plays there with its events (AnimationEvent: a method sent,
 // as Unity does, to the animator's object's components as the state's time passes the event's time, in the
-// frame after Update), and a bool parameter that takes the animator into a state (an any-state transition).
+// frame after Update), a bool parameter that takes the animator into a state (an any-state transition), and the
+// state it starts in each time its object becomes active.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,6 +55,8 @@ namespace UnityEngine
         bool playback = true;
         readonly Dictionary<int, AnimationClip> clips = new Dictionary<int, AnimationClip>();
         readonly Dictionary<string, string> transitions = new Dictionary<string, string>();
+        string entry;
+        bool wasActive;
         internal static readonly List<Animator> s_WithEvents = new List<Animator>();
 
         public float speed { get; set; } = 1f;
@@ -144,6 +147,8 @@ namespace UnityEngine
         public void SetStateClip(string state, AnimationClip clip) { clips[StringToHash(state)] = clip; }
         /// <summary>The host's part (not a Unity API): the bool parameter, set true, takes the animator into the state.</summary>
         public void SetTransition(string boolParameter, string state) { transitions[boolParameter] = state; }
+        /// <summary>The host's part (not a Unity API): the state the animator plays from its start when its object becomes active.</summary>
+        public void SetDefaultState(string state) { entry = state; if (!s_WithEvents.Contains(this)) s_WithEvents.Add(this); }
 
         /// <summary>The frame's animation events: each playing state's clip events whose time the state passed since the last frame
         /// (while the animator's object is active and it is enabled), sent to the object's components.</summary>
@@ -152,6 +157,9 @@ namespace UnityEngine
             foreach (var a in s_WithEvents.ToArray())
             {
                 if (a.m_Destroyed) { s_WithEvents.Remove(a); continue; }
+                bool active = a.isActiveAndEnabled;
+                if (a.entry != null && active && !a.wasActive) a.Play(a.entry, 0, 0f);
+                a.wasActive = active;
                 foreach (var layer in new List<int>(a.layers.Keys))
                 {
                     var s = a.Advance(layer);
