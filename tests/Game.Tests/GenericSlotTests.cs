@@ -283,7 +283,7 @@ namespace Game.Tests
             Assert.True(falls > 0 && specials > StandInServer.M3SgSpins); // its start and its spins (and their falls)
             double won = (double)last["total_win"];
             Assert.Equal(won.ToString("N0"), Field<UnityEngine.UI.Text>(UnityEngine.Object.FindObjectOfType<G94_SpecialGameCtrl>(), "m_YouWinNum").text);
-            Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's runs
+            Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's win (its special game's too)
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             Round(play, "M3G_MG_SPIN");
         }
