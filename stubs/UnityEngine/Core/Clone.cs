@@ -136,7 +136,7 @@ namespace UnityEngine
             foreach (DictionaryEntry e in d) nd[e.Key] = CopyValue(e.Value, map, depth + 1);
             return nd;
         }
-                static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
         {
             switch (v)
             {

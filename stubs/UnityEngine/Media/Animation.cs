@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (Animator, Animation and their parts): keeps the parameters and the
 // state asked for; no clips exist, so every state lasts one second of game time and nothing moves. The host
 // may give a state the clip the art's controller plays there with its events (AnimationEvent: a method sent,
-// as Unity does, to the animator's object's components as the state's time passes the event's time, in the
-// frame after Update), a bool parameter that takes the animator into a state (an any-state transition), and the
+// as Unity does, to the animator's object's components as the state's time passes the event's time, checked
+// each frame after Update), a bool parameter that takes the animator into a state (an any-state transition), and the
 // state it starts in each time its object becomes active.
 using System;
 using System.Collections;
@@ -147,7 +147,7 @@ namespace UnityEngine
         public void SetStateClip(string state, AnimationClip clip) { clips[StringToHash(state)] = clip; }
         /// <summary>The host's part (not a Unity API): the bool parameter, set true, takes the animator into the state.</summary>
         public void SetTransition(string boolParameter, string state) { transitions[boolParameter] = state; }
-        /// <summary>The host's part (not a Unity API): the state the animator plays from its start when its object becomes active.</summary>
+        /// <summary>The host's part (not a Unity API): the state the animator (not a copy of it) plays from its start when its object becomes active.</summary>
         public void SetDefaultState(string state) { entry = state; if (!s_WithEvents.Contains(this)) s_WithEvents.Add(this); }
 
         /// <summary>The frame's animation events: each playing state's clip events whose time the state passed since the last frame
