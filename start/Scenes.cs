@@ -348,5 +348,12 @@ namespace Start
             for (int i = 0; i < fields.Length; i += 2) SetField(o, (string)fields[i], fields[i + 1]);
             return o;
         }
+
+        /// <summary>An animator state's clip, as the art's: it calls the methods one after another, evenly over its second (as every
+        /// state lasts here), the last at its end.</summary>
+        static void ClipEvent(Animator animator, string state, params string[] functions)
+        {
+            animator.SetStateClip(state, new AnimationClip { name = state, events = functions.Select((f, i) => new AnimationEvent { time = (i + 1f) / functions.Length, functionName = f }).ToArray() });
+        }
     }
 }
