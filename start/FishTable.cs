@@ -204,13 +204,16 @@ namespace Start
             NewObject("BoxCollider", jp.transform);
         }
 
-        /// <summary>The table jackpot's award board (the table's bundle; JackpotManager spawns it for the winner): its board's animator,
-        /// the won coins' text, the collect button and the coin drop.</summary>
+        /// <summary>The table jackpot's award board (the table's bundle; JackpotManager spawns it for the winner): its animator, whose
+        /// finish (IsFinished, set by the collect button) ends on OnDragonBoardFinished, the won coins' text, the collect button and the
+        /// coin drop.</summary>
         [Prefab("games:JACKPOT")]
         static void JackpotAwardBoard(GameObject prefab)
         {
             prefab.AddComponent<RectTransform>();
-            NewObject("Board", prefab.transform).AddComponent<Animator>();
+            Animator board = prefab.AddComponent<Animator>();
+            board.SetTransition("IsFinished", "Finish");
+            ClipEvent(board, "Finish", "OnDragonBoardFinished");
             Fill(prefab.AddComponent(T("JallaNia.JackpotWinner")), 0);
         }
 

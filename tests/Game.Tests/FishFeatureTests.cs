@@ -63,8 +63,9 @@ namespace Game.Tests
                 JackpotListBox first = Field<JackpotListBox>(jp, "m_FirstBox");
                 Assert.True(TestHost.Wait(() => first.gameObject.activeSelf));
                 Assert.Equal((run.Me.Nickname, pool.ToString("N0")), (Field<Text>(first, "m_NameText").text, Field<Text>(first, "m_AwardText").text));
-                board.OnGetClick();
-                EngineHost.RunFrames(150);
+                board.OnGetClick(); // the board's finish drops the win into the seat's money
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == run.Me.Coin, 3000), "the seat's money");
                 jp.OnJackpotClick(); // the banner's tap: the winners' list slides in
                 Assert.True(TestHost.Wait(() => Field<GameObject>(jp, "m_Openview").activeSelf && Field<bool>(jp, "m_IsWinnerListShowing")));
                 Assert.Single(run.Server.FishJackpotWins);

@@ -60,7 +60,7 @@ namespace JallaNia
                 {
                     PlayerUIManager.Instance.DoDelayHUDCoin(fish.Wins, arg.PlaySeat, delay + m_StayTime + m_FlyTime);
                 }
-                DropCoins(fish.Odds, fish.Wins, fish.WinType, arg.PlaySeat, fish.Pos, -1, -1, 0, delay);
+                FlyCoins(fish.Odds, arg.PlaySeat, fish.Pos, delay);
             }
         }
 
@@ -81,9 +81,33 @@ namespace JallaNia
 
         /// <summary>
         /// Coins for a win of odds times the bet at pos, flying to seat: one coin per 10 odds, at
-        /// least one and at most m_MaxCoins, after delay seconds.
+        /// least one and at most m_MaxCoins, after delay seconds. A reward's win (type 0: a board's,
+        /// a level-up's, a jackpot's) counts into the seat's money as they land; a skill's drops
+        /// (its type) are paid by its own board.
         /// </summary>
         public void DropCoins(int odds, double win, int winType, int seat, Vector3 pos = default(Vector3), int gem = -1, int ticket = -1, int itemID = 0, float delay = 0f, int crabID = -1)
+        {
+            if (m_CoinPrefab == null || PlayerUIManager.Instance == null)
+            {
+                return;
+            }
+            if (winType == 0 && win > 0)
+            {
+                PlayerUIManager.Instance.DoDelayHUDCoin(win, seat, delay + m_StayTime + m_FlyTime);
+            }
+            FlyCoins(odds, seat, pos, delay);
+            Vector3 collect = PlayerUIManager.Instance.GetMoneyTextPos(seat);
+            if (gem > 0)
+            {
+                DropGem(pos, seat, gem);
+            }
+            if (ticket > 0 && m_TicketPrefab != null)
+            {
+                Instantiate(m_TicketPrefab, transform).Trigger(pos, collect, ticket, IsSelf(seat));
+            }
+        }
+
+        void FlyCoins(int odds, int seat, Vector3 pos, float delay)
         {
             if (m_CoinPrefab == null || PlayerUIManager.Instance == null)
             {
@@ -96,14 +120,6 @@ namespace JallaNia
                 ShowDropCoin coin = Instantiate(m_CoinPrefab, transform);
                 Vector3 spread = new Vector3((i % 5 - 2) * 30f, (i / 5) * 30f, 0f);
                 coin.Trigger(pos + spread, Quaternion.identity, collect, delay + i * 0.05f, m_StayTime, m_FlyTime, 0f, i == 0);
-            }
-            if (gem > 0)
-            {
-                DropGem(pos, seat, gem);
-            }
-            if (ticket > 0 && m_TicketPrefab != null)
-            {
-                Instantiate(m_TicketPrefab, transform).Trigger(pos, collect, ticket, IsSelf(seat));
             }
         }
 
