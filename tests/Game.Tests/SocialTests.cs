@@ -254,6 +254,8 @@ namespace Game.Tests
             FlagSelectMessageWindow window = Shown<FlagSelectMessageWindow>();
             FlagBtn[] flags = Rows<FlagBtn>(window, 6);
             Assert.Equal(("Flag_of_the_United_States", "United States"), (flags[0].m_Flag.spriteName, window.m_ChooseCountryLabel.text));
+            flags[5].SendMessage("OnClick");
+            Assert.Equal("Unknown", window.m_ChooseCountryLabel.text); // the last flag (FA) by its place
             flags[3].SendMessage("OnClick");
             Assert.Equal("Japan", window.m_ChooseCountryLabel.text);
             TestHost.Answered(server, "SET_USER_DISPLAY_COUNTRY", window.ClickOKButton);
