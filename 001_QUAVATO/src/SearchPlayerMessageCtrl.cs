@@ -76,6 +76,8 @@ public class SearchPlayerMessageCtrl
 		{
 			this.m_RandomFriendDataList.Clear();
 			JSON dictionary = (JSON)cmdData["data"];
+			this.m_iFriendsCount = dictionary.ToInt("user_friend_count");
+			this.m_iMaxFriends = dictionary.ToInt("user_max_friend");
 			foreach (JSON item in dictionary.ToArray<JSON>("user_list"))
 			{
 				FriendData friendData = new FriendData();

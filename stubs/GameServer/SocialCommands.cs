@@ -5,7 +5,8 @@
 //        friends (status 2) and the requests to the player (status 1), in the order they were made:
 //        friend_id, nickname, game_level, status, third_party_info{type, id}}
 //   GET_RANDOM_USER -> {user_list: the other players that are no friends and not asked either way, the newest
-//        RandomUsers: nickname, game_level, user_id, third_party_info} (the add-friend page)
+//        RandomUsers: nickname, game_level, user_id, third_party_info}, user_friend_count, user_max_friend (as GET_FRIENDS)
+//        (the add-friend page)
 //   ADD_FRIEND {id_code} -> a request to that player: {error_msg ("" sent), reach_add_limit (no space left)}
 //   ACCEPT_FRIEND {friend_id, is_accepted} -> answers that player's request: {friend_id, is_accepted};
 //        status 1 for no such request.
@@ -74,6 +75,7 @@ namespace GameServer
 			{
 				["user_list"] = new JsonArray(m_byArkId.Values.Where(u => u != p && !m_friendLinks.Any(l => Link(l, p, u.ArkId))).Reverse().Take(RandomUsers)
 					.Select(u => (JsonNode)new JsonObject { ["nickname"] = u.Nickname, ["game_level"] = u.Level, ["user_id"] = u.ArkId, ["third_party_info"] = ThirdParty(u) }).ToArray()),
+				["user_friend_count"] = m_friendLinks.Count(l => l.Accepted && (l.From == p || l.To == p)), ["user_max_friend"] = MaxFriends(p),
 			};
 			CmdHandlers["ADD_FRIEND"] = AddFriend;
 			CmdHandlers["ACCEPT_FRIEND"] = AcceptFriend;

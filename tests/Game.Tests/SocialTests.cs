@@ -208,6 +208,7 @@ namespace Game.Tests
             DownBarManager.MonoRef.ClickFriendButton();
             var friends = Shown<FriendMessageWindow>();
             friends.m_TabButtonManager.m_TabButtonList[1].SendMessage("OnClick");
+            Assert.True(TestHost.Wait(() => friends.m_AddFriendWindow.m_FriendLimitLabel.text == "Friends: 0 / 50"), friends.m_AddFriendWindow.m_FriendLimitLabel.text); // her space (VIP 1)
             friends.m_AddFriendWindow.m_FriendCodeInputLabel.text = code;
             friends.m_AddFriendWindow.ClickSearchButton();
             ProfileMessageWindow profile = null;
