@@ -1,6 +1,8 @@
 // The lobby's gifts of the game-server stand-in: the lucky-day (birthday) gift (LuckyDayCtrl, LuckyDayWindow, opened by the
 // profile window's birthday button), the bag's paid items reaching the game's coins and the treasure bowl.
-//   GET_BIRTHDAY_STATUS -> {enable (1 while the player's birthday is not set), coin_reward (LuckyDayCoin x level)}
+//   GET_BIRTHDAY_STATUS -> {enable (1 while the player's birthday is not set), custom_birth (the set "MMDD", or ""),
+//        coin_reward (LuckyDayCoin x level)}; the same is a profile's birth_status (GET_USER_DISPLAY_INFO: the
+//        asker's own shows the birthday button while enable is 1, then the date).
 //   CHANGE_USER_BIRTHDAY {birthday "MMDD"} -> sets it and credits coin_reward once: {coin_reward, user_info}; refused
 //        (status_id 2) once set or for a date that is no day of the year.
 //   USE_ITEM -> as the bag's handler answers it, with user_info (the coins the items paid), which GameItemManager hands to
@@ -24,12 +26,19 @@ namespace GameServer
 		readonly Dictionary<Player, string> m_birthdays = new Dictionary<Player, string>();
 		readonly Dictionary<Player, (double pot, double paid, double latest)> m_bowls = new Dictionary<Player, (double, double, double)>();
 
+		/// <summary>A player's birthday state; only his own asking may set it (enable).</summary>
+		JsonObject BirthStatus(Player p, bool own)
+		{
+			return new JsonObject
+			{
+				["enable"] = own && !m_birthdays.ContainsKey(p) ? 1 : 0,
+				["custom_birth"] = m_birthdays.TryGetValue(p, out string day) ? day : string.Empty, ["coin_reward"] = LuckyDayCoin * p.Level,
+			};
+		}
+
 		void AddLobbyGiftHandlers()
 		{
-			CmdHandlers["GET_BIRTHDAY_STATUS"] = (p, d) => new JsonObject
-			{
-				["enable"] = m_birthdays.ContainsKey(p) ? 0 : 1, ["coin_reward"] = LuckyDayCoin * p.Level,
-			};
+			CmdHandlers["GET_BIRTHDAY_STATUS"] = (p, d) => BirthStatus(p, true);
 			CmdHandlers["CHANGE_USER_BIRTHDAY"] = (p, d) =>
 			{
 				string day = FeatStr(d, "birthday");

@@ -15,7 +15,7 @@
 //        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself;
 //        send_gift_enable: friends and no gift to him today.
 //        The asker's own profile has rename_status {enable 1, cost_gem (RenameCost: the first rename free, then
-//        RenameGems), next_reset_time 0}.
+//        RenameGems), next_reset_time 0}; every profile has birth_status (LobbyGiftCommands' BirthStatus).
 //   SET_USER_DISPLAY_COUNTRY {country} -> the asker's shown country (Player.Country, his profile's and user_info's
 //        custom_country) set to that key of the flag config (FlagConfig, /config/flag.sc): {custom_country, user_info};
 //        status 2103 for a key not in it.
@@ -181,6 +181,7 @@ namespace GameServer
 			info["send_gift_enable"] = state == 1 && !m_gifts.Any(g => g.From == p && g.To == u && Today(g.Time));
 			info["send_msg_enable"] = 1;
 			if (u == p) info["rename_status"] = new JsonObject { ["enable"] = 1, ["cost_gem"] = RenameCost(p), ["next_reset_time"] = 0 };
+			info["birth_status"] = BirthStatus(u, u == p);
 			return info;
 		}
 

@@ -108,12 +108,14 @@ namespace Game.Tests
             Shown("valid e-mail");
         }
 
-        /// <summary>The top bar's player picture (the own profile), then the profile's birthday button: the lucky-day window.</summary>
-        static LuckyDayWindow OpenLuckyDay()
+        /// <summary>The top bar's player picture (the own profile), its birthday button shown while no birthday is set (then
+        /// the date, January the first), then that button: the lucky-day window.</summary>
+        static LuckyDayWindow OpenLuckyDay(bool set = false)
         {
             UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
             ProfileMessageWindow profile = null;
-            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>()) != null));
+            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>())?.m_NickName.text.Length > 0));
+            Assert.Equal((!set, set ? "01/01" : ""), (profile.m_BirthBtn.activeSelf, profile.m_BirthLabel.text));
             profile.ClickBirthDayButton();
             LuckyDayWindow window = null;
             Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<LuckyDayWindow>()) != null));
@@ -166,7 +168,7 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<LuckyDayWindow>() == null));
 
             // Once: the window again offers no gift, and its send is refused with nothing paid.
-            window = OpenLuckyDay();
+            window = OpenLuckyDay(true);
             Assert.Equal("", window.m_CoinLabel.text);
             TestHost.Answered(server, "CHANGE_USER_BIRTHDAY", () => window.SendBirthDay());
             Shown("Error Code: 2");
