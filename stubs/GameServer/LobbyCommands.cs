@@ -11,8 +11,6 @@
 //   PLAY_DAILY_SICBO {pay_type} -> three dice; basic_award = point_multiple * sum (a triple: * its
 //        special_award), login_bonus and vip_level_bonus are % of it, total_award their sum (credited),
 //        sicbo_result[3], extra_bonus[] (gifts), day_count, user_info. Once a day: again, status 700 (already rolled).
-//   DAILY_SIGN_BONUS (the own profile's daily-bonus button: the older sign-in bonus) -> the day's sign-in bonus,
-//        10 times the dice's point_multiple, credited: {sign_coin, user_info}. Once a day: again, status 700.
 //   GET_REWARD_AD_INFO {type} -> {<type>: {ad_enable, left_num, reward_coin}}: the offer is on, none taken (no ad ever
 //        loads, so none is ever watched).
 //   MAKE_ORDER {pay_id, product_id} -> {order_id} for a product of GET_PRODUCT_LIST.
@@ -42,7 +40,6 @@ namespace GameServer
 		static readonly int[] s_tripleOdds = { 10, 12, 14, 16, 18, 30 };
 
 		readonly Dictionary<Player, DateTime> m_sicboDay = new Dictionary<Player, DateTime>();
-		readonly Dictionary<Player, DateTime> m_signDay = new Dictionary<Player, DateTime>();
 		readonly Dictionary<string, (Player player, JsonObject product, bool paid)> m_orders = new Dictionary<string, (Player, JsonObject, bool)>();
 		int m_nextOrder = 1;
 		readonly List<(Player from, Player to, string msg, long time, bool read)> m_mails = new List<(Player, Player, string, long, bool)>();
@@ -53,14 +50,6 @@ namespace GameServer
 			CmdHandlers["FORCE_LOGOUT_ALL_DEVICE"] = (p, d) => { p.ArkToken = null; return new JsonObject { ["success"] = true }; };
 			CmdHandlers["GET_DAILY_SICBO_INFO"] = DailySicboInfo;
 			CmdHandlers["PLAY_DAILY_SICBO"] = PlayDailySicbo;
-			CmdHandlers["DAILY_SIGN_BONUS"] = (p, d) =>
-			{
-				if (m_signDay.TryGetValue(p, out DateTime day) && day == DateTime.UtcNow.Date)
-					return new JsonObject { ["status_id"] = 700, ["error"] = "already signed today", ["user_info"] = UserStatus(p) };
-				m_signDay[p] = DateTime.UtcNow.Date;
-				p.Coin += PointMultiple(p) * 10;
-				return new JsonObject { ["sign_coin"] = PointMultiple(p) * 10, ["user_info"] = UserStatus(p) };
-			};
 			CmdHandlers["GET_REWARD_AD_INFO"] = (p, d) => new JsonObject
 			{
 				[(string)d["type"] ?? "video"] = new JsonObject { ["ad_enable"] = true, ["left_num"] = 5, ["reward_coin"] = PointMultiple(p) * 10 },

@@ -176,23 +176,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OwnProfilesDailyBonusButtonPaysTheDaysSignInBonusOnce()
-        {
-            var player = Boot();
-            RollAndCollectDailyBonus();
-            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
-            ProfileMessageWindow profile = null;
-            Assert.True(TestHost.Wait(() => (profile = UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>()) != null));
-            double coins = player.Coin;
-            TestHost.Answered(server, "DAILY_SIGN_BONUS", profile.ClickDailyBonus);
-            Assert.Equal(coins + 1000, player.Coin); // 10 times the level's point multiple
-            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == player.Coin));
-            TestHost.Answered(server, "DAILY_SIGN_BONUS", profile.ClickDailyBonus); // once a day
-            Assert.Equal(coins + 1000, player.Coin);
-            Assert.Equal(player.Coin, UserData.Instance.m_dCoinNum);
-        }
-
-        [Fact]
         public void TreasureBowlFilledByAPurchaseIsPaidAndShownAtTheNextStartOnce()
         {
             var player = Boot();
