@@ -569,7 +569,8 @@ namespace GameServer
 			return new JsonObject
 			{
 				["user_status"] = UserStatus(p), ["server_time"] = Micros().ToString(), ["dalverex_cookie"] = p.Cookie,
-				["need_clear_login_data"] = false, ["enable_force_logout"] = false,
+				// The settings show the log-out of all devices (FORCE_LOGOUT_ALL_DEVICE, LobbyCommands.cs).
+				["need_clear_login_data"] = false, ["enable_force_logout"] = true,
 				// The server's version switches per channel: events from EventStartVersion on; no download confirmation asked.
 				["extra_data"] = new JsonObject
 				{

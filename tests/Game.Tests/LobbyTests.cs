@@ -147,6 +147,7 @@ namespace Game.Tests
             UnityEngine.Object.FindObjectOfType<TopBarManager>().OpenToolWindow();
             SettingMessageWindow settings = null;
             Assert.True(TestHost.Wait(() => (settings = UnityEngine.Object.FindObjectOfType<SettingMessageWindow>()) != null));
+            Assert.True(TestHost.Wait(() => settings.m_ForceLogoutObj.activeSelf, 300)); // its button shown (LOGIN's enable_force_logout)
             settings.ForceLogoutAllDevice();
             Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Login));
             Assert.Null(player.ArkToken); // no device's session goes on
