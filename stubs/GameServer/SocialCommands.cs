@@ -5,7 +5,8 @@
 //        friends (status 2) and the requests to the player (status 1), in the order they were made:
 //        friend_id, nickname, game_level, status, third_party_info{type, id}}
 //   GET_RANDOM_USER -> {user_list: the other players that are no friends and not asked either way, the newest
-//        RandomUsers: nickname, game_level, user_id, third_party_info} (the add-friend page)
+//        RandomUsers: nickname, game_level, user_id, third_party_info}, user_friend_count, user_max_friend (as GET_FRIENDS)
+//        (the add-friend page)
 //   ADD_FRIEND {id_code} -> a request to that player: {error_msg ("" sent), reach_add_limit (no space left)}
 //   ACCEPT_FRIEND {friend_id, is_accepted} -> answers that player's request: {friend_id, is_accepted};
 //        status 1 for no such request.
@@ -14,7 +15,7 @@
 //        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself;
 //        send_gift_enable: friends and no gift to him today.
 //        The asker's own profile has rename_status {enable 1, cost_gem (RenameCost: the first rename free, then
-//        RenameGems), next_reset_time 0}.
+//        RenameGems), next_reset_time 0}; every profile has birth_status (LobbyGiftCommands' BirthStatus).
 //   SET_USER_DISPLAY_COUNTRY {country} -> the asker's shown country (Player.Country, his profile's and user_info's
 //        custom_country) set to that key of the flag config (FlagConfig, /config/flag.sc): {custom_country, user_info};
 //        status 2103 for a key not in it.
@@ -74,6 +75,7 @@ namespace GameServer
 			{
 				["user_list"] = new JsonArray(m_byArkId.Values.Where(u => u != p && !m_friendLinks.Any(l => Link(l, p, u.ArkId))).Reverse().Take(RandomUsers)
 					.Select(u => (JsonNode)new JsonObject { ["nickname"] = u.Nickname, ["game_level"] = u.Level, ["user_id"] = u.ArkId, ["third_party_info"] = ThirdParty(u) }).ToArray()),
+				["user_friend_count"] = m_friendLinks.Count(l => l.Accepted && (l.From == p || l.To == p)), ["user_max_friend"] = MaxFriends(p),
 			};
 			CmdHandlers["ADD_FRIEND"] = AddFriend;
 			CmdHandlers["ACCEPT_FRIEND"] = AcceptFriend;
@@ -179,6 +181,7 @@ namespace GameServer
 			info["send_gift_enable"] = state == 1 && !m_gifts.Any(g => g.From == p && g.To == u && Today(g.Time));
 			info["send_msg_enable"] = 1;
 			if (u == p) info["rename_status"] = new JsonObject { ["enable"] = 1, ["cost_gem"] = RenameCost(p), ["next_reset_time"] = 0 };
+			info["birth_status"] = BirthStatus(u, u == p);
 			return info;
 		}
 

@@ -208,6 +208,7 @@ namespace Game.Tests
             DownBarManager.MonoRef.ClickFriendButton();
             var friends = Shown<FriendMessageWindow>();
             friends.m_TabButtonManager.m_TabButtonList[1].SendMessage("OnClick");
+            Assert.True(TestHost.Wait(() => friends.m_AddFriendWindow.m_FriendLimitLabel.text == "Friends: 0 / 50"), friends.m_AddFriendWindow.m_FriendLimitLabel.text); // her space (VIP 1)
             friends.m_AddFriendWindow.m_FriendCodeInputLabel.text = code;
             friends.m_AddFriendWindow.ClickSearchButton();
             ProfileMessageWindow profile = null;
@@ -254,6 +255,8 @@ namespace Game.Tests
             FlagSelectMessageWindow window = Shown<FlagSelectMessageWindow>();
             FlagBtn[] flags = Rows<FlagBtn>(window, 6);
             Assert.Equal(("Flag_of_the_United_States", "United States"), (flags[0].m_Flag.spriteName, window.m_ChooseCountryLabel.text));
+            flags[5].SendMessage("OnClick");
+            Assert.Equal("Unknown", window.m_ChooseCountryLabel.text); // the last flag (FA) by its place
             flags[3].SendMessage("OnClick");
             Assert.Equal("Japan", window.m_ChooseCountryLabel.text);
             TestHost.Answered(server, "SET_USER_DISPLAY_COUNTRY", window.ClickOKButton);
