@@ -1,4 +1,4 @@
-// What the lobby's social and HUD windows hold (friends, profile, its flag list and achievements tab, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
+// What the lobby's social and HUD windows hold (friends, the down bar's collect window, profile, its flag list and achievements tab, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
 // the machine icons' jackpot frames, the bet window's jackpot rules): the children, classes and array entries their
 // code looks up, no art. See Scenes.cs; the helpers are in Shop.cs.
 using System;
@@ -20,6 +20,22 @@ namespace Start
             SetField(list, "m_FriendPrefab", Prefab("FriendListItem", "PersonalSocialBox").gameObject);
             Fill(list, 0);
             SetField(window, "m_FriendListWindow", list);
+        }
+
+        /// <summary>The down bar collect button's window: its coupon page (its own roots), whose list's rows are copies of a prefab
+        /// carrying CouponShareItem.</summary>
+        [Holds("CollectMessageWindow")]
+        static void CollectMessageWindow(Component window)
+        {
+            Shelved(window);
+            Component page = NewObject("m_CouponShareListMessageWindow", window.transform).AddComponent(T("CouponShareListMessageWindow"));
+            OwnParts(page);
+            Component list = NewObject("m_CouponList", page.transform).AddComponent(T("CouponList"));
+            SetField(list, "m_ItemPrefab", Prefab("CouponShareItem", "CouponShareItem").gameObject);
+            Fill(list, 0);
+            SetField(page, "m_CouponList", list);
+            Fill(page, 0);
+            SetField(window, "m_CouponShareListMessageWindow", page);
         }
 
         /// <summary>The profile window: its parts shown or hidden by the player's friend state are children of their own; its

@@ -113,6 +113,7 @@ public static class PopUpMessageCtrl
         { "XMAS_SLEIGH_RACE_POPUP", "GroupCompetition.GroupCompetitionAnnouncement" },
         { "XMAS_CHEER_ON_PACK", "SolleZa.EventSystem_CheerOnMessageWindow" },
         { "PROFILE_MESSAGE", "ProfileMessageWindow" }, { "FRIEND_MESSAGE", "FriendMessageWindow" },
+        { "COLLECT_MESSAGE", "CollectMessageWindow" },
         { "LEADER_BOARD_MESSAGE", "LeaderBoardMessageWindow" }, { "VIP_ALL_INFO_MESSAGE", "VipAllInfoMessageWindow" },
         { "SELSET_FLAG_MESSAGE", "FlagSelectMessageWindow" }, { "CHANGE_NICK_NAME_MESSAGE", "ChangeNickNameMessage" },
         { "GIFT_OPTIONS_MESSAGE", "GiftOptionMessageWindow" }, { "SEND_GIFT_MESSAGE", "SendGifMessageWindow" },

@@ -38,6 +38,12 @@
 //        friend_notice (a request to the player waits)}
 //   GET_FREE_RED_ENVELOPE {ad_watched, value} -> grabs the asker's oldest envelope of that value once: {value,
 //        user_info{coin}}; status 1 for none left.
+//   SHARE_COUPON (SlotCommands.cs) -> as there; a coupon shared offers CouponCoins to each friend of the sharer.
+//   GET_COUPON_LIST {ark_id} -> {coupon_list: the coupons the asker's friends shared that he has not collected: coupon_id,
+//        name (the sharer's nickname), content and share_coin (CouponCoins), coupon_type 0, game_id, friend_code, symbol_id 0,
+//        third_party{type, id, pic_url}}; GET_SOCIAL_NOTICE's coupon_count counts them.
+//   COLLECT_COUPON {coupon_id} -> credits such a coupon once: {coin (CouponCoins; 0 for a coupon not his to collect or
+//        collected), coupon_id, user_balance}
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -67,6 +73,12 @@ namespace GameServer
 
 		static readonly Dictionary<string, double> s_redEnvelopeCoins = new Dictionary<string, double> { ["big_win"] = 1000, ["mega_win"] = 2000, ["super_win"] = 5000 };
 		readonly List<(Player To, double Value)> m_redEnvelopes = new List<(Player, double)>();
+
+		public const double CouponCoins = 2000;
+		sealed class SharedCoupon { public string Id, GameId; public Player From; public HashSet<Player> Collected = new HashSet<Player>(); }
+		readonly List<SharedCoupon> m_sharedCoupons = new List<SharedCoupon>();
+
+		IEnumerable<SharedCoupon> CouponsFor(Player p) { return m_sharedCoupons.Where(c => Friends(p, c.From) && !c.Collected.Contains(p)); }
 
 		partial void AddSocialHandlers()
 		{
@@ -98,7 +110,34 @@ namespace GameServer
 			CmdHandlers["GET_SOCIAL_NOTICE"] = (p, d) => new JsonObject
 			{
 				["gift_count"] = m_gifts.Count(g => g.To == p && !g.Collected), ["msg_count"] = m_mails.Count(m => m.to == p && !m.read),
-				["friend_notice"] = m_friendLinks.Any(l => l.To == p && !l.Accepted),
+				["friend_notice"] = m_friendLinks.Any(l => l.To == p && !l.Accepted), ["coupon_count"] = CouponsFor(p).Count(),
+			};
+			var share = CmdHandlers["SHARE_COUPON"];
+			CmdHandlers["SHARE_COUPON"] = (p, d) =>
+			{
+				JsonObject reply = share(p, d);
+				if (reply["status_id"] == null) m_sharedCoupons.Add(new SharedCoupon { Id = (string)d["coupon_id"], GameId = p.GameId ?? string.Empty, From = p });
+				return reply;
+			};
+			CmdHandlers["GET_COUPON_LIST"] = (p, d) => new JsonObject
+			{
+				["coupon_list"] = new JsonArray(CouponsFor(p).Select(c => (JsonNode)new JsonObject
+				{
+					["coupon_id"] = c.Id, ["name"] = c.From.Nickname, ["content"] = CouponCoins, ["share_coin"] = CouponCoins, ["coupon_type"] = 0,
+					["game_id"] = c.GameId, ["friend_code"] = c.From.ArkId, ["symbol_id"] = 0,
+					["third_party"] = new JsonObject { ["type"] = c.From.FromType ?? "guest", ["id"] = c.From.FromId ?? string.Empty, ["pic_url"] = string.Empty },
+				}).ToArray()),
+			};
+			CmdHandlers["COLLECT_COUPON"] = (p, d) =>
+			{
+				string id = (string)d["coupon_id"] ?? string.Empty;
+				SharedCoupon coupon = CouponsFor(p).FirstOrDefault(c => c.Id == id);
+				if (coupon != null)
+				{
+					coupon.Collected.Add(p);
+					p.Coin += CouponCoins;
+				}
+				return new JsonObject { ["coin"] = coupon != null ? CouponCoins : 0, ["coupon_id"] = id, ["user_balance"] = p.Coin };
 			};
 		}
 

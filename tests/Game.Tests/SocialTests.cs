@@ -12,8 +12,8 @@ namespace Game.Tests
     // opens the player's profile, whose add button accepts a request and whose message button opens a chat (15); the top
     // bar's mail box pulls gifts and messages; the add page finds a player by the friend code his settings show; a
     // friend's profile sends a gift through the gift windows (the slot table's red envelopes: SlotTableTests); the own
-    // profile's achievements tab lists the server's achievements and pays a reached one's reward once. NetCnct and the
-    // server stand-in throughout.
+    // profile's achievements tab lists the server's achievements and pays a reached one's reward once; the down bar's
+    // collect button lists a friend's shared coupon and credits it once. NetCnct and the server stand-in throughout.
     public class SocialTests : IDisposable
     {
         StandInServer server = TestHost.StartServer();
@@ -114,6 +114,31 @@ namespace Game.Tests
             window.m_TabButton.m_TabButtonList[1].SendMessage("OnClick"); // the messages tab
             var messages = Rows<MessageListItem>(window, 2);
             Assert.Equal(new[] { "hi from Ann", "hi from Bob" }, messages.Select(m => m.m_Message.text).OrderBy(m => m));
+        }
+
+        // The down bar's collect button: the coupon a friend shared from his big win (the share-win window's SHARE_COUPON), listed
+        // and collected once.
+        [Fact]
+        public void DownBarsCollectButtonListsAFriendsSharedCouponAndCreditsItOnce()
+        {
+            var me = Boot();
+            var ann = server.AddPlayer("Ann");
+            Ask(ann, me, true);
+            server.SlotStrips["G56"] = new[] { new[] { StandInServer.Wild } }.SelectMany(s => Enumerable.Repeat(s, StandInServer.Reels)).ToArray(); // her spin: a big win
+            server.CmdHandlers["START_GAME_EX"](ann, new JsonObject { ["game_id"] = "G56" });
+            var bigWin = server.CmdHandlers["SPIN_EX"](ann, new JsonObject { ["bet_id"] = 0 })["social_data"]["big_win_info"];
+            server.CmdHandlers["SHARE_COUPON"](ann, new JsonObject { ["coupon_id"] = bigWin["coupon_id"].DeepClone() });
+
+            DownBarManager.MonoRef.ClickCollectButton();
+            var row = Rows<CouponShareItem>(Shown<CollectMessageWindow>(), 1)[0];
+            Assert.Equal(("Ann", "2,000"), (row.m_NameLabel.text, row.m_CoinLabel.text));
+            double coin = me.Coin;
+            TestHost.Answered(server, "COLLECT_COUPON", row.OnClickCollect);
+            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == coin + 2000));
+            Assert.Equal(coin + 2000, me.Coin);
+            TestHost.Answered(server, "COLLECT_COUPON", () => CouponShareMessageCtrl.Instance.SendCollectCoupon(row.CouponID)); // again: refused
+            Assert.True(TestHost.Wait(() => row.m_FailObj.activeSelf));
+            Assert.Equal((coin + 2000, coin + 2000), (me.Coin, UserData.Instance.m_dCoinNum));
         }
 
         /// <summary>A player whose own device has signed in before (the server's /ark/login), so the game can log in as it.</summary>
