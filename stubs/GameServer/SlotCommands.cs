@@ -59,8 +59,8 @@ namespace GameServer
 			return info;
 		}
 
-		/// <summary>The big wins' coupons (coupon_id -> its player, taken by SHARE_COUPON).</summary>
-		readonly Dictionary<string, (Player player, bool shared)> m_coupons = new Dictionary<string, (Player, bool)>();
+		/// <summary>The big wins' coupons (coupon_id -> its player, taken by SHARE_COUPON, and its win).</summary>
+		readonly Dictionary<string, (Player player, bool shared, double win)> m_coupons = new Dictionary<string, (Player, bool, double)>();
 
 		/// <summary>A player's unfinished free game.</summary>
 		sealed class FreeGame { public int Done, Total, LineBet, BetId; public double Won; public bool Started; }
@@ -77,7 +77,7 @@ namespace GameServer
 				lock (m_coupons)
 				{
 					if (!m_coupons.TryGetValue(id, out var c) || c.player != p || c.shared) return new JsonObject { ["status_id"] = 1, ["error"] = "no such coupon" };
-					m_coupons[id] = (p, true);
+					m_coupons[id] = (p, true, c.win);
 				}
 				return new JsonObject();
 			};
@@ -176,7 +176,7 @@ namespace GameServer
 			lock (m_coupons)
 			{
 				coupon = "C" + (m_coupons.Count + 1);
-				m_coupons[coupon] = (p, false);
+				m_coupons[coupon] = (p, false, win);
 			}
 			return new JsonObject { ["type"] = type, ["big_win"] = win, ["coupon_id"] = coupon };
 		}

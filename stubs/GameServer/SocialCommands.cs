@@ -38,11 +38,11 @@
 //        friend_notice (a request to the player waits)}
 //   GET_FREE_RED_ENVELOPE {ad_watched, value} -> grabs the asker's oldest envelope of that value once: {value,
 //        user_info{coin}}; status 1 for none left.
-//   SHARE_COUPON (SlotCommands.cs) -> as there; a coupon shared offers CouponCoins to each friend of the sharer.
+//   SHARE_COUPON (SlotCommands.cs) -> as there; a coupon shared offers each friend of the sharer a hundredth of its big win.
 //   GET_COUPON_LIST {ark_id} -> {coupon_list: the coupons the asker's friends shared that he has not collected: coupon_id,
-//        name (the sharer's nickname), content and share_coin (CouponCoins), coupon_type 0, game_id, friend_code, symbol_id 0,
+//        name (the sharer's nickname), content and share_coin (its coins), coupon_type 0, game_id, friend_code, symbol_id 0,
 //        third_party{type, id, pic_url}}; GET_SOCIAL_NOTICE's coupon_count counts them.
-//   COLLECT_COUPON {coupon_id} -> credits such a coupon once: {coin (CouponCoins; 0 for a coupon not his to collect or
+//   COLLECT_COUPON {coupon_id} -> credits such a coupon once: {coin (its coins; 0 for a coupon not his to collect or
 //        collected), coupon_id, user_balance}
 using System;
 using System.Collections.Generic;
@@ -74,8 +74,7 @@ namespace GameServer
 		static readonly Dictionary<string, double> s_redEnvelopeCoins = new Dictionary<string, double> { ["big_win"] = 1000, ["mega_win"] = 2000, ["super_win"] = 5000 };
 		readonly List<(Player To, double Value)> m_redEnvelopes = new List<(Player, double)>();
 
-		public const double CouponCoins = 2000;
-		sealed class SharedCoupon { public string Id, GameId; public Player From; public HashSet<Player> Collected = new HashSet<Player>(); }
+		sealed class SharedCoupon { public string Id, GameId; public Player From; public double Coins; public HashSet<Player> Collected = new HashSet<Player>(); }
 		readonly List<SharedCoupon> m_sharedCoupons = new List<SharedCoupon>();
 
 		IEnumerable<SharedCoupon> CouponsFor(Player p) { return m_sharedCoupons.Where(c => Friends(p, c.From) && !c.Collected.Contains(p)); }
@@ -116,14 +115,14 @@ namespace GameServer
 			CmdHandlers["SHARE_COUPON"] = (p, d) =>
 			{
 				JsonObject reply = share(p, d);
-				if (reply["status_id"] == null) m_sharedCoupons.Add(new SharedCoupon { Id = (string)d["coupon_id"], GameId = p.GameId ?? string.Empty, From = p });
+				if (reply["status_id"] == null) m_sharedCoupons.Add(new SharedCoupon { Id = (string)d["coupon_id"], GameId = p.GameId ?? string.Empty, From = p, Coins = Math.Floor(m_coupons[(string)d["coupon_id"]].win / 100) });
 				return reply;
 			};
 			CmdHandlers["GET_COUPON_LIST"] = (p, d) => new JsonObject
 			{
 				["coupon_list"] = new JsonArray(CouponsFor(p).Select(c => (JsonNode)new JsonObject
 				{
-					["coupon_id"] = c.Id, ["name"] = c.From.Nickname, ["content"] = CouponCoins, ["share_coin"] = CouponCoins, ["coupon_type"] = 0,
+					["coupon_id"] = c.Id, ["name"] = c.From.Nickname, ["content"] = c.Coins, ["share_coin"] = c.Coins, ["coupon_type"] = 0,
 					["game_id"] = c.GameId, ["friend_code"] = c.From.ArkId, ["symbol_id"] = 0,
 					["third_party"] = new JsonObject { ["type"] = c.From.FromType ?? "guest", ["id"] = c.From.FromId ?? string.Empty, ["pic_url"] = string.Empty },
 				}).ToArray()),
@@ -135,9 +134,9 @@ namespace GameServer
 				if (coupon != null)
 				{
 					coupon.Collected.Add(p);
-					p.Coin += CouponCoins;
+					p.Coin += coupon.Coins;
 				}
-				return new JsonObject { ["coin"] = coupon != null ? CouponCoins : 0, ["coupon_id"] = id, ["user_balance"] = p.Coin };
+				return new JsonObject { ["coin"] = coupon != null ? coupon.Coins : 0, ["coupon_id"] = id, ["user_balance"] = p.Coin };
 			};
 		}
 

@@ -131,14 +131,15 @@ namespace Game.Tests
 
             DownBarManager.MonoRef.ClickCollectButton();
             var row = Rows<CouponShareItem>(Shown<CollectMessageWindow>(), 1)[0];
-            Assert.Equal(("Ann", "2,000"), (row.m_NameLabel.text, row.m_CoinLabel.text));
+            double worth = Math.Floor((double)bigWin["big_win"] / 100); // a hundredth of her win
+            Assert.Equal(("Ann", worth.ToString("N0")), (row.m_NameLabel.text, row.m_CoinLabel.text));
             double coin = me.Coin;
             TestHost.Answered(server, "COLLECT_COUPON", row.OnClickCollect);
-            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == coin + 2000));
-            Assert.Equal(coin + 2000, me.Coin);
+            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == coin + worth));
+            Assert.Equal(coin + worth, me.Coin);
             TestHost.Answered(server, "COLLECT_COUPON", () => CouponShareMessageCtrl.Instance.SendCollectCoupon(row.CouponID)); // again: refused
             Assert.True(TestHost.Wait(() => row.m_FailObj.activeSelf));
-            Assert.Equal((coin + 2000, coin + 2000), (me.Coin, UserData.Instance.m_dCoinNum));
+            Assert.Equal((coin + worth, coin + worth), (me.Coin, UserData.Instance.m_dCoinNum));
         }
 
         /// <summary>A player whose own device has signed in before (the server's /ark/login), so the game can log in as it.</summary>
