@@ -12,7 +12,7 @@
 // GET_FH_RANK (the fish lobby's leaderboard): "range" 0, the day's round, ranks the players by the coins they won at
 // the fish tables today (FishWins, as the table's daily ranking), each with the reward of its place (FishRankRewards),
 // "me" the asker's row (rank 0 off the list), "joined" whether the asker is on it, the round's time left to midnight
-// (UTC); range 1, the round before, has no record here (an empty list).
+// (UTC); range 1 ranks the round before (FishLastWins, FishTable.cs), whose rewards its end paid.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -47,11 +47,13 @@ namespace GameServer
 			{
 				lock (m_lock)
 				{
-					List<Player> ranked = (int?)d["range"] == 1 ? new List<Player>() : FishWins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
+					FishRankRoll();
+					Dictionary<Player, double> wins = (int?)d["range"] == 1 ? FishLastWins : FishWins;
+					List<Player> ranked = wins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
 					JsonObject Row(Player q, int rank) => new JsonObject
 					{
 						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["third_party_info"] = ThirdParty(q), ["level"] = q.Level, ["vip_level"] = q.VipLevel,
-						["country"] = q.Country, ["score"] = rank > 0 ? FishWins[q] : 0, ["rank"] = rank,
+						["country"] = q.Country, ["score"] = rank > 0 ? wins[q] : 0, ["rank"] = rank,
 						["reward"] = new JsonObject { ["coin"] = rank >= 1 && rank <= FishRankRewards.Length ? FishRankRewards[rank - 1] : 0 },
 					};
 					System.DateTime now = System.DateTime.UtcNow;

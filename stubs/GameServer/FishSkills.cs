@@ -133,6 +133,7 @@ namespace GameServer
 					caught.ForEach(f => m_tableFish.Remove(f));
 					double rate = 1 + s.Player.VipLevel * FishCardVipStep, win = (FishCardBaseOdds + odds.Sum()) * (double)bet * on.Use * rate;
 					s.Player.Coin += win;
+					FishRankRoll();
 					FishWins[s.Player] = FishWins.GetValueOrDefault(s.Player) + win;
 					return new JsonObject
 					{

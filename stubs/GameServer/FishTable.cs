@@ -21,7 +21,9 @@
 // FishJackpotSeed), seat, win_info {get_reward, user_info}}; get_jackpot_history lists the wins {history [{get_reward,
 // type 0, user_info}]}, the latest first. Emoji ("social"): get_emojis counts the stickers of each pack the
 // player's VIP level opens; emoji shows one of them at the seat, at most once in FishEmojiCd seconds.
-// Daily rank: "now" ranks the players by the coins they won at the table today (FishWins).
+// Daily rank: "now" ranks the players by the coins they won at the table today (FishWins), "last" by the round before
+// (FishLastWins). A round is a UTC day (FishRankDay): the first ranking or win after it ends pays each place's reward
+// (FishRankRewards) into its player's coins and keeps the round as the round before.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,6 +61,21 @@ namespace GameServer
 		/// <summary>The coins each player has won at the table today (the daily ranking's score), and the ranking's coin reward by place.</summary>
 		public readonly Dictionary<Player, double> FishWins = new Dictionary<Player, double>();
 		public int[] FishRankRewards = { 50000, 20000, 10000 };
+		/// <summary>The day (UTC) of the round FishWins counts, and the round before's wins.</summary>
+		public DateTime FishRankDay = DateTime.UtcNow.Date;
+		public readonly Dictionary<Player, double> FishLastWins = new Dictionary<Player, double>();
+
+		/// <summary>Under m_lock: ends the round when its day is over, paying its places' rewards; FishWins starts the new one.</summary>
+		void FishRankRoll()
+		{
+			if (DateTime.UtcNow.Date <= FishRankDay) return;
+			FishLastWins.Clear();
+			foreach (var w in FishWins.Where(w => w.Value > 0)) FishLastWins[w.Key] = w.Value;
+			var places = FishLastWins.OrderByDescending(w => w.Value).Take(FishRankRewards.Length).Select(w => w.Key).ToList();
+			for (int i = 0; i < places.Count; i++) places[i].Coin += FishRankRewards[i];
+			FishWins.Clear();
+			FishRankDay = DateTime.UtcNow.Date;
+		}
 
 		int FishFrame() { return (int)((DateTime.UtcNow - m_tableStart).TotalSeconds * 30); }
 
@@ -150,8 +167,8 @@ namespace GameServer
 				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), start = now - now % 86400;
 				return new JsonObject { ["session_start_time"] = start, ["session_end_time"] = start + 86400, ["remaining_time"] = start + 86400 - now, ["rule_arg"] = 0 };
 			};
-			SocketHandlers["dailyrank/now"] = (s, d) => FishRanking(s.Player, d);
-			SocketHandlers["dailyrank/last"] = (s, d) => new JsonObject { ["total"] = 0, ["leader"] = new JsonArray() }; // no session before this one
+			SocketHandlers["dailyrank/now"] = (s, d) => FishRanking(s.Player, d, false);
+			SocketHandlers["dailyrank/last"] = (s, d) => FishRanking(s.Player, d, true);
 			SocketHandlers["fish/fish_script"] = (s, d) =>
 			{
 				JsonObject script;
@@ -210,6 +227,7 @@ namespace GameServer
 						if (f.Pot < (double)f.Odds * bet) continue;
 						m_tableFish.Remove((int)n);
 						s.Player.Coin += (double)f.Odds * bet;
+						FishRankRoll();
 						FishWins[s.Player] = FishWins.GetValueOrDefault(s.Player) + (double)f.Odds * bet;
 						dead[((int)n).ToString()] = new JsonObject { ["10"] = f.Odds, ["11"] = (double)f.Odds * bet, ["12"] = 0, ["14"] = 0, ["13"] = new JsonObject() };
 					}
@@ -325,12 +343,14 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>Today's ranking by the coins won at the table, rows start..start+count, and the player's own row.</summary>
-		JsonObject FishRanking(Player p, JsonObject d)
+		/// <summary>Today's ranking (or the round before's) by the coins won at the table, rows start..start+count, and the player's own row.</summary>
+		JsonObject FishRanking(Player p, JsonObject d, bool last)
 		{
 			lock (m_lock)
 			{
-				List<Player> ranked = FishWins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
+				FishRankRoll();
+				Dictionary<Player, double> wins = last ? FishLastWins : FishWins;
+				List<Player> ranked = wins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
 				int start = Math.Max(0, (int?)d["start"] ?? 0), mine = ranked.IndexOf(p) + 1;
 				JsonObject Reward(int rank) => new JsonObject { ["coin"] = rank >= 1 && rank <= FishRankRewards.Length ? FishRankRewards[rank - 1] : 0 };
 				return new JsonObject
@@ -339,10 +359,10 @@ namespace GameServer
 					["leader"] = new JsonArray(ranked.Skip(start).Take((int?)d["count"] ?? ranked.Count).Select((q, i) => (JsonNode)new JsonObject
 					{
 						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["country"] = q.Country, ["level"] = q.Level, ["vip_level"] = q.VipLevel,
-						["score"] = FishWins[q], ["rank"] = start + i + 1, ["coin"] = q.Coin, ["gem"] = q.Gem, ["reward"] = Reward(start + i + 1),
+						["score"] = wins[q], ["rank"] = start + i + 1, ["coin"] = q.Coin, ["gem"] = q.Gem, ["reward"] = Reward(start + i + 1),
 						["third_party_info"] = new JsonObject { ["type"] = q.FromType ?? string.Empty, ["id"] = q.FromId ?? string.Empty },
 					}).ToArray()),
-					["my_rank"] = new JsonObject { ["score"] = FishWins.GetValueOrDefault(p), ["rank"] = mine, ["reward"] = Reward(mine) },
+					["my_rank"] = new JsonObject { ["score"] = wins.GetValueOrDefault(p), ["rank"] = mine, ["reward"] = Reward(mine) },
 				};
 			}
 		}
