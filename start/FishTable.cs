@@ -10,10 +10,11 @@ namespace Start
     public static partial class Program
     {
         // The table's panels (scene objects of the FishHunter scene, besides Fish.cs's): the system message banner,
-        // the skill bar, the drops (which hold the skill bar for the skills' icons), the jackpot banner, the daily ranking and
-        // the in-game sale's button.
+        // the skill bar, the drops (which hold the skill bar for the skills' icons), the jackpot banner, the daily ranking,
+        // the in-game sale's button, the level-up (its poll and its popup's place) and the rookie room's guide dialogue.
         static readonly string[] TablePanels = { "JallaNia.SystemMsgManager", "JallaNia.SkillUIManager", "JallaNia.DropItemManager",
-            "JallaNia.JackpotManager", "JallaNia.DailyRankManager", "JallaNia.FishHunterInGameSaleButton" };
+            "JallaNia.JackpotManager", "JallaNia.DailyRankManager", "JallaNia.FishHunterInGameSaleButton", "JallaNia.PlayerLvUp", "JallaNia.ShowAwardsUI",
+            "JallaNia.RookieDialogue" };
         // The gun skins the gun shop lists (the server's skins; 50001 and 50002 are the gun table's normal guns).
         static readonly int[] GunSkins = { 50001, 50002, 50003 };
         // The emoji packs whose stickers the seats' sticker menus hold (the server's packs), six stickers each.
@@ -182,6 +183,35 @@ namespace Start
         /// <summary>The flames on a fish a weapon card's shot kills (the table's bundle).</summary>
         [Prefab("games:FireExplosionEffect")]
         static void FishFlames(GameObject prefab) { prefab.AddComponent(T("JallaNia.FishBurnEffect")); }
+
+        /// <summary>The rookie room's guide dialogue: its parts, hidden (scaled to zero) until it shows them; its finish texts (the
+        /// player's and a VIP's) and its sale text, each a text of the game's language with the level ({0}) in it.</summary>
+        [Holds("JallaNia.RookieDialogue")]
+        static void RookieGuide(Component dialogue)
+        {
+            foreach (string part in new[] { "m_LisaPic", "m_TalkFrame", "m_FinishDialogueBtn", "m_SaleDialogueBtn", "m_UIMask", "m_ButtonText" })
+                SetField(dialogue, part, NewObject(part, dialogue.transform));
+            foreach (string field in new[] { "m_FinishDialogueText", "m_FinishVipDialogueText", "m_SaleDialogueText" })
+            {
+                GameObject text = NewObject(field, dialogue.transform), en = NewObject("EN", text.transform);
+                en.AddComponent<Text>().text = field == "m_SaleDialogueText" ? "Items open at level {0}." : "Well done! You reached level {0}: on to the normal room.";
+                SetField(text.AddComponent(T("JallaNia.FishMultiLang")), "m_Lang", new[] { en });
+                SetField(dialogue, field, text);
+            }
+            foreach (Transform part in dialogue.transform) part.localScale = Vector3.zero;
+        }
+
+        /// <summary>The table's level-up popup (the table's bundle; ShowAwardsUI spawns it): the levels, reward, bets and bonus, the
+        /// collect countdown, its animator.</summary>
+        [Prefab("games:InGameLVUP")]
+        static void LevelUpPopup(GameObject prefab)
+        {
+            prefab.AddComponent<RectTransform>();
+            Component popup = prefab.AddComponent(T("JallaNia.InGameLevelUp"));
+            foreach (string text in new[] { "m_OriginalLevelText", "m_LevelText", "m_RewardText", "m_CurrentBetText", "m_OriginalBetText", "m_SpecialBonusText", "m_CoolDownText" })
+                SetField(popup, text, NewObject(text, prefab.transform).AddComponent<RectTransform>().gameObject.AddComponent<Text>());
+            SetField(popup, "m_Animator", NewObject("m_Animator", prefab.transform).AddComponent<Animator>());
+        }
 
         /// <summary>What the table preloads before it opens (its fish: the one the run's server puts on the table).</summary>
         [Holds("JallaNia.EffectPreloadHandler")]

@@ -12,9 +12,11 @@
 // next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
-// Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w4 (the violent skill's
+// Weapon: w1 takes the bet off the coin (and adds it to the exp) and echoes the shot with the credit left; w4 (the violent skill's
 // volley at its locked fish) takes the bet for each of its bullets ("1") and echoes it the same way; w2 adds
 // the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
+// Rookie room: the w1 shot whose exp reaches the level the rookie room ends at (FishRoomLvLimit) pushes game/rookie_finish,
+// once; RESOLVE_TABLE_GAME (the table's level-up request) then raises the level.
 // Jackpot: every shot adds FishJackpotRate of its bet to the pool; get_jackpot_info tells the pool and
 // the bet and VIP level it takes. A w1 shot at that bet and VIP level (not in the rookie room) that fills the pool to
 // FishJackpotHit wins it: credited once, pushed to the table as jackpot/win_jackpot {win, jp (the pool again from
@@ -46,6 +48,8 @@ namespace GameServer
 		readonly List<Session> m_fishSessions = new List<Session>();
 		readonly DateTime m_tableStart = DateTime.UtcNow;
 		int m_nextFishId = 1;
+		/// <summary>The players told their rookie room is over (rookie_finish).</summary>
+		readonly HashSet<Player> m_rookieDone = new HashSet<Player>();
 
 		/// <summary>The table jackpot's pool, the part of each shot's bet it takes, and the bet and VIP level it pays to.</summary>
 		public double FishJackpot = 1000000, FishJackpotRate = 0.01;
@@ -189,14 +193,17 @@ namespace GameServer
 			{
 				JsonObject shot = (JsonObject)d.DeepClone(), won = null;
 				List<Session> seated;
+				bool graduated;
 				lock (m_lock)
 				{
 					double bet = FishBet(s.Player);
-					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); }
+					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; s.Player.Exp += (int)bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); }
 					shot["3"] = s.Player.Coin;
 					seated = m_fishSessions.ToList();
+					graduated = FishRooms.GetValueOrDefault(s.Player) == "rookie" && s.Player.Exp >= NeedExp(FishRoomLvLimit) && m_rookieDone.Add(s.Player);
 				}
 				Push(s, "weapon", "w1", shot);
+				if (graduated) Push(s, "game", "rookie_finish", new JsonObject { ["game_level"] = FishRoomLvLimit });
 				if (won != null) foreach (Session t in seated) Push(t, "jackpot", "win_jackpot", (JsonObject)won.DeepClone());
 				return null;
 			};

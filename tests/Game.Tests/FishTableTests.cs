@@ -274,6 +274,32 @@ namespace Game.Tests
             }
         }
 
+        // The rookie room's end: the shot whose exp reaches the room's last level (the server's rookie_finish) stops auto-fire and asks
+        // the level-up (RESOLVE_TABLE_GAME); its popup's collect opens the guide's finish dialogue with the new level, whose button
+        // (FishHunter.RookieGoToNormal) leads to the fish lobby, no rookie room in it.
+        [Fact]
+        public void RookieRoomEndsAtItsLevelAndTheGuideLeadsToTheFishLobby()
+        {
+            using (var run = new FishRun())
+            {
+                run.Me.Exp = 9 * 10 * 2500 - 100; // one bet short of level 10 (the server's FishRoomLvLimit)
+                WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
+                InGameLevelUp popup = null;
+                Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
+                Assert.Equal("10", popup.m_LevelText.text);
+                Assert.Equal(10, run.Me.Level);
+                popup.OnCollect();
+                var dialogue = UnityEngine.Object.FindObjectOfType<RookieDialogue>();
+                GameObject finish = FishRun.Field<GameObject>(dialogue, "m_FinishVipDialogueText"); // the player's VIP 1
+                Assert.True(TestHost.Wait(() => finish.transform.localScale == Vector3.one));
+                Assert.Equal("Well done! You reached level 10: on to the normal room.", finish.GetComponentInChildren<Text>().text);
+                Assert.False(WeaponManager.Instance.m_bAutoShootOn);
+                UnityEngine.Object.FindObjectOfType<FishHunter>().RookieGoToNormal();
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>(), t => t.RoomInfo.m_RoomType.ToString() == "rookie");
+            }
+        }
+
         // A player the server has at a fish table already (another device): the fish lobby's room tile leads to the table
         // scene, whose entry check (CLICK_TABLE_GAME status 28) shows the loading page's error and joins no table.
         [Fact]

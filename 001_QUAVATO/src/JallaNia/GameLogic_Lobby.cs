@@ -196,10 +196,32 @@ namespace JallaNia
             Log("LobbySalePictureDownload " + (owner != null ? owner.name : string.Empty));
         }
 
-        /// <summary>Tells the lobby server the player went up a level.</summary>
+        /// <summary>Asks the lobby server to settle the table's exp into levels (RESOLVE_TABLE_GAME, as the fish lobby's entry does);
+        /// a level reached goes to the table's level-up (PlayerLvUp) with its reward.</summary>
         public void SendLevelUpCmd()
         {
             Log("LevelUp");
+            if (NetCnct.Instance == null)
+            {
+                return;
+            }
+            JSON param = new JSON();
+            param["game_id"] = 304;
+            NetCnct.Instance.SendCmd(CMD.RESOLVE_TABLE_GAME, param, (sArkType, status, cmdData, sSN, www, extra) =>
+            {
+                JSON data = cmdData != null ? cmdData.ToJSON("data") : null;
+                if (data == null || !data.ToBoolean("game_level_up") || PlayerLvUp.Instance == null)
+                {
+                    return;
+                }
+                JSON info = data.ToJSON("game_level_info");
+                if (PlayerLvUp.Instance.m_PlayerLv == 0)
+                {
+                    PlayerLvUp.Instance.m_PlayerLv = UserData.Instance.m_iLv; // the level before (LevelUp's original level)
+                }
+                UserData.Instance.m_iLv = data.ToJSON("user_status").ToInt("game_level");
+                PlayerLvUp.Instance.LevelUp(UserData.Instance.m_iLv, info.ToJSON("level_reward").ToDouble("coin"), info.ToInt("special_bonus"));
+            }, CmdData.LEVEL.IGNORE);
         }
 
         /// <summary>Keeps the lobby session alive while the player is at a table.</summary>
