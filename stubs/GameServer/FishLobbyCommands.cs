@@ -1,7 +1,7 @@
 // Stand-in for the game server (continued): the fish lobby's commands (LoadingHost sends them on the way
 // to the fish lobby scene).
 // RESOLVE_TABLE_GAME settles the fish table into the lobby: the player's status and level (levels the
-// exp reached). ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
+// exp reached), with the level and the highest fish bet (FishBetList) before and after. ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
 // FishRoomLvLimit gets the rookie room too (the others show their lock); each room lists the table's bets
 // with their level and VIP needs, and asks to buy coins when the player can't pay its lowest bet; the PK
 // duel's entrance tile comes as "pk_room" (FishPk.cs). A
@@ -13,6 +13,7 @@
 // the fish tables today (FishWins, as the table's daily ranking), each with the reward of its place (FishRankRewards),
 // "me" the asker's row (rank 0 off the list), "joined" whether the asker is on it, the round's time left to midnight
 // (UTC); range 1 ranks the round before (FishLastWins, FishTable.cs), whose rewards its end paid.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -68,8 +69,13 @@ namespace GameServer
 			CmdHandlers["RESOLVE_TABLE_GAME"] = (p, d) =>
 			{
 				bool levelUp = false;
+				int before = p.Level, betBefore = FishBetList[Math.Max(0, FishBetsReached(p) - 1)];
 				while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; }
-				return new JsonObject { ["user_status"] = UserStatus(p), ["game_level_up"] = levelUp, ["game_level_info"] = LevelInfo(p) };
+				JsonObject info = LevelInfo(p);
+				info["before_game_level"] = before;
+				info["before_max_bet_value"] = betBefore;
+				info["max_bet_value"] = FishBetList[Math.Max(0, FishBetsReached(p) - 1)];
+				return new JsonObject { ["user_status"] = UserStatus(p), ["game_level_up"] = levelUp, ["game_level_info"] = info };
 			};
 			CmdHandlers["ENTER_FH_LOBBY"] = (p, d) =>
 			{

@@ -238,7 +238,7 @@ namespace Game.Tests
             }
         }
 
-        // The table's back button to the fish lobby, whose leaderboard button (FH_LeaderBoardBtn) opens the day's round: the
+        // The table's back button to the fish lobby (its level-up message from the level before, with the highest bet), whose leaderboard button (FH_LeaderBoardBtn) opens the day's round: the
         // players ranked by their wins at the tables (the run's catch, 100; another player's 5,000), each with its place's reward;
         // at the round's end its previous tab lists the round with its rewards, paid; the fish lobby's top bar's back button
         // leads on to the lobby.
@@ -252,7 +252,12 @@ namespace Game.Tests
                 tools.OnClickTrigger(); // the tool panel's arrow slides it out (its alpha toggle with it)
                 Assert.True(tools.State);
                 EngineHost.RunFrames(60);
+                run.Me.Exp = 5000; // the table's shots reached level 2
                 UnityEngine.Object.FindObjectOfType<FishHunter>().OnClickGoToLobby();
+                LvUpMessage up = null; // the fish lobby's level-up message, before its start-up ends
+                Assert.True(TestHost.Wait(() => (up = UnityEngine.Object.FindObjectOfType<LvUpMessage>()) != null));
+                Assert.Equal("1 2 200", up.m_OldLvLabel.text + " " + up.m_NewLvLabel.text + " " + up.m_BetLabel.text);
+                up.OnClickXButton();
                 Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Assert.Null(run.Me.TableId);
                 UnityEngine.Object.FindObjectOfType<FH_LeaderBoardBtn>().OnBtnCick();
