@@ -128,6 +128,14 @@ namespace Game.Tests
                 Assert.False(top[2].gameObject.activeSelf);
                 var mine = Field<DailyRankObj>(rank, "m_MyRankObj");
                 Assert.Equal(new[] { "2", "100", "20,000" }, new[] { Row(mine, "m_RankTxt"), Row(mine, "m_ScoreTxt"), Row(mine, "m_RewardTxt") });
+
+                // The day's round ends: the last tab lists it, and its rewards were paid.
+                run.Server.FishRankDay = DateTime.UtcNow.Date.AddDays(-1);
+                double coin = run.Me.Coin;
+                Field<Button>(rank, "m_LastButton").onClick.Invoke();
+                Assert.True(TestHost.Wait(() => top[1].gameObject.activeSelf && Row(top[1], "m_ScoreTxt") == "100" && !Field<GameObject>(rank, "m_LoadingObj").activeSelf));
+                Assert.Equal(new[] { "Rival", "300", "50,000" }, new[] { Row(top[0], "m_NameTxt"), Row(top[0], "m_ScoreTxt"), Row(top[0], "m_RewardTxt") });
+                Assert.Equal(coin + 20000, run.Me.Coin);
             }
         }
 
