@@ -1,7 +1,7 @@
 // Stand-in for the game server (continued): the fish lobby's commands (LoadingHost sends them on the way
 // to the fish lobby scene).
 // RESOLVE_TABLE_GAME settles the fish table into the lobby: the player's status and level (levels the
-// exp reached). ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
+// exp reached), with the level and the highest fish bet (FishBetList) before and after. ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
 // FishRoomLvLimit gets the rookie room too (the others show their lock); each room lists the table's bets
 // with their level and VIP needs, and asks to buy coins when the player can't pay its lowest bet; the PK
 // duel's entrance tile comes as "pk_room" (FishPk.cs). A
@@ -12,7 +12,8 @@
 // GET_FH_RANK (the fish lobby's leaderboard): "range" 0, the day's round, ranks the players by the coins they won at
 // the fish tables today (FishWins, as the table's daily ranking), each with the reward of its place (FishRankRewards),
 // "me" the asker's row (rank 0 off the list), "joined" whether the asker is on it, the round's time left to midnight
-// (UTC); range 1, the round before, has no record here (an empty list).
+// (UTC); range 1 ranks the round before (FishLastWins, FishTable.cs), whose rewards its end paid.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -47,11 +48,13 @@ namespace GameServer
 			{
 				lock (m_lock)
 				{
-					List<Player> ranked = (int?)d["range"] == 1 ? new List<Player>() : FishWins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
+					FishRankRoll();
+					Dictionary<Player, double> wins = (int?)d["range"] == 1 ? FishLastWins : FishWins;
+					List<Player> ranked = wins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
 					JsonObject Row(Player q, int rank) => new JsonObject
 					{
 						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["third_party_info"] = ThirdParty(q), ["level"] = q.Level, ["vip_level"] = q.VipLevel,
-						["country"] = q.Country, ["score"] = rank > 0 ? FishWins[q] : 0, ["rank"] = rank,
+						["country"] = q.Country, ["score"] = rank > 0 ? wins[q] : 0, ["rank"] = rank,
 						["reward"] = new JsonObject { ["coin"] = rank >= 1 && rank <= FishRankRewards.Length ? FishRankRewards[rank - 1] : 0 },
 					};
 					System.DateTime now = System.DateTime.UtcNow;
@@ -66,8 +69,13 @@ namespace GameServer
 			CmdHandlers["RESOLVE_TABLE_GAME"] = (p, d) =>
 			{
 				bool levelUp = false;
+				int before = p.Level, betBefore = FishBetList[Math.Max(0, FishBetsReached(p) - 1)];
 				while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; }
-				return new JsonObject { ["user_status"] = UserStatus(p), ["game_level_up"] = levelUp, ["game_level_info"] = LevelInfo(p) };
+				JsonObject info = LevelInfo(p);
+				info["before_game_level"] = before;
+				info["before_max_bet_value"] = betBefore;
+				info["max_bet_value"] = FishBetList[Math.Max(0, FishBetsReached(p) - 1)];
+				return new JsonObject { ["user_status"] = UserStatus(p), ["game_level_up"] = levelUp, ["game_level_info"] = info };
 			};
 			CmdHandlers["ENTER_FH_LOBBY"] = (p, d) =>
 			{

@@ -12,16 +12,20 @@
 // next one ("next_bet", "next_lv", "next_vip"); update_bet takes one of the reached bets.
 // Fish: SpawnFish puts a fish on the table (frame = server frames since the table began, 30 a
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
-// Weapon: w1 takes the bet off the coin and echoes the shot with the credit left; w4 (the violent skill's
+// Weapon: w1 takes the bet off the coin (and adds it to the exp) and echoes the shot with the credit left; w4 (the violent skill's
 // volley at its locked fish) takes the bet for each of its bullets ("1") and echoes it the same way; w2 adds
 // the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
+// Rookie room: the w1 shot whose exp reaches the level the rookie room ends at (FishRoomLvLimit) pushes game/rookie_finish,
+// once; RESOLVE_TABLE_GAME (the table's level-up request) then raises the level.
 // Jackpot: every shot adds FishJackpotRate of its bet to the pool; get_jackpot_info tells the pool and
 // the bet and VIP level it takes. A w1 shot at that bet and VIP level (not in the rookie room) that fills the pool to
 // FishJackpotHit wins it: credited once, pushed to the table as jackpot/win_jackpot {win, jp (the pool again from
 // FishJackpotSeed), seat, win_info {get_reward, user_info}}; get_jackpot_history lists the wins {history [{get_reward,
 // type 0, user_info}]}, the latest first. Emoji ("social"): get_emojis counts the stickers of each pack the
 // player's VIP level opens; emoji shows one of them at the seat, at most once in FishEmojiCd seconds.
-// Daily rank: "now" ranks the players by the coins they won at the table today (FishWins).
+// Daily rank: "now" ranks the players by the coins they won at the table today (FishWins), "last" by the round before
+// (FishLastWins). A round is a UTC day (FishRankDay): the first ranking or win after it ends pays each place's reward
+// (FishRankRewards) into its player's coins and keeps the round as the round before.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +48,8 @@ namespace GameServer
 		readonly List<Session> m_fishSessions = new List<Session>();
 		readonly DateTime m_tableStart = DateTime.UtcNow;
 		int m_nextFishId = 1;
+		/// <summary>The players told their rookie room is over (rookie_finish).</summary>
+		readonly HashSet<Player> m_rookieDone = new HashSet<Player>();
 
 		/// <summary>The table jackpot's pool, the part of each shot's bet it takes, and the bet and VIP level it pays to.</summary>
 		public double FishJackpot = 1000000, FishJackpotRate = 0.01;
@@ -59,6 +65,21 @@ namespace GameServer
 		/// <summary>The coins each player has won at the table today (the daily ranking's score), and the ranking's coin reward by place.</summary>
 		public readonly Dictionary<Player, double> FishWins = new Dictionary<Player, double>();
 		public int[] FishRankRewards = { 50000, 20000, 10000 };
+		/// <summary>The day (UTC) of the round FishWins counts, and the round before's wins.</summary>
+		public DateTime FishRankDay = DateTime.UtcNow.Date;
+		public readonly Dictionary<Player, double> FishLastWins = new Dictionary<Player, double>();
+
+		/// <summary>Under m_lock: ends the round when its day is over, paying its places' rewards; FishWins starts the new one.</summary>
+		void FishRankRoll()
+		{
+			if (DateTime.UtcNow.Date <= FishRankDay) return;
+			FishLastWins.Clear();
+			foreach (var w in FishWins.Where(w => w.Value > 0)) FishLastWins[w.Key] = w.Value;
+			var places = FishLastWins.OrderByDescending(w => w.Value).Take(FishRankRewards.Length).Select(w => w.Key).ToList();
+			for (int i = 0; i < places.Count; i++) places[i].Coin += FishRankRewards[i];
+			FishWins.Clear();
+			FishRankDay = DateTime.UtcNow.Date;
+		}
 
 		int FishFrame() { return (int)((DateTime.UtcNow - m_tableStart).TotalSeconds * 30); }
 
@@ -150,8 +171,8 @@ namespace GameServer
 				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), start = now - now % 86400;
 				return new JsonObject { ["session_start_time"] = start, ["session_end_time"] = start + 86400, ["remaining_time"] = start + 86400 - now, ["rule_arg"] = 0 };
 			};
-			SocketHandlers["dailyrank/now"] = (s, d) => FishRanking(s.Player, d);
-			SocketHandlers["dailyrank/last"] = (s, d) => new JsonObject { ["total"] = 0, ["leader"] = new JsonArray() }; // no session before this one
+			SocketHandlers["dailyrank/now"] = (s, d) => FishRanking(s.Player, d, false);
+			SocketHandlers["dailyrank/last"] = (s, d) => FishRanking(s.Player, d, true);
 			SocketHandlers["fish/fish_script"] = (s, d) =>
 			{
 				JsonObject script;
@@ -172,14 +193,17 @@ namespace GameServer
 			{
 				JsonObject shot = (JsonObject)d.DeepClone(), won = null;
 				List<Session> seated;
+				bool graduated;
 				lock (m_lock)
 				{
 					double bet = FishBet(s.Player);
-					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); }
+					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; s.Player.Exp += (int)bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); }
 					shot["3"] = s.Player.Coin;
 					seated = m_fishSessions.ToList();
+					graduated = FishRooms.GetValueOrDefault(s.Player) == "rookie" && s.Player.Exp >= NeedExp(FishRoomLvLimit) && m_rookieDone.Add(s.Player);
 				}
 				Push(s, "weapon", "w1", shot);
+				if (graduated) Push(s, "game", "rookie_finish", new JsonObject { ["game_level"] = FishRoomLvLimit });
 				if (won != null) foreach (Session t in seated) Push(t, "jackpot", "win_jackpot", (JsonObject)won.DeepClone());
 				return null;
 			};
@@ -210,6 +234,7 @@ namespace GameServer
 						if (f.Pot < (double)f.Odds * bet) continue;
 						m_tableFish.Remove((int)n);
 						s.Player.Coin += (double)f.Odds * bet;
+						FishRankRoll();
 						FishWins[s.Player] = FishWins.GetValueOrDefault(s.Player) + (double)f.Odds * bet;
 						dead[((int)n).ToString()] = new JsonObject { ["10"] = f.Odds, ["11"] = (double)f.Odds * bet, ["12"] = 0, ["14"] = 0, ["13"] = new JsonObject() };
 					}
@@ -325,12 +350,14 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>Today's ranking by the coins won at the table, rows start..start+count, and the player's own row.</summary>
-		JsonObject FishRanking(Player p, JsonObject d)
+		/// <summary>Today's ranking (or the round before's) by the coins won at the table, rows start..start+count, and the player's own row.</summary>
+		JsonObject FishRanking(Player p, JsonObject d, bool last)
 		{
 			lock (m_lock)
 			{
-				List<Player> ranked = FishWins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
+				FishRankRoll();
+				Dictionary<Player, double> wins = last ? FishLastWins : FishWins;
+				List<Player> ranked = wins.Where(w => w.Value > 0).OrderByDescending(w => w.Value).Select(w => w.Key).ToList();
 				int start = Math.Max(0, (int?)d["start"] ?? 0), mine = ranked.IndexOf(p) + 1;
 				JsonObject Reward(int rank) => new JsonObject { ["coin"] = rank >= 1 && rank <= FishRankRewards.Length ? FishRankRewards[rank - 1] : 0 };
 				return new JsonObject
@@ -339,10 +366,10 @@ namespace GameServer
 					["leader"] = new JsonArray(ranked.Skip(start).Take((int?)d["count"] ?? ranked.Count).Select((q, i) => (JsonNode)new JsonObject
 					{
 						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["country"] = q.Country, ["level"] = q.Level, ["vip_level"] = q.VipLevel,
-						["score"] = FishWins[q], ["rank"] = start + i + 1, ["coin"] = q.Coin, ["gem"] = q.Gem, ["reward"] = Reward(start + i + 1),
+						["score"] = wins[q], ["rank"] = start + i + 1, ["coin"] = q.Coin, ["gem"] = q.Gem, ["reward"] = Reward(start + i + 1),
 						["third_party_info"] = new JsonObject { ["type"] = q.FromType ?? string.Empty, ["id"] = q.FromId ?? string.Empty },
 					}).ToArray()),
-					["my_rank"] = new JsonObject { ["score"] = FishWins.GetValueOrDefault(p), ["rank"] = mine, ["reward"] = Reward(mine) },
+					["my_rank"] = new JsonObject { ["score"] = wins.GetValueOrDefault(p), ["rank"] = mine, ["reward"] = Reward(mine) },
 				};
 			}
 		}

@@ -238,9 +238,10 @@ namespace Game.Tests
             }
         }
 
-        // The table's back button to the fish lobby, whose leaderboard button (FH_LeaderBoardBtn) opens the day's round: the
+        // The table's back button to the fish lobby (its level-up message from the level before, with the highest bet), whose leaderboard button (FH_LeaderBoardBtn) opens the day's round: the
         // players ranked by their wins at the tables (the run's catch, 100; another player's 5,000), each with its place's reward;
-        // the fish lobby's top bar's back button leads on to the lobby.
+        // at the round's end its previous tab lists the round with its rewards, paid; the fish lobby's top bar's back button
+        // leads on to the lobby.
         [Fact]
         public void BackButtonsLeadFromTheTableToTheFishLobbyWhoseLeaderboardRanksTheDaysWinsAndOnToTheLobby()
         {
@@ -251,7 +252,12 @@ namespace Game.Tests
                 tools.OnClickTrigger(); // the tool panel's arrow slides it out (its alpha toggle with it)
                 Assert.True(tools.State);
                 EngineHost.RunFrames(60);
+                run.Me.Exp = 5000; // the table's shots reached level 2
                 UnityEngine.Object.FindObjectOfType<FishHunter>().OnClickGoToLobby();
+                LvUpMessage up = null; // the fish lobby's level-up message, before its start-up ends
+                Assert.True(TestHost.Wait(() => (up = UnityEngine.Object.FindObjectOfType<LvUpMessage>()) != null));
+                Assert.Equal("1 2 200", up.m_OldLvLabel.text + " " + up.m_NewLvLabel.text + " " + up.m_BetLabel.text);
+                up.OnClickXButton();
                 Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Assert.Null(run.Me.TableId);
                 UnityEngine.Object.FindObjectOfType<FH_LeaderBoardBtn>().OnBtnCick();
@@ -260,10 +266,42 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<FH_LeaderBoardControl>()) != null && (rows = board.m_NormalParent.GetComponentsInChildren<FH_LeaderBoardItem>()).Length > 0));
                 Assert.Equal(new[] { "Rival 5,000 50,000", run.Me.Nickname + " 100 20,000" }, rows.Select(r => r.m_NameLabel.text + " " + r.m_ScoreLable.text + " " + r.m_RewardLabel.text));
                 Assert.Equal("2", board.m_RaceItem.m_RankNoLabel.text); // the player's own row
+                run.Server.FishRankDay = DateTime.UtcNow.Date.AddDays(-1); // the round ends: its rewards paid, it is the round before
+                double coin = run.Me.Coin;
+                board.OnTabButton(board.m_TabGO[1]);
+                Assert.True(TestHost.Wait(() => !board.m_LoadingCircle.activeSelf && (rows = board.m_NormalParent.GetComponentsInChildren<FH_LeaderBoardItem>()).Length == 2));
+                Assert.Equal(new[] { "Rival 5,000 50,000", run.Me.Nickname + " 100 20,000" }, rows.Select(r => r.m_NameLabel.text + " " + r.m_ScoreLable.text + " " + r.m_RewardLabel.text));
+                Assert.Equal(coin + 20000, run.Me.Coin);
                 board.ClickCancelButton(null);
                 EngineHost.RunFrames(60);
                 UnityEngine.Object.FindObjectOfType<TopBarMainRoot>().ClickBackButton();
                 Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby && LobbyHost.MonoRef != null));
+            }
+        }
+
+        // The rookie room's end: the shot whose exp reaches the room's last level (the server's rookie_finish) stops auto-fire and asks
+        // the level-up (RESOLVE_TABLE_GAME); its popup's collect opens the guide's finish dialogue with the new level, whose button
+        // (FishHunter.RookieGoToNormal) leads to the fish lobby, no rookie room in it.
+        [Fact]
+        public void RookieRoomEndsAtItsLevelAndTheGuideLeadsToTheFishLobby()
+        {
+            using (var run = new FishRun())
+            {
+                run.Me.Exp = 9 * 10 * 2500 - 100; // one bet short of level 10 (the server's FishRoomLvLimit)
+                WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
+                InGameLevelUp popup = null;
+                Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
+                Assert.Equal("10", popup.m_LevelText.text);
+                Assert.Equal(10, run.Me.Level);
+                popup.OnCollect();
+                var dialogue = UnityEngine.Object.FindObjectOfType<RookieDialogue>();
+                GameObject finish = FishRun.Field<GameObject>(dialogue, "m_FinishVipDialogueText"); // the player's VIP 1
+                Assert.True(TestHost.Wait(() => finish.transform.localScale == Vector3.one));
+                Assert.Equal("Well done! You reached level 10: on to the normal room.", finish.GetComponentInChildren<Text>().text);
+                Assert.False(WeaponManager.Instance.m_bAutoShootOn);
+                UnityEngine.Object.FindObjectOfType<FishHunter>().RookieGoToNormal();
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>(), t => t.RoomInfo.m_RoomType.ToString() == "rookie");
             }
         }
 
