@@ -120,6 +120,19 @@ namespace Start
             SetField(bank, "m_CoinNumber", coins);
         }
 
+        /// <summary>The top bar's gem count: its label's count-up, in whole gems with separators (the code shows gems only through it).</summary>
+        [Holds("TopBarManager")]
+        static void TopBarGems(Component bar)
+        {
+            if (Field(bar, "m_GemLabel") != null) return;
+            GameObject label = NewObject("m_GemLabel", bar.transform);
+            Component gems = label.AddComponent(T("NumberAnimation"));
+            SetField(gems, "m_TargetnNumberUI", label.AddComponent(T("UILabel")));
+            SetField(gems, "m_isInteger", true);
+            SetField(gems, "m_isThousandSeparator", true);
+            SetField(bar, "m_GemLabel", label.GetComponent(T("UILabel")));
+        }
+
         /// <summary>The news (web page) window: its page part, which the windows that open it (the top bar's news, the pass card's
         /// rules, the league's about, an event page's read-more) hand the page's address to.</summary>
         [Prefab("PopUpMessage/NEWS_MESSAGE")]
