@@ -105,9 +105,15 @@ namespace Start
             GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
             Component ticket = pay.AddComponent(T("PKTournament." + fh + "PKTourMsgTicketPay"));
             Entries(ticket, "m_RoundObjAry", 3);
-            Entries(ticket, "m_ShinyFrame", 1);
+            Entries(ticket, "m_ShinyFrame", 2);
+            // The later starting round a room offers (one: the window's second panel): its tickets, its round, its buttons.
+            foreach (var (list, type) in new[] { ("m_ExtendRoundNeedTicketsNum", "UILabel"), ("m_ExtendRoundNumber", "UILabel"), ("m_JoinExtendRoundBtnBG", "UISprite"),
+                ("m_JoinExtendRoundBtnLabel", "UILabel"), ("m_JoinExtendRoundBtn", "UIButton"), ("m_ExtendRoundFreePassBtn", "UIButton"), ("m_ExtendRoundNeedTicketObj", null),
+                ("m_ExtendRoundFreePassObj", null), ("m_ExtendRoundSaleObj", null) })
+                Entries(ticket, list, 1, type);
             Fill(ticket, 1);
             foreach (string button in new[] { "m_JoinRoundOneBtn", "m_RoundOneFreePassBtn" }) ((Component)Field(ticket, button)).gameObject.AddComponent<BoxCollider>();
+            foreach (string buttons in new[] { "m_JoinExtendRoundBtn", "m_ExtendRoundFreePassBtn" }) ((Component)((Array)Field(ticket, buttons)).GetValue(0)).gameObject.AddComponent<BoxCollider>();
             ((GameObject)Field(ticket, "m_BG1Obj")).AddComponent(T("UISprite"));
             Component battle = result.AddComponent(T("PKTournament." + fh + "PKTourMsgBattleResult"));
             SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament." + fh + "PKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
@@ -314,9 +320,13 @@ namespace Start
         }
 
         /// <summary>Rows deep in the arena bar (its rank rows and prize rows) and the history window's row: their own widgets, which
-        /// the bar's depth leaves out.</summary>
+        /// the bar's depth leaves out (the history row's prize too: its currencies' widgets and labels).</summary>
         [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem", "Arena.ArenaRoomHistoryItem")]
-        static void ArenaRows(Component row) { Own(row); }
+        static void ArenaRows(Component row)
+        {
+            Own(row);
+            if (row.GetType().Name == "ArenaRoomHistoryItem") Own((Component)Field(row, "m_Prize"));
+        }
 
         /// <summary>The arena bar's own rank row: its moves (out of the list, into it, sideways), each an animation curve.</summary>
         [Holds("Arena.RankSelfCtrl")]

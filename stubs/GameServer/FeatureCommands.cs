@@ -10,6 +10,9 @@
 //        PK_JOIN_ROUND {retryd_battle_id} -> {battle_id}: the battle goes on from that round, the tickets taken then.
 //   PK_PLAY_AGAIN {battle_id} -> {game_id, game_name}: a tied round, not collected; else 802. PK_JOIN_ROUND {play_battle_id}
 //        -> {battle_id}: the tied round played again, at no tickets (the join sends ticket 0; the tie panel shows no cost).
+//   PK_UPDATE_ROOM_INFO -> {room_list[{room_id, basic_ticket, prize_list, extend_ticket[{begin_round, ticket, is_sale}] (mid and
+//        high: round 3), ...}]}; PK_ASK_JOIN_ROUND / PK_JOIN_ROUND {room_id, begin_round} start a battle at round one for the room's
+//        tickets or at its later round for that round's tickets (null when short or not offered).
 //   PK_UPDATE_WINNER_LIST {battle_type "slots"} -> {battle_winner_list[{battle_id, room_type, winner_user_info}]}: the won
 //        slot battles (the fish duels' are FishPk.cs's).
 using System;
@@ -24,7 +27,7 @@ namespace GameServer
 		sealed class PkBattle
 		{
 			public string Id, Room, GameId;
-			public int Round, LeftSpin, OppLeftSpin, LineBet;
+			public int Round, Begin, LeftSpin, OppLeftSpin, LineBet;
 			public double Score, OppScore;
 			public long End;
 			public bool Prized;
@@ -38,8 +41,9 @@ namespace GameServer
 		}
 
 		// PK rooms: type, tickets (to join, and to retry a round), line bet, prize of a won round (the prize list: it times the rounds won),
-		// tickets to retry down (a lost round's retry from the round below it; 0: the room offers none).
-		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000, 0 }, new object[] { "mid", 3, 25, 80000, 2 }, new object[] { "high", 5, 100, 300000, 3 } };
+		// tickets to retry down (a lost round's retry from the round below it; 0: the room offers none), a later starting round
+		// the ticket window offers and its tickets (0: none; the battle starts there: the rounds before it are not won, their prizes not kept, no retry of its first round).
+		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000, 0, 0, 0 }, new object[] { "mid", 3, 25, 80000, 2, 3, 8 }, new object[] { "high", 5, 100, 300000, 3, 3, 14 } };
 		// A battle has PkRounds rounds (the rooms' prize lists: the prize reached by each round won); a won round goes on to the
 		// next, the last one's prize is collected in the PK lobby. A lost round keeps the prize of the rounds won before it;
 		// past the first round, the lose panel offers it again for the room's tickets for PkRetrySeconds.
@@ -76,7 +80,8 @@ namespace GameServer
 				["room_list"] = new JsonArray(s_pkRooms.Select(r => (JsonNode)new JsonObject
 				{
 					["room_id"] = (string)r[0], ["room_type"] = (string)r[0], ["basic_ticket"] = (int)r[1], ["prize_pool"] = (int)r[3] * 10,
-					["prize_list"] = new JsonArray(Enumerable.Range(1, PkRounds).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(),
+					["prize_list"] = new JsonArray(Enumerable.Range(1, PkRounds).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(((int)r[6] > 0 ? new[] { r } : new object[0][])
+						.Select(x => (JsonNode)new JsonObject { ["begin_round"] = (int)x[5], ["ticket"] = (int)x[6], ["is_sale"] = false }).ToArray()),
 					["combine_fee"] = new JsonObject { ["ticket"] = (int)r[1], ["freepass"] = 0 }, ["begin_round"] = 1, ["freepass"] = 0, ["take_interval"] = 0, ["pkpass_left_time"] = 0,
 					["max_pkpass_limit"] = 0, ["pkpass_final_date"] = string.Empty, ["free_pass_run_out"] = true,
 				}).ToArray()),
@@ -84,7 +89,7 @@ namespace GameServer
 			CmdHandlers["PK_ASK_JOIN_ROUND"] = (p, d) =>
 			{
 				int room = Array.FindIndex(s_pkRooms, r => (string)r[0] == FeatStr(d, "room_id"));
-				if (room < 0 || Feature(p).Ticket < (int)s_pkRooms[room][1]) return null;
+				if (room < 0 || Feature(p).Ticket < PkJoinTickets(s_pkRooms[room], FeatInt(d, "begin_round"))) return null;
 				return PkGame((string)s_pkRooms[room][0]);
 			};
 			CmdHandlers["PK_NEXT_ROUND"] = (p, d) =>
@@ -132,11 +137,11 @@ namespace GameServer
 					return new JsonObject { ["battle_id"] = b.Id };
 				}
 				object[] room = s_pkRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
-				if (room == null || f.Ticket < (int)room[1]) return null;
-				f.Ticket -= (int)room[1];
+				if (room == null || f.Ticket < PkJoinTickets(room, FeatInt(d, "begin_round"))) return null;
+				f.Ticket -= PkJoinTickets(room, FeatInt(d, "begin_round"));
 				f.Battle = new PkBattle
 				{
-					Id = "B" + m_nextBattle++, Room = (string)room[0], GameId = FeatStr(d, "game_id"), Round = Math.Max(1, FeatInt(d, "begin_round")),
+					Id = "B" + m_nextBattle++, Room = (string)room[0], GameId = FeatStr(d, "game_id"), Round = Math.Max(1, FeatInt(d, "begin_round")), Begin = Math.Max(1, FeatInt(d, "begin_round")),
 					LeftSpin = PkSpins, OppLeftSpin = PkSpins, LineBet = (int)room[2], End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds,
 				};
 				return new JsonObject { ["battle_id"] = f.Battle.Id };
@@ -192,7 +197,7 @@ namespace GameServer
 				{
 					["opponent_done"] = b.OppLeftSpin <= 0, ["player_win_result"] = result, ["round_no"] = b.Round, ["battle_id"] = b.Id,
 					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = user, ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
-					["pre_prize"] = PkRoomPrize(b) * (b.Round - 1), ["cur_prize"] = result == 1 ? PkRoomPrize(b) : 0, ["total_prize"] = PkPrize(b), ["can_next_round"] = PkCanNext(b),
+					["pre_prize"] = b.Round > b.Begin ? PkRoomPrize(b) * (b.Round - 1) : 0, ["cur_prize"] = result == 1 ? PkRoomPrize(b) : 0, ["total_prize"] = PkPrize(b), ["can_next_round"] = PkCanNext(b),
 					["can_get_prize"] = PkPrizeDue(b), ["can_retry"] = PkCanRetry(b), ["retry_ticket"] = PkTickets(b), ["retry_left_time"] = PkRetrySeconds,
 					["can_retry_down"] = PkCanRetryDown(b), ["retry_down_round"] = b.Round - 1, ["retry_down_ticket"] = PkDownTickets(b),
 				};
@@ -310,6 +315,9 @@ namespace GameServer
 
 		static int PkTickets(PkBattle b) { return (int)PkRoom(b.Room)[1]; }
 
+		/// <summary>Tickets to start a battle in a room at a round: the first, or the later one the room offers (else more than any held).</summary>
+		static int PkJoinTickets(object[] room, int round) { return round <= 1 ? (int)room[1] : round == (int)room[5] && (int)room[6] > 0 ? (int)room[6] : int.MaxValue; }
+
 		static double PkRoomPrize(PkBattle b) { return (int)PkRoom(b.Room)[3]; }
 
 		static int PkDownTickets(PkBattle b) { return (int)PkRoom(b.Room)[4]; }
@@ -322,11 +330,11 @@ namespace GameServer
 		}
 
 		/// <summary>The prize the done round leaves: the prize list's entry of the rounds won (this one's too when won).</summary>
-		static double PkPrize(PkBattle b) { return !PkDone(b) ? 0 : PkRoomPrize(b) * (PkResult(b) == 1 ? b.Round : b.Round - 1); }
+		static double PkPrize(PkBattle b) { return !PkDone(b) ? 0 : PkRoomPrize(b) * (PkResult(b) == 1 ? b.Round : b.Round > b.Begin ? b.Round - 1 : 0); }
 
 		static bool PkCanNext(PkBattle b) { return PkResult(b) == 1 && b.Round < PkRounds; }
 
-		static bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > 1 && !b.Prized; }
+		static bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > b.Begin && !b.Prized; }
 
 		static bool PkCanRetryDown(PkBattle b) { return PkCanRetry(b) && PkDownTickets(b) > 0; }
 

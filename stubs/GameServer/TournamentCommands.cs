@@ -11,9 +11,10 @@
 //        finished runs whose prize waits}
 //   ENTER_ARENA_ROOM {room_id} -> the seat (a new one for the fee; the unfinished one again: recovery_flag), or 714
 //        (tickets short), 716 (no such room). ARENA_GIVE_UP, GET_ARENA_LIVE_INFO, COLLECT_ARENA_PRIZE {room_id, seat_sn}:
-//        another seat 717; a prize not due (unfinished, collected) 718.
+//        another seat 717; a prize not due (unfinished, collected) 718. GET_ARENA_LIVE_INFO's neighbor_front/neighbor_behind
+//        are the room's other seats: {rank, score, user_id, nickname, country}.
 //   GET_ARENA_USER_HISTORY {} -> {history[{room_id, rank, user_id, nickname, country, third_party_info, score,
-//        prize{coin}}]: the player's finished run}
+//        prize{coin}}]: the player's finished runs}
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -35,6 +36,8 @@ namespace GameServer
 		static readonly double[] s_arenaRivals = { 250, 50 };
 
 		readonly Dictionary<Player, ArenaSeat> m_arenaSeats = new Dictionary<Player, ArenaSeat>();
+		// Every seat taken, in order (the player's finished runs stay listed and their prizes due after a new seat).
+		readonly List<KeyValuePair<Player, ArenaSeat>> m_arenaRuns = new List<KeyValuePair<Player, ArenaSeat>>();
 		int m_nextSeat = 1;
 
 		// The seat's state; a game's start also has the room's (its end of play, its prizes).
@@ -55,7 +58,7 @@ namespace GameServer
 
 		ArenaSeat Seat(Player p, JsonObject d)
 		{
-			return m_arenaSeats.TryGetValue(p, out ArenaSeat s) && s.Sn == FeatStr(d, "seat_sn") && s.Room == FeatStr(d, "room_id") ? s : null;
+			return m_arenaRuns.FirstOrDefault(x => x.Key == p && x.Value.Sn == FeatStr(d, "seat_sn") && x.Value.Room == FeatStr(d, "room_id")).Value;
 		}
 
 		partial void AddTournamentHandlers()
@@ -85,7 +88,7 @@ namespace GameServer
 			};
 			CmdHandlers["GET_ARENA_NEW_RESULT"] = (p, d) =>
 			{
-				var due = m_arenaSeats.Where(x => x.Key == p && x.Value.Finished && !x.Value.Collected).Select(x => x.Value).ToList();
+				var due = m_arenaRuns.Where(x => x.Key == p && x.Value.Finished && !x.Value.Collected).Select(x => x.Value).ToList();
 				return new JsonObject
 				{
 					["new_event_count"] = due.Count,
@@ -103,6 +106,7 @@ namespace GameServer
 					if (f.Ticket < (int)room[1]) return new JsonObject { ["status_id"] = 714 };
 					f.Ticket -= (int)room[1];
 					m_arenaSeats[p] = s = new ArenaSeat { Sn = "seat" + m_nextSeat++, Room = (string)room[0], Balance = (int)room[2] };
+					m_arenaRuns.Add(new KeyValuePair<Player, ArenaSeat>(p, s));
 				}
 				JsonObject info = ArenaInfo(s, true);
 				info["game_id"] = (string)room[3];
@@ -123,8 +127,8 @@ namespace GameServer
 				ArenaSeat s = Seat(p, d);
 				if (s == null) return new JsonObject { ["status_id"] = 717 };
 				// The seat's rank and score, with the room's other seats ahead of it and behind it.
-				System.Func<bool, JsonArray> others = ahead => new JsonArray(s_arenaRivals.Where(x => x > s.Score == ahead).OrderByDescending(x => x)
-					.Select(x => (JsonNode)new JsonObject { ["rank"] = ArenaRank(x, s.Score), ["score"] = x }).ToArray());
+				System.Func<bool, JsonArray> others = ahead => new JsonArray(s_arenaRivals.Select((x, i) => (x, i)).Where(r => r.x > s.Score == ahead).OrderByDescending(r => r.x)
+					.Select(r => (JsonNode)new JsonObject { ["rank"] = ArenaRank(r.x, s.Score), ["score"] = r.x, ["user_id"] = "arena_rival" + (r.i + 1), ["nickname"] = "Rival " + (r.i + 1), ["country"] = "US" }).ToArray());
 				return new JsonObject
 				{
 					["user"] = new JsonObject { ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["rank"] = ArenaRank(s.Score), ["score"] = s.Score },
@@ -133,7 +137,7 @@ namespace GameServer
 			};
 			CmdHandlers["GET_ARENA_USER_HISTORY"] = (p, d) => new JsonObject
 			{
-				["history"] = new JsonArray(m_arenaSeats.Where(x => x.Key == p && x.Value.Finished).Select(x => (JsonNode)new JsonObject
+				["history"] = new JsonArray(m_arenaRuns.Where(x => x.Key == p && x.Value.Finished).Select(x => (JsonNode)new JsonObject
 				{
 					["room_id"] = x.Value.Room, ["rank"] = ArenaRank(x.Value.Score), ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["country"] = p.Country,
 					["third_party_info"] = ThirdParty(p), ["score"] = x.Value.Score,
@@ -238,7 +242,7 @@ namespace GameServer
 			CmdHandlers["ENTER_TOURNAMENT_CENTER"] = (p, d) =>
 			{
 				System.DateTime now = System.DateTime.UtcNow;
-				int prize = m_arenaSeats.TryGetValue(p, out ArenaSeat s) && s.Finished && !s.Collected ? 1 : 0;
+				int prize = m_arenaRuns.Any(x => x.Key == p && x.Value.Finished && !x.Value.Collected) ? 1 : 0;
 				bool season = FishSeason is var (start, end) && now >= start && now < end;
 				return new JsonObject
 				{
@@ -419,7 +423,7 @@ namespace GameServer
 			{
 				["center_champion_data"] = new JsonObject
 				{
-					["C1"] = new JsonArray(m_arenaSeats.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).OrderByDescending(x => int.Parse(x.Value.Sn.Substring(4)))
+					["C1"] = new JsonArray(m_arenaRuns.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).OrderByDescending(x => int.Parse(x.Value.Sn.Substring(4)))
 						.Select(x => (JsonNode)new JsonObject
 						{
 							["user_id"] = x.Key.ArkId, ["nickname"] = x.Key.Nickname, ["country"] = x.Key.Country, ["third_party_info"] = ThirdParty(x.Key),

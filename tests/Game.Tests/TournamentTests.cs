@@ -166,6 +166,18 @@ namespace Game.Tests
             Assert.False(lose.m_RetryDownBtnObj.activeSelf);
         }
 
+        // The mid room's ticket window also offers its later starting round (round 3, 8 tickets): its join starts the battle
+        // there for those tickets; lost, the panel shows round 3, the tickets left, and no prize kept (no round was won).
+        [Fact]
+        public void PkTicketWindowStartsTheRoomsLaterRoundForItsTickets()
+        {
+            StandInServer.Player player = Boot();
+            PKTourMsgTicketPay pay = PkLobbyRoom(2);
+            Assert.Equal(("3", "8"), (pay.m_ExtendRoundNumber[0].text, pay.m_ExtendRoundNeedTicketsNum[0].text));
+            PKTourWindowLose lose = PkRound<PKTourWindowLose>(player, () => pay.m_JoinExtendRoundBtn[0].SendMessage("OnClick"));
+            Assert.Equal(("3", "2", "0"), (lose.m_RoundUI.text, lose.m_PlayerCurrentTicketsLabel.text, lose.m_AccuPrizeUI.text));
+        }
+
         // A tied round (the rival's boards count as the player's) shows the tie panel, whose play-again (PK_PLAY_AGAIN) plays
         // the same round again at no tickets: lost this time, its panel shows round one and the tickets held after the join.
         [Fact]
@@ -218,7 +230,8 @@ namespace Game.Tests
         // whose join takes a seat for the room's tickets and starts the room's machine on the seat's balance (ARENA_SPIN_EX;
         // the player's coins stay) until it can't pay a bet: the finished window shows. Every board wins (five times the bet),
         // which ranks the run first. Back in the arena lobby, the run's prize waits in its window and is collected once, and
-        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST).
+        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST). A second run (its top bar names the room's rivals), given
+        // up by the top bar's settlement, pays its rank's prize, and the history lists both runs.
         [Fact]
         public void ArenaRunPlaysItsBalanceToTheEndAndItsPrizeIsCollectedOnce()
         {
@@ -252,11 +265,25 @@ namespace Game.Tests
             Assert.Contains(error.GetComponentsInChildren<UILabel>(true), l => l == error.m_ErrLabel && l.text != "");
             var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
             Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
-            // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player and score.
+            // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player, score and prize.
             Find<ArenaLobby>().OnClickHistoryBtn();
             ArenaRoomHistoryItem run = null;
             Assert.True(Wait(() => (run = Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().SingleOrDefault()) != null));
-            Assert.Equal((player.Nickname, "500"), (run.m_UserNameLabel.text, run.m_ScoreLabel.text));
+            Assert.Equal((player.Nickname, "500", "50,000"), (run.m_UserNameLabel.text, run.m_ScoreLabel.text, run.m_Prize.m_CoinNumLabel.text));
+
+            // A second run, whose top bar ranks it below the room's named rivals, given up by its settlement: the history lists both runs.
+            Find<ArenaLobbyRoom>().ClickJoinBtn();
+            Assert.True(Wait(() => Find<ArenaRoomInfoWindow>() != null));
+            Find<ArenaRoomInfoWindow>().ClickEnter(null);
+            Assert.True(Wait(() => Find<ArenaTopBar>()?.GetComponentsInChildren<UILabel>().Any(l => l.name == "m_NickNameLabel" && l.text == "Rival 1") == true), log.ToString());
+            Find<ArenaTopBar>().ClickSettlementBtn();
+            Assert.True(Wait(() => Find<ArenaGameFinishedWindow>() != null), log.ToString());
+            Find<ArenaGameFinishedWindow>().ClickToLobby();
+            Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString()); // its prize (third: 10,000)
+            Find<ArenaCollectPrizeWindow>().OnClickCollect();
+            Assert.True(Wait(() => player.Coin == coins + 60000 && Find<ArenaCollectPrizeWindow>() == null));
+            Find<ArenaLobby>().OnClickHistoryBtn();
+            Assert.True(Wait(() => Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().Select(r => r.m_ScoreLabel.text).OrderBy(t => t).SequenceEqual(new[] { "0", "500" }) == true));
         }
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
