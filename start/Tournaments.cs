@@ -371,6 +371,21 @@ namespace Start
             if (Field(page, "m_ExtraRewardTipObj") == null) SetField(page, "m_ExtraRewardTipObj", NewObject("ExtraRewardTip", page.transform).transform);
             foreach (string part in new[] { "m_EndTimeCountDown", "m_CheerUpTime", "m_CDTimerUIWidgetGrid" }) // its own countdowns (the race's end, the cheer-on's)
                 if (Field(page, part) == null) OwnPart(page, part);
+            if (page.GetComponentInChildren(T("GroupCompetition.EventSystem_GroupCompetitionRank"), true) == null) // its team contribution list
+                Fill(Part(page.gameObject, "GroupCompetition.EventSystem_GroupCompetitionRank"), 1);
+        }
+
+        /// <summary>The competition page's team contribution list (its button opens it, its animator keeps the state): the rows of
+        /// the player's team (a wrap content of eight in a scroll view's panel), the player's rank and score.</summary>
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionRank")]
+        static void GroupCompetitionRank(Component rank)
+        {
+            if (Field(rank, "m_PlayerListScrollView") != null) return;
+            WrapContent(rank, "m_PlayerListScrollView", "m_PlayerListWrapContent");
+            Component wrap = (Component)Field(rank, "m_PlayerListWrapContent");
+            SetField(wrap, "m_TargetItem", Template("GroupCompetitionRankPlayer", "GroupCompetition.EventSystem_GroupCompetitionRankPlayer").gameObject);
+            SetField(wrap, "m_TargetNumber", 8);
+            SetField(wrap, "m_TargetInterval", 60);
         }
 
         [Holds("GroupCompetition.EventSystem_GroupCompetitionRacingCtrl")]

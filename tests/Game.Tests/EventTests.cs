@@ -203,6 +203,22 @@ namespace Game.Tests
             Assert.NotNull(Find<NewsMessage>().GetComponentInChildren<NewsWeb>());
         }
 
+        // The page's team contribution button opens its list: the player's team by contribution (a competition spin scored), with
+        // the player's rank and score (GROUP_COMPETITION_GET_CONTRIBUTION_RANK).
+        [Fact]
+        public void GroupCompetitionContributionListRanksThePlayersTeam()
+        {
+            var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
+            bool spun = false;
+            NetCnct.Instance.SendCmd(CMD.GROUP_COMPETITION_FAKE_SPIN, new JSON(), (t, s, d, sn, w, e) => spun = true);
+            Assert.True(Wait(() => spun));
+            var list = page.GetComponentInChildren<GroupCompetition.EventSystem_GroupCompetitionRank>();
+            list.OnClickTeamContributionButtun();
+            Func<string, UILabel[]> labels = name => list.GetComponentsInChildren<UILabel>().Where(l => l.name == name).ToArray();
+            Assert.True(Wait(() => labels("m_NameLabel").Any(l => l.text == Player.Nickname)));
+            Assert.Equal(("# 1", "100"), (labels("m_PlayerRankLable")[0].text, labels("m_PlayerScoreLable")[0].text));
+        }
+
         [Fact]
         public void DragonBoatRaceSetsTheLeadingTeamsBoatAhead()
         {
