@@ -350,6 +350,24 @@ namespace Start
             if (Field(window, "m_GameFinishedLabelRoot") == null) SetField(window, "m_GameFinishedLabelRoot", NewObject("GameFinishedLabel", window.transform).transform);
         }
 
+        /// <summary>The league window's pre-race prizes (the master's, the elite's, shown the hour before a round): each count-up
+        /// counts on its prize label, in whole coins with separators.</summary>
+        [Holds("League.LGIngamePreRacingWindow")]
+        static void LeaguePrizes(Component window)
+        {
+            foreach (string level in new[] { "Master", "Elite" })
+            {
+                if (Field(window, "m_" + level + "PrizeAnimation") != null) continue;
+                Component label = Part(window.gameObject, "UILabel"), count = Part(window.gameObject, "NumberAnimationCurve");
+                label.name = "m_" + level + "PrizeLabel";
+                SetField(window, "m_" + level + "PrizeLabel", label);
+                SetField(count, "m_ActionLabel", label);
+                SetField(count, "m_isInteger", true);
+                SetField(count, "m_isThousandSeparator", true);
+                SetField(window, "m_" + level + "PrizeAnimation", count);
+            }
+        }
+
         /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out;
         /// the rank's count-up counts on the rank's label for a second (a count-up of no time never plays).</summary>
         [Holds("League.LGIngameRacingBarWindow", "NumberAnimationCurve")]

@@ -288,7 +288,7 @@ namespace Game.Tests
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
         // the league's players by the day's wins (its rank label counts up to it), the round's time left in minutes and
-        // seconds; out of the league's hours it goes offline.
+        // seconds; the hour before a round it shows the levels' prizes; out of the league's hours it goes offline.
         [Fact]
         public void LeagueShowsItsStateAndThePlayersRankInAMachine()
         {
@@ -306,6 +306,12 @@ namespace Game.Tests
             var time = (UILabel)Own(Find<League.LGIngameMainWindow>(), "m_TipLabel");
             Assert.True(Wait(() => time.text != string.Empty));
             Assert.Matches("^[0-5][0-9]:[0-5][0-9]$", time.text); // the round's minutes and seconds
+
+            // The hour before a round, the window shows the levels' prizes (master's, elite's).
+            server.LeagueHours = ((DateTime.UtcNow.Hour + 1) % 24, (DateTime.UtcNow.Hour + 1) % 24 + 1);
+            var pre = Find<League.LGIngamePreRacingWindow>();
+            Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.COMING && ((UILabel)Own(pre, "m_MasterPrizeLabel")).text == "100,000"), log.ToString());
+            Assert.Equal("50,000", ((UILabel)Own(pre, "m_ElitePrizeLabel")).text);
 
             server.LeagueHours = (0, 0);
             Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.OFFLINE));
