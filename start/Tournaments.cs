@@ -380,7 +380,8 @@ namespace Start
         }
 
         /// <summary>
-        /// The group competition's page (in the event window): its extra reward tip and its countdowns (children of its own) and its race; the race
+        /// The group competition's page (in the event window): its extra reward tip, its countdowns (children of its own), its accumulated
+        /// reward's count-up on its label (a second), its team contribution list and its race; the race
         /// holds one team per group (three) and its flag, each team (and the race) its moving curve.
         /// </summary>
         [Holds("GroupCompetition.EventSystem_GroupCompetitionMainPage")]
@@ -389,6 +390,17 @@ namespace Start
             if (Field(page, "m_ExtraRewardTipObj") == null) SetField(page, "m_ExtraRewardTipObj", NewObject("ExtraRewardTip", page.transform).transform);
             foreach (string part in new[] { "m_EndTimeCountDown", "m_CheerUpTime", "m_CDTimerUIWidgetGrid" }) // its own countdowns (the race's end, the cheer-on's)
                 if (Field(page, part) == null) OwnPart(page, part);
+            if (Field(page, "m_TeamAcculatedRewardAnimation") == null) // its accumulated reward's count-up, on its label
+            {
+                Component label = Part(page.gameObject, "UILabel"), count = Part(page.gameObject, "NumberAnimationCurve");
+                label.name = "m_TeamAcculatedRewardLabel";
+                SetField(page, "m_TeamAcculatedRewardLabel", label);
+                SetField(count, "m_ActionLabel", label);
+                SetField(count, "m_fAnimationTime", 1f);
+                SetField(count, "m_isInteger", true);
+                SetField(count, "m_isThousandSeparator", true);
+                SetField(page, "m_TeamAcculatedRewardAnimation", count);
+            }
             if (page.GetComponentInChildren(T("GroupCompetition.EventSystem_GroupCompetitionRank"), true) == null) // its team contribution list
                 Fill(Part(page.gameObject, "GroupCompetition.EventSystem_GroupCompetitionRank"), 1);
         }

@@ -204,7 +204,7 @@ namespace Game.Tests
         }
 
         // The page's team contribution button opens its list: the player's team by contribution (a competition spin scored), with
-        // the player's rank and score (GROUP_COMPETITION_GET_CONTRIBUTION_RANK).
+        // the player's rank and score (GROUP_COMPETITION_GET_CONTRIBUTION_RANK); the page's accumulated reward counts up to it.
         [Fact]
         public void GroupCompetitionContributionListRanksThePlayersTeam()
         {
@@ -217,6 +217,7 @@ namespace Game.Tests
             Func<string, UILabel[]> labels = name => list.GetComponentsInChildren<UILabel>().Where(l => l.name == name).ToArray();
             Assert.True(Wait(() => labels("m_NameLabel").Any(l => l.text == Player.Nickname)));
             Assert.Equal(("# 1", "100"), (labels("m_PlayerRankLable")[0].text, labels("m_PlayerScoreLable")[0].text));
+            Assert.True(Wait(() => page.m_TeamAcculatedRewardLabel.text == "100")); // the page's accumulated reward, counted up
         }
 
         [Fact]
