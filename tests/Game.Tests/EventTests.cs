@@ -224,7 +224,7 @@ namespace Game.Tests
         public void DragonBoatRaceSetsTheLeadingTeamsBoatAhead()
         {
             var page = Page<EventSystem_DragonBoatMainPage>("dragon_boat");
-            // The player's team scores (a competition spin); the race window places the boats by the teams' scores.
+            // The player's team scores (a competition spin); the race window places the boats by the teams' scores and shows the teams' accumulated reward.
             bool spun = false;
             NetCnct.Instance.SendCmd(CMD.GROUP_COMPETITION_FAKE_SPIN, new JSON(), (t, s, d, sn, w, e) => spun = true);
             Assert.True(Wait(() => spun));
@@ -234,6 +234,7 @@ namespace Game.Tests
             EngineHost.RunFrames(600);
             DragonBoatRacing.DragonBoat mine = boats.Single(b => b.CurrentScore > 0);
             Assert.All(boats.Where(b => b != mine), b => Assert.True(b.transform.localPosition.x < mine.transform.localPosition.x));
+            Assert.Equal("100", Find<DragonBoatRacingWindow>().m_TeamAcculatedRewardLabel.text); // the teams' accumulated reward
         }
 
         [Fact]
