@@ -6,7 +6,7 @@
 //   ENTER_ARENA_LOBBY {center_id} -> {center_list[{center_id, center_name}], now_center_id, arena_room_list[{room_id,
 //        room_title, game_id, game_name, status (1 join, 2 recovery: the player's unfinished seat), entry_end_time,
 //        fee{ticket}, total_prize{coin}, prize_list[{min, max, coin}], max/join_player_count, winner_count,
-//        user_best_rank}], user_status{ticket, coin, game_level}, is_special_sale, refresh_inteval}
+//        user_best_rank (the best of the player's finished runs in the room; 0: none)}], user_status{ticket, coin, game_level}, is_special_sale, refresh_inteval}
 //   GET_ARENA_NEW_RESULT {} -> {new_event_count, prize_list[{room_id, seat_sn, rank, score, prize{coin}}]: the player's
 //        finished runs whose prize waits}
 //   ENTER_ARENA_ROOM {room_id} -> the seat (a new one for the fee; the unfinished one again: recovery_flag), or 714
@@ -81,7 +81,8 @@ namespace GameServer
 						["status"] = seat != null && seat.Room == (string)r[0] && !seat.Finished ? 2 : 1, ["entry_end_time"] = end, ["recovery_end_time"] = end,
 						["fee"] = new JsonObject { ["ticket"] = (int)r[1] }, ["total_prize"] = new JsonObject { ["coin"] = ((int[])r[4]).Sum() },
 						["prize_list"] = new JsonArray(((int[])r[4]).Select((c, i) => (JsonNode)new JsonObject { ["min"] = i + 1, ["max"] = i + 1, ["coin"] = c }).ToArray()),
-						["max_player_count"] = s_arenaRivals.Length + 1, ["join_player_count"] = s_arenaRivals.Length, ["winner_count"] = ((int[])r[4]).Length, ["user_best_rank"] = 0,
+						["max_player_count"] = s_arenaRivals.Length + 1, ["join_player_count"] = s_arenaRivals.Length, ["winner_count"] = ((int[])r[4]).Length,
+						["user_best_rank"] = m_arenaRuns.Where(x => x.Key == p && x.Value.Room == (string)r[0] && x.Value.Finished).Select(x => ArenaRank(x.Value.Score)).DefaultIfEmpty(0).Min(),
 					}).ToArray()),
 					["user_status"] = new JsonObject { ["ticket"] = Feature(p).Ticket, ["coin"] = p.Coin, ["game_level"] = p.Level }, ["is_special_sale"] = false, ["refresh_inteval"] = 30,
 				};

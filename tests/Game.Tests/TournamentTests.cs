@@ -230,7 +230,7 @@ namespace Game.Tests
         // whose join takes a seat for the room's tickets and starts the room's machine on the seat's balance (ARENA_SPIN_EX;
         // the player's coins stay) until it can't pay a bet: the finished window shows. Every board wins (five times the bet),
         // which ranks the run first. Back in the arena lobby, the run's prize waits in its window and is collected once, and
-        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST). A second run (its top bar names the room's rivals), given
+        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST), the room's tile his best rank. A second run (its top bar names the room's rivals), given
         // up by the top bar's settlement, pays its rank's prize, and the history lists both runs.
         [Fact]
         public void ArenaRunPlaysItsBalanceToTheEndAndItsPrizeIsCollectedOnce()
@@ -265,6 +265,7 @@ namespace Game.Tests
             Assert.Contains(error.GetComponentsInChildren<UILabel>(true), l => l == error.m_ErrLabel && l.text != "");
             var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
             Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
+            Assert.Equal("1", ((UILabel)Own(Find<ArenaLobbyRoom>(), "m_BestRankingLabel")).text); // the room's tile: the player's best rank
             // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player, score and prize.
             Find<ArenaLobby>().OnClickHistoryBtn();
             ArenaRoomHistoryItem run = null;
