@@ -3,7 +3,8 @@
 // the daily-mission event page (missions read the player's spins and level) and the gashapon machine
 // (draws paid in gems). Tickets, battles and collected rewards are kept per player in this file.
 //   PK_NEXT_ROUND {battle_id} -> {game_id, game_name}: a won round of a battle with more rounds; PK_RETRY {battle_id} -> the
-//        same: a lost round past the first, not collected, or 804 (tickets short); else 802. PK_JOIN_ROUND {next_battle_id or
+//        same: a lost round past the first, not collected, within PkRetrySeconds (on Clock) of its loss first told
+//        (PK_GET_BATTLE_RESULT's retry_left_time counts them down), or 804 (tickets short); else 802. PK_JOIN_ROUND {next_battle_id or
 //        retry_battle_id} -> {battle_id}: the battle's next round, or its round again for the room's tickets.
 //   PK_RETRYD {battle_id} -> {game_id, game_name}: a lost round that PK_RETRY takes, in a room that prices the retry-down
 //        (the round below the lost one, for the room's retry-down tickets), or 804 (tickets short); else 802.
@@ -31,6 +32,7 @@ namespace GameServer
 			public double Score, OppScore;
 			public long End;
 			public bool Prized;
+			public double Lost = -1; // when the round's loss was first told (Clock), -1 before
 		}
 
 		sealed class FeatureState
@@ -131,6 +133,7 @@ namespace GameServer
 						b.Round--;
 					}
 					b.Score = b.OppScore = 0;
+					b.Lost = -1;
 					b.LeftSpin = b.OppLeftSpin = PkSpins;
 					b.End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds;
 					m_pkOppWinStatus.Remove(b);
@@ -198,7 +201,7 @@ namespace GameServer
 					["opponent_done"] = b.OppLeftSpin <= 0, ["player_win_result"] = result, ["round_no"] = b.Round, ["battle_id"] = b.Id,
 					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = user, ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
 					["pre_prize"] = b.Round > b.Begin ? PkRoomPrize(b) * (b.Round - 1) : 0, ["cur_prize"] = result == 1 ? PkRoomPrize(b) : 0, ["total_prize"] = PkPrize(b), ["can_next_round"] = PkCanNext(b),
-					["can_get_prize"] = PkPrizeDue(b), ["can_retry"] = PkCanRetry(b), ["retry_ticket"] = PkTickets(b), ["retry_left_time"] = PkRetrySeconds,
+					["can_get_prize"] = PkPrizeDue(b), ["can_retry"] = PkCanRetry(b), ["retry_ticket"] = PkTickets(b), ["retry_left_time"] = PkRetryLeft(b),
 					["can_retry_down"] = PkCanRetryDown(b), ["retry_down_round"] = b.Round - 1, ["retry_down_ticket"] = PkDownTickets(b),
 				};
 			};
@@ -334,9 +337,17 @@ namespace GameServer
 
 		static bool PkCanNext(PkBattle b) { return PkResult(b) == 1 && b.Round < PkRounds; }
 
-		static bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > b.Begin && !b.Prized; }
+		bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > b.Begin && !b.Prized && PkRetryLeft(b) > 0; }
 
-		static bool PkCanRetryDown(PkBattle b) { return PkCanRetry(b) && PkDownTickets(b) > 0; }
+		/// <summary>Seconds left of a lost round's retry: PkRetrySeconds from the first time its loss is told (the lose panel's countdown).</summary>
+		int PkRetryLeft(PkBattle b)
+		{
+			if (!PkDone(b) || PkResult(b) != 0) return PkRetrySeconds;
+			if (b.Lost < 0) b.Lost = Clock();
+			return (int)Math.Max(0, Math.Ceiling(PkRetrySeconds - (Clock() - b.Lost)));
+		}
+
+		bool PkCanRetryDown(PkBattle b) { return PkCanRetry(b) && PkDownTickets(b) > 0; }
 
 		static bool PkCanPlayAgain(PkBattle b) { return PkResult(b) == 2 && !b.Prized; }
 

@@ -92,7 +92,8 @@ namespace Game.Tests
         // next round (the room's prize list has five). Back in the PK lobby, its winner list shows the player's won battle
         // (PK_UPDATE_WINNER_LIST, slots) and the lobby's top bar has asked the won battles (GET_PK_WINNER_LIST) and the
         // player's (GET_USER_PK_BATTLE_LIST), which the game notes as seen. The match row's next round plays round two; lost,
-        // its match row collects the prize of the round won before it (the room's first prize) once.
+        // its match row (past the retry's minute: no retry offered) collects the prize of the round won before it (the room's
+        // first prize) once.
         [Fact]
         public void PkBattleGoesOnToItsNextRoundAndALostRoundKeepsThePrizeWonBefore()
         {
@@ -113,10 +114,14 @@ namespace Game.Tests
             server.PkRivalRate = 2;
             PKTourWindowLose lose = PkRound<PKTourWindowLose>(player, Find<PKTourWindowWin>().ClickNextRoundBtn);
             Assert.Equal(("2", "80,000"), (lose.m_RoundUI.text, lose.m_AccuPrizeUI.text));
+            Assert.True(lose.m_RetryBtnObj.activeSelf);
             lose.ClickBackToLobbyBtn();
             Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourMatchStateItem>() != null), log.ToString());
+            double now = server.Clock();
+            server.Clock = () => now + 61; // the retry's minute is over
             Find<PKTourMatchStateItem>().OnClickButton();
             Assert.True(Wait(() => Find<PKTourWindowLose>()?.m_GetPrizeBtn.gameObject.activeSelf == true));
+            Assert.False(Find<PKTourWindowLose>().m_RetryBtnObj.activeSelf);
             EngineHost.RunFrame(); // the window's start
             Find<PKTourWindowLose>().ClickGetPrize();
             Assert.True(Wait(() => Find<PKTourWindowCollect>() != null));
