@@ -358,6 +358,8 @@ namespace Game.Tests
         {
             StandInServer.Player player = Boot();
             GroupCompetitionCtrl ctrl = GroupCompetitionCtrl.Instance;
+            typeof(GroupCompetitionCtrl).GetField("m_sAnnounceSerial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(ctrl, string.Empty); // the ctrl (one for the process) has seen no announcement of this server
             JSON boat = null, data = null, rank = null;
             DragonBoatCtrl.GetDragonBoatData onBoat = d => boat = d;
             DragonBoatCtrl._Instance.OnGetDragonBoatData += onBoat;
