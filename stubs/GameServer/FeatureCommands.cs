@@ -50,9 +50,10 @@ namespace GameServer
 		// next, the last one's prize is collected in the PK lobby. A lost round keeps the prize of the rounds won before it;
 		// past the first round, the lose panel offers it again for the room's tickets for PkRetrySeconds.
 		const int PkSpins = 10, PkSeconds = 180, PkRetrySeconds = 60, PkRounds = 5;
-		// Daily missions: name, target, what it counts (spins or level); rewards: coin, missions needed.
-		static readonly object[][] s_missions = { new object[] { "Spin 5 times", 5, "spin" }, new object[] { "Spin 20 times", 20, "spin" }, new object[] { "Reach level 3", 3, "level" } };
-		static readonly int[][] s_dailyRewards = { new[] { 5000, 1 }, new[] { 20000, 2 }, new[] { 50000, 3 } };
+		// Daily missions: name, target, what it counts (spins or level); rewards (five: the page's five boxes): coin, missions needed.
+		static readonly object[][] s_missions = { new object[] { "Spin 5 times", 5, "spin" }, new object[] { "Spin 20 times", 20, "spin" }, new object[] { "Reach level 3", 3, "level" },
+			new object[] { "Spin 50 times", 50, "spin" }, new object[] { "Reach level 5", 5, "level" } };
+		static readonly int[][] s_dailyRewards = { new[] { 5000, 1 }, new[] { 20000, 2 }, new[] { 50000, 3 }, new[] { 100000, 4 }, new[] { 200000, 5 } };
 		// Gashapon prices (draws, gems) and prizes (coins) a draw picks from.
 		static readonly int[][] s_gashaponPrices = { new[] { 1, 10 }, new[] { 10, 90 } };
 		static readonly int[] s_gashaponPrizes = { 1000, 2000, 5000, 10000, 100000 };

@@ -47,6 +47,8 @@ namespace Game.Tests
             Page<EventSystem_DailyMissionMainPage>("daily_mission");
             Assert.Equal(new[] { "daily_mission", "activity_mission", "battle_pass", "activity_store", "piggy_bank", "group_competition", "dragon_boat", "monopoly" },
                 All<EventSystemEventMenuItem>().OrderBy(m => m.transform.GetSiblingIndex()).Select(m => m.GetData.sCmd));
+            Assert.Equal(new[] { "5000", "20000", "50000", "100000", "200000" }, All<EventSystem_DailyMissionRewardItem>().OrderBy(b => b.name) // each box its reward
+                .Select(b => b.GetComponentsInChildren<UILabel>().Single(l => l.name == "m_RewardLabel").text));
             Func<EventSystem_DailyMissionRewardItem> box = () => All<EventSystem_DailyMissionRewardItem>().Single(b => b.Data?.iRewardNo == 1);
             Assert.Equal(DailyMissionRewardData.Status.CAN_NOT_COLLECT, box().Data._Status);
 
