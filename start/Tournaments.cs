@@ -105,9 +105,15 @@ namespace Start
             GameObject pay = (GameObject)windows.GetValue(0), result = (GameObject)windows.GetValue(1);
             Component ticket = pay.AddComponent(T("PKTournament." + fh + "PKTourMsgTicketPay"));
             Entries(ticket, "m_RoundObjAry", 3);
-            Entries(ticket, "m_ShinyFrame", 1);
+            Entries(ticket, "m_ShinyFrame", 2);
+            // The later starting round a room offers (one: the window's second panel): its tickets, its round, its buttons.
+            foreach (var (list, type) in new[] { ("m_ExtendRoundNeedTicketsNum", "UILabel"), ("m_ExtendRoundNumber", "UILabel"), ("m_JoinExtendRoundBtnBG", "UISprite"),
+                ("m_JoinExtendRoundBtnLabel", "UILabel"), ("m_JoinExtendRoundBtn", "UIButton"), ("m_ExtendRoundFreePassBtn", "UIButton"), ("m_ExtendRoundNeedTicketObj", null),
+                ("m_ExtendRoundFreePassObj", null), ("m_ExtendRoundSaleObj", null) })
+                Entries(ticket, list, 1, type);
             Fill(ticket, 1);
             foreach (string button in new[] { "m_JoinRoundOneBtn", "m_RoundOneFreePassBtn" }) ((Component)Field(ticket, button)).gameObject.AddComponent<BoxCollider>();
+            foreach (string buttons in new[] { "m_JoinExtendRoundBtn", "m_ExtendRoundFreePassBtn" }) ((Component)((Array)Field(ticket, buttons)).GetValue(0)).gameObject.AddComponent<BoxCollider>();
             ((GameObject)Field(ticket, "m_BG1Obj")).AddComponent(T("UISprite"));
             Component battle = result.AddComponent(T("PKTournament." + fh + "PKTourMsgBattleResult"));
             SetField(battle, "m_Window", new[] { "Win", "Lose", "Tie", "Unfinish" }.Select(r => Part(result, "PKTournament." + fh + "PKTourWindow" + r)).ToArray().Cast(T("PKTournament.PKTourResultWindow")));
@@ -314,9 +320,13 @@ namespace Start
         }
 
         /// <summary>Rows deep in the arena bar (its rank rows and prize rows) and the history window's row: their own widgets, which
-        /// the bar's depth leaves out.</summary>
+        /// the bar's depth leaves out (the history row's prize too: its currencies' widgets and labels).</summary>
         [Holds("Arena.RankItem", "Arena.ArenaPrizeListItem", "Arena.ArenaRoomHistoryItem")]
-        static void ArenaRows(Component row) { Own(row); }
+        static void ArenaRows(Component row)
+        {
+            Own(row);
+            if (row.GetType().Name == "ArenaRoomHistoryItem") Own((Component)Field(row, "m_Prize"));
+        }
 
         /// <summary>The arena bar's own rank row: its moves (out of the list, into it, sideways), each an animation curve.</summary>
         [Holds("Arena.RankSelfCtrl")]
@@ -340,6 +350,18 @@ namespace Start
             if (Field(window, "m_GameFinishedLabelRoot") == null) SetField(window, "m_GameFinishedLabelRoot", NewObject("GameFinishedLabel", window.transform).transform);
         }
 
+        /// <summary>The league window's pre-race prizes (the master's, the elite's, shown the hour before a round): each count-up
+        /// counts on its prize label, in whole coins with separators.</summary>
+        [Holds("League.LGIngamePreRacingWindow")]
+        static void LeaguePrizes(Component window)
+        {
+            foreach (string level in new[] { "Master", "Elite" }) CountOnLabel(window, "m_" + level + "PrizeLabel", "m_" + level + "PrizeAnimation");
+        }
+
+        /// <summary>The dragon boat race window's accumulated reward: its count-up on its label.</summary>
+        [Holds("DragonBoatRacingWindow")]
+        static void DragonBoatRaceReward(Component window) { CountOnLabel(window, "m_TeamAcculatedRewardLabel", "m_TeamAcculatedRewardAnimation"); }
+
         /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out;
         /// the rank's count-up counts on the rank's label for a second (a count-up of no time never plays).</summary>
         [Holds("League.LGIngameRacingBarWindow", "NumberAnimationCurve")]
@@ -352,7 +374,8 @@ namespace Start
         }
 
         /// <summary>
-        /// The group competition's page (in the event window): its extra reward tip and its countdowns (children of its own) and its race; the race
+        /// The group competition's page (in the event window): its extra reward tip, its countdowns (children of its own), its accumulated
+        /// reward's count-up on its label (a second), its team contribution list and its race; the race
         /// holds one team per group (three) and its flag, each team (and the race) its moving curve.
         /// </summary>
         [Holds("GroupCompetition.EventSystem_GroupCompetitionMainPage")]
@@ -361,6 +384,22 @@ namespace Start
             if (Field(page, "m_ExtraRewardTipObj") == null) SetField(page, "m_ExtraRewardTipObj", NewObject("ExtraRewardTip", page.transform).transform);
             foreach (string part in new[] { "m_EndTimeCountDown", "m_CheerUpTime", "m_CDTimerUIWidgetGrid" }) // its own countdowns (the race's end, the cheer-on's)
                 if (Field(page, part) == null) OwnPart(page, part);
+            CountOnLabel(page, "m_TeamAcculatedRewardLabel", "m_TeamAcculatedRewardAnimation");
+            if (page.GetComponentInChildren(T("GroupCompetition.EventSystem_GroupCompetitionRank"), true) == null) // its team contribution list
+                Fill(Part(page.gameObject, "GroupCompetition.EventSystem_GroupCompetitionRank"), 1);
+        }
+
+        /// <summary>The competition page's team contribution list (its button opens it, its animator keeps the state): the rows of
+        /// the player's team (a wrap content of eight in a scroll view's panel), the player's rank and score.</summary>
+        [Holds("GroupCompetition.EventSystem_GroupCompetitionRank")]
+        static void GroupCompetitionRank(Component rank)
+        {
+            if (Field(rank, "m_PlayerListScrollView") != null) return;
+            WrapContent(rank, "m_PlayerListScrollView", "m_PlayerListWrapContent");
+            Component wrap = (Component)Field(rank, "m_PlayerListWrapContent");
+            SetField(wrap, "m_TargetItem", Template("GroupCompetitionRankPlayer", "GroupCompetition.EventSystem_GroupCompetitionRankPlayer").gameObject);
+            SetField(wrap, "m_TargetNumber", 8);
+            SetField(wrap, "m_TargetInterval", 60);
         }
 
         [Holds("GroupCompetition.EventSystem_GroupCompetitionRacingCtrl")]
@@ -432,6 +471,21 @@ namespace Start
             panel.name = scrollField.Substring(2);
             SetField(host, scrollField, panel.gameObject.AddComponent(T("UIScrollView")));
             SetField(host, wrapField, Part(panel.gameObject, "UIGridWrapContent"));
+        }
+
+        /// <summary>A label of the host's and the count-up that counts on it (a second, in whole numbers with separators), each a child
+        /// of its own, unless the host has the count-up already.</summary>
+        static void CountOnLabel(Component host, string labelField, string countField)
+        {
+            if (Field(host, countField) != null) return;
+            Component label = Part(host.gameObject, "UILabel"), count = Part(host.gameObject, "NumberAnimationCurve");
+            label.name = labelField;
+            SetField(host, labelField, label);
+            SetField(count, "m_ActionLabel", label);
+            SetField(count, "m_fAnimationTime", 1f);
+            SetField(count, "m_isInteger", true);
+            SetField(count, "m_isThousandSeparator", true);
+            SetField(host, countField, count);
         }
 
         /// <summary>The host's empty object fields, each a child of its own (carrying the field's class), with no further content.</summary>

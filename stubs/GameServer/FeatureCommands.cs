@@ -3,13 +3,17 @@
 // the daily-mission event page (missions read the player's spins and level) and the gashapon machine
 // (draws paid in gems). Tickets, battles and collected rewards are kept per player in this file.
 //   PK_NEXT_ROUND {battle_id} -> {game_id, game_name}: a won round of a battle with more rounds; PK_RETRY {battle_id} -> the
-//        same: a lost round past the first, not collected, or 804 (tickets short); else 802. PK_JOIN_ROUND {next_battle_id or
+//        same: a lost round past the first, not collected, within PkRetrySeconds (on Clock) of its loss first told
+//        (PK_GET_BATTLE_RESULT's retry_left_time counts them down), or 804 (tickets short); else 802. PK_JOIN_ROUND {next_battle_id or
 //        retry_battle_id} -> {battle_id}: the battle's next round, or its round again for the room's tickets.
 //   PK_RETRYD {battle_id} -> {game_id, game_name}: a lost round that PK_RETRY takes, in a room that prices the retry-down
 //        (the round below the lost one, for the room's retry-down tickets), or 804 (tickets short); else 802.
 //        PK_JOIN_ROUND {retryd_battle_id} -> {battle_id}: the battle goes on from that round, the tickets taken then.
 //   PK_PLAY_AGAIN {battle_id} -> {game_id, game_name}: a tied round, not collected; else 802. PK_JOIN_ROUND {play_battle_id}
 //        -> {battle_id}: the tied round played again, at no tickets (the join sends ticket 0; the tie panel shows no cost).
+//   PK_UPDATE_ROOM_INFO -> {room_list[{room_id, basic_ticket, prize_list, extend_ticket[{begin_round, ticket, is_sale}] (mid and
+//        high: round 3), ...}]}; PK_ASK_JOIN_ROUND / PK_JOIN_ROUND {room_id, begin_round} start a battle at round one for the room's
+//        tickets or at its later round for that round's tickets (null when short or not offered).
 //   PK_UPDATE_WINNER_LIST {battle_type "slots"} -> {battle_winner_list[{battle_id, room_type, winner_user_info}]}: the won
 //        slot battles (the fish duels' are FishPk.cs's).
 using System;
@@ -24,10 +28,11 @@ namespace GameServer
 		sealed class PkBattle
 		{
 			public string Id, Room, GameId;
-			public int Round, LeftSpin, OppLeftSpin, LineBet;
+			public int Round, Begin, LeftSpin, OppLeftSpin, LineBet;
 			public double Score, OppScore;
 			public long End;
 			public bool Prized;
+			public double Lost = -1; // when the round's loss was first told (Clock), -1 before
 		}
 
 		sealed class FeatureState
@@ -38,15 +43,17 @@ namespace GameServer
 		}
 
 		// PK rooms: type, tickets (to join, and to retry a round), line bet, prize of a won round (the prize list: it times the rounds won),
-		// tickets to retry down (a lost round's retry from the round below it; 0: the room offers none).
-		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000, 0 }, new object[] { "mid", 3, 25, 80000, 2 }, new object[] { "high", 5, 100, 300000, 3 } };
+		// tickets to retry down (a lost round's retry from the round below it; 0: the room offers none), a later starting round
+		// the ticket window offers and its tickets (0: none; the battle starts there: the rounds before it are not won, their prizes not kept, no retry of its first round).
+		static readonly object[][] s_pkRooms = { new object[] { "low", 1, 5, 20000, 0, 0, 0 }, new object[] { "mid", 3, 25, 80000, 2, 3, 8 }, new object[] { "high", 5, 100, 300000, 3, 3, 14 } };
 		// A battle has PkRounds rounds (the rooms' prize lists: the prize reached by each round won); a won round goes on to the
 		// next, the last one's prize is collected in the PK lobby. A lost round keeps the prize of the rounds won before it;
 		// past the first round, the lose panel offers it again for the room's tickets for PkRetrySeconds.
 		const int PkSpins = 10, PkSeconds = 180, PkRetrySeconds = 60, PkRounds = 5;
-		// Daily missions: name, target, what it counts (spins or level); rewards: coin, missions needed.
-		static readonly object[][] s_missions = { new object[] { "Spin 5 times", 5, "spin" }, new object[] { "Spin 20 times", 20, "spin" }, new object[] { "Reach level 3", 3, "level" } };
-		static readonly int[][] s_dailyRewards = { new[] { 5000, 1 }, new[] { 20000, 2 }, new[] { 50000, 3 } };
+		// Daily missions: name, target, what it counts (spins or level); rewards (five: the page's five boxes): coin, missions needed.
+		static readonly object[][] s_missions = { new object[] { "Spin 5 times", 5, "spin" }, new object[] { "Spin 20 times", 20, "spin" }, new object[] { "Reach level 3", 3, "level" },
+			new object[] { "Spin 50 times", 50, "spin" }, new object[] { "Reach level 5", 5, "level" } };
+		static readonly int[][] s_dailyRewards = { new[] { 5000, 1 }, new[] { 20000, 2 }, new[] { 50000, 3 }, new[] { 100000, 4 }, new[] { 200000, 5 } };
 		// Gashapon prices (draws, gems) and prizes (coins) a draw picks from.
 		static readonly int[][] s_gashaponPrices = { new[] { 1, 10 }, new[] { 10, 90 } };
 		static readonly int[] s_gashaponPrizes = { 1000, 2000, 5000, 10000, 100000 };
@@ -76,7 +83,8 @@ namespace GameServer
 				["room_list"] = new JsonArray(s_pkRooms.Select(r => (JsonNode)new JsonObject
 				{
 					["room_id"] = (string)r[0], ["room_type"] = (string)r[0], ["basic_ticket"] = (int)r[1], ["prize_pool"] = (int)r[3] * 10,
-					["prize_list"] = new JsonArray(Enumerable.Range(1, PkRounds).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(),
+					["prize_list"] = new JsonArray(Enumerable.Range(1, PkRounds).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(((int)r[6] > 0 ? new[] { r } : new object[0][])
+						.Select(x => (JsonNode)new JsonObject { ["begin_round"] = (int)x[5], ["ticket"] = (int)x[6], ["is_sale"] = false }).ToArray()),
 					["combine_fee"] = new JsonObject { ["ticket"] = (int)r[1], ["freepass"] = 0 }, ["begin_round"] = 1, ["freepass"] = 0, ["take_interval"] = 0, ["pkpass_left_time"] = 0,
 					["max_pkpass_limit"] = 0, ["pkpass_final_date"] = string.Empty, ["free_pass_run_out"] = true,
 				}).ToArray()),
@@ -84,7 +92,7 @@ namespace GameServer
 			CmdHandlers["PK_ASK_JOIN_ROUND"] = (p, d) =>
 			{
 				int room = Array.FindIndex(s_pkRooms, r => (string)r[0] == FeatStr(d, "room_id"));
-				if (room < 0 || Feature(p).Ticket < (int)s_pkRooms[room][1]) return null;
+				if (room < 0 || Feature(p).Ticket < PkJoinTickets(s_pkRooms[room], FeatInt(d, "begin_round"))) return null;
 				return PkGame((string)s_pkRooms[room][0]);
 			};
 			CmdHandlers["PK_NEXT_ROUND"] = (p, d) =>
@@ -126,17 +134,18 @@ namespace GameServer
 						b.Round--;
 					}
 					b.Score = b.OppScore = 0;
+					b.Lost = -1;
 					b.LeftSpin = b.OppLeftSpin = PkSpins;
 					b.End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds;
 					m_pkOppWinStatus.Remove(b);
 					return new JsonObject { ["battle_id"] = b.Id };
 				}
 				object[] room = s_pkRooms.FirstOrDefault(r => (string)r[0] == FeatStr(d, "room_id"));
-				if (room == null || f.Ticket < (int)room[1]) return null;
-				f.Ticket -= (int)room[1];
+				if (room == null || f.Ticket < PkJoinTickets(room, FeatInt(d, "begin_round"))) return null;
+				f.Ticket -= PkJoinTickets(room, FeatInt(d, "begin_round"));
 				f.Battle = new PkBattle
 				{
-					Id = "B" + m_nextBattle++, Room = (string)room[0], GameId = FeatStr(d, "game_id"), Round = Math.Max(1, FeatInt(d, "begin_round")),
+					Id = "B" + m_nextBattle++, Room = (string)room[0], GameId = FeatStr(d, "game_id"), Round = Math.Max(1, FeatInt(d, "begin_round")), Begin = Math.Max(1, FeatInt(d, "begin_round")),
 					LeftSpin = PkSpins, OppLeftSpin = PkSpins, LineBet = (int)room[2], End = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + PkSeconds,
 				};
 				return new JsonObject { ["battle_id"] = f.Battle.Id };
@@ -192,8 +201,8 @@ namespace GameServer
 				{
 					["opponent_done"] = b.OppLeftSpin <= 0, ["player_win_result"] = result, ["round_no"] = b.Round, ["battle_id"] = b.Id,
 					["player_score"] = b.Score, ["opponent_score"] = b.OppScore, ["user_info"] = user, ["opponent_user_info"] = PkUser("bot" + b.Id, "Rival"),
-					["pre_prize"] = PkRoomPrize(b) * (b.Round - 1), ["cur_prize"] = result == 1 ? PkRoomPrize(b) : 0, ["total_prize"] = PkPrize(b), ["can_next_round"] = PkCanNext(b),
-					["can_get_prize"] = PkPrizeDue(b), ["can_retry"] = PkCanRetry(b), ["retry_ticket"] = PkTickets(b), ["retry_left_time"] = PkRetrySeconds,
+					["pre_prize"] = b.Round > b.Begin ? PkRoomPrize(b) * (b.Round - 1) : 0, ["cur_prize"] = result == 1 ? PkRoomPrize(b) : 0, ["total_prize"] = PkPrize(b), ["can_next_round"] = PkCanNext(b),
+					["can_get_prize"] = PkPrizeDue(b), ["can_retry"] = PkCanRetry(b), ["retry_ticket"] = PkTickets(b), ["retry_left_time"] = PkRetryLeft(b),
 					["can_retry_down"] = PkCanRetryDown(b), ["retry_down_round"] = b.Round - 1, ["retry_down_ticket"] = PkDownTickets(b),
 				};
 			};
@@ -310,6 +319,9 @@ namespace GameServer
 
 		static int PkTickets(PkBattle b) { return (int)PkRoom(b.Room)[1]; }
 
+		/// <summary>Tickets to start a battle in a room at a round: the first, or the later one the room offers (else more than any held).</summary>
+		static int PkJoinTickets(object[] room, int round) { return round <= 1 ? (int)room[1] : round == (int)room[5] && (int)room[6] > 0 ? (int)room[6] : int.MaxValue; }
+
 		static double PkRoomPrize(PkBattle b) { return (int)PkRoom(b.Room)[3]; }
 
 		static int PkDownTickets(PkBattle b) { return (int)PkRoom(b.Room)[4]; }
@@ -322,13 +334,21 @@ namespace GameServer
 		}
 
 		/// <summary>The prize the done round leaves: the prize list's entry of the rounds won (this one's too when won).</summary>
-		static double PkPrize(PkBattle b) { return !PkDone(b) ? 0 : PkRoomPrize(b) * (PkResult(b) == 1 ? b.Round : b.Round - 1); }
+		static double PkPrize(PkBattle b) { return !PkDone(b) ? 0 : PkRoomPrize(b) * (PkResult(b) == 1 ? b.Round : b.Round > b.Begin ? b.Round - 1 : 0); }
 
 		static bool PkCanNext(PkBattle b) { return PkResult(b) == 1 && b.Round < PkRounds; }
 
-		static bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > 1 && !b.Prized; }
+		bool PkCanRetry(PkBattle b) { return PkDone(b) && PkResult(b) == 0 && b.Round > b.Begin && !b.Prized && PkRetryLeft(b) > 0; }
 
-		static bool PkCanRetryDown(PkBattle b) { return PkCanRetry(b) && PkDownTickets(b) > 0; }
+		/// <summary>Seconds left of a lost round's retry: PkRetrySeconds from the first time its loss is told (the lose panel's countdown).</summary>
+		int PkRetryLeft(PkBattle b)
+		{
+			if (!PkDone(b) || PkResult(b) != 0) return PkRetrySeconds;
+			if (b.Lost < 0) b.Lost = Clock();
+			return (int)Math.Max(0, Math.Ceiling(PkRetrySeconds - (Clock() - b.Lost)));
+		}
+
+		bool PkCanRetryDown(PkBattle b) { return PkCanRetry(b) && PkDownTickets(b) > 0; }
 
 		static bool PkCanPlayAgain(PkBattle b) { return PkResult(b) == 2 && !b.Prized; }
 

@@ -6,14 +6,15 @@
 //   ENTER_ARENA_LOBBY {center_id} -> {center_list[{center_id, center_name}], now_center_id, arena_room_list[{room_id,
 //        room_title, game_id, game_name, status (1 join, 2 recovery: the player's unfinished seat), entry_end_time,
 //        fee{ticket}, total_prize{coin}, prize_list[{min, max, coin}], max/join_player_count, winner_count,
-//        user_best_rank}], user_status{ticket, coin, game_level}, is_special_sale, refresh_inteval}
+//        user_best_rank (the best of the player's finished runs in the room; 0: none)}], user_status{ticket, coin, game_level}, is_special_sale, refresh_inteval}
 //   GET_ARENA_NEW_RESULT {} -> {new_event_count, prize_list[{room_id, seat_sn, rank, score, prize{coin}}]: the player's
 //        finished runs whose prize waits}
 //   ENTER_ARENA_ROOM {room_id} -> the seat (a new one for the fee; the unfinished one again: recovery_flag), or 714
 //        (tickets short), 716 (no such room). ARENA_GIVE_UP, GET_ARENA_LIVE_INFO, COLLECT_ARENA_PRIZE {room_id, seat_sn}:
-//        another seat 717; a prize not due (unfinished, collected) 718.
+//        another seat 717; a prize not due (unfinished, collected) 718. GET_ARENA_LIVE_INFO's neighbor_front/neighbor_behind
+//        are the room's other seats: {rank, score, user_id, nickname, country}.
 //   GET_ARENA_USER_HISTORY {} -> {history[{room_id, rank, user_id, nickname, country, third_party_info, score,
-//        prize{coin}}]: the player's finished run}
+//        prize{coin}}]: the player's finished runs}
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -35,6 +36,8 @@ namespace GameServer
 		static readonly double[] s_arenaRivals = { 250, 50 };
 
 		readonly Dictionary<Player, ArenaSeat> m_arenaSeats = new Dictionary<Player, ArenaSeat>();
+		// Every seat taken, in order (the player's finished runs stay listed and their prizes due after a new seat).
+		readonly List<KeyValuePair<Player, ArenaSeat>> m_arenaRuns = new List<KeyValuePair<Player, ArenaSeat>>();
 		int m_nextSeat = 1;
 
 		// The seat's state; a game's start also has the room's (its end of play, its prizes).
@@ -55,7 +58,7 @@ namespace GameServer
 
 		ArenaSeat Seat(Player p, JsonObject d)
 		{
-			return m_arenaSeats.TryGetValue(p, out ArenaSeat s) && s.Sn == FeatStr(d, "seat_sn") && s.Room == FeatStr(d, "room_id") ? s : null;
+			return m_arenaRuns.FirstOrDefault(x => x.Key == p && x.Value.Sn == FeatStr(d, "seat_sn") && x.Value.Room == FeatStr(d, "room_id")).Value;
 		}
 
 		partial void AddTournamentHandlers()
@@ -78,14 +81,15 @@ namespace GameServer
 						["status"] = seat != null && seat.Room == (string)r[0] && !seat.Finished ? 2 : 1, ["entry_end_time"] = end, ["recovery_end_time"] = end,
 						["fee"] = new JsonObject { ["ticket"] = (int)r[1] }, ["total_prize"] = new JsonObject { ["coin"] = ((int[])r[4]).Sum() },
 						["prize_list"] = new JsonArray(((int[])r[4]).Select((c, i) => (JsonNode)new JsonObject { ["min"] = i + 1, ["max"] = i + 1, ["coin"] = c }).ToArray()),
-						["max_player_count"] = s_arenaRivals.Length + 1, ["join_player_count"] = s_arenaRivals.Length, ["winner_count"] = ((int[])r[4]).Length, ["user_best_rank"] = 0,
+						["max_player_count"] = s_arenaRivals.Length + 1, ["join_player_count"] = s_arenaRivals.Length, ["winner_count"] = ((int[])r[4]).Length,
+						["user_best_rank"] = m_arenaRuns.Where(x => x.Key == p && x.Value.Room == (string)r[0] && x.Value.Finished).Select(x => ArenaRank(x.Value.Score)).DefaultIfEmpty(0).Min(),
 					}).ToArray()),
 					["user_status"] = new JsonObject { ["ticket"] = Feature(p).Ticket, ["coin"] = p.Coin, ["game_level"] = p.Level }, ["is_special_sale"] = false, ["refresh_inteval"] = 30,
 				};
 			};
 			CmdHandlers["GET_ARENA_NEW_RESULT"] = (p, d) =>
 			{
-				var due = m_arenaSeats.Where(x => x.Key == p && x.Value.Finished && !x.Value.Collected).Select(x => x.Value).ToList();
+				var due = m_arenaRuns.Where(x => x.Key == p && x.Value.Finished && !x.Value.Collected).Select(x => x.Value).ToList();
 				return new JsonObject
 				{
 					["new_event_count"] = due.Count,
@@ -103,6 +107,7 @@ namespace GameServer
 					if (f.Ticket < (int)room[1]) return new JsonObject { ["status_id"] = 714 };
 					f.Ticket -= (int)room[1];
 					m_arenaSeats[p] = s = new ArenaSeat { Sn = "seat" + m_nextSeat++, Room = (string)room[0], Balance = (int)room[2] };
+					m_arenaRuns.Add(new KeyValuePair<Player, ArenaSeat>(p, s));
 				}
 				JsonObject info = ArenaInfo(s, true);
 				info["game_id"] = (string)room[3];
@@ -123,8 +128,8 @@ namespace GameServer
 				ArenaSeat s = Seat(p, d);
 				if (s == null) return new JsonObject { ["status_id"] = 717 };
 				// The seat's rank and score, with the room's other seats ahead of it and behind it.
-				System.Func<bool, JsonArray> others = ahead => new JsonArray(s_arenaRivals.Where(x => x > s.Score == ahead).OrderByDescending(x => x)
-					.Select(x => (JsonNode)new JsonObject { ["rank"] = ArenaRank(x, s.Score), ["score"] = x }).ToArray());
+				System.Func<bool, JsonArray> others = ahead => new JsonArray(s_arenaRivals.Select((x, i) => (x, i)).Where(r => r.x > s.Score == ahead).OrderByDescending(r => r.x)
+					.Select(r => (JsonNode)new JsonObject { ["rank"] = ArenaRank(r.x, s.Score), ["score"] = r.x, ["user_id"] = "arena_rival" + (r.i + 1), ["nickname"] = "Rival " + (r.i + 1), ["country"] = "US" }).ToArray());
 				return new JsonObject
 				{
 					["user"] = new JsonObject { ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["rank"] = ArenaRank(s.Score), ["score"] = s.Score },
@@ -133,7 +138,7 @@ namespace GameServer
 			};
 			CmdHandlers["GET_ARENA_USER_HISTORY"] = (p, d) => new JsonObject
 			{
-				["history"] = new JsonArray(m_arenaSeats.Where(x => x.Key == p && x.Value.Finished).Select(x => (JsonNode)new JsonObject
+				["history"] = new JsonArray(m_arenaRuns.Where(x => x.Key == p && x.Value.Finished).Select(x => (JsonNode)new JsonObject
 				{
 					["room_id"] = x.Value.Room, ["rank"] = ArenaRank(x.Value.Score), ["user_id"] = p.ArkId, ["nickname"] = p.Nickname, ["country"] = p.Country,
 					["third_party_info"] = ThirdParty(p), ["score"] = x.Value.Score,
@@ -238,7 +243,7 @@ namespace GameServer
 			CmdHandlers["ENTER_TOURNAMENT_CENTER"] = (p, d) =>
 			{
 				System.DateTime now = System.DateTime.UtcNow;
-				int prize = m_arenaSeats.TryGetValue(p, out ArenaSeat s) && s.Finished && !s.Collected ? 1 : 0;
+				int prize = m_arenaRuns.Any(x => x.Key == p && x.Value.Finished && !x.Value.Collected) ? 1 : 0;
 				bool season = FishSeason is var (start, end) && now >= start && now < end;
 				return new JsonObject
 				{
@@ -419,7 +424,7 @@ namespace GameServer
 			{
 				["center_champion_data"] = new JsonObject
 				{
-					["C1"] = new JsonArray(m_arenaSeats.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).OrderByDescending(x => int.Parse(x.Value.Sn.Substring(4)))
+					["C1"] = new JsonArray(m_arenaRuns.Where(x => x.Value.Finished && ArenaRank(x.Value.Score) == 1).OrderByDescending(x => int.Parse(x.Value.Sn.Substring(4)))
 						.Select(x => (JsonNode)new JsonObject
 						{
 							["user_id"] = x.Key.ArkId, ["nickname"] = x.Key.Nickname, ["country"] = x.Key.Country, ["third_party_info"] = ThirdParty(x.Key),

@@ -47,6 +47,8 @@ namespace Game.Tests
             Page<EventSystem_DailyMissionMainPage>("daily_mission");
             Assert.Equal(new[] { "daily_mission", "activity_mission", "battle_pass", "activity_store", "piggy_bank", "group_competition", "dragon_boat", "monopoly" },
                 All<EventSystemEventMenuItem>().OrderBy(m => m.transform.GetSiblingIndex()).Select(m => m.GetData.sCmd));
+            Assert.Equal(new[] { "5000", "20000", "50000", "100000", "200000" }, All<EventSystem_DailyMissionRewardItem>().OrderBy(b => b.name) // each box its reward
+                .Select(b => b.GetComponentsInChildren<UILabel>().Single(l => l.name == "m_RewardLabel").text));
             Func<EventSystem_DailyMissionRewardItem> box = () => All<EventSystem_DailyMissionRewardItem>().Single(b => b.Data?.iRewardNo == 1);
             Assert.Equal(DailyMissionRewardData.Status.CAN_NOT_COLLECT, box().Data._Status);
 
@@ -203,11 +205,28 @@ namespace Game.Tests
             Assert.NotNull(Find<NewsMessage>().GetComponentInChildren<NewsWeb>());
         }
 
+        // The page's team contribution button opens its list: the player's team by contribution (a competition spin scored), with
+        // the player's rank and score (GROUP_COMPETITION_GET_CONTRIBUTION_RANK); the page's accumulated reward counts up to it.
+        [Fact]
+        public void GroupCompetitionContributionListRanksThePlayersTeam()
+        {
+            var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
+            bool spun = false;
+            NetCnct.Instance.SendCmd(CMD.GROUP_COMPETITION_FAKE_SPIN, new JSON(), (t, s, d, sn, w, e) => spun = true);
+            Assert.True(Wait(() => spun));
+            var list = page.GetComponentInChildren<GroupCompetition.EventSystem_GroupCompetitionRank>();
+            list.OnClickTeamContributionButtun();
+            Func<string, UILabel[]> labels = name => list.GetComponentsInChildren<UILabel>().Where(l => l.name == name).ToArray();
+            Assert.True(Wait(() => labels("m_NameLabel").Any(l => l.text == Player.Nickname)));
+            Assert.Equal(("# 1", "100"), (labels("m_PlayerRankLable")[0].text, labels("m_PlayerScoreLable")[0].text));
+            Assert.True(Wait(() => page.m_TeamAcculatedRewardLabel.text == "100")); // the page's accumulated reward, counted up
+        }
+
         [Fact]
         public void DragonBoatRaceSetsTheLeadingTeamsBoatAhead()
         {
             var page = Page<EventSystem_DragonBoatMainPage>("dragon_boat");
-            // The player's team scores (a competition spin); the race window places the boats by the teams' scores.
+            // The player's team scores (a competition spin); the race window places the boats by the teams' scores and shows the teams' accumulated reward.
             bool spun = false;
             NetCnct.Instance.SendCmd(CMD.GROUP_COMPETITION_FAKE_SPIN, new JSON(), (t, s, d, sn, w, e) => spun = true);
             Assert.True(Wait(() => spun));
@@ -217,6 +236,7 @@ namespace Game.Tests
             EngineHost.RunFrames(600);
             DragonBoatRacing.DragonBoat mine = boats.Single(b => b.CurrentScore > 0);
             Assert.All(boats.Where(b => b != mine), b => Assert.True(b.transform.localPosition.x < mine.transform.localPosition.x));
+            Assert.Equal("100", Find<DragonBoatRacingWindow>().m_TeamAcculatedRewardLabel.text); // the teams' accumulated reward
         }
 
         [Fact]

@@ -92,7 +92,8 @@ namespace Game.Tests
         // next round (the room's prize list has five). Back in the PK lobby, its winner list shows the player's won battle
         // (PK_UPDATE_WINNER_LIST, slots) and the lobby's top bar has asked the won battles (GET_PK_WINNER_LIST) and the
         // player's (GET_USER_PK_BATTLE_LIST), which the game notes as seen. The match row's next round plays round two; lost,
-        // its match row collects the prize of the round won before it (the room's first prize) once.
+        // its match row (past the retry's minute: no retry offered) collects the prize of the round won before it (the room's
+        // first prize) once.
         [Fact]
         public void PkBattleGoesOnToItsNextRoundAndALostRoundKeepsThePrizeWonBefore()
         {
@@ -113,10 +114,14 @@ namespace Game.Tests
             server.PkRivalRate = 2;
             PKTourWindowLose lose = PkRound<PKTourWindowLose>(player, Find<PKTourWindowWin>().ClickNextRoundBtn);
             Assert.Equal(("2", "80,000"), (lose.m_RoundUI.text, lose.m_AccuPrizeUI.text));
+            Assert.True(lose.m_RetryBtnObj.activeSelf);
             lose.ClickBackToLobbyBtn();
             Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourMatchStateItem>() != null), log.ToString());
+            double now = server.Clock();
+            server.Clock = () => now + 61; // the retry's minute is over
             Find<PKTourMatchStateItem>().OnClickButton();
             Assert.True(Wait(() => Find<PKTourWindowLose>()?.m_GetPrizeBtn.gameObject.activeSelf == true));
+            Assert.False(Find<PKTourWindowLose>().m_RetryBtnObj.activeSelf);
             EngineHost.RunFrame(); // the window's start
             Find<PKTourWindowLose>().ClickGetPrize();
             Assert.True(Wait(() => Find<PKTourWindowCollect>() != null));
@@ -164,6 +169,18 @@ namespace Game.Tests
             lose = PkRound<PKTourWindowLose>(player, lose.ClickRetryDownBtn);
             Assert.Equal((1, "4", "1"), (retried, lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
             Assert.False(lose.m_RetryDownBtnObj.activeSelf);
+        }
+
+        // The mid room's ticket window also offers its later starting round (round 3, 8 tickets): its join starts the battle
+        // there for those tickets; lost, the panel shows round 3, the tickets left, and no prize kept (no round was won).
+        [Fact]
+        public void PkTicketWindowStartsTheRoomsLaterRoundForItsTickets()
+        {
+            StandInServer.Player player = Boot();
+            PKTourMsgTicketPay pay = PkLobbyRoom(2);
+            Assert.Equal(("3", "8"), (pay.m_ExtendRoundNumber[0].text, pay.m_ExtendRoundNeedTicketsNum[0].text));
+            PKTourWindowLose lose = PkRound<PKTourWindowLose>(player, () => pay.m_JoinExtendRoundBtn[0].SendMessage("OnClick"));
+            Assert.Equal(("3", "2", "0"), (lose.m_RoundUI.text, lose.m_PlayerCurrentTicketsLabel.text, lose.m_AccuPrizeUI.text));
         }
 
         // A tied round (the rival's boards count as the player's) shows the tie panel, whose play-again (PK_PLAY_AGAIN) plays
@@ -218,7 +235,8 @@ namespace Game.Tests
         // whose join takes a seat for the room's tickets and starts the room's machine on the seat's balance (ARENA_SPIN_EX;
         // the player's coins stay) until it can't pay a bet: the finished window shows. Every board wins (five times the bet),
         // which ranks the run first. Back in the arena lobby, the run's prize waits in its window and is collected once, and
-        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST).
+        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST), the room's tile his best rank. A second run (its top bar names the room's rivals), given
+        // up by the top bar's settlement, pays its rank's prize, and the history lists both runs.
         [Fact]
         public void ArenaRunPlaysItsBalanceToTheEndAndItsPrizeIsCollectedOnce()
         {
@@ -252,16 +270,31 @@ namespace Game.Tests
             Assert.Contains(error.GetComponentsInChildren<UILabel>(true), l => l == error.m_ErrLabel && l.text != "");
             var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
             Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
-            // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player and score.
+            Assert.Equal("1", ((UILabel)Own(Find<ArenaLobbyRoom>(), "m_BestRankingLabel")).text); // the room's tile: the player's best rank
+            // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player, score and prize.
             Find<ArenaLobby>().OnClickHistoryBtn();
             ArenaRoomHistoryItem run = null;
             Assert.True(Wait(() => (run = Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().SingleOrDefault()) != null));
-            Assert.Equal((player.Nickname, "500"), (run.m_UserNameLabel.text, run.m_ScoreLabel.text));
+            Assert.Equal((player.Nickname, "500", "50,000"), (run.m_UserNameLabel.text, run.m_ScoreLabel.text, run.m_Prize.m_CoinNumLabel.text));
+
+            // A second run, whose top bar ranks it below the room's named rivals, given up by its settlement: the history lists both runs.
+            Find<ArenaLobbyRoom>().ClickJoinBtn();
+            Assert.True(Wait(() => Find<ArenaRoomInfoWindow>() != null));
+            Find<ArenaRoomInfoWindow>().ClickEnter(null);
+            Assert.True(Wait(() => Find<ArenaTopBar>()?.GetComponentsInChildren<UILabel>().Any(l => l.name == "m_NickNameLabel" && l.text == "Rival 1") == true), log.ToString());
+            Find<ArenaTopBar>().ClickSettlementBtn();
+            Assert.True(Wait(() => Find<ArenaGameFinishedWindow>() != null), log.ToString());
+            Find<ArenaGameFinishedWindow>().ClickToLobby();
+            Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString()); // its prize (third: 10,000)
+            Find<ArenaCollectPrizeWindow>().OnClickCollect();
+            Assert.True(Wait(() => player.Coin == coins + 60000 && Find<ArenaCollectPrizeWindow>() == null));
+            Find<ArenaLobby>().OnClickHistoryBtn();
+            Assert.True(Wait(() => Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().Select(r => r.m_ScoreLabel.text).OrderBy(t => t).SequenceEqual(new[] { "0", "500" }) == true));
         }
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
         // the league's players by the day's wins (its rank label counts up to it), the round's time left in minutes and
-        // seconds; out of the league's hours it goes offline.
+        // seconds; the hour before a round it shows the levels' prizes; out of the league's hours it goes offline.
         [Fact]
         public void LeagueShowsItsStateAndThePlayersRankInAMachine()
         {
@@ -279,6 +312,12 @@ namespace Game.Tests
             var time = (UILabel)Own(Find<League.LGIngameMainWindow>(), "m_TipLabel");
             Assert.True(Wait(() => time.text != string.Empty));
             Assert.Matches("^[0-5][0-9]:[0-5][0-9]$", time.text); // the round's minutes and seconds
+
+            // The hour before a round, the window shows the levels' prizes (master's, elite's).
+            server.LeagueHours = ((DateTime.UtcNow.Hour + 1) % 24, (DateTime.UtcNow.Hour + 1) % 24 + 1);
+            var pre = Find<League.LGIngamePreRacingWindow>();
+            Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.COMING && ((UILabel)Own(pre, "m_MasterPrizeLabel")).text == "100,000"), log.ToString());
+            Assert.Equal("50,000", ((UILabel)Own(pre, "m_ElitePrizeLabel")).text);
 
             server.LeagueHours = (0, 0);
             Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.OFFLINE));
@@ -319,6 +358,8 @@ namespace Game.Tests
         {
             StandInServer.Player player = Boot();
             GroupCompetitionCtrl ctrl = GroupCompetitionCtrl.Instance;
+            typeof(GroupCompetitionCtrl).GetField("m_sAnnounceSerial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(ctrl, string.Empty); // the ctrl (one for the process) has seen no announcement of this server
             JSON boat = null, data = null, rank = null;
             DragonBoatCtrl.GetDragonBoatData onBoat = d => boat = d;
             DragonBoatCtrl._Instance.OnGetDragonBoatData += onBoat;
