@@ -169,6 +169,10 @@ namespace Start
             ((List<string>)Field(Field(window, "m_JackpotWinSp"), "m_sprites")).AddRange(new[] { "jackpot", "grand", "major", "minor" });
         }
 
+        /// <summary>The down bar's spin button (AutoPlayComboBtn): a tap spins, a hold opens the auto-spin menu.</summary>
+        [Holds("QUAVATO.BottomBar")]
+        static void DownBarSpinButton(Component bar) { Inner(bar, "SpinButton", "QUAVATO.AutoPlayComboBtn"); }
+
         /// <summary>The auto-spin menu's item template: a count button (its labels, a click sender and a collider) it copies per count.</summary>
         [Holds("QUAVATO.AutoPlayTimesMenu")]
         static void AutoSpinMenu(Component menu)
@@ -177,6 +181,7 @@ namespace Start
             Fill(item.AddComponent(T("QUAVATO.AutoPlayTimesItem")), 0);
             item.AddComponent(T("UIButtonEventSender"));
             item.AddComponent<BoxCollider>();
+            item.SetActive(false); // a template: its copies show
             SetField(menu, "m_TimesItemBase", item);
         }
 

@@ -91,8 +91,8 @@ namespace Game.Tests
             }
         }
 
-        // Older framework: the down bar's bet buttons step through the bets the player's level opens (bet - stops at the
-        // first, max bet takes the highest), and the next spin takes the bet shown.
+        // Older framework: the down bar shows the bet window's bet; its bet buttons step through the bets the player's level
+        // opens (bet - stops at the first, max bet takes the highest), and the next spin takes the bet shown.
         [Fact]
         public void OlderMachineBetButtonsSetTheBetTheSpinTakes()
         {
@@ -102,6 +102,7 @@ namespace Game.Tests
             var ui = UnityEngine.Object.FindObjectOfType<MainGameUIAgent>();
             var data = GameData.Instance;
             double first = data.sceneData.BetList[0] * data.sceneData.Lines;
+            Assert.True(TestHost.Wait(() => ui.totalBetLabelUI.text == first.ToString("N0"))); // the bet window's bet, shown from the start
             ui.DecBetButton.gameObject.SendMessage("OnClick");
             Assert.Equal(0, data.sceneData.BetIndex);
             ui.AddBetButton.gameObject.SendMessage("OnClick");

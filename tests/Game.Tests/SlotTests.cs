@@ -109,6 +109,28 @@ namespace Game.Tests
             Assert.Equal(left - 1, Left());
         }
 
+        // The down bar's spin button: a tap spins; a hold opens the auto-spin menu, whose count spins the machine that many
+        // times (a SPIN_EX each) and then stands ready.
+        [Fact]
+        public void HoldingTheSpinButtonOpensTheAutoSpinMenuWhoseCountSpinsThatManyTimes()
+        {
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 3, 4, 5, 6, 7 }.Select(id => new[] { id }).ToArray(); // boards that pay nothing
+            var spin = (AutoPlayComboBtn)Bar.SpinButton;
+            spin.OnPress(true);
+            spin.OnPress(false);
+            spin.OnClick();
+            Assert.True(TestHost.Wait(() => replies["SPIN_EX"].Count == 1 && Ready()));
+            var menu = Bar.GetComponentInChildren<AutoPlayTimesMenu>(true);
+            spin.OnPress(true);
+            Assert.True(TestHost.Wait(() => menu.gameObject.activeInHierarchy));
+            spin.OnPress(false);
+            spin.OnClick(); // the hold's release
+            menu.GetComponentsInChildren<AutoPlayTimesItem>().Single(i => i.m_TimesLabel.text == "10").SendMessage("OnClick");
+            Assert.True(TestHost.Wait(() => replies["SPIN_EX"].Count == 11 && Ready()));
+            EngineHost.RunFrames(600);
+            Assert.Equal(11, replies["SPIN_EX"].Count);
+        }
+
         /// <summary>Presses spin on a board with 3 scatters: the free game is won, and the down bar shows its start button.</summary>
         void SpinIntoTheFreeGame()
         {

@@ -38,6 +38,14 @@ namespace ALLAVEX
             MonoRef = this;
         }
 
+        private System.Collections.IEnumerator Start()
+        {
+            // The bet chosen in the bet window shows on the labels the down bar handed over, once the scene's starts ran
+            // (MachineHost's sets the bets and lines).
+            yield return null;
+            UpdateBetAndCallbackToGDKLinker();
+        }
+
         private void OnDestroy()
         {
             if (MonoRef == this)
