@@ -212,6 +212,16 @@ namespace Game.Tests
             Assert.Equal(NetCnct.Instance.ArkID, (string)achi["user_id"]);
         }
 
+        // The run's spin reached "000101": the machine showed its banner (the HUD manager's), with the goal's title and text.
+        [Fact]
+        public void AReachedGoalShowsItsBannerInTheMachine()
+        {
+            AchievementHUD banner = null;
+            Assert.True(TestHost.Wait(() => (banner = HUDManager.Instance.GetComponentsInChildren<AchievementHUD>(true).SingleOrDefault()) != null));
+            var goal = AchievementDataCenter.Instance.GetDetailData("000101", new AchievementDetailData());
+            Assert.Equal(("MACHINE_ACHIEVEMENT_HUD", goal.m_sTitle, goal.m_sContent), (banner.name, banner.m_Title.text, banner.m_Content.text));
+        }
+
         // Leaving (the top bar's back button) while the free game waits for its start, and entering the machine again
         // from the lobby (its bet window): START_GAME_EX's game_state (sg_state 4, RECOVERY) resumes the free game at
         // the spins already played, and it runs to its end.
