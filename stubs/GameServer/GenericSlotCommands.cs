@@ -5,7 +5,8 @@
 //     draws them) and game_state{is_fever 0, is_bonus 0, is_scatter, total_free_spins,
 //     current_free_spin}. 3 or more scatters start FreeSpins free spins (no bet taken); each free
 //     spin counts one up and the last (current == total) ends them. SPIN's game also has win_amount
-//     (the board's line wins at the line bet) and win_type (0 none, 1 normal, 4 big at 10x the total bet).
+//     (the board's line wins at the line bet) and win_type (0 none, 1 normal, 4 big at 10x the total bet); SPIN's
+//     big_win_info (SlotCommands' BigWinInfo) for a win from 10 times the total bet.
 //     G53's fever (is_fever 1, fever_id 3 and its fever_map while it runs): ENTER_FEVER_GAME /
 //     ENTER_FEVER_NEXT_LEVEL, see OldFever.
 //   GG_START_GAME {game_id} -> bet_info[], max_costs, auto_spin_info, social_data{user_info},
@@ -71,6 +72,15 @@ namespace GameServer
 			CmdHandlers["GG_PROCESS"] = GgProcess;
 			CmdHandlers["ENTER_FEVER_GAME"] = EnterFever;
 			CmdHandlers["ENTER_FEVER_NEXT_LEVEL"] = EnterFeverNextLevel;
+			// SPIN's big win (BigWinInfo of its win over its total bet) for the older machine's share-win window (MachineHost).
+			var spin = CmdHandlers["SPIN"];
+			CmdHandlers["SPIN"] = (p, d) =>
+			{
+				JsonObject reply = spin(p, d);
+				JsonObject big = reply["status_id"] == null ? BigWinInfo(p, (double)reply["win"], (double)reply["total_bet"]) : null;
+				if (big != null) reply["big_win_info"] = big;
+				return reply;
+			};
 		}
 
 		JsonObject GgStartGame(Player p, JsonObject data)

@@ -115,6 +115,23 @@ namespace Game.Tests
             Assert.Equal(coins - 5 * first, Player.Coin);
         }
 
+        // Older framework: a spin whose win is 10 times the total bet or more (SPIN's big_win_info) opens the share-win
+        // window after the round with its type and amount; its close takes the win's coupon.
+        [Fact]
+        public void OlderMachineBigWinOpensTheShareWindow()
+        {
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select(s => new[] { 7, 7, 7 }).ToArray();
+            var host = EnterG53(out _, out Action tapSpin);
+            tapSpin();
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            var data = GameData.Instance;
+            Assert.True(data.ThisWinNum >= 10 * data.CurrentTotalBet);
+            Assert.Equal(data.ThisWinNum.ToString("N0"), share.m_WinCoinLabel.text);
+            TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
+        }
+
         // Older framework: a spin the player's coins can't pay is refused by the server (status id 4): the game shows
         // its error message and takes no coins.
         [Fact]
