@@ -18,7 +18,8 @@
 //     win{id, win_amount, total_win_amount (the round's so far), odds, cancel_hit_line}}] in the
 //     balls' order (then the cards'), collect true,
 //     win_type, total_win, card_sg_status (1 for a card that made the full card: its bonus is due),
-//     special_game_id (the first such card or -1)}, social_data{balance, single_win}. No new draw while
+//     special_game_id (the first such card or -1)}, social_data{balance, single_win, big_win_info (BigWinInfo) for a
+//     round's win from 10 times the total bet}. No new draw while
 //     a bonus is due. BINGO_SG (G96's bonus picks): see BingoSg.
 //   GG_PROCESS M3G_MG_SPIN {total_bet} / M3G_MG_FALL (G94 match-3): see Match3; M3G_SG: see Match3Sg.
 //   Other commands: status id 2.
@@ -152,6 +153,8 @@ namespace GameServer
 			}
 			p.Coin += total - totalBet;
 			p.Spins++;
+			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) };
+			if (BigWinInfo(p, total, totalBet) is JsonObject big) social["big_win_info"] = big; // the share-win window (MachineHostGeneric)
 			return new JsonObject
 			{
 				["command_name"] = name,
@@ -161,7 +164,7 @@ namespace GameServer
 					["collect"] = true, ["win_type"] = total <= 0 ? 0 : total >= totalBet * 10 ? 4 : 1, ["total_win"] = total,
 					["card_sg_status"] = Ints(round.SgStatus), ["special_game_id"] = Array.IndexOf(round.SgStatus, 1),
 				},
-				["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) },
+				["social_data"] = social,
 			};
 		}
 

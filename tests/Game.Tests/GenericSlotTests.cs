@@ -266,6 +266,28 @@ namespace Game.Tests
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
 
+        // G96: a round whose win is 10 times the total bet or more (GG_PROCESS's social_data.big_win_info) opens the
+        // share-win window after the round with its amount; its close takes the win's coupon.
+        [Fact]
+        public void BingoBigWinOpensTheShareWindow()
+        {
+            server.BingoBalls = 50;
+            Lobby.Enter("dalverexBingoBingo");
+            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
+            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            double win = 0;
+            for (int rounds = 0; win < 4 * 5 * 10 && rounds < 20; rounds++)
+            {
+                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+                win = (double)Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL")["total_win"];
+            }
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            Assert.Equal(win.ToString("N0"), share.m_WinCoinLabel.text);
+            TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
+        }
+
         // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board
         // onto the columns' symbols. (The symbols come to rest on their brake clip's event, which the art holds.)
         [Fact]
