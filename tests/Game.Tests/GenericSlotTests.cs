@@ -258,7 +258,7 @@ namespace Game.Tests
                 won += win;
                 rounds++;
                 cardsPaid = round["award_list"].AsArray().Select(a => (int)a["card_id"]).Distinct().Count();
-                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+                Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; })); // a big win's share window closed
                 if (win > 0) Assert.Equal(win, bar.WinNumberCounter.dTargetNumber);
             }
             Assert.True(cardsPaid >= 2);
