@@ -5,7 +5,8 @@
 //     draws them) and game_state{is_fever 0, is_bonus 0, is_scatter, total_free_spins,
 //     current_free_spin}. 3 or more scatters start FreeSpins free spins (no bet taken); each free
 //     spin counts one up and the last (current == total) ends them. SPIN's game also has win_amount
-//     (the board's line wins at the line bet) and win_type (0 none, 1 normal, 4 big at 10x the total bet).
+//     (the board's line wins at the line bet) and win_type (0 none, 1 normal, 4 big at 10x the total bet); SPIN's
+//     big_win_info (SlotCommands' BigWinInfo) for a win from 10 times the total bet.
 //     G53's fever (is_fever 1, fever_id 3 and its fever_map while it runs): ENTER_FEVER_GAME /
 //     ENTER_FEVER_NEXT_LEVEL, see OldFever.
 //   GG_START_GAME {game_id} -> bet_info[], max_costs, auto_spin_info, social_data{user_info},
@@ -17,7 +18,8 @@
 //     win{id, win_amount, total_win_amount (the round's so far), odds, cancel_hit_line}}] in the
 //     balls' order (then the cards'), collect true,
 //     win_type, total_win, card_sg_status (1 for a card that made the full card: its bonus is due),
-//     special_game_id (the first such card or -1)}, social_data{balance, single_win}. No new draw while
+//     special_game_id (the first such card or -1)}, social_data{balance, single_win, big_win_info (BigWinInfo) for a
+//     round's win from 10 times the total bet}. No new draw while
 //     a bonus is due. BINGO_SG (G96's bonus picks): see BingoSg.
 //   GG_PROCESS M3G_MG_SPIN {total_bet} / M3G_MG_FALL (G94 match-3): see Match3; M3G_SG: see Match3Sg.
 //   Other commands: status id 2.
@@ -71,6 +73,15 @@ namespace GameServer
 			CmdHandlers["GG_PROCESS"] = GgProcess;
 			CmdHandlers["ENTER_FEVER_GAME"] = EnterFever;
 			CmdHandlers["ENTER_FEVER_NEXT_LEVEL"] = EnterFeverNextLevel;
+			// SPIN's big win (BigWinInfo of its win over its total bet) for the older machine's share-win window (MachineHost).
+			var spin = CmdHandlers["SPIN"];
+			CmdHandlers["SPIN"] = (p, d) =>
+			{
+				JsonObject reply = spin(p, d);
+				JsonObject big = reply["status_id"] == null ? BigWinInfo(p, (double)reply["win"], (double)reply["total_bet"]) : null;
+				if (big != null) reply["big_win_info"] = big;
+				return reply;
+			};
 		}
 
 		JsonObject GgStartGame(Player p, JsonObject data)
@@ -142,6 +153,8 @@ namespace GameServer
 			}
 			p.Coin += total - totalBet;
 			p.Spins++;
+			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) };
+			if (BigWinInfo(p, total, totalBet) is JsonObject big) social["big_win_info"] = big; // the share-win window (MachineHostGeneric)
 			return new JsonObject
 			{
 				["command_name"] = name,
@@ -151,7 +164,7 @@ namespace GameServer
 					["collect"] = true, ["win_type"] = total <= 0 ? 0 : total >= totalBet * 10 ? 4 : 1, ["total_win"] = total,
 					["card_sg_status"] = Ints(round.SgStatus), ["special_game_id"] = Array.IndexOf(round.SgStatus, 1),
 				},
-				["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) },
+				["social_data"] = social,
 			};
 		}
 

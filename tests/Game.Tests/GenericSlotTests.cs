@@ -91,8 +91,8 @@ namespace Game.Tests
             }
         }
 
-        // Older framework: the down bar's bet buttons step through the bets the player's level opens (bet - stops at the
-        // first, max bet takes the highest), and the next spin takes the bet shown.
+        // Older framework: the down bar shows the bet window's bet; its bet buttons step through the bets the player's level
+        // opens (bet - stops at the first, max bet takes the highest), and the next spin takes the bet shown.
         [Fact]
         public void OlderMachineBetButtonsSetTheBetTheSpinTakes()
         {
@@ -102,6 +102,7 @@ namespace Game.Tests
             var ui = UnityEngine.Object.FindObjectOfType<MainGameUIAgent>();
             var data = GameData.Instance;
             double first = data.sceneData.BetList[0] * data.sceneData.Lines;
+            Assert.True(TestHost.Wait(() => ui.totalBetLabelUI.text == first.ToString("N0"))); // the bet window's bet, shown from the start
             ui.DecBetButton.gameObject.SendMessage("OnClick");
             Assert.Equal(0, data.sceneData.BetIndex);
             ui.AddBetButton.gameObject.SendMessage("OnClick");
@@ -112,6 +113,23 @@ namespace Game.Tests
             tapSpin();
             Assert.True(TestHost.Wait(() => host.IsReadyToSpin()));
             Assert.Equal(coins - 5 * first, Player.Coin);
+        }
+
+        // Older framework: a spin whose win is 10 times the total bet or more (SPIN's big_win_info) opens the share-win
+        // window after the round with its type and amount; its close takes the win's coupon.
+        [Fact]
+        public void OlderMachineBigWinOpensTheShareWindow()
+        {
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select(s => new[] { 7, 7, 7 }).ToArray();
+            var host = EnterG53(out _, out Action tapSpin);
+            tapSpin();
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            var data = GameData.Instance;
+            Assert.True(data.ThisWinNum >= 10 * data.CurrentTotalBet);
+            Assert.Equal(data.ThisWinNum.ToString("N0"), share.m_WinCoinLabel.text);
+            TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
         }
 
         // Older framework: a spin the player's coins can't pay is refused by the server (status id 4): the game shows
@@ -240,12 +258,34 @@ namespace Game.Tests
                 won += win;
                 rounds++;
                 cardsPaid = round["award_list"].AsArray().Select(a => (int)a["card_id"]).Distinct().Count();
-                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+                Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; })); // a big win's share window closed
                 if (win > 0) Assert.Equal(win, bar.WinNumberCounter.dTargetNumber);
             }
             Assert.True(cardsPaid >= 2);
             Assert.Equal(coins - 4 * 5 * rounds + won, Player.Coin);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
+        }
+
+        // G96: a round whose win is 10 times the total bet or more (GG_PROCESS's social_data.big_win_info) opens the
+        // share-win window after the round with its amount; its close takes the win's coupon.
+        [Fact]
+        public void BingoBigWinOpensTheShareWindow()
+        {
+            server.BingoBalls = 50;
+            Lobby.Enter("dalverexBingoBingo");
+            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
+            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            double win = 0;
+            for (int rounds = 0; win < 4 * 5 * 10 && rounds < 20; rounds++)
+            {
+                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+                win = (double)Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL")["total_win"];
+            }
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            Assert.Equal(win.ToString("N0"), share.m_WinCoinLabel.text);
+            TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
         }
 
         // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board

@@ -109,6 +109,28 @@ namespace Game.Tests
             Assert.Equal(left - 1, Left());
         }
 
+        // The down bar's spin button: a tap spins; a hold opens the auto-spin menu, whose count spins the machine that many
+        // times (a SPIN_EX each) and then stands ready.
+        [Fact]
+        public void HoldingTheSpinButtonOpensTheAutoSpinMenuWhoseCountSpinsThatManyTimes()
+        {
+            server.SlotStrips[DragonCtrl.s_sNowMachineID] = new[] { 3, 4, 5, 6, 7 }.Select(id => new[] { id }).ToArray(); // boards that pay nothing
+            var spin = (AutoPlayComboBtn)Bar.SpinButton;
+            spin.OnPress(true);
+            spin.OnPress(false);
+            spin.OnClick();
+            Assert.True(TestHost.Wait(() => replies["SPIN_EX"].Count == 1 && Ready()));
+            var menu = Bar.GetComponentInChildren<AutoPlayTimesMenu>(true);
+            spin.OnPress(true);
+            Assert.True(TestHost.Wait(() => menu.gameObject.activeInHierarchy));
+            spin.OnPress(false);
+            spin.OnClick(); // the hold's release
+            menu.GetComponentsInChildren<AutoPlayTimesItem>().Single(i => i.m_TimesLabel.text == "10").SendMessage("OnClick");
+            Assert.True(TestHost.Wait(() => replies["SPIN_EX"].Count == 11 && Ready()));
+            EngineHost.RunFrames(600);
+            Assert.Equal(11, replies["SPIN_EX"].Count);
+        }
+
         /// <summary>Presses spin on a board with 3 scatters: the free game is won, and the down bar shows its start button.</summary>
         void SpinIntoTheFreeGame()
         {
@@ -188,6 +210,16 @@ namespace Game.Tests
             string signed = string.Concat(achi["all_achievement_data"].AsArray().Select(g => (string)g["sub_achievement_id"] + (double)g["remainder"] + (bool)g["is_max_level"] + (double)g["delta_score"]));
             Assert.Equal(BaseFunc_Crypt.encodeRequest(signed + NetCnct.Instance.ArkID + (int)(double)achi["ts"], null), (string)pack["signature"]);
             Assert.Equal(NetCnct.Instance.ArkID, (string)achi["user_id"]);
+        }
+
+        // The run's spin reached "000101": the machine showed its banner (the HUD manager's), with the goal's title and text.
+        [Fact]
+        public void AReachedGoalShowsItsBannerInTheMachine()
+        {
+            AchievementHUD banner = null;
+            Assert.True(TestHost.Wait(() => (banner = HUDManager.Instance.GetComponentsInChildren<AchievementHUD>(true).SingleOrDefault()) != null));
+            var goal = AchievementDataCenter.Instance.GetDetailData("000101", new AchievementDetailData());
+            Assert.Equal(("MACHINE_ACHIEVEMENT_HUD", goal.m_sTitle, goal.m_sContent), (banner.name, banner.m_Title.text, banner.m_Content.text));
         }
 
         // Leaving (the top bar's back button) while the free game waits for its start, and entering the machine again
