@@ -111,26 +111,25 @@ namespace Start
         [Holds("TopBarCoinBank")]
         static void TopBarCoins(Component bank)
         {
-            if (Field(bank, "m_CoinNumber") != null) return;
-            GameObject label = NewObject("m_CoinNumber", bank.transform);
-            Component coins = label.AddComponent(T("NumberAnimation"));
-            SetField(coins, "m_TargetnNumberUI", label.AddComponent(T("UILabel")));
-            SetField(coins, "m_isInteger", true);
-            SetField(coins, "m_isThousandSeparator", true);
-            SetField(bank, "m_CoinNumber", coins);
+            if (Field(bank, "m_CoinNumber") == null) SetField(bank, "m_CoinNumber", WholeCountUp(bank.transform, "m_CoinNumber"));
+        }
+
+        /// <summary>A label's count-up in whole numbers with separators.</summary>
+        static Component WholeCountUp(Transform parent, string name)
+        {
+            GameObject label = NewObject(name, parent);
+            Component countUp = label.AddComponent(T("NumberAnimation"));
+            SetField(countUp, "m_TargetnNumberUI", label.AddComponent(T("UILabel")));
+            SetField(countUp, "m_isInteger", true);
+            SetField(countUp, "m_isThousandSeparator", true);
+            return countUp;
         }
 
         /// <summary>The top bar's gem count: its label's count-up, in whole gems with separators (the code shows gems only through it).</summary>
         [Holds("TopBarManager")]
         static void TopBarGems(Component bar)
         {
-            if (Field(bar, "m_GemLabel") != null) return;
-            GameObject label = NewObject("m_GemLabel", bar.transform);
-            Component gems = label.AddComponent(T("NumberAnimation"));
-            SetField(gems, "m_TargetnNumberUI", label.AddComponent(T("UILabel")));
-            SetField(gems, "m_isInteger", true);
-            SetField(gems, "m_isThousandSeparator", true);
-            SetField(bar, "m_GemLabel", label.GetComponent(T("UILabel")));
+            if (Field(bar, "m_GemLabel") == null) SetField(bar, "m_GemLabel", WholeCountUp(bar.transform, "m_GemLabel").GetComponent(T("UILabel")));
         }
 
         /// <summary>The news (web page) window: its page part, which the windows that open it (the top bar's news, the pass card's
