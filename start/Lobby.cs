@@ -111,25 +111,31 @@ namespace Start
         [Holds("TopBarCoinBank")]
         static void TopBarCoins(Component bank)
         {
-            if (Field(bank, "m_CoinNumber") == null) SetField(bank, "m_CoinNumber", WholeCountUp(bank.transform, "m_CoinNumber"));
+            WholeCountUp(bank, null, "m_CoinNumber", "NumberAnimation");
         }
 
-        /// <summary>A label's count-up in whole numbers with separators.</summary>
-        static Component WholeCountUp(Transform parent, string name)
+        /// <summary>A label and the count-up that counts on it (a NumberAnimation, or a NumberAnimationCurve: a second), in whole numbers
+        /// with separators, on one child of the host's, set in the host's fields named (the label's, the count-up's; either may be null),
+        /// unless the host's first field named is set already.</summary>
+        static void WholeCountUp(Component host, string labelField, string countField, string countClass = "NumberAnimationCurve")
         {
-            GameObject label = NewObject(name, parent);
-            Component countUp = label.AddComponent(T("NumberAnimation"));
-            SetField(countUp, "m_TargetnNumberUI", label.AddComponent(T("UILabel")));
+            if (Field(host, countField ?? labelField) != null) return;
+            GameObject child = NewObject(labelField ?? countField, host.transform);
+            Component label = child.AddComponent(T("UILabel")), countUp = child.AddComponent(T(countClass));
+            bool curve = countClass == "NumberAnimationCurve";
+            SetField(countUp, curve ? "m_ActionLabel" : "m_TargetnNumberUI", label);
+            if (curve) SetField(countUp, "m_fAnimationTime", 1f);
             SetField(countUp, "m_isInteger", true);
             SetField(countUp, "m_isThousandSeparator", true);
-            return countUp;
+            if (labelField != null) SetField(host, labelField, label);
+            if (countField != null) SetField(host, countField, countUp);
         }
 
         /// <summary>The top bar's gem count: its label's count-up, in whole gems with separators (the code shows gems only through it).</summary>
         [Holds("TopBarManager")]
         static void TopBarGems(Component bar)
         {
-            if (Field(bar, "m_GemLabel") == null) SetField(bar, "m_GemLabel", WholeCountUp(bar.transform, "m_GemLabel").GetComponent(T("UILabel")));
+            WholeCountUp(bar, "m_GemLabel", null, "NumberAnimation");
         }
 
         /// <summary>The news (web page) window: its page part, which the windows that open it (the top bar's news, the pass card's

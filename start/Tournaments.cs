@@ -355,12 +355,12 @@ namespace Start
         [Holds("League.LGIngamePreRacingWindow")]
         static void LeaguePrizes(Component window)
         {
-            foreach (string level in new[] { "Master", "Elite" }) CountOnLabel(window, "m_" + level + "PrizeLabel", "m_" + level + "PrizeAnimation");
+            foreach (string level in new[] { "Master", "Elite" }) WholeCountUp(window, "m_" + level + "PrizeLabel", "m_" + level + "PrizeAnimation");
         }
 
         /// <summary>The dragon boat race window's accumulated reward: its count-up on its label.</summary>
         [Holds("DragonBoatRacingWindow")]
-        static void DragonBoatRaceReward(Component window) { CountOnLabel(window, "m_TeamAcculatedRewardLabel", "m_TeamAcculatedRewardAnimation"); }
+        static void DragonBoatRaceReward(Component window) { WholeCountUp(window, "m_TeamAcculatedRewardLabel", "m_TeamAcculatedRewardAnimation"); }
 
         /// <summary>The league window's rank bar and a number's count-up label: their own widgets, which the window's depth leaves out;
         /// the rank's count-up counts on the rank's label for a second (a count-up of no time never plays).</summary>
@@ -384,7 +384,7 @@ namespace Start
             if (Field(page, "m_ExtraRewardTipObj") == null) SetField(page, "m_ExtraRewardTipObj", NewObject("ExtraRewardTip", page.transform).transform);
             foreach (string part in new[] { "m_EndTimeCountDown", "m_CheerUpTime", "m_CDTimerUIWidgetGrid" }) // its own countdowns (the race's end, the cheer-on's)
                 if (Field(page, part) == null) OwnPart(page, part);
-            CountOnLabel(page, "m_TeamAcculatedRewardLabel", "m_TeamAcculatedRewardAnimation");
+            WholeCountUp(page, "m_TeamAcculatedRewardLabel", "m_TeamAcculatedRewardAnimation");
             if (page.GetComponentInChildren(T("GroupCompetition.EventSystem_GroupCompetitionRank"), true) == null) // its team contribution list
                 Fill(Part(page.gameObject, "GroupCompetition.EventSystem_GroupCompetitionRank"), 1);
         }
@@ -471,21 +471,6 @@ namespace Start
             panel.name = scrollField.Substring(2);
             SetField(host, scrollField, panel.gameObject.AddComponent(T("UIScrollView")));
             SetField(host, wrapField, Part(panel.gameObject, "UIGridWrapContent"));
-        }
-
-        /// <summary>A label of the host's and the count-up that counts on it (a second, in whole numbers with separators), each a child
-        /// of its own, unless the host has the count-up already.</summary>
-        static void CountOnLabel(Component host, string labelField, string countField)
-        {
-            if (Field(host, countField) != null) return;
-            Component label = Part(host.gameObject, "UILabel"), count = Part(host.gameObject, "NumberAnimationCurve");
-            label.name = labelField;
-            SetField(host, labelField, label);
-            SetField(count, "m_ActionLabel", label);
-            SetField(count, "m_fAnimationTime", 1f);
-            SetField(count, "m_isInteger", true);
-            SetField(count, "m_isThousandSeparator", true);
-            SetField(host, countField, count);
         }
 
         /// <summary>The host's empty object fields, each a child of its own (carrying the field's class), with no further content.</summary>
