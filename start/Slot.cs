@@ -169,15 +169,6 @@ namespace Start
             ((List<string>)Field(Field(window, "m_JackpotWinSp"), "m_sprites")).AddRange(new[] { "jackpot", "grand", "major", "minor" });
         }
 
-        /// <summary>The HUD manager's achievement banners: a reached goal's, queued as the lobby's and shown in a machine as the
-        /// machine's (AchievementHUD; a prefab named as its HUD_MSG_GOBJ_NAME).</summary>
-        [Holds("HUDManager")]
-        static void AchievementBanners(Component hud)
-        {
-            foreach (string name in new[] { "LOBBY_ACHIEVEMENT_HUD", "MACHINE_ACHIEVEMENT_HUD" })
-                ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab(name, "AchievementHUD"));
-        }
-
         /// <summary>The down bar's spin button (AutoPlayComboBtn): a tap spins, a hold opens the auto-spin menu.</summary>
         [Holds("QUAVATO.BottomBar")]
         static void DownBarSpinButton(Component bar) { Inner(bar, "SpinButton", "QUAVATO.AutoPlayComboBtn"); }

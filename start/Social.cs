@@ -1,4 +1,4 @@
-// What the lobby's social and HUD windows hold (friends, the down bar's collect window, profile, its flag list and achievements tab, gift windows, mail box, VIP, leaderboard, the jackpot-winner banner,
+// What the lobby's social and HUD windows hold (friends, the down bar's collect window, profile, its flag list and achievements tab, gift windows, mail box, VIP, leaderboard, the jackpot-winner and achievement banners,
 // the machine icons' jackpot frames, the bet window's jackpot rules): the children, classes and array entries their
 // code looks up, no art. See Scenes.cs; the helpers are in Shop.cs.
 using System;
@@ -199,11 +199,14 @@ namespace Start
         [Holds("LeagueRankSelf")]
         static void LeagueOwnRank(Component self) { if (Field(self, "m_Block") == null) OwnPart(self, "m_Block"); }
 
-        /// <summary>The HUD manager's banners: the jackpot winner's (a prefab named as its HUD_MSG_GOBJ_NAME, carrying JackpotHUD).</summary>
+        /// <summary>The HUD manager's banners, each a prefab named as its HUD_MSG_GOBJ_NAME: the jackpot winner's (JackpotHUD) and a
+        /// reached goal's (AchievementHUD), queued as the lobby's and shown in a machine as the machine's.</summary>
         [Holds("HUDManager")]
         static void HudBanners(Component hud)
         {
             ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab("JP_WINNER_HUD", "JackpotHUD"));
+            foreach (string name in new[] { "LOBBY_ACHIEVEMENT_HUD", "MACHINE_ACHIEVEMENT_HUD" })
+                ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab(name, "AchievementHUD"));
         }
 
         /// <summary>Each [Serializable] object of the class's fields, made whole (Unity keeps one for each; see Serialized): a
