@@ -195,10 +195,11 @@ namespace GameServer
 						x.End = DateTime.UtcNow.AddSeconds(FishPkSeconds);
 						x.Clock = new Timer(_ => DuelTick(x), null, 1000, 1000);
 					}
+					JsonObject third = ThirdParty(s.Player);
 					init = new JsonObject
 					{
 						["bet"] = x.Bet, ["round"] = "1",
-						["player_data"] = new JsonObject { ["seat"] = 0, ["name"] = s.Player.Nickname, ["country"] = s.Player.Country, ["score"] = x.Score, ["bullets"] = x.Bullets, ["third_party_type"] = "guest" },
+						["player_data"] = new JsonObject { ["seat"] = 0, ["name"] = s.Player.Nickname, ["country"] = s.Player.Country, ["score"] = x.Score, ["bullets"] = x.Bullets, ["third_party_type"] = (string)third["type"], ["third_party_id"] = (string)third["id"] },
 						["opp_data"] = new JsonObject { ["seat"] = 1, ["name"] = "Rival", ["country"] = "US", ["score"] = x.RivalScore, ["bullets"] = x.RivalBullets, ["online"] = 1 },
 					};
 				}

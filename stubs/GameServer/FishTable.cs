@@ -318,7 +318,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["user_id"] = int.Parse(p.ArkId).ToString(), ["nickname"] = p.Nickname, ["country"] = p.Country, ["vip_lv"] = p.VipLevel, // the table's id (init_player's, a number) ["level"] = p.Level, ["coin"] = p.Coin,
-				["third_party_info"] = new JsonObject { ["type"] = p.FromType ?? string.Empty, ["id"] = p.FromId ?? string.Empty },
+				["third_party_info"] = ThirdParty(p),
 			};
 		}
 
@@ -367,7 +367,7 @@ namespace GameServer
 					{
 						["user_id"] = q.ArkId, ["nickname"] = q.Nickname, ["country"] = q.Country, ["level"] = q.Level, ["vip_level"] = q.VipLevel,
 						["score"] = wins[q], ["rank"] = start + i + 1, ["coin"] = q.Coin, ["gem"] = q.Gem, ["reward"] = Reward(start + i + 1),
-						["third_party_info"] = new JsonObject { ["type"] = q.FromType ?? string.Empty, ["id"] = q.FromId ?? string.Empty },
+						["third_party_info"] = ThirdParty(q),
 					}).ToArray()),
 					["my_rank"] = new JsonObject { ["score"] = wins.GetValueOrDefault(p), ["rank"] = mine, ["reward"] = Reward(mine) },
 				};

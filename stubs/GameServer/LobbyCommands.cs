@@ -177,7 +177,7 @@ namespace GameServer
 				{
 					["user_id"] = from.ArkId, ["nickname"] = from.Nickname, ["game_level"] = from.Level, ["custom_country"] = from.Country,
 					["msg"] = last.msg, ["timestamp"] = last.time, ["unread"] = threads[i].Count(m => !m.read), ["index"] = i,
-					["send_msg_enable"] = 1, ["third_party_info"] = new JsonObject { ["type"] = "GUEST", ["id"] = string.Empty },
+					["send_msg_enable"] = 1, ["third_party_info"] = ThirdParty(from),
 				});
 			}
 			return new JsonObject { ["mail_list"] = list };
