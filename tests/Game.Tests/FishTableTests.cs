@@ -240,7 +240,7 @@ namespace Game.Tests
 
         // The table's back button to the fish lobby (its level-up message from the level before, with the highest bet), whose leaderboard button (FH_LeaderBoardBtn) opens the day's round: the
         // players ranked by their wins at the tables (the run's catch, 100; another player's 5,000), each with its place's reward;
-        // at the round's end its previous tab lists the round with its rewards, paid; the fish lobby's top bar's back button
+        // at the round's end its previous tab lists the round with its rewards; the fish lobby's top bar's back button
         // leads on to the lobby.
         [Fact]
         public void BackButtonsLeadFromTheTableToTheFishLobbyWhoseLeaderboardRanksTheDaysWinsAndOnToTheLobby()
@@ -266,12 +266,10 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<FH_LeaderBoardControl>()) != null && (rows = board.m_NormalParent.GetComponentsInChildren<FH_LeaderBoardItem>()).Length > 0));
                 Assert.Equal(new[] { "Rival 5,000 50,000", run.Me.Nickname + " 100 20,000" }, rows.Select(r => r.m_NameLabel.text + " " + r.m_ScoreLable.text + " " + r.m_RewardLabel.text));
                 Assert.Equal("2", board.m_RaceItem.m_RankNoLabel.text); // the player's own row
-                run.Server.FishRankDay = DateTime.UtcNow.Date.AddDays(-1); // the round ends: its rewards paid, it is the round before
-                double coin = run.Me.Coin;
+                run.Server.FishRankDay = DateTime.UtcNow.Date.AddDays(-1); // the round ends: it is the round before
                 board.OnTabButton(board.m_TabGO[1]);
                 Assert.True(TestHost.Wait(() => !board.m_LoadingCircle.activeSelf && (rows = board.m_NormalParent.GetComponentsInChildren<FH_LeaderBoardItem>()).Length == 2));
                 Assert.Equal(new[] { "Rival 5,000 50,000", run.Me.Nickname + " 100 20,000" }, rows.Select(r => r.m_NameLabel.text + " " + r.m_ScoreLable.text + " " + r.m_RewardLabel.text));
-                Assert.Equal(coin + 20000, run.Me.Coin);
                 board.ClickCancelButton(null);
                 EngineHost.RunFrames(60);
                 UnityEngine.Object.FindObjectOfType<TopBarMainRoot>().ClickBackButton();

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
-using Ark;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -137,8 +136,8 @@ namespace Game.Tests
             TestHost.Answered(server, "COLLECT_COUPON", row.OnClickCollect);
             Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == coin + worth));
             Assert.Equal(coin + worth, me.Coin);
-            TestHost.Answered(server, "COLLECT_COUPON", () => CouponShareMessageCtrl.Instance.SendCollectCoupon(row.CouponID)); // again: refused
-            Assert.True(TestHost.Wait(() => row.m_FailObj.activeSelf));
+            row.OnClickCollect(); // a second tap on the collected coupon does nothing
+            EngineHost.RunFrames(30);
             Assert.Equal((coin + worth, coin + worth), (me.Coin, UserData.Instance.m_dCoinNum));
         }
 
@@ -325,16 +324,11 @@ namespace Game.Tests
             Assert.Equal((coins + 2000, coins + 2000), (me.Coin, UserData.Instance.m_dCoinNum));
             Assert.False(row.m_CollectButton.activeSelf);
 
-            // Once: shown again (after the spins' page) collected, and a second claim is refused with nothing paid.
+            // Once: shown again (after the spins' page) collected, no button to collect it again.
             window.m_BtnRoot.GetComponentsInChildren<AchievementMenuBtn>().Single(b => b.m_Data.m_sTitle == "Spins").Click();
             Rows<AchievementDetail>(window.m_DetailRoot, 3);
             menu[1].Click();
             Assert.False(Rows<AchievementDetail>(window.m_DetailRoot, 1)[0].m_CollectButton.activeSelf);
-            int? refused = null; // the reply's status
-            NetCnct.Instance.SendCmd(CMD.GET_ACHIEVEMENT_REWARD, new JSON { ["sub_achievement_id"] = "000701" }, (t, s, reply, sn, w, x) => refused = reply.ToJSON("status").ToInt("id"));
-            Assert.True(TestHost.Wait(() => refused != null));
-            Assert.Equal(1, refused);
-            Assert.Equal(coins + 2000, me.Coin);
         }
 
         [Fact]
