@@ -202,7 +202,7 @@ namespace Start
         }
 
         /// <summary>The table's level-up popup (the table's bundle; ShowAwardsUI spawns it): the levels, reward, bets and bonus, the
-        /// collect countdown, its animator.</summary>
+        /// collect countdown, its animator (on the popup, whose clip events it calls).</summary>
         [Prefab("games:InGameLVUP")]
         static void LevelUpPopup(GameObject prefab)
         {
@@ -210,7 +210,10 @@ namespace Start
             Component popup = prefab.AddComponent(T("JallaNia.InGameLevelUp"));
             foreach (string text in new[] { "m_OriginalLevelText", "m_LevelText", "m_RewardText", "m_CurrentBetText", "m_OriginalBetText", "m_SpecialBonusText", "m_CoolDownText" })
                 SetField(popup, text, NewObject(text, prefab.transform).AddComponent<RectTransform>().gameObject.AddComponent<Text>());
-            SetField(popup, "m_Animator", NewObject("m_Animator", prefab.transform).AddComponent<Animator>());
+            Animator animator = prefab.AddComponent<Animator>();
+            animator.SetTransition("Celloct", "Collect"); // the collect's trigger; its clip's end drops the reward and puts the popup away
+            ClipEvent(animator, "Collect", "CollectAnimationOver");
+            SetField(popup, "m_Animator", animator);
         }
 
         /// <summary>What the table preloads before it opens (its fish: the one the run's server puts on the table).</summary>

@@ -279,17 +279,24 @@ namespace Game.Tests
             }
         }
 
-        // The rookie room's end: the shot whose exp reaches the room's last level (the server's rookie_finish) stops auto-fire and asks
-        // the level-up (RESOLVE_TABLE_GAME); its popup's collect opens the guide's finish dialogue with the new level, whose button
-        // (FishHunter.RookieGoToNormal) leads to the fish lobby, no rookie room in it.
+        // The rookie room's end (an earlier level-up's popup closes on its collect): the shot whose exp reaches the room's last level
+        // (the server's rookie_finish) stops auto-fire and asks the level-up (RESOLVE_TABLE_GAME); its popup's collect opens the guide's
+        // finish dialogue with the new level, whose button (FishHunter.RookieGoToNormal) leads to the fish lobby, no rookie room in it.
         [Fact]
         public void RookieRoomEndsAtItsLevelAndTheGuideLeadsToTheFishLobby()
         {
             using (var run = new FishRun())
             {
-                run.Me.Exp = 9 * 10 * 2500 - 100; // one bet short of level 10 (the server's FishRoomLvLimit)
+                // A level-up before it: its popup closes on its collect (its clip's end).
+                run.Me.Exp = 2 * 2500 - 100; // one bet short of level 2
                 WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
                 InGameLevelUp popup = null;
+                Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
+                Assert.Equal("2", popup.m_LevelText.text);
+                popup.OnCollect();
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<InGameLevelUp>() == null));
+                run.Me.Exp = 9 * 10 * 2500 - 100; // one bet short of level 10 (the server's FishRoomLvLimit)
+                WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
                 Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
                 Assert.Equal("10", popup.m_LevelText.text);
                 Assert.Equal(10, run.Me.Level);

@@ -175,11 +175,14 @@ namespace UnityEngine
             bool now = go.activeInHierarchy;
             if (now == wasActive) return;
             foreach (var g in Subtree(go, false))
+            {
                 foreach (var mb in Behaviours(g))
                 {
                     if (now) { if (g.activeInHierarchy) AwakeAndEnable(mb); }
                     else { Disable(mb); StopCoroutines(mb, c => true); }
                 }
+                if (!now) foreach (var c in g.m_Components) if (c is Animator a) a.Rebind(); // as Unity: a deactivated animator starts its states over
+            }
         }
         internal static void OnEnabledChanged(MonoBehaviour mb)
         {

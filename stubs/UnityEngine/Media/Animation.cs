@@ -87,7 +87,12 @@ namespace UnityEngine
         }
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetInteger(string name, int value) { Set(name, value, AnimatorControllerParameterType.Int); }
-        public void SetTrigger(string name) { Set(name, true, AnimatorControllerParameterType.Trigger); }
+        public void SetTrigger(string name)
+        {
+            Set(name, true, AnimatorControllerParameterType.Trigger);
+            string state;
+            if (transitions.TryGetValue(name, out state)) { values[name] = false; Play(state); } // the transition takes (uses up) the trigger
+        }
         public void ResetTrigger(string name) { Set(name, false, AnimatorControllerParameterType.Trigger); }
 
         LayerState Layer(int layer)
@@ -145,7 +150,7 @@ namespace UnityEngine
 
         /// <summary>The host's part (the art's controller; not a Unity API): the clip the state plays, with its events.</summary>
         public void SetStateClip(string state, AnimationClip clip) { clips[StringToHash(state)] = clip; }
-        /// <summary>The host's part (not a Unity API): the bool parameter, set true, takes the animator into the state.</summary>
+        /// <summary>The host's part (not a Unity API): the bool parameter set true, or the trigger set, takes the animator into the state.</summary>
         public void SetTransition(string boolParameter, string state) { transitions[boolParameter] = state; }
         /// <summary>The host's part (not a Unity API): the state the animator (not a copy of it) plays from its start when its object becomes active.</summary>
         public void SetDefaultState(string state) { entry = state; if (!s_WithEvents.Contains(this)) s_WithEvents.Add(this); }
