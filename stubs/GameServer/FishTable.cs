@@ -317,7 +317,7 @@ namespace GameServer
 		{
 			return new JsonObject
 			{
-				["user_id"] = int.Parse(p.ArkId).ToString(), ["nickname"] = p.Nickname, ["country"] = p.Country, ["vip_lv"] = p.VipLevel, // the table's id (init_player's, a number) ["level"] = p.Level, ["coin"] = p.Coin,
+				["user_id"] = int.Parse(p.ArkId).ToString(), ["nickname"] = p.Nickname, ["country"] = p.Country, ["vip_lv"] = p.VipLevel, ["level"] = p.Level, ["coin"] = p.Coin, // user_id: the table's id (init_player's, a number)
 				["third_party_info"] = new JsonObject { ["type"] = p.FromType ?? string.Empty, ["id"] = p.FromId ?? string.Empty },
 			};
 		}

@@ -43,7 +43,8 @@ namespace Game.Tests
         }
 
         // A shot at the gate's bet that fills the pool to the server's hit wins it: credited once on the server, its award board shows
-        // the win, and the winners' list (asked after the win, shown by the banner's tap) lists it.
+        // the win, and the winners' list (asked after the win, shown by the banner's tap) lists it with the winner's level and coins;
+        // a second win's board (the pooled one again) ends too.
         [Fact]
         public void ShotFillingThePoolToTheServersHitWinsTheJackpotAndTheWinnersListShowsIt()
         {
@@ -53,6 +54,7 @@ namespace Game.Tests
                 PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
                 Assert.True(TestHost.Wait(() => !Field<GameObject>(jp, "m_DisableObj").activeSelf));
                 run.Server.FishJackpotHit = run.Server.FishJackpot + 1; // this shot's 2 fill it
+                run.Me.Level = 3;
                 double coin = run.Me.Coin, pool = run.Server.FishJackpot + 2;
                 TapSea();
                 JackpotWinner board = null;
@@ -69,6 +71,14 @@ namespace Game.Tests
                 jp.OnJackpotClick(); // the banner's tap: the winners' list slides in
                 Assert.True(TestHost.Wait(() => Field<GameObject>(jp, "m_Openview").activeSelf && Field<bool>(jp, "m_IsWinnerListShowing")));
                 Assert.Single(run.Server.FishJackpotWins);
+                Assert.Equal((run.Me.Level, run.Me.Coin), (first.PlayerInfo.level, first.PlayerInfo.coin)); // the winner's level and coins
+
+                // A second win at the table: its board (the pooled one again) ends on its collect too and counts into the seat.
+                run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
+                TapSea();
+                Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == 2 && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the second board");
+                board.OnGetClick();
+                Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotWinner>() == null && seat.GetUiMoney() == run.Me.Coin, 3000), "the seat's money: " + seat.GetUiMoney());
             }
         }
 
