@@ -53,30 +53,37 @@ namespace Start
             object ui = Get("JallaNia.PlayerUIManager");
             SetField(ui, "m_WaitPlayerWord", new Sprite[4]);
             foreach (object seat in (Array)Field(ui, "m_PlayerUI")) ((GameObject)Field(seat, "m_WaitingHint")).AddComponent<UnityEngine.UI.Image>();
-            // The table's camera is 640 high (the ocean takes its size from it). The table's prefabs come from the
-            // fish bundles (OceanKing/games and one per fish type): the fish (FishPrefabs) with its sprite and its hit area, then
-            // the gun and its bullet (whose fish field refers to the fish prefab, not to a fish of its own).
+            // The table's camera is 640 high (the ocean takes its size from it). The table's prefabs come from the fish bundles
+            // (OceanKing/games and one per fish type): the fish first (the bullets' fish field refers to the fish prefab).
             Camera.main.orthographicSize = 320;
             string dir = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
+            foreach (string name in FishPrefabs) AssetBundle.LoadFromFile(Path.Combine(dir, name.ToLower())).LoadAsset(name);
             var games = AssetBundle.LoadFromFile(Path.Combine(dir, "games"));
-            foreach (string name in FishPrefabs)
-            {
-                var fish = (GameObject)AssetBundle.LoadFromFile(Path.Combine(dir, name.ToLower())).LoadAsset(name);
-                NewObject("Sprite", fish.transform).AddComponent(T("SpriteLayerHandler"));
-                Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
-                ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
-                foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
-                // The fish's state looks (Fish2D ends them on every death): the handler and its "freeze" child.
-                GameObject mask = NewObject("Mask", fish.transform);
-                NewObject("freeze", mask.transform);
-                mask.AddComponent(T("FishMaskStatusHandler"));
-            }
-            foreach (string gun in new[] { "Gun001", "Gun002" }) // the normal guns (the gun table's rows)
-            {
-                ((GameObject)games.LoadAsset(gun)).AddComponent(T("JallaNia.GunManager"));
-                ((GameObject)games.LoadAsset("Bullet_" + gun)).AddComponent(T("JallaNia.BulletNormal"));
-            }
+            foreach (string gun in new[] { "Gun001", "Gun002" }) { games.LoadAsset(gun); games.LoadAsset("Bullet_" + gun); }
         }
+
+        /// <summary>A fish prefab of the fish bundles (FishPrefabs), given once (not again for each table scene): the fish with its sprite and
+        /// its hit area.</summary>
+        [Prefab("gurnard:Gurnard"), Prefab("shark:Shark")]
+        static void FishPrefab(GameObject fish)
+        {
+            NewObject("Sprite", fish.transform).AddComponent(T("SpriteLayerHandler"));
+            Component hits = NewObject("Hits", fish.transform).AddComponent(T("FishColliderHandler"));
+            ((System.Collections.IList)Field(hits, "m_ColliderList")).Add(NewObject("Area", hits.transform).AddComponent(T("RadiusChecker")));
+            foreach (string c in new[] { "UnitySteer2D.Behaviors.FishRigidBody2D", "UnitySteer2D.Behaviors.SteerForOceanKing2D", "UnitySteer2D.Behaviors.Fish2D" }) fish.AddComponent(T(c));
+            // The fish's state looks (Fish2D ends them on every death): the handler and its "freeze" child.
+            GameObject mask = NewObject("Mask", fish.transform);
+            NewObject("freeze", mask.transform);
+            mask.AddComponent(T("FishMaskStatusHandler"));
+        }
+
+        /// <summary>The normal guns (the gun table's rows, in the table's bundle "games") and their bullets (whose fish field refers to the
+        /// fish prefab, not to a fish of its own).</summary>
+        [Prefab("games:Gun001"), Prefab("games:Gun002")]
+        static void GunPrefab(GameObject gun) { gun.AddComponent(T("JallaNia.GunManager")); }
+
+        [Prefab("games:Bullet_Gun001"), Prefab("games:Bullet_Gun002")]
+        static void BulletPrefab(GameObject bullet) { bullet.AddComponent(T("JallaNia.BulletNormal")); }
 
         /// <summary>
         /// The table scene's and the table's bundles (files here; their contents are not read) where the bundle source points: the asset

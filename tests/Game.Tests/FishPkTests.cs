@@ -27,6 +27,21 @@ namespace Game.Tests
             return server;
         }
 
+        /// <summary>Puts a fish of odds 2 on the duel's table and shoots at it, once a second, until it is caught.</summary>
+        static void CatchMine(StandInServer server)
+        {
+            int mine = server.SpawnFish(0, 50, 50, 90, 2);
+            Assert.True(Wait(() => UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine) != null), "my fish on the table");
+            float next = 0;
+            Assert.True(Wait(() =>
+            {
+                var fish = UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine);
+                if (fish == null) return true;
+                if (Time.time >= next) { next = Time.time + 1; Vector3 p = Camera.main.WorldToScreenPoint(fish.transform.position); JallaNia.WeaponManager.Instance.PlayerShoot(new Vector2(p.x, p.y), -1); }
+                return false;
+            }, 10000), "my fish caught");
+        }
+
         static void End(StandInServer server)
         {
             typeof(Global).GetField("m_LastClickTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Global.Instance, float.MinValue);
@@ -46,16 +61,7 @@ namespace Game.Tests
                 Find<FHPKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
                 Assert.True(Wait(() => Scene() == "FishHunter" && GameClient.Instance.getGameSystem().getMainPlayer() != null, 5000), "duel table: " + Scene());
                 server.SpawnFish(0, 1200, 650, 270, 1); // the rival's
-                int mine = server.SpawnFish(0, 50, 50, 90, 2);
-                Assert.True(Wait(() => UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine) != null), "my fish on the table");
-                float next = 0;
-                Assert.True(Wait(() =>
-                {
-                    var fish = UnitySteer2D.Behaviors.FishMaintainer.Instance.GetFishBySID(mine);
-                    if (fish == null) return true;
-                    if (Time.time >= next) { next = Time.time + 1; Vector3 p = Camera.main.WorldToScreenPoint(fish.transform.position); JallaNia.WeaponManager.Instance.PlayerShoot(new Vector2(p.x, p.y), -1); }
-                    return false;
-                }, 10000), "my fish caught");
+                CatchMine(server);
                 Assert.True(Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "the duel's result");
                 var bar = Find<JallaNia.FishPK_TopBar>();
                 Assert.Equal((20.0, 10.0), (FishRun.Field<double>(bar, "d_LScore"), FishRun.Field<double>(bar, "d_RScore"))); // odds x bet: mine 2 x 10, the rival's 1 x 10
@@ -89,8 +95,17 @@ namespace Game.Tests
                 Assert.True(Wait(() => Find<FHPKTourWindowTie>() != null, 20000), "the tie panel");
                 string tied = FishRun.Field<string>(Find<FHPKTourWindowTie>(), "m_strBattleID");
                 EngineHost.RunFrames(2);
+                server.FishPkSeconds = 10;
                 Find<FHPKTourWindowTie>().ClickPlayAgainBtn();
                 Assert.True(Wait(() => me.TableId != null && me.TableId != "PK" + tied && Scene() == "FishHunter" && GameClient.Instance.getGameSystem().getMainPlayer() != null, 10000), "a new duel: " + me.TableId);
+                // Its fish hit with no throw (its table's fish are the first table's prefabs), and score.
+                var log = new System.IO.StringWriter();
+                var console = System.Console.Out;
+                System.Console.SetOut(log);
+                try { CatchMine(server); Assert.True(Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "the duel's result"); }
+                finally { System.Console.SetOut(console); }
+                Assert.False(log.ToString().Contains("Exception: "), log.ToString());
+                Assert.Equal(20.0, FishRun.Field<double>(Find<JallaNia.FishPK_TopBar>(), "d_LScore")); // odds 2 x bet 10
             }
             finally { End(server); }
         }
