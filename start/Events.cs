@@ -429,13 +429,18 @@ namespace Start
             LangTexts(window, "m_TipMult", "tip_text");
         }
 
-        // A boat's board: its name and look per boat kind; its door's animator with the clip event relay (the door's clip reports
-        // its end, DoorOpenOver, after which the board shows a sailing boat's countdown or an arrived one's reward button).
+        // A boat's board: its name and look per boat kind; its countdown, whose label is the board's timer label; its door's animator
+        // with the clip event relay (the door's clip reports its end, DoorOpenOver, after which the board shows a sailing boat's
+        // countdown or an arrived one's reward button).
         [Holds("FH_FishBoat.FH_FishBoatMissionBoard")]
         static void FishBoatBoard(Component board)
         {
             SetField(board, "m_BoatNameAry", Array.CreateInstance(T("MultLangBehaviour"), 3));
             SetField(board, "m_BoatSkinAry", new GameObject[3]);
+            Inner(board, "m_Timer", "CountDownTimer");
+            Component timer = (Component)Field(board, "m_Timer");
+            SetField(timer, "m_TimerLabel", Part(timer.gameObject, "UILabel"));
+            SetField(board, "m_TimerLabel", Field(timer, "m_TimerLabel"));
             ClipEvent(AnimationEvents(board, "m_AnimationCtrl", "FH_FishBoat.FH_FishBoatBoardAniCtrl", "m_DoorAnimation"), "FishGame_DoorAni", "DoorOpenOver");
         }
 

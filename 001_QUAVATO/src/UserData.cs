@@ -65,7 +65,12 @@ public class UserData
         get { return m_VIPInfo.m_iVIPLv; }
         set { m_VIPInfo.m_iVIPLv = value; }
     }
-    public int m_iVPNum = 0;
+    /// <summary>The VIP points: the VIP info's.</summary>
+    public int m_iVPNum
+    {
+        get { return m_VIPInfo.m_iVIPPoint; }
+        set { m_VIPInfo.m_iVIPPoint = value; }
+    }
     /// <summary>VP needed for the next VIP level; below 0 when the server did not say.</summary>
     public int m_iVPMax = -1;
     public int m_iVPInterval = 0;
@@ -144,7 +149,6 @@ public class UserData
         m_iLv = 1;
         m_dExpNum = m_dExpMin = m_dExpMax = 0;
         m_VIPInfo = new VIPInfo();
-        m_iVPNum = 0;
         m_iVPMax = -1;
         m_sName = string.Empty;
         m_BindRewardJson = null;

@@ -292,7 +292,8 @@ namespace Game.Tests
             Assert.True(Wait(() => UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatInfoItem>().SelectMany(r => r.GetComponentsInChildren<UILabel>()).Any(l => l.text == "20000")));
         }
 
-        // The paid boat's board (the server's paid_boat_list): its buy button's order is refused unpaid; paid, once, the boat sails.
+        // The paid boat's board (the server's paid_boat_list): its buy button's order is refused unpaid; paid, once, the boat sails
+        // (its board shows its time at sea) and the game's VIP points are the server's.
         [Fact]
         public void PaidBoatIsRefusedUnpaidAndPaidOnceSails()
         {
@@ -313,6 +314,10 @@ namespace Game.Tests
             vip.OnClickBuyBtn();
             Assert.True(Wait(() => status() == 2)); // sailing
             Assert.Equal(points + 20, Player.VipPoint); // the 4.99 product's points, once
+            // Its board counts down its time at sea; the game's VIP points are the server's.
+            UILabel label = (UILabel)typeof(FH_FishBoat.FH_FishBoatMissionBoard).GetField("m_TimerLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vip);
+            Assert.True(Wait(() => label.text == "180:00"), "the sailing time: " + label.text); // three hours (the paid boat's)
+            Assert.Equal(Player.VipPoint, UserData.Instance.m_VIPInfo.m_iVIPPoint);
         }
 
         [Fact]
