@@ -9,8 +9,7 @@ namespace Start
         [Prefab("PopUpMessage/CHAT_ROOM_MESSAGE")]
         static void ChatWindow(GameObject prefab) { prefab.AddComponent(T("ChatRoomMessageWindow")); }
 
-        /// <summary>The line it copies: kept beside the window on the shelf (a blank prefab's root carrying a label would be
-        /// what blank filling hands every label field).</summary>
+        /// <summary>The line it copies: kept beside the window on the shelf.</summary>
         [Holds("ChatRoomMessageWindow")]
         static void ChatLine(Component window)
         {

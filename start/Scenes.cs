@@ -92,6 +92,10 @@ namespace Start
                 if (s_Prefabs.TryGetValue(key, out m)) Invoke(m, prefab);
             };
             EngineHost.ComponentContent = Holds;
+            // NGUI's widgets (sprites, labels, panels, anchors, tweens, buttons, grids, scroll views...): parts of their own prefab.
+            EngineHost.Widgets = new[] { "UIRect", "UIAnchor", "UIStretch", "UITweener", "UIButtonColor", "UIButtonMessage", "UIEventListener",
+                "UIEventTrigger", "UIInput", "UIToggle", "UIGrid", "UITable", "UIScrollView", "UIProgressBar", "UIDragScrollView", "SpringPanel",
+                "UICenterOnChild", "UIWrapContent", "UICenterOnClick", "UISpriteAnimation" }.Select(T).ToArray();
             RegisterMachineScenes();
         }
 
@@ -289,26 +293,6 @@ namespace Start
             return c;
         }
 
-        /// <summary>
-        /// The host's empty widget fields (NGUI's widgets, panels, anchors and tweens; a collider, an animator, a UI graphic), each a
-        /// child of its own carrying the field's class, unless an object above carries it (the engine then refers up to it): the code
-        /// changes them (sprite, depth, size, text, play), and blank prefab filling would give them another prefab's root
-        /// (Resources.FillBlank), a prefab that other windows share and copy.
-        /// </summary>
-        static void OwnWidgets(Component host)
-        {
-            Type[] widgets = { T("UIRect"), T("UIAnchor"), T("UITweener"), typeof(Collider), typeof(Animator), typeof(UnityEngine.UI.Graphic) };
-            for (Type t = host.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    Type ft = f.FieldType;
-                    if (!IsSerialized(f) || f.IsNotSerialized || ft.IsAbstract || !widgets.Any(w => w.IsAssignableFrom(ft)) || f.GetValue(host) != null) continue;
-                    Transform up = host.transform;
-                    while (up != null && up.GetComponent(ft) == null) up = up.parent;
-                    if (up == null) f.SetValue(host, NewObject(f.Name, host.transform).AddComponent(ft));
-                }
-        }
-
         /// <summary>Sets the host's field to a child of its own carrying the field's class, its content filled as a scene object's (not a
         /// prefab: no other prefab's field takes it as a prefab's root).</summary>
         static Component OwnPart(Component host, string field)
@@ -319,25 +303,6 @@ namespace Start
             f.SetValue(host, c);
             return c;
         }
-
-        // The classes whose widget fields are their own (OwnWidgets): each found taking a prefab's root (a shared prefab's sprite,
-        // panel, label, tween, anchor or collider) in a window, list row or bar that changes it.
-        [Holds("ALLAVEX.MainGameUIAgent", "Arena.ArenaRoomInfoWindow", "Arena.ArenaTopBar", "Arena.CurrencyDisplay", "Arena.RankOthersCtrl",
-            "BetBtnBoxCtrl", "BuyCoinWindow", "Cachapon.FH_CachaponRewardWindow", "ErrorMessage", "ExtraRewardManager",
-            "FHMultLayerGift.FHMultLayerItem", "FHMultLayerGift.FHMultLayerRouletteCtrl", "FH_FishBoat.FH_FishBoatInfoWindow", "FH_LeaderBoardBtn",
-            "FH_LeaderBoardItem", "FishHunterEnterGameCtrl", "FragmentArea", "FragmentBar", "GiftListItem", "InGameCommunity.GiftFlying",
-            "InGameCommunity.GiftProductItem", "InGameCommunity.PlayerInfo", "InGameCommunity.SendGiftNotify", "InGameCommunity.TableController",
-            "Items.BagSkinItemInfo", "Items.BuffObjCtrl", "Items.ItemObjCtrl", "JackPotWinMsg", "JallaNia.WeaponCardDeclaredBoard", "LeaderBlock",
-            "LeaderBoardMessageWindow", "League.LGIngamePreRacingWindow", "LittleMarioGameGoldSilverUI", "LittleMarioGameWindowV2",
-            "MachineSelectBetMessageWindow", "MessageListItem", "MiniJPGame.CollectPanel", "Monopoly.UI.UICtrl", "NGUISmallWinEffectShowCtrl",
-            "NGUI_ExtraBtn", "NetStatusMono", "NewsMessage", "PKTourContestTopBarLeftButton", "PKTourContestTopBarSpinTimes",
-            "PKTournament.PKTourContestTopBarCtrl", "PKTournament.PKTourContestTopBarGameState", "PKTournament.PKTourRoundPrizeItem",
-            "ProfileMessageWindow", "QUAVATO.BottomBar", "QUAVATO.UIComboButton", "RouletteMono", "ScratchLottory.CardInfoWindow",
-            "ScratchLottory.CardResultWindow", "ScratchLottory.HonorWindowItem", "ScratchLottory.SLCardIcon", "ScratchLottory.SLLuckyWinnersWindow",
-            "ScrollBarManager", "SearchPlayerMessageItem", "SendGifMessageWindow", "SolleZa.EventSystemMessageWindow",
-            "SolleZa.EventSystem_DailyMissionMainPage", "SolleZa.EventSystem_DailyMissionMissionItem", "SolleZa.EventSystem_DailyMissionRewardItem",
-            "TopBarExpManager", "TreatureNode", "UIProgressBar", "UIWidgetGrid")]
-        static void OwnWidgetParts(Component host) { OwnWidgets(host); }
 
         static Component Part(GameObject parent, string type) { return NewObject(type.Substring(type.LastIndexOfAny(new[] { '.', '+' }) + 1), parent.transform).AddComponent(T(type)); }
 

@@ -25,10 +25,10 @@ namespace Game.Tests
         }
 
         /// <summary>The start's lobby run (in place of the bare server); returns the server's player.</summary>
-        StandInServer.Player Boot()
+        StandInServer.Player Boot(bool startUpDone = false)
         {
             server.Dispose();
-            server = TestHost.Boot("lobby");
+            server = startUpDone ? TestHost.BootToLobby() : TestHost.Boot("lobby");
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
@@ -268,12 +268,13 @@ namespace Game.Tests
             Assert.Null(UnityEngine.Object.FindObjectOfType<ChangeNickNameMessage>());
         }
 
-        // The own profile's flag button lists the flag config's countries; a flag tapped and confirmed sets the player's country
-        // (SET_USER_DISPLAY_COUNTRY), which the server keeps: the profile shows it, and shows it again when opened anew.
+        // The own profile's flag button (once the lobby's start-up and the beginner's guide are done) lists the flag config's
+        // countries, each with its own flag; a flag tapped and confirmed sets the player's country (SET_USER_DISPLAY_COUNTRY),
+        // which the server keeps: the profile shows it, and shows it again when opened anew. The guide's dark cover stays dark.
         [Fact]
         public void OwnProfilesFlagListSetsTheCountryTheServerKeeps()
         {
-            var me = Boot();
+            var me = Boot(true);
             UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
             ProfileMessageWindow profile = Shown<ProfileMessageWindow>();
             Assert.True(TestHost.Wait(() => profile.m_CountryName.text == "USA"), profile.m_CountryName.text); // the server's first country
@@ -281,6 +282,7 @@ namespace Game.Tests
             FlagSelectMessageWindow window = Shown<FlagSelectMessageWindow>();
             FlagBtn[] flags = Rows<FlagBtn>(window, 6);
             Assert.Equal(("Flag_of_the_United_States", "United States"), (flags[0].m_Flag.spriteName, window.m_ChooseCountryLabel.text));
+            Assert.Equal(6, flags.Select(f => f.m_Flag.spriteName).Distinct().Count());
             flags[5].SendMessage("OnClick");
             Assert.Equal("Unknown", window.m_ChooseCountryLabel.text); // the last flag (FA) by its place
             flags[3].SendMessage("OnClick");
@@ -293,6 +295,7 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>() == null));
             UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
             Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<ProfileMessageWindow>()?.m_CountryName.text == "JPN"));
+            Assert.DoesNotContain("Flag", Resources.Load<GameObject>("BlackScreenBlock").GetComponent<UISprite>().spriteName ?? "");
         }
 
         [Fact]

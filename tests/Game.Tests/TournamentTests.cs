@@ -44,13 +44,16 @@ namespace Game.Tests
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }
 
-        /// <summary>Runs frames until done, tapping the machine's spin button whenever the machine is ready to spin.</summary>
+        /// <summary>The machine's spin button: off (blocked) or on.</summary>
+        static bool SpinButtonOff() => Own(Find<QUAVATO.InputControllerEx>(), "m_SpinBtnStatus") is QUAVATO.InputControllerEx.SpinStatus.BlockSpin;
+
+        /// <summary>Runs frames until done, tapping the machine's spin button whenever the machine is ready to spin and the button is on.</summary>
         static bool SpinUntil(Func<bool> done)
         {
             return Wait(() =>
             {
                 if (done()) return true;
-                if (QUAVATO.MainGameHostEx.MonoRef?.NowGameStatus == QUAVATO.MainGameHostEx.GameStatus.ReadyToSpin)
+                if (QUAVATO.MainGameHostEx.MonoRef?.NowGameStatus == QUAVATO.MainGameHostEx.GameStatus.ReadyToSpin && !SpinButtonOff())
                     Find<QUAVATO.InputControllerEx>()?.OnClickSpinButton();
                 return false;
             });
@@ -78,13 +81,21 @@ namespace Game.Tests
         }
 
         /// <summary>A tap that starts a PK round (the ticket window's round-one button, a panel's next round or retry), to the
-        /// room's machine with the round's spins, spun until the round's result shows; returns its panel.</summary>
+        /// room's machine with the round's spins, spun until the round's result shows: its ten spins, with no error, turn the spin
+        /// button off (no eleventh is sent) and both spins-left counters count down to 0. Returns the round's panel.</summary>
         T PkRound<T>(StandInServer.Player player, Action tap) where T : PKTourResultWindow
         {
             tap();
             Assert.True(Wait(() => server.PkBattleOf(player)?.LeftSpins == 10 && Scene() == DragonCtrl.GetMachineSceneName("dalverexDayOfTheDead")), log.ToString());
+            int spins = 0;
+            var spin = server.CmdHandlers["PK_SPIN_EX"];
+            server.CmdHandlers["PK_SPIN_EX"] = (p, d) => { spins++; return spin(p, d); };
             Assert.True(SpinUntil(() => Find<PKTourMsgBattleResult>() != null), log.ToString());
             Assert.True(Wait(() => !PKTourCtrl.Instance.IsInvoking("CheckStatusAtOnce"))); // the round's last check, 4 s after its last spin
+            server.CmdHandlers["PK_SPIN_EX"] = spin;
+            PKTourContestTopBarCtrl bar = Find<PKTourContestTopBarCtrl>();
+            Assert.DoesNotContain("at PKTour", log.ToString()); // no exception thrown in the PK round's handlers
+            Assert.Equal((10, true, "0", "0"), (spins, SpinButtonOff(), bar.m_LGameState.m_LeftSpinTimes.m_LeftSpinTimesLabel.text, bar.m_RGameState.m_LeftSpinTimes.m_LeftSpinTimesLabel.text));
             return Assert.IsType<T>(Assert.Single(Find<PKTourMsgBattleResult>().m_Window, w => w.gameObject.activeSelf));
         }
 

@@ -47,7 +47,8 @@ namespace UnityEngine
         /// <summary>What a prefab holds for its component: each empty serialized field of the game's classes gets an
         /// empty string, array, list or UnityEvent, or (down to depth 2) a blank child named as the field, carrying the component
         /// the field takes (kept out of the scene, as the prefab is), or the object above that carries it, or another
-        /// prefab whose root carries it (a reference to that prefab); so do the empty slots of its arrays.</summary>
+        /// prefab whose root carries it (a reference to that prefab), but never for a widget (Widget: a part of the prefab,
+        /// which the code changes); so do the empty slots of its arrays.</summary>
         internal static void FillBlank(Component host, int depth)
         {
             EngineHost.ComponentContent?.Invoke(host);
@@ -71,6 +72,14 @@ namespace UnityEngine
                 if (t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Events.UnityEventBase<>)) return true;
             return false;
         }
+        /// <summary>An engine component or a class derived from one (a collider, an animator, a UI graphic...), or one of the host's
+        /// widget classes.</summary>
+        static bool Widget(Type type)
+        {
+            var t = type;
+            while (t.Assembly != typeof(Object).Assembly) t = t.BaseType;
+            return t != typeof(MonoBehaviour) || EngineHost.Widgets.Any(w => w.IsAssignableFrom(type));
+        }
         static object Blank(Type type, string name, Component host, int depth)
         {
             if (depth > 2 || !(type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))) return null;
@@ -78,7 +87,7 @@ namespace UnityEngine
             for (var p = host.transform; p != null && !part; p = p.m_Parent)
                 if (p.m_GameObject.GetComponent(type) is Component up) return up; // a reference back up the prefab
             foreach (var prefab in s_Placeholders.Values)
-                if (!part && !prefab.m_Destroyed && prefab.GetComponent(type) is Component root) return root; // another prefab's root
+                if (!part && !Widget(type) && !prefab.m_Destroyed && prefab.GetComponent(type) is Component root) return root; // another prefab's root
             var child = new GameObject(name);
             Engine.Unregister(child);
             child.m_Transform.SetParent(host.transform, false);

@@ -15,6 +15,9 @@ namespace UnityEngine
         /// before its empty fields are filled blank. Kept across Reset.</summary>
         public static Action<string, GameObject> PrefabContent { get; set; }
         public static Action<Component> ComponentContent { get; set; }
+        /// <summary>The host's widget classes (and their subclasses), besides the engine's components: a prefab's blank field of
+        /// one is a part of that prefab, never another prefab's root. Kept across Reset.</summary>
+        public static Type[] Widgets { get; set; } = Type.EmptyTypes;
         /// <summary>Raised at the start of every frame, before FixedUpdate.</summary>
         public static event Action FrameStarted;
         /// <summary>Raised by Reset before objects are destroyed (scene builders clear themselves).</summary>
