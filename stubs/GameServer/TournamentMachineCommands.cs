@@ -4,13 +4,13 @@
 //        pk_battle_line_bet_value (the room's), pk_player_left_spin, pk_player_left_time}; another battle: 802.
 //   PK_SPIN_EX {pk_battle_id} -> a board at the battle's line bet (no coins taken): its win is the player's score; the
 //        opponent plays a board of its own (its win times PkRivalRate). pk_data {pk_player_score, pk_player_left_spin,
-//        pk_player_left_time}. No spin or time left: 805 (the round has ended). The opponent's last board is its win status in
+//        pk_player_left_time}; social_data.big_win_info (SlotCommands' BigWinInfo) for a win from 10 times the total bet. No spin or time left: 805 (the round has ended). The opponent's last board is its win status in
 //        PK_GET_BATTLE_STATUS (opponent_win_status 1 big, 2 mega, 3 super: 10, 25, 50 times the total bet; the
 //        opponent plays no free games: opponent_game_status 0).
 //   ARENA_START_GAME_EX {room_id, seat_sn, game_id} -> START_GAME_EX's reply with arena_info {balance, score, is_finished};
 //        another seat: 717.
 //   ARENA_SPIN_EX {room_id, seat_sn, bet_id} -> a board at the bet's line bet, paid from the seat's balance (not the
-//        player's coins); its win adds to the seat's score. The run finishes when the balance can't pay the smallest
+//        player's coins); its win adds to the seat's score; big_win_info as PK_SPIN_EX's. The run finishes when the balance can't pay the smallest
 //        bet. A finished seat, or a bet above the balance: 717.
 using System;
 using System.Linq;
@@ -44,6 +44,7 @@ namespace GameServer
 				if (b == null) return new JsonObject { ["status_id"] = 802 };
 				if (b.LeftSpin <= 0 || PkLeftTime(b) <= 0) return new JsonObject { ["status_id"] = 805 };
 				JsonObject reply = BoardSpin(p, b.LineBet, out double win);
+				if (BigWinInfo(p, win, b.LineBet * Paylines.Length) is JsonObject big) reply["social_data"]["big_win_info"] = big;
 				b.Score += win;
 				b.LeftSpin--;
 				BoardSpin(p, b.LineBet, out double theirs);
@@ -74,6 +75,7 @@ namespace GameServer
 				if (s == null || s.Finished || s.Balance < tier[1] * Paylines.Length) return new JsonObject { ["status_id"] = 717 };
 				s.Balance -= tier[1] * Paylines.Length;
 				JsonObject reply = BoardSpin(p, tier[1], out double win);
+				if (BigWinInfo(p, win, tier[1] * Paylines.Length) is JsonObject big) reply["social_data"]["big_win_info"] = big;
 				s.Score += win;
 				s.Finished = s.Balance < s_bets[0][1] * Paylines.Length;
 				reply["arena_info"] = ArenaInfo(s);

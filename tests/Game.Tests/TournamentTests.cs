@@ -197,6 +197,18 @@ namespace Game.Tests
             Assert.Equal(("7", "1"), (lose.m_PlayerCurrentTicketsLabel.text, lose.m_RoundUI.text));
         }
 
+        // A PK spin's big win (PK_SPIN_EX's big_win_info: 20 times the total bet) opens the share-win window after the spin.
+        [Fact]
+        public void PkBigWinOpensTheShareWindow()
+        {
+            Boot();
+            PKTourMsgTicketPay pay = PkLobbyRoom(0);
+            server.SlotStrips["dalverexDayOfTheDead"] = new[] { 7, 7, 7, 3, 3 }.Select(id => new[] { id }).ToArray(); // three 7s on every payline
+            pay.ClickJoinRoomAndSelectRoundOneBtn();
+            Assert.True(SpinUntil(() => Find<BigWinMessage>() != null), log.ToString());
+            Assert.Equal("bigwin", Find<BigWinMessage>().m_BigWinSp.mSprite.spriteName);
+        }
+
         // A PK room's prize button lists its rounds' prizes (PK_UPDATE_ROOM_INFO): the last round's apart, the others by round.
         [Fact]
         public void PkRoomPrizeInfoListsItsRoundsPrizes()
