@@ -412,13 +412,36 @@ namespace Start
             return a;
         }
 
-        // The prize window of the gashapon and the fishing boats (PopUpMessage/FH_CachaponRewardWindow): its prize card prefab.
+        // The prize window of the gashapon and the fishing boats (PopUpMessage/FH_CachaponRewardWindow): its prize card, a part of
+        // the window (inactive: its copies are the cards), wired to the window: the card's move tells its end (ItemTweenFinish), its
+        // opening clip's event (the relay's PlayTarget) the card's opening (ItemOpenFinish).
         [Holds("Cachapon.FH_CachaponRewardWindow")]
-        static void PrizeWindow(Component window) { SetField(window, "m_RewardItemPrefab", Template("FH_CachaponRewardItem", "Cachapon.FH_CachaponRewardItemCtrl").gameObject); }
+        static void PrizeWindow(Component window)
+        {
+            Component card = Template("start-part/" + window.GetInstanceID() + "/m_RewardItemPrefab", "Cachapon.FH_CachaponRewardItemCtrl");
+            card.transform.SetParent(window.transform, false);
+            card.gameObject.SetActive(false);
+            SetField(window, "m_RewardItemPrefab", card.gameObject);
+            SetField(Field(card, "m_TweenPos"), "eventReceiver", window.gameObject);
+            SetField(Field(card, "m_TweenPos"), "callWhenFinished", "ItemTweenFinish");
+            ((UnityEngine.Events.UnityEvent)Field(Field(card, "m_AniEvent"), "m_AnimationTarget")).AddPersistentListener(window, "ItemOpenFinish");
+        }
 
-        // A prize card: its own item tile (not the "Item" prefab that the fish sale and item pages load).
+        // A prize card: its own item tile (not the "Item" prefab that the fish sale and item pages load), its move and scale (still
+        // until the window plays them), its animator with the clip event relay: each opening clip ends by PlayTarget.
         [Holds("Cachapon.FH_CachaponRewardItemCtrl")]
-        static void PrizeCardItem(Component card) { Asset(card, "m_RewardItem", "Items.ItemObjCtrl"); }
+        static void PrizeCardItem(Component card)
+        {
+            Asset(card, "m_RewardItem", "Items.ItemObjCtrl");
+            foreach ((string field, string type) in new[] { ("m_TweenPos", "TweenPosition"), ("m_TweenScale", "TweenScale") })
+            {
+                Behaviour tween = (Behaviour)card.gameObject.AddComponent(T(type));
+                tween.enabled = false;
+                SetField(card, field, tween);
+            }
+            Animator animator = AnimationEvents(card, "m_AniEvent", "Cachapon.FH_CachaponAniEvent", "m_ItemAni");
+            foreach (string open in new[] { "Normal_Open", "Normal_Open_10", "Special_Open", "Special_Open_10" }) ClipEvent(animator, open, "PlayTarget");
+        }
 
         // The fishing boats (PopUpMessage/FH_FISH_GAME_MSG): a mission board per boat, its name and look for each of the
         // three boat kinds (Nemo, Taco, Shark); the window's tip text.

@@ -238,11 +238,13 @@ namespace Game.Tests
             Assert.Equal(5, Player.Gem);
             Assert.True(Player.Coin >= coin + 10 * 1000);
             Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
-            // The draw's clip opens the prize window with its ten cards; skipped and collected, the game's coins are the
-            // server's, and the gashapon takes draws again (its close button back).
+            // The draw's clip opens the prize window with its ten cards; they move to their places and open one by one (their
+            // clips' events), then collected, the game's coins are the server's, and the gashapon takes draws again (its close button back).
             FH_CachaponRewardWindow prize = null;
             Assert.True(Wait(() => (prize = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 10));
-            prize.ClickSkipAll();
+            var collect = (UIButton)typeof(FH_CachaponRewardWindow).GetField("m_CollectBtn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(prize);
+            Assert.True(Wait(() => collect.isEnabled));
+            Assert.All(prize.GetComponentsInChildren<FH_CachaponRewardItemCtrl>(), c => Assert.True(c.m_bOpenFinished));
             prize.ClickCollectBtn();
             Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);

@@ -8,10 +8,30 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
-    /// <summary>Keeps its listeners in order; Invoke calls each on a copy, so listeners may change the list.</summary>
+    /// <summary>A listener set in the editor (the scene's or prefab's wiring): a method of an object, by name; Instantiate keeps
+    /// it (pointing at the copy when the object is copied with it).</summary>
+    [System.Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
+    /// <summary>Keeps its listeners in order; Invoke calls each on a copy, so listeners may change the list. The editor's
+    /// listeners (AddPersistentListener) run first; RemoveAllListeners leaves them, as Unity's.</summary>
     public abstract class UnityEventBase<TAction> where TAction : System.Delegate
     {
         protected readonly List<TAction> listeners = new List<TAction>();
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        /// <summary>The start's part of the editor: wires a parameterless method of target (UnityEventTools.AddVoidPersistentListener).</summary>
+        public void AddPersistentListener(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
+        protected void InvokePersistent()
+        {
+            foreach (var c in m_PersistentCalls.ToArray())
+                if (c.target != null)
+                    c.target.GetType().GetMethod(c.methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null)?.Invoke(c.target, null);
+        }
 
         public void AddListener(TAction call) { listeners.Add(call); }
         public void RemoveListener(TAction call) { listeners.Remove(call); }
@@ -22,7 +42,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent : UnityEventBase<UnityAction>
     {
-        public void Invoke() { foreach (var c in Calls()) c(); }
+        public void Invoke() { InvokePersistent(); foreach (var c in Calls()) c(); }
     }
 
     [System.Serializable]
