@@ -11,7 +11,7 @@
 //        PK_JOIN_ROUND {retryd_battle_id} -> {battle_id}: the battle goes on from that round, the tickets taken then.
 //   PK_PLAY_AGAIN {battle_id} -> {game_id, game_name}: a tied round, not collected; else 802. PK_JOIN_ROUND {play_battle_id}
 //        -> {battle_id}: the tied round played again, at no tickets (the join sends ticket 0; the tie panel shows no cost).
-//   PK_UPDATE_ROOM_INFO -> {room_list[{room_id, basic_ticket, prize_list, extend_ticket[{begin_round, ticket, is_sale}] (mid and
+//   PK_UPDATE_ROOM_INFO -> {room_list[{room_id, room_name (its id, as the fish PK's), basic_ticket, prize_list, extend_ticket[{begin_round, ticket, is_sale}] (mid and
 //        high: round 3), ...}]}; PK_ASK_JOIN_ROUND / PK_JOIN_ROUND {room_id, begin_round} start a battle at round one for the room's
 //        tickets or at its later round for that round's tickets (null when short or not offered).
 //   PK_UPDATE_WINNER_LIST {battle_type "slots"} -> {battle_winner_list[{battle_id, room_type, winner_user_info}]}: the won
@@ -82,7 +82,7 @@ namespace GameServer
 				["update_frequency"] = 1, ["cur_battle_type"] = "slots",
 				["room_list"] = new JsonArray(s_pkRooms.Select(r => (JsonNode)new JsonObject
 				{
-					["room_id"] = (string)r[0], ["room_type"] = (string)r[0], ["basic_ticket"] = (int)r[1], ["prize_pool"] = (int)r[3] * 10,
+					["room_id"] = (string)r[0], ["room_type"] = (string)r[0], ["room_name"] = (string)r[0], ["basic_ticket"] = (int)r[1], ["prize_pool"] = (int)r[3] * 10,
 					["prize_list"] = new JsonArray(Enumerable.Range(1, PkRounds).Select(i => (JsonNode)((int)r[3] * i)).ToArray()), ["extend_ticket"] = new JsonArray(((int)r[6] > 0 ? new[] { r } : new object[0][])
 						.Select(x => (JsonNode)new JsonObject { ["begin_round"] = (int)x[5], ["ticket"] = (int)x[6], ["is_sale"] = false }).ToArray()),
 					["combine_fee"] = new JsonObject { ["ticket"] = (int)r[1], ["freepass"] = 0 }, ["begin_round"] = 1, ["freepass"] = 0, ["take_interval"] = 0, ["pkpass_left_time"] = 0,

@@ -209,13 +209,15 @@ namespace Game.Tests
             Assert.Equal("bigwin", Find<BigWinMessage>().m_BigWinSp.mSprite.spriteName);
         }
 
-        // A PK room's prize button lists its rounds' prizes (PK_UPDATE_ROOM_INFO): the last round's apart, the others by round.
+        // A PK room's tile shows its name; its prize button lists its rounds' prizes (PK_UPDATE_ROOM_INFO): the last round's apart,
+        // the others by round.
         [Fact]
         public void PkRoomPrizeInfoListsItsRoundsPrizes()
         {
             Boot();
             Find<LobbyLeftPinWindow>().ClickPKTournamentBtn();
             Assert.True(Wait(() => Scene() == "PKTournament" && Find<PKTourRoomItem>() != null), log.ToString());
+            Assert.Equal("mid", Find<PKTourRoomsCtrl>().m_RoomItemObj[1].GetComponent<PKTourRoomItem>().m_RoomName.text);
             Find<PKTourRoomsCtrl>().m_RoomItemObj[1].GetComponent<PKTourRoomItem>().ClickPrizeInfoBtn();
             PKTourMsgRoomPrizeInfo info = null;
             Assert.True(Wait(() => (info = Find<PKTourMsgRoomPrizeInfo>())?.m_PrizeItemList.Count == 4), log.ToString());
