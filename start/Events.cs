@@ -400,6 +400,27 @@ namespace Start
             ClipEvent(animator, "CachaponUI_end", "PlayTarget");
         }
 
+        // The gashapon's info window (PopUpMessage/FH_CachaponInfoWindow, its info button): its how-to-play label and its prize row,
+        // a part of the window (inactive: its copies are the rows).
+        [Holds("Cachapon.FH_CachaponInfoWindow")]
+        static void GashaponInfo(Component window)
+        {
+            Inner(window, "m_HowToPlayLabel", "UILabel");
+            Component row = Template("start-part/" + window.GetInstanceID() + "/m_RewardInfoPrefab", "Cachapon.FH_CachaponInfoRewardItem");
+            row.transform.SetParent(window.transform, false);
+            row.gameObject.SetActive(false);
+            SetField(window, "m_RewardInfoPrefab", row.gameObject);
+        }
+
+        // A prize row: its own item tile, its prize and chance labels.
+        [Holds("Cachapon.FH_CachaponInfoRewardItem")]
+        static void GashaponInfoRow(Component row)
+        {
+            Asset(row, "m_ItemObjCtrl", "Items.ItemObjCtrl");
+            Inner(row, "m_RewardContentLabel", "UILabel");
+            Inner(row, "m_ProbabilityLabel", "UILabel");
+        }
+
         // A gashapon machine: its animator with the clip event relay; the draw's clip on the machine shows the prizes at its end (MachineEnd).
         [Holds("Cachapon.FH_CachaponMachineCtrl")]
         static void GashaponMachine(Component machine) { ClipEvent(AnimationEvents(machine, "m_AniEvent", "Cachapon.FH_CachaponAniEvent", "m_MachineAni"), "Cachapon_Machine_End", "MachineEnd"); }

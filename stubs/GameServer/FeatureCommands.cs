@@ -14,6 +14,8 @@
 //   PK_UPDATE_ROOM_INFO -> {room_list[{room_id, room_name (its id, as the fish PK's), basic_ticket, prize_list, extend_ticket[{begin_round, ticket, is_sale}] (mid and
 //        high: round 3), ...}]}; PK_ASK_JOIN_ROUND / PK_JOIN_ROUND {room_id, begin_round} start a battle at round one for the room's
 //        tickets or at its later round for that round's tickets (null when short or not offered).
+//   GET_GASHAPON_INFO {machine_id} -> {info (how to play), chance_info[{named "Coin", amount, chance}]}: the machine's prizes,
+//        each as likely (BUY_GASHAPON draws them alike).
 //   PK_UPDATE_WINNER_LIST {battle_type "slots"} -> {battle_winner_list[{battle_id, room_type, winner_user_info}]}: the won
 //        slot battles (the fish duels' are FishPk.cs's).
 using System;
@@ -261,6 +263,15 @@ namespace GameServer
 					["price_list"] = new JsonArray(s_gashaponPrices.Select(x => (JsonNode)new JsonObject { ["draw_count"] = x[0], ["amount"] = x[1], ["free_draw_count"] = 0 }).ToArray()),
 					["super_win_list"] = new JsonArray(new JsonObject { ["named"] = "Coin", ["amount"] = s_gashaponPrizes.Max() }),
 				}),
+			};
+			// The machine's info (its info button): how to play, and each prize with its chance (every prize alike); another machine: 2.
+			CmdHandlers["GET_GASHAPON_INFO"] = (p, d) => FeatStr(d, "machine_id") != "gem_machine" ? new JsonObject { ["status_id"] = 2 } : new JsonObject
+			{
+				["info"] = "Pick a draw and pay its gems: each capsule holds one prize at random.",
+				["chance_info"] = new JsonArray(s_gashaponPrizes.Select(x => (JsonNode)new JsonObject
+				{
+					["named"] = "Coin", ["amount"] = x, ["chance"] = (100.0 / s_gashaponPrizes.Length).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "%",
+				}).ToArray()),
 			};
 			// Each draw pays one prize at random; short of gems, nothing is drawn (the game's status 352).
 			CmdHandlers["BUY_GASHAPON"] = (p, d) =>

@@ -26,6 +26,7 @@ namespace Game.Tests
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
 
         void Boot() { server = TestHost.BootToLobby(); }
@@ -226,6 +227,15 @@ namespace Game.Tests
             Array.Sort(buttons, (a, b) => a.m_iBtnIndex - b.m_iBtnIndex);
             Assert.Equal("90", buttons[1].m_CurrencyLabel.text);
             Assert.Equal(Color.white, buttons[1].m_CurrencyLabel.color);
+            // Its info button: how to play and the machine's prizes, each with its chance (GET_GASHAPON_INFO).
+            Find<FH_CachaponWindow>().ClickInfoBtn();
+            FH_CachaponInfoRewardItem[] rows = null;
+            Assert.True(Wait(() => (rows = Find<FH_CachaponInfoWindow>()?.GetComponentsInChildren<FH_CachaponInfoRewardItem>(true).Where(r => r.gameObject.activeSelf).ToArray())?.Length == 5));
+            Assert.Equal(new[] { "1,000 Coins", "2,000 Coins", "5,000 Coins", "10,000 Coins", "100,000 Coins" }.Select(t => (t, "20%")),
+                rows.Select(r => (((UILabel)Own(r, "m_RewardContentLabel")).text, ((UILabel)Own(r, "m_ProbabilityLabel")).text)).OrderBy(x => x.Item1.Length).ThenBy(x => x.Item1));
+            Assert.NotEmpty(((UILabel)Own(Find<FH_CachaponInfoWindow>(), "m_HowToPlayLabel")).text);
+            Find<FH_CachaponInfoWindow>().CloseInfoMessage();
+            Assert.True(Wait(() => Find<FH_CachaponInfoWindow>() == null));
 
             // Draw it and confirm: the server charges 90 gems and pays ten prizes (coins); the machine shows the 5 gems left
             // and both prices (10, 90) are now out of reach. The confirm panel, once up, is put away by its OK.
