@@ -195,6 +195,11 @@ namespace Game.Tests
             NetCnct.Instance.SendCmd(CMD.GET_CHEER_ON_SALE, new JSON(), (t, s, d, sn, w, e) => rank = d.ToJSON("data"));
             Assert.True(Wait(() => rank != null));
             Assert.InRange(rank.ToDouble("total_cheer_on_time"), 3590, 3600);
+            // Closed, the window leaves no handler on the bought-product window's event (a later purchase's close called it).
+            Find<EventSystem_CheerOnMessageWindow>().ClickXButton();
+            Assert.True(Wait(() => Find<EventSystem_CheerOnMessageWindow>() == null));
+            var finish = (Delegate)typeof(GetProductMessage).GetField("s_GetProductFinishCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(finish?.GetInvocationList() ?? new Delegate[0], d => d.Target is EventSystem_CheerOnMessageWindow);
         }
 
         // The group competition page's read-more opens the race's rules in the web page window.

@@ -238,6 +238,7 @@ namespace SolleZa
             // 在 narrowband 購買時，會先去接Event_S2C，有可能會比較慢收到
             // 如果發現不存在則接受 proudctData 的 Callback 再來執行前送功能
             // 部分解決支付成功但因為產商基礎Data沒收到，所以商品數量沒更新，或是獎勵沒發出來
+            GetProductMessage.s_GetProductFinishCallback -= GetProductFinish;
             GetProductMessage.s_GetProductFinishCallback += GetProductFinish;
             PurchaseManager.PurchaseEndEvent += PurchaseAllFinish;
             _GetProductData = BuyCtrl.Instance.ObtainProductData;
