@@ -21,6 +21,11 @@ public class SocialNoticeBroadcastCtrl
             if (s_Instance == null)
             {
                 s_Instance = new SocialNoticeBroadcastCtrl();
+            }
+            // The poll runs on the kept ArkObject; should that object be gone, it runs again on the new one.
+            if (s_Instance.m_PollHost == null)
+            {
+                s_Instance.m_PollHost = ArkUtility.Inst;
                 ArkUtility.StartAsync(s_Instance.Poll());
             }
             return s_Instance;
@@ -28,6 +33,7 @@ public class SocialNoticeBroadcastCtrl
     }
 
     public Action OnGetSocialNoticeBroadcast;
+    private ArkUtility m_PollHost;
 
     public int GiftCount = 0;
     public int MsgCount = 0;

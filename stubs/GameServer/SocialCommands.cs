@@ -35,7 +35,9 @@
 //        RedEnvelopeCoins for that win: {available (another player, such a win), type "free_gift", trigger_user, value,
 //        ad_avalible false (ads never load)}
 //   GET_SOCIAL_NOTICE -> the lobby's red dots: {gift_count (gifts not collected), msg_count (unread messages),
-//        friend_notice (a request to the player waits)}
+//        friend_notice (a request to the player waits), daily_mission_uncollect_count (daily mission rewards earned, not
+//        collected), daily_mission_unfinish_count (daily missions not done), achievement_notice (an achievement reached,
+//        its reward not collected)}
 //   GET_FREE_RED_ENVELOPE {ad_watched, value} -> grabs the asker's oldest envelope of that value once: {value,
 //        user_info{coin}}; status 1 for none left.
 //   SHARE_COUPON (SlotCommands.cs) -> as there; a coupon shared offers each friend of the sharer a hundredth of its big win.
@@ -110,6 +112,9 @@ namespace GameServer
 			{
 				["gift_count"] = m_gifts.Count(g => g.To == p && !g.Collected), ["msg_count"] = m_mails.Count(m => m.to == p && !m.read),
 				["friend_notice"] = m_friendLinks.Any(l => l.To == p && !l.Accepted), ["coupon_count"] = CouponsFor(p).Count(),
+				["daily_mission_uncollect_count"] = Enumerable.Range(1, s_dailyRewards.Length).Count(n => DailyRewardStatus(p, n) == 1),
+				["daily_mission_unfinish_count"] = Enumerable.Range(0, s_missions.Length).Count(i => !DailyMissionDone(p, i)),
+				["achievement_notice"] = AchievementsReached(p).Any(r => !r.collected),
 			};
 			var share = CmdHandlers["SHARE_COUPON"];
 			CmdHandlers["SHARE_COUPON"] = (p, d) =>

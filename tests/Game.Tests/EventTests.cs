@@ -69,6 +69,22 @@ namespace Game.Tests
             Assert.Equal(coin + 5000, Player.Coin);
         }
 
+        // The top bar's event button: its red dot, put out by the event window opened from it, lights at the lobby's next
+        // notice poll (GET_SOCIAL_NOTICE) once a daily mission's reward waits.
+        [Fact]
+        public void EventButtonsRedDotLightsWhileADailyMissionRewardWaits()
+        {
+            server = TestHost.BootToLobby();
+            SocialNoticeBroadcastCtrl.Instance.m_isShowUnfinishRedDotBefore = true; // the unfinished missions' one notice shown
+            var top = Find<TopBarManager>();
+            GameObject dot = top.m_EventNotice.transform.Find("RedDotSprite").gameObject;
+            top.PopupEventWindow();
+            Assert.False(dot.activeSelf);
+            Player.Spins = 5; // the first mission done
+            TestHost.Answered(server, "GET_SOCIAL_NOTICE", () => { });
+            Assert.True(dot.activeSelf);
+        }
+
         [Fact]
         public void ActivityMissionRowsPayTheirRewardOnceDone()
         {

@@ -38,6 +38,26 @@ namespace Game.Tests
 
         static void Tap(Component tabs, int index) { ((TabButtonManager)tabs).m_TabButtonList[index].SendMessage("OnClick"); }
 
+        // A reached achievement's reward waiting: the down bar's profile red dot lights at the lobby's next notice poll
+        // (GET_SOCIAL_NOTICE), the own profile's achievements tab shows its dot, and the tab's tap puts both out.
+        [Fact]
+        public void AnAchievementsWaitingRewardLightsTheProfilesRedDotsUntilItsTabOpens()
+        {
+            Boot();
+            TopBarManager.MonoRef.OpenToolWindow();
+            TestHost.Answered(server, "UPDATE_ACHIEVEMENT_SCORE_ON_GENERAL", Shown<SettingMessageWindow>().RateOurAppButton); // "000701" reached
+            Shown<SettingMessageWindow>().ClickXButton();
+            TestHost.Answered(server, "GET_SOCIAL_NOTICE", () => { });
+            GameObject downDot = DownBarManager.MonoRef.m_ProfileRedDotNotice.transform.Find("RedDotSprite").gameObject;
+            Assert.True(downDot.activeSelf);
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            var profile = Shown<ProfileMessageWindow>();
+            GameObject tabDot = profile.m_AchievementRedDotNotice.transform.Find("RedDotSprite").gameObject;
+            Assert.True(TestHost.Wait(() => tabDot.activeSelf));
+            Tap(profile.m_TabButtonManager, 1);
+            Assert.False(downDot.activeSelf || tabDot.activeSelf);
+        }
+
         [Fact]
         public void VipPageAsksForTheTierWhenItsTabOpensAndShowsTheBarTowardTheNextTier()
         {
