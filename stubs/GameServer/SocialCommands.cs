@@ -12,7 +12,8 @@
 //        status 1 for no such request.
 //   DELETE_FRIEND {friend_id} -> ends the friendship (status 1 for no such friend).
 //   GET_USER_DISPLAY_INFO {user_id} -> that player's profile (user_id "" for no such player); friend_state
-//        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself;
+//        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself; ticket (his PK tickets), total_spin_times,
+//        total_win_amount and max_win_amount (his slot spins, all-time slot wins and best single win: SlotWon);
 //        send_gift_enable: friends and no gift to him today.
 //        The asker's own profile has rename_status {enable 1, cost_gem (RenameCost: the first rename free, then
 //        RenameGems), next_reset_time 0}; every profile has birth_status (LobbyGiftCommands' BirthStatus).
@@ -216,8 +217,13 @@ namespace GameServer
 			FriendLink link = m_friendLinks.FirstOrDefault(l => Link(l, p, u.ArkId));
 			int state = u == p ? 4 : link == null ? -1 : link.Accepted ? 1 : link.To == p ? 0 : 3;
 			JsonObject info = UserStatus(u);
-			info["ticket"] = 0;
+			info["ticket"] = Feature(u).Ticket; // his PK tickets
 			info["total_spin_times"] = u.Spins;
+			lock (m_rankScores) // his all-time slot wins and best single win (SlotWon)
+			{
+				info["total_win_amount"] = m_rankScores.TryGetValue("Total/TotalWin", out Dictionary<Player, double> won) ? won.GetValueOrDefault(u) : 0;
+				info["max_win_amount"] = m_rankScores.TryGetValue("Total/SingleWin", out Dictionary<Player, double> best) ? best.GetValueOrDefault(u) : 0;
+			}
 			info["friend_state"] = state;
 			info["last_visit_date"] = u.CreateTime;
 			info["third_party_info"] = ThirdParty(u);

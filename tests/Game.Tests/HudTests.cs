@@ -102,6 +102,21 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => page.m_ScrollBar.m_FrontSprite.fillAmount == 1f, 600));
         }
 
+        // The own profile's tickets, spins, total win and best single win: the PK tickets held, the slot spins and wins the
+        // server counted.
+        [Fact]
+        public void OwnProfileShowsTheTicketsSpinsAndWinsTheServerCounted()
+        {
+            var player = Boot();
+            player.Spins = 2;
+            server.SlotWon(player, 3000);
+            server.SlotWon(player, 2500);
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            var profile = Shown<ProfileMessageWindow>();
+            Assert.True(TestHost.Wait(() => profile.m_NickName.text.Length > 0));
+            Assert.Equal(("10", "2", "5,500", "3,000"), (profile.m_Ticket.text, profile.m_TotalSpins.text, profile.m_TotalWin.text, profile.m_SingleWin.text));
+        }
+
         [Fact]
         public void LeaderboardShowsTheServersRankingAndOwnRowAndAnEmptyBoardShowsNoData()
         {
