@@ -182,5 +182,14 @@ namespace Start
                 }
             }
         }
+
+        /// <summary>The top bar's notice tips at the lobby's idle (by its mail box and event buttons): a gift waiting, a daily
+        /// mission's reward waiting or the missions not done; each shows for its time and closes itself.</summary>
+        [Prefab("GIFT_NOTICE_POP")]
+        static void GiftNoticeTip(GameObject prefab) { prefab.AddComponent(T("GiftNoticePop")); }
+
+        [Prefab("DAILY_MISSION_FINISH_NOTICE_POP")]
+        [Prefab("DAILY_MISSION_UNFINISH_NOTICE_POP")]
+        static void DailyMissionNoticeTip(GameObject prefab) { prefab.AddComponent(T("SolleZa.EventSystem_DailyMissionNoticePop")); }
     }
 }

@@ -58,6 +58,25 @@ namespace Game.Tests
             Assert.False(downDot.activeSelf || tabDot.activeSelf);
         }
 
+        // A friend's gift waiting: back in the lobby from the high-roller lobby, the top bar's gift tip shows (at the lobby's
+        // idle, by the mail box button) and closes itself after its time.
+        [Fact]
+        public void GiftTipShowsBackInTheLobbyWhileAGiftWaitsAndClosesItself()
+        {
+            var me = Boot();
+            var ann = server.AddPlayer("Ann");
+            server.CmdHandlers["ADD_FRIEND"](ann, new JsonObject { ["id_code"] = me.ArkId });
+            server.CmdHandlers["ACCEPT_FRIEND"](me, new JsonObject { ["friend_id"] = ann.ArkId, ["is_accepted"] = true });
+            ann.Gem = 10;
+            server.CmdHandlers["SEND_GIFT"](ann, new JsonObject { ["receiver_id"] = me.ArkId, ["item_id"] = "gem_10", ["msg"] = "gift", ["type"] = "gem_to_coin" });
+            TestHost.Answered(server, "GET_SOCIAL_NOTICE", () => { }); // the lobby's notice poll: a gift waits
+            UnityEngine.Object.FindObjectOfType<HRCIcon>().Click();
+            Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.RichLobby && RichLobbyHost.MonoRef != null));
+            TopBarManager.MonoRef.BackToLobby();
+            GiftNoticePop tip = Shown<GiftNoticePop>();
+            Assert.True(TestHost.Wait(() => tip == null));
+        }
+
         [Fact]
         public void VipPageAsksForTheTierWhenItsTabOpensAndShowsTheBarTowardTheNextTier()
         {
