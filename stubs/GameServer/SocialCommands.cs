@@ -12,7 +12,8 @@
 //        status 1 for no such request.
 //   DELETE_FRIEND {friend_id} -> ends the friendship (status 1 for no such friend).
 //   GET_USER_DISPLAY_INFO {user_id} -> that player's profile (user_id "" for no such player); friend_state
-//        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself;
+//        -1 none, 0 a request to the asker, 1 friends, 3 asked by the asker, 4 the asker himself; ticket (his PK tickets), total_spin_times,
+//        total_win_amount and max_win_amount (his slot spins, all-time slot wins and best single win: SlotWon);
 //        send_gift_enable: friends and no gift to him today.
 //        The asker's own profile has rename_status {enable 1, cost_gem (RenameCost: the first rename free, then
 //        RenameGems), next_reset_time 0}; every profile has birth_status (LobbyGiftCommands' BirthStatus).
@@ -35,7 +36,9 @@
 //        RedEnvelopeCoins for that win: {available (another player, such a win), type "free_gift", trigger_user, value,
 //        ad_avalible false (ads never load)}
 //   GET_SOCIAL_NOTICE -> the lobby's red dots: {gift_count (gifts not collected), msg_count (unread messages),
-//        friend_notice (a request to the player waits)}
+//        friend_notice (a request to the player waits), daily_mission_uncollect_count (daily mission rewards earned, not
+//        collected), daily_mission_unfinish_count (daily missions not done), achievement_notice (an achievement reached,
+//        its reward not collected)}
 //   GET_FREE_RED_ENVELOPE {ad_watched, value} -> grabs the asker's oldest envelope of that value once: {value,
 //        user_info{coin}}; status 1 for none left.
 //   SHARE_COUPON (SlotCommands.cs) -> as there; a coupon shared offers each friend of the sharer a hundredth of its big win.
@@ -110,6 +113,9 @@ namespace GameServer
 			{
 				["gift_count"] = m_gifts.Count(g => g.To == p && !g.Collected), ["msg_count"] = m_mails.Count(m => m.to == p && !m.read),
 				["friend_notice"] = m_friendLinks.Any(l => l.To == p && !l.Accepted), ["coupon_count"] = CouponsFor(p).Count(),
+				["daily_mission_uncollect_count"] = Enumerable.Range(1, s_dailyRewards.Length).Count(n => DailyRewardStatus(p, n) == 1),
+				["daily_mission_unfinish_count"] = Enumerable.Range(0, s_missions.Length).Count(i => !DailyMissionDone(p, i)),
+				["achievement_notice"] = AchievementsReached(p).Any(r => !r.collected),
 			};
 			var share = CmdHandlers["SHARE_COUPON"];
 			CmdHandlers["SHARE_COUPON"] = (p, d) =>
@@ -211,8 +217,13 @@ namespace GameServer
 			FriendLink link = m_friendLinks.FirstOrDefault(l => Link(l, p, u.ArkId));
 			int state = u == p ? 4 : link == null ? -1 : link.Accepted ? 1 : link.To == p ? 0 : 3;
 			JsonObject info = UserStatus(u);
-			info["ticket"] = 0;
+			info["ticket"] = Feature(u).Ticket; // his PK tickets
 			info["total_spin_times"] = u.Spins;
+			lock (m_rankScores) // his all-time slot wins and best single win (SlotWon)
+			{
+				info["total_win_amount"] = m_rankScores.TryGetValue("Total/TotalWin", out Dictionary<Player, double> won) ? won.GetValueOrDefault(u) : 0;
+				info["max_win_amount"] = m_rankScores.TryGetValue("Total/SingleWin", out Dictionary<Player, double> best) ? best.GetValueOrDefault(u) : 0;
+			}
 			info["friend_state"] = state;
 			info["last_visit_date"] = u.CreateTime;
 			info["third_party_info"] = ThirdParty(u);

@@ -38,6 +38,45 @@ namespace Game.Tests
 
         static void Tap(Component tabs, int index) { ((TabButtonManager)tabs).m_TabButtonList[index].SendMessage("OnClick"); }
 
+        // A reached achievement's reward waiting: the down bar's profile red dot lights at the lobby's next notice poll
+        // (GET_SOCIAL_NOTICE), the own profile's achievements tab shows its dot, and the tab's tap puts both out.
+        [Fact]
+        public void AnAchievementsWaitingRewardLightsTheProfilesRedDotsUntilItsTabOpens()
+        {
+            Boot();
+            TopBarManager.MonoRef.OpenToolWindow();
+            TestHost.Answered(server, "UPDATE_ACHIEVEMENT_SCORE_ON_GENERAL", Shown<SettingMessageWindow>().RateOurAppButton); // "000701" reached
+            Shown<SettingMessageWindow>().ClickXButton();
+            TestHost.Answered(server, "GET_SOCIAL_NOTICE", () => { });
+            GameObject downDot = DownBarManager.MonoRef.m_ProfileRedDotNotice.transform.Find("RedDotSprite").gameObject;
+            Assert.True(downDot.activeSelf);
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            var profile = Shown<ProfileMessageWindow>();
+            GameObject tabDot = profile.m_AchievementRedDotNotice.transform.Find("RedDotSprite").gameObject;
+            Assert.True(TestHost.Wait(() => tabDot.activeSelf));
+            Tap(profile.m_TabButtonManager, 1);
+            Assert.False(downDot.activeSelf || tabDot.activeSelf);
+        }
+
+        // A friend's gift waiting: back in the lobby from the high-roller lobby, the top bar's gift tip shows (at the lobby's
+        // idle, by the mail box button) and closes itself after its time.
+        [Fact]
+        public void GiftTipShowsBackInTheLobbyWhileAGiftWaitsAndClosesItself()
+        {
+            var me = Boot();
+            var ann = server.AddPlayer("Ann");
+            server.CmdHandlers["ADD_FRIEND"](ann, new JsonObject { ["id_code"] = me.ArkId });
+            server.CmdHandlers["ACCEPT_FRIEND"](me, new JsonObject { ["friend_id"] = ann.ArkId, ["is_accepted"] = true });
+            ann.Gem = 10;
+            server.CmdHandlers["SEND_GIFT"](ann, new JsonObject { ["receiver_id"] = me.ArkId, ["item_id"] = "gem_10", ["msg"] = "gift", ["type"] = "gem_to_coin" });
+            TestHost.Answered(server, "GET_SOCIAL_NOTICE", () => { }); // the lobby's notice poll: a gift waits
+            UnityEngine.Object.FindObjectOfType<HRCIcon>().Click();
+            Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.RichLobby && RichLobbyHost.MonoRef != null));
+            TopBarManager.MonoRef.BackToLobby();
+            GiftNoticePop tip = Shown<GiftNoticePop>();
+            Assert.True(TestHost.Wait(() => tip == null));
+        }
+
         [Fact]
         public void VipPageAsksForTheTierWhenItsTabOpensAndShowsTheBarTowardTheNextTier()
         {
@@ -80,6 +119,21 @@ namespace Game.Tests
             Assert.Equal(("3,000 / 2,750", "0 VP to go"), (page.m_VipPointLabel.text, page.m_NeedVipPoint.text));
             Assert.Equal(("crown6", "UIVIP_select_bg-1"), (page.m_NextVipMono.m_SymbolSp.mSprite.spriteName, page.m_NowVIPBg.GetComponent<UISprite>().spriteName));
             Assert.True(TestHost.Wait(() => page.m_ScrollBar.m_FrontSprite.fillAmount == 1f, 600));
+        }
+
+        // The own profile's tickets, spins, total win and best single win: the PK tickets held, the slot spins and wins the
+        // server counted.
+        [Fact]
+        public void OwnProfileShowsTheTicketsSpinsAndWinsTheServerCounted()
+        {
+            var player = Boot();
+            player.Spins = 2;
+            server.SlotWon(player, 3000);
+            server.SlotWon(player, 2500);
+            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
+            var profile = Shown<ProfileMessageWindow>();
+            Assert.True(TestHost.Wait(() => profile.m_NickName.text.Length > 0));
+            Assert.Equal(("10", "2", "5,500", "3,000"), (profile.m_Ticket.text, profile.m_TotalSpins.text, profile.m_TotalWin.text, profile.m_SingleWin.text));
         }
 
         [Fact]
