@@ -357,7 +357,8 @@ namespace GameServer
 		/// enter them, top to bottom; FALL only), eliminate_list
 		/// [{symbol_id, pos (per column, 1 for each cell of a run of 3 or more in a row or column),
 		/// win}], this_win, total_win (the round's), win_type, feature_data{collect_level 1 (the first level: no collect symbols here), collect_count 0};
-		/// the last board of a round with M3SgScatters scatters: special_game_symbols (1 at each).
+		/// the last board of a round with M3SgScatters scatters: special_game_symbols (1 at each); social_data{balance,
+		/// single_win, big_win_info (BigWinInfo) of the round's win on its last board when no special game follows}.
 		/// </summary>
 		JsonObject Match3(Player p, string name, JsonObject data)
 		{
@@ -383,7 +384,9 @@ namespace GameServer
 				game["special_game_symbols"] = new JsonArray(scatters.Select(c => (JsonNode)Ints(c)).ToArray());
 				m_match3Sg[p] = new Match3Round { TotalBet = round.TotalBet, Won = round.Won, Spin = -1, Spins = M3SgSpins };
 			}
-			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win } };
+			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win };
+			if (!HasRuns(round) && !m_match3Sg.ContainsKey(p) && BigWinInfo(p, round.Won, round.TotalBet) is JsonObject big) social["big_win_info"] = big; // the round's end (MachineHostGeneric's share-win window)
+			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = social };
 		}
 
 		/// <summary>
@@ -391,7 +394,8 @@ namespace GameServer
 		/// total_spin, total_win of the round so far); then, while the last board has runs, a fall
 		/// (status 3, or 5 when it leaves no runs on the last spin), else the next spin (status 2, or 4
 		/// when it is the last and has no runs). Boards as M3G_MG_*, and current_spin, total_spin,
-		/// acc_win (the special game's), combo_count (falls of this spin), combo_bonus_rate 1.
+		/// acc_win (the special game's), combo_count (falls of this spin), combo_bonus_rate 1; the last: social_data's
+		/// big_win_info (BigWinInfo) of the whole round's win.
 		/// </summary>
 		JsonObject Match3Sg(Player p)
 		{
@@ -419,7 +423,9 @@ namespace GameServer
 			}
 			game["current_spin"] = r.Spin;
 			game["total_spin"] = r.Spins;
-			return new JsonObject { ["command_name"] = "M3G_SG", ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = 0 } };
+			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = 0 };
+			if (!m_match3Sg.ContainsKey(p) && BigWinInfo(p, r.Won, r.TotalBet) is JsonObject big) social["big_win_info"] = big; // the round's win, its special game's too
+			return new JsonObject { ["command_name"] = "M3G_SG", ["game_data"] = game, ["social_data"] = social };
 		}
 
 		/// <summary>One board of a match-3 round (a new drop, or the fall of the last runs), its runs and their win (added to the round's).</summary>

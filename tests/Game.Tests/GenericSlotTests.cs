@@ -293,10 +293,12 @@ namespace Game.Tests
         // rest falls (M3G_MG_FALL) until a board has none. A last board with a scatter starts the special game: its board's
         // closing clip leads to its spins (M3G_SG) to the server's last, and its result board shows the round's win (paid by
         // the server) until its clip's end hands back to the main game, which stands by: the play button takes the next spin.
+        // A round's win from 10 times the bet (its last reply's social_data.big_win_info) opens the share-win window first.
         [Fact]
         public void Match3RoundFromTheLobbyFallsThroughItsSpecialGameShowsItsWinAndTakesTheNextSpin()
         {
             server.M3SgScatters = 1; // a scatter on the round's last board
+            server.M3Symbols = 3; // long falls: most rounds a big win
             Lobby.Enter("dalverexGummyParty");
             var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
             var play = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().m_PlayBtnEvent;
@@ -318,10 +320,14 @@ namespace Game.Tests
             int[] Shown(M3G_Wheel w) => Field<M3G_Symbol[]>(w, "m_VsblSymbolAry").Select(x => Field<M3G_SymbolSetting.SymbolSettingInfo>(x, "m_SymbolInfo")?.SymbolID ?? 0).ToArray();
             var wheels = UnityEngine.Object.FindObjectOfType<M3G_WheelBlockCtrl>().m_WheelAry;
             Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
-            Assert.True(TestHost.Wait(() => Stage(host) == "SpecialGame"));
-            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            Assert.True(TestHost.Wait(() => Stage(host) == "SpecialGame", 60000)); // (long falls)
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null || Stage(host) == "Standby", 60000));
             Assert.True(falls > 0 && specials > StandInServer.M3SgSpins); // its start and its spins (and their falls)
             double won = (double)last["total_win"];
+            Assert.Equal(won >= 10 * 4 * 5, share != null); // a big win (its share-win window) from 10 times the bet
+            if (share != null) TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             Assert.Equal(won.ToString("N0"), Field<UnityEngine.UI.Text>(UnityEngine.Object.FindObjectOfType<G94_SpecialGameCtrl>(), "m_YouWinNum").text);
             Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's win (its special game's too)
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
