@@ -268,19 +268,20 @@ namespace GameServer
 			free = fs[1] > 0;
 			if (free && ++fs[0] >= fs[1]) m_oldFreeSpins.Remove(p);
 			else if (!free && board.Sum(reel => reel.Skip(1).Take(Rows).Count(s => s == Scatter)) >= 3) m_oldFreeSpins[p] = fs = new[] { 0, FreeSpins };
-			if (p.GameId.Replace("_high", string.Empty) == "dalverexHercules" && board[0].Skip(1).Take(Rows).Contains(Wild)) m_oldFevers[p] = new OldFever { LineBet = lineBet };
+			if (p.GameId.Replace("_high", string.Empty) == "dalverexHercules" && board[0].Skip(1).Take(Rows).Contains(Wild)) m_oldFevers[p] = new OldFever { LineBet = lineBet, TotalBet = totalBet };
 			return new JsonObject { ["view_reels"] = ViewReels(board), ["win_amount"] = win, ["win_type"] = win <= 0 ? 0 : win >= totalBet * 10 ? 4 : 1, ["game_state"] = OldGameState(p, fs) };
 		}
 
 		/// <summary>
 		/// G53's fever (dalverexHercules; a wild on reel 0 of a spin starts it): a board of 4 columns of 4
 		/// cells (cell = column * 4 + row) respun FeverRespins times; each respin locks a symbol on each
-		/// open cell with a chance of 1 in 4: FeverSymbol (Hercules, pays 1 x line bet) or the next (wild,
-		/// pays 2); a full column pays twice. Lock: each cell's symbol or 0; New: locked by
+		/// open cell with a chance of 1 in FeverLockOdds: FeverSymbol (Hercules, pays 1 x line bet) or, 1 in FeverWildOdds,
+		/// the next (wild, pays 2); a full column pays twice. Lock: each cell's symbol or 0; New: locked by
 		/// the last respin; Done: respins done (-1 before the first level).
 		/// </summary>
 		public const int FeverRespins = 3, FeverSymbol = 10;
-		sealed class OldFever { public int[] Lock = new int[16]; public bool[] New = new bool[16]; public int Done = -1; public double LineBet, Won; }
+		public int FeverLockOdds = 4, FeverWildOdds = 2;
+		sealed class OldFever { public int[] Lock = new int[16]; public bool[] New = new bool[16]; public int Done = -1; public double LineBet, TotalBet, Won; }
 		readonly Dictionary<Player, OldFever> m_oldFevers = new Dictionary<Player, OldFever>();
 
 		/// <summary>ENTER_FEVER_GAME {game_id}: the fever a spin started -> game{game_state}, user_info.</summary>
@@ -293,7 +294,8 @@ namespace GameServer
 		/// <summary>
 		/// ENTER_FEVER_NEXT_LEVEL {game_id}: the first gives fever_id 5 (INIT_FEVER: the empty board),
 		/// each next a respin: fever_id 2 (LEVEL), or 4 (RESULT) on the last respin or a full board, which
-		/// pays the fever's win -> game{fever_id, fever_map}, user_info.
+		/// pays the fever's win -> game{fever_id, fever_map}, user_info; the RESULT's big_win_info (BigWinInfo of the fever's win
+		/// over the total bet of the spin that started it) for the share-win window after the round (MachineHost).
 		/// </summary>
 		JsonObject EnterFeverNextLevel(Player p, JsonObject data)
 		{
@@ -301,13 +303,20 @@ namespace GameServer
 			int kind = 5;
 			if (f.Done++ >= 0)
 			{
-				for (int i = 0; i < f.Lock.Length; i++) if (f.New[i] = f.Lock[i] == 0 && m_random.Next(4) == 0) f.Lock[i] = FeverSymbol + m_random.Next(2);
+				for (int i = 0; i < f.Lock.Length; i++) if (f.New[i] = f.Lock[i] == 0 && m_random.Next(FeverLockOdds) == 0) f.Lock[i] = m_random.Next(FeverWildOdds) == 0 ? FeverSymbol + 1 : FeverSymbol;
 				f.Won = Enumerable.Range(0, 4).Sum(c => f.Lock.Skip(c * 4).Take(4).Sum(s => s > 0 ? s - 9 : 0) * (f.Lock.Skip(c * 4).Take(4).All(s => s > 0) ? 2 : 1)) * f.LineBet;
 				kind = f.Done >= FeverRespins || f.Lock.All(s => s > 0) ? 4 : 2;
 			}
 			JsonObject game = new JsonObject { ["fever_id"] = kind, ["fever_map"] = FeverMap(f) };
-			if (kind == 4) { p.Coin += f.Won; m_oldFevers.Remove(p); }
-			return new JsonObject { ["game"] = game, ["user_info"] = UserStatus(p) };
+			JsonObject reply = new JsonObject { ["game"] = game, ["user_info"] = UserStatus(p) };
+			if (kind == 4)
+			{
+				p.Coin += f.Won;
+				m_oldFevers.Remove(p);
+				reply["user_info"] = UserStatus(p);
+				if (BigWinInfo(p, f.Won, f.TotalBet) is JsonObject big) reply["big_win_info"] = big;
+			}
+			return reply;
 		}
 
 		/// <summary>

@@ -116,7 +116,7 @@ namespace Game.Tests
         }
 
         // Older framework: a spin whose win is 10 times the total bet or more (SPIN's big_win_info) opens the share-win
-        // window after the round with its type and amount; its close takes the win's coupon.
+        // window after the round with its type and amount; its close takes the win's coupon. So does G53's fever's win.
         [Fact]
         public void OlderMachineBigWinOpensTheShareWindow()
         {
@@ -130,6 +130,17 @@ namespace Game.Tests
             Assert.Equal(data.ThisWinNum.ToString("N0"), share.m_WinCoinLabel.text);
             TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
             Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
+
+            // G53's fever (a wild on reel 0; its first respin fills the board with wilds: 64 line bets, 12.8 times the
+            // total bet): the last ENTER_FEVER_NEXT_LEVEL's big_win_info opens the window after the fever.
+            (server.FeverLockOdds, server.FeverWildOdds) = (1, 1);
+            server.SlotStrips["dalverexHercules"] = new[] { StandInServer.Wild, 3, 4, 5, 6 }.Select(id => new[] { id }).ToArray();
+            tapSpin();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<G53_Hercules_FeverGame>().IsStarted));
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            Assert.Equal((12.8 * data.CurrentTotalBet).ToString("N0"), share.m_WinCoinLabel.text);
+            share.OnClickXButton();
+            Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && host.NowPlayMode == MainGameHostPlus_Grid.PlayMode.NormalPlayMode));
         }
 
         // Older framework: a spin the player's coins can't pay is refused by the server (status id 4): the game shows
