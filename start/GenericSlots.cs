@@ -333,12 +333,13 @@ namespace Start
             SetField(board, "m_CloseMultLang", Enum.GetNames(T("QUAVATO.MultLang+LangType")).Select(l => "CLOSE ({0})").ToArray());
         }
 
-        /// <summary>The generic down bar's auto-spin menu: the count item it copies per count.</summary>
+        /// <summary>The generic down bar's auto-spin menu: the count item it copies per count (hidden: SetupMenu shows its copies).</summary>
         [Holds("QUAVATO.GG_AutoSpinHandler")]
         static void GenericAutoSpinMenu(Component menu)
         {
             Component item = Part(menu.gameObject, "QUAVATO.GG_AutoPlayTimesItem");
             Fill(item, 1);
+            item.gameObject.SetActive(false);
             SetField(menu, "m_TimesItemBase", item.gameObject);
         }
 

@@ -277,6 +277,32 @@ namespace Game.Tests
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
 
+        // G96's play button: a hold opens the auto-spin menu with the server's counts; a count plays that many rounds, then
+        // the machine stands by.
+        [Fact]
+        public void BingoPlayButtonHoldOpensTheAutoSpinMenuWhoseCountPlaysThatManyRounds()
+        {
+            server.BingoBalls = 4; // rounds that complete no line
+            Lobby.Enter("dalverexBingoBingo");
+            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
+            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            var menu = bar.GetComponentInChildren<GG_AutoSpinHandler>(true);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            bar.m_PlayBtnEvent.OnPointerDown(null);
+            Assert.True(TestHost.Wait(() => menu.GetAutoSpinMenuActive()));
+            bar.m_PlayBtnEvent.OnPointerUp(null);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            var items = menu.GetComponentsInChildren<GG_AutoPlayTimesItem>();
+            Assert.Equal(new[] { "50", "10" }, items.Select(i => i.m_TimesLabel.text));
+            int rounds = 0;
+            var answer = server.CmdHandlers["GG_PROCESS"];
+            server.CmdHandlers["GG_PROCESS"] = (p, d) => { rounds++; return answer(p, d); };
+            items.Single(i => i.m_TimesLabel.text == "10").OnClick();
+            Assert.True(TestHost.Wait(() => rounds == 10 && Stage(host) == "Standby"));
+            EngineHost.RunFrames(600);
+            Assert.Equal(10, rounds);
+        }
+
         // G96: a round whose win is 10 times the total bet or more (GG_PROCESS's social_data.big_win_info) opens the
         // share-win window after the round with its amount; its close takes the win's coupon.
         [Fact]
