@@ -13,14 +13,21 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The bet window a machine's tap opens (SELECT_BET_MESSAGE): a bet button per tier the stand-in offers (each
-        /// with its on/off and jackpot states, labels and level lock); its jackpot rule widgets are in Social.cs.
+        /// The bet window a machine's tap opens (SELECT_BET_MESSAGE): a bet button per tier the stand-in has (each
+        /// with its on/off and jackpot states, hidden until its bet's Init shows one, so the buttons past the machine's bets
+        /// show nothing; labels and level lock); its jackpot rule widgets are in Social.cs.
         /// </summary>
         [Holds("MachineSelectBetMessageWindow")]
         static void MachineBetWindow(Component window)
         {
             var buttons = (IList)Field(window, "m_SelectButton");
-            while (buttons.Count < 6) { Component b = Part(window.gameObject, "SelectBetButton"); Fill(b, 0); buttons.Add(b); }
+            while (buttons.Count < 6)
+            {
+                Component b = Part(window.gameObject, "SelectBetButton");
+                Fill(b, 0);
+                foreach (string state in new[] { "m_On", "m_Off", "m_JackPotOn", "m_JackPotOff" }) ((GameObject)Field(b, state)).SetActive(false); // shown by its bet's Init
+                buttons.Add(b);
+            }
         }
 
         /// <summary>Taps a machine of the lobby's strip, then its bet window's button of that bet; false when either is not there.</summary>

@@ -26,7 +26,7 @@ namespace Game.Tests
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
         static double Shown => TopBarManager.MonoRef.m_CoinBank.m_CoinNumber.dTargetNumber;
 
-        // From the lobby: the machine's tap opens its bet window, whose bet buttons are jackpot bets (the pool's three counters,
+        // From the lobby: the machine's tap opens its bet window, a button shown per bet it offers, whose bet buttons are jackpot bets (the pool's three counters,
         // every bet reaching its minimum) and whose jackpot figure is the server's pool; a bet enters the machine, whose jackpot
         // bar shows the server's grand, major and minor (counting up between asks), and its winner list a jackpot won on it
         // after the entry.
@@ -41,6 +41,7 @@ namespace Game.Tests
             var window = Find<MachineSelectBetMessageWindow>();
             var button = window.m_SelectButton[0];
             Assert.Equal((false, true), (button.m_On.activeSelf, button.m_JackPotOn.activeSelf));
+            Assert.Equal(machine.m_BetInfoJS.Count, window.m_SelectButton.Count(b => new[] { b.m_On, b.m_Off, b.m_JackPotOn, b.m_JackPotOff }.Any(o => o.activeSelf))); // a button shown per bet offered
             Assert.Equal("TOTAL BET " + machine.m_BetInfoJS[0].ToInt("total_bet"), button.m_JackpotBetInfoLabel.text);
             long grand = (long)server.CmdHandlers["GET_JP_INFO"](player, new JsonObject())["jp_info"].AsArray().First(j => (string)j["game_id"] == machine.m_sMachineID)["jp_coin"];
             Func<UILabel, double> shown = label => double.TryParse(label.text, System.Globalization.NumberStyles.Number, null, out double v) ? v : 0;
