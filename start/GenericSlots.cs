@@ -216,12 +216,24 @@ namespace Start
             SetField(setting, "m_ItemAry", items);
         }
 
-        /// <summary>G94's host: its protocol processor, the generic down bar input, the award, special game and feature controllers, the board, the info pages.</summary>
+        /// <summary>
+        /// G94's host: its protocol processor, the generic down bar input, the award, special game and feature controllers, the
+        /// board, the info pages, and after them the odds page (M3G_GameInfoPage), a box per symbol (ids 1-4) that shows its pays.
+        /// </summary>
         [Holds("QUAVATO.G94_GameHost")]
         static void G94Host(Component host)
         {
             HostParts(host, ("m_ProtocolProcessor", "QUAVATO.G94_ProtocolProcessor"), ("m_IOCtrl", "QUAVATO.GG_DownBarInputCtrl"), ("m_AwardCtrl", "QUAVATO.G94_AwardCtrl"),
                 ("m_SGCtrl", "QUAVATO.G94_SpecialGameCtrl"), ("m_WheelBlockCtrl", "QUAVATO.M3G_WheelBlockCtrl"), ("m_InfoCtrl", "QUAVATO.GG_InfoController"), ("m_FeatureCtrl", "QUAVATO.G94_FeatureCtrl"));
+            var content = (GameObject)Field(Field(Field(host, "m_InfoCtrl"), "m_InfoBoard"), "m_ContentBoard");
+            Component odds = Part(content, "QUAVATO.M3G_GameInfoPage");
+            SetField(odds, "PageType", Enum.Parse(T("QUAVATO.UGUI_GameInfoPage+PageTypeList"), "ODDS"));
+            for (int id = 1; id <= 4; id++)
+            {
+                Component box = Part(odds.gameObject, "QUAVATO.UGUI_GameInfoOddBox");
+                SetField(box, "OddIndex", id);
+                Fill(box, 1);
+            }
         }
 
         /// <summary>

@@ -10,7 +10,8 @@
 //     G53's fever (is_fever 1, fever_id 3 and its fever_map while it runs): ENTER_FEVER_GAME /
 //     ENTER_FEVER_NEXT_LEVEL, see OldFever.
 //   GG_START_GAME {game_id} -> bet_info[], max_costs, auto_spin_info, social_data{user_info},
-//     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; the bingo machine (G96): odds (line id -> [odds]).
+//     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; the bingo machine (G96): odds (line id -> [odds]);
+//     the match-3 machine (G94): odds (symbol id -> a run's pay by its cells, times the total bet).
 //   GG_PROCESS {command_name BINGO_MG_FALL_BALL, line, line_bet, total_bet, card_number_ary (15
 //     numbers a card, column * 3 + row)}: draws BingoBalls distinct balls of 1..BingoMax; each ball
 //     that completes a line of a card pays BingoOdds x line bet and cancels the card's hit lines the
@@ -97,6 +98,15 @@ namespace GameServer
 				["social_data"] = new JsonObject { ["user_info"] = UserStatus(p) },
 			};
 			if (p.GameId == "dalverexBingoBingo") reply["odds"] = Numbered(Enumerable.Range(0, BingoLines.Length).Select(l => new[] { BingoOdds(l) }));
+			// G94's pay table (its info board's odds page): per symbol id (0: none), a run's pay by its cells (index cells - 1,
+			// from 3), times the total bet, as Match3Step pays: cells x id / 10.
+			if (p.GameId == "dalverexGummyParty")
+			{
+				JsonObject odds = new JsonObject();
+				for (int id = 0; id <= Math.Max(M3Symbols, 4); id++) // the board's four kinds, also while fewer are dealt
+					odds[id.ToString()] = new JsonArray(Enumerable.Range(1, M3Cols * M3Rows).Select(n => (JsonNode)(n >= 3 ? n * id / 10.0 : 0)).ToArray());
+				reply["odds"] = odds;
+			}
 			return reply;
 		}
 

@@ -325,6 +325,21 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
         }
 
+        // G94's info button opens its paytable, whose odds page shows the server's pays (GG_START_GAME's odds: a run of 3 or
+        // more of a symbol pays its cells times its id over 10, times the total bet).
+        [Fact]
+        public void Match3InfoButtonOpensThePayTableWithTheServersOdds()
+        {
+            Lobby.Enter("dalverexGummyParty");
+            var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().InfoPageButton.onClick.Invoke();
+            var board = UnityEngine.Object.FindObjectOfType<UGUI_GameInfoBoard>();
+            Assert.True(board.gameObject.activeSelf);
+            var three = board.GetComponentsInChildren<UGUI_GameInfoOddBox>(true).Single(b => b.OddIndex == 3); // on the second page
+            Assert.StartsWith("x3. 0.9\nx4. 1.2\nx5. 1.5\n", three.ValueLabel.text);
+        }
+
         // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board
         // onto the columns' symbols, which come to rest on their brake clip's event; a board's runs are eliminated and the
         // rest falls (M3G_MG_FALL) until a board has none. A last board with a scatter starts the special game: its board's

@@ -29,7 +29,7 @@ namespace QUAVATO
 				return;
 			}
 
-			UGUI_GameInfoOddBox[] allOdds = GetComponentsInChildren<UGUI_GameInfoOddBox>();
+			UGUI_GameInfoOddBox[] allOdds = GetComponentsInChildren<UGUI_GameInfoOddBox>(true);
 			foreach (var odd in allOdds)
 			{
 				string _infoValue = string.Empty;
