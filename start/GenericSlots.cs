@@ -13,14 +13,21 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The bet window a machine's tap opens (SELECT_BET_MESSAGE): a bet button per tier the stand-in offers (each
-        /// with its on/off and jackpot states, labels and level lock); its jackpot rule widgets are in Social.cs.
+        /// The bet window a machine's tap opens (SELECT_BET_MESSAGE): a bet button per tier the stand-in has (each
+        /// with its on/off and jackpot states, hidden until its bet's Init shows one, so the buttons past the machine's bets
+        /// show nothing; labels and level lock); its jackpot rule widgets are in Social.cs.
         /// </summary>
         [Holds("MachineSelectBetMessageWindow")]
         static void MachineBetWindow(Component window)
         {
             var buttons = (IList)Field(window, "m_SelectButton");
-            while (buttons.Count < 6) { Component b = Part(window.gameObject, "SelectBetButton"); Fill(b, 0); buttons.Add(b); }
+            while (buttons.Count < 6)
+            {
+                Component b = Part(window.gameObject, "SelectBetButton");
+                Fill(b, 0);
+                foreach (string state in new[] { "m_On", "m_Off", "m_JackPotOn", "m_JackPotOff" }) ((GameObject)Field(b, state)).SetActive(false); // shown by its bet's Init
+                buttons.Add(b);
+            }
         }
 
         /// <summary>Taps a machine of the lobby's strip, then its bet window's button of that bet; false when either is not there.</summary>
@@ -209,12 +216,24 @@ namespace Start
             SetField(setting, "m_ItemAry", items);
         }
 
-        /// <summary>G94's host: its protocol processor, the generic down bar input, the award, special game and feature controllers, the board, the info pages.</summary>
+        /// <summary>
+        /// G94's host: its protocol processor, the generic down bar input, the award, special game and feature controllers, the
+        /// board, the info pages, and after them the odds page (M3G_GameInfoPage), a box per symbol (ids 1-4) that shows its pays.
+        /// </summary>
         [Holds("QUAVATO.G94_GameHost")]
         static void G94Host(Component host)
         {
             HostParts(host, ("m_ProtocolProcessor", "QUAVATO.G94_ProtocolProcessor"), ("m_IOCtrl", "QUAVATO.GG_DownBarInputCtrl"), ("m_AwardCtrl", "QUAVATO.G94_AwardCtrl"),
                 ("m_SGCtrl", "QUAVATO.G94_SpecialGameCtrl"), ("m_WheelBlockCtrl", "QUAVATO.M3G_WheelBlockCtrl"), ("m_InfoCtrl", "QUAVATO.GG_InfoController"), ("m_FeatureCtrl", "QUAVATO.G94_FeatureCtrl"));
+            var content = (GameObject)Field(Field(Field(host, "m_InfoCtrl"), "m_InfoBoard"), "m_ContentBoard");
+            Component odds = Part(content, "QUAVATO.M3G_GameInfoPage");
+            SetField(odds, "PageType", Enum.Parse(T("QUAVATO.UGUI_GameInfoPage+PageTypeList"), "ODDS"));
+            for (int id = 1; id <= 4; id++)
+            {
+                Component box = Part(odds.gameObject, "QUAVATO.UGUI_GameInfoOddBox");
+                SetField(box, "OddIndex", id);
+                Fill(box, 1);
+            }
         }
 
         /// <summary>
@@ -333,12 +352,13 @@ namespace Start
             SetField(board, "m_CloseMultLang", Enum.GetNames(T("QUAVATO.MultLang+LangType")).Select(l => "CLOSE ({0})").ToArray());
         }
 
-        /// <summary>The generic down bar's auto-spin menu: the count item it copies per count.</summary>
+        /// <summary>The generic down bar's auto-spin menu: the count item it copies per count (hidden: SetupMenu shows its copies).</summary>
         [Holds("QUAVATO.GG_AutoSpinHandler")]
         static void GenericAutoSpinMenu(Component menu)
         {
             Component item = Part(menu.gameObject, "QUAVATO.GG_AutoPlayTimesItem");
             Fill(item, 1);
+            item.gameObject.SetActive(false);
             SetField(menu, "m_TimesItemBase", item.gameObject);
         }
 

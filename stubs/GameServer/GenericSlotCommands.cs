@@ -10,7 +10,8 @@
 //     G53's fever (is_fever 1, fever_id 3 and its fever_map while it runs): ENTER_FEVER_GAME /
 //     ENTER_FEVER_NEXT_LEVEL, see OldFever.
 //   GG_START_GAME {game_id} -> bet_info[], max_costs, auto_spin_info, social_data{user_info},
-//     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; the bingo machine (G96): odds (line id -> [odds]).
+//     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; the bingo machine (G96): odds (line id -> [odds]);
+//     the match-3 machine (G94): odds (symbol id -> a run's pay by its cells, times the total bet).
 //   GG_PROCESS {command_name BINGO_MG_FALL_BALL, line, line_bet, total_bet, card_number_ary (15
 //     numbers a card, column * 3 + row)}: draws BingoBalls distinct balls of 1..BingoMax; each ball
 //     that completes a line of a card pays BingoOdds x line bet and cancels the card's hit lines the
@@ -97,6 +98,15 @@ namespace GameServer
 				["social_data"] = new JsonObject { ["user_info"] = UserStatus(p) },
 			};
 			if (p.GameId == "dalverexBingoBingo") reply["odds"] = Numbered(Enumerable.Range(0, BingoLines.Length).Select(l => new[] { BingoOdds(l) }));
+			// G94's pay table (its info board's odds page): per symbol id (0: none), a run's pay by its cells (index cells - 1,
+			// from 3), times the total bet, as Match3Step pays: cells x id / 10.
+			if (p.GameId == "dalverexGummyParty")
+			{
+				JsonObject odds = new JsonObject();
+				for (int id = 0; id <= Math.Max(M3Symbols, 4); id++) // the board's four kinds, also while fewer are dealt
+					odds[id.ToString()] = new JsonArray(Enumerable.Range(1, M3Cols * M3Rows).Select(n => (JsonNode)(n >= 3 ? n * id / 10.0 : 0)).ToArray());
+				reply["odds"] = odds;
+			}
 			return reply;
 		}
 
@@ -268,19 +278,20 @@ namespace GameServer
 			free = fs[1] > 0;
 			if (free && ++fs[0] >= fs[1]) m_oldFreeSpins.Remove(p);
 			else if (!free && board.Sum(reel => reel.Skip(1).Take(Rows).Count(s => s == Scatter)) >= 3) m_oldFreeSpins[p] = fs = new[] { 0, FreeSpins };
-			if (p.GameId.Replace("_high", string.Empty) == "dalverexHercules" && board[0].Skip(1).Take(Rows).Contains(Wild)) m_oldFevers[p] = new OldFever { LineBet = lineBet };
+			if (p.GameId.Replace("_high", string.Empty) == "dalverexHercules" && board[0].Skip(1).Take(Rows).Contains(Wild)) m_oldFevers[p] = new OldFever { LineBet = lineBet, TotalBet = totalBet };
 			return new JsonObject { ["view_reels"] = ViewReels(board), ["win_amount"] = win, ["win_type"] = win <= 0 ? 0 : win >= totalBet * 10 ? 4 : 1, ["game_state"] = OldGameState(p, fs) };
 		}
 
 		/// <summary>
 		/// G53's fever (dalverexHercules; a wild on reel 0 of a spin starts it): a board of 4 columns of 4
 		/// cells (cell = column * 4 + row) respun FeverRespins times; each respin locks a symbol on each
-		/// open cell with a chance of 1 in 4: FeverSymbol (Hercules, pays 1 x line bet) or the next (wild,
-		/// pays 2); a full column pays twice. Lock: each cell's symbol or 0; New: locked by
+		/// open cell with a chance of 1 in FeverLockOdds: FeverSymbol (Hercules, pays 1 x line bet) or, 1 in FeverWildOdds,
+		/// the next (wild, pays 2); a full column pays twice. Lock: each cell's symbol or 0; New: locked by
 		/// the last respin; Done: respins done (-1 before the first level).
 		/// </summary>
 		public const int FeverRespins = 3, FeverSymbol = 10;
-		sealed class OldFever { public int[] Lock = new int[16]; public bool[] New = new bool[16]; public int Done = -1; public double LineBet, Won; }
+		public int FeverLockOdds = 4, FeverWildOdds = 2;
+		sealed class OldFever { public int[] Lock = new int[16]; public bool[] New = new bool[16]; public int Done = -1; public double LineBet, TotalBet, Won; }
 		readonly Dictionary<Player, OldFever> m_oldFevers = new Dictionary<Player, OldFever>();
 
 		/// <summary>ENTER_FEVER_GAME {game_id}: the fever a spin started -> game{game_state}, user_info.</summary>
@@ -293,7 +304,8 @@ namespace GameServer
 		/// <summary>
 		/// ENTER_FEVER_NEXT_LEVEL {game_id}: the first gives fever_id 5 (INIT_FEVER: the empty board),
 		/// each next a respin: fever_id 2 (LEVEL), or 4 (RESULT) on the last respin or a full board, which
-		/// pays the fever's win -> game{fever_id, fever_map}, user_info.
+		/// pays the fever's win -> game{fever_id, fever_map}, user_info; the RESULT's big_win_info (BigWinInfo of the fever's win
+		/// over the total bet of the spin that started it) for the share-win window after the round (MachineHost).
 		/// </summary>
 		JsonObject EnterFeverNextLevel(Player p, JsonObject data)
 		{
@@ -301,13 +313,20 @@ namespace GameServer
 			int kind = 5;
 			if (f.Done++ >= 0)
 			{
-				for (int i = 0; i < f.Lock.Length; i++) if (f.New[i] = f.Lock[i] == 0 && m_random.Next(4) == 0) f.Lock[i] = FeverSymbol + m_random.Next(2);
+				for (int i = 0; i < f.Lock.Length; i++) if (f.New[i] = f.Lock[i] == 0 && m_random.Next(FeverLockOdds) == 0) f.Lock[i] = m_random.Next(FeverWildOdds) == 0 ? FeverSymbol + 1 : FeverSymbol;
 				f.Won = Enumerable.Range(0, 4).Sum(c => f.Lock.Skip(c * 4).Take(4).Sum(s => s > 0 ? s - 9 : 0) * (f.Lock.Skip(c * 4).Take(4).All(s => s > 0) ? 2 : 1)) * f.LineBet;
 				kind = f.Done >= FeverRespins || f.Lock.All(s => s > 0) ? 4 : 2;
 			}
 			JsonObject game = new JsonObject { ["fever_id"] = kind, ["fever_map"] = FeverMap(f) };
-			if (kind == 4) { p.Coin += f.Won; m_oldFevers.Remove(p); }
-			return new JsonObject { ["game"] = game, ["user_info"] = UserStatus(p) };
+			JsonObject reply = new JsonObject { ["game"] = game, ["user_info"] = UserStatus(p) };
+			if (kind == 4)
+			{
+				p.Coin += f.Won;
+				m_oldFevers.Remove(p);
+				reply["user_info"] = UserStatus(p);
+				if (BigWinInfo(p, f.Won, f.TotalBet) is JsonObject big) reply["big_win_info"] = big;
+			}
+			return reply;
 		}
 
 		/// <summary>
@@ -357,7 +376,8 @@ namespace GameServer
 		/// enter them, top to bottom; FALL only), eliminate_list
 		/// [{symbol_id, pos (per column, 1 for each cell of a run of 3 or more in a row or column),
 		/// win}], this_win, total_win (the round's), win_type, feature_data{collect_level 1 (the first level: no collect symbols here), collect_count 0};
-		/// the last board of a round with M3SgScatters scatters: special_game_symbols (1 at each).
+		/// the last board of a round with M3SgScatters scatters: special_game_symbols (1 at each); social_data{balance,
+		/// single_win, big_win_info (BigWinInfo) of the round's win on its last board when no special game follows}.
 		/// </summary>
 		JsonObject Match3(Player p, string name, JsonObject data)
 		{
@@ -383,7 +403,9 @@ namespace GameServer
 				game["special_game_symbols"] = new JsonArray(scatters.Select(c => (JsonNode)Ints(c)).ToArray());
 				m_match3Sg[p] = new Match3Round { TotalBet = round.TotalBet, Won = round.Won, Spin = -1, Spins = M3SgSpins };
 			}
-			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win } };
+			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win };
+			if (!HasRuns(round) && !m_match3Sg.ContainsKey(p) && BigWinInfo(p, round.Won, round.TotalBet) is JsonObject big) social["big_win_info"] = big; // the round's end (MachineHostGeneric's share-win window)
+			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = social };
 		}
 
 		/// <summary>
@@ -391,7 +413,8 @@ namespace GameServer
 		/// total_spin, total_win of the round so far); then, while the last board has runs, a fall
 		/// (status 3, or 5 when it leaves no runs on the last spin), else the next spin (status 2, or 4
 		/// when it is the last and has no runs). Boards as M3G_MG_*, and current_spin, total_spin,
-		/// acc_win (the special game's), combo_count (falls of this spin), combo_bonus_rate 1.
+		/// acc_win (the special game's), combo_count (falls of this spin), combo_bonus_rate 1; the last: social_data's
+		/// big_win_info (BigWinInfo) of the whole round's win.
 		/// </summary>
 		JsonObject Match3Sg(Player p)
 		{
@@ -419,7 +442,9 @@ namespace GameServer
 			}
 			game["current_spin"] = r.Spin;
 			game["total_spin"] = r.Spins;
-			return new JsonObject { ["command_name"] = "M3G_SG", ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin, ["single_win"] = 0 } };
+			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = 0 };
+			if (!m_match3Sg.ContainsKey(p) && BigWinInfo(p, r.Won, r.TotalBet) is JsonObject big) social["big_win_info"] = big; // the round's win, its special game's too
+			return new JsonObject { ["command_name"] = "M3G_SG", ["game_data"] = game, ["social_data"] = social };
 		}
 
 		/// <summary>One board of a match-3 round (a new drop, or the fall of the last runs), its runs and their win (added to the round's).</summary>

@@ -116,7 +116,7 @@ namespace Game.Tests
         }
 
         // Older framework: a spin whose win is 10 times the total bet or more (SPIN's big_win_info) opens the share-win
-        // window after the round with its type and amount; its close takes the win's coupon.
+        // window after the round with its type and amount; its close takes the win's coupon. So does G53's fever's win.
         [Fact]
         public void OlderMachineBigWinOpensTheShareWindow()
         {
@@ -130,6 +130,17 @@ namespace Game.Tests
             Assert.Equal(data.ThisWinNum.ToString("N0"), share.m_WinCoinLabel.text);
             TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
             Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
+
+            // G53's fever (a wild on reel 0; its first respin fills the board with wilds: 64 line bets, 12.8 times the
+            // total bet): the last ENTER_FEVER_NEXT_LEVEL's big_win_info opens the window after the fever.
+            (server.FeverLockOdds, server.FeverWildOdds) = (1, 1);
+            server.SlotStrips["dalverexHercules"] = new[] { StandInServer.Wild, 3, 4, 5, 6 }.Select(id => new[] { id }).ToArray();
+            tapSpin();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<G53_Hercules_FeverGame>().IsStarted));
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            Assert.Equal((12.8 * data.CurrentTotalBet).ToString("N0"), share.m_WinCoinLabel.text);
+            share.OnClickXButton();
+            Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && host.NowPlayMode == MainGameHostPlus_Grid.PlayMode.NormalPlayMode));
         }
 
         // Older framework: a spin the player's coins can't pay is refused by the server (status id 4): the game shows
@@ -266,6 +277,32 @@ namespace Game.Tests
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
 
+        // G96's play button: a hold opens the auto-spin menu with the server's counts; a count plays that many rounds, then
+        // the machine stands by.
+        [Fact]
+        public void BingoPlayButtonHoldOpensTheAutoSpinMenuWhoseCountPlaysThatManyRounds()
+        {
+            server.BingoBalls = 4; // rounds that complete no line
+            Lobby.Enter("dalverexBingoBingo");
+            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
+            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            var menu = bar.GetComponentInChildren<GG_AutoSpinHandler>(true);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            bar.m_PlayBtnEvent.OnPointerDown(null);
+            Assert.True(TestHost.Wait(() => menu.GetAutoSpinMenuActive()));
+            bar.m_PlayBtnEvent.OnPointerUp(null);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            var items = menu.GetComponentsInChildren<GG_AutoPlayTimesItem>();
+            Assert.Equal(new[] { "50", "10" }, items.Select(i => i.m_TimesLabel.text));
+            int rounds = 0;
+            var answer = server.CmdHandlers["GG_PROCESS"];
+            server.CmdHandlers["GG_PROCESS"] = (p, d) => { rounds++; return answer(p, d); };
+            items.Single(i => i.m_TimesLabel.text == "10").OnClick();
+            Assert.True(TestHost.Wait(() => rounds == 10 && Stage(host) == "Standby"));
+            EngineHost.RunFrames(600);
+            Assert.Equal(10, rounds);
+        }
+
         // G96: a round whose win is 10 times the total bet or more (GG_PROCESS's social_data.big_win_info) opens the
         // share-win window after the round with its amount; its close takes the win's coupon.
         [Fact]
@@ -288,15 +325,32 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
         }
 
+        // G94's info button opens its paytable, whose odds page shows the server's pays (GG_START_GAME's odds: a run of 3 or
+        // more of a symbol pays its cells times its id over 10, times the total bet).
+        [Fact]
+        public void Match3InfoButtonOpensThePayTableWithTheServersOdds()
+        {
+            Lobby.Enter("dalverexGummyParty");
+            var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().InfoPageButton.onClick.Invoke();
+            var board = UnityEngine.Object.FindObjectOfType<UGUI_GameInfoBoard>();
+            Assert.True(board.gameObject.activeSelf);
+            var three = board.GetComponentsInChildren<UGUI_GameInfoOddBox>(true).Single(b => b.OddIndex == 3); // on the second page
+            Assert.StartsWith("x3. 0.9\nx4. 1.2\nx5. 1.5\n", three.ValueLabel.text);
+        }
+
         // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board
         // onto the columns' symbols, which come to rest on their brake clip's event; a board's runs are eliminated and the
         // rest falls (M3G_MG_FALL) until a board has none. A last board with a scatter starts the special game: its board's
         // closing clip leads to its spins (M3G_SG) to the server's last, and its result board shows the round's win (paid by
         // the server) until its clip's end hands back to the main game, which stands by: the play button takes the next spin.
+        // A round's win from 10 times the bet (its last reply's social_data.big_win_info) opens the share-win window first.
         [Fact]
         public void Match3RoundFromTheLobbyFallsThroughItsSpecialGameShowsItsWinAndTakesTheNextSpin()
         {
             server.M3SgScatters = 1; // a scatter on the round's last board
+            server.M3Symbols = 3; // long falls: most rounds a big win
             Lobby.Enter("dalverexGummyParty");
             var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
             var play = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().m_PlayBtnEvent;
@@ -318,10 +372,14 @@ namespace Game.Tests
             int[] Shown(M3G_Wheel w) => Field<M3G_Symbol[]>(w, "m_VsblSymbolAry").Select(x => Field<M3G_SymbolSetting.SymbolSettingInfo>(x, "m_SymbolInfo")?.SymbolID ?? 0).ToArray();
             var wheels = UnityEngine.Object.FindObjectOfType<M3G_WheelBlockCtrl>().m_WheelAry;
             Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
-            Assert.True(TestHost.Wait(() => Stage(host) == "SpecialGame"));
-            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            Assert.True(TestHost.Wait(() => Stage(host) == "SpecialGame", 60000)); // (long falls)
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null || Stage(host) == "Standby", 60000));
             Assert.True(falls > 0 && specials > StandInServer.M3SgSpins); // its start and its spins (and their falls)
             double won = (double)last["total_win"];
+            Assert.Equal(won >= 10 * 4 * 5, share != null); // a big win (its share-win window) from 10 times the bet
+            if (share != null) TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             Assert.Equal(won.ToString("N0"), Field<UnityEngine.UI.Text>(UnityEngine.Object.FindObjectOfType<G94_SpecialGameCtrl>(), "m_YouWinNum").text);
             Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's win (its special game's too)
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
