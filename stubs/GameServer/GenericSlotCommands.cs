@@ -162,6 +162,7 @@ namespace GameServer
 				awards.Add(new JsonObject { ["fall_index"] = w.fall, ["card_id"] = w.card, ["win"] = w.win });
 			}
 			p.Coin += total - totalBet;
+			if (total > 0) SlotWon(p, total); // the leaderboards' slot wins
 			p.Spins++;
 			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) };
 			if (BigWinInfo(p, total, totalBet) is JsonObject big) social["big_win_info"] = big; // the share-win window (MachineHostGeneric)
@@ -233,6 +234,7 @@ namespace GameServer
 				if (r.Picks == 0)
 				{
 					p.Coin += r.BonusWin;
+					if (r.BonusWin > 0) SlotWon(p, r.BonusWin);
 					r.CardWin[card] += r.BonusWin;
 					r.SgStatus[card] = 2;
 					r.Items = null;
@@ -322,6 +324,7 @@ namespace GameServer
 			if (kind == 4)
 			{
 				p.Coin += f.Won;
+				if (f.Won > 0) SlotWon(p, f.Won);
 				m_oldFevers.Remove(p);
 				reply["user_info"] = UserStatus(p);
 				if (BigWinInfo(p, f.Won, f.TotalBet) is JsonObject big) reply["big_win_info"] = big;
@@ -397,6 +400,7 @@ namespace GameServer
 			else if (!HasRuns(round)) return new JsonObject { ["status_id"] = 2, ["error"] = "nothing to fall" };
 			JsonObject game = Match3Step(round, spin, out double win);
 			p.Coin += win;
+			if (win > 0) SlotWon(p, win);
 			int[][] scatters = Enumerable.Range(0, M3Cols).Select(c => round.Board[c].Select(v => v == M3Scatter ? 1 : 0).ToArray()).ToArray();
 			if (!HasRuns(round) && scatters.Sum(c => c.Sum()) >= M3SgScatters)
 			{
@@ -432,6 +436,7 @@ namespace GameServer
 				else { r.Spin++; r.Combo = 0; }
 				game = Match3Step(r, !fall, out double win);
 				p.Coin += win;
+				if (win > 0) SlotWon(p, win);
 				r.Acc += win;
 				bool last = !HasRuns(r) && r.Spin >= r.Spins;
 				if (last) m_match3Sg.Remove(p);
