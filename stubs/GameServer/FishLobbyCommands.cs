@@ -1,7 +1,8 @@
 // Stand-in for the game server (continued): the fish lobby's commands (LoadingHost sends them on the way
 // to the fish lobby scene).
 // RESOLVE_TABLE_GAME settles the fish table into the lobby: the player's status and level (levels the
-// exp reached), with the level and the highest fish bet (FishBetList) before and after. ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
+// exp reached), with the level and the highest fish bet (FishBetList) before and after, and the levels' reward
+// ("level_reward" coin: FishLevelReward times each level reached), credited here. ENTER_FH_LOBBY: the player's status, the rooms and the fish tutorials. A player below
 // FishRoomLvLimit gets the rookie room too (the others show their lock); each room lists the table's bets
 // with their level and VIP needs, and asks to buy coins when the player can't pay its lowest bet; the PK
 // duel's entrance tile comes as "pk_room" (FishPk.cs). A
@@ -24,6 +25,8 @@ namespace GameServer
 	{
 		/// <summary>The level from which the rookie room is left out.</summary>
 		public int FishRoomLvLimit = 10;
+		/// <summary>A level reached at the fish table pays this many coins times the level.</summary>
+		public int FishLevelReward = 100;
 		static readonly string[] s_fishTutorials = { "T000001", "T000002" };
 
 		/// <summary>The room of the fish table each player took (table/any's "type"), and how many sit at a table of a room.</summary>
@@ -70,8 +73,11 @@ namespace GameServer
 			{
 				bool levelUp = false;
 				int before = p.Level, betBefore = FishBetList[Math.Max(0, FishBetsReached(p) - 1)];
-				while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; }
+				double reward = 0;
+				while (p.Exp >= NeedExp(p.Level + 1)) { p.Level++; levelUp = true; reward += FishLevelReward * p.Level; }
+				p.Coin += reward;
 				JsonObject info = LevelInfo(p);
+				info["level_reward"] = new JsonObject { ["coin"] = reward };
 				info["before_game_level"] = before;
 				info["before_max_bet_value"] = betBefore;
 				info["max_bet_value"] = FishBetList[Math.Max(0, FishBetsReached(p) - 1)];

@@ -5,7 +5,7 @@
 // init_player is answered with the seated players, then update_table tells the table as it stands.
 // Gun skins: get_weapon_skins tells each skin's seconds left (-1 for ever, 0 not owned); change_weapon_skin equips an owned one.
 // Coins: reflash_coin adds its coin and gem to the player's, but for type Buy (a purchase or a collected reward, credited by
-// its own command: it only asks for the balance). A purchase committed at a fish table (COMMIT_PURCHASE / COMMIT_RECEIPT)
+// its own command: it only asks for the balance) and PlayerLvUp (the level's reward, credited by RESOLVE_TABLE_GAME). A purchase committed at a fish table (COMMIT_PURCHASE / COMMIT_RECEIPT)
 // also gives game {product_item {coin, gem}}: the product's, which the table's FishSale sends back with reflash_coin; for a
 // sale's order, game.event too: the sale's event in lower case (fish_hunter_sale: the fish first purchase).
 // Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
@@ -158,7 +158,7 @@ namespace GameServer
 			{
 				lock (m_lock)
 				{
-					if ((string)d["type"] != "Buy") // a purchase's (or collected reward's) coins were credited by its own command
+					if ((string)d["type"] != "Buy" && (string)d["type"] != "PlayerLvUp") // a purchase's (or collected reward's, or level's) coins were credited by its own command
 					{
 						s.Player.Coin += (double?)d["coin"] ?? 0;
 						s.Player.Gem += (double?)d["gem"] ?? 0;

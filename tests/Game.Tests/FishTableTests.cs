@@ -277,7 +277,7 @@ namespace Game.Tests
             }
         }
 
-        // The rookie room's end (an earlier level-up's popup closes on its collect): the shot whose exp reaches the room's last level
+        // The rookie room's end (an earlier level-up's popup shows the level's reward, credited once, and closes on its collect, the reward in the seat's money): the shot whose exp reaches the room's last level
         // (the server's rookie_finish) stops auto-fire and asks the level-up (RESOLVE_TABLE_GAME); its popup's collect opens the guide's
         // finish dialogue with the new level, whose button (FishHunter.RookieGoToNormal) leads to the fish lobby, no rookie room in it.
         [Fact]
@@ -290,9 +290,12 @@ namespace Game.Tests
                 WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
                 InGameLevelUp popup = null;
                 Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
-                Assert.Equal("2", popup.m_LevelText.text);
+                Assert.Equal("2 200", popup.m_LevelText.text + " " + popup.m_RewardText.text); // the level's reward (the server's 100 x level)
+                double coin = run.Me.Coin;
                 popup.OnCollect();
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<InGameLevelUp>() == null));
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == coin, 3000), "the reward in the seat's money: " + seat.GetUiMoney() + " " + coin);
                 run.Me.Exp = 9 * 10 * 2500 - 100; // one bet short of level 10 (the server's FishRoomLvLimit)
                 WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
                 Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
