@@ -321,7 +321,7 @@ namespace Start
         }
 
         /// <summary>The tool panel (its buttons and their texts slide in and out: laid out on screen, rect transforms; its
-        /// arrow fades with the panel's alpha toggle, whose pictures here are none).</summary>
+        /// arrow fades with the panel's alpha toggle, whose pictures here are none) and the activity mission panel.</summary>
         [Holds("JallaNia.TogglePosition")]
         static void ToolPanel(Component panel)
         {
@@ -330,6 +330,25 @@ namespace Start
             SetField(fade, "m_TargetFadeIn", new Image[0]);
             SetField(fade, "m_TargetFadeOut", new Image[0]);
             SetField(panel, "UIToolTextObj", NewObject("UIToolTextObj", panel.transform).AddComponent<RectTransform>().gameObject);
+            // The activity mission panel it closes (and which switches its icon on and off): linked back to the tool panel, its
+            // reward cell a prefab.
+            Component mission = NewObject("m_ActivityMission", panel.transform).AddComponent(T("JallaNia.ActivityMissionManager"));
+            SetField(panel, "m_ActivityMission", mission);
+            SetField(mission, "m_TogglePosition", panel);
+            SetField(mission, "m_RewardItemPrefab", Template("start-part/" + mission.GetInstanceID() + "/m_RewardItemPrefab", "JallaNia.ActivityMissionRewardItem").gameObject);
+            Fill(mission, 1);
+        }
+
+        /// <summary>The drops' item pictures, by name (the activity mission panel's reward cells show them).</summary>
+        [Holds("JallaNia.DropItemManager")]
+        static void ItemPictures(Component drops)
+        {
+            SetField(drops, "m_ItemSprites", new[] { "Coin", "Gem", "Ticket" }.Select(n =>
+            {
+                Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+                sprite.name = n;
+                return sprite;
+            }).ToArray());
         }
 
         /// <summary>

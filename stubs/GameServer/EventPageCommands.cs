@@ -8,8 +8,10 @@
 //        (REFRESH_ACTIVITY_STORE_PAGE); group_competition and dragon_boat -> {page "GroupCompetition" / "DragonBoat",
 //        event, sent_time_gap} and the race (GET_GROUP_COMPETITION_RANK); the others go to the handler set before.
 //   COLLECT_ACTIVITY_MISSION_REWARD {mission_id, event} -> {mission_id, status 2, is_roulette false, delta_balance {coin,
-//        gem, ticket}} once the mission is done; refused (status_id 1) before, or when collected already. am2 also offers
-//        its wheel (is_roulette, MissionWheelCommands.cs).
+//        gem, ticket, bag_item [{name "Coin", amount}] (as the fish table's panel reads it)}} once the mission is done; refused
+//        (status_id 1) before, or when collected already. am2 also offers its wheel (is_roulette, MissionWheelCommands.cs).
+//   GET_FH_ACTIVITY_HAVE_REWARD_LIST (the fish table's activity mission panel) -> {event "activity_mission", missions_list [the
+//        missions whose reward waits: {id, name, reward_list [{bag_item {name "Coin", amount, param []}}]}]}.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,8 +87,21 @@ namespace GameServer
 				return new JsonObject
 				{
 					["mission_id"] = "am" + (i + 1), ["status"] = 2, ["is_roulette"] = false,
-					["delta_balance"] = new JsonObject { ["coin"] = s_activityMissions[i].coin, ["gem"] = 0, ["ticket"] = 0 },
+					["delta_balance"] = new JsonObject
+					{
+						["coin"] = s_activityMissions[i].coin, ["gem"] = 0, ["ticket"] = 0,
+						["bag_item"] = new JsonArray(new JsonObject { ["name"] = "Coin", ["amount"] = s_activityMissions[i].coin }),
+					},
 				};
+			};
+			CmdHandlers["GET_FH_ACTIVITY_HAVE_REWARD_LIST"] = (p, d) => new JsonObject
+			{
+				["event"] = "activity_mission",
+				["missions_list"] = new JsonArray(Enumerable.Range(0, s_activityMissions.Length).Where(i => ActivityStatus(p, i) == 1).Select(i => (JsonNode)new JsonObject
+				{
+					["id"] = "am" + (i + 1), ["name"] = "Spin " + s_activityMissions[i].spins,
+					["reward_list"] = new JsonArray(new JsonObject { ["bag_item"] = new JsonObject { ["name"] = "Coin", ["amount"] = s_activityMissions[i].coin, ["param"] = new JsonArray() } }),
+				}).ToArray()),
 			};
 			AddMissionWheelHandlers();
 		}

@@ -236,5 +236,24 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => fired() >= 3));
             }
         }
+
+        // The table's activity mission panel: once the info page closes, it asks the missions whose reward waits (a slot mission the
+        // player's spins reached), shows the first, and its collect credits the reward once, into the seat's money.
+        [Fact]
+        public void ActivityMissionPanelShowsAWaitingRewardWhoseCollectReachesTheSeat()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                run.Me.Spins = 3; // the first activity mission (3 spins, 3,000 coins) reached
+                UnityEngine.Object.FindObjectOfType<InfoPageManager>().OnClickClose();
+                var panel = UnityEngine.Object.FindObjectOfType<ActivityMissionManager>();
+                Assert.True(TestHost.Wait(() => Field<bool>(panel, "m_bIsShow"), 600), "the panel shows");
+                Assert.Equal("Spin 3", Field<Text>(panel, "m_MissionText").text);
+                double coin = run.Me.Coin;
+                panel.OnClickCollectBtn();
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                Assert.True(TestHost.Wait(() => run.Me.Coin == coin + 3000 && seat.GetUiMoney() == run.Me.Coin, 3000), "the reward in the seat: " + seat.GetUiMoney() + " " + run.Me.Coin);
+            }
+        }
     }
 }
