@@ -14,7 +14,8 @@
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
 // Weapon: w1 takes the bet off the coin (and adds it to the exp) and echoes the shot with the credit left; w4 (the violent skill's
 // volley at its locked fish) takes the bet for each of its bullets ("1") and echoes it the same way; w2 adds
-// the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
+// the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet. The w1 shots and w2 catches
+// count into the fishing boats' missions (MiniGameCommands.cs).
 // Rookie room: the w1 shot whose exp reaches the level the rookie room ends at (FishRoomLvLimit) pushes game/rookie_finish,
 // once; RESOLVE_TABLE_GAME (the table's level-up request) then raises the level.
 // Jackpot: every shot adds FishJackpotRate of its bet to the pool; get_jackpot_info tells the pool and
@@ -197,7 +198,7 @@ namespace GameServer
 				lock (m_lock)
 				{
 					double bet = FishBet(s.Player);
-					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; s.Player.Exp += (int)bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); }
+					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; s.Player.Exp += (int)bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); BoatMissionCount(s.Player, "shoot", 1); }
 					shot["3"] = s.Player.Coin;
 					seated = m_fishSessions.ToList();
 					graduated = FishRooms.GetValueOrDefault(s.Player) == "rookie" && s.Player.Exp >= NeedExp(FishRoomLvLimit) && m_rookieDone.Add(s.Player);
@@ -238,6 +239,7 @@ namespace GameServer
 						FishWins[s.Player] = FishWins.GetValueOrDefault(s.Player) + (double)f.Odds * bet;
 						dead[((int)n).ToString()] = new JsonObject { ["10"] = f.Odds, ["11"] = (double)f.Odds * bet, ["12"] = 0, ["14"] = 0, ["13"] = new JsonObject() };
 					}
+					BoatMissionCount(s.Player, "kill", dead.Count);
 					blast = new JsonObject { ["1"] = d["1"]?.DeepClone(), ["2"] = d["2"]?.DeepClone(), ["9"] = bet, ["3"] = s.Player.Coin, ["15"] = 0, ["8"] = dead };
 				}
 				Push(s, "weapon", "w2", blast);

@@ -26,11 +26,13 @@
 // ones DragonCtrl.GetGameCenterGameSceneName knows), and scratch_lottery {status 1 (open)}, the scratch cards' entrance.
 // The fish lobby's fishing boats (FH_FishBoatWindow): two free boats (Nemo, Taco) sail for the player from the first look;
 // Nemo arrives after FishBoatSailSeconds, Taco an hour later; an arrived boat's reward (FishBoatCoin) is collected once,
-// then it sails again.
+// then it waits on its mission (status 0: Nemo's "shoot" FishBoatMissionShots shots, Taco's "kill" FishBoatMissionCatches
+// fish, at the fish tables: weapon/w1 and w2 count them) and, the mission done, sails again.
 // A paid boat (boat_type 2, "vip") is on sale for the shop's 4.99 product; bought, it sails FishPaidBoatSails times (each two
 // hours more than Nemo's), then is on sale again.
 //   GET_FISHING_BOAT_STATUS -> {enable, speed_up_start_time, speed_up_end_time, free_boat_list[{boat_id, reward_id,
-//        boat_type (0 Nemo, 1 Taco), status (2 sailing, 3 arrived), wait_time (seconds left)}], paid_boat_list [the paid boat
+//        boat_type (0 Nemo, 1 Taco), status (0 on its mission, 2 sailing, 3 arrived), wait_time (seconds left), mission_type,
+//        mission_amount, player_mission_count (the mission's count so far)}], paid_boat_list [the paid boat
 //        {boat_id, reward_id, boat_type, status (0 on sale, 2, 3), wait_time, total_reward_times, current_reward_times (sails
 //        collected), pay_id, product_id, price, currency_id}]}
 //   MAKE_ORDER {event fish_hunter_fishing_boat_sale, flash_sale_id (the boat's id), pay_id} -> an order ({error} while bought);
@@ -151,6 +153,24 @@ namespace GameServer
 		const int FishBoatCoin = 20000;
 		static readonly string[] s_boats = { "nemo", "taco" };
 		readonly Dictionary<(Player, int), long> m_boatArrival = new Dictionary<(Player, int), long>();
+		/// <summary>A free boat's mission (Nemo's shots, Taco's catches) and, for a boat on it, the count so far.</summary>
+		public int FishBoatMissionShots = 100, FishBoatMissionCatches = 20;
+		static readonly string[] s_boatMissions = { "shoot", "kill" };
+		readonly Dictionary<(Player, int), int> m_boatMission = new Dictionary<(Player, int), int>();
+
+		int BoatMissionAmount(int boat) { return boat == 0 ? FishBoatMissionShots : FishBoatMissionCatches; }
+
+		/// <summary>Counts shots or catches at a fish table into the player's boats on that mission; a boat whose mission is done sails.</summary>
+		void BoatMissionCount(Player p, string type, int count)
+		{
+			for (int i = 0; i < s_boats.Length; i++)
+			{
+				if (s_boatMissions[i] != type || count <= 0 || !m_boatMission.TryGetValue((p, i), out int done)) continue;
+				if (done + count < BoatMissionAmount(i)) { m_boatMission[(p, i)] = done + count; continue; }
+				m_boatMission.Remove((p, i));
+				m_boatArrival.Remove((p, i)); // it sails from now
+			}
+		}
 
 		/// <summary>The paid boat (its boat_type 2): the shop's 4.99 product buys FishPaidBoatSails sails; the sails collected of the bought ones.</summary>
 		const string PaidBoatId = "vip";
@@ -224,7 +244,9 @@ namespace GameServer
 				["enable"] = true, ["speed_up_start_time"] = 0, ["speed_up_end_time"] = 0, ["paid_boat_list"] = new JsonArray(PaidBoat(p)),
 				["free_boat_list"] = new JsonArray(s_boats.Select((b, i) => (JsonNode)new JsonObject
 				{
-					["boat_id"] = b, ["reward_id"] = b + "-reward", ["boat_type"] = i, ["status"] = BoatLeft(p, i) > 0 ? 2 : 3, ["wait_time"] = BoatLeft(p, i),
+					["boat_id"] = b, ["reward_id"] = b + "-reward", ["boat_type"] = i, ["mission_type"] = s_boatMissions[i], ["mission_amount"] = BoatMissionAmount(i),
+					["player_mission_count"] = m_boatMission.GetValueOrDefault((p, i)),
+					["status"] = m_boatMission.ContainsKey((p, i)) ? 0 : BoatLeft(p, i) > 0 ? 2 : 3, ["wait_time"] = m_boatMission.ContainsKey((p, i)) ? 0 : BoatLeft(p, i),
 				}).ToArray()),
 			};
 			CmdHandlers["GET_FISHING_BOAT_INFO"] = (p, d) => Array.IndexOf(s_boats, FeatStr(d, "boat_id")) < 0 ? new JsonObject { ["status_id"] = 1 } : new JsonObject
@@ -235,8 +257,9 @@ namespace GameServer
 			CmdHandlers["GET_FISH_REWARD"] = (p, d) =>
 			{
 				int i = Array.IndexOf(s_boats.Append(PaidBoatId).ToArray(), FeatStr(d, "reward_id").Replace("-reward", ""));
-				if (i < 0 || i == s_boats.Length && !m_paidBoatSails.ContainsKey(p) || BoatLeft(p, i) > 0) return new JsonObject { ["status_id"] = 1, ["error"] = "sailing" };
+				if (i < 0 || i == s_boats.Length && !m_paidBoatSails.ContainsKey(p) || m_boatMission.ContainsKey((p, i)) || BoatLeft(p, i) > 0) return new JsonObject { ["status_id"] = 1, ["error"] = "sailing" };
 				m_boatArrival.Remove((p, i));
+				if (i < s_boats.Length) m_boatMission[(p, i)] = 0; // a free boat waits on its mission
 				if (i == s_boats.Length && ++m_paidBoatSails[p] >= FishPaidBoatSails) m_paidBoatSails.Remove(p); // its sails used: on sale again
 				p.Coin += FishBoatCoin;
 				return new JsonObject

@@ -313,6 +313,47 @@ namespace Game.Tests
             }
         }
 
+        // A fishing boat's mission: Nemo's collected reward leaves it on its mission (shots at the fish tables, none yet), shown on
+        // its board; the mission's shots at a table set it sailing again.
+        [Fact]
+        public void CollectedBoatWaitsOnItsShotsMissionAtTheTablesThenSails()
+        {
+            using (var run = new FishRun(run: "lobby"))
+            {
+                run.Server.FishBoatSailSeconds = 0; // Nemo is in
+                run.Server.FishBoatMissionShots = 2;
+                UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+                Func<FH_FishBoat.FH_FishBoatMissionBoard> nemo = () =>
+                {
+                    Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                    FishHunterLobbyMain.Instance.m_LeftRoot.OnClickFishBoatBtn();
+                    FH_FishBoat.FH_FishBoatMissionBoard[] boats = null;
+                    Assert.True(TestHost.Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
+                    EngineHost.RunFrames(60);
+                    return boats[0];
+                };
+                FH_FishBoat.FH_FishBoatMissionBoard board = nemo();
+                TestHost.Answered(run.Server, "GET_FISH_REWARD", () => board.OnClickRewardBtn());
+                Assert.True(TestHost.Wait(() => FishRun.Field<int>(board, "m_iStatus") == 0), "on its mission");
+                Assert.Contains("0/2", FishRun.Field<UILabel>(board, "m_MissionContent").text);
+                run.Server.FishBoatSailSeconds = 600; // its next sail
+
+                Component room = UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().First(r => r.RoomInfo.m_RoomType.ToString() == "rookie");
+                room.GetType().GetMethod("EnterRoomBtnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(room, null);
+                Func<int> shots = null;
+                Assert.True(TestHost.Wait(() => run.Me.TableId != null && SceneLoading.instance != null && SceneLoading.instance.Restriction && (shots ??= run.Count("weapon/w1")) != null, 10000), "back at a table");
+                float next = 0;
+                Assert.True(TestHost.Wait(() =>
+                {
+                    if (Time.time >= next) { next = Time.time + 1; WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1); }
+                    return shots() >= 2;
+                }, 5000), "two shots");
+                UnityEngine.Object.FindObjectOfType<FishHunter>().OnClickGoToLobby();
+                board = nemo();
+                Assert.Equal(2, FishRun.Field<int>(board, "m_iStatus")); // sailing
+            }
+        }
+
         // A player the server has at a fish table already (another device): the fish lobby's room tile leads to the table
         // scene, whose entry check (CLICK_TABLE_GAME status 28) shows the loading page's error and joins no table.
         [Fact]
