@@ -5,7 +5,7 @@
 // init_player is answered with the seated players, then update_table tells the table as it stands.
 // Gun skins: get_weapon_skins tells each skin's seconds left (-1 for ever, 0 not owned); change_weapon_skin equips an owned one.
 // Coins: reflash_coin adds its coin and gem to the player's, but for type Buy (a purchase or a collected reward, credited by
-// its own command: it only asks for the balance). A purchase committed at a fish table (COMMIT_PURCHASE / COMMIT_RECEIPT)
+// its own command: it only asks for the balance) and PlayerLvUp (the level's reward, credited by RESOLVE_TABLE_GAME). A purchase committed at a fish table (COMMIT_PURCHASE / COMMIT_RECEIPT)
 // also gives game {product_item {coin, gem}}: the product's, which the table's FishSale sends back with reflash_coin; for a
 // sale's order, game.event too: the sale's event in lower case (fish_hunter_sale: the fish first purchase).
 // Bets: init_player and reflash_coin carry the bets the player's level and VIP reach ("bet_list") and the
@@ -14,7 +14,8 @@
 // second) and pushes fish_create; fish_script sends every live fish with the current frame.
 // Weapon: w1 takes the bet off the coin (and adds it to the exp) and echoes the shot with the credit left; w4 (the violent skill's
 // volley at its locked fish) takes the bet for each of its bullets ("1") and echoes it the same way; w2 adds
-// the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet.
+// the bet to each hit fish's pot, and a fish whose pot reaches odds x bet dies and pays odds x bet. The w1 shots and w2 catches
+// count into the fishing boats' missions (MiniGameCommands.cs).
 // Rookie room: the w1 shot whose exp reaches the level the rookie room ends at (FishRoomLvLimit) pushes game/rookie_finish,
 // once; RESOLVE_TABLE_GAME (the table's level-up request) then raises the level.
 // Jackpot: every shot adds FishJackpotRate of its bet to the pool; get_jackpot_info tells the pool and
@@ -158,7 +159,7 @@ namespace GameServer
 			{
 				lock (m_lock)
 				{
-					if ((string)d["type"] != "Buy") // a purchase's (or collected reward's) coins were credited by its own command
+					if ((string)d["type"] != "Buy" && (string)d["type"] != "PlayerLvUp") // a purchase's (or collected reward's, or level's) coins were credited by its own command
 					{
 						s.Player.Coin += (double?)d["coin"] ?? 0;
 						s.Player.Gem += (double?)d["gem"] ?? 0;
@@ -197,7 +198,7 @@ namespace GameServer
 				lock (m_lock)
 				{
 					double bet = FishBet(s.Player);
-					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; s.Player.Exp += (int)bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); }
+					if (s.Player.Coin >= bet) { s.Player.Coin -= bet; s.Player.Exp += (int)bet; FishJackpot += bet * FishJackpotRate; won = FishJackpotWin(s.Player, bet); BoatMissionCount(s.Player, "shoot", 1); }
 					shot["3"] = s.Player.Coin;
 					seated = m_fishSessions.ToList();
 					graduated = FishRooms.GetValueOrDefault(s.Player) == "rookie" && s.Player.Exp >= NeedExp(FishRoomLvLimit) && m_rookieDone.Add(s.Player);
@@ -238,6 +239,7 @@ namespace GameServer
 						FishWins[s.Player] = FishWins.GetValueOrDefault(s.Player) + (double)f.Odds * bet;
 						dead[((int)n).ToString()] = new JsonObject { ["10"] = f.Odds, ["11"] = (double)f.Odds * bet, ["12"] = 0, ["14"] = 0, ["13"] = new JsonObject() };
 					}
+					BoatMissionCount(s.Player, "kill", dead.Count);
 					blast = new JsonObject { ["1"] = d["1"]?.DeepClone(), ["2"] = d["2"]?.DeepClone(), ["9"] = bet, ["3"] = s.Player.Coin, ["15"] = 0, ["8"] = dead };
 				}
 				Push(s, "weapon", "w2", blast);

@@ -277,7 +277,7 @@ namespace Game.Tests
             }
         }
 
-        // The rookie room's end (an earlier level-up's popup closes on its collect): the shot whose exp reaches the room's last level
+        // The rookie room's end (an earlier level-up's popup shows the level's reward, credited once, and closes on its collect, the reward in the seat's money): the shot whose exp reaches the room's last level
         // (the server's rookie_finish) stops auto-fire and asks the level-up (RESOLVE_TABLE_GAME); its popup's collect opens the guide's
         // finish dialogue with the new level, whose button (FishHunter.RookieGoToNormal) leads to the fish lobby, no rookie room in it.
         [Fact]
@@ -290,9 +290,12 @@ namespace Game.Tests
                 WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
                 InGameLevelUp popup = null;
                 Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
-                Assert.Equal("2", popup.m_LevelText.text);
+                Assert.Equal("2 200", popup.m_LevelText.text + " " + popup.m_RewardText.text); // the level's reward (the server's 100 x level)
+                double coin = run.Me.Coin;
                 popup.OnCollect();
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<InGameLevelUp>() == null));
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                Assert.True(TestHost.Wait(() => seat.GetUiMoney() == coin, 3000), "the reward in the seat's money: " + seat.GetUiMoney() + " " + coin);
                 run.Me.Exp = 9 * 10 * 2500 - 100; // one bet short of level 10 (the server's FishRoomLvLimit)
                 WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1);
                 Assert.True(TestHost.Wait(() => (popup = UnityEngine.Object.FindObjectOfType<InGameLevelUp>()) != null));
@@ -307,6 +310,47 @@ namespace Game.Tests
                 UnityEngine.Object.FindObjectOfType<FishHunter>().RookieGoToNormal();
                 Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>(), t => t.RoomInfo.m_RoomType.ToString() == "rookie");
+            }
+        }
+
+        // A fishing boat's mission: Nemo's collected reward leaves it on its mission (shots at the fish tables, none yet), shown on
+        // its board; the mission's shots at a table set it sailing again.
+        [Fact]
+        public void CollectedBoatWaitsOnItsShotsMissionAtTheTablesThenSails()
+        {
+            using (var run = new FishRun(run: "lobby"))
+            {
+                run.Server.FishBoatSailSeconds = 0; // Nemo is in
+                run.Server.FishBoatMissionShots = 2;
+                UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+                Func<FH_FishBoat.FH_FishBoatMissionBoard> nemo = () =>
+                {
+                    Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                    FishHunterLobbyMain.Instance.m_LeftRoot.OnClickFishBoatBtn();
+                    FH_FishBoat.FH_FishBoatMissionBoard[] boats = null;
+                    Assert.True(TestHost.Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
+                    EngineHost.RunFrames(60);
+                    return boats[0];
+                };
+                FH_FishBoat.FH_FishBoatMissionBoard board = nemo();
+                TestHost.Answered(run.Server, "GET_FISH_REWARD", () => board.OnClickRewardBtn());
+                Assert.True(TestHost.Wait(() => FishRun.Field<int>(board, "m_iStatus") == 0), "on its mission");
+                Assert.Contains("0/2", FishRun.Field<UILabel>(board, "m_MissionContent").text);
+                run.Server.FishBoatSailSeconds = 600; // its next sail
+
+                Component room = UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().First(r => r.RoomInfo.m_RoomType.ToString() == "rookie");
+                room.GetType().GetMethod("EnterRoomBtnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(room, null);
+                Func<int> shots = null;
+                Assert.True(TestHost.Wait(() => run.Me.TableId != null && SceneLoading.instance != null && SceneLoading.instance.Restriction && (shots ??= run.Count("weapon/w1")) != null, 10000), "back at a table");
+                float next = 0;
+                Assert.True(TestHost.Wait(() =>
+                {
+                    if (Time.time >= next) { next = Time.time + 1; WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1); }
+                    return shots() >= 2;
+                }, 5000), "two shots");
+                UnityEngine.Object.FindObjectOfType<FishHunter>().OnClickGoToLobby();
+                board = nemo();
+                Assert.Equal(2, FishRun.Field<int>(board, "m_iStatus")); // sailing
             }
         }
 
