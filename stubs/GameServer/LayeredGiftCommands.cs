@@ -5,7 +5,7 @@
 //        price, base_item {coin, vip_point}, free_rate {coin, vip_point}, total_item {coin, vip_point}, bag_item []}
 //   MAKE_ORDER {event fish_hunter_layered_sale, flash_sale_id, pay_id} -> an order for that product of the day's sale
 //        ({error} otherwise); its COMMIT_PURCHASE credits a gift's coins (as the shop's), or the wheel's landed prize and
-//        answers also game {fh_layered_wheel {hit_index}}.
+//        answers also game {fh_layered_wheel {hit_index}}, its total_item's coin the prize.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -59,6 +59,7 @@ namespace GameServer
 				if ((string)product?["pay_id"] != "layer_wheel01") return reply;
 				int hit = m_random.Next(s_layeredWheel.Length);
 				p.Coin += s_layeredWheel[hit];
+				reply["total_item"]["coin"] = s_layeredWheel[hit]; // the bought-product window's coins
 				reply["user_info"] = UserStatus(p);
 				reply["game"] = new JsonObject { ["fh_layered_wheel"] = new JsonObject { ["hit_index"] = hit, ["coin"] = s_layeredWheel[hit] } };
 				return reply;

@@ -354,6 +354,13 @@ namespace Game.Tests
             var wheel = Find<FortuneWheel.Wheel>();
             Assert.True(Wait(() => wheel.CurrentVelocity > 0));
             Assert.True(Wait(() => wheel.CurrentVelocity == 0 && Mathf.Abs(Mathf.DeltaAngle(wheel.transform.localEulerAngles.z, hit * 45f)) < 0.1f));
+            // Its collect: the bought-product window shows the prize, whose get counts it into the top bar's coins.
+            Find<FHMultLayerGift.FHMultLayerGiftWindow>().OnClickCollectBtn();
+            GetProductMessage got = null;
+            Assert.True(Wait(() => (got = Find<GetProductMessage>()) != null));
+            Assert.Equal(prizes[hit].ToString("N0"), got.m_ItemCoinLabel.text);
+            got.OnGetClick();
+            Assert.True(Wait(() => TopBarManager.MonoRef.m_CoinBank.m_CoinNumber.dTargetNumber == Player.Coin));
         }
 
         [Fact]
