@@ -140,6 +140,10 @@ namespace Start
             foreach (object box in (Array)Field(page, "m_RewardBoxAry")) With(box, "UIButton", "m_CollectBtnTf");
         }
 
+        // A reward box: its own item tile (not the "Item" prefab the pages copy, which the box's hiding its tile would switch off).
+        [Holds("SolleZa.EventSystem_DailyMissionRewardItem")]
+        static void DailyRewardBox(Component box) { Asset(box, "m_Item", "Items.ItemObjCtrl"); }
+
         [Holds("SolleZa.EventSystem_DailyMissionMainPage")]
         static void DailyMissionParts(Component page)
         {

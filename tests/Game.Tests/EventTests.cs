@@ -69,6 +69,24 @@ namespace Game.Tests
             Assert.Equal(coin + 5000, Player.Coin);
         }
 
+        // The item tile prefab loaded first (the treasure map's free stage shows its coins), the daily page's boxes hide tiles of
+        // their own, not it: the battle pass page after it builds each mission row with its reward tiles.
+        [Fact]
+        public void PagesAfterTheDailyPageStillBuildTheirRewardTiles()
+        {
+            server = TestHost.BootToLobby();
+            TreatureMapCtrl map = Find<TreatureMapCtrl>();
+            Assert.True(Wait(() => map.m_TreatureBtn != null && map.m_TreatureBtn.gameObject.activeSelf));
+            map.m_TreatureBtn.SendMessage("OnClick");
+            TreatureNode free = null;
+            Assert.True(Wait(() => (free = All<TreatureNode>().FirstOrDefault(n => n.Free && n.Collider.enabled && !string.IsNullOrEmpty(n.campaign_id))) != null));
+            TestHost.Answered(server, "TAKE_TREASURE_MAP_REWARD", () => free.SendMessage("OnClick"));
+            Find<RewardMessageWindow>().ClickCollectBtn();
+            Page<EventSystem_BattlePassActivityMissionPage>("battle_pass");
+            Assert.True(Wait(() => All<EventSystem_BattlePassActivityMissionItem>().Length == 2
+                && All<EventSystem_BattlePassActivityMissionItem>().All(r => r.GetComponentsInChildren<Items.ItemObjCtrl>().Length == 2)));
+        }
+
         // The top bar's event button: its red dot, put out by the event window opened from it, lights at the lobby's next
         // notice poll (GET_SOCIAL_NOTICE) once a daily mission's reward waits.
         [Fact]
