@@ -140,10 +140,6 @@ namespace Start
             foreach (object box in (Array)Field(page, "m_RewardBoxAry")) With(box, "UIButton", "m_CollectBtnTf");
         }
 
-        // A reward box: its own item tile (not the "Item" prefab the pages copy, which the box's hiding its tile would switch off).
-        [Holds("SolleZa.EventSystem_DailyMissionRewardItem")]
-        static void DailyRewardBox(Component box) { Asset(box, "m_Item", "Items.ItemObjCtrl"); }
-
         [Holds("SolleZa.EventSystem_DailyMissionMainPage")]
         static void DailyMissionParts(Component page)
         {
@@ -377,10 +373,6 @@ namespace Start
             ((GameObject)Field(Field(Field(bag, "m_ItemGrid"), "m_GridWrapContent"), "m_TargetItem")).AddComponent(T("Items.ItemRow"));
         }
 
-        // The bag's selected item panel: its own item tile (not the "Item" prefab that event pages load).
-        [Holds("Items.BagItemInfo")]
-        static void BagItemIcon(Component info) { Asset(info, "m_ItemIcon", "Items.ItemObjCtrl"); }
-
         // ---- the fish lobby's mini games ----
 
         // The fish lobby's right-hand buttons (the gashapon's among them), under its hub.
@@ -416,11 +408,10 @@ namespace Start
             SetField(window, "m_RewardInfoPrefab", row.gameObject);
         }
 
-        // A prize row: its own item tile, its prize and chance labels.
+        // A prize row: its prize and chance labels.
         [Holds("Cachapon.FH_CachaponInfoRewardItem")]
         static void GashaponInfoRow(Component row)
         {
-            Asset(row, "m_ItemObjCtrl", "Items.ItemObjCtrl");
             Inner(row, "m_RewardContentLabel", "UILabel");
             Inner(row, "m_ProbabilityLabel", "UILabel");
         }
@@ -452,12 +443,11 @@ namespace Start
             ((UnityEngine.Events.UnityEvent)Field(Field(card, "m_AniEvent"), "m_AnimationTarget")).AddPersistentListener(window, "ItemOpenFinish");
         }
 
-        // A prize card: its own item tile (not the "Item" prefab that the fish sale and item pages load), its move and scale (still
+        // A prize card: its move and scale (still
         // until the window plays them), its animator with the clip event relay: each opening clip ends by PlayTarget.
         [Holds("Cachapon.FH_CachaponRewardItemCtrl")]
         static void PrizeCardItem(Component card)
         {
-            Asset(card, "m_RewardItem", "Items.ItemObjCtrl");
             foreach ((string field, string type) in new[] { ("m_TweenPos", "TweenPosition"), ("m_TweenScale", "TweenScale") })
             {
                 Behaviour tween = (Behaviour)card.gameObject.AddComponent(T(type));

@@ -92,8 +92,9 @@ namespace Start
                 if (s_Prefabs.TryGetValue(key, out m)) Invoke(m, prefab);
             };
             EngineHost.ComponentContent = Holds;
-            // NGUI's widgets (sprites, labels, panels, anchors, tweens, buttons, grids, scroll views...): parts of their own prefab.
-            EngineHost.Widgets = new[] { "UIRect", "UIAnchor", "UIStretch", "UITweener", "UIButtonColor", "UIButtonMessage", "UIEventListener",
+            // NGUI's widgets (sprites, labels, panels, anchors, tweens, buttons, grids, scroll views...) and the game's item tile: parts
+            // of their own prefab.
+            EngineHost.Widgets = new[] { "Items.ItemObjCtrl", "UIRect", "UIAnchor", "UIStretch", "UITweener", "UIButtonColor", "UIButtonMessage", "UIEventListener",
                 "UIEventTrigger", "UIInput", "UIToggle", "UIGrid", "UITable", "UIScrollView", "UIProgressBar", "UIDragScrollView", "SpringPanel",
                 "UICenterOnChild", "UIWrapContent", "UICenterOnClick", "UISpriteAnimation" }.Select(T).ToArray();
             RegisterMachineScenes();
