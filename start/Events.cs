@@ -363,7 +363,8 @@ namespace Start
         [Holds("TreatureMap")]
         static void TreasureMap(Component map) { SetField(map, "m_Nodes", Array.CreateInstance(T("TreatureNode"), 5)); }
 
-        // The bag (PopUpMessage/BAG_WINDOW): a scrolled panel whose grid copies a row of item tiles.
+        // The bag (PopUpMessage/BAG_WINDOW): a scrolled panel whose grid copies a row of item tiles, and its skin grid a row of
+        // skin tiles.
         [Prefab("PopUpMessage/BAG_WINDOW")]
         static void BagWindow(GameObject prefab)
         {
@@ -371,6 +372,24 @@ namespace Start
             prefab.AddComponent(T("UIScrollView"));
             Component bag = prefab.AddComponent(T("Items.BagWindowCtrl"));
             ((GameObject)Field(Field(Field(bag, "m_ItemGrid"), "m_GridWrapContent"), "m_TargetItem")).AddComponent(T("Items.ItemRow"));
+            ((GameObject)Field(Field(Field(bag, "m_SkinItemGrid"), "m_SkinGridWrapContent"), "m_TargetItem")).AddComponent(T("Items.SkinItemRow"));
+        }
+
+        // A skin tile (the skin rows copy "SkinItem").
+        [Prefab("SkinItem")]
+        static void SkinTile(GameObject prefab) { prefab.AddComponent(T("Items.SkinItemObjCtrl")); }
+
+        // The bag's skin detail: its title and info texts, and the period a default skin (and an expired one) shows: the art's
+        // label for each language (English here).
+        [Holds("Items.BagSkinItemInfo")]
+        static void BagSkinDetail(Component info)
+        {
+            LangTexts(info, "m_Title", "Title");
+            LangTexts(info, "m_Info", "Info");
+            Inners(info, "m_DefaultLabel", 1, "UILabel");
+            LabelFormat(((Array)Field(info, "m_DefaultLabel")).GetValue(0) as Component, "Permanent");
+            Inners(info, "m_ExpirationTimeLabel", 1, "UILabel");
+            LabelFormat(((Array)Field(info, "m_ExpirationTimeLabel")).GetValue(0) as Component, "Expired");
         }
 
         // ---- the fish lobby's mini games ----

@@ -21,7 +21,13 @@
 // [{user_id, nickname, custom_country, third_party_info}]).
 // The bag (Items.BagWindowCtrl, BagItemInfo, GameItemManager): GET_BAG_ITEMS lists the player's items (a new bag
 // holds coin boxes worth the player's level); USE_ITEM {id, amount} spends that many (refused, status 2, beyond
-// what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag.
+// what is owned) and pays each one's coins (param[0]); a used-up item leaves the bag. Its skin tab (BagSkinItemsManager): the
+// player's gun skins (FishSkills.cs's FishSkins, the fish table's guns), the one every player holds named "default_fish_weapon",
+// the others "fish_weapon_<gun>".
+//   GET_BAG_SKIN_ITEMS -> {items [{name, equiped, level "C", category "OceanKingWeaponSkin", expired_timestamp (now + the seconds
+//        left; 0 for ever)}]}: the owned ones (seconds left not 0).
+//   USE_SKIN_ITEM {item_id (a name; empty: the default)} -> as GET_BAG_SKIN_ITEMS, that gun equipped (the fish table's, as
+//        change_weapon_skin); refused (status_id 1) for a skin not owned.
 // The game centre (GameCenter.GameCenterManager): ENTER_GAME_CENTER -> {game_list [{game_id}]}, the centre's gem games (the
 // ones DragonCtrl.GetGameCenterGameSceneName knows), and scratch_lottery {status 1 (open)}, the scratch cards' entrance.
 // The fish lobby's fishing boats (FH_FishBoatWindow): two free boats (Nemo, Taco) sail for the player from the first look;
@@ -132,6 +138,23 @@ namespace GameServer
 					new BagItem { Id = "coin_bag", Name = "CoinBag", Category = "Common", Amount = 1, Coin = 500 * Math.Max(1, p.Level) },
 				};
 			return bag;
+		}
+
+		/// <summary>A gun skin's name in the bag.</summary>
+		string BagSkinName(int gun) => gun == FishSkinGift.Keys.First() ? "default_fish_weapon" : "fish_weapon_" + gun;
+
+		JsonObject BagSkins(Player p)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			int on = FishWeapon(p);
+			return new JsonObject
+			{
+				["items"] = new JsonArray(FishSkins(p).Where(s => s.Value != 0).Select(s => (JsonNode)new JsonObject
+				{
+					["name"] = BagSkinName(s.Key), ["equiped"] = s.Key == on, ["level"] = "C", ["category"] = "OceanKingWeaponSkin",
+					["expired_timestamp"] = s.Value < 0 ? 0 : now + s.Value,
+				}).ToArray()),
+			};
 		}
 
 		// The treasure map's pictures (its first, middle and end map, TreatureMapWindow), served under /pic/ (after the
@@ -286,6 +309,15 @@ namespace GameServer
 				if (item.Amount == 0) Bag(p).Remove(item);
 				p.Coin += n * item.Coin;
 				return new JsonObject { ["id"] = item.Id, ["amount"] = item.Amount, ["win_coin"] = n * item.Coin, ["coin"] = p.Coin };
+			};
+			CmdHandlers["GET_BAG_SKIN_ITEMS"] = (p, d) => BagSkins(p);
+			CmdHandlers["USE_SKIN_ITEM"] = (p, d) =>
+			{
+				string name = FeatStr(d, "item_id");
+				int gun = name == "" ? FishSkinGift.Keys.First() : FishSkins(p).Keys.FirstOrDefault(g => BagSkinName(g) == name);
+				if (FishSkins(p).GetValueOrDefault(gun) == 0) return new JsonObject { ["status_id"] = 1, ["error"] = "not owned" };
+				m_fishWeapon[p] = gun;
+				return BagSkins(p);
 			};
 			// Sells min(amount, stock left); short of the price of those, nothing is sold (error 352).
 			CmdHandlers["BUY_SL_CARD"] = (p, d) =>

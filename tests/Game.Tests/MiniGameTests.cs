@@ -364,7 +364,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BagItemUseSpendsTheHeldCountUpToWhatIsOwnedAndTheBagReloads()
+        public void BagItemUseSpendsTheHeldCountUpToWhatIsOwnedAndTheBagReloadsAndASkinsUseEquipsItsGun()
         {
             Boot();
             Player.Level = 2;
@@ -395,6 +395,21 @@ namespace Game.Tests
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             Assert.True(info.m_CostButton.isEnabled);
             Assert.Equal("1", info.m_ItemUseNumLabel.text);
+
+            // The skin tab lists the owned gun skins (the default one equipped, the second gun); a tile's tap shows its name, and
+            // its use equips it, in the bag and for the fish table's gun.
+            BagWindowCtrl bag = Find<BagWindowCtrl>();
+            bag.TabButtonPress((int)BagWindowCtrl.TagTpye.SKIN);
+            SkinItemObjCtrl[] tiles = null;
+            Assert.True(Wait(() => (tiles = bag.GetComponentsInChildren<SkinItemObjCtrl>().Where(t => t.m_SkinItemInfoDynamic != null).ToArray()).Length == 2));
+            Assert.Equal(new[] { "Classic Cannon", "Twin Cannon" }, tiles.Select(t => t.m_SkinItemInfoStatic.Title));
+            Assert.True(tiles[0].m_SkinItemInfoDynamic.Equip);
+            tiles[1].OnClick();
+            BagSkinItemInfo skin = (BagSkinItemInfo)Own(bag, "m_BagSkinItemInfo");
+            Assert.Equal("Twin Cannon", ((MultLangBehaviour)Own(skin, "m_Title")).FindLabel("Title").text);
+            skin.ClickEquipBtn();
+            Assert.True(Wait(() => tiles[1].m_SkinItemInfoDynamic.Equip && !tiles[0].m_SkinItemInfoDynamic.Equip));
+            Assert.Equal(50002, server.FishWeapon(Player));
         }
     }
 }
