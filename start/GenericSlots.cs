@@ -428,14 +428,27 @@ namespace Start
             return parts;
         }
 
-        /// <summary>G96's balls: a slot per ball of a draw (the stand-in's 30), three extra balls (each with its button, animator and its clip's event).</summary>
+        /// <summary>
+        /// G96's balls: a slot per ball of a draw (the stand-in's 30), three extra balls (the stand-in's BingoExtraBalls), each with its
+        /// button and animator, whose clip showing the bought ball ("ChangeResult") ends with its event (AnimeEnd); the middle
+        /// extra-buy button buys the first ball not bought (OnClickMidBallForExtrabuy).
+        /// </summary>
         [Holds("QUAVATO.G96_BallsSystem")]
         static void G96Balls(Component balls)
         {
             SetField(balls, "m_BallCtrlAry", Parts(balls, "QUAVATO.G96_BallController", 30));
             SetField(balls, "m_ExtraBallAry", Parts(balls, "QUAVATO.G96_BallController", 3));
-            SetField(balls, "m_ExtraBallAnimeEvent", Parts(balls, "QUAVATO.G96_AnimationEvent", 3));
-            SetField(balls, "m_ExtraBallAnime", Enumerable.Range(0, 3).Select(i => NewObject("ExtraBall" + i, balls.transform).AddComponent<Animator>()).ToArray());
+            Array events = Parts(balls, "QUAVATO.G96_AnimationEvent", 3);
+            SetField(balls, "m_ExtraBallAnimeEvent", events);
+            SetField(balls, "m_ExtraBallAnime", events.Cast<Component>().Select(e =>
+            {
+                Animator anime = e.gameObject.AddComponent<Animator>();
+                ClipEvent(anime, "ChangeResult", "AnimeEnd");
+                return anime;
+            }).ToArray());
+            var middle = NewObject("MiddleExtraBuyBtn", balls.transform).AddComponent<UnityEngine.UI.Button>();
+            middle.onClick.AddPersistentListener(balls, "OnClickMidBallForExtrabuy");
+            SetField(balls, "m_MiddleExtraBuyBtn", middle);
             SetField(balls, "m_ExtraBallBtn", Enumerable.Range(0, 3).Select(i => NewObject("ExtraBallBtn" + i, balls.transform).AddComponent<UnityEngine.UI.Button>()).ToArray());
         }
 

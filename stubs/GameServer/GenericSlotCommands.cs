@@ -17,10 +17,9 @@
 //     that completes a line of a card pays BingoOdds x line bet and cancels the card's hit lines the
 //     new line holds -> command_name, game_data{fall_balls, award_list[{fall_index, card_id,
 //     win{id, win_amount, total_win_amount (the round's so far), odds, cancel_hit_line}}] in the
-//     balls' order (then the cards'), collect true,
-//     win_type, total_win, card_sg_status (1 for a card that made the full card: its bonus is due),
-//     special_game_id (the first such card or -1)}, social_data{balance, single_win, big_win_info (BigWinInfo) for a
-//     round's win from 10 times the total bet}. No new draw while
+//     balls' order (then the cards'), and while a card is one ball short of a line and extra balls are left
+//     (BingoExtraBalls): next_extra_cost (see BingoExtraCost), social_data{balance}; else the collect (BingoCollect).
+//     BINGO_MG_EXTRA_BUY buys an extra ball or collects: see BingoExtraBuy. No new draw while an extra ball is offered or
 //     a bonus is due. BINGO_SG (G96's bonus picks): see BingoSg.
 //   GG_PROCESS M3G_MG_SPIN {total_bet} / M3G_MG_FALL (G94 match-3): see Match3; M3G_SG: see Match3Sg.
 //   Other commands: status id 2.
@@ -118,65 +117,142 @@ namespace GameServer
 			if (name == "M3G_MG_SPIN" || name == "M3G_MG_FALL") return Match3(p, name, data);
 			if (name == "M3G_SG") return Match3Sg(p);
 			if (name == "BINGO_SG") return BingoSg(p, data);
+			if (name == "BINGO_MG_EXTRA_BUY") return BingoExtraBuy(p, data);
 			if (name != "BINGO_MG_FALL_BALL") return new JsonObject { ["status_id"] = 2, ["error"] = "unknown command " + name };
 			double lineBet = Num(data["line_bet"]), totalBet = Num(data["total_bet"]);
 			int[][] cards = (data["card_number_ary"] as JsonArray ?? new JsonArray()).Select(c => c.AsArray().Select(n => (int)Num(n)).ToArray()).ToArray();
 			if (cards.Length == 0 || cards.Any(c => c.Length != 15) || lineBet <= 0) return new JsonObject { ["status_id"] = 2, ["error"] = "bad cards" };
-			if (m_bingo.TryGetValue(p, out BingoRound left) && left.SgStatus.Contains(1)) return new JsonObject { ["status_id"] = 2, ["error"] = "bonus pending" };
+			if (m_bingo.TryGetValue(p, out BingoRound left) && (left.Open || left.SgStatus.Contains(1))) return new JsonObject { ["status_id"] = 2, ["error"] = left.Open ? "round running" : "bonus pending" };
 			if (p.Coin < totalBet) return new JsonObject { ["status_id"] = 4, ["error"] = "coin not enough" };
-			BingoRound round = m_bingo[p] = new BingoRound { LineBet = lineBet, CardWin = new double[cards.Length], SgStatus = new int[cards.Length] };
+			BingoRound round = m_bingo[p] = new BingoRound { LineBet = lineBet, TotalBet = totalBet, Cards = cards, CardWin = new double[cards.Length], SgStatus = new int[cards.Length] };
+			round.Hit = cards.Select(_ => new List<int>()).ToArray();
 			int[] balls = Enumerable.Range(1, BingoMax).OrderBy(_ => m_random.Next()).Take(BingoBalls).ToArray();
 			// Each ball that completes a line of a card pays it; a line holding earlier hit lines of the card cancels them.
 			var wins = new List<(int fall, int card, JsonObject win, double paid)>();
-			double total = 0;
-			for (int c = 0; c < cards.Length; c++)
+			for (int f = 0; f < balls.Length; f++)
 			{
-				List<int> hit = new List<int>();
-				double cardWin = 0;
-				for (int f = 0; f < balls.Length; f++)
-				{
-					HashSet<int> drawn = new HashSet<int>(balls.Take(f + 1));
-					for (int l = 0; l < BingoLines.Length; l++)
-					{
-						int[] line = BingoLines[l];
-						if (hit.Contains(l) || !line.Any(i => cards[c][i] == balls[f]) || !line.All(i => drawn.Contains(cards[c][i]))) continue;
-						int[] cancel = hit.Where(h => BingoLines[h].All(line.Contains)).ToArray();
-						double win = BingoOdds(l) * lineBet;
-						double paid = win - cancel.Sum(h => BingoOdds(h) * lineBet);
-						cardWin += paid;
-						hit.RemoveAll(cancel.Contains);
-						hit.Add(l);
-						wins.Add((f, c, new JsonObject { ["id"] = l, ["win_amount"] = win, ["odds"] = BingoOdds(l), ["cancel_hit_line"] = new JsonArray(cancel.Select(h => (JsonNode)h).ToArray()) }, paid));
-					}
-				}
-				total += cardWin;
-				round.CardWin[c] = cardWin;
-				round.SgStatus[c] = hit.Contains(BingoLines.Length - 1) ? 1 : 0;
+				round.Drawn.Add(balls[f]);
+				for (int c = 0; c < cards.Length; c++) foreach (var w in BingoHits(round, c, balls[f], round.Hit[c])) wins.Add((f, c, w.win, w.paid));
 			}
 			// In the order the balls fall (the client shows a ball's awards as it falls), each with the round's win so far.
+			JsonArray awards = BingoAwards(round, wins);
+			p.Coin -= totalBet;
+			p.Spins++;
+			JsonObject game = new JsonObject { ["fall_balls"] = new JsonArray(balls.Select(b => (JsonNode)b).ToArray()), ["award_list"] = awards };
+			return BingoOfferOrCollect(p, round, name, game);
+		}
+
+		/// <summary>Extra balls a bingo round offers at most (the scene's extra-ball slots); 0: every draw is collected at once.</summary>
+		public int BingoExtraBalls = 3;
+
+		/// <summary>The wins a ball adds to a card (its hit lines updated): each line it completes, less the hit lines that line holds.</summary>
+		static List<(JsonObject win, double paid)> BingoHits(BingoRound round, int c, int ball, List<int> hit)
+		{
+			var wins = new List<(JsonObject, double)>();
+			int[] card = round.Cards[c];
+			for (int l = 0; l < BingoLines.Length; l++)
+			{
+				int[] line = BingoLines[l];
+				if (hit.Contains(l) || !line.Any(i => card[i] == ball) || !line.All(i => card[i] == ball || round.Drawn.Contains(card[i]))) continue;
+				int[] cancel = hit.Where(h => BingoLines[h].All(line.Contains)).ToArray();
+				double win = BingoOdds(l) * round.LineBet;
+				hit.RemoveAll(cancel.Contains);
+				hit.Add(l);
+				wins.Add((new JsonObject { ["id"] = l, ["win_amount"] = win, ["odds"] = BingoOdds(l), ["cancel_hit_line"] = new JsonArray(cancel.Select(h => (JsonNode)h).ToArray()) }, win - cancel.Sum(h => BingoOdds(h) * round.LineBet)));
+			}
+			return wins;
+		}
+
+		/// <summary>The awards of a draw or an extra ball, in the balls' order then the cards', each with the round's win so far; their pay goes to their card.</summary>
+		static JsonArray BingoAwards(BingoRound round, List<(int fall, int card, JsonObject win, double paid)> wins)
+		{
 			JsonArray awards = new JsonArray();
-			double shown = 0;
 			foreach (var w in wins.OrderBy(x => x.fall).ThenBy(x => x.card))
 			{
-				w.win["total_win_amount"] = shown += w.paid;
+				round.CardWin[w.card] += w.paid;
+				w.win["total_win_amount"] = round.CardWin.Sum();
 				awards.Add(new JsonObject { ["fall_index"] = w.fall, ["card_id"] = w.card, ["win"] = w.win });
 			}
-			p.Coin += total - totalBet;
-			if (total > 0) SlotWon(p, total); // the leaderboards' slot wins
-			p.Spins++;
-			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) };
-			if (BigWinInfo(p, total, totalBet) is JsonObject big) social["big_win_info"] = big; // the share-win window (MachineHostGeneric)
-			return new JsonObject
+			return awards;
+		}
+
+		/// <summary>
+		/// The next extra ball's cost while a card is one ball short of a line it has not hit and extra balls are left (else -1): the
+		/// win a ball of those not drawn adds on average (the chance of each pay), at least 1.
+		/// </summary>
+		static double BingoExtraCost(BingoRound round, int left)
+		{
+			bool shortOne = Enumerable.Range(0, round.Cards.Length).Any(c => Enumerable.Range(0, BingoLines.Length)
+				.Any(l => !round.Hit[c].Contains(l) && BingoLines[l].Count(i => !round.Drawn.Contains(round.Cards[c][i])) == 1));
+			if (left <= 0 || !shortOne) return -1;
+			int[] rest = Enumerable.Range(1, BingoMax).Where(n => !round.Drawn.Contains(n)).ToArray();
+			double pays = rest.Sum(n => Enumerable.Range(0, round.Cards.Length).Sum(c => BingoHits(round, c, n, new List<int>(round.Hit[c])).Sum(w => w.paid)));
+			return Math.Max(1, Math.Ceiling(pays / rest.Length));
+		}
+
+		/// <summary>
+		/// A draw's or extra ball's game_data: next_extra_cost while the round offers an extra ball, else collected (see BingoCollect).
+		/// </summary>
+		JsonObject BingoOfferOrCollect(Player p, BingoRound round, string name, JsonObject game)
+		{
+			round.Cost = BingoExtraCost(round, BingoExtraBalls - round.Extras);
+			round.Open = round.Cost > 0;
+			if (round.Open)
 			{
-				["command_name"] = name,
-				["game_data"] = new JsonObject
-				{
-					["fall_balls"] = new JsonArray(balls.Select(b => (JsonNode)b).ToArray()), ["award_list"] = awards,
-					["collect"] = true, ["win_type"] = total <= 0 ? 0 : total >= totalBet * 10 ? 4 : 1, ["total_win"] = total,
-					["card_sg_status"] = Ints(round.SgStatus), ["special_game_id"] = Array.IndexOf(round.SgStatus, 1),
-				},
-				["social_data"] = social,
-			};
+				game["next_extra_cost"] = round.Cost;
+				if (round.Gaming > 0) game["gaming"] = round.Gaming;
+				return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = new JsonObject { ["balance"] = p.Coin } };
+			}
+			return BingoCollect(p, round, name, game);
+		}
+
+		/// <summary>
+		/// The round's end: its win (less the win spent on extra balls, gaming) is paid -> collect true, win_type, total_win,
+		/// card_sg_status (1 for a card that made the full card: its bonus is due), special_game_id (the first such card or -1);
+		/// social_data{balance, single_win, big_win_info (BigWinInfo) for a round's win from 10 times the total bet}.
+		/// </summary>
+		JsonObject BingoCollect(Player p, BingoRound round, string name, JsonObject game)
+		{
+			double total = round.CardWin.Sum();
+			for (int c = 0; c < round.Cards.Length; c++) round.SgStatus[c] = round.Hit[c].Contains(BingoLines.Length - 1) ? 1 : 0;
+			p.Coin += total - round.Gaming;
+			if (total > 0) SlotWon(p, total); // the leaderboards' slot wins
+			game["collect"] = true;
+			game["win_type"] = total <= 0 ? 0 : total >= round.TotalBet * 10 ? 4 : 1;
+			game["total_win"] = total;
+			game["card_sg_status"] = Ints(round.SgStatus);
+			game["special_game_id"] = Array.IndexOf(round.SgStatus, 1);
+			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = total, ["user_status"] = UserStatus(p) };
+			if (BigWinInfo(p, total, round.TotalBet) is JsonObject big) social["big_win_info"] = big; // the share-win window (MachineHostGeneric)
+			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = social };
+		}
+
+		/// <summary>
+		/// BINGO_MG_EXTRA_BUY {extra_type, total_bet, extra_select_index} while a round offers an extra ball: buy_from_coin takes
+		/// next_extra_cost from the coins (status 4 when short), buy_from_win from the round's win (gaming); either draws a ball not
+		/// drawn -> extra_num, award_list (its wins), gaming, then the next offer or the collect; collect ends the round.
+		/// </summary>
+		JsonObject BingoExtraBuy(Player p, JsonObject data)
+		{
+			string type = (string)data["extra_type"] ?? string.Empty;
+			if (!m_bingo.TryGetValue(p, out BingoRound round) || !round.Open) return new JsonObject { ["status_id"] = 2, ["error"] = "no extra ball" };
+			JsonObject game = new JsonObject();
+			if (type == "collect") { round.Open = false; return BingoCollect(p, round, "BINGO_MG_EXTRA_BUY", game); }
+			if (type == "buy_from_coin" && p.Coin < round.Cost) return new JsonObject { ["status_id"] = 4, ["error"] = "coin not enough" };
+			if (type == "buy_from_win" && round.CardWin.Sum() - round.Gaming < round.Cost) return new JsonObject { ["status_id"] = 2, ["error"] = "win not enough" };
+			if (type == "buy_from_coin") p.Coin -= round.Cost;
+			else if (type == "buy_from_win") round.Gaming += round.Cost;
+			else return new JsonObject { ["status_id"] = 2, ["error"] = "bad extra_type" };
+			int[] rest = Enumerable.Range(1, BingoMax).Where(n => !round.Drawn.Contains(n)).ToArray();
+			int ball = rest[m_random.Next(rest.Length)];
+			round.Drawn.Add(ball);
+			round.Extras++;
+			var wins = new List<(int fall, int card, JsonObject win, double paid)>();
+			for (int c = 0; c < round.Cards.Length; c++) foreach (var w in BingoHits(round, c, ball, round.Hit[c])) wins.Add((round.Drawn.Count - 1, c, w.win, w.paid));
+			game["extra_num"] = ball;
+			game["award_list"] = BingoAwards(round, wins);
+			game["gaming"] = round.Gaming;
+			return BingoOfferOrCollect(p, round, "BINGO_MG_EXTRA_BUY", game);
 		}
 
 		/// <summary>Items of G96's bonus and the picks it starts with; a pick's pay (times the line bet) by result: Chilli, Beans, ChiliCan, BeansSoup.</summary>
@@ -184,7 +260,11 @@ namespace GameServer
 		static readonly int[] s_bingoSgOdds = { 2, 3, 5, 5 };
 
 		/// <summary>A player's last bingo round: its line bet, each card's win and bonus state (0 none, 1 to play, 2 played), and the bonus being played (item results, -1 unopened).</summary>
-		sealed class BingoRound { public double LineBet, BonusWin; public double[] CardWin, ItemWin; public int[] SgStatus, Items; public int Picks; }
+		sealed class BingoRound
+		{
+			public double LineBet, TotalBet, BonusWin, Cost, Gaming; public double[] CardWin, ItemWin; public int[] SgStatus, Items; public int Picks, Extras; public bool Open;
+			public int[][] Cards; public List<int>[] Hit; public HashSet<int> Drawn = new HashSet<int>(); // the cards, their hit lines, the balls drawn; Open while an extra ball is offered
+		}
 		readonly Dictionary<Player, BingoRound> m_bingo = new Dictionary<Player, BingoRound>();
 
 		/// <summary>

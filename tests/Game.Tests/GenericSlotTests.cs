@@ -256,6 +256,7 @@ namespace Game.Tests
         public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsCompleteAndShowsTheirTotal()
         {
             server.BingoBalls = 50;
+            server.BingoExtraBalls = 0; // draws collected at once
             Lobby.Enter("dalverexBingoBingo");
             var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
             var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
@@ -283,6 +284,7 @@ namespace Game.Tests
         public void BingoPlayButtonHoldOpensTheAutoSpinMenuWhoseCountPlaysThatManyRounds()
         {
             server.BingoBalls = 4; // rounds that complete no line
+            server.BingoExtraBalls = 0;
             Lobby.Enter("dalverexBingoBingo");
             var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
             var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
@@ -309,6 +311,7 @@ namespace Game.Tests
         public void BingoBigWinOpensTheShareWindow()
         {
             server.BingoBalls = 50;
+            server.BingoExtraBalls = 0; // draws collected at once
             Lobby.Enter("dalverexBingoBingo");
             var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
             var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
@@ -323,6 +326,48 @@ namespace Game.Tests
             Assert.Equal(win.ToString("N0"), share.m_WinCoinLabel.text);
             TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
+        }
+
+        // G96: a draw that leaves a card one ball short of a line offers extra balls (next_extra_cost); the down bar's
+        // extra-buy button buys one (its cost taken from the coins once, the ball drawn), the collect button ends the round and
+        // pays its win, the bought ball's included. The next offered round is collected without buying.
+        [Fact]
+        public void BingoDrawOneBallShortOffersAnExtraBallBoughtOnItsButtonThenCollected()
+        {
+            Lobby.Enter("dalverexBingoBingo");
+            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
+            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            var extraBalls = Field<G96_BallController[]>(UnityEngine.Object.FindObjectOfType<G96_BallsSystem>(), "m_ExtraBallAry");
+            JsonNode extra = null;
+            var answer = server.CmdHandlers["GG_PROCESS"];
+            server.CmdHandlers["GG_PROCESS"] = (p, d) => { var r = answer(p, d); if ((string)d["command_name"] == "BINGO_MG_EXTRA_BUY") extra = r["game_data"]?.DeepClone(); return r; };
+            Func<bool> offered = () => Stage(host) == "ExtraBuyIdle" && bar.ExtraBuyButton.gameObject.activeInHierarchy && bar.ExtraBuyButton.interactable;
+            foreach (bool buy in new[] { true, false })
+            {
+                JsonNode draw = null;
+                double coins = 0;
+                for (int rounds = 0; draw?["next_extra_cost"] == null && rounds < 10; rounds++)
+                {
+                    Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; }));
+                    coins = Player.Coin;
+                    draw = Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
+                }
+                Assert.True(TestHost.Wait(offered));
+                double cost = buy ? (double)draw["next_extra_cost"] : 0;
+                extra = null;
+                if (buy)
+                {
+                    bar.ExtraBuyButton.onClick.Invoke();
+                    Assert.True(TestHost.Wait(() => extra != null));
+                    int ball = (int)extra["extra_num"];
+                    Assert.True(TestHost.Wait(() => extraBalls.Any(b => b.BallNumber == ball) && (extra["collect"] != null || offered())));
+                }
+                if (extra?["collect"] == null) bar.CollectButton.onClick.Invoke();
+                Assert.True(TestHost.Wait(() => extra?["collect"] != null));
+                Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; }));
+                Assert.Equal(coins - 4 * 5 - cost + (double)extra["total_win"], Player.Coin);
+                Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
+            }
         }
 
         // G94's info button opens its paytable, whose odds page shows the server's pays (GG_START_GAME's odds: a run of 3 or
