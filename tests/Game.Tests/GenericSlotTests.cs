@@ -248,6 +248,15 @@ namespace Game.Tests
             return null;
         }
 
+        // G96 entered from the lobby, the stand-in drawing balls a round and offering up to extraBalls (0: draws collected at once).
+        (G96_GameHost host, G96_DownBarCtrl bar) EnterBingo(int balls, int extraBalls)
+        {
+            server.BingoBalls = balls;
+            server.BingoExtraBalls = extraBalls;
+            Lobby.Enter("dalverexBingoBingo");
+            return (UnityEngine.Object.FindObjectOfType<G96_GameHost>(), UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>());
+        }
+
         // G96 bingo from the lobby: the down bar's play button sends the four cards with the draw (BINGO_MG_FALL_BALL);
         // the balls fall on them, the lines they complete are paid at the round's end (the server's win), the down bar
         // shows the round's win (of every card that pays) and the machine stands by again. With 50 of 75 balls drawn
@@ -255,11 +264,7 @@ namespace Game.Tests
         [Fact]
         public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsCompleteAndShowsTheirTotal()
         {
-            server.BingoBalls = 50;
-            server.BingoExtraBalls = 0; // draws collected at once
-            Lobby.Enter("dalverexBingoBingo");
-            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
-            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            var (host, bar) = EnterBingo(50, 0);
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             double coins = Player.Coin, won = 0;
             int rounds = 0, cardsPaid = 0;
@@ -283,11 +288,7 @@ namespace Game.Tests
         [Fact]
         public void BingoPlayButtonHoldOpensTheAutoSpinMenuWhoseCountPlaysThatManyRounds()
         {
-            server.BingoBalls = 4; // rounds that complete no line
-            server.BingoExtraBalls = 0;
-            Lobby.Enter("dalverexBingoBingo");
-            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
-            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            var (host, bar) = EnterBingo(4, 0); // rounds that complete no line
             var menu = bar.GetComponentInChildren<GG_AutoSpinHandler>(true);
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             bar.m_PlayBtnEvent.OnPointerDown(null);
@@ -310,11 +311,7 @@ namespace Game.Tests
         [Fact]
         public void BingoBigWinOpensTheShareWindow()
         {
-            server.BingoBalls = 50;
-            server.BingoExtraBalls = 0; // draws collected at once
-            Lobby.Enter("dalverexBingoBingo");
-            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
-            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            var (host, bar) = EnterBingo(50, 0);
             double win = 0;
             for (int rounds = 0; win < 4 * 5 * 10 && rounds < 20; rounds++)
             {
@@ -334,9 +331,7 @@ namespace Game.Tests
         [Fact]
         public void BingoDrawOneBallShortOffersAnExtraBallBoughtOnItsButtonThenCollected()
         {
-            Lobby.Enter("dalverexBingoBingo");
-            var host = UnityEngine.Object.FindObjectOfType<G96_GameHost>();
-            var bar = UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>();
+            var (host, bar) = EnterBingo(30, 3);
             var extraBalls = Field<G96_BallController[]>(UnityEngine.Object.FindObjectOfType<G96_BallsSystem>(), "m_ExtraBallAry");
             JsonNode extra = null;
             var answer = server.CmdHandlers["GG_PROCESS"];
