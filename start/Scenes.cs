@@ -265,8 +265,9 @@ namespace Start
             c = NewObject(name, parent).AddComponent(type);
             if (c == null) return null;
             s_Built++;
-            // A class that keeps a static reference to itself is one per scene: every field shares it.
-            if (type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == type)) s_SceneObjects[type] = c;
+            // A class that keeps a static reference to itself is one per scene: every field shares it; but never a widget (NGUI's
+            // UIButton.current, UITweener.current: each field a button or tween of its own).
+            if (!EngineHost.Widgets.Any(w => w.IsAssignableFrom(type)) && type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == type)) s_SceneObjects[type] = c;
             Fill(c, depth + 1);
             return c;
         }

@@ -71,6 +71,13 @@ namespace Game.Tests
             Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 0 && button.isEnabled));
             TestHost.Answered(server, "GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
             Assert.Equal(1, SpecialBonusCtrl.Instance.m_iSpecialBonusTime);
+
+            // Its countdown disables its own button only: the down bar's others stay on, and the friends button (tapped) opens its window.
+            DownBarManager bar = Find<DownBarManager>();
+            Assert.False(button.isEnabled);
+            Assert.All(new[] { bar.m_VIPButton, bar.m_FriendButton, bar.m_LeaderBoardsButton, bar.m_CouponCollectButton }, b => Assert.True(b.isEnabled));
+            bar.ClickFriendButton();
+            Assert.True(Wait(() => Find<FriendMessageWindow>() != null));
         }
 
         [Fact]

@@ -38,19 +38,26 @@ namespace Game.Tests
         public void ShopWindowListsTheProductsAndItsBuyButtonCreditsOnlyAPaidOrder()
         {
             var player = Boot();
-            double start = player.Coin; // after the daily bonus
+            // The down bar's special bonus, collected: its countdown disables its own button.
+            Assert.True(TestHost.Wait(() => SpecialBonusWindow.MonoRef.m_SpecialBonusButton.isEnabled));
+            TestHost.Answered(server, "GET_SPECIAL_BONUS", DownBarManager.MonoRef.ClickSpecialBonusBtn);
+            Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == player.Coin));
+            double start = player.Coin; // after the daily and special bonus
             TopBarManager.MonoRef.OpenCoinShopWindow();
             var shop = Shown<BuyCoinWindow>();
+            UIButton buy = shop.m_BuyList[1].m_BuyButton; // the row's button a tap reaches (OnClickBuyBtn_1) only while enabled
             Assert.True(TestHost.Wait(() => shop.m_BuyList[3].m_PriceLabel.text != string.Empty));
             Assert.Equal(new[] { "0.99", "4.99", "9.99", "19.99", "", "" }, shop.m_BuyList.Select(r => r.m_PriceLabel.text));
             Assert.Equal("299,400", shop.m_BuyList[1].m_TotalCoinsLabel.text); // 4.99's coins at the VIP 1 rate of 120%
             Assert.Equal("0 / 3300", shop.m_VipPointLabel.text); // the VIP points toward the table's last
 
+            Assert.True(buy.isEnabled);
             shop.OnClickBuyBtn_1(); // the store answers unpaid: nothing credited
             Assert.True(TestHost.Wait(() => !shop.IsBuying));
             Assert.Equal((start, start), (player.Coin, UserData.Instance.m_dCoinNum));
 
             PlatformStore.SetNextPurchasePaidForTest();
+            Assert.True(buy.isEnabled);
             shop.OnClickBuyBtn_1();
             Assert.True(TestHost.Wait(() => player.Coin == start + 299400 && UserData.Instance.m_dCoinNum == start + 299400));
             Assert.Equal("299,400", Shown<GetProductMessage>().m_ItemCoinLabel.text);
