@@ -375,6 +375,10 @@ namespace Start
             ((GameObject)Field(Field(Field(bag, "m_SkinItemGrid"), "m_SkinGridWrapContent"), "m_TargetItem")).AddComponent(T("Items.SkinItemRow"));
         }
 
+        // The bag's top tabs (TagTpye: all, slots, ocean king, skins), whose taps message the bag (TabButtonPress).
+        [Holds("Items.BagWindowCtrl")]
+        static void BagTabs(Component bag) { SetField(bag, "m_TopTabManager", Tabs(bag, bag.gameObject, "m_TopTabManager", 4, "TabButtonPress")); }
+
         // A skin tile (the skin rows copy "SkinItem").
         [Prefab("SkinItem")]
         static void SkinTile(GameObject prefab) { prefab.AddComponent(T("Items.SkinItemObjCtrl")); }

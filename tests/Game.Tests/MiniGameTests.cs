@@ -406,7 +406,7 @@ namespace Game.Tests
             // The skin tab lists the owned gun skins (the default one equipped, the second gun); a tile's tap shows its name, and
             // its use equips it, in the bag and for the fish table's gun.
             BagWindowCtrl bag = Find<BagWindowCtrl>();
-            bag.TabButtonPress((int)BagWindowCtrl.TagTpye.SKIN);
+            ((TabButtonManager)Own(bag, "m_TopTabManager")).m_TabButtonList[(int)BagWindowCtrl.TagTpye.SKIN].SendMessage("OnClick"); // its tab
             SkinItemObjCtrl[] tiles = null;
             Assert.True(Wait(() => (tiles = bag.GetComponentsInChildren<SkinItemObjCtrl>().Where(t => t.m_SkinItemInfoDynamic != null).ToArray()).Length == 2));
             Assert.Equal(new[] { "Classic Cannon", "Twin Cannon" }, tiles.Select(t => t.m_SkinItemInfoStatic.Title));
