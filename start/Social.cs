@@ -209,6 +209,10 @@ namespace Start
                 ((System.Collections.IList)Field(hud, "m_HUDBaseList")).Add(Prefab(name, "AchievementHUD"));
         }
 
+        /// <summary>The jackpot winner's banner: its coin label, which its count-up counts the win on.</summary>
+        [Holds("JackpotHUD")]
+        static void JackpotBannerCoins(Component hud) { WholeCountUp(hud, "m_CoinLabel", "m_NumberAnimationCurve"); }
+
         /// <summary>Each [Serializable] object of the class's fields, made whole (Unity keeps one for each; see Serialized): a
         /// HUD's enter and exit settings, the top bar jackpot screen's winner slide, coin and tweens.</summary>
         [Holds("HUDBase", "TopbarJackpotScreen")]

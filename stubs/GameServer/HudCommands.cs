@@ -34,6 +34,7 @@ namespace GameServer
 		readonly Dictionary<string, Dictionary<Player, double>> m_rankScores = new Dictionary<string, Dictionary<Player, double>>();
 		public int[] RankRewards = { 1000000, 500000, 200000 };
 		public int RankVipLimit = 2;
+		public float JackpotWinnerHudStayTime = 30; // the settings' jackpot_winner_hud_staytime: seconds a winner's banner stays up (the client's default)
 
 		/// <summary>A slot spin's win for p: adds to today's and the all-time total win (and league points while the league
 		/// runs), raises the single-win bests.</summary>

@@ -349,7 +349,7 @@ namespace GameServer
 				["resend_ncube_during"] = 0.1, ["resend_ncube_during_max"] = 20,
 				["errormsg_times_max"] = 3, ["ban_cmd_fail_threshold"] = 4,
 				["achievement_update_rate"] = AchievementUpdateRate, ["achievement_save_rate"] = AchievementSaveRate,
-				["max_vp_point"] = 6 * VipLevelPoints,
+				["max_vp_point"] = 6 * VipLevelPoints, ["jackpot_winner_hud_staytime"] = JackpotWinnerHudStayTime,
 				["no_show_logo_area"] = new JsonArray(), ["is_ingame_community_open_android"] = true,
 			};
 		}

@@ -185,28 +185,32 @@ namespace Game.Tests
             Assert.InRange(shown(icon.GetJackpotCounter.m_CoinLabelAnimation), witch, witch + 5 * Time.time); // counted up at 5 a second
             Assert.True(TestHost.Wait(() => shown(UnityEngine.Object.FindObjectOfType<HRCIcon>().m_JackpotNumLabel) >= all));
 
-            // Wins after the login's list come as banners at the next poll, one at a time, newest first.
-            ArgsCtrl.Instance.m_fJackpotWinnerHUDStayTime = 1f; // args.sc's jackpot_winner_hud_staytime (the stand-in's args leave it 0)
-            var banners = new System.Collections.Generic.List<string>();
+            // Wins after the login's list come as banners at the next poll, one at a time, newest first, each up for the settings'
+            // stay time with the win counted up on its coin label.
+            var banners = new System.Collections.Generic.List<(string, string, float)>();
             bool showing = false;
+            (string name, string coin, float since) up = default;
             Func<int, bool> shownUntil = count => TestHost.Wait(() =>
             {
                 var playing = UnityEngine.Object.FindObjectsOfType<JackpotHUD>();
                 Assert.True(playing.Length <= 1);
-                if (playing.Length > 0 && !showing) banners.Add(playing[0].m_NickNameLabel.text);
+                if (playing.Length > 0 && !showing) up = (playing[0].m_NickNameLabel.text, null, Time.time);
+                if (playing.Length > 0) up.coin = playing[0].m_CoinLabel.text;
+                else if (showing) banners.Add((up.name, up.coin, Time.time - up.since));
                 showing = playing.Length > 0;
                 return banners.Count >= count && !showing && !HUDManager.Instance.HUDIsPlay;
-            }, 60 * 60);
+            }, 60 * 60 * (count + 1));
             foreach (string name in new[] { "Ann", "Bob", "Cy" }) server.JackpotWon(server.AddPlayer(name), "dalverexDayOfTheDead", 50000, "grand");
             Assert.True(shownUntil(3));
-            Assert.Equal(new[] { "Cy", "Bob", "Ann" }, banners);
+            Assert.Equal(new[] { ("Cy", "50,000"), ("Bob", "50,000"), ("Ann", "50,000") }, banners.Select(b => (b.Item1, b.Item2)));
+            Assert.All(banners, b => Assert.InRange(b.Item3, server.JackpotWinnerHudStayTime, server.JackpotWinnerHudStayTime + 3));
 
             // The next lists hold the same wins and one new: only the new one shows.
             server.JackpotWon(server.AddPlayer("Dee"), "dalverexWitchForest", 80000, "major");
             banners.Clear();
             Assert.True(shownUntil(1));
             Assert.False(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotHUD>() != null, 60 * 25));
-            Assert.Equal(new[] { "Dee" }, banners);
+            Assert.Equal(new[] { ("Dee", "80,000") }, banners.Select(b => (b.Item1, b.Item2)));
         }
     }
 }
