@@ -320,6 +320,21 @@ namespace Start
             Fill(shop, 1);
         }
 
+        /// <summary>The player board a jackpot winners' row opens (laid out on screen: a rect transform, as the rows are; its texts),
+        /// hidden until shown.</summary>
+        [Holds("JallaNia.PlayerUIManager")]
+        static void PlayerBoard(Component ui)
+        {
+            Component board = NewObject("m_FreePlayerProfile", ui.transform).AddComponent(T("JallaNia.PlayerProfileUI"));
+            board.gameObject.AddComponent<RectTransform>();
+            board.gameObject.SetActive(false);
+            SetField(ui, "m_FreePlayerProfile", board);
+            Fill(board, 1);
+        }
+
+        [Holds("JallaNia.JackpotListBox")]
+        static void WinnerRow(Component row) { row.gameObject.AddComponent<RectTransform>(); }
+
         /// <summary>The tool panel (its buttons and their texts slide in and out: laid out on screen, rect transforms; its
         /// arrow fades with the panel's alpha toggle, whose pictures here are none) and the activity mission panel.</summary>
         [Holds("JallaNia.TogglePosition")]

@@ -72,6 +72,10 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => Field<GameObject>(jp, "m_Openview").activeSelf && Field<bool>(jp, "m_IsWinnerListShowing")));
                 Assert.Single(run.Server.FishJackpotWins);
                 Assert.Equal((run.Me.Level, run.Me.Coin), (first.PlayerInfo.level, first.PlayerInfo.coin)); // the winner's level and coins
+                first.OnClickBox(); // the row's tap opens the winner's player board
+                PlayerProfileUI profile = Field<PlayerProfileUI>(PlayerUIManager.Instance, "m_FreePlayerProfile");
+                Assert.True(profile.gameObject.activeInHierarchy);
+                Assert.Equal(int.Parse(run.Me.ArkId).ToString(), profile.PlayerID);
 
                 // A second win at the table: its board (the pooled one again) ends on its collect too and counts into the seat.
                 run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
