@@ -47,14 +47,24 @@ namespace Game.Tests
         /// <summary>The machine's spin button: off (blocked) or on.</summary>
         static bool SpinButtonOff() => Own(Find<QUAVATO.InputControllerEx>(), "m_SpinBtnStatus") is QUAVATO.InputControllerEx.SpinStatus.BlockSpin;
 
-        /// <summary>Runs frames until done, tapping the machine's spin button whenever the machine is ready to spin and the button is on.</summary>
-        static bool SpinUntil(Func<bool> done)
+        /// <summary>Runs frames until done, tapping the down bar's spin button (AutoPlayComboBtn) once the machine has stood ready to
+        /// spin for a pause (seconds: a player watching the last win counted), the button on and shown (a tap reaches no hidden one).</summary>
+        static bool SpinUntil(Func<bool> done, float pause = 0)
         {
+            float ready = -1;
             return Wait(() =>
             {
                 if (done()) return true;
-                if (QUAVATO.MainGameHostEx.MonoRef?.NowGameStatus == QUAVATO.MainGameHostEx.GameStatus.ReadyToSpin && !SpinButtonOff())
-                    Find<QUAVATO.InputControllerEx>()?.OnClickSpinButton();
+                if (QUAVATO.MainGameHostEx.MonoRef?.NowGameStatus != QUAVATO.MainGameHostEx.GameStatus.ReadyToSpin) { ready = -1; return false; }
+                if (ready < 0) ready = Time.time;
+                var spin = Find<QUAVATO.BottomBar>()?.SpinButton as QUAVATO.AutoPlayComboBtn;
+                if (Time.time - ready >= pause && !SpinButtonOff() && spin != null && spin.gameObject.activeInHierarchy)
+                {
+                    spin.OnPress(true);
+                    spin.OnPress(false);
+                    spin.OnClick();
+                    ready = -1;
+                }
                 return false;
             });
         }
@@ -258,10 +268,11 @@ namespace Game.Tests
 
         // The centre's arena tile opens the arena lobby; a room's tile downloads its game, then opens the room's window,
         // whose join takes a seat for the room's tickets and starts the room's machine on the seat's balance (ARENA_SPIN_EX;
-        // the player's coins stay) until it can't pay a bet: the finished window shows. Every board wins (five times the bet),
-        // which ranks the run first. Back in the arena lobby, the run's prize waits in its window and is collected once, and
-        // the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST), the room's tile his best rank. A second run (its top bar names the room's rivals), given
-        // up by the top bar's settlement, pays its rank's prize, and the history lists both runs.
+        // the player's coins stay), spun by the down bar's spin button until it can't pay a bet: the finished window shows. Every
+        // board wins (five times the bet), which ranks the run first. Back in the arena lobby, the run's prize waits in its window
+        // and is collected once, and the champions board shows the player (GET_ARENA_ALL_CHAMPION_LIST), the room's tile his best
+        // rank. A second run (its top bar names the room's rivals) is played out the same way; a third, given up by the top bar's
+        // settlement, pays its rank's prize, and the history lists the three runs.
         [Fact]
         public void ArenaRunPlaysItsBalanceToTheEndAndItsPrizeIsCollectedOnce()
         {
@@ -277,10 +288,7 @@ namespace Game.Tests
             room.ClickJoinBtn();
             Assert.True(Wait(() => Find<ArenaRoomInfoWindow>() != null));
             Find<ArenaRoomInfoWindow>().ClickEnter(null);
-            Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexWitchForest")), log.ToString());
-
-            Assert.True(SpinUntil(() => Find<ArenaGameFinishedWindow>() != null), log.ToString());
-            Assert.Equal(0, ArenaCtrl.s_monoRef.GetBalance());
+            PlayToTheEnd();
             Assert.Equal(coins, player.Coin);
 
             Find<ArenaGameFinishedWindow>().ClickToLobby();
@@ -302,19 +310,39 @@ namespace Game.Tests
             Assert.True(Wait(() => (run = Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().SingleOrDefault()) != null));
             Assert.Equal((player.Nickname, "500", "50,000"), (run.m_UserNameLabel.text, run.m_ScoreLabel.text, run.m_Prize.m_CoinNumLabel.text));
 
-            // A second run, whose top bar ranks it below the room's named rivals, given up by its settlement: the history lists both runs.
+            // A second run, whose top bar ranks it below the room's named rivals before its first spin, played to its end the same
+            // way (first again: 50,000); a third, given up by its settlement (third: 10,000). The history lists the three runs.
             Find<ArenaLobbyRoom>().ClickJoinBtn();
             Assert.True(Wait(() => Find<ArenaRoomInfoWindow>() != null));
             Find<ArenaRoomInfoWindow>().ClickEnter(null);
             Assert.True(Wait(() => Find<ArenaTopBar>()?.GetComponentsInChildren<UILabel>().Any(l => l.name == "m_NickNameLabel" && l.text == "Rival 1") == true), log.ToString());
+            PlayToTheEnd();
+            Find<ArenaGameFinishedWindow>().ClickToLobby();
+            Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString());
+            Find<ArenaCollectPrizeWindow>().OnClickCollect();
+            Assert.True(Wait(() => player.Coin == coins + 100000 && Find<ArenaCollectPrizeWindow>() == null));
+            Find<ArenaLobbyRoom>().ClickJoinBtn();
+            Assert.True(Wait(() => Find<ArenaRoomInfoWindow>() != null));
+            Find<ArenaRoomInfoWindow>().ClickEnter(null);
+            Assert.True(Wait(() => Find<ArenaTopBar>() != null), log.ToString());
             Find<ArenaTopBar>().ClickSettlementBtn();
             Assert.True(Wait(() => Find<ArenaGameFinishedWindow>() != null), log.ToString());
             Find<ArenaGameFinishedWindow>().ClickToLobby();
-            Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString()); // its prize (third: 10,000)
+            Assert.True(Wait(() => Scene() == "Arena" && Find<ArenaCollectPrizeWindow>() != null), log.ToString());
             Find<ArenaCollectPrizeWindow>().OnClickCollect();
-            Assert.True(Wait(() => player.Coin == coins + 60000 && Find<ArenaCollectPrizeWindow>() == null));
+            Assert.True(Wait(() => player.Coin == coins + 110000 && Find<ArenaCollectPrizeWindow>() == null));
             Find<ArenaLobby>().OnClickHistoryBtn();
-            Assert.True(Wait(() => Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().Select(r => r.m_ScoreLabel.text).OrderBy(t => t).SequenceEqual(new[] { "0", "500" }) == true));
+            Assert.True(Wait(() => Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().Select(r => r.m_ScoreLabel.text).OrderBy(t => t).SequenceEqual(new[] { "0", "500", "500" }) == true));
+
+            // A run's winning spins, tapped on the down bar's spin button, each after its win is counted (2 s: the count's 1.5 s
+            // and the arena win number's dialog closing), to the finished window: the down bar and its spin button stay on.
+            void PlayToTheEnd()
+            {
+                Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexWitchForest")), log.ToString());
+                Assert.True(SpinUntil(() => Find<ArenaGameFinishedWindow>() != null, 2), log.ToString());
+                Assert.Equal(0, ArenaCtrl.s_monoRef.GetBalance());
+                Assert.True(Find<QUAVATO.BottomBar>()?.SpinButton.gameObject.activeInHierarchy);
+            }
         }
 
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
