@@ -400,7 +400,7 @@ namespace Start
 
         // The gashapon (PopUpMessage/FH_CACHAPON): its machine and price button prefabs, one machine background material; its
         // animator with the clip event relay on one object: a bought draw ("winend") takes it to its closing clip, whose event
-        // (PlayTarget) opens the prize window.
+        // (PlayTarget) opens the prize window; the prizes' collect ("winstart") takes it back to its opening state.
         [Prefab("PopUpMessage/FH_CACHAPON")]
         static void GashaponWindow(GameObject prefab) { prefab.AddComponent(T("Cachapon.FH_CachaponWindow")); }
 
@@ -412,6 +412,7 @@ namespace Start
             SetField(window, "m_BgParticleMaterial", new Material[1]);
             Animator animator = AnimationEvents(window, "m_WindowAniEvent", "Cachapon.FH_CachaponAniEvent", "m_WindowAni");
             animator.SetTransition("winend", "CachaponUI_end");
+            animator.SetTransition("winstart", "CachaponUI_start"); // a collected draw's prizes take it back (the next draw ends it again)
             ClipEvent(animator, "CachaponUI_end", "PlayTarget");
         }
 
@@ -460,6 +461,9 @@ namespace Start
             SetField(Field(card, "m_TweenPos"), "eventReceiver", window.gameObject);
             SetField(Field(card, "m_TweenPos"), "callWhenFinished", "ItemTweenFinish");
             ((UnityEngine.Events.UnityEvent)Field(Field(card, "m_AniEvent"), "m_AnimationTarget")).AddPersistentListener(window, "ItemOpenFinish");
+            // The cards' grid: five a line, as the window lays them out (its m_iColume).
+            Inner(window, "m_RewardRootGrid", "UIGrid");
+            SetField(Field(window, "m_RewardRootGrid"), "maxPerLine", 5);
         }
 
         // A prize card: its move and scale (still

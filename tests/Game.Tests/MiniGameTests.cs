@@ -218,10 +218,10 @@ namespace Game.Tests
         public void GashaponDrawSpendsTheMachinesGemsAndItsPrizeWindowCreditsThePrizes()
         {
             FishLobby();
-            Player.Gem = 95;
+            Player.Gem = 185;
             FH_LobbyRightRoot.Instance.OnClickCachaponBtn();
 
-            // The server's machine: a 10-draw for 90 gems of the player's 95 is affordable (white).
+            // The server's machine: a 10-draw for 90 gems of the player's 185 is affordable (white).
             FH_CachaponBtnCtrl[] buttons = null;
             Assert.True(Wait(() => (buttons = UnityEngine.Object.FindObjectsOfType<FH_CachaponBtnCtrl>()).Length == 2 && buttons[0].m_CurrencyLabel.text != string.Empty));
             Array.Sort(buttons, (a, b) => a.m_iBtnIndex - b.m_iBtnIndex);
@@ -237,29 +237,46 @@ namespace Game.Tests
             Find<FH_CachaponInfoWindow>().CloseInfoMessage();
             Assert.True(Wait(() => Find<FH_CachaponInfoWindow>() == null));
 
-            // Draw it and confirm: the server charges 90 gems and pays ten prizes (coins); the machine shows the 5 gems left
-            // and both prices (10, 90) are now out of reach. The confirm panel, once up, is put away by its OK.
-            double coin = Player.Coin;
-            buttons[1].OnClickPriceBtn();
-            var confirm = (TweenScale)typeof(FH_CachaponWindow).GetField("m_ConfirmTweenScale", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<FH_CachaponWindow>());
-            Assert.True(Wait(() => !confirm.enabled));
-            TestHost.Answered(server, "BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
-            Assert.Equal(Vector3.zero, confirm.transform.localScale);
-            Assert.Equal(5, Player.Gem);
-            Assert.True(Player.Coin >= coin + 10 * 1000);
-            Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
-            // The draw's clip opens the prize window with its ten cards; they move to their places and open one by one (their
-            // clips' events), then collected, the game's coins are the server's, and the gashapon takes draws again (its close button back).
-            FH_CachaponRewardWindow prize = null;
-            Assert.True(Wait(() => (prize = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 10));
-            var collect = (UIButton)typeof(FH_CachaponRewardWindow).GetField("m_CollectBtn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(prize);
-            Assert.True(Wait(() => collect.isEnabled));
-            Assert.All(prize.GetComponentsInChildren<FH_CachaponRewardItemCtrl>(), c => Assert.True(c.m_bOpenFinished));
+            // Draw it and confirm: the server charges 90 gems and pays ten prizes (coins). The confirm panel, once up, is put away
+            // by its OK. The draw's clip opens the prize window with its ten cards; they move to their places, two lines of five
+            // cells of its grid about its middle, and open one by one (their clips' events), then collected, the game's coins are
+            // the server's, and the gashapon takes draws again (its close button back).
+            var confirm = (TweenScale)Own(Find<FH_CachaponWindow>(), "m_ConfirmTweenScale");
+            var close = (BoxCollider)Own(Find<FH_CachaponWindow>(), "m_CloseBtnCollider");
+            FH_CachaponRewardWindow DrawTen()
+            {
+                double coin = Player.Coin, gem = Player.Gem;
+                buttons[1].OnClickPriceBtn();
+                Assert.True(Wait(() => !confirm.enabled));
+                TestHost.Answered(server, "BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
+                Assert.Equal(Vector3.zero, confirm.transform.localScale);
+                Assert.Equal(gem - 90, Player.Gem);
+                Assert.True(Player.Coin >= coin + 10 * 1000);
+                FH_CachaponRewardWindow window = null;
+                Assert.True(Wait(() => (window = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 10));
+                var collect = (UIButton)Own(window, "m_CollectBtn");
+                Assert.True(Wait(() => collect.isEnabled));
+                Assert.All(window.GetComponentsInChildren<FH_CachaponRewardItemCtrl>(), c => Assert.True(c.m_bOpenFinished));
+                return window;
+            }
+            FH_CachaponRewardWindow prize = DrawTen();
+            var grid = (UIGrid)Own(prize, "m_RewardRootGrid");
+            Assert.Equal(Enumerable.Range(0, 10).Select(i => ((i % 5 - 2) * grid.cellWidth, (i < 5 ? 0.5f : -0.5f) * grid.cellHeight)),
+                prize.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Select(c => (Mathf.Round(c.transform.localPosition.x), Mathf.Round(c.transform.localPosition.y))));
             prize.ClickCollectBtn();
             Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
-            var close = (BoxCollider)typeof(FH_CachaponWindow).GetField("m_CloseBtnCollider", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<FH_CachaponWindow>());
             Assert.Equal(Vector3.one, close.transform.localScale);
+
+            // A second draw in the same window: its prizes show too and, collected, reach the top bar's coins; the machine shows the
+            // 5 gems left and both prices (10, 90) are now out of reach; the window's close button closes it.
+            DrawTen().ClickCollectBtn();
+            Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
+            Assert.True(Wait(() => TopBarManager.MonoRef.m_CoinBank.m_CoinNumber.dTargetNumber == Player.Coin));
+            Assert.All(buttons, b => Assert.Equal(Color.red, b.m_CurrencyLabel.color));
+            Assert.True(close.enabled && close.transform.localScale == Vector3.one);
+            Find<FH_CachaponWindow>().ClickXBtn();
+            Assert.True(Wait(() => Find<FH_CachaponWindow>() == null));
         }
 
         [Fact]
