@@ -234,6 +234,11 @@ namespace Start
             Asset(pack, "m_CollectParticleTempObject", "BezierCurve");
             Inner(pack, "m_ScoreRateLabel", "UILabel");
             LabelFormat((Component)Field(pack, "m_ScoreRateLabel"), "Score x{0}");
+            // The flight's curve (linear), to the pack's timer (its animator, whose hit the flight's end plays).
+            Inner(pack, "m_TimerAnimator", "Animator");
+            Component flight = ((Transform)Field(pack, "m_CollectParticleTempObject")).GetComponent(T("BezierCurve"));
+            SetField(flight, "m_AnimationCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            SetField(flight, "m_EndTf", ((Component)Field(pack, "m_TimerAnimator")).transform);
         }
 
         /// <summary>Sets a label's text: the format its code fills in.</summary>

@@ -15,9 +15,11 @@ namespace Game.Tests
     public class EventTests : IDisposable
     {
         StandInServer server;
+        readonly System.IO.TextWriter console = Console.Out;
 
         public void Dispose()
         {
+            Console.SetOut(console);
             EngineHost.Reset();
             server?.Dispose();
         }
@@ -26,6 +28,7 @@ namespace Game.Tests
         static T Find<T>() where T : UObject => UObject.FindObjectOfType<T>();
         static T[] All<T>() where T : UObject => UObject.FindObjectsOfType<T>();
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
+        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 
         /// <summary>From the lobby (the start's run), the top bar's event button opens the window on its first event; then the
         /// menu item of the event opens its page.</summary>
@@ -212,23 +215,47 @@ namespace Game.Tests
         [Fact]
         public void CheerOnPackIsBoughtOnlyWhenPaidAndLengthensTheBuff()
         {
+            var log = new System.IO.StringWriter();
             var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
+            Console.SetOut(log);
             TestHost.Answered(server, "GET_CHEER_ON_SALE", () => page.ClickCheerUp());
-            Func<EventSystem_CheerOnUnitPack> pack = () => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[0];
-            Assert.Equal("Score x2", pack().GetComponentsInChildren<UILabel>().Single(l => l.name == "m_ScoreRateLabel").text); // the pack's rate
+            Func<int, EventSystem_CheerOnUnitPack> pack = i => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[i];
+            Assert.Equal("Score x2", pack(0).GetComponentsInChildren<UILabel>().Single(l => l.name == "m_ScoreRateLabel").text); // the pack's rate
 
             // Unpaid: nothing credited (the window asks for its packs again, which opens them). Paid: the pack's coins and an
             // hour of buff.
             double coin = Player.Coin;
-            TestHost.Answered(server, "GET_CHEER_ON_SALE", () => TestHost.Answered(server, "MAKE_ORDER", () => pack().ClickPurchase()));
+            TestHost.Answered(server, "GET_CHEER_ON_SALE", () => TestHost.Answered(server, "MAKE_ORDER", () => pack(0).ClickPurchase()));
             Assert.Equal(coin, Player.Coin);
             PlatformStore.SetNextPurchasePaidForTest();
-            TestHost.Answered(server, "COMMIT_PURCHASE", () => pack().ClickPurchase());
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => pack(0).ClickPurchase());
             Assert.Equal(coin + 49500, Player.Coin);
             JSON rank = null;
             NetCnct.Instance.SendCmd(CMD.GET_CHEER_ON_SALE, new JSON(), (t, s, d, sn, w, e) => rank = d.ToJSON("data"));
             Assert.True(Wait(() => rank != null));
             Assert.InRange(rank.ToDouble("total_cheer_on_time"), 3590, 3600);
+            // The bought-product window's get: the bought buff flies to the pack's timer (a copy of its particle along its curve),
+            // whose hit plays; the copy is then destroyed. A second pack, paid once the packs are open again, flies the same way;
+            // neither throws.
+            void BuffFlies(EventSystem_CheerOnUnitPack bought)
+            {
+                GetProductMessage got = null;
+                Assert.True(Wait(() => (got = Find<GetProductMessage>()) != null));
+                got.OnGetClick();
+                BezierCurve flight = null;
+                Assert.True(Wait(() => (flight = bought.GetComponentsInChildren<BezierCurve>().FirstOrDefault(b => b.transform != Own(bought, "m_CollectParticleTempObject"))) != null), log.ToString());
+                var timer = (Animator)Own(bought, "m_TimerAnimator");
+                Assert.True(Wait(() => timer.GetBool("hit")), log.ToString());
+                Assert.Equal(timer.transform, flight.m_EndTf);
+                Assert.Equal(timer.transform.position, flight.m_TweenTarget.position);
+                Assert.True(Wait(() => flight == null));
+            }
+            BuffFlies(pack(0));
+            PlatformStore.SetNextPurchasePaidForTest();
+            Assert.True(Wait(() => ((UIButton)Own(pack(1), "m_PurchaseBtn")).isEnabled));
+            TestHost.Answered(server, "COMMIT_PURCHASE", () => pack(1).ClickPurchase());
+            BuffFlies(pack(1));
+            Assert.DoesNotContain("Exception", log.ToString());
             // Closed, the window leaves no handler on the bought-product window's event (a later purchase's close called it).
             Find<EventSystem_CheerOnMessageWindow>().ClickXButton();
             Assert.True(Wait(() => Find<EventSystem_CheerOnMessageWindow>() == null));
