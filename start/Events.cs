@@ -234,6 +234,11 @@ namespace Start
             Asset(pack, "m_CollectParticleTempObject", "BezierCurve");
             Inner(pack, "m_ScoreRateLabel", "UILabel");
             LabelFormat((Component)Field(pack, "m_ScoreRateLabel"), "Score x{0}");
+            // The flight's curve (linear), to the pack's timer (its animator, whose hit the flight's end plays).
+            Inner(pack, "m_TimerAnimator", "Animator");
+            Component flight = ((Transform)Field(pack, "m_CollectParticleTempObject")).GetComponent(T("BezierCurve"));
+            SetField(flight, "m_AnimationCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            SetField(flight, "m_EndTf", ((Component)Field(pack, "m_TimerAnimator")).transform);
         }
 
         /// <summary>Sets a label's text: the format its code fills in.</summary>
@@ -404,7 +409,7 @@ namespace Start
 
         // The gashapon (PopUpMessage/FH_CACHAPON): its machine and price button prefabs, one machine background material; its
         // animator with the clip event relay on one object: a bought draw ("winend") takes it to its closing clip, whose event
-        // (PlayTarget) opens the prize window.
+        // (PlayTarget) opens the prize window; the prizes' collect ("winstart") takes it back to its opening state.
         [Prefab("PopUpMessage/FH_CACHAPON")]
         static void GashaponWindow(GameObject prefab) { prefab.AddComponent(T("Cachapon.FH_CachaponWindow")); }
 
@@ -416,6 +421,7 @@ namespace Start
             SetField(window, "m_BgParticleMaterial", new Material[1]);
             Animator animator = AnimationEvents(window, "m_WindowAniEvent", "Cachapon.FH_CachaponAniEvent", "m_WindowAni");
             animator.SetTransition("winend", "CachaponUI_end");
+            animator.SetTransition("winstart", "CachaponUI_start"); // a collected draw's prizes take it back (the next draw ends it again)
             ClipEvent(animator, "CachaponUI_end", "PlayTarget");
         }
 
@@ -464,6 +470,9 @@ namespace Start
             SetField(Field(card, "m_TweenPos"), "eventReceiver", window.gameObject);
             SetField(Field(card, "m_TweenPos"), "callWhenFinished", "ItemTweenFinish");
             ((UnityEngine.Events.UnityEvent)Field(Field(card, "m_AniEvent"), "m_AnimationTarget")).AddPersistentListener(window, "ItemOpenFinish");
+            // The cards' grid: five a line, as the window lays them out (its m_iColume).
+            Inner(window, "m_RewardRootGrid", "UIGrid");
+            SetField(Field(window, "m_RewardRootGrid"), "maxPerLine", 5);
         }
 
         // A prize card: its move and scale (still
