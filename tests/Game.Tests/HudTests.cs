@@ -39,11 +39,15 @@ namespace Game.Tests
         static void Tap(Component tabs, int index) { ((TabButtonManager)tabs).m_TabButtonList[index].SendMessage("OnClick"); }
 
         // A reached achievement's reward waiting: the down bar's profile red dot lights at the lobby's next notice poll
-        // (GET_SOCIAL_NOTICE), the own profile's achievements tab shows its dot, and the tab's tap puts both out.
+        // (GET_SOCIAL_NOTICE), the own profile's achievements tab shows its dot, and the tab's tap puts both out. The profile
+        // also shows the PK tickets held and the slot spins, total win and best single win the server counted.
         [Fact]
         public void AnAchievementsWaitingRewardLightsTheProfilesRedDotsUntilItsTabOpens()
         {
-            Boot();
+            var player = Boot();
+            player.Spins = 2;
+            server.SlotWon(player, 3000);
+            server.SlotWon(player, 2500);
             TopBarManager.MonoRef.OpenToolWindow();
             TestHost.Answered(server, "UPDATE_ACHIEVEMENT_SCORE_ON_GENERAL", Shown<SettingMessageWindow>().RateOurAppButton); // "000701" reached
             Shown<SettingMessageWindow>().ClickXButton();
@@ -52,6 +56,8 @@ namespace Game.Tests
             Assert.True(downDot.activeSelf);
             UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
             var profile = Shown<ProfileMessageWindow>();
+            Assert.True(TestHost.Wait(() => profile.m_NickName.text.Length > 0));
+            Assert.Equal(("10", "2", "5,500", "3,000"), (profile.m_Ticket.text, profile.m_TotalSpins.text, profile.m_TotalWin.text, profile.m_SingleWin.text));
             GameObject tabDot = profile.m_AchievementRedDotNotice.transform.Find("RedDotSprite").gameObject;
             Assert.True(TestHost.Wait(() => tabDot.activeSelf));
             Tap(profile.m_TabButtonManager, 1);
@@ -119,21 +125,6 @@ namespace Game.Tests
             Assert.Equal(("3,000 / 2,750", "0 VP to go"), (page.m_VipPointLabel.text, page.m_NeedVipPoint.text));
             Assert.Equal(("crown6", "UIVIP_select_bg-1"), (page.m_NextVipMono.m_SymbolSp.mSprite.spriteName, page.m_NowVIPBg.GetComponent<UISprite>().spriteName));
             Assert.True(TestHost.Wait(() => page.m_ScrollBar.m_FrontSprite.fillAmount == 1f, 600));
-        }
-
-        // The own profile's tickets, spins, total win and best single win: the PK tickets held, the slot spins and wins the
-        // server counted.
-        [Fact]
-        public void OwnProfileShowsTheTicketsSpinsAndWinsTheServerCounted()
-        {
-            var player = Boot();
-            player.Spins = 2;
-            server.SlotWon(player, 3000);
-            server.SlotWon(player, 2500);
-            UnityEngine.Object.FindObjectOfType<FH_Profile>().OnClickProfileBtn();
-            var profile = Shown<ProfileMessageWindow>();
-            Assert.True(TestHost.Wait(() => profile.m_NickName.text.Length > 0));
-            Assert.Equal(("10", "2", "5,500", "3,000"), (profile.m_Ticket.text, profile.m_TotalSpins.text, profile.m_TotalWin.text, profile.m_SingleWin.text));
         }
 
         [Fact]
