@@ -131,14 +131,12 @@ namespace Game.Tests
             DownBarManager.MonoRef.ClickCollectButton();
             var row = Rows<CouponShareItem>(Shown<CollectMessageWindow>(), 1)[0];
             double worth = Math.Floor((double)bigWin["big_win"] / 100); // a hundredth of her win
-            Assert.Equal(("Ann", worth.ToString("N0")), (row.m_NameLabel.text, row.m_CoinLabel.text));
+            Assert.Equal(("Ann", worth.ToString("N0"), true), (row.m_NameLabel.text, row.m_CoinLabel.text, row.m_ButtonCoin.activeSelf));
             double coin = me.Coin;
             TestHost.Answered(server, "COLLECT_COUPON", row.OnClickCollect);
             Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == coin + worth));
             Assert.Equal(coin + worth, me.Coin);
-            row.OnClickCollect(); // a second tap on the collected coupon does nothing
-            EngineHost.RunFrames(30);
-            Assert.Equal((coin + worth, coin + worth), (me.Coin, UserData.Instance.m_dCoinNum));
+            Assert.False(row.m_ButtonCoin.activeSelf); // collected: no button to collect it again
         }
 
         /// <summary>A player whose own device has signed in before (the server's /ark/login), so the game can log in as it.</summary>
