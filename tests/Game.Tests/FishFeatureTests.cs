@@ -14,7 +14,6 @@ namespace Game.Tests
     // ranking or stickers): the jackpot pool and its bet gate, emoji stickers, the daily ranking of the table's wins.
     public class FishFeatureTests
     {
-        static T Field<T>(object o, string name) { return FishRun.Field<T>(o, name); }
 
         static void TapSea() { WeaponManager.Instance.PlayerShoot(new Vector2(640f, 400f), -1); } // as the start's run taps it
 
@@ -24,8 +23,8 @@ namespace Game.Tests
             using (var run = new FishRun("normal"))
             {
                 var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
-                Text pool = Field<Text>(jp, "m_EnableTxt");
-                GameObject closed = Field<GameObject>(jp, "m_DisableObj");
+                Text pool = TestHost.Field<Text>(jp, "m_EnableTxt");
+                GameObject closed = TestHost.Field<GameObject>(jp, "m_DisableObj");
                 Func<string> serverPool = () => run.Server.FishJackpot.ToString("#,0");
 
                 // Three shots at the chosen bet (100) add 1% each; the next poll (10 s) counts up to that pool.
@@ -52,24 +51,24 @@ namespace Game.Tests
             {
                 var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
                 PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
-                Assert.True(TestHost.Wait(() => !Field<GameObject>(jp, "m_DisableObj").activeSelf));
+                Assert.True(TestHost.Wait(() => !TestHost.Field<GameObject>(jp, "m_DisableObj").activeSelf));
                 run.Server.FishJackpotHit = run.Server.FishJackpot + 1; // this shot's 2 fill it
                 run.Me.Level = 3;
                 double coin = run.Me.Coin, pool = run.Server.FishJackpot + 2;
                 TapSea();
                 JackpotWinner board = null;
                 Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
-                Assert.Equal(pool.ToString("N0"), Field<Text>(board, "m_AwardText").text);
+                Assert.Equal(pool.ToString("N0"), TestHost.Field<Text>(board, "m_AwardText").text);
                 Assert.Equal(coin - 200 + pool, run.Me.Coin);
                 Assert.Equal(1000000, run.Server.FishJackpot);
-                JackpotListBox first = Field<JackpotListBox>(jp, "m_FirstBox");
+                JackpotListBox first = TestHost.Field<JackpotListBox>(jp, "m_FirstBox");
                 Assert.True(TestHost.Wait(() => first.gameObject.activeSelf));
-                Assert.Equal((run.Me.Nickname, pool.ToString("N0")), (Field<Text>(first, "m_NameText").text, Field<Text>(first, "m_AwardText").text));
+                Assert.Equal((run.Me.Nickname, pool.ToString("N0")), (TestHost.Field<Text>(first, "m_NameText").text, TestHost.Field<Text>(first, "m_AwardText").text));
                 board.OnGetClick(); // the board's finish drops the win into the seat's money
                 PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
                 Assert.True(TestHost.Wait(() => seat.GetUiMoney() == run.Me.Coin, 3000), "the seat's money");
                 jp.OnJackpotClick(); // the banner's tap: the winners' list slides in
-                Assert.True(TestHost.Wait(() => Field<GameObject>(jp, "m_Openview").activeSelf && Field<bool>(jp, "m_IsWinnerListShowing")));
+                Assert.True(TestHost.Wait(() => TestHost.Field<GameObject>(jp, "m_Openview").activeSelf && TestHost.Field<bool>(jp, "m_IsWinnerListShowing")));
                 Assert.Single(run.Server.FishJackpotWins);
                 Assert.Equal((run.Me.Level, run.Me.Coin), (first.PlayerInfo.level, first.PlayerInfo.coin)); // the winner's level and coins
 
@@ -88,10 +87,10 @@ namespace Game.Tests
             using (var run = new FishRun("normal"))
             {
                 PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
-                var stickers = Field<GameObject>(seat, "m_StickerMenu").GetComponent<StickerManager>();
-                GameObject[] slots = Field<GameObject[]>(stickers, "stickerList");
-                Image shown = Field<GameObject>(stickers, "m_stircker").GetComponent<Image>();
-                Button button = Field<Image>(stickers, "m_StickerBtnImg").GetComponent<Button>();
+                var stickers = TestHost.Field<GameObject>(seat, "m_StickerMenu").GetComponent<StickerManager>();
+                GameObject[] slots = TestHost.Field<GameObject[]>(stickers, "stickerList");
+                Image shown = TestHost.Field<GameObject>(stickers, "m_stircker").GetComponent<Image>();
+                Button button = TestHost.Field<Image>(stickers, "m_StickerBtnImg").GetComponent<Button>();
                 Func<int> sent = run.Count("social/emoji");
                 run.Server.FishEmojiCd = 1;
 
@@ -125,26 +124,26 @@ namespace Game.Tests
             using (var run = new FishRun("normal"))
             {
                 var rank = UnityEngine.Object.FindObjectOfType<DailyRankManager>();
-                GameObject panel = Field<GameObject>(rank, "m_DailyRankUIObj");
+                GameObject panel = TestHost.Field<GameObject>(rank, "m_DailyRankUIObj");
                 run.Server.FishWins[new StandInServer.Player { ArkId = "7", Nickname = "Rival" }] = 300;
                 Assert.Equal(100, run.Server.FishWins[run.Me]); // the run's catch: odds 1 at bet 100
 
                 // The leaderboard button: the rival leads with 300, the player is second with 100 and its reward.
                 rank.Open();
                 Assert.True(TestHost.Wait(() => panel.activeSelf));
-                string Row(Component row, string field) => Field<Text>(row, field).text;
-                var top = Field<DailyRankObj[]>(rank, "m_LeaderTopThree");
+                string Row(Component row, string field) => TestHost.Field<Text>(row, field).text;
+                var top = TestHost.Field<DailyRankObj[]>(rank, "m_LeaderTopThree");
                 Assert.Equal(new[] { "Rival", "300", "50,000" }, new[] { Row(top[0], "m_NameTxt"), Row(top[0], "m_ScoreTxt"), Row(top[0], "m_RewardTxt") });
                 Assert.Equal(new[] { "2", "100", "20,000" }, new[] { Row(top[1], "m_RankTxt"), Row(top[1], "m_ScoreTxt"), Row(top[1], "m_RewardTxt") });
                 Assert.False(top[2].gameObject.activeSelf);
-                var mine = Field<DailyRankObj>(rank, "m_MyRankObj");
+                var mine = TestHost.Field<DailyRankObj>(rank, "m_MyRankObj");
                 Assert.Equal(new[] { "2", "100", "20,000" }, new[] { Row(mine, "m_RankTxt"), Row(mine, "m_ScoreTxt"), Row(mine, "m_RewardTxt") });
 
                 // The day's round ends: the last tab lists it, and its rewards were paid.
                 run.Server.FishRankDay = DateTime.UtcNow.Date.AddDays(-1);
                 double coin = run.Me.Coin;
-                Field<Button>(rank, "m_LastButton").onClick.Invoke();
-                Assert.True(TestHost.Wait(() => top[1].gameObject.activeSelf && Row(top[1], "m_ScoreTxt") == "100" && !Field<GameObject>(rank, "m_LoadingObj").activeSelf));
+                TestHost.Field<Button>(rank, "m_LastButton").onClick.Invoke();
+                Assert.True(TestHost.Wait(() => top[1].gameObject.activeSelf && Row(top[1], "m_ScoreTxt") == "100" && !TestHost.Field<GameObject>(rank, "m_LoadingObj").activeSelf));
                 Assert.Equal(new[] { "Rival", "300", "50,000" }, new[] { Row(top[0], "m_NameTxt"), Row(top[0], "m_ScoreTxt"), Row(top[0], "m_RewardTxt") });
                 Assert.Equal(coin + 20000, run.Me.Coin);
             }
@@ -158,11 +157,11 @@ namespace Game.Tests
                 PlayerUIManager.Instance.OnOpenWeaponChangeUI(); // the tool panel's change-gun button
                 var shop = UnityEngine.Object.FindObjectOfType<ChangeGunUIManager>();
                 Assert.True(TestHost.Wait(() => shop.transform.localScale == new Vector3(0.9f, 0.9f, 0f))); // the skins and the sale are in: the page shows
-                Transform list = Field<GameObject>(shop, "GunListRoot").transform;
+                Transform list = TestHost.Field<GameObject>(shop, "GunListRoot").transform;
                 Assert.True(list.Find("50001/Icon_E").gameObject.activeSelf); // equipped, for ever
                 Assert.Equal(Vector3.one, list.Find("50001/PermanentText").localScale);
                 Assert.Equal("--:--:--", list.Find("50003/LeftTimeText").GetComponent<Text>().text); // not owned
-                Button equip = Field<Button>(shop, "m_Equip");
+                Button equip = TestHost.Field<Button>(shop, "m_Equip");
 
                 shop.SelectGun(50003); // a skin the player doesn't own: equip stays off
                 Assert.False(equip.interactable);
@@ -188,30 +187,30 @@ namespace Game.Tests
             {
                 int seat = GameClient.Instance.getGameSystem().getMainPlayerSeat();
                 PlayerUICtrl ctrl = PlayerUIManager.Instance.GetPlayerUICtrl(seat);
-                var cards = Field<WeaponCardManager>(ctrl, "m_WeaponCardMgr");
-                var electric = Field<WeaponCardButton>(cards, "m_SKC_ElectricBtn");
-                WeaponCardTierBtn[] tiers = Field<WeaponCardTierBtn[]>(electric, "m_TierBtns"), drills = Field<WeaponCardTierBtn[]>(Field<WeaponCardButton>(cards, "m_SKC_DrillBtn"), "m_TierBtns");
+                var cards = TestHost.Field<WeaponCardManager>(ctrl, "m_WeaponCardMgr");
+                var electric = TestHost.Field<WeaponCardButton>(cards, "m_SKC_ElectricBtn");
+                WeaponCardTierBtn[] tiers = TestHost.Field<WeaponCardTierBtn[]>(electric, "m_TierBtns"), drills = TestHost.Field<WeaponCardTierBtn[]>(TestHost.Field<WeaponCardButton>(cards, "m_SKC_DrillBtn"), "m_TierBtns");
                 WeaponCardTierBtn c = tiers[(int)WeaponCardManager.WeaponCardLevel.C];
 
                 // skc_icons at the join: three electric cannon cards of level C (bet 500), no drill cards.
                 Assert.True(TestHost.Wait(() => c.m_iCount == 3));
-                Assert.Equal(new[] { "3", "500" }, new[] { Field<Text>(c, "m_CountText").text, Field<Text>(c, "m_BetText").text });
-                Assert.Equal("--", Field<Text>(drills[(int)WeaponCardManager.WeaponCardLevel.C], "m_CountText").text);
-                Assert.False(Field<Button>(drills[(int)WeaponCardManager.WeaponCardLevel.C], "m_Btn").interactable); // none left: can't be picked
+                Assert.Equal(new[] { "3", "500" }, new[] { TestHost.Field<Text>(c, "m_CountText").text, TestHost.Field<Text>(c, "m_BetText").text });
+                Assert.Equal("--", TestHost.Field<Text>(drills[(int)WeaponCardManager.WeaponCardLevel.C], "m_CountText").text);
+                Assert.False(TestHost.Field<Button>(drills[(int)WeaponCardManager.WeaponCardLevel.C], "m_Btn").interactable); // none left: can't be picked
 
                 // The C tier's tap opens the use page; + twice (up to the three owned), - once: two cards, confirmed.
                 // The server takes them and the card's cannon comes to the seat, its panel ready to fire.
                 electric.OnClickTierBtn(c);
-                var page = Field<WeaponCardUsePage>(cards, "m_WeaponCardUsePage");
+                var page = TestHost.Field<WeaponCardUsePage>(cards, "m_WeaponCardUsePage");
                 Assert.True(page.gameObject.activeSelf);
                 page.OnClickPlus();
                 page.OnClickPlus();
                 page.OnClickMinus();
                 page.OnClickConfirm();
-                var panel = (WeaponCardUI_Electric)Field<WeaponCardPlayerUI>(ctrl, "m_WeaponCardUI_electric");
-                Assert.True(TestHost.Wait(() => Field<bool>(panel, "m_bIsReadyToShoot")));
+                var panel = (WeaponCardUI_Electric)TestHost.Field<WeaponCardPlayerUI>(ctrl, "m_WeaponCardUI_electric");
+                Assert.True(TestHost.Wait(() => TestHost.Field<bool>(panel, "m_bIsReadyToShoot")));
                 Assert.Equal(1, run.Server.FishCards(run.Me)["31001:C"]);
-                Assert.True(Field<Button>(panel, "m_BtnShoot").enabled);
+                Assert.True(TestHost.Field<Button>(panel, "m_BtnShoot").enabled);
 
                 int inBeam = run.Server.SpawnFish(0, 50, 50, 90, 3), beside = run.Server.SpawnFish(0, 95, 50, 90, 4);
                 Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(beside) != null));
@@ -226,7 +225,7 @@ namespace Game.Tests
                 Assert.Equal(run.Me.Coin, GameClient.Instance.getGameSystem().getMainPlayer().credit);
                 Assert.True(TestHost.Wait(() => FishMaintainer.Instance.GetFishBySID(inBeam) == null || FishMaintainer.Instance.GetFishBySID(inBeam).isKilled));
                 Assert.False(FishMaintainer.Instance.GetFishBySID(beside).isKilled);
-                Assert.Equal(win, Field<double>(UnityEngine.Object.FindObjectOfType<WeaponCardDeclaredBoard>(), "m_FinalCoin"));
+                Assert.Equal(win, TestHost.Field<double>(UnityEngine.Object.FindObjectOfType<WeaponCardDeclaredBoard>(), "m_FinalCoin"));
                 Assert.Equal(1, shots());
 
                 // The card's skill ends (its time is up) and gives the seat back: the auto-fire button shoots.
@@ -247,8 +246,8 @@ namespace Game.Tests
                 run.Me.Spins = 3; // the first activity mission (3 spins, 3,000 coins) reached
                 UnityEngine.Object.FindObjectOfType<InfoPageManager>().OnClickClose();
                 var panel = UnityEngine.Object.FindObjectOfType<ActivityMissionManager>();
-                Assert.True(TestHost.Wait(() => Field<bool>(panel, "m_bIsShow"), 600), "the panel shows");
-                Assert.Equal("Spin 3", Field<Text>(panel, "m_MissionText").text);
+                Assert.True(TestHost.Wait(() => TestHost.Field<bool>(panel, "m_bIsShow"), 600), "the panel shows");
+                Assert.Equal("Spin 3", TestHost.Field<Text>(panel, "m_MissionText").text);
                 double coin = run.Me.Coin;
                 panel.OnClickCollectBtn();
                 PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());

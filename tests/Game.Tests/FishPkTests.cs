@@ -64,7 +64,7 @@ namespace Game.Tests
                 CatchMine(server);
                 Assert.True(Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "the duel's result");
                 var bar = Find<JallaNia.FishPK_TopBar>();
-                Assert.Equal((20.0, 10.0), (FishRun.Field<double>(bar, "d_LScore"), FishRun.Field<double>(bar, "d_RScore"))); // odds x bet: mine 2 x 10, the rival's 1 x 10
+                Assert.Equal((20.0, 10.0), (TestHost.Field<double>(bar, "d_LScore"), TestHost.Field<double>(bar, "d_RScore"))); // odds x bet: mine 2 x 10, the rival's 1 x 10
                 Assert.NotNull(Find<FHPKTourWindowWin>());
 
                 Find<FHPKTourWindowWin>().ClickBackToLobbyBtn();
@@ -93,7 +93,7 @@ namespace Game.Tests
                 var me = server.FindPlayer(NetCnct.Instance.ArkID);
                 Find<FHPKTourMsgTicketPay>().ClickJoinRoomAndSelectRoundOneBtn();
                 Assert.True(Wait(() => Find<FHPKTourWindowTie>() != null, 20000), "the tie panel");
-                string tied = FishRun.Field<string>(Find<FHPKTourWindowTie>(), "m_strBattleID");
+                string tied = TestHost.Field<string>(Find<FHPKTourWindowTie>(), "m_strBattleID");
                 EngineHost.RunFrames(2);
                 server.FishPkSeconds = 10;
                 Find<FHPKTourWindowTie>().ClickPlayAgainBtn();
@@ -105,7 +105,7 @@ namespace Game.Tests
                 try { CatchMine(server); Assert.True(Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "the duel's result"); }
                 finally { System.Console.SetOut(console); }
                 Assert.False(log.ToString().Contains("Exception: "), log.ToString());
-                Assert.Equal(20.0, FishRun.Field<double>(Find<JallaNia.FishPK_TopBar>(), "d_LScore")); // odds 2 x bet 10
+                Assert.Equal(20.0, TestHost.Field<double>(Find<JallaNia.FishPK_TopBar>(), "d_LScore")); // odds 2 x bet 10
             }
             finally { End(server); }
         }

@@ -17,7 +17,6 @@ namespace Game.Tests
     // paid from the fish's odds and the bet; the skill bar's items and the system message banner.
     public class FishTableTests
     {
-        static T Field<T>(object o, string name) { return FishRun.Field<T>(o, name); }
 
         /// <summary>Taps the fish (where it swims, as the start's run does) every second until done.</summary>
         static bool ShootAt(int sid, Func<bool> done)
@@ -136,7 +135,7 @@ namespace Game.Tests
             {
                 var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
                 SkillIcon lockIcon = bar.GetSkillIcon(ESkillType.Lock);
-                Text count = FishRun.Field<Text>(lockIcon, "m_CountLabel");
+                Text count = TestHost.Field<Text>(lockIcon, "m_CountLabel");
                 Func<int> sent = run.Count("skill/sk_lock");
                 Assert.True(TestHost.Wait(() => count.text == "2")); // sk_icons at the join: the new player's two locks
                 for (int left = 1; left >= 0; left--)
@@ -151,7 +150,7 @@ namespace Game.Tests
                 bar.OnClickItem(lockIcon);
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() != null));
                 var shop = UnityEngine.Object.FindObjectOfType<BuyCoinWindow>();
-                Assert.True(TestHost.Wait(() => FishRun.Field<UILabel>(shop, "m_VipPointLabel").text.Contains(" / ")));
+                Assert.True(TestHost.Wait(() => TestHost.Field<UILabel>(shop, "m_VipPointLabel").text.Contains(" / ")));
                 Assert.Equal(2, sent());
                 Assert.False(WeaponManager.Instance.m_bLockSkill);
                 Assert.Equal(0, run.Me.Gem);
@@ -203,8 +202,8 @@ namespace Game.Tests
             using (var run = new FishRun())
             {
                 var button = UnityEngine.Object.FindObjectOfType<FishHunterInGameSaleButton>();
-                Text count = FishRun.Field<Text>(button, "m_CountDownText");
-                GameObject gift = FishRun.Field<GameObject>(button, "m_NormalGift");
+                Text count = TestHost.Field<Text>(button, "m_CountDownText");
+                GameObject gift = TestHost.Field<GameObject>(button, "m_NormalGift");
                 Assert.True(TestHost.Wait(() => gift.activeInHierarchy && count.gameObject.activeInHierarchy && count.text != ""));
                 button.OnButtonClick();
                 FishHunterFlashSalePage sale = null;
@@ -228,7 +227,7 @@ namespace Game.Tests
                 LobbyLeftPinWindow pin = UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow;
                 Assert.True(TestHost.Wait(() => pin.m_PlayerCount.text == "3"));
                 pin.ClickTreasureOfDeepSeaBtn();
-                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && TestHost.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Func<string, string> shown = room => UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>()
                     .First(t => t.RoomInfo.m_RoomType.ToString() == room).m_PlayerNumLabel.text;
                 Assert.True(TestHost.Wait(() => shown("vip") == "2" && shown("normal") == "1"));
@@ -258,7 +257,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => (up = UnityEngine.Object.FindObjectOfType<LvUpMessage>()) != null));
                 Assert.Equal("1 2 200", up.m_OldLvLabel.text + " " + up.m_NewLvLabel.text + " " + up.m_BetLabel.text);
                 up.OnClickXButton();
-                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && TestHost.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Assert.Null(run.Me.TableId);
                 UnityEngine.Object.FindObjectOfType<FH_LeaderBoardBtn>().OnBtnCick();
                 FH_LeaderBoardControl board = null;
@@ -303,12 +302,12 @@ namespace Game.Tests
                 Assert.Equal(10, run.Me.Level);
                 popup.OnCollect();
                 var dialogue = UnityEngine.Object.FindObjectOfType<RookieDialogue>();
-                GameObject finish = FishRun.Field<GameObject>(dialogue, "m_FinishVipDialogueText"); // the player's VIP 1
+                GameObject finish = TestHost.Field<GameObject>(dialogue, "m_FinishVipDialogueText"); // the player's VIP 1
                 Assert.True(TestHost.Wait(() => finish.transform.localScale == Vector3.one));
                 Assert.Equal("Well done! You reached level 10: on to the normal room.", finish.GetComponentInChildren<Text>().text);
                 Assert.False(WeaponManager.Instance.m_bAutoShootOn);
                 UnityEngine.Object.FindObjectOfType<FishHunter>().RookieGoToNormal();
-                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && TestHost.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>(), t => t.RoomInfo.m_RoomType.ToString() == "rookie");
             }
         }
@@ -325,7 +324,7 @@ namespace Game.Tests
                 UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
                 Func<FH_FishBoat.FH_FishBoatMissionBoard> nemo = () =>
                 {
-                    Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                    Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && TestHost.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                     FishHunterLobbyMain.Instance.m_LeftRoot.OnClickFishBoatBtn();
                     FH_FishBoat.FH_FishBoatMissionBoard[] boats = null;
                     Assert.True(TestHost.Wait(() => (boats = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>()).Length == 2));
@@ -334,8 +333,8 @@ namespace Game.Tests
                 };
                 FH_FishBoat.FH_FishBoatMissionBoard board = nemo();
                 TestHost.Answered(run.Server, "GET_FISH_REWARD", () => board.OnClickRewardBtn());
-                Assert.True(TestHost.Wait(() => FishRun.Field<int>(board, "m_iStatus") == 0), "on its mission");
-                Assert.Contains("0/2", FishRun.Field<UILabel>(board, "m_MissionContent").text);
+                Assert.True(TestHost.Wait(() => TestHost.Field<int>(board, "m_iStatus") == 0), "on its mission");
+                Assert.Contains("0/2", TestHost.Field<UILabel>(board, "m_MissionContent").text);
                 run.Server.FishBoatSailSeconds = 600; // its next sail
 
                 Component room = UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().First(r => r.RoomInfo.m_RoomType.ToString() == "rookie");
@@ -350,7 +349,7 @@ namespace Game.Tests
                 }, 5000), "two shots");
                 UnityEngine.Object.FindObjectOfType<FishHunter>().OnClickGoToLobby();
                 board = nemo();
-                Assert.Equal(2, FishRun.Field<int>(board, "m_iStatus")); // sailing
+                Assert.Equal(2, TestHost.Field<int>(board, "m_iStatus")); // sailing
             }
         }
 
@@ -363,7 +362,7 @@ namespace Game.Tests
             {
                 run.Me.TableId = "T1";
                 UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
-                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && FishRun.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && TestHost.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
                 UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().First(t => t.RoomInfo.m_RoomType.ToString() == "rookie").SendMessage("EnterRoomBtnClick"); // the tile's button
                 Assert.True(TestHost.Wait(() => SceneLoading.instance != null && SceneLoading.instance.ErrorMsg.activeInHierarchy));
                 Assert.Equal("You are already playing at a fish table.", SceneLoading.instance.m_ErrorMsgText.text);
@@ -381,7 +380,7 @@ namespace Game.Tests
             {
                 var bar = UnityEngine.Object.FindObjectOfType<SkillUIManager>();
                 SkillIcon freeze = bar.GetSkillIcon(ESkillType.Freeze);
-                Text count = FishRun.Field<Text>(freeze, "m_CountLabel");
+                Text count = TestHost.Field<Text>(freeze, "m_CountLabel");
                 int sid = run.Server.SpawnFish(0, 50, 50, 90, 100);
                 Assert.True(TestHost.Wait(() => count.text == "2" && FishMaintainer.Instance.GetFishBySID(sid) != null));
                 bar.OnClickItem(freeze);
@@ -453,14 +452,14 @@ namespace Game.Tests
             using (var run = new FishRun())
             {
                 Func<int> shots = run.Count("weapon/w1");
-                Text banner = FishRun.Field<Text>(SystemMsgManager.Instance, "m_MsgContent");
+                Text banner = TestHost.Field<Text>(SystemMsgManager.Instance, "m_MsgContent");
                 double coin = run.Me.Coin;
                 // The auto-fire button; the sea holds no fish, so every bullet stays on the table.
                 PlayerUIManager.Instance.AutoShoot();
                 Assert.True(TestHost.Wait(() => banner.text == "Too many bullets on the table.")); // the banner's text (SYS_BULLET_MAX)
                 // The run's first shot is still on the table: 19 more reach the server, each taking the bet.
                 Assert.True(TestHost.Wait(() => shots() == 19 && run.Me.Coin == coin - 19 * 100));
-                Assert.Equal(20, FishRun.Field<int>(WeaponManager.Instance, "m_iLiveBulletNum"));
+                Assert.Equal(20, TestHost.Field<int>(WeaponManager.Instance, "m_iLiveBulletNum"));
             }
         }
     }
@@ -506,16 +505,6 @@ namespace Game.Tests
             Func<StandInServer.Session, System.Text.Json.Nodes.JsonObject, System.Text.Json.Nodes.JsonObject> h = Server.SocketHandlers[key];
             Server.SocketHandlers[key] = (s, d) => { System.Threading.Interlocked.Increment(ref n); return h(s, d); };
             return () => n;
-        }
-
-        public static T Field<T>(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (f != null) return (T)f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, name);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using ALLAVEX;
 using QUAVATO;
 using System.Text.Json.Nodes;
@@ -28,16 +27,6 @@ namespace Game.Tests
             server.Dispose();
         }
 
-        static T Field<T>(object target, string field)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) return (T)f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         /// <summary>The shown rows of each reel, top to bottom, reel after reel (as view_reels).</summary>
         static int[] Board(Wheel[] wheels)
         {
@@ -50,7 +39,7 @@ namespace Game.Tests
             Lobby.Enter("dalverexHercules");
             var host = UnityEngine.Object.FindObjectOfType<MainGameHostPlus_Grid>();
             Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && MainGameAgent.Instance != null));
-            wheels = Field<Wheel[]>(UnityEngine.Object.FindObjectOfType<WheelController_Grid>(), "m_Wheels");
+            wheels = TestHost.Field<Wheel[]>(UnityEngine.Object.FindObjectOfType<WheelController_Grid>(), "m_Wheels");
             var spin = UnityEngine.Object.FindObjectOfType<MainGameUIAgent>().SpinButton.gameObject;
             tapSpin = () => spin.SendMessage("OnClick");
             return host;
@@ -175,7 +164,7 @@ namespace Game.Tests
             Assert.InRange(wheels.Sum(w => Enumerable.Range(1, StandInServer.Rows).Count(row => w.GetSymbolTypeByID(row) == ALLAVEX.Symbol.Types.Scatter)), 3, 5);
             Assert.Equal(MainGameHostPlus_Grid.PlayMode.FreeGamePlayMode, host.NowPlayMode);
             Assert.Equal(coins - data.CurrentTotalBet + data.ThisWinNum, Player.Coin);
-            Assert.Equal("3/3", Field<UILabel>(host, "m_FreeGameTimesLabel").text);
+            Assert.Equal("3/3", TestHost.Field<UILabel>(host, "m_FreeGameTimesLabel").text);
             Assert.Equal((1, 0), (opened, closed));
 
             coins = Player.Coin;
@@ -241,12 +230,7 @@ namespace Game.Tests
             return reply;
         }
 
-        static string Stage(object host)
-        {
-            for (var t = host.GetType(); t != null; t = t.BaseType)
-                if (t.GetField("m_CurrentStatus", BindingFlags.Instance | BindingFlags.NonPublic) is FieldInfo f) return f.GetValue(host).ToString();
-            return null;
-        }
+        static string Stage(object host) => TestHost.Field<object>(host, "m_CurrentStatus").ToString();
 
         // G96 entered from the lobby, the stand-in drawing balls a round and offering up to extraBalls (0: draws collected at once).
         (G96_GameHost host, G96_DownBarCtrl bar) EnterBingo(int balls, int extraBalls)
@@ -332,7 +316,7 @@ namespace Game.Tests
         public void BingoDrawOneBallShortOffersAnExtraBallBoughtOnItsButtonThenCollected()
         {
             var (host, bar) = EnterBingo(30, 3);
-            var extraBalls = Field<G96_BallController[]>(UnityEngine.Object.FindObjectOfType<G96_BallsSystem>(), "m_ExtraBallAry");
+            var extraBalls = TestHost.Field<G96_BallController[]>(UnityEngine.Object.FindObjectOfType<G96_BallsSystem>(), "m_ExtraBallAry");
             JsonNode extra = null;
             var answer = server.CmdHandlers["GG_PROCESS"];
             server.CmdHandlers["GG_PROCESS"] = (p, d) => { var r = answer(p, d); if ((string)d["command_name"] == "BINGO_MG_EXTRA_BUY") extra = r["game_data"]?.DeepClone(); return r; };
@@ -409,7 +393,7 @@ namespace Game.Tests
             double coins = Player.Coin;
             var spin = Round(play, "M3G_MG_SPIN");
             var board = spin["result_symbols"].AsArray().Select(c => c.AsArray().Select(v => (int)v)).ToArray();
-            int[] Shown(M3G_Wheel w) => Field<M3G_Symbol[]>(w, "m_VsblSymbolAry").Select(x => Field<M3G_SymbolSetting.SymbolSettingInfo>(x, "m_SymbolInfo")?.SymbolID ?? 0).ToArray();
+            int[] Shown(M3G_Wheel w) => TestHost.Field<M3G_Symbol[]>(w, "m_VsblSymbolAry").Select(x => TestHost.Field<M3G_SymbolSetting.SymbolSettingInfo>(x, "m_SymbolInfo")?.SymbolID ?? 0).ToArray();
             var wheels = UnityEngine.Object.FindObjectOfType<M3G_WheelBlockCtrl>().m_WheelAry;
             Assert.True(TestHost.Wait(() => wheels.Select((w, c) => Shown(w).SequenceEqual(board[c])).All(same => same)));
             Assert.True(TestHost.Wait(() => Stage(host) == "SpecialGame", 60000)); // (long falls)
@@ -420,7 +404,7 @@ namespace Game.Tests
             Assert.Equal(won >= 10 * 4 * 5, share != null); // a big win (its share-win window) from 10 times the bet
             if (share != null) TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
-            Assert.Equal(won.ToString("N0"), Field<UnityEngine.UI.Text>(UnityEngine.Object.FindObjectOfType<G94_SpecialGameCtrl>(), "m_YouWinNum").text);
+            Assert.Equal(won.ToString("N0"), TestHost.Field<UnityEngine.UI.Text>(UnityEngine.Object.FindObjectOfType<G94_SpecialGameCtrl>(), "m_YouWinNum").text);
             Assert.Equal(coins - 4 * 5 + won, Player.Coin); // the first bet (4 x 5) and the round's win (its special game's too)
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             Round(play, "M3G_MG_SPIN");

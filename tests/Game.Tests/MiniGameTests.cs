@@ -26,7 +26,6 @@ namespace Game.Tests
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
-        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
 
         void Boot() { server = TestHost.BootToLobby(); }
@@ -81,10 +80,9 @@ namespace Game.Tests
             Assert.True(Wait(() => map.m_TreatureBtn != null && map.m_TreatureBtn.gameObject.activeSelf)); // a sale is on
             map.m_TreatureBtn.SendMessage("OnClick");
             // A stage of the map the ctrl shows last (a map shown again opens over the last one), once given its data.
-            var shownMap = typeof(TreatureMapCtrl).GetField("m_TreatureWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             Func<int, TreatureNode> stage = i =>
             {
-                var window = (TreatureMapWindow)shownMap.GetValue(map);
+                var window = TestHost.Field<TreatureMapWindow>(map, "m_TreatureWindow");
                 return window == null ? null : window.GetComponentsInChildren<TreatureNode>().FirstOrDefault(n => n.name == "m_Nodes" + i && !string.IsNullOrEmpty(n.campaign_id));
             };
             Assert.True(Wait(() => stage(0)?.Free == true && stage(0).Collider.enabled && stage(1)?.Collider.enabled == false)); // only the current stage
@@ -232,8 +230,8 @@ namespace Game.Tests
             FH_CachaponInfoRewardItem[] rows = null;
             Assert.True(Wait(() => (rows = Find<FH_CachaponInfoWindow>()?.GetComponentsInChildren<FH_CachaponInfoRewardItem>(true).Where(r => r.gameObject.activeSelf).ToArray())?.Length == 5));
             Assert.Equal(new[] { "1,000 Coins", "2,000 Coins", "5,000 Coins", "10,000 Coins", "100,000 Coins" }.Select(t => (t, "20%")),
-                rows.Select(r => (((UILabel)Own(r, "m_RewardContentLabel")).text, ((UILabel)Own(r, "m_ProbabilityLabel")).text)).OrderBy(x => x.Item1.Length).ThenBy(x => x.Item1));
-            Assert.NotEmpty(((UILabel)Own(Find<FH_CachaponInfoWindow>(), "m_HowToPlayLabel")).text);
+                rows.Select(r => (TestHost.Field<UILabel>(r, "m_RewardContentLabel").text, TestHost.Field<UILabel>(r, "m_ProbabilityLabel").text)).OrderBy(x => x.Item1.Length).ThenBy(x => x.Item1));
+            Assert.NotEmpty(TestHost.Field<UILabel>(Find<FH_CachaponInfoWindow>(), "m_HowToPlayLabel").text);
             Find<FH_CachaponInfoWindow>().CloseInfoMessage();
             Assert.True(Wait(() => Find<FH_CachaponInfoWindow>() == null));
 
@@ -241,7 +239,7 @@ namespace Game.Tests
             // and both prices (10, 90) are now out of reach. The confirm panel, once up, is put away by its OK.
             double coin = Player.Coin;
             buttons[1].OnClickPriceBtn();
-            var confirm = (TweenScale)typeof(FH_CachaponWindow).GetField("m_ConfirmTweenScale", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<FH_CachaponWindow>());
+            var confirm = TestHost.Field<TweenScale>(Find<FH_CachaponWindow>(), "m_ConfirmTweenScale");
             Assert.True(Wait(() => !confirm.enabled));
             TestHost.Answered(server, "BUY_GASHAPON", () => Find<FH_CachaponWindow>().ClickConfirmOK());
             Assert.Equal(Vector3.zero, confirm.transform.localScale);
@@ -252,13 +250,13 @@ namespace Game.Tests
             // clips' events), then collected, the game's coins are the server's, and the gashapon takes draws again (its close button back).
             FH_CachaponRewardWindow prize = null;
             Assert.True(Wait(() => (prize = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 10));
-            var collect = (UIButton)typeof(FH_CachaponRewardWindow).GetField("m_CollectBtn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(prize);
+            var collect = TestHost.Field<UIButton>(prize, "m_CollectBtn");
             Assert.True(Wait(() => collect.isEnabled));
             Assert.All(prize.GetComponentsInChildren<FH_CachaponRewardItemCtrl>(), c => Assert.True(c.m_bOpenFinished));
             prize.ClickCollectBtn();
             Assert.True(Wait(() => Find<FH_CachaponRewardWindow>() == null));
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
-            var close = (BoxCollider)typeof(FH_CachaponWindow).GetField("m_CloseBtnCollider", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<FH_CachaponWindow>());
+            var close = TestHost.Field<BoxCollider>(Find<FH_CachaponWindow>(), "m_CloseBtnCollider");
             Assert.Equal(Vector3.one, close.transform.localScale);
         }
 
@@ -313,7 +311,7 @@ namespace Game.Tests
             Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
             FH_FishBoat.FH_FishBoatMissionBoard vip = null;
             Assert.True(Wait(() => (vip = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>().FirstOrDefault(b => b.name == "VipBoat")) != null));
-            Func<int> status = () => (int)typeof(FH_FishBoat.FH_FishBoatMissionBoard).GetField("m_iStatus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vip);
+            Func<int> status = () => TestHost.Field<int>(vip, "m_iStatus");
             Assert.True(Wait(() => status() == 0)); // on sale
             EngineHost.RunFrames(60);
             int points = Player.VipPoint;
@@ -327,7 +325,7 @@ namespace Game.Tests
             Assert.True(Wait(() => status() == 2)); // sailing
             Assert.Equal(points + 20, Player.VipPoint); // the 4.99 product's points, once
             // Its board counts down its time at sea; the game's VIP points are the server's.
-            UILabel label = (UILabel)typeof(FH_FishBoat.FH_FishBoatMissionBoard).GetField("m_TimerLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vip);
+            UILabel label = TestHost.Field<UILabel>(vip, "m_TimerLabel");
             Assert.True(Wait(() => label.text == "180:00"), "the sailing time: " + label.text); // three hours (the paid boat's)
             Assert.Equal(Player.VipPoint, UserData.Instance.m_VIPInfo.m_iVIPPoint);
         }
@@ -405,8 +403,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "Classic Cannon", "Twin Cannon" }, tiles.Select(t => t.m_SkinItemInfoStatic.Title));
             Assert.True(tiles[0].m_SkinItemInfoDynamic.Equip);
             tiles[1].OnClick();
-            BagSkinItemInfo skin = (BagSkinItemInfo)Own(bag, "m_BagSkinItemInfo");
-            Assert.Equal("Twin Cannon", ((MultLangBehaviour)Own(skin, "m_Title")).FindLabel("Title").text);
+            BagSkinItemInfo skin = TestHost.Field<BagSkinItemInfo>(bag, "m_BagSkinItemInfo");
+            Assert.Equal("Twin Cannon", TestHost.Field<MultLangBehaviour>(skin, "m_Title").FindLabel("Title").text);
             skin.ClickEquipBtn();
             Assert.True(Wait(() => tiles[1].m_SkinItemInfoDynamic.Equip && !tiles[0].m_SkinItemInfoDynamic.Equip));
             Assert.Equal(50002, server.FishWeapon(Player));

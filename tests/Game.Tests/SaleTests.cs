@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -27,7 +26,7 @@ namespace Game.Tests
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
 
-        static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+        static object Field(object o, string name) => TestHost.Field<object>(o, name);
         /// <summary>A super deal banner's first offer's coins (its single-offer layout).</summary>
         static string DealCoins(SuperDealMsg m) => ((UILabel)Field(((Array)Field(((Array)Field(m, "m_SuperDealObjInfoAry")).GetValue(0), "m_ProductObjGroupAry")).GetValue(0), "m_CoinLabel")).text;
 

@@ -351,7 +351,7 @@ namespace Game.Tests
             options[1].ClickSendBtn();
             TestHost.Answered(server, "SEND_GIFT", Shown<SendGifMessageWindow>().ClickConfirmBtn);
             Assert.Equal((10, 10.0), (alice.Gem, UserData.Instance.m_dGemNum));
-            UILabel gems = FishRun.Field<UILabel>(UnityEngine.Object.FindObjectOfType<TopBarManager>(), "m_GemLabel");
+            UILabel gems = TestHost.Field<UILabel>(UnityEngine.Object.FindObjectOfType<TopBarManager>(), "m_GemLabel");
             Assert.True(TestHost.Wait(() => gems.text == "10"), gems.text); // the top bar's gems
             Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<SendGifMessageWindow>() == null && UnityEngine.Object.FindObjectOfType<GiftOptionMessageWindow>() == null));
 

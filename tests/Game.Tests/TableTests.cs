@@ -89,7 +89,6 @@ namespace Game.Tests
             server.Dispose();
         }
 
-        static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
         /// <summary>
         /// The player (level 2: the table shows from there) enters a machine from the lobby and its table connects; a seat
@@ -119,9 +118,9 @@ namespace Game.Tests
         {
             var heard = new List<JSON>();
             var (me, mate, socket, table) = SeatAMate(heard);
-            Seat[] seats = Get<Seat[]>(table, "m_SeatAry");
+            Seat[] seats = TestHost.Field<Seat[]>(table, "m_SeatAry");
             Seat mateSeat = seats[table.GetSeatIDByUser(mate.ArkId)], mySeat = seats[table.GetSeatIDByUser(me.ArkId)];
-            Assert.Equal("Mate", Get<UILabel>(Get<InGameCommunity.PlayerInfo>(mateSeat, "m_PlayerInfo"), "m_NameLabel").text);
+            Assert.Equal("Mate", TestHost.Field<UILabel>(TestHost.Field<InGameCommunity.PlayerInfo>(mateSeat, "m_PlayerInfo"), "m_NameLabel").text);
 
             // Emoji: the picker's third icon reaches the mate; the mate's fifth shows on its seat.
             var picker = UnityEngine.Object.FindObjectOfType<EmojiPicker>();
@@ -129,7 +128,7 @@ namespace Game.Tests
             picker.OnClickExpressionIcon("Emoji_icon_3");
             Assert.True(TestHost.Wait(() => heard.Any(d => d.ToString("user_id") == me.ArkId && d.ToString("id") == "2")));
             socket.sendCmd("send_emoticon", new JSON { ["type"] = "normal", ["id"] = "4" }, "together");
-            Assert.True(TestHost.Wait(() => Get<NGUISpriteChange>(Get<Emoji>(mateSeat, "m_Emoji"), "m_EmojiSprite").mSprite.spriteName == "Emoji_icon_5"));
+            Assert.True(TestHost.Wait(() => TestHost.Field<NGUISpriteChange>(TestHost.Field<Emoji>(mateSeat, "m_Emoji"), "m_EmojiSprite").mSprite.spriteName == "Emoji_icon_5"));
 
             // Gifts: the mate's seat menu's gift button, the window's send: the mate hears it and the price is taken; the
             // mate's cake lands on the player's seat.
@@ -141,7 +140,7 @@ namespace Game.Tests
             Assert.Equal(coins - StandInServer.TableGifts[0].Price, me.Coin);
             Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == me.Coin));
             socket.sendCmd("send_gift", new JSON { ["receive"] = new[] { me.ArkId }, ["item_type"] = "2" }, "together");
-            var gift = Get<UISprite>(Get<InGameCommunity.PlayerInfo>(mySeat, "m_PlayerInfo"), "m_GiftSprite");
+            var gift = TestHost.Field<UISprite>(TestHost.Field<InGameCommunity.PlayerInfo>(mySeat, "m_PlayerInfo"), "m_GiftSprite");
             Assert.True(TestHost.Wait(() => gift.gameObject.activeSelf && gift.spriteName == "gift_2"));
             socket.closeSocket();
         }
@@ -163,7 +162,7 @@ namespace Game.Tests
             Assert.Equal(1, asked);
 
             double coins = me.Coin, shown = UserData.Instance.m_dCoinNum, value = envelopes[seat].ToDouble("value");
-            var envelope = Get<RedEnvelopeManager>(Get<Seat[]>(table, "m_SeatAry")[seat], "m_RedEnvelope");
+            var envelope = TestHost.Field<RedEnvelopeManager>(TestHost.Field<Seat[]>(table, "m_SeatAry")[seat], "m_RedEnvelope");
             envelope.OnClickRedEnvelope();
             Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == shown + value));
             Assert.Equal(coins + value, me.Coin);

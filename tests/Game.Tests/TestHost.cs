@@ -86,5 +86,16 @@ namespace Game.Tests
             Xunit.Assert.True(Start.Program.Run(run), "the start's run '" + run + "' not reached");
             return server;
         }
+
+        /// <summary>An object's field, public or not, declared on its class or a base (a window's labels and parts are not public).</summary>
+        public static T Field<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(o.GetType().Name, name);
+        }
     }
 }

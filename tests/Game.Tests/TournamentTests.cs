@@ -33,8 +33,6 @@ namespace Game.Tests
 
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-        /// <summary>A window's own field (its labels and parts are not public).</summary>
-        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 
         /// <summary>The start's lobby, with the game's log kept for a failure's message; returns the server's player.</summary>
         StandInServer.Player Boot()
@@ -45,7 +43,7 @@ namespace Game.Tests
         }
 
         /// <summary>The machine's spin button: off (blocked) or on.</summary>
-        static bool SpinButtonOff() => Own(Find<QUAVATO.InputControllerEx>(), "m_SpinBtnStatus") is QUAVATO.InputControllerEx.SpinStatus.BlockSpin;
+        static bool SpinButtonOff() => TestHost.Field<QUAVATO.InputControllerEx.SpinStatus>(Find<QUAVATO.InputControllerEx>(), "m_SpinBtnStatus") == QUAVATO.InputControllerEx.SpinStatus.BlockSpin;
 
         /// <summary>Runs frames until done, tapping the machine's spin button whenever the machine is ready to spin and the button is on.</summary>
         static bool SpinUntil(Func<bool> done)
@@ -293,9 +291,9 @@ namespace Game.Tests
             Assert.Equal(coins + 50000, player.Coin);
             ErrorMessage error = GameObject.Find("ERROR_STRING_MESSAGE").GetComponent<ErrorMessage>(); // it shows its message
             Assert.Contains(error.GetComponentsInChildren<UILabel>(true), l => l == error.m_ErrLabel && l.text != "");
-            var champion = ((ArenaWinnerPlayerBox[])Own(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes"))[0];
-            Assert.Equal(player.Nickname, ((UILabel)Own(champion, "m_NickNameLabel")).text);
-            Assert.Equal("1", ((UILabel)Own(Find<ArenaLobbyRoom>(), "m_BestRankingLabel")).text); // the room's tile: the player's best rank
+            var champion = TestHost.Field<ArenaWinnerPlayerBox[]>(Find<ArenaLobbyWinnerManager>(), "m_WinnerBoxes")[0];
+            Assert.Equal(player.Nickname, TestHost.Field<UILabel>(champion, "m_NickNameLabel").text);
+            Assert.Equal("1", TestHost.Field<UILabel>(Find<ArenaLobbyRoom>(), "m_BestRankingLabel").text); // the room's tile: the player's best rank
             // The lobby's history button lists the run (GET_ARENA_USER_HISTORY): its player, score and prize.
             Find<ArenaLobby>().OnClickHistoryBtn();
             ArenaRoomHistoryItem run = null;
@@ -332,17 +330,17 @@ namespace Game.Tests
             Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName(machine.m_sMachineID) && Find<League.LGIngameRacingWindow>() != null), log.ToString());
             Assert.Equal(League.LGState.CONTEST, League.LGCtrl.s_monoRef.State);
             Assert.Equal(1 + server.LeagueRivals.Count(x => x > 0), League.LGCtrl.s_monoRef.UserRank);
-            var rank = (UILabel)Own(Find<League.LGIngameRacingBarWindow>(), "m_RankLabel");
+            var rank = TestHost.Field<UILabel>(Find<League.LGIngameRacingBarWindow>(), "m_RankLabel");
             Assert.True(Wait(() => rank.text == League.LGCtrl.s_monoRef.UserRank.ToString()), rank.text);
-            var time = (UILabel)Own(Find<League.LGIngameMainWindow>(), "m_TipLabel");
+            var time = TestHost.Field<UILabel>(Find<League.LGIngameMainWindow>(), "m_TipLabel");
             Assert.True(Wait(() => time.text != string.Empty));
             Assert.Matches("^[0-5][0-9]:[0-5][0-9]$", time.text); // the round's minutes and seconds
 
             // The hour before a round, the window shows the levels' prizes (master's, elite's).
             server.LeagueHours = ((DateTime.UtcNow.Hour + 1) % 24, (DateTime.UtcNow.Hour + 1) % 24 + 1);
             var pre = Find<League.LGIngamePreRacingWindow>();
-            Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.COMING && ((UILabel)Own(pre, "m_MasterPrizeLabel")).text == "100,000"), log.ToString());
-            Assert.Equal("50,000", ((UILabel)Own(pre, "m_ElitePrizeLabel")).text);
+            Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.COMING && TestHost.Field<UILabel>(pre, "m_MasterPrizeLabel").text == "100,000"), log.ToString());
+            Assert.Equal("50,000", TestHost.Field<UILabel>(pre, "m_ElitePrizeLabel").text);
 
             server.LeagueHours = (0, 0);
             Assert.True(Wait(() => League.LGCtrl.s_monoRef.State == League.LGState.OFFLINE));
