@@ -17,13 +17,15 @@ namespace Start
             return go.GetComponent(T(type)) ?? go.AddComponent(T(type));
         }
 
-        /// <summary>Sets the component's field to a new part of its prefab carrying the class (a game's class: filled as a prefab's).</summary>
+        /// <summary>Sets the component's field to a new part of its prefab carrying the class (a game's class: filled as a prefab's);
+        /// a Transform or GameObject field gets the part's.</summary>
         static Component Asset(Component host, string field, string type)
         {
             Component c = Template("start-part/" + host.GetInstanceID() + "/" + field, type);
             c.transform.SetParent(host.transform, false);
             c.name = field;
-            SetField(host, field, FieldOf(host.GetType(), field).FieldType == typeof(Transform) ? c.transform : (object)c);
+            Type fieldType = FieldOf(host.GetType(), field).FieldType;
+            SetField(host, field, fieldType == typeof(Transform) ? c.transform : fieldType == typeof(GameObject) ? c.gameObject : (object)c);
             return c;
         }
 
@@ -421,10 +423,7 @@ namespace Start
         static void GashaponInfo(Component window)
         {
             Inner(window, "m_HowToPlayLabel", "UILabel");
-            Component row = Template("start-part/" + window.GetInstanceID() + "/m_RewardInfoPrefab", "Cachapon.FH_CachaponInfoRewardItem");
-            row.transform.SetParent(window.transform, false);
-            row.gameObject.SetActive(false);
-            SetField(window, "m_RewardInfoPrefab", row.gameObject);
+            Asset(window, "m_RewardInfoPrefab", "Cachapon.FH_CachaponInfoRewardItem").gameObject.SetActive(false);
         }
 
         // A prize row: its prize and chance labels.
@@ -453,10 +452,8 @@ namespace Start
         [Holds("Cachapon.FH_CachaponRewardWindow")]
         static void PrizeWindow(Component window)
         {
-            Component card = Template("start-part/" + window.GetInstanceID() + "/m_RewardItemPrefab", "Cachapon.FH_CachaponRewardItemCtrl");
-            card.transform.SetParent(window.transform, false);
+            Component card = Asset(window, "m_RewardItemPrefab", "Cachapon.FH_CachaponRewardItemCtrl");
             card.gameObject.SetActive(false);
-            SetField(window, "m_RewardItemPrefab", card.gameObject);
             SetField(Field(card, "m_TweenPos"), "eventReceiver", window.gameObject);
             SetField(Field(card, "m_TweenPos"), "callWhenFinished", "ItemTweenFinish");
             ((UnityEngine.Events.UnityEvent)Field(Field(card, "m_AniEvent"), "m_AnimationTarget")).AddPersistentListener(window, "ItemOpenFinish");
