@@ -17,21 +17,10 @@ namespace UnityEngine.Events
         public string methodName;
     }
 
-    /// <summary>Keeps its listeners in order; Invoke calls each on a copy, so listeners may change the list. The editor's
-    /// listeners (AddPersistentListener) run first; RemoveAllListeners leaves them, as Unity's.</summary>
+    /// <summary>Keeps its listeners in order; Invoke calls each on a copy, so listeners may change the list.</summary>
     public abstract class UnityEventBase<TAction> where TAction : System.Delegate
     {
         protected readonly List<TAction> listeners = new List<TAction>();
-        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-        /// <summary>The start's part of the editor: wires a parameterless method of target (UnityEventTools.AddVoidPersistentListener).</summary>
-        public void AddPersistentListener(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
-        protected void InvokePersistent()
-        {
-            foreach (var c in m_PersistentCalls.ToArray())
-                if (c.target != null)
-                    c.target.GetType().GetMethod(c.methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null)?.Invoke(c.target, null);
-        }
 
         public void AddListener(TAction call) { listeners.Add(call); }
         public void RemoveListener(TAction call) { listeners.Remove(call); }
@@ -39,10 +28,22 @@ namespace UnityEngine.Events
         protected TAction[] Calls() { return listeners.ToArray(); }
     }
 
+    /// <summary>Also keeps the editor's listeners (AddPersistentListener), which run first; RemoveAllListeners leaves them, as Unity's.</summary>
     [System.Serializable]
     public class UnityEvent : UnityEventBase<UnityAction>
     {
-        public void Invoke() { InvokePersistent(); foreach (var c in Calls()) c(); }
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        /// <summary>The start's part of the editor: wires a parameterless method of target (UnityEventTools.AddVoidPersistentListener).</summary>
+        public void AddPersistentListener(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
+
+        public void Invoke()
+        {
+            foreach (var c in m_PersistentCalls.ToArray())
+                if (c.target != null)
+                    c.target.GetType().GetMethod(c.methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null)?.Invoke(c.target, null);
+            foreach (var c in Calls()) c();
+        }
     }
 
     [System.Serializable]
