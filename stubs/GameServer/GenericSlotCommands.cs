@@ -400,15 +400,15 @@ namespace GameServer
 				kind = f.Done >= FeverRespins || f.Lock.All(s => s > 0) ? 4 : 2;
 			}
 			JsonObject game = new JsonObject { ["fever_id"] = kind, ["fever_map"] = FeverMap(f) };
-			JsonObject reply = new JsonObject { ["game"] = game, ["user_info"] = UserStatus(p) };
+			JsonObject reply = new JsonObject { ["game"] = game };
 			if (kind == 4)
 			{
 				p.Coin += f.Won;
 				if (f.Won > 0) SlotWon(p, f.Won);
 				m_oldFevers.Remove(p);
-				reply["user_info"] = UserStatus(p);
 				if (BigWinInfo(p, f.Won, f.TotalBet) is JsonObject big) reply["big_win_info"] = big;
 			}
+			reply["user_info"] = UserStatus(p);
 			return reply;
 		}
 
@@ -460,7 +460,8 @@ namespace GameServer
 		/// [{symbol_id, pos (per column, 1 for each cell of a run of 3 or more in a row or column),
 		/// win}], this_win, total_win (the round's), win_type, feature_data{collect_level 1 (the first level: no collect symbols here), collect_count 0};
 		/// the last board of a round with M3SgScatters scatters: special_game_symbols (1 at each); social_data{balance,
-		/// single_win, big_win_info (BigWinInfo) of the round's win on its last board when no special game follows}.
+		/// single_win, big_win_info (BigWinInfo) of the round's win on its last board when no special game follows}; there the
+		/// round's win counts as one slot win (SlotWon: the leaderboards, league and profile totals), as a spin's on the other machines.
 		/// </summary>
 		JsonObject Match3(Player p, string name, JsonObject data)
 		{
@@ -480,7 +481,6 @@ namespace GameServer
 			else if (!HasRuns(round)) return new JsonObject { ["status_id"] = 2, ["error"] = "nothing to fall" };
 			JsonObject game = Match3Step(round, spin, out double win);
 			p.Coin += win;
-			if (win > 0) SlotWon(p, win);
 			int[][] scatters = Enumerable.Range(0, M3Cols).Select(c => round.Board[c].Select(v => v == M3Scatter ? 1 : 0).ToArray()).ToArray();
 			if (!HasRuns(round) && scatters.Sum(c => c.Sum()) >= M3SgScatters)
 			{
@@ -488,7 +488,9 @@ namespace GameServer
 				m_match3Sg[p] = new Match3Round { TotalBet = round.TotalBet, Won = round.Won, Spin = -1, Spins = M3SgSpins };
 			}
 			JsonObject social = new JsonObject { ["balance"] = p.Coin, ["single_win"] = win };
-			if (!HasRuns(round) && !m_match3Sg.ContainsKey(p) && BigWinInfo(p, round.Won, round.TotalBet) is JsonObject big) social["big_win_info"] = big; // the round's end (MachineHostGeneric's share-win window)
+			bool end = !HasRuns(round) && !m_match3Sg.ContainsKey(p); // the round's end
+			if (end && round.Won > 0) SlotWon(p, round.Won); // the leaderboards' slot wins: the round's
+			if (end && BigWinInfo(p, round.Won, round.TotalBet) is JsonObject big) social["big_win_info"] = big; // MachineHostGeneric's share-win window
 			return new JsonObject { ["command_name"] = name, ["game_data"] = game, ["social_data"] = social };
 		}
 
@@ -498,7 +500,7 @@ namespace GameServer
 		/// (status 3, or 5 when it leaves no runs on the last spin), else the next spin (status 2, or 4
 		/// when it is the last and has no runs). Boards as M3G_MG_*, and current_spin, total_spin,
 		/// acc_win (the special game's), combo_count (falls of this spin), combo_bonus_rate 1; the last: social_data's
-		/// big_win_info (BigWinInfo) of the whole round's win.
+		/// big_win_info (BigWinInfo) of the whole round's win, which counts there as one slot win.
 		/// </summary>
 		JsonObject Match3Sg(Player p)
 		{
@@ -516,10 +518,10 @@ namespace GameServer
 				else { r.Spin++; r.Combo = 0; }
 				game = Match3Step(r, !fall, out double win);
 				p.Coin += win;
-				if (win > 0) SlotWon(p, win);
 				r.Acc += win;
 				bool last = !HasRuns(r) && r.Spin >= r.Spins;
 				if (last) m_match3Sg.Remove(p);
+				if (last && r.Won > 0) SlotWon(p, r.Won); // the leaderboards' slot wins: the whole round's
 				game["status"] = fall ? (last ? 5 : 3) : (last ? 4 : 2);
 				game["acc_win"] = r.Acc;
 				game["combo_count"] = r.Combo;
