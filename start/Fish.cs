@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,9 +15,9 @@ namespace Start
     {
         // Fields of the fish table scene that hold a prefab of their own: its contents are filled as a scene object's.
         static readonly string[] PrefabFields = { "PlayerUICtrl.m_WeaponCardMgr" };
-        // The fish whose prefabs the table's bundles hold (each in its own bundle, named as its type without "enumType_"): type 0,
-        // and type 16, a double fish (its kind is one of FishRules.IsDoubleFish's: Fish2D's type n is of kind n).
-        static readonly string[] FishPrefabs = { "Gurnard", "Shark" };
+        // The fish whose prefabs the table's bundles hold (FishPrefab's keys: each in its own bundle, named as its type without
+        // "enumType_"): type 0, and type 16, a double fish (its kind is one of FishRules.IsDoubleFish's: Fish2D's type n is of kind n).
+        static readonly string[] FishPrefabs = PrefabNames(nameof(FishPrefab));
         // Arrays the code sizes (e.g. one weapon card tier button per WeaponCardLevel) whose every slot the prefab fills.
         static readonly string[] SlotFields = { "WeaponCardButton.m_TierBtns" };
 
@@ -59,11 +60,17 @@ namespace Start
             string dir = Path.Combine(Directory.GetCurrentDirectory(), "OceanKing");
             foreach (string name in FishPrefabs) AssetBundle.LoadFromFile(Path.Combine(dir, name.ToLower())).LoadAsset(name);
             var games = AssetBundle.LoadFromFile(Path.Combine(dir, "games"));
-            foreach (string gun in new[] { "Gun001", "Gun002" }) { games.LoadAsset(gun); games.LoadAsset("Bullet_" + gun); }
+            foreach (string gun in PrefabNames(nameof(GunPrefab))) games.LoadAsset(gun);
         }
 
-        /// <summary>A fish prefab of the fish bundles (FishPrefabs), given once (not again for each table scene): the fish with its sprite and
-        /// its hit area.</summary>
+        /// <summary>The asset names of a [Prefab] method's keys (bundle:asset): the one list of what the table scene loads.</summary>
+        static string[] PrefabNames(string method)
+        {
+            return typeof(Program).GetMethod(method, Any).GetCustomAttributes<PrefabAttribute>().Select(a => a.Path.Substring(a.Path.IndexOf(':') + 1)).ToArray();
+        }
+
+        /// <summary>A fish prefab of the fish bundles (the fish table loads those named here), given once (not again for each table scene):
+        /// the fish with its sprite and its hit area.</summary>
         [Prefab("gurnard:Gurnard"), Prefab("shark:Shark")]
         static void FishPrefab(GameObject fish)
         {
@@ -77,13 +84,10 @@ namespace Start
             mask.AddComponent(T("FishMaskStatusHandler"));
         }
 
-        /// <summary>The normal guns (the gun table's rows, in the table's bundle "games") and their bullets (whose fish field refers to the
-        /// fish prefab, not to a fish of its own).</summary>
-        [Prefab("games:Gun001"), Prefab("games:Gun002")]
-        static void GunPrefab(GameObject gun) { gun.AddComponent(T("JallaNia.GunManager")); }
-
-        [Prefab("games:Bullet_Gun001"), Prefab("games:Bullet_Gun002")]
-        static void BulletPrefab(GameObject bullet) { bullet.AddComponent(T("JallaNia.BulletNormal")); }
+        /// <summary>The normal guns (the gun table's rows, in the table's bundle "games"; the fish table loads those named here) and their
+        /// bullets, "Bullet_" and the gun's name (whose fish field refers to the fish prefab, not to a fish of its own).</summary>
+        [Prefab("games:Gun001"), Prefab("games:Bullet_Gun001"), Prefab("games:Gun002"), Prefab("games:Bullet_Gun002")]
+        static void GunPrefab(GameObject prefab) { prefab.AddComponent(T(prefab.name.StartsWith("Bullet_") ? "JallaNia.BulletNormal" : "JallaNia.GunManager")); }
 
         /// <summary>
         /// The table scene's and the table's bundles (files here; their contents are not read) where the bundle source points: the asset
