@@ -116,7 +116,7 @@ namespace Start
 
         /// <summary>A label and the count-up that counts on it (a NumberAnimation, or a NumberAnimationCurve: a second), in whole numbers
         /// with separators, on one child of the host's, set in the host's fields named (the label's, the count-up's; either may be null),
-        /// unless the host's first field named is set already.</summary>
+        /// unless the host's count-up field (or, with none named, its label field) is set already.</summary>
         static void WholeCountUp(Component host, string labelField, string countField, string countClass = "NumberAnimationCurve")
         {
             if (Field(host, countField ?? labelField) != null) return;
