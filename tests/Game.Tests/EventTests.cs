@@ -28,7 +28,6 @@ namespace Game.Tests
         static T Find<T>() where T : UObject => UObject.FindObjectOfType<T>();
         static T[] All<T>() where T : UObject => UObject.FindObjectsOfType<T>();
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
-        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 
         /// <summary>From the lobby (the start's run), the top bar's event button opens the window on its first event; then the
         /// menu item of the event opens its page.</summary>
@@ -243,8 +242,8 @@ namespace Game.Tests
                 Assert.True(Wait(() => (got = Find<GetProductMessage>()) != null));
                 got.OnGetClick();
                 BezierCurve flight = null;
-                Assert.True(Wait(() => (flight = bought.GetComponentsInChildren<BezierCurve>().FirstOrDefault(b => b.transform != Own(bought, "m_CollectParticleTempObject"))) != null), log.ToString());
-                var timer = (Animator)Own(bought, "m_TimerAnimator");
+                Assert.True(Wait(() => (flight = bought.GetComponentsInChildren<BezierCurve>().FirstOrDefault(b => b.transform != TestHost.Field<Transform>(bought, "m_CollectParticleTempObject"))) != null), log.ToString());
+                var timer = TestHost.Field<Animator>(bought, "m_TimerAnimator");
                 Assert.True(Wait(() => timer.GetBool("hit")), log.ToString());
                 Assert.Equal(timer.transform, flight.m_EndTf);
                 Assert.Equal(timer.transform.position, flight.m_TweenTarget.position);
@@ -252,7 +251,7 @@ namespace Game.Tests
             }
             BuffFlies(pack(0));
             PlatformStore.SetNextPurchasePaidForTest();
-            Assert.True(Wait(() => ((UIButton)Own(pack(1), "m_PurchaseBtn")).isEnabled));
+            Assert.True(Wait(() => (TestHost.Field<UIButton>(pack(1), "m_PurchaseBtn")).isEnabled));
             TestHost.Answered(server, "COMMIT_PURCHASE", () => pack(1).ClickPurchase());
             BuffFlies(pack(1));
             Assert.DoesNotContain("Exception", log.ToString());

@@ -26,7 +26,6 @@ namespace Game.Tests
 
         static bool Wait(Func<bool> done) => TestHost.Wait(done, 20000);
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
-        static object Own(object o, string field) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
         StandInServer.Player Player => server.FindPlayer(NetCnct.Instance.ArkID);
 
         void Boot() { server = TestHost.BootToLobby(); }
@@ -88,10 +87,9 @@ namespace Game.Tests
             Assert.True(Wait(() => map.m_TreatureBtn != null && map.m_TreatureBtn.gameObject.activeSelf)); // a sale is on
             map.m_TreatureBtn.SendMessage("OnClick");
             // A stage of the map the ctrl shows last (a map shown again opens over the last one), once given its data.
-            var shownMap = typeof(TreatureMapCtrl).GetField("m_TreatureWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             Func<int, TreatureNode> stage = i =>
             {
-                var window = (TreatureMapWindow)shownMap.GetValue(map);
+                var window = TestHost.Field<TreatureMapWindow>(map, "m_TreatureWindow");
                 return window == null ? null : window.GetComponentsInChildren<TreatureNode>().FirstOrDefault(n => n.name == "m_Nodes" + i && !string.IsNullOrEmpty(n.campaign_id));
             };
             Assert.True(Wait(() => stage(0)?.Free == true && stage(0).Collider.enabled && stage(1)?.Collider.enabled == false)); // only the current stage
@@ -239,8 +237,8 @@ namespace Game.Tests
             FH_CachaponInfoRewardItem[] rows = null;
             Assert.True(Wait(() => (rows = Find<FH_CachaponInfoWindow>()?.GetComponentsInChildren<FH_CachaponInfoRewardItem>(true).Where(r => r.gameObject.activeSelf).ToArray())?.Length == 5));
             Assert.Equal(new[] { "1,000 Coins", "2,000 Coins", "5,000 Coins", "10,000 Coins", "100,000 Coins" }.Select(t => (t, "20%")),
-                rows.Select(r => (((UILabel)Own(r, "m_RewardContentLabel")).text, ((UILabel)Own(r, "m_ProbabilityLabel")).text)).OrderBy(x => x.Item1.Length).ThenBy(x => x.Item1));
-            Assert.NotEmpty(((UILabel)Own(Find<FH_CachaponInfoWindow>(), "m_HowToPlayLabel")).text);
+                rows.Select(r => (TestHost.Field<UILabel>(r, "m_RewardContentLabel").text, TestHost.Field<UILabel>(r, "m_ProbabilityLabel").text)).OrderBy(x => x.Item1.Length).ThenBy(x => x.Item1));
+            Assert.NotEmpty(TestHost.Field<UILabel>(Find<FH_CachaponInfoWindow>(), "m_HowToPlayLabel").text);
             Find<FH_CachaponInfoWindow>().CloseInfoMessage();
             Assert.True(Wait(() => Find<FH_CachaponInfoWindow>() == null));
 
@@ -248,8 +246,8 @@ namespace Game.Tests
             // by its OK. The draw's clip opens the prize window with its ten cards; they move to their places, two lines of five
             // cells of its grid about its middle, and open one by one (their clips' events), then collected, the game's coins are
             // the server's, and the gashapon takes draws again (its close button back).
-            var confirm = (TweenScale)Own(Find<FH_CachaponWindow>(), "m_ConfirmTweenScale");
-            var close = (BoxCollider)Own(Find<FH_CachaponWindow>(), "m_CloseBtnCollider");
+            var confirm = TestHost.Field<TweenScale>(Find<FH_CachaponWindow>(), "m_ConfirmTweenScale");
+            var close = TestHost.Field<BoxCollider>(Find<FH_CachaponWindow>(), "m_CloseBtnCollider");
             FH_CachaponRewardWindow DrawTen()
             {
                 double coin = Player.Coin, gem = Player.Gem;
@@ -261,13 +259,13 @@ namespace Game.Tests
                 Assert.True(Player.Coin >= coin + 10 * 1000);
                 FH_CachaponRewardWindow window = null;
                 Assert.True(Wait(() => (window = Find<FH_CachaponRewardWindow>())?.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Length == 10));
-                var collect = (UIButton)Own(window, "m_CollectBtn");
+                var collect = TestHost.Field<UIButton>(window, "m_CollectBtn");
                 Assert.True(Wait(() => collect.isEnabled));
                 Assert.All(window.GetComponentsInChildren<FH_CachaponRewardItemCtrl>(), c => Assert.True(c.m_bOpenFinished));
                 return window;
             }
             FH_CachaponRewardWindow prize = DrawTen();
-            var grid = (UIGrid)Own(prize, "m_RewardRootGrid");
+            var grid = TestHost.Field<UIGrid>(prize, "m_RewardRootGrid");
             Assert.Equal(Enumerable.Range(0, 10).Select(i => ((i % 5 - 2) * grid.cellWidth, (i < 5 ? 0.5f : -0.5f) * grid.cellHeight)),
                 prize.GetComponentsInChildren<FH_CachaponRewardItemCtrl>().Select(c => (Mathf.Round(c.transform.localPosition.x), Mathf.Round(c.transform.localPosition.y))));
             prize.ClickCollectBtn();
@@ -337,7 +335,7 @@ namespace Game.Tests
             Find<FishHunterLobbyMain>().m_LeftRoot.OnClickFishBoatBtn();
             FH_FishBoat.FH_FishBoatMissionBoard vip = null;
             Assert.True(Wait(() => (vip = UnityEngine.Object.FindObjectsOfType<FH_FishBoat.FH_FishBoatMissionBoard>().FirstOrDefault(b => b.name == "VipBoat")) != null));
-            Func<int> status = () => (int)typeof(FH_FishBoat.FH_FishBoatMissionBoard).GetField("m_iStatus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vip);
+            Func<int> status = () => TestHost.Field<int>(vip, "m_iStatus");
             Assert.True(Wait(() => status() == 0)); // on sale
             EngineHost.RunFrames(60);
             int points = Player.VipPoint;
@@ -351,7 +349,7 @@ namespace Game.Tests
             Assert.True(Wait(() => status() == 2)); // sailing
             Assert.Equal(points + 20, Player.VipPoint); // the 4.99 product's points, once
             // Its board counts down its time at sea; the game's VIP points are the server's.
-            UILabel label = (UILabel)typeof(FH_FishBoat.FH_FishBoatMissionBoard).GetField("m_TimerLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vip);
+            UILabel label = TestHost.Field<UILabel>(vip, "m_TimerLabel");
             Assert.True(Wait(() => label.text == "180:00"), "the sailing time: " + label.text); // three hours (the paid boat's)
             Assert.Equal(Player.VipPoint, UserData.Instance.m_VIPInfo.m_iVIPPoint);
         }
@@ -423,14 +421,14 @@ namespace Game.Tests
             // The skin tab lists the owned gun skins (the default one equipped, the second gun); a tile's tap shows its name, and
             // its use equips it, in the bag and for the fish table's gun.
             BagWindowCtrl bag = Find<BagWindowCtrl>();
-            ((TabButtonManager)Own(bag, "m_TopTabManager")).m_TabButtonList[(int)BagWindowCtrl.TagTpye.SKIN].SendMessage("OnClick"); // its tab
+            (TestHost.Field<TabButtonManager>(bag, "m_TopTabManager")).m_TabButtonList[(int)BagWindowCtrl.TagTpye.SKIN].SendMessage("OnClick"); // its tab
             SkinItemObjCtrl[] tiles = null;
             Assert.True(Wait(() => (tiles = bag.GetComponentsInChildren<SkinItemObjCtrl>().Where(t => t.m_SkinItemInfoDynamic != null).ToArray()).Length == 2));
             Assert.Equal(new[] { "Classic Cannon", "Twin Cannon" }, tiles.Select(t => t.m_SkinItemInfoStatic.Title));
             Assert.True(tiles[0].m_SkinItemInfoDynamic.Equip);
             tiles[1].OnClick();
-            BagSkinItemInfo skin = (BagSkinItemInfo)Own(bag, "m_BagSkinItemInfo");
-            Assert.Equal("Twin Cannon", ((MultLangBehaviour)Own(skin, "m_Title")).FindLabel("Title").text);
+            BagSkinItemInfo skin = TestHost.Field<BagSkinItemInfo>(bag, "m_BagSkinItemInfo");
+            Assert.Equal("Twin Cannon", TestHost.Field<MultLangBehaviour>(skin, "m_Title").FindLabel("Title").text);
             skin.ClickEquipBtn();
             Assert.True(Wait(() => tiles[1].m_SkinItemInfoDynamic.Equip && !tiles[0].m_SkinItemInfoDynamic.Equip));
             Assert.Equal(50002, server.FishWeapon(Player));
