@@ -4,7 +4,8 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Press state of a UGUI button: a press held for m_fLongPressTime seconds raises
-/// OnDownLongEvent once (the spin button opens the auto play menu this way).
+/// OnDownLongEvent once (the spin button opens the auto play menu this way) and ends the press,
+/// so its release is no click.
 /// </summary>
 public class UGUI_ButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
 {
@@ -42,6 +43,7 @@ public class UGUI_ButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 		if (m_fDownTime >= m_fLongPressTime)
 		{
 			m_bLongPressed = true;
+			isDown = false;
 			if (OnDownLongEvent != null)
 				OnDownLongEvent();
 		}
