@@ -13,7 +13,7 @@
 //     recovery_data {} (no unfinished round), extra_info{max_bet, min_bet}; the bingo machine (G96): odds (line id -> [odds]);
 //     the match-3 machine (G94): odds (symbol id -> a run's pay by its cells, times the total bet).
 //   GG_PROCESS {command_name BINGO_MG_FALL_BALL, line, line_bet, total_bet, card_number_ary (15
-//     numbers a card, column * 3 + row)}: draws BingoBalls distinct balls of 1..BingoMax; each ball
+//     numbers a card, column * 3 + row)}: draws BingoBalls distinct balls of 1..BingoMax (at random, or from 1 up: BingoInOrder); each ball
 //     that completes a line of a card pays BingoOdds x line bet and cancels the card's hit lines the
 //     new line holds -> command_name, game_data{fall_balls, award_list[{fall_index, card_id,
 //     win{id, win_amount, total_win_amount (the round's so far), odds, cancel_hit_line}}] in the
@@ -34,12 +34,12 @@ namespace GameServer
 	{
 		/// <summary>
 		/// The lobby's older-framework and generic machines, listed after the SlotGameEx ones (s_games): id, name,
-		/// lines (cards for bingo), unlock level, lobby type.
+		/// lines (cards for bingo; a generic game's total bet is its line bet times these), unlock level, lobby type.
 		/// </summary>
 		static readonly string[][] s_moreGames =
 		{
 			new[] { "dalverexHercules", "Hercules", "5", "1", "SLOT" }, new[] { "dalverexBingoBingo", "BingoBingo", "4", "1", "GENERIC" },
-			new[] { "dalverexGummyParty", "GummyParty", "1", "1", "GENERIC" },
+			new[] { "dalverexGummyParty", "GummyParty", "4", "1", "GENERIC" },
 		};
 		static string[][] LobbyGames => s_games.Concat(s_moreGames).ToArray();
 
@@ -53,6 +53,12 @@ namespace GameServer
 
 		/// <summary>Balls drawn per bingo round (of 1..BingoMax).</summary>
 		public int BingoBalls = 30;
+
+		/// <summary>
+		/// Draws a round's balls from 1 up, not at random: a certain draw whatever the cards (a card's column c holds 3 of 15c+1..15c+15), e.g.
+		/// 60 balls complete line 8 (columns 1-3) of every card and leave line 0 one ball short (column 4).
+		/// </summary>
+		public bool BingoInOrder;
 
 		/// <summary>G96's award lines: the card indexes (column * 3 + row) of each line id (as G96_Define.AwardLineType).</summary>
 		public static readonly int[][] BingoLines =
@@ -87,12 +93,13 @@ namespace GameServer
 		JsonObject GgStartGame(Player p, JsonObject data)
 		{
 			p.GameId = (string)data["game_id"] ?? "dalverexBingoBingo";
+			int lines = PlayedLines(s_moreGames.First(g => g[0] == p.GameId)); // the lobby's figure: its bet window's total bets are the round's
 			JsonArray bets = new JsonArray();
-			foreach (int[] b in s_bets) bets.Add(new JsonObject { ["bet_id"] = b[0], ["line_bet"] = b[1], ["total_bet"] = b[1] * 4, ["unlock_level"] = b[2], ["unlock_vip_level"] = 0 });
+			foreach (int[] b in s_bets) bets.Add(new JsonObject { ["bet_id"] = b[0], ["line_bet"] = b[1], ["total_bet"] = b[1] * lines, ["unlock_level"] = b[2], ["unlock_vip_level"] = 0 });
 			JsonObject reply = new JsonObject
 			{
 				["bet_info"] = bets, ["max_costs"] = 4, ["recovery_data"] = new JsonObject(),
-				["extra_info"] = new JsonObject { ["max_bet"] = s_bets.Max(b => b[1]) * 4, ["min_bet"] = s_bets.Min(b => b[1]) * 4 },
+				["extra_info"] = new JsonObject { ["max_bet"] = s_bets.Max(b => b[1]) * lines, ["min_bet"] = s_bets.Min(b => b[1]) * lines },
 				["auto_spin_info"] = new JsonObject { ["unlocked_vip"] = 0, ["count_type"] = new JsonArray(10, 50), ["level"] = new JsonArray(1, 1), ["unlocked"] = new JsonArray(true, true) },
 				["social_data"] = new JsonObject { ["user_info"] = UserStatus(p) },
 			};
@@ -126,7 +133,7 @@ namespace GameServer
 			if (p.Coin < totalBet) return new JsonObject { ["status_id"] = 4, ["error"] = "coin not enough" };
 			BingoRound round = m_bingo[p] = new BingoRound { LineBet = lineBet, TotalBet = totalBet, Cards = cards, CardWin = new double[cards.Length], SgStatus = new int[cards.Length] };
 			round.Hit = cards.Select(_ => new List<int>()).ToArray();
-			int[] balls = Enumerable.Range(1, BingoMax).OrderBy(_ => m_random.Next()).Take(BingoBalls).ToArray();
+			int[] balls = Enumerable.Range(1, BingoMax).OrderBy(_ => BingoInOrder ? 0 : m_random.Next()).Take(BingoBalls).ToArray();
 			// Each ball that completes a line of a card pays it; a line holding earlier hit lines of the card cancels them.
 			var wins = new List<(int fall, int card, JsonObject win, double paid)>();
 			for (int f = 0; f < balls.Length; f++)
