@@ -190,6 +190,15 @@ namespace Start
                 ("m_OddsTableSystem", "QUAVATO.G96_OddsTableSystem"), ("m_SlotAudioManager", "QUAVATO.SlotAudioManager"));
         }
 
+        /// <summary>G96's pay-from-win board: hidden until the host shows it (an extra ball the coins can't pay, the round's win can); its Yes and No buttons.</summary>
+        [Holds("QUAVATO.G96_ExtraBuyTipBoardCtrl")]
+        static void G96ExtraBuyTipBoard(Component board)
+        {
+            board.gameObject.SetActive(false);
+            foreach (string answer in new[] { "Yes", "No" })
+                NewObject(answer + "Button", board.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(board, "OnClick" + answer);
+        }
+
         /// <summary>
         /// G94's (match-3) machine scene: the update manager its symbols fall on, the symbol table (ids 1-4, 1 the wild and 2
         /// the scatter, as the stand-in's board), the audio manager (with the main game's music) and the host with its parts.
@@ -362,13 +371,14 @@ namespace Start
             SetField(menu, "m_TimesItemBase", item.gameObject);
         }
 
-        /// <summary>A game's info board: its content board with one page (the board opens on its first).</summary>
+        /// <summary>A generic game's info board: its content board with one page (the board opens on its first) and its close button (the down bar input's InfoPage_Close).</summary>
         [Holds("QUAVATO.UGUI_GameInfoBoard")]
         static void InfoBoard(Component board)
         {
             GameObject content = NewObject("Content", board.transform);
             Fill(Part(content, "QUAVATO.UGUI_GameInfoPage"), 1);
             SetField(board, "m_ContentBoard", content);
+            NewObject("CloseButton", board.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener((Component)Get("QUAVATO.GG_DownBarInputCtrl"), "OnClickInfoClose");
         }
 
         /// <summary>
@@ -394,8 +404,9 @@ namespace Start
         static void G96DownBar(GameObject prefab) { Prefab("G96_DownBar", "QUAVATO.G96_DownBarCtrl"); }
 
         /// <summary>
-        /// G96's cards (4, the machine's max_costs): each with its 15 numbers and their prewin marks, an arrow per row line
-        /// (lines 0-2), a prewin line per other line (3-9, 13-16) and a win effect per big line (10-17).
+        /// G96's cards (4, the machine's max_costs, side by side): each with its 15 numbers (in their places: a bought extra ball
+        /// flies to its number's) and their prewin marks, an arrow per row line (lines 0-2), a prewin line per other line (3-9, 13-16)
+        /// and a win effect per big line (10-17).
         /// </summary>
         [Holds("QUAVATO.G96_CardSystem")]
         static void G96Cards(Component cards)
@@ -404,8 +415,11 @@ namespace Start
             for (int c = 0; c < all.Length; c++)
             {
                 Component card = Part(cards.gameObject, "QUAVATO.G96_CardController");
+                card.transform.localPosition = new Vector3(c * 600, 0, 0);
                 SetField(card, "m_ID", c);
-                SetField(card, "m_NumberCtrl", Parts(card, "QUAVATO.G96_CardNumberCtrl", 15));
+                Array numbers = Parts(card, "QUAVATO.G96_CardNumberCtrl", 15);
+                for (int i = 0; i < numbers.Length; i++) ((Component)numbers.GetValue(i)).transform.localPosition = new Vector3(100 + i / 3 * 100, 100 + i % 3 * 100, 0); // column, row
+                SetField(card, "m_NumberCtrl", numbers);
                 SetField(card, "m_PrewinNumberCtrl", Parts(card, "QUAVATO.G96_PrewinCardNumCtrl", 15));
                 foreach (var objs in new[] { ("m_WinArrow", 3), ("m_PrewinLine", 11), ("m_WinEffect", 8) })
                     SetField(card, objs.Item1, Enumerable.Range(0, objs.Item2).Select(i => NewObject(objs.Item1 + i, card.transform)).ToArray());
