@@ -248,10 +248,12 @@ namespace Game.Tests
             return null;
         }
 
-        // G96 entered from the lobby, the stand-in drawing balls a round and offering up to extraBalls (0: draws collected at once).
+        // G96 entered from the lobby, the stand-in drawing balls 1 up to balls a round (a certain draw) and offering up to extraBalls
+        // (0: draws collected at once).
         (G96_GameHost host, G96_DownBarCtrl bar) EnterBingo(int balls, int extraBalls)
         {
             server.BingoBalls = balls;
+            server.BingoInOrder = true;
             server.BingoExtraBalls = extraBalls;
             Lobby.Enter("dalverexBingoBingo");
             return (UnityEngine.Object.FindObjectOfType<G96_GameHost>(), UnityEngine.Object.FindObjectOfType<G96_DownBarCtrl>());
@@ -259,49 +261,51 @@ namespace Game.Tests
 
         // G96 bingo from the lobby: the down bar's play button sends the four cards with the draw (BINGO_MG_FALL_BALL);
         // the balls fall on them, the lines they complete are paid at the round's end (the server's win), the down bar
-        // shows the round's win (of every card that pays) and the machine stands by again. With 50 of 75 balls drawn
-        // most rounds pay lines on more than one card, and hardly any a full card.
+        // shows the round's win (of every card that pays) and the machine stands by again. Balls 1-60 fill each card's
+        // columns 1-4, completing its line 8 (16 line bets) and no other.
         [Fact]
         public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsCompleteAndShowsTheirTotal()
         {
-            var (host, bar) = EnterBingo(50, 0);
+            var (host, bar) = EnterBingo(60, 0);
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
-            double coins = Player.Coin, won = 0;
-            int rounds = 0, cardsPaid = 0;
-            while (cardsPaid < 2 && rounds < 10)
-            {
-                var round = Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
-                double win = (double)round["total_win"];
-                won += win;
-                rounds++;
-                cardsPaid = round["award_list"].AsArray().Select(a => (int)a["card_id"]).Distinct().Count();
-                Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; })); // a big win's share window closed
-                if (win > 0) Assert.Equal(win, bar.WinNumberCounter.dTargetNumber);
-            }
-            Assert.True(cardsPaid >= 2);
-            Assert.Equal(coins - 4 * 5 * rounds + won, Player.Coin);
+            double coins = Player.Coin;
+            var round = Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
+            Assert.Equal(new[] { (0, 8), (1, 8), (2, 8), (3, 8) }, round["award_list"].AsArray().Select(a => ((int)a["card_id"], (int)a["win"]["id"])).OrderBy(a => a));
+            Assert.Equal(4 * 16 * 5, (double)round["total_win"]);
+            Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; })); // its big win's share window closed
+            Assert.Equal(4 * 16 * 5, bar.WinNumberCounter.dTargetNumber);
+            Assert.Equal(coins - 4 * 5 + 4 * 16 * 5, Player.Coin);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
         }
 
-        // G96's play button: a hold opens the auto-spin menu with the server's counts; a count plays that many rounds, then
-        // the machine stands by.
-        [Fact]
-        public void BingoPlayButtonHoldOpensTheAutoSpinMenuWhoseCountPlaysThatManyRounds()
+        // A generic game's play button (G96 bingo, G94 match-3): a hold opens the auto-spin menu with the server's counts, and
+        // the release that ends the hold leaves it open, playing nothing; a shown count plays that many rounds (a big win's
+        // share window waits for its close), then the machine stands by.
+        [Theory]
+        [InlineData("dalverexBingoBingo", "BINGO_MG_FALL_BALL")]
+        [InlineData("dalverexGummyParty", "M3G_MG_SPIN")]
+        public void GenericPlayButtonHoldOpensTheAutoSpinMenuWhoseCountPlaysThatManyRounds(string machine, string command)
         {
-            var (host, bar) = EnterBingo(4, 0); // rounds that complete no line
+            (server.BingoBalls, server.BingoInOrder, server.BingoExtraBalls) = (4, true, 0); // bingo rounds that complete no line
+            server.M3SgScatters = StandInServer.M3Cols * StandInServer.M3Rows + 1; // match-3 rounds with no special game
+            Lobby.Enter(machine);
+            var host = (MonoBehaviour)UnityEngine.Object.FindObjectOfType<G96_GameHost>() ?? UnityEngine.Object.FindObjectOfType<G94_GameHost>();
+            var bar = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>();
             var menu = bar.GetComponentInChildren<GG_AutoSpinHandler>(true);
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            int rounds = 0;
+            var answer = server.CmdHandlers["GG_PROCESS"];
+            server.CmdHandlers["GG_PROCESS"] = (p, d) => { rounds += (string)d["command_name"] == command ? 1 : 0; return answer(p, d); };
             bar.m_PlayBtnEvent.OnPointerDown(null);
             Assert.True(TestHost.Wait(() => menu.GetAutoSpinMenuActive()));
             bar.m_PlayBtnEvent.OnPointerUp(null);
-            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            EngineHost.RunFrames(120);
+            Assert.True(menu.GetAutoSpinMenuActive());
+            Assert.Equal((0, "Standby"), (rounds, Stage(host)));
             var items = menu.GetComponentsInChildren<GG_AutoPlayTimesItem>();
             Assert.Equal(new[] { "50", "10" }, items.Select(i => i.m_TimesLabel.text));
-            int rounds = 0;
-            var answer = server.CmdHandlers["GG_PROCESS"];
-            server.CmdHandlers["GG_PROCESS"] = (p, d) => { rounds++; return answer(p, d); };
             items.Single(i => i.m_TimesLabel.text == "10").OnClick();
-            Assert.True(TestHost.Wait(() => rounds == 10 && Stage(host) == "Standby"));
+            Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return rounds == 10 && Stage(host) == "Standby"; }, 60000)); // a big win's share window closed
             EngineHost.RunFrames(600);
             Assert.Equal(10, rounds);
         }
@@ -311,13 +315,10 @@ namespace Game.Tests
         [Fact]
         public void BingoBigWinOpensTheShareWindow()
         {
-            var (host, bar) = EnterBingo(50, 0);
-            double win = 0;
-            for (int rounds = 0; win < 4 * 5 * 10 && rounds < 20; rounds++)
-            {
-                Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
-                win = (double)Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL")["total_win"];
-            }
+            var (host, bar) = EnterBingo(60, 0); // each card's line 8: 16 times the total bet in all
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            double win = (double)Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL")["total_win"];
+            Assert.Equal(16 * 4 * 5, win);
             BigWinMessage share = null;
             Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
             Assert.Equal(win.ToString("N0"), share.m_WinCoinLabel.text);
@@ -325,48 +326,55 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
         }
 
-        // G96: a draw that leaves a card one ball short of a line offers extra balls (next_extra_cost); the down bar's
-        // extra-buy button buys one (its cost taken from the coins once, the ball drawn), the collect button ends the round and
-        // pays its win, the bought ball's included. The next offered round is collected without buying.
+        // G96: a draw that leaves a card one ball short of a line offers extra balls (next_extra_cost): balls 1-60 leave each card's
+        // line 0 one ball short, and the 15 balls left pay 29 line bets a card in all (39 a ball). The down bar's extra-buy button buys
+        // one: from the coins (taken once, the ball drawn), or, while the coins fall short, through the pay-from-win board (hidden from
+        // the machine's start until then), whose Yes buys it from the round's win. The collect button ends the round and pays its win,
+        // the bought ball's included, less what was paid from it. The third round is collected without buying.
         [Fact]
-        public void BingoDrawOneBallShortOffersAnExtraBallBoughtOnItsButtonThenCollected()
+        public void BingoDrawOneBallShortOffersAnExtraBallBoughtFromTheCoinsOrTheWinThenCollected()
         {
-            var (host, bar) = EnterBingo(30, 3);
+            Player.Coin = 4 * 5 + 38; // after the first round's bet, a coin short of an extra ball
+            var (host, bar) = EnterBingo(60, 3);
+            var tip = Field<G96_ExtraBuyTipBoardCtrl>(host, "m_ExtraBuyTipBoardCtrl").gameObject;
             var extraBalls = Field<G96_BallController[]>(UnityEngine.Object.FindObjectOfType<G96_BallsSystem>(), "m_ExtraBallAry");
             JsonNode extra = null;
             var answer = server.CmdHandlers["GG_PROCESS"];
             server.CmdHandlers["GG_PROCESS"] = (p, d) => { var r = answer(p, d); if ((string)d["command_name"] == "BINGO_MG_EXTRA_BUY") extra = r["game_data"]?.DeepClone(); return r; };
             Func<bool> offered = () => Stage(host) == "ExtraBuyIdle" && bar.ExtraBuyButton.gameObject.activeInHierarchy && bar.ExtraBuyButton.interactable;
-            foreach (bool buy in new[] { true, false })
+            foreach (string pay in new[] { "win", "coins", "" })
             {
-                JsonNode draw = null;
-                double coins = 0;
-                for (int rounds = 0; draw?["next_extra_cost"] == null && rounds < 10; rounds++)
-                {
-                    Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; }));
-                    coins = Player.Coin;
-                    draw = Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
-                }
+                Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; }));
+                Assert.False(tip.activeInHierarchy);
+                double coins = Player.Coin;
+                Assert.Equal(39, (double)Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL")["next_extra_cost"]);
                 Assert.True(TestHost.Wait(offered));
-                double cost = buy ? (double)draw["next_extra_cost"] : 0;
                 extra = null;
-                if (buy)
+                if (pay != "")
                 {
                     bar.ExtraBuyButton.onClick.Invoke();
+                    if (pay == "win")
+                    {
+                        Assert.True(TestHost.Wait(() => tip.activeInHierarchy));
+                        Assert.Null(extra);
+                        tip.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "YesButton").onClick.Invoke();
+                    }
                     Assert.True(TestHost.Wait(() => extra != null));
+                    Assert.False(tip.activeInHierarchy);
+                    Assert.Equal(pay == "win" ? 39 : 0, (double)extra["gaming"]); // paid from the win, or from the coins
                     int ball = (int)extra["extra_num"];
                     Assert.True(TestHost.Wait(() => extraBalls.Any(b => b.BallNumber == ball) && (extra["collect"] != null || offered())));
                 }
                 if (extra?["collect"] == null) bar.CollectButton.onClick.Invoke();
                 Assert.True(TestHost.Wait(() => extra?["collect"] != null));
                 Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; }));
-                Assert.Equal(coins - 4 * 5 - cost + (double)extra["total_win"], Player.Coin);
+                Assert.Equal(coins - 4 * 5 - (pay != "" ? 39 : 0) + (double)extra["total_win"], Player.Coin);
                 Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             }
         }
 
         // G94's info button opens its paytable, whose odds page shows the server's pays (GG_START_GAME's odds: a run of 3 or
-        // more of a symbol pays its cells times its id over 10, times the total bet).
+        // more of a symbol pays its cells times its id over 10, times the total bet); its close button shuts it.
         [Fact]
         public void Match3InfoButtonOpensThePayTableWithTheServersOdds()
         {
@@ -378,6 +386,8 @@ namespace Game.Tests
             Assert.True(board.gameObject.activeSelf);
             var three = board.GetComponentsInChildren<UGUI_GameInfoOddBox>(true).Single(b => b.OddIndex == 3); // on the second page
             Assert.StartsWith("x3. 0.9\nx4. 1.2\nx5. 1.5\n", three.ValueLabel.text);
+            board.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "CloseButton").onClick.Invoke();
+            Assert.True(TestHost.Wait(() => !board.gameObject.activeSelf));
         }
 
         // G94 match-3 from the lobby: the play button's spin (M3G_MG_SPIN) takes the bet and drops the server's board
@@ -391,10 +401,12 @@ namespace Game.Tests
         {
             server.M3SgScatters = 1; // a scatter on the round's last board
             server.M3Symbols = 3; // long falls: most rounds a big win
-            Lobby.Enter("dalverexGummyParty");
+            string bet = Lobby.Enter("dalverexGummyParty");
             var host = UnityEngine.Object.FindObjectOfType<G94_GameHost>();
-            var play = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>().m_PlayBtnEvent;
+            var bar = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>();
+            var play = bar.m_PlayBtnEvent;
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            Assert.Equal(("TOTAL BET 20", "20"), (bet, bar.TotalBetLabelUI.text)); // the bet window's and the down bar's: the round's bet
             JsonNode last = null;
             int falls = 0, specials = 0;
             var answer = server.CmdHandlers["GG_PROCESS"];
@@ -430,14 +442,17 @@ namespace Game.Tests
     /// <summary>What the slot tests share: a machine entered from the lobby as a player enters it.</summary>
     static class Lobby
     {
-        /// <summary>Taps the machine's icon in the lobby's strip and its bet window's first bet; returns once the machine's scene is up.</summary>
-        public static void Enter(string machineId)
+        /// <summary>Taps the machine's icon in the lobby's strip and its bet window's first bet; returns the bet's text once the machine's scene is up.</summary>
+        public static string Enter(string machineId)
         {
             var machine = MachineCtrl.Instance.m_MachineDataList.First(m => m.m_sMachineID == machineId);
             UnityEngine.Object.FindObjectOfType<MachineIconMenuManager>().RemoteStartMachine(machine);
             var bet = UnityEngine.Object.FindObjectOfType<MachineSelectBetMessageWindow>().m_SelectButton[0];
-            (bet.m_JackPotOn.activeSelf ? bet.m_JackPotOn : bet.m_On).SendMessage("OnClick"); // a jackpot bet's or a plain one's
+            bool jackpot = bet.m_JackPotOn.activeSelf;
+            string shown = (jackpot ? bet.m_JackpotBetInfoLabel : bet.m_BetInfoLabel).text;
+            (jackpot ? bet.m_JackPotOn : bet.m_On).SendMessage("OnClick"); // a jackpot bet's or a plain one's
             Assert.True(TestHost.Wait(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == DragonCtrl.GetMachineSceneName(machineId)));
+            return shown;
         }
     }
 }
