@@ -261,8 +261,8 @@ namespace Game.Tests
 
         // G96 bingo from the lobby: the down bar's play button sends the four cards with the draw (BINGO_MG_FALL_BALL);
         // the balls fall on them, the lines they complete are paid at the round's end (the server's win), the down bar
-        // shows the round's win (of every card that pays) and the machine stands by again. Balls 1-60 fill each card's
-        // columns 1-4, completing its line 8 (16 line bets) and no other.
+        // shows the round's win (of every card that pays) and the machine stands by again. Balls 1-60 fill each card's first
+        // four columns, completing its line 8 (16 line bets) and no other.
         [Fact]
         public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsCompleteAndShowsTheirTotal()
         {
