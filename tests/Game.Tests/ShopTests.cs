@@ -161,7 +161,7 @@ namespace Game.Tests
         static object Field(object o, params object[] path)
         {
             foreach (object step in path)
-                o = step is int i ? ((Array)o).GetValue(i) : o.GetType().GetField((string)step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+                o = step is int i ? ((Array)o).GetValue(i) : TestHost.Field<object>(o, (string)step);
             return o;
         }
     }
