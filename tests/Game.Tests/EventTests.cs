@@ -15,11 +15,9 @@ namespace Game.Tests
     public class EventTests : IDisposable
     {
         StandInServer server;
-        readonly System.IO.TextWriter console = Console.Out;
 
         public void Dispose()
         {
-            Console.SetOut(console);
             EngineHost.Reset();
             server?.Dispose();
         }
@@ -214,9 +212,8 @@ namespace Game.Tests
         [Fact]
         public void CheerOnPackIsBoughtOnlyWhenPaidAndLengthensTheBuff()
         {
-            var log = new System.IO.StringWriter();
             var page = Page<GroupCompetition.EventSystem_GroupCompetitionMainPage>("group_competition");
-            Console.SetOut(log);
+            using var log = TestHost.CatchLog();
             TestHost.Answered(server, "GET_CHEER_ON_SALE", () => page.ClickCheerUp());
             Func<int, EventSystem_CheerOnUnitPack> pack = i => Find<EventSystem_CheerOnMessageWindow>().m_PackAry[i];
             Assert.Equal("Score x2", pack(0).GetComponentsInChildren<UILabel>().Single(l => l.name == "m_ScoreRateLabel").text); // the pack's rate

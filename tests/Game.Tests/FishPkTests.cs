@@ -44,7 +44,7 @@ namespace Game.Tests
 
         static void End(StandInServer server)
         {
-            typeof(Global).GetField("m_LastClickTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Global.Instance, float.MinValue);
+            TestHost.SetField(Global.Instance, "m_LastClickTime", float.MinValue);
             GameClient.Instance.CloseGameClient();
             EngineHost.Reset();
             server.Dispose();
@@ -99,11 +99,9 @@ namespace Game.Tests
                 Find<FHPKTourWindowTie>().ClickPlayAgainBtn();
                 Assert.True(Wait(() => me.TableId != null && me.TableId != "PK" + tied && Scene() == "FishHunter" && GameClient.Instance.getGameSystem().getMainPlayer() != null, 10000), "a new duel: " + me.TableId);
                 // Its fish hit with no throw (its table's fish are the first table's prefabs), and score.
-                var log = new System.IO.StringWriter();
-                var console = System.Console.Out;
-                System.Console.SetOut(log);
+                var log = TestHost.CatchLog();
                 try { CatchMine(server); Assert.True(Wait(() => Find<FHPKTourMsgBattleResult>() != null, 20000), "the duel's result"); }
-                finally { System.Console.SetOut(console); }
+                finally { log.Dispose(); }
                 Assert.False(log.ToString().Contains("Exception: "), log.ToString());
                 Assert.Equal(20.0, TestHost.Field<double>(Find<JallaNia.FishPK_TopBar>(), "d_LScore")); // odds 2 x bet 10
             }

@@ -490,7 +490,7 @@ namespace Game.Tests
         public void Dispose()
         {
             Start.Program.FishRoom = "rookie";
-            typeof(Global).GetField("m_LastClickTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Global.Instance, float.MinValue); // the taps' debounce, on the next run's clock
+            TestHost.SetField(Global.Instance, "m_LastClickTime", float.MinValue); // the taps' debounce, on the next run's clock
             GameClient.Instance.CloseGameClient();
             EngineHost.Reset();
             Server.Dispose();

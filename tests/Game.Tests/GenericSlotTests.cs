@@ -207,13 +207,10 @@ namespace Game.Tests
             // The next spin, tapped at once (a big win: its win effect shows), carries the fever's figures off with its reels,
             // with no throw.
             server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select(s => new[] { 7, 7, 7 }).ToArray();
-            var log = new System.IO.StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
+            using var log = TestHost.CatchLog();
             tapSpin();
             Assert.True(TestHost.Wait(() => !host.IsReadyToSpin()) && TestHost.Wait(() => host.IsReadyToSpin()));
             EngineHost.RunFrames(600);
-            Console.SetOut(console);
             Assert.False(log.ToString().Contains("Exception: "), log.ToString());
         }
 

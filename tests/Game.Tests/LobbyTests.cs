@@ -12,12 +12,11 @@ namespace Game.Tests
     public class LobbyTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();
-        readonly System.IO.StringWriter log = new System.IO.StringWriter(); // the game's log, shown on a failed login
-        readonly System.IO.TextWriter console = Console.Out;
+        TestHost.GameLog log; // the game's log, caught from the login
 
         public void Dispose()
         {
-            Console.SetOut(console);
+            log?.Dispose();
             EngineHost.Reset();
             server.Dispose();
         }
@@ -26,7 +25,7 @@ namespace Game.Tests
         /// NetCnct, as the Login scene does it; returns the server's player.</summary>
         StandInServer.Player LogIn(string device = null)
         {
-            Console.SetOut(log);
+            log = TestHost.CatchLog();
             return TestHost.LogIn(server, device ?? "lobby-device-" + Guid.NewGuid().ToString("N"), true);
         }
 

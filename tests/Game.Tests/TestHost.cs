@@ -88,14 +88,34 @@ namespace Game.Tests
         }
 
         /// <summary>An object's field, public or not, declared on its class or a base (a window's labels and parts are not public).</summary>
-        public static T Field<T>(object o, string name)
+        public static T Field<T>(object o, string name) { return (T)FieldOf(o, name).GetValue(o); }
+
+        /// <summary>Sets an object's field, public or not (as Field finds it).</summary>
+        public static void SetField(object o, string name, object value) { FieldOf(o, name).SetValue(o, value); }
+
+        static System.Reflection.FieldInfo FieldOf(object o, string name)
         {
             for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
                 var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (f != null) return (T)f.GetValue(o);
+                if (f != null) return f;
             }
             throw new MissingFieldException(o.GetType().Name, name);
+        }
+
+        /// <summary>The game's log (what it writes to the console), caught from here until disposed, which gives the console back.</summary>
+        public static GameLog CatchLog() { return new GameLog(); }
+
+        public sealed class GameLog : IDisposable
+        {
+            readonly StringWriter log = new StringWriter();
+            readonly TextWriter console = Console.Out;
+
+            public GameLog() { Console.SetOut(log); }
+
+            public override string ToString() { return log.ToString(); }
+
+            public void Dispose() { Console.SetOut(console); }
         }
     }
 }

@@ -17,12 +17,11 @@ namespace Game.Tests
     public class TournamentTests : IDisposable
     {
         StandInServer server;
-        readonly System.IO.StringWriter log = new System.IO.StringWriter();
-        readonly System.IO.TextWriter console = Console.Out;
+        TestHost.GameLog log;
 
         public void Dispose()
         {
-            Console.SetOut(console);
+            log?.Dispose();
             EngineHost.Reset();
             server?.Dispose();
         }
@@ -37,7 +36,7 @@ namespace Game.Tests
         /// <summary>The start's lobby, with the game's log kept for a failure's message; returns the server's player.</summary>
         StandInServer.Player Boot()
         {
-            Console.SetOut(log);
+            log = TestHost.CatchLog();
             server = TestHost.Boot("lobby");
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }
@@ -381,7 +380,7 @@ namespace Game.Tests
         [Fact]
         public void GroupCompetitionAnnouncementNamesTheTeamAndOpensItsPage()
         {
-            Console.SetOut(log);
+            log = TestHost.CatchLog();
             server = TestHost.BootToLobby();
             Find<TopBarManager>().PopupEventWindow();
             Func<SolleZa.EventSystemEventMenuItem> item = () => UnityEngine.Object.FindObjectsOfType<SolleZa.EventSystemEventMenuItem>().SingleOrDefault(m => m.GetData.sCmd == "group_competition");
@@ -409,8 +408,7 @@ namespace Game.Tests
         {
             StandInServer.Player player = Boot();
             GroupCompetitionCtrl ctrl = GroupCompetitionCtrl.Instance;
-            typeof(GroupCompetitionCtrl).GetField("m_sAnnounceSerial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(ctrl, string.Empty); // the ctrl (one for the process) has seen no announcement of this server
+            TestHost.SetField(ctrl, "m_sAnnounceSerial", string.Empty); // the ctrl (one for the process) has seen no announcement of this server
             JSON boat = null, data = null, rank = null;
             DragonBoatCtrl.GetDragonBoatData onBoat = d => boat = d;
             DragonBoatCtrl._Instance.OnGetDragonBoatData += onBoat;
