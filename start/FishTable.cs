@@ -325,11 +325,9 @@ namespace Start
         [Holds("JallaNia.PlayerUIManager")]
         static void PlayerBoard(Component ui)
         {
-            Component board = NewObject("m_FreePlayerProfile", ui.transform).AddComponent(T("JallaNia.PlayerProfileUI"));
+            Component board = OwnPart(ui, "m_FreePlayerProfile");
             board.gameObject.AddComponent<RectTransform>();
             board.gameObject.SetActive(false);
-            SetField(ui, "m_FreePlayerProfile", board);
-            Fill(board, 1);
         }
 
         [Holds("JallaNia.JackpotListBox")]
