@@ -16,12 +16,10 @@ public class UGUI_ButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
 	protected bool isDown;
 	private float m_fDownTime;
-	private bool m_bLongPressed;
 
 	public virtual void OnPointerDown(PointerEventData eventData)
 	{
 		isDown = true;
-		m_bLongPressed = false;
 		m_fDownTime = 0f;
 	}
 
@@ -37,12 +35,11 @@ public class UGUI_ButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
 	protected virtual void Update()
 	{
-		if (!isDown || m_bLongPressed)
+		if (!isDown)
 			return;
 		m_fDownTime += Time.deltaTime;
 		if (m_fDownTime >= m_fLongPressTime)
 		{
-			m_bLongPressed = true;
 			isDown = false;
 			if (OnDownLongEvent != null)
 				OnDownLongEvent();
