@@ -42,8 +42,8 @@ namespace Game.Tests
         }
 
         // A shot at the gate's bet that fills the pool to the server's hit wins it: credited once on the server, its award board shows
-        // the win, and the winners' list (asked after the win, shown by the banner's tap) lists it with the winner's level and coins;
-        // a second win's board (the pooled one again) ends too.
+        // the win, and the winners' list (asked after the win, shown by the banner's tap) lists it with the winner's level and coins
+        // (its row's taps open, close and reopen the winner's board); a second win's board (the pooled one again) ends too.
         [Fact]
         public void ShotFillingThePoolToTheServersHitWinsTheJackpotAndTheWinnersListShowsIt()
         {
@@ -71,8 +71,13 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => TestHost.Field<GameObject>(jp, "m_Openview").activeSelf && TestHost.Field<bool>(jp, "m_IsWinnerListShowing")));
                 Assert.Single(run.Server.FishJackpotWins);
                 Assert.Equal((run.Me.Level, run.Me.Coin), (first.PlayerInfo.level, first.PlayerInfo.coin)); // the winner's level and coins
-                first.OnClickBox(); // the row's tap opens the winner's player board
+                first.OnClickBox(); // the row's tap opens the winner's player board, a second closes it, a third opens it again
                 PlayerProfileUI profile = TestHost.Field<PlayerProfileUI>(PlayerUIManager.Instance, "m_FreePlayerProfile");
+                Assert.True(profile.gameObject.activeInHierarchy);
+                Assert.Equal(int.Parse(run.Me.ArkId).ToString(), profile.PlayerID);
+                first.OnClickBox();
+                Assert.False(profile.gameObject.activeInHierarchy);
+                first.OnClickBox();
                 Assert.True(profile.gameObject.activeInHierarchy);
                 Assert.Equal(int.Parse(run.Me.ArkId).ToString(), profile.PlayerID);
 

@@ -62,6 +62,7 @@ namespace JallaNia
             {
                 Event_CloseProfile(PlayerID);
             }
+            PlayerID = null; // a closed board is no open board (PlayerUIManager.CheckPlayerInfoOpened)
         }
 
         public void SetUIMoney(double money)
