@@ -173,14 +173,16 @@ namespace Start
         [Holds("QUAVATO.BottomBar")]
         static void DownBarSpinButton(Component bar) { Inner(bar, "SpinButton", "QUAVATO.AutoPlayComboBtn"); }
 
-        /// <summary>The down bar's arena win number, in a dialog of its own: an arena win shows the number's parent and hides it
+        /// <summary>The down bar's arena win number, in a dialog of its own, hidden at the start: an arena win shows the number's parent and hides it
         /// once counted (BottomBarBase.UpdateWinDialog, WaitStopDialog), the bar staying on.</summary>
         [Holds("QUAVATO.BottomBar")]
         static void DownBarArenaWin(Component bar)
         {
-            Component number = NewObject("ArenaWinNumber", NewObject("ArenaWinDialog", bar.transform).transform).AddComponent(T("NumberAnimation"));
+            GameObject dialog = NewObject("ArenaWinDialog", bar.transform);
+            Component number = NewObject("ArenaWinNumber", dialog.transform).AddComponent(T("NumberAnimation"));
             Fill(number, 0);
             SetField(bar, "ArenaWinNumber", number);
+            dialog.SetActive(false); // hidden until a win shows it
         }
 
         /// <summary>The auto-spin menu's item template: a count button (its labels, a click sender and a collider) it copies per count.</summary>

@@ -333,10 +333,15 @@ namespace Game.Tests
             Assert.True(Wait(() => Find<ArenaPlayerHistory>()?.GetComponentsInChildren<ArenaRoomHistoryItem>().Select(r => r.m_ScoreLabel.text).OrderBy(t => t).SequenceEqual(new[] { "0", "500", "500" }) == true));
 
             // A run's winning spins, tapped on the down bar's spin button, each after its win is counted (2 s: the count's 1.5 s
-            // and the arena win number's dialog closing), to the finished window: the down bar and its spin button stay on.
+            // and the arena win number's dialog closing), to the finished window: the down bar and its spin button stay on. The
+            // dialog is hidden from the machine's start until the first win shows it.
             void PlayToTheEnd()
             {
-                Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexWitchForest")), log.ToString());
+                Assert.True(Wait(() => Scene() == DragonCtrl.GetMachineSceneName("dalverexWitchForest")
+                    && QUAVATO.MainGameHostEx.MonoRef?.NowGameStatus == QUAVATO.MainGameHostEx.GameStatus.ReadyToSpin), log.ToString());
+                GameObject winDialog = Find<QUAVATO.BottomBar>().ArenaWinNumber.transform.parent.gameObject;
+                Assert.False(winDialog.activeSelf); // the down bar's arena win dialog waits for a win
+                Assert.True(SpinUntil(() => winDialog.activeSelf), log.ToString()); // the first win shows it
                 Assert.True(SpinUntil(() => Find<ArenaGameFinishedWindow>() != null, 2), log.ToString());
                 Assert.Equal(0, ArenaCtrl.s_monoRef.GetBalance());
                 Assert.True(Find<QUAVATO.BottomBar>()?.SpinButton.gameObject.activeInHierarchy);
