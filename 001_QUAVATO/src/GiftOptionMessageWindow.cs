@@ -177,6 +177,14 @@ public class GiftOptionMessageWindow : PopUpMessageBase
 		                                        _sString, Txt.GIFTBOX_BUY_GEM_BTN, gameObject, "ClickBuyGemBtn", true, true);
 		}
 	}
+
+	public void ClickBuyGemBtn()
+	{
+		JSON json = new JSON();
+		json["page"] = "gem";
+		PopUpMessageCtrl.ShowToolPanelPopUpMessage(PopUpMessageCtrl.ToolPanelType.BUY_COIN_MESSAGE, json, true);
+	}
+
 	#region Private Method
 	private void RegisterAction()
 	{

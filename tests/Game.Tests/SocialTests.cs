@@ -348,6 +348,16 @@ namespace Game.Tests
             profile.ClickSendGiftButton();
             var options = Shown<GiftOptionMessageWindow>().GetComponentsInChildren<GiftOptionListItem>(true);
             Assert.True(TestHost.Wait(() => options[1].GetComponentInChildren<UILabel>(true).text == "50,000"));
+            // The 100 gems one, more than she has: the message's "Buy gems" opens the shop on its gem page (the buy-coin tab).
+            options[2].ClickSendBtn();
+            var message = Shown<PopUpStringMessageWindow>();
+            Assert.Equal("Not enough gems.", message.m_MsgLabel.text);
+            message.ClickOKButton();
+            var shop = Shown<BuyCoinWindow>();
+            Assert.True(TestHost.Wait(() => shop.m_BuyCoinPage.activeSelf && !shop.m_PassCardPage.activeSelf));
+            Assert.Equal(BuyCoinWindow.DEFAULT_TAB_PAGE.BUY_COIN_PAGE, TestHost.Field<BuyCoinWindow.DEFAULT_TAB_PAGE>(shop, "m_NowPage"));
+            shop.ClickXButton();
+            Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<BuyCoinWindow>() == null));
             options[1].ClickSendBtn();
             TestHost.Answered(server, "SEND_GIFT", Shown<SendGifMessageWindow>().ClickConfirmBtn);
             Assert.Equal((10, 10.0), (alice.Gem, UserData.Instance.m_dGemNum));
