@@ -327,6 +327,15 @@ namespace Start
         [Holds("SpecialBonusWindow")]
         static void SpecialBonus(Component window) { Inner(window, "m_GetCoinNumLabel", "UILabel", "TweenScale"); }
 
+        // The down bar's special bonus button is its special bonus window's (one object): the window turns it on and off with its countdown.
+        [Holds("DownBarManager")]
+        static void DownBarSpecialBonus(Component bar)
+        {
+            Component window = (Component)Placeholder(T("SpecialBonusWindow"), "m_SpecialBonusWindow", bar.transform, 0);
+            SetField(bar, "m_SpecialBonusWindow", window);
+            SetField(bar, "m_SpecialBonusButton", Field(window, "m_SpecialBonusButton"));
+        }
+
         // The special bonus board (PopUpMessage/MARIO_GAME_MESSAGE_V2): eight squares (the server's prizes), lit in turn
         // around the board; two bonus icons.
         const int BoardSquares = 8;

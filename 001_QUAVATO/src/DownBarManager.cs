@@ -43,8 +43,8 @@ public class DownBarManager : MonoBehaviour
 
         m_MainPanel = GetComponent<UIPanel>();
 
-        // The special bonus button starts disabled; something outside this class has to enable it
-        // through SetSpecialBonusButton.
+        // The special bonus button starts disabled; the special bonus window, whose button it is,
+        // enables it when the bonus is ready.
         SetSpecialBonusButton(false);
         CheckVIPDisplay();
     }

@@ -37,14 +37,15 @@ namespace Game.Tests
             server.SpecialBonusCooldown = 3;
             server.MarioCooldown = 10;
             server.Clock = () => Time.time; // the server waits on the game's clock (the test's frames run ahead of real time)
-            UIButton button = SpecialBonusWindow.MonoRef.m_SpecialBonusButton;
+            UIButton button = Find<DownBarManager>().m_SpecialBonusButton; // the down bar's own, on when the bonus is ready
             double coin = Player.Coin;
-            // Each tap once the button is back is taken (the server's wait is the countdown it sent).
+            // Each tap once the button is back is taken (the server's wait is the countdown it sent); off during the countdown.
             for (int turn = 1; turn <= 4; turn++)
             {
                 Assert.True(Wait(() => button.isEnabled));
                 TestHost.Answered(server, "GET_SPECIAL_BONUS", () => Find<DownBarManager>().ClickSpecialBonusBtn());
                 Assert.Equal(turn, SpecialBonusCtrl.Instance.m_iSpecialBonusTime);
+                Assert.False(button.isEnabled);
             }
             // The fifth the window takes itself once its countdown runs out.
             Assert.True(Wait(() => SpecialBonusCtrl.Instance.m_iSpecialBonusTime == 5));

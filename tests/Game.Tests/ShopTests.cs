@@ -38,9 +38,10 @@ namespace Game.Tests
         public void ShopWindowListsTheProductsAndItsBuyButtonCreditsOnlyAPaidOrder()
         {
             var player = Boot();
-            // The down bar's special bonus, collected: its countdown disables its own button.
-            Assert.True(TestHost.Wait(() => SpecialBonusWindow.MonoRef.m_SpecialBonusButton.isEnabled));
+            // The down bar's special bonus, collected: its button on, tapped; its countdown turns it off.
+            Assert.True(TestHost.Wait(() => DownBarManager.MonoRef.m_SpecialBonusButton.isEnabled));
             TestHost.Answered(server, "GET_SPECIAL_BONUS", DownBarManager.MonoRef.ClickSpecialBonusBtn);
+            Assert.False(DownBarManager.MonoRef.m_SpecialBonusButton.isEnabled);
             Assert.True(TestHost.Wait(() => UserData.Instance.m_dCoinNum == player.Coin));
             double start = player.Coin; // after the daily and special bonus
             TopBarManager.MonoRef.OpenCoinShopWindow();
