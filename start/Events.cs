@@ -236,8 +236,9 @@ namespace Start
             Asset(pack, "m_CollectParticleTempObject", "BezierCurve");
             Inner(pack, "m_ScoreRateLabel", "UILabel");
             LabelFormat((Component)Field(pack, "m_ScoreRateLabel"), "Score x{0}");
-            // The flight's curve (linear), to the pack's timer (its animator, whose hit the flight's end plays).
+            // The flight's curve (linear), to the pack's timer (its animator, whose hit the flight's end plays), above the pack.
             Inner(pack, "m_TimerAnimator", "Animator");
+            ((Component)Field(pack, "m_TimerAnimator")).transform.localPosition = new Vector3(0, 200, 0);
             Component flight = ((Transform)Field(pack, "m_CollectParticleTempObject")).GetComponent(T("BezierCurve"));
             SetField(flight, "m_AnimationCurve", AnimationCurve.Linear(0, 0, 1, 1));
             SetField(flight, "m_EndTf", ((Component)Field(pack, "m_TimerAnimator")).transform);

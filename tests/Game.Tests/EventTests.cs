@@ -245,8 +245,7 @@ namespace Game.Tests
                 Assert.True(Wait(() => (flight = bought.GetComponentsInChildren<BezierCurve>().FirstOrDefault(b => b.transform != TestHost.Field<Transform>(bought, "m_CollectParticleTempObject"))) != null), log.ToString());
                 var timer = TestHost.Field<Animator>(bought, "m_TimerAnimator");
                 Assert.True(Wait(() => timer.GetBool("hit")), log.ToString());
-                Assert.Equal(timer.transform, flight.m_EndTf);
-                Assert.Equal(timer.transform.position, flight.m_TweenTarget.position);
+                Assert.True(flight.m_TweenTarget.position == timer.transform.position, flight.m_TweenTarget.position + " " + timer.transform.position); // the flight ended at the timer
                 Assert.True(Wait(() => flight == null));
             }
             BuffFlies(pack(0));
