@@ -56,7 +56,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Draws a round's balls from 1 up, not at random: a certain draw whatever the cards (a card's column c holds 3 of 15c+1..15c+15), e.g.
-		/// 60 balls complete line 8 (columns 1-3) of every card and leave line 0 one ball short (column 4).
+		/// 60 balls complete line 8 (columns 1-3) of every card and leave line 0 one ball short (column 4); an extra ball is then the
+		/// smallest number not drawn on a card.
 		/// </summary>
 		public bool BingoInOrder;
 
@@ -237,7 +238,8 @@ namespace GameServer
 		/// <summary>
 		/// BINGO_MG_EXTRA_BUY {extra_type, total_bet, extra_select_index} while a round offers an extra ball: buy_from_coin takes
 		/// next_extra_cost from the coins (status 4 when short), buy_from_win from the round's win (gaming); either draws a ball not
-		/// drawn -> extra_num, award_list (its wins), gaming, then the next offer or the collect; collect ends the round.
+		/// drawn (BingoInOrder: the smallest not drawn on a card) -> extra_num, award_list (its wins), gaming, then the next offer or the
+		/// collect; collect ends the round.
 		/// </summary>
 		JsonObject BingoExtraBuy(Player p, JsonObject data)
 		{
@@ -251,7 +253,7 @@ namespace GameServer
 			else if (type == "buy_from_win") round.Gaming += round.Cost;
 			else return new JsonObject { ["status_id"] = 2, ["error"] = "bad extra_type" };
 			int[] rest = Enumerable.Range(1, BingoMax).Where(n => !round.Drawn.Contains(n)).ToArray();
-			int ball = rest[m_random.Next(rest.Length)];
+			int ball = BingoInOrder ? rest.First(n => round.Cards.Any(c => c.Contains(n))) : rest[m_random.Next(rest.Length)];
 			round.Drawn.Add(ball);
 			round.Extras++;
 			var wins = new List<(int fall, int card, JsonObject win, double paid)>();

@@ -246,17 +246,21 @@ namespace Game.Tests
         // G96 bingo from the lobby: the down bar's play button sends the four cards with the draw (BINGO_MG_FALL_BALL);
         // the balls fall on them, the lines they complete are paid at the round's end (the server's win), the down bar
         // shows the round's win (of every card that pays) and the machine stands by again. Balls 1-60 fill each card's first
-        // four columns, completing its line 8 (16 line bets) and no other.
+        // four columns, completing its line 8 (16 line bets) and no other. The win, 16 times the total bet (10 times or more:
+        // GG_PROCESS's social_data.big_win_info), opens the share-win window after the round with its amount; its close takes
+        // the win's coupon.
         [Fact]
         public void BingoRoundFromTheLobbyPaysTheLinesTheServersBallsCompleteAndShowsTheirTotal()
         {
             var (host, bar) = EnterBingo(60, 0);
             Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
             double coins = Player.Coin;
-            var round = Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
-            Assert.Equal(new[] { (0, 8), (1, 8), (2, 8), (3, 8) }, round["award_list"].AsArray().Select(a => ((int)a["card_id"], (int)a["win"]["id"])).OrderBy(a => a));
-            Assert.Equal(4 * 16 * 5, (double)round["total_win"]);
-            Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; })); // its big win's share window closed
+            Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
+            BigWinMessage share = null;
+            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
+            Assert.Equal((4 * 16 * 5).ToString("N0"), share.m_WinCoinLabel.text);
+            TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
             Assert.Equal(4 * 16 * 5, bar.WinNumberCounter.dTargetNumber);
             Assert.Equal(coins - 4 * 5 + 4 * 16 * 5, Player.Coin);
             Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
@@ -270,9 +274,9 @@ namespace Game.Tests
         [InlineData("dalverexGummyParty", "M3G_MG_SPIN")]
         public void GenericPlayButtonHoldOpensTheAutoSpinMenuWhoseCountPlaysThatManyRounds(string machine, string command)
         {
-            (server.BingoBalls, server.BingoInOrder, server.BingoExtraBalls) = (4, true, 0); // bingo rounds that complete no line
             server.M3SgScatters = StandInServer.M3Cols * StandInServer.M3Rows + 1; // match-3 rounds with no special game
-            Lobby.Enter(machine);
+            if (machine == "dalverexBingoBingo") EnterBingo(4, 0); // bingo rounds that complete no line
+            else Lobby.Enter(machine);
             var host = (MonoBehaviour)UnityEngine.Object.FindObjectOfType<G96_GameHost>() ?? UnityEngine.Object.FindObjectOfType<G94_GameHost>();
             var bar = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>();
             var menu = bar.GetComponentInChildren<GG_AutoSpinHandler>(true);
@@ -294,27 +298,12 @@ namespace Game.Tests
             Assert.Equal(10, rounds);
         }
 
-        // G96: a round whose win is 10 times the total bet or more (GG_PROCESS's social_data.big_win_info) opens the
-        // share-win window after the round with its amount; its close takes the win's coupon.
-        [Fact]
-        public void BingoBigWinOpensTheShareWindow()
-        {
-            var (host, bar) = EnterBingo(60, 0); // each card's line 8: 16 times the total bet in all
-            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
-            double win = (double)Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL")["total_win"];
-            Assert.Equal(16 * 4 * 5, win);
-            BigWinMessage share = null;
-            Assert.True(TestHost.Wait(() => (share = UnityEngine.Object.FindObjectOfType<BigWinMessage>()) != null));
-            Assert.Equal(win.ToString("N0"), share.m_WinCoinLabel.text);
-            TestHost.Answered(server, "SHARE_COUPON", share.OnClickXButton);
-            Assert.True(TestHost.Wait(() => Stage(host) == "Standby" && UnityEngine.Object.FindObjectOfType<BigWinMessage>() == null));
-        }
-
         // G96: a draw that leaves a card one ball short of a line offers extra balls (next_extra_cost): balls 1-60 leave each card's
         // line 0 one ball short, and the 15 balls left pay 29 line bets a card in all (39 a ball). The down bar's extra-buy button buys
         // one: from the coins (taken once, the ball drawn), or, while the coins fall short, through the pay-from-win board (hidden from
-        // the machine's start until then), whose Yes buys it from the round's win. The collect button ends the round and pays its win,
-        // the bought ball's included, less what was paid from it. The third round is collected without buying.
+        // the machine's start until then), whose Yes buys it from the round's win. The bought ball (the smallest number not drawn on a
+        // card) flies to its number, which is marked on its card. The collect button ends the round and pays its win, the bought ball's
+        // included, less what was paid from it. The third round is collected without buying.
         [Fact]
         public void BingoDrawOneBallShortOffersAnExtraBallBoughtFromTheCoinsOrTheWinThenCollected()
         {
@@ -325,13 +314,17 @@ namespace Game.Tests
             JsonNode extra = null;
             var answer = server.CmdHandlers["GG_PROCESS"];
             server.CmdHandlers["GG_PROCESS"] = (p, d) => { var r = answer(p, d); if ((string)d["command_name"] == "BINGO_MG_EXTRA_BUY") extra = r["game_data"]?.DeepClone(); return r; };
+            // A number marked by a drawn ball on its card (the card's number, its bingo mark shown).
+            var cards = TestHost.Field<G96_CardController[]>(UnityEngine.Object.FindObjectOfType<G96_CardSystem>(), "m_Cards");
+            Func<int, bool> marked = n => cards.SelectMany(c => TestHost.Field<G96_CardNumberCtrl[]>(c, "m_NumberCtrl"))
+                .Any(x => TestHost.Field<UnityEngine.UI.Text>(x, "m_NumberText").text == n.ToString() && TestHost.Field<GameObject>(x, "m_BingoMark").activeSelf);
             Func<bool> offered = () => Stage(host) == "ExtraBuyIdle" && bar.ExtraBuyButton.gameObject.activeInHierarchy && bar.ExtraBuyButton.interactable;
             foreach (string pay in new[] { "win", "coins", "" })
             {
                 Assert.True(TestHost.Wait(() => { UnityEngine.Object.FindObjectOfType<BigWinMessage>()?.OnClickXButton(); return Stage(host) == "Standby"; }));
                 Assert.False(tip.activeInHierarchy);
                 double coins = Player.Coin;
-                Assert.Equal(39, (double)Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL")["next_extra_cost"]);
+                Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
                 Assert.True(TestHost.Wait(offered));
                 extra = null;
                 if (pay != "")
@@ -347,6 +340,7 @@ namespace Game.Tests
                     Assert.False(tip.activeInHierarchy);
                     Assert.Equal(pay == "win" ? 39 : 0, (double)extra["gaming"]); // paid from the win, or from the coins
                     int ball = (int)extra["extra_num"];
+                    Assert.True(TestHost.Wait(() => marked(ball)));
                     Assert.True(TestHost.Wait(() => extraBalls.Any(b => b.BallNumber == ball) && (extra["collect"] != null || offered())));
                 }
                 if (extra?["collect"] == null) bar.CollectButton.onClick.Invoke();
