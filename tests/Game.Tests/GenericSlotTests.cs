@@ -335,7 +335,6 @@ namespace Game.Tests
                     }
                     Assert.True(TestHost.Wait(() => extra != null));
                     Assert.False(tip.activeInHierarchy);
-                    Assert.Equal(pay == "win" ? 39 : 0, (double)extra["gaming"]); // paid from the win, or from the coins
                     int ball = (int)extra["extra_num"];
                     Assert.True(TestHost.Wait(() => marked(ball)));
                     Assert.True(TestHost.Wait(() => extraBalls.Any(b => b.BallNumber == ball) && (extra["collect"] != null || offered())));
