@@ -213,7 +213,9 @@ namespace GameServer
 		JsonObject UserDisplayInfo(Player p, JsonObject data)
 		{
 			Player u;
-			if (!m_byArkId.TryGetValue((string)data["user_id"] ?? string.Empty, out u)) return new JsonObject { ["user_id"] = string.Empty };
+			string id = (string)data["user_id"] ?? string.Empty;
+			if (int.TryParse(id, out int number)) id = number.ToString("D8"); // the fish table's id is the ark id as a number
+			if (!m_byArkId.TryGetValue(id, out u)) return new JsonObject { ["user_id"] = string.Empty };
 			FriendLink link = m_friendLinks.FirstOrDefault(l => Link(l, p, u.ArkId));
 			int state = u == p ? 4 : link == null ? -1 : link.Accepted ? 1 : link.To == p ? 0 : 3;
 			JsonObject info = UserStatus(u);

@@ -668,7 +668,7 @@ namespace GameServer
 			int betId = data["bet_id"] != null ? (int)data["bet_id"] : (data["select_bet_id"] != null ? (int)data["select_bet_id"] : 0);
 			int[] tier = s_bets.FirstOrDefault(b => b[0] == betId) ?? s_bets[0];
 			double totalBet = tier[1] * Lines(p.GameId);
-			if (tier[2] > p.Level || p.Coin < totalBet)
+			if (tier[2] > p.Level || (OldFreeSpins(p)[1] == 0 && p.Coin < totalBet)) // a free spin takes no bet
 				return new JsonObject { ["status_id"] = tier[2] > p.Level ? 3 : 4, ["error"] = tier[2] > p.Level ? "bet locked" : "coin not enough", ["user_info"] = UserStatus(p) };
 			JsonObject game = OldSpin(p, tier[1], totalBet, out double win, out bool free);
 			p.Coin += win - (free ? 0 : totalBet);

@@ -53,7 +53,11 @@ namespace Game.Tests
                 PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
                 Assert.True(TestHost.Wait(() => !TestHost.Field<GameObject>(jp, "m_DisableObj").activeSelf));
                 run.Server.FishJackpotHit = run.Server.FishJackpot + 1; // this shot's 2 fill it
+                var rival = run.Server.AddPlayer("Rival"); // an earlier winner, the list's second row
+                (rival.Coin, rival.Gem) = (7000, 9);
+                run.Server.FishJackpotWins.Add((rival, 5000));
                 run.Me.Level = 3;
+                run.Me.Gem = 40;
                 double coin = run.Me.Coin, pool = run.Server.FishJackpot + 2;
                 TapSea();
                 JackpotWinner board = null;
@@ -68,23 +72,27 @@ namespace Game.Tests
                 PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
                 Assert.True(TestHost.Wait(() => seat.GetUiMoney() == run.Me.Coin, 3000), "the seat's money");
                 jp.OnJackpotClick(); // the banner's tap: the winners' list slides in
-                Assert.True(TestHost.Wait(() => TestHost.Field<GameObject>(jp, "m_Openview").activeSelf && TestHost.Field<bool>(jp, "m_IsWinnerListShowing")));
-                Assert.Single(run.Server.FishJackpotWins);
+                Assert.True(TestHost.Wait(() => TestHost.Field<GameObject>(jp, "m_Openview").activeSelf && TestHost.Field<bool>(jp, "m_IsWinnerListShowing") && !TestHost.Field<bool>(jp, "m_IsOpenViewMove"), 3000), "the list slid in");
+                Assert.Equal(2, run.Server.FishJackpotWins.Count);
                 Assert.Equal((run.Me.Level, run.Me.Coin), (first.PlayerInfo.level, first.PlayerInfo.coin)); // the winner's level and coins
                 first.OnClickBox(); // the row's tap opens the winner's player board, a second closes it, a third opens it again
                 PlayerProfileUI profile = TestHost.Field<PlayerProfileUI>(PlayerUIManager.Instance, "m_FreePlayerProfile");
+                Func<(string, string, string)> shown = () => (TestHost.Field<Text>(profile, "m_NameText").text, TestHost.Field<Text>(profile, "m_MoneyText").text, TestHost.Field<Text>(profile, "m_GemText").text);
                 Assert.True(profile.gameObject.activeInHierarchy);
                 Assert.Equal(int.Parse(run.Me.ArkId).ToString(), profile.PlayerID);
+                Assert.True(TestHost.Wait(() => shown() == (run.Me.Nickname, run.Me.Coin.ToString("N0"), "40")), "the winner's board: " + shown());
                 first.OnClickBox();
                 Assert.False(profile.gameObject.activeInHierarchy);
                 first.OnClickBox();
                 Assert.True(profile.gameObject.activeInHierarchy);
                 Assert.Equal(int.Parse(run.Me.ArkId).ToString(), profile.PlayerID);
+                TestHost.Field<GridLayoutGroup>(jp, "m_Grid").GetComponentInChildren<JackpotListBox>().OnClickBox(); // the second row's tap: its own winner
+                Assert.True(TestHost.Wait(() => shown() == ("Rival", "7,000", "9")), "the second winner's board: " + shown());
 
                 // A second win at the table: its board (the pooled one again) ends on its collect too and counts into the seat.
                 run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
                 TapSea();
-                Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == 2 && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the second board");
+                Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == 3 && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the second board");
                 board.OnGetClick();
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotWinner>() == null && seat.GetUiMoney() == run.Me.Coin, 3000), "the seat's money: " + seat.GetUiMoney());
             }

@@ -49,6 +49,25 @@ namespace JallaNia
             transform.position = position;
             PlayerID = userID.ToString();
             gameObject.SetActive(true);
+            // The lobby server's display info of that user (as ProfileMessageCtrl asks it) fills the name, coins and gems.
+            JSON request = new JSON();
+            request["user_id"] = PlayerID;
+            NetCnct.Instance.SendCmd(CMD.GET_USER_DISPLAY_INFO, request, ReceiveUserDisplay, CmdData.LEVEL.NOMRAL);
+        }
+
+        void ReceiveUserDisplay(string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, Ark.ArkConnModule www, JSON extraLocalData)
+        {
+            if (status != Ark.ArkClient.ResultStatus.SUCCESS || cmdData == null || !cmdData.fields.ContainsKey("data"))
+            {
+                return;
+            }
+            JSON data = (JSON)cmdData["data"];
+            if (m_NameText != null)
+            {
+                m_NameText.text = data.ToString("nickname");
+            }
+            SetUIMoney(data.ToDouble("coin"));
+            SetUIGem(data.ToInt("gem"));
         }
 
         public void Hide()
