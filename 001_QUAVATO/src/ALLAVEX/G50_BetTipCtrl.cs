@@ -75,7 +75,7 @@ namespace ALLAVEX
         /// </summary>
         public void ClickToHide()
         {
-            // The flag stays true after hiding, so later Show calls return early.
+            // The flag is cleared once hiding finishes, so a later Show call can display the board again.
             if (!m_IsShowed) {
                 return;
             }
@@ -119,6 +119,7 @@ namespace ALLAVEX
         private void DoDisactive()
         {
             m_TipBoard.SetActive(false);
+            m_IsShowed = false;
         }
 
         /// <summary>
