@@ -3,7 +3,7 @@
 //   Older framework (START_GAME / SPIN, in StandInServer.cs): their "game" block carries view_reels
 //     (each reel's 3 shown rows top to bottom, reel after reel, drawn from the strips as SlotCommands
 //     draws them) and game_state{is_fever 0, is_bonus 0, is_scatter, total_free_spins,
-//     current_free_spin}. 3 or more scatters start FreeSpins free spins (no bet taken); each free
+//     current_free_spin; START_GAME adds free_game_multipiler 1 while free spins are left}. 3 or more scatters start FreeSpins free spins (no bet taken); each free
 //     spin counts one up and the last (current == total) ends them. SPIN's game also has win_amount
 //     (the board's line wins at the line bet) and win_type (0 none, 1 normal, 4 big at 10x the total bet); SPIN's
 //     big_win_info (SlotCommands' BigWinInfo) for a win from 10 times the total bet.
@@ -352,11 +352,13 @@ namespace GameServer
 
 		int[] OldFreeSpins(Player p) { return m_oldFreeSpins.TryGetValue(p, out int[] fs) ? fs : new[] { 0, 0 }; }
 
-		/// <summary>START_GAME's game block: a start board and the state of unfinished free spins and fever.</summary>
+		/// <summary>START_GAME's game block: a start board and the state of unfinished free spins (with their multiplier, 1) and fever.</summary>
 		JsonObject OldGame(Player p, JsonObject game)
 		{
 			game["view_reels"] = ViewReels(Draw(Strips(p)));
-			game["game_state"] = OldGameState(p, OldFreeSpins(p));
+			JsonObject state = OldGameState(p, OldFreeSpins(p));
+			if ((int)state["is_scatter"] == 1) state["free_game_multipiler"] = 1;
+			game["game_state"] = state;
 			return game;
 		}
 

@@ -160,8 +160,8 @@ namespace ALLAVEX
 		{
 			var evt = e as NetworkConnt.ReceiveGridStartGameArgs;
 
-			// Enters the bonus round without changing m_state. A later PlayPerform with IsStarted
-			// set still cross-fades again.
+			// Enters the bonus round and records it in m_state, so a later PlayPerform with
+			// IsEnding set fades back to the main game.
 			if (evt.m_gameStateArgs.m_DataDic == null)
 			{
 				return;
@@ -175,6 +175,7 @@ namespace ALLAVEX
 				return;
 			}
 
+			m_state = Status.STARTED;
 			EnterFreeGame(true);
 		}
 #endregion
