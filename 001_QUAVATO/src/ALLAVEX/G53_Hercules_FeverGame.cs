@@ -484,7 +484,7 @@ namespace ALLAVEX
                     break;
                 case GameState.MERGE:
                     {
-                        m_bIsShowMargeOrCountUp = HerculesMerge();
+                        m_bIsShowMargeOrCountUp |= HerculesMerge();
                         if (m_bIsShowMargeOrCountUp)
                         {
                             m_bIsShowMargeOrCountUp = false;
