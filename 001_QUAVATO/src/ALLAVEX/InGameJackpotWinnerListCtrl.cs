@@ -283,8 +283,7 @@ namespace ALLAVEX
                     _newBox = m_WinnerListRoot.transform.GetChild(i - 1).gameObject;
                 }
 
-                // Children beyond the current count are never turned off, so stale boxes from a
-                // longer earlier list stay visible.
+                // Children beyond the current count are turned off after this loop.
                 _newBox.SetActive(true);
 
                 InGameJackpotWinnerBoxCtrl _boxCtrl = _newBox.GetComponent<InGameJackpotWinnerBoxCtrl>();
@@ -302,17 +301,18 @@ namespace ALLAVEX
                     }
                     _dragScrollView.scrollView = _scrollView;
 
-                    // With 4 or fewer winners the scroll view is disabled; it is never turned back
-                    // on here.
-                    if (_count <= 4)
-                    {
-                        _scrollView.enabled = false;
-                    }
+                    // With 4 or fewer winners the scroll view is disabled; with more it is enabled.
+                    _scrollView.enabled = _count > 4;
                 }
             }
 
             if (m_WinnerListRoot != null)
             {
+                for (int j = _count - 1; j < m_WinnerListRoot.transform.childCount; j++)
+                {
+                    m_WinnerListRoot.transform.GetChild(j).gameObject.SetActive(false);
+                }
+
                 UIGrid _uiGrid = m_WinnerListRoot.GetComponent<UIGrid>();
 
                 if (_uiGrid != null)
