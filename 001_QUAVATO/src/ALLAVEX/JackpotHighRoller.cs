@@ -142,7 +142,7 @@ namespace ALLAVEX
 
             _WinnerData.UserID = _JsonData.ToString("user_id");
             _WinnerData.UserName = _JsonData.ToString("nickname");
-            _WinnerData.RewardAmount = _JsonData.ToInt("award");
+            _WinnerData.RewardAmount = _JsonData.ToDouble("award");
             _WinnerData.JpType = _JsonData.ToString("jp_type");
             _WinnerData.Country = _JsonData.ToString("country");
             _WinnerData.Vip = _JsonData.ToInt("vip");

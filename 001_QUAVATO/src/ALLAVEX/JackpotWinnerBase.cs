@@ -523,8 +523,8 @@ namespace ALLAVEX
             JackpotWinnerData WinnerDataRow = new JackpotWinnerData();
             WinnerDataRow.UserID = _JsonData.ToString("user_id");
             WinnerDataRow.UserName = _JsonData.ToString("nickname");
-            // The award is read as an int and then stored in a double.
-            WinnerDataRow.RewardAmount = _JsonData.ToInt("award");
+            // The award is read as a double, so large or fractional amounts are kept.
+            WinnerDataRow.RewardAmount = _JsonData.ToDouble("award");
             WinnerDataRow.JpType = _JsonData.ToString("jp_type");
             WinnerDataRow.Country = _JsonData.ToString("country");
             WinnerDataRow.Vip = _JsonData.ToInt("vip");
