@@ -72,6 +72,7 @@ namespace ALLAVEX
                 JackpotWinnerBox.ReloadUserPic();
                 JackpotWinnerBox.HeadBtnClickEvent += ShowPlayerInfo;
             }
+            m_WinnerGrid.Reposition();
         }
 
         public void ShowPlayerInfo(string UserID)
