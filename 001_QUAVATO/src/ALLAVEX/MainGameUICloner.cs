@@ -327,9 +327,12 @@ namespace ALLAVEX
                     achievementHudRootClone.transform.localPosition = Vector3.zero;
                     achievementHudRootClone.transform.localScale = Get1136Scale();
                     // Sits 10 above the top bar's final panel depth. With the top bar absent,
-                    // TopBarMainRoot.MonoRef is still dereferenced.
-                    int finalDepth = TopBarMainRoot.MonoRef.GetPanelFinelDepth;
-                    achievementHudRootClone.GetComponent<UIPanel>().depth = (finalDepth + 10);
+                    // the prefab's own panel depth is kept.
+                    if (TopBarMainRoot.MonoRef != null)
+                    {
+                        int finalDepth = TopBarMainRoot.MonoRef.GetPanelFinelDepth;
+                        achievementHudRootClone.GetComponent<UIPanel>().depth = (finalDepth + 10);
+                    }
                 }
             }
 
@@ -488,12 +491,14 @@ namespace ALLAVEX
                 }
                 
                 
-                // Uses m_TopBarObject, so the main top bar must already exist. With
-                // m_bIsCreateTopBar false this throws.
-                UIAnchor anchor = m_TopBarObject.GetComponent<UIAnchor>();
-                // Offset 10 in relative units pushes the main top bar far off screen so the PK bar
-                // replaces it.
-                anchor.relativeOffset = new Vector2(0, 10f);
+                // Uses m_TopBarObject, and is skipped when the main top bar was not created.
+                if (m_TopBarObject != null)
+                {
+                    UIAnchor anchor = m_TopBarObject.GetComponent<UIAnchor>();
+                    // Offset 10 in relative units pushes the main top bar far off screen so the PK bar
+                    // replaces it.
+                    anchor.relativeOffset = new Vector2(0, 10f);
+                }
 
                 try
                 {
@@ -546,9 +551,12 @@ namespace ALLAVEX
                     arenaTopBarClone.AddComponent<ScreenControl>();
                 }
 
-                UIAnchor anchor = m_TopBarObject.GetComponent<UIAnchor>();
-                // Hides the main top bar the same way as in the PK lobby, and needs it to exist.
-                anchor.relativeOffset = new Vector2(0, 10f);
+                if (m_TopBarObject != null)
+                {
+                    UIAnchor anchor = m_TopBarObject.GetComponent<UIAnchor>();
+                    // Hides the main top bar the same way as in the PK lobby, when it exists.
+                    anchor.relativeOffset = new Vector2(0, 10f);
+                }
 
                 try
                 {
