@@ -173,6 +173,7 @@ namespace ALLAVEX
 				// This cancels any load in progress so an older picture cannot overwrite the new
 				// one.
 				StopAllCoroutines();
+				m_bIsProcessingPic = false;
 				m_bIsHavePic = true;
 				m_bIsHaveShowedPic = false;
 				m_sPicPath = pic;
@@ -304,6 +305,7 @@ namespace ALLAVEX
 		private void OnDisable()
 		{
 			StopAllCoroutines();
+			m_bIsProcessingPic = false;
 		}
 
 		void OnDestroy()
