@@ -234,6 +234,10 @@ namespace ALLAVEX
             GameObject go = OpenHideUI(TargetList, LayerType, ColliderType, CloseType,TweenType,DataList);
             if (go != null)
             {
+                if (TargetList > UIList.CheckStopSpin && m_CheckSpinList.Find(m_GO => m_GO == go) == null)
+                {
+                    m_CheckSpinList.Add(go);
+                }
                 return go;
             }
 
