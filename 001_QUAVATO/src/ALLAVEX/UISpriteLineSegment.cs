@@ -358,7 +358,7 @@ namespace ALLAVEX {
                     // The array is indexed by the LineType value, so its entries must stay in the
                     // same order as the enum members.
                     sprite.spriteName = LineTypeNames[(int)typeSpriteLine];
-                    tran.localScale = Vector3.one;
+                    tran.localScale = new Vector3(tran.localScale.x, tran.localScale.y, 1f);
 				}
 
 
