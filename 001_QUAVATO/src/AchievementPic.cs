@@ -112,9 +112,12 @@ public class AchievementPic : MonoBehaviour
              m_ContentLabel.gameObject.SetActive(false);
         }
 
-		// Called only through SetPic after m_Data is set; m_DateContentLabel is used here even
-		// though the null check above allows it to be missing.
-		m_DateContentLabel.text = m_Data.m_sText;
+		// Called only through SetPic after m_Data is set; m_DateContentLabel is optional and
+		// only filled in when present.
+		if (m_DateContentLabel != null)
+		{
+			m_DateContentLabel.text = m_Data.m_sText;
+		}
 
 
 	}
