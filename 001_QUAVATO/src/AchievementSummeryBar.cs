@@ -42,7 +42,14 @@ public class AchievementSummeryBar : MonoBehaviour
 		//====================================
 
         //要求填滿格子
-        m_ScrollBarManager.SetFillAmount(0, 0, _Data.m_dCurrent, _Data.m_dMax);
+        if (_Data.m_dMax > 0)
+        {
+            m_ScrollBarManager.SetFillAmount(0, 0, _Data.m_dCurrent, _Data.m_dMax);
+        }
+        else
+        {
+            m_ScrollBarManager.SetFillAmount(0, 0, 0, 1);
+        }
 		
         //给定数字动画      
         m_NumberAnimation.SetTargetNumberWithAnumation(0, tData * 100);
