@@ -47,7 +47,7 @@ public class AchievementSummeryBarAnimation : MonoBehaviour {
 
 	public void SetAutoUpdate(bool _isOn)
 	{
-		m_isAutoUpdate = false;
+		m_isAutoUpdate = _isOn;
 	}
 
 	public void SetFpsAndTotalTime(float _fFps,float _fTotalTime)
@@ -114,6 +114,7 @@ public class AchievementSummeryBarAnimation : MonoBehaviour {
 		{
 			_dTarget = 0;
 		}
+		m_dTargetValue = _dTarget;
 		if (m_isAutoUpdate)
 		{
 			
@@ -314,6 +315,10 @@ public class AchievementSummeryBarAnimation : MonoBehaviour {
 	#endregion
 	private void MoveParticleEffect()
 	{
+		if (m_ParticleObject == null)
+		{
+			return;
+		}
 		float fX = m_FrontSprite.localSize.x * m_FrontSprite.fillAmount;
 		// The particle trails the fill edge by 10 units but never goes over the label, keeping at
 		// least 15 units past its width.
