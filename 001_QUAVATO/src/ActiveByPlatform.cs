@@ -15,11 +15,18 @@ public class ActiveByPlatform : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Inactive objects are applied after active ones, so an object in both mobile lists ends
-    /// inactive. Null lists and entries are skipped.
+    /// Inactive objects are applied after active ones, so an object in both lists of the same
+    /// platform ends inactive. Null lists and entries are skipped.
     /// </summary>
     private void Awake()
     {
+        if (!Application.isMobilePlatform)
+        {
+            SetListActive(m_WebActiveObjList, true);
+            SetListActive(m_WebInactiveObjList, false);
+            return;
+        }
+
         if (m_MobileActiveObjList != null)
         {
             for (int i = 0; i < m_MobileActiveObjList.Count; ++i)
@@ -42,5 +49,21 @@ public class ActiveByPlatform : MonoBehaviour
             }
         }
 
+    }
+
+    private void SetListActive(List<GameObject> objList, bool active)
+    {
+        if (objList == null)
+        {
+            return;
+        }
+
+        for (int i = 0; i < objList.Count; ++i)
+        {
+            if (objList[i] != null)
+            {
+                objList[i].SetActive(active);
+            }
+        }
     }
 }
