@@ -46,6 +46,7 @@ public class AndroidStub : MonoBehaviour
     /// DoAction sets it again on every path except closing a pop-up, which waits one second.
     /// </summary>
     private bool m_bKeyPadEnable = true;//显示一个对话框时,不能再按Android Key显示其他对话框
+    private bool m_bEscapeWasHeld = false;
 
     private string m_strUserAutoID = string.Empty;
     #endregion
@@ -111,7 +112,7 @@ public class AndroidStub : MonoBehaviour
     void Start()
     {
         // Polls the back key every 0.1 s after a 1 s delay. Input.GetKey reports true on every
-        // frame the key is held, so the keypad flag is what stops repeat handling.
+        // frame the key is held, so a press is handled only once until the key is released.
         InvokeRepeating("CheckAndroidKeyPad", 1f, 0.1f);
     }
 
@@ -155,7 +156,10 @@ public class AndroidStub : MonoBehaviour
     /// </summary>
     private void CheckAndroidKeyPad()
     {
-        if (IsAndroidKeyEscapPress)
+        bool bEscapeHeld = Input.GetKey(KeyCode.Escape);
+        bool bWasHeld = m_bEscapeWasHeld;
+        m_bEscapeWasHeld = bEscapeHeld;
+        if (!bWasHeld && IsAndroidKeyEscapPress)
         {
             SetKeyPadEnable(false);
             DoAction();
