@@ -75,7 +75,9 @@ namespace Arena
 				yield return new WaitForSeconds(1f);
 			}
 
-			ClickToLobby();
+			// Stay put if a room entry is already under way.
+			if (!m_bIsEnterRoom)
+				ClickToLobby();
 		}
 
 		/// <summary> 點擊購買 </summary>
