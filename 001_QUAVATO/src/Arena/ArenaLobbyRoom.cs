@@ -305,7 +305,7 @@ namespace Arena
             // The timestamp counts seconds from 1970-01-01, with 8 hours added before comparing to
             // server time. For example, stamp 0 becomes 1970-01-01 08:00.
             System.DateTime dateTime = new System.DateTime(1970, 1, 1, 0, 0, 0).AddHours(8).AddSeconds(m_dEndTimeStamp);
-            StartCoroutine(Co_UpdateTime(m_CountDownTimeLabel, dateTime, m_WarningColorString, m_NormalColorString));
+            m_EndTimeCoroutine = StartCoroutine(Co_UpdateTime(m_CountDownTimeLabel, dateTime, m_WarningColorString, m_NormalColorString));
 
             // The revival countdown runs only for rooms that arrive in RECOVERY status. When it
             // ends, the tile moves on to JOIN or CLOSED.
@@ -313,7 +313,7 @@ namespace Arena
             {
                 m_dResumeTimeStamp = jsonData.ToDouble("recovery_end_time");
                 System.DateTime resumeCloseTime = new System.DateTime(1970, 1, 1, 0, 0, 0).AddHours(8).AddSeconds(m_dResumeTimeStamp);
-                StartCoroutine(Co_UpdateResumeTime(m_RecoveryTimeLabel, resumeCloseTime, m_WarningColorString, "[00ff00]"));
+                m_ResumeTimeCoroutine = StartCoroutine(Co_UpdateResumeTime(m_RecoveryTimeLabel, resumeCloseTime, m_WarningColorString, "[00ff00]"));
             }
 
             m_RoomIDLabel.text = "No." + m_strRoomID;
@@ -586,9 +586,11 @@ namespace Arena
                     }
                     else
                     {
-                        m_FreePassGobj.SetActive(false);
+                        if (m_FreePassGobj != null)
+                            m_FreePassGobj.SetActive(false);
 
-                        m_FreePassPlusGobj.SetActive(false);
+                        if (m_FreePassPlusGobj != null)
+                            m_FreePassPlusGobj.SetActive(false);
 
                         m_EntryPriceKindObjs[i].SetActive(true);
 
@@ -618,6 +620,8 @@ namespace Arena
             {
                 case RoomStatus.JOIN:
                     m_JoinBtn.gameObject.SetActive(true);
+                    m_JoinBtn.SetState(UIButtonColor.State.Normal, true);
+                    m_JoinBtn.GetComponent<BoxCollider>().enabled = true;
                     m_ResumeBtn.gameObject.SetActive(false);
                     VisibleDownloadObj(false);
                     ActiveResumeEffect(false);
@@ -625,6 +629,8 @@ namespace Arena
                 case RoomStatus.RECOVERY:
                     m_JoinBtn.gameObject.SetActive(false);
                     m_ResumeBtn.gameObject.SetActive(true);
+                    m_ResumeBtn.SetState(UIButtonColor.State.Normal, true);
+                    m_ResumeBtn.GetComponent<BoxCollider>().enabled = true;
                     VisibleDownloadObj(false);
                     ActiveResumeEffect(true);
                     break;
