@@ -416,8 +416,14 @@ namespace Arena
                     }
                     else
                     {
-                        m_FreePassGobj.SetActive(false);
-                        m_FreePassPlusGobj.SetActive(false);
+                        if (m_FreePassGobj != null)
+                        {
+                            m_FreePassGobj.SetActive(false);
+                        }
+                        if (m_FreePassPlusGobj != null)
+                        {
+                            m_FreePassPlusGobj.SetActive(false);
+                        }
 
                         m_EntryPriceKindObjs[i].SetActive(true);
                         priceLabel = m_EntryPriceKindObjs[i].GetComponentInChildren<UILabel>(true);
