@@ -56,8 +56,9 @@ namespace Arena
             {
                 if (m_ArenaTabList.Count > 0)
                 {
-                    // Only positions both lists share are compared, so a list that only grew or
-                    // shrank counts as unchanged and keeps the old tab count.
+                    // Positions both lists share are compared, and a list that grew or shrank
+                    // always counts as changed.
+                    RedrawFlag = m_ArenaTabList.Count != centerList.Length;
                     for (int i = 0; i < m_ArenaTabList.Count && i < centerList.Length; i++)
                     {
                         if (m_ArenaTabList[i].m_strCenterID != centerList[i].ToString("center_id"))
