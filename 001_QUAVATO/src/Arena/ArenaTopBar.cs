@@ -286,7 +286,9 @@ namespace Arena
 		{
 			// Stops the flash before forcing the final orange; if the red-hint callback never
 			// fired, m_ColorChamgeCoroutine is still null here.
-			StopCoroutine(m_ColorChamgeCoroutine);
+			if (m_ColorChamgeCoroutine != null) {
+				StopCoroutine(m_ColorChamgeCoroutine);
+			}
 			m_ClockIcon.color = new Color (1, 0.513f, 0);
 			m_CountdownTimer.m_TimerLabel.color = new Color (1, 0.513f, 0);
 			Debug.Log ("Time Up!",Debug.PrintLevel.all);
