@@ -51,7 +51,7 @@ namespace Arena
                 // cup from earlier data.
                 m_RankTopCupSprite.gameObject.SetActive(false);
                 // Ranks 1 to 3 pick cup sprites 0 to 2, so rank 1 uses index 0.
-                if (iRank <= 3)
+                if (iRank > 0 && iRank <= 3)
                 {
                     m_RankTopCupSprite.ChangeSprite(iRank - 1);
                     m_RankTopCupSprite.gameObject.SetActive(true);
@@ -71,7 +71,7 @@ namespace Arena
             // 依照資料的類型 設定不同狀態的背景圖
             if (_rankItemData.m_RankType == RankItemType.BESTRANK)
             {
-                if (iRank <= 3)
+                if (iRank > 0 && iRank <= 3)
                 {
                     // Uses the int overload so ranks 1 to 3 pick background styles 0 to 2 by
                     // position.
