@@ -204,9 +204,9 @@ namespace Arena
 
         private void InitRankData()
         {
-            // Entries that are null or have no user ID get no item. The self block is still
-            // inserted at m_frontRank.Length, so skipped front entries make it land earlier than
-            // that index suggests.
+            // Entries that are null or have no user ID get no item. The self block is inserted
+            // right after the items in the list so far, so skipped front entries never push its
+            // index past the list's end.
             for (int i = 0; i < m_frontRank.Length; i++)
             {
                 RankItemData rankItemData = m_frontRank[i];
@@ -234,8 +234,8 @@ namespace Arena
             }
 
             // Create empty ranking block.
-            m_SelfEmptyBlock = InsertSpaceForNewRankPos(m_frontRank.Length);
-            m_SelfEmptyIdx = m_frontRank.Length;
+            m_SelfEmptyIdx = m_CurrentRankItemGOList.Count;
+            m_SelfEmptyBlock = InsertSpaceForNewRankPos(m_SelfEmptyIdx);
 
             for (int i = 0; i < m_behindRank.Length; i++)
             {
