@@ -688,13 +688,13 @@ namespace Ark
                                 try
                                 {
                                     CallBackSocketData cbOnMsg = m_cbOnMsg;
+                                    RequestData reqData = eventItem.m_reqData;
+                                    if (reqData != null)
+                                    {
+                                        reqData.m_callback(this, eventItem.m_respJson, 0, reqData.m_json, eventItem.m_costTimeMS);
+                                    }
                                     if (cbOnMsg != null)
                                     {
-                                        RequestData reqData = eventItem.m_reqData;
-                                        if (reqData != null)
-                                        {
-                                            reqData.m_callback(this, eventItem.m_respJson, 0, reqData.m_json, eventItem.m_costTimeMS);
-                                        }
                                         cbOnMsg(this, eventItem.m_respJson);
                                     }
                                 }
@@ -1016,6 +1016,7 @@ namespace Ark
                         // The flag is cleared before the entry is removed. The timeout scan in
                         // sendProcess may still hold this RequestData, and this stops it from
                         // firing a -1 callback as well.
+                        bool wasWaiting = reqData.m_isWaiting;
                         reqData.m_isWaiting = false;
                         try
                         {
@@ -1023,11 +1024,15 @@ namespace Ark
                         }
                         catch (System.Exception) { }
                         costTimeMS = (x - reqData.m_time).TotalMilliseconds;
+                        if (!wasWaiting)
+                        {
+                            reqData = null;
+                        }
 
                         // On a web socket, the per-request callback and the message callback run
                         // right here on the receive path. On a plain socket, both are carried
                         // through m_eventQueue and run later inside the mainProcess coroutine.
-                        if (m_bIsWebSocket)
+                        if (m_bIsWebSocket && reqData != null)
                         {
                             reqData.m_callback(this, json, 0, reqData.m_json, costTimeMS);
                         }
