@@ -193,7 +193,7 @@ namespace Ark
 
 			// Loading about:blank on hide runs the close path in onLoadFinish, which raises
 			// CloseCallback.
-			if (!state) {
+			if (!state && loadBlankOnHide) {
 				webview.LoadURL ("about:blank", "ark://");
 			}
 		}
