@@ -813,7 +813,11 @@ public class ArkSystem_Handler : MonoBehaviour {
 	//reserveCoin 要求callback
 	private void ReserveCoinCallback(Ark.ArkSocketClient client, JSON json, int errorCode, JSON cmd_json, double costTimeMS) {
 		if (errorCode != 0) {
-			Debug.LogError ("[ArkSystemHandler] Result Error Code " + errorCode + " : " + json.serialized);
+			if (json != null) {
+				Debug.LogError ("[ArkSystemHandler] Result Error Code " + errorCode + " : " + json.serialized);
+			} else {
+				Debug.LogError ("[ArkSystemHandler] Result Error Code " + errorCode );
+			}
 			this.SocketServerReturnError ((int)FishStatusCode.RESERVE_FISH_COIN_FAIL);
 		} else {
 			this.RecordFishCmdDuration (costTimeMS);
