@@ -187,6 +187,7 @@ public class AudioManager : MonoBehaviour {
 	public void OnFadeIn() {
 		// _nGameState was set before the fade-out started, so it already names the new clip.
 		GetComponent<AudioSource>().clip = BGMList[_nGameState];
+		GetComponent<AudioSource>().Play();
 		FadeIn();
 	}
 }
