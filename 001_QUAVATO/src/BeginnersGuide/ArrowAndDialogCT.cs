@@ -43,6 +43,7 @@ namespace BeginnersGuide
 
         private Transform m_BlackBlockTrans = null;
         private Transform m_ArrowTrans = null;
+        private System.Collections.Generic.List<Transform> m_ArrowTransList = new System.Collections.Generic.List<Transform>();
         private Transform m_DialogTrans = null;
 
         private int m_FocusObjFoundRetry = 0;
@@ -234,6 +235,15 @@ namespace BeginnersGuide
                 GameObject.Destroy(m_ArrowTrans.gameObject);
             }
 
+            for (int i = 0; i < m_ArrowTransList.Count; ++i)
+            {
+                if (m_ArrowTransList[i] != null && m_ArrowTransList[i] != m_ArrowTrans)
+                {
+                    GameObject.Destroy(m_ArrowTransList[i].gameObject);
+                }
+            }
+            m_ArrowTransList.Clear();
+
             if (m_DialogTrans != null)
             {
                 GameObject.Destroy(m_DialogTrans.gameObject);
@@ -365,6 +375,7 @@ namespace BeginnersGuide
                 if (tempArrowPrefab != null && go_Nitification != null)
                 {
                     m_ArrowTrans = (GameObject.Instantiate(tempArrowPrefab, go_Nitification.transform) as GameObject).transform;
+                    m_ArrowTransList.Add(m_ArrowTrans);
 
                     // A following arrow needs m_focusObj. For example, a focus at (100, 50, 0)
                     // with Posistion (0, 80, 0) places the arrow at (100, 130, 0).
