@@ -61,6 +61,8 @@ public class BubbleTips : MonoBehaviour {
         else
         {
 			// Release snaps straight back to the start scale, with no tween.
+			TweenScale _RunningTween = m_TweenRoot.GetComponent<TweenScale>();
+			if (_RunningTween != null) _RunningTween.enabled = false;
 			m_TweenRoot.localScale = m_TweenScaleFromParms;		
         }
     }
