@@ -679,7 +679,7 @@ public class BundleCtrl
 
             for( int j = 0 ; j < KeysAry.Count ; j++ )
             {
-                if( KeysAry[j] == sSource )
+                if( m_DataDic.ContainsKey( KeysAry[j] ) && m_DataDic[ KeysAry[j] ] == sSource )
                 {
                     m_ObjDic[KeysAry[j]] = null;
                     m_ObjDic.Remove( KeysAry[j] );
