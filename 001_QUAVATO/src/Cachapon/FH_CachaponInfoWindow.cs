@@ -141,6 +141,8 @@ namespace Cachapon
             if (status != ArkClient.ResultStatus.SUCCESS || arkData == null)
             {
                 ArkDebug.LogError("GetCachapon Data Error : sArkType=" + arkType + " arkStatus=" + status.ToString() + " error=" + www.error);
+                ShowLoadingScreenBlock(false);
+                CloseInfoMessage();
                 return;
             }
 
