@@ -250,7 +250,8 @@ namespace Cachapon
 
             if (status != ArkClient.ResultStatus.Ok || arkData == null)
             {
-                ArkDebug.LogError("GetCachapon Data Error : sArkType=" + arkType + " arkStatus=" + status.ToString() + " error=" + www.error);
+                ArkDebug.LogError("GetCachapon Data Error : sArkType=" + arkType + " arkStatus=" + status.ToString() + " error=" + (www != null ? www.error : string.Empty));
+                ClickXBtn();
                 return;
             }
 
