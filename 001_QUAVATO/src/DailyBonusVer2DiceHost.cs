@@ -513,7 +513,8 @@ public class DailyBonusVer2DiceHost : MonoBehaviour
     public bool IsReadyHand(int[] _iDiceAry)
     {
         // Returns on the first equal pair, so any pair counts, not only a full triple; it also
-        // stores the paired value as a side effect.
+        // stores the paired value, or 0 when there is no pair, as a side effect.
+        m_iReadyHandNumber = 0;
         for (int a = 0; a < _iDiceAry.Length; a++)
         {
             for (int b = a + 1; b < _iDiceAry.Length; b++)
