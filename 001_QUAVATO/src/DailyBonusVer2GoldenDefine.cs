@@ -49,9 +49,8 @@ public class DailyBonusVer2GoldenDefine {
 
             m_dSpecialCoinRewardAry = _DataJS.ToArray<double>("special_coin_reward");
             JSON[] itemJSArray = _DataJS.ToArray<JSON>("special_item_reward");
-            // Expects the item list to have at least six entries; empty entries leave that slot
-            // null.
-            for (int i = 0; i < m_SpecialItemRewardAry.Length; i++) {
+            // Reads up to six entries; missing or empty entries leave that slot null.
+            for (int i = 0; i < m_SpecialItemRewardAry.Length && i < itemJSArray.Length; i++) {
                 if (itemJSArray[i].fields.Count == 0) {
                     continue;
                 }
