@@ -755,7 +755,7 @@ public class DailyBonusVer2GoldenMainWindow : PopUpMessageBaseData
         }
         else
         {
-            PopupVipUpgradeWindow();
+            PopupGuessRewardWindow();
         }
     }
 
