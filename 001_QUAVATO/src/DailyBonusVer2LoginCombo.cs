@@ -105,6 +105,8 @@ public class DailyBonusVer2LoginCombo : MonoBehaviour
 
         //C.結束動畫完成通知。
         m_DisplayFinished = DisplayFinishedEvent;
+
+        StartCoroutine(PlayDailyBonusDayEffect_Sub(iCurrentDay, _iDay));
     }
 
     public void PlayDailyBonusGodHead(int _iCurrentDay,int _iTargetDay, System.Action DisplayFinishedEvent)
@@ -234,10 +236,11 @@ public class DailyBonusVer2LoginCombo : MonoBehaviour
     IEnumerator PlayDayPath()
     {
 
-        // Only waits until the sprite's fill reaches the target within 0.001. This loop never
-        // changes fillAmount, so something else must move it or the coroutine keeps running.
+        // Runs until the sprite's fill reaches the target within 0.001. Each frame the loop moves
+        // fillAmount toward the target, so a full path takes at most one second.
         while (Mathf.Abs(m_fToDayPathFillAmount - m_DayPathUISprite.fillAmount) > 0.001f)
         {
+            m_DayPathUISprite.fillAmount = Mathf.MoveTowards(m_DayPathUISprite.fillAmount, m_fToDayPathFillAmount, Time.deltaTime);
             yield return new WaitForEndOfFrame();
         }
     }
