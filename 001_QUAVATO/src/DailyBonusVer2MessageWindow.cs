@@ -813,7 +813,7 @@ public class DailyBonusVer2MessageWindow : PopUpMessageBase
             PopUpGoldenSicbo();
             CloseWindow();
         }
-        else if (CheckGetGift())
+        else if (m_DailyBonusVer2GameResultData != null && CheckGetGift())
         {
             PopupGiftWindow();
         }
