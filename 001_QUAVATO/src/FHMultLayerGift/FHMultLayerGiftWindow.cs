@@ -227,6 +227,8 @@ namespace FHMultLayerGift
                 {
                     m_CloseIconEvent();
                 }
+                ShowLoadingScreen(false);
+                OnClickXBtn();
                 // www is read here without a null check. The message labels cmdData as sArkType.
                 ArkDebug.LogError(String.Format("[FHMultLayerRouletteWindow] Data Error : sArkType={0} arkStatus={1} error={2}", cmdData, status, www.error));
                 return;
