@@ -247,6 +247,16 @@ namespace FHMultLayerGift
                     m_ItemGrid.Reposition();
                 }
             }
+            else if (m_ItemList != null)
+            {
+                for (int i = 0; i < m_ItemList.Count; i++)
+                {
+                    if (m_ItemList[i].gameObject.activeSelf == true)
+                    {
+                        m_ItemList[i].gameObject.SetActive(false);
+                    }
+                }
+            }
         }
 
         /// <summary>
