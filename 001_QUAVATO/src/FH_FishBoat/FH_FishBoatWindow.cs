@@ -228,7 +228,9 @@ namespace FH_FishBoat
 
             if (status != ArkClient.ResultStatus.Ok || arkData == null)
             {
-                ArkDebug.LogError("FishBoat Data Error : sArkType=" + arkType + " arkStatus=" + status + " error=" + www.error);
+                ArkDebug.LogError("FishBoat Data Error : sArkType=" + arkType + " arkStatus=" + status + " error=" + (www != null ? www.error : string.Empty));
+                ShowErrorMsg();
+                ClickXButton();
                 return;
             }
 
