@@ -451,6 +451,14 @@ public class FH_FlashTacoSalePage : FH_FlashSaleBase {
             m_LoadingCircle.SetActive(false);
             LogCtrl.Instance.LogPlayerEvent(LogCtrl.EVENT_ID.GOOGLE_REWARD_VIDEO_REWARDED_FH_TACO);
         }
+        else if (m_State == State.IDLE)
+        {
+            m_LoadingCircle.SetActive(false);
+            m_XBtn.isEnabled = true;
+            for (int i = 0; i < m_SaleProduct[m_iFlashType].m_UIGroupList.Count; i++) {
+                m_SaleProduct[m_iFlashType].m_UIGroupList[i].m_BuyButton.isEnabled = true;
+            }
+        }
     }
 
     void HandleRewardBasedVideoRewarded(object sender, Reward args)
