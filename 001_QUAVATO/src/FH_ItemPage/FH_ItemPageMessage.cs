@@ -190,12 +190,13 @@ namespace FH_ItemPage
 
         private void SendItemPageCMDCallBack(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, Ark.ArkConnModule www, JSON extraLocalData)
         {
-            // On a transport failure this returns without closing or hiding the loading block that
-            // SendItemPageCMD turned on.
+            // On a transport failure this hides the loading block that SendItemPageCMD turned on
+            // and returns.
             if (status != Ark.ArkClient.ResultStatus.Success || arkData == null)
             {
                 Ark.ArkDebug.LogError("GetCachapon Data Error : sArkType=" + arkType + " arkStatus=" + status +
                     " error=" + www.error);
+                ShowLoadingScreenBlock(false);
                 return;
             }
             JSON Status = arkData.ToJSON("status");
