@@ -319,14 +319,16 @@ public class FH_LeaderBoardControl : PopUpMessageBase {
     /// <param name="GO">Go.</param>
     public void OnTabButton(GameObject GO)
     {
-        // Counting is paused until the next reply; pressing the tab already shown does nothing.
-        isTimeCountDown = false;
+        // Switching tabs pauses counting until the next reply; pressing the tab already shown
+        // does nothing and counting goes on.
         if (GO == m_TabGO[0] && m_FHRankTypeType != FHRankType.Current)
         {
+            isTimeCountDown = false;
             InitContent(FHRankType.Current);
         }
         else if (GO == m_TabGO[1] && m_FHRankTypeType != FHRankType.Previous)
         {
+            isTimeCountDown = false;
             InitContent(FHRankType.Previous);
         }
     }
