@@ -128,6 +128,7 @@ public class FH_LeaderBoardItem : MonoBehaviour {
         // Any item icon from an earlier fill is removed first so reused rows don't stack icons.
         ItemInit();
 
+        m_RankNoLabel.gameObject.SetActive(true);
         if (isMe)
         {
             m_RankPicUISprite.gameObject.SetActive(false);
