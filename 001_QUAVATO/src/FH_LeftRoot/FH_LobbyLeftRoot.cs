@@ -274,7 +274,12 @@ namespace FH_LeftRoot
         }
         private void SendFishBoatCMDCallBack(string arkType, Ark.ArkClient.ResultStatus status, JSON arkData, string sn, Ark.ArkConnModule www, JSON extraLocalData)
         {
-            // This reply is read without a status or null check, unlike the other callbacks.
+            // A failed or empty reply hides the icon, as in the other callbacks.
+            if (status != Ark.ArkClient.ResultStatus.Success || arkData == null)
+            {
+                SetIconSwitch(SwitchIndex.FishBoat, false);
+                return;
+            }
             JSON jsData = arkData.ToJSON("data");
             if (DragonCtrl.sFishHunterData == null)
             {
