@@ -11,7 +11,7 @@ public class FH_LobbyTutorialReward : MonoBehaviour
 
     public void SetData(string _Coin = "", string Text = "")
     {
-        i_Coin = System.Convert.ToDouble(_Coin);
+        i_Coin = string.IsNullOrEmpty(_Coin) ? 0 : System.Convert.ToDouble(_Coin);
         m_Coin.text = _Coin;
 
         if (Text == "T000001")
