@@ -68,10 +68,10 @@ public class FH_WebBanner : MonoBehaviour
                 LocationCode = "0";
             }
 
-            // Base64 keeps the JSON text in one parameter, but its '+', '/' and '=' characters are
-            // not URL-escaped here.
+            // Base64 keeps the JSON text in one parameter, and its '+', '/' and '=' characters are
+            // URL-escaped here.
             byte[] str_byte = Encoding.UTF8.GetBytes(UrlJson.serialized);
-            string urlstr = System.Convert.ToBase64String(str_byte);
+            string urlstr = System.Uri.EscapeDataString(System.Convert.ToBase64String(str_byte));
             Debug.LogError("has string : " + urlstr);
             // The configured URL must already end where parameters can follow, because "lang=" is
             // appended directly.
