@@ -139,10 +139,9 @@ public class FishCatched
                 break;
             case enumFishCatchedState.enumOnStoppingPlace:
                 stageTime += Time.deltaTime;
-                // This assumes CreateCountingNumber produced a number object; a fish that is not
-                // large-odds, or a failed ShowLargeCountingScore, leaves it null and this line
-                // throws.
-                bool is_finish_counting = big_coin_number_go.GetComponentInChildren<OceanKing_StageCountingScore>().bIsFinish;
+                // A fish that is not large-odds, or a failed ShowLargeCountingScore, leaves the
+                // number object null; counting is then treated as finished.
+                bool is_finish_counting = big_coin_number_go == null || big_coin_number_go.GetComponentInChildren<OceanKing_StageCountingScore>().bIsFinish;
                 //計分結束並返回右方player位置
                 if (stageTime > 1f && is_finish_counting)
                 {
@@ -325,7 +324,8 @@ public class FishCatched
     {
         bool isOtherPlayer = PlayerInfoManager.Instance.IsOtherPlayersSeat(m_Fish2D.KillPlayerSeatID);
         OceanKing_DropItemSystem.Instance.DropCoins(m_Fish2D.craft.vShiftPosition, m_Fish2D.nBet, isOtherPlayer, m_Fish2D.KillPlayerSeatID, m_Fish2D.FishWin, true);
-        OceanKing_CoinNumHandler.Instance.FinishedLargeCountingScore(big_coin_number_go);
+        if (big_coin_number_go != null)
+            OceanKing_CoinNumHandler.Instance.FinishedLargeCountingScore(big_coin_number_go);
         // OnReleaseEnd is invoked without a null check, so the builder must subscribe before any
         // instance reaches End.
         OnReleaseEnd(m_stoppingPlaceIdx, this);
