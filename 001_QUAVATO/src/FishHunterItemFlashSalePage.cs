@@ -120,9 +120,11 @@ public class FishHunterItemFlashSalePage : PopUpMessageBase
             AndroidStub.MonoRef.m_IsAndroidKeyEscapPressCallBack -= PurchaseManagerGoNext;
         }
 
-        // The texture destroyed here is the same object as the static s_ADPicLastTexture, so a
-        // later page finds a destroyed reference in the cache.
-        if (this.m_AdPicFromWebsiteTexture.mainTexture != null)
+        // The cached s_ADPicLastTexture and the bundle default texture are shared, so only a
+        // texture that is neither is destroyed here.
+        Texture shownTexture = this.m_AdPicFromWebsiteTexture.mainTexture;
+        if (shownTexture != null && shownTexture != s_ADPicLastTexture &&
+            shownTexture != (BundleCtrl.Instance.GetResObject(DEFAULT_TEXTURE_NAME) as Texture))
         {
             Destroy(this.m_AdPicFromWebsiteTexture.mainTexture);
         }
