@@ -68,7 +68,10 @@ public class FishHunterAchievementSale : IDisposable
     public void StopUpdating()
     {
         _nowStatus = State.Stop;
-        m_stateUpdater.Pause();
+        if( m_stateUpdater != null )
+        {
+            m_stateUpdater.Pause();
+        }
     }
 
     public void ReceieveData( ProductInfo _productInfo )

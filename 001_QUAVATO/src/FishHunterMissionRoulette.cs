@@ -76,7 +76,10 @@ public class FishHunterMissionRoulette : IDisposable
     public void StopUpdating()
     {
         _nowStatus = State.Stop;
-        m_stateUpdater.Pause();
+        if( m_stateUpdater != null )
+        {
+            m_stateUpdater.Pause();
+        }
     }
 
     public void ReceieveData( ProductInfo _productInfo )
