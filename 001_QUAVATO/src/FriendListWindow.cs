@@ -44,6 +44,8 @@ public class FriendListWindow : MonoBehaviour
 	/// created twice.
 	/// </summary>
 	private int                 m_iAllreadyCreat        = 0;
+
+	private Coroutine           m_CreatListCoroutine    = null;
 	//------------------------------------------
 
     #region WindowCtrl
@@ -114,7 +116,7 @@ public class FriendListWindow : MonoBehaviour
     private void CreatListItem()
     {
         Debug.LogError( "CreatListItem" );
-        StartCoroutine( CreatList() );
+        m_CreatListCoroutine = StartCoroutine( CreatList() );
     }
 
     /// <summary>
@@ -435,22 +437,24 @@ public class FriendListWindow : MonoBehaviour
     public void RefreshFriendList()
     {
         Debug.LogError( "RefreshFriendList" );
-        // StopCoroutine is given a new enumerator instance, so the coroutine that is running is
-        // not stopped.
-        StopCoroutine( CreatList() );
+        // The coroutine that is running is stopped through its stored handle.
+        if ( m_CreatListCoroutine != null )
+        {
+            StopCoroutine( m_CreatListCoroutine );
+            m_CreatListCoroutine = null;
+        }
         PersonalSocialBox[] allPersonSocialBox = m_ListRoot.GetComponentsInChildren<PersonalSocialBox>();
-        // Old rows are hidden instead of destroyed, and rows are rebuilt only if some already
-        // exist.
+        // Old rows are hidden instead of destroyed, and rows are always rebuilt.
         if ( allPersonSocialBox != null && allPersonSocialBox.Length > 0 )
         {
             for ( int i = 0; i < allPersonSocialBox.Length; i++ )
             {
                 allPersonSocialBox[i].gameObject.SetActive( false );
             }
-            
-            m_iAllreadyCreat = 0;
-            CreatListItem();
         }
+
+        m_iAllreadyCreat = 0;
+        CreatListItem();
 
         SetFriendValue();
     }
