@@ -1346,10 +1346,9 @@ public class GDKLinker
                         NetCnct.Instance.ShowErrorMessage(ErrorType.ACCOUNT_ALREADY_IN_GAME, allDataJS, id, www, cmdName);
                         break;
                     default:
-                        // Codes 800 to 899 always take this branch, so the matching range in the
-                        // next condition never applies. The arena handler is reached only through
-                        // the command range 134 to 147.
-                        if (id >= 800 && id < 900)
+                        // Codes 800 to 899 take this branch outside the arena lobby. In the arena
+                        // lobby they reach the arena handler, as does the command range 134 to 147.
+                        if (id >= 800 && id < 900 && DragonCtrl.MachineState != DragonCtrl.DragonState.ARENA_LOBBY)
                         {
                             PKTournament.PKTourCtrl.Instance.HandleErrorStatus(id);
                             return true;

@@ -2693,10 +2693,10 @@ public class MachineHostEx : MonoBehaviour {
                         NetCnct.Instance.ShowErrorMessage(ErrorType.ACCOUNT_ALREADY_IN_GAME, allDataJS, iStatusID, www, cmdName);
                         break;
                     default:
-                        // Statuses 800 to 899 go to the PK tournament handler. Commands numbered
-                        // 134 to 147 go to the arena handler. Both return without the generic
-                        // error popup.
-                        if(iStatusID >= 800 && iStatusID < 900) {
+                        // Statuses 800 to 899 go to the PK tournament handler, or in the arena
+                        // lobby to the arena handler, as do commands numbered 134 to 147. Both
+                        // return without the generic error popup.
+                        if(iStatusID >= 800 && iStatusID < 900 && DragonCtrl.MachineState != DragonCtrl.DragonState.ARENA_LOBBY) {
                             PKTourCtrl.Instance.HandleErrorStatus(iStatusID, string.Empty);
                             return true;
                         }

@@ -1309,9 +1309,10 @@ public class MachineHostGeneric : MonoBehaviour
 						NetCnct.Instance.ShowErrorMessage(ErrorType.ACCOUNT_ALREADY_IN_GAME, allDataJS, statusID, www, cmd);
 						break;
 					default:
-						// A status from 800 to 899 always takes this first branch, so the arena
-						// branch below is reached only for arena command codes 134 to 147.
-						if (statusID >= 800 && statusID < 900 || (int)cmd >= 101 && (int)cmd <= 124)
+						// A status from 800 to 899 takes this first branch outside the arena lobby;
+						// in the arena lobby it reaches the arena branch below, as do arena command
+						// codes 134 to 147.
+						if (statusID >= 800 && statusID < 900 && DragonCtrl.MachineState != DragonCtrl.DragonState.ARENA_LOBBY || (int)cmd >= 101 && (int)cmd <= 124)
 						{
 							PKTournament.PKTourCtrl.Instance.HandleErrorStatus(statusID, null);
 							return true;
