@@ -230,7 +230,7 @@ namespace GameCenter
             {
                 SetMute(true);
             }
-            else
+            else if (soundOn)
             {
                 SetMute(false);
             }
