@@ -12,11 +12,11 @@ public class GameEvent_DownbarTresureBowl : GameEvent_Base
     {
         // Event bar and normal bar are always left in opposite states; SetActive is only called
         // when the state actually differs.
-        if (m_DownbarEventUI.gameObject.activeInHierarchy != _isOn)
+        if (m_DownbarEventUI.gameObject.activeSelf != _isOn)
         {
             m_DownbarEventUI.gameObject.SetActive(_isOn);
         }
-        if (m_DownbarOriginUI.gameObject.activeInHierarchy==_isOn)
+        if (m_DownbarOriginUI.gameObject.activeSelf==_isOn)
         {
             m_DownbarOriginUI.gameObject.SetActive(!_isOn);
         }
