@@ -286,7 +286,7 @@ public class GetProductMessage : PopUpMessageBase
                     NeedMoreVP = 0;
                     m_UserVpScrollBar.SetFillAmount(FirstVipinfo.m_iThisLvVp, VPOri, VPAfter, NowVipNextinfo.m_iNextLvVp);
                 }
-                else if (NowVipNextinfo.m_iNextLvVp >= VPAfter)
+                else if (NowVipNextinfo.m_iNextLvVp >= VPAfter && NowVipInfo.m_iNextLvVp <= VPAfter)
                 {
                     // 連續升等
                     Debug.Log("secondBuyNextVIP.m_iNextLvVp(" + NowVipNextinfo.m_iNextLvVp + ") >= iVPAfter(" + VPAfter + "), firstBuyVIP.m_iNextLvVp(" + FirstVipinfo.m_iNextLvVp + ")", Debug.PrintLevel.all);
