@@ -225,7 +225,9 @@ namespace GroupCompetition
             if (m_MarqueeCoroutine != null)
             {
                 StopCoroutine(m_MarqueeCoroutine);
+                m_MarqueeCoroutine = null;
             }
+            m_bIsPlaying = false;
 
             // Both lists are cleared together so they stay in step and every serial can be queued
             // again.
