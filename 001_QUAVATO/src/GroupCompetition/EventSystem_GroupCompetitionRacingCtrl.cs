@@ -101,6 +101,12 @@ namespace GroupCompetition
                         m_CurrentBoatAreaXMax = m_InitialRacingAreaMaxFrom;
 
                         m_FlagTf.localPosition = new Vector3(m_FlagFrom, 0, 0);
+                        if (m_FlagComing != null)
+                        {
+                                StopCoroutine(m_FlagComing);
+                                m_FlagComing = null;
+                        }
+                        m_FlagAccTime = 0f;
 
                 }
 
