@@ -55,7 +55,10 @@ namespace GroupCompetition
 
 			JSON subJson = cmdData.ToJSON( "data" );
 			if( subJson == null )
+			{
+				LobbyStateFinish();
 				return;
+			}
 			var strID = subJson.ToString("event_id");
 			if( subJson != null )
 			{
