@@ -473,6 +473,7 @@ public class GroupcometitionRewardMessage : PopUpMessageBase
   {
     // OK still goes through DelayClose, so it adds m_dReward too. On the text layouts that is the
     // player's own reward.
+    m_OKBtn.isEnabled = false;
     StartCoroutine(DelayClose(0));
   }
 
