@@ -78,6 +78,7 @@ public class HUDMainCtrl
     private List<string> m_AlreadyShowWinnerID = new List<string>();
     private bool m_isFirstTime = true;
     private int m_iNeedToShowCount = 3;
+    private bool m_isHeadShowing = false;
 
     private static HUDMainCtrl _Instance = new HUDMainCtrl();
     public static HUDMainCtrl Instance
@@ -328,8 +329,8 @@ public class HUDMainCtrl
 
     /// <summary>
     /// Achievements go to the end, in order. Jackpots go to the front, so the newest jackpot is
-    /// shown before older entries. Returns false for null data or data with neither kind of
-    /// content.
+    /// shown before older entries; a head already handed to a HUD manager stays first. Returns
+    /// false for null data or data with neither kind of content.
     /// </summary>
     public bool AddHUDDataToQueue(HUDData _Data)
     {
@@ -350,7 +351,7 @@ public class HUDMainCtrl
         }
         else if(_Data.m_JackpotWinnerData != null)
         {
-            m_HUDDataList.Insert(0, _Data);
+            m_HUDDataList.Insert((m_isHeadShowing && m_HUDDataList.Count > 0) ? 1 : 0, _Data);
         }
 
         return true;
@@ -387,6 +388,7 @@ public class HUDMainCtrl
     /// </summary>
     public void SuccessToDisplayHUD()
     {
+        m_isHeadShowing = false;
         m_HUDDataList.RemoveAt(0);
     }
 
@@ -403,6 +405,7 @@ public class HUDMainCtrl
                     ahud = AchievementDataCenter.Instance.GetHUDData(sAchievementID, ahud);
                     if (ahud != null && OnAchievementHUD != null)
                     {
+                        m_isHeadShowing = true;
                         OnAchievementHUD(ahud);
                         return;
                     }
@@ -412,6 +415,9 @@ public class HUDMainCtrl
         catch( Exception e )
         {
             Debug.LogError( "Error in AchievementCtrl : GetHUDUnitData \n" + e.ToString() );
+            m_isHeadShowing = false;
+            if (m_HUDDataList != null)
+                m_HUDDataList.Remove(_HUDData);
         }
 
         this.ShowNextHUD();
@@ -463,6 +469,7 @@ public class HUDMainCtrl
                 {
                     if(OnJackpotWinnerHUD != null)
                     {
+                        m_isHeadShowing = true;
                         OnJackpotWinnerHUD(jwhud);
                         return;
                     }
@@ -475,6 +482,9 @@ public class HUDMainCtrl
         catch( Exception e )
         {
             Debug.LogError( "Error in AchievementCtrl : GetHUDUnitData \n" + e.ToString() );
+            m_isHeadShowing = false;
+            if (m_HUDDataList != null)
+                m_HUDDataList.Remove(_HUDData);
         }
 
         this.ShowNextHUD();
