@@ -111,11 +111,11 @@ public class HUDManager : MonoBehaviour
     /// </summary>
     private void InitObjPool()
     {
-        // Reassigning every priority list discards any messages already queued, which also happens
-        // each time AddHUDGobj registers a new HUD.
+        // Only missing priority lists are created, so messages already queued are kept when
+        // AddHUDGobj registers a new HUD.
         foreach (HUD_MSG_PRIORITY_SEQUENCE PrioritySquence in System.Enum.GetValues(typeof(HUD_MSG_PRIORITY_SEQUENCE)))
         {
-            m_HUDMsgDic[PrioritySquence] = new List<HUDMsgInfo>();
+            if (!m_HUDMsgDic.ContainsKey(PrioritySquence)) m_HUDMsgDic[PrioritySquence] = new List<HUDMsgInfo>();
         }
 
         for (int i = 0; i < m_HUDBaseList.Count; i++)
@@ -267,6 +267,11 @@ public class HUDManager : MonoBehaviour
 
         //將成就HUD名稱轉換為顯示對應名稱，1：撥放大廳成就、2：撥放機台成就
         TempHUDMsg.m_HUDName = AchievementHUDNameShowSwitch(TempHUDMsg.m_HUDName);
+        if (!m_InstanceHUDGobPooljDic.ContainsKey(TempHUDMsg.m_HUDName.ToString()))
+        {
+            m_HUDIsPlaying = false;
+            return;
+        }
 
         // The spacing field is overwritten from ArgsCtrl on every play, so an inspector value only
         // applies until the first HUD.
@@ -346,8 +351,8 @@ public class HUDManager : MonoBehaviour
 	/// <param name="_TempHUDMsg"></param>
 	private void ShowHUD(HUDMsgInfo _TempHUDMsg)
 	{
-		// Throws if the name has no pool; callers rely on AddHUDMsg having filtered that, but the
-		// achievement name switch can map to a name whose pool was never registered.
+		// Throws if the name has no pool; callers rely on AddHUDMsg and LoopPlayHUD having
+		// filtered that.
 		HUDBase TempHUDBase = m_InstanceHUDGobPooljDic[_TempHUDMsg.m_HUDName.ToString()].UseGobj();
 		m_CurrentPlayHUDList.Add(TempHUDBase);
 
@@ -520,11 +525,12 @@ public class HUDManager : MonoBehaviour
 	#region 其他功能設定
 	private void OnDisable()
     {
-        // Clearing all three leaves the dictionaries empty; the priority lists are only rebuilt by
-        // InitObjPool, so queuing after re-enable would throw until a HUD is registered again.
+        // Clearing all three leaves the pools empty; the priority lists are rebuilt empty right
+        // away by InitObjPool.
         m_HUDBaseList.Clear();
         m_InstanceHUDGobPooljDic.Clear();
         m_HUDMsgDic.Clear();
+        InitObjPool();
     }
 
     private void HUDUpdate()
