@@ -252,10 +252,13 @@ public class IG_UNumberAnimation : MonoBehaviour
             return;
         }
 
-        m_dRollingTime = mRollingTime;
+        if(mRollingTime > 0)
+        {
+            m_dRollingTime = mRollingTime;
+        }
 
         double RateOfEnd;
-        if(m_dRollingTime <= 0)
+        if(mRollingTime <= 0)
         {
             RateOfEnd = 0.0f;
         }
