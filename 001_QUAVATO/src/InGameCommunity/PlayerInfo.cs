@@ -78,6 +78,8 @@ namespace InGameCommunity
             }
             else
             {
+                m_NameLabel.gameObject.SetActive(true);
+                m_VipIcon.gameObject.SetActive(true);
                 m_NameLabel.text = _data.ToString("nickname");
                 int iVip = _data.ToInt("vip_level");
                 // VIP 圖預設是 1號圖，陣列從 0開始
