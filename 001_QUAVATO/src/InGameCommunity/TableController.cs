@@ -309,7 +309,7 @@ namespace InGameCommunity
                         }
                         // Gifts not in the list loaded by SetGiftInfo are dropped, so gift info
                         // must load before the table info to show gifts.
-                        l_GiftData = GetGiftData(l_iGiftID);
+                        l_GiftData = CreateGiftDataCopy(l_iGiftID);
                         if (l_GiftData != null)
                         {
                             double l_dExpireTime = -999;
@@ -318,8 +318,7 @@ namespace InGameCommunity
                             {
                                 continue;
                             }
-                            // This writes onto the shared dictionary entry, so the last seat
-                            // parsed with this gift sets its expire time.
+                            // This writes onto this seat's own copy of the gift data.
                             l_GiftData.expiredTime = l_dExpireTime;
                             l_ExpiredGiftList.Add(l_GiftData);
                         }
@@ -332,7 +331,7 @@ namespace InGameCommunity
                         //自己坐的位置
                         l_PlayerJSON = l_PlayerOrBossJSON;
                         // Stays -1 if the local player is not in the seats; the swap block below
-                        // then indexes seat -1 and throws.
+                        // is then skipped.
                         l_iSelfSeatIdx = l_iSeat;
                         l_PlayerExpiredGiftList = l_ExpiredGiftList;
                     }
@@ -379,7 +378,7 @@ namespace InGameCommunity
             //====================================
 
             //==============on seat==============
-            if (l_iSelfSeatIdx != (m_SeatAry.Length - 1))
+            if (l_iSelfSeatIdx != -1 && l_iSelfSeatIdx != (m_SeatAry.Length - 1))
             {
                 if (l_BossJson != null)
                 {
@@ -576,7 +575,7 @@ namespace InGameCommunity
         {
             if (_iSeatID < m_SeatAry.Length)
             {
-                GiftData l_GiftData = GetGiftData(_iGiftID);
+                GiftData l_GiftData = CreateGiftDataCopy(_iGiftID);
                 if (l_GiftData == null)
                 {
                     return;
@@ -785,6 +784,25 @@ namespace InGameCommunity
             GiftData l_GiftData = null;
             m_GiftDataDict.TryGetValue(_giftID, out l_GiftData);
             return l_GiftData;
+        }
+
+        private GiftData CreateGiftDataCopy(int _giftID)
+        {
+            if (m_GiftJsonInfo == null || !m_GiftDataDict.ContainsKey(_giftID))
+            {
+                return null;
+            }
+            JSON[] l_JSONArray = m_GiftJsonInfo.ToArray<JSON>("gift_list");
+            for (int i = 0; i < l_JSONArray.Length; i++)
+            {
+                if (l_JSONArray[i].ToInt("id") == _giftID)
+                {
+                    GiftData l_GiftData = new GiftData();
+                    l_GiftData.SetByJSON(l_JSONArray[i]);
+                    return l_GiftData;
+                }
+            }
+            return null;
         }
 
         public JSON GetGiftJsonInfo()
