@@ -321,7 +321,7 @@ namespace Items
 				}
 				else if (m_iNowItemUseNum >= 10)
 				{
-					m_iNowItemUseNum = 10;
+					m_iNowItemUseNum = Math.Min(10, m_ItemInfo.m_DynamicData.Amount);
 				}
 			}
 			else
