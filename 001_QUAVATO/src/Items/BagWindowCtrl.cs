@@ -184,11 +184,12 @@ namespace Items
             }
             else
             {
-                // The fragment list is left unassigned here, so a later left tab press would read
-                // a null array unless items were loaded first.
+                // Every list, including fragments, is set empty here, so a later left tab press
+                // reads an empty array.
                 m_ItemsAry = new JSON[0];
                 m_ItemsSlotsAry = new JSON[0];
                 m_ItemsOCAry = new JSON[0];
+                m_ItemsFragmentAry = new JSON[0];
 
                 m_LoadingObj.SetActive(false);
                 m_EmptyObj.SetActive(true);
