@@ -42,6 +42,18 @@ namespace Items
             m_BoxCollider = GetComponent<BoxCollider>();
         }
 
+        private void OnDestroy()
+        {
+            StopCountDownCoroutine();
+        }
+
+        private void StopCountDownCoroutine()
+        {
+            if (m_CountDownCoroutine != null)
+                Ark.ArkUtility.StopAsyncByCoroutine(m_CountDownCoroutine);
+            m_CountDownCoroutine = null;
+        }
+
         /// <summary>
         /// Clears the slot to the empty look and disables the collider so an empty slot gives no
         /// pop-up.
@@ -53,6 +65,7 @@ namespace Items
             m_IconSpriteLight.spriteName = string.Empty;
             m_BoxCollider.enabled = false;
             m_ParticleSystem.gameObject.SetActive(false);
+            StopCountDownCoroutine();
         }
         public void SetItem(string _itemID, double _expireTime)
         {
