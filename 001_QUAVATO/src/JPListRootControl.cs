@@ -31,10 +31,13 @@ public class JPListRootControl : MonoBehaviour
         {
             JPWinnerListIndex = MachineHostEx.Instance.JPWinnerListIndex;
             int count = MachineHostEx.Instance.m_WinnerInfoList[JPWinnerListIndex].Count;
+            for (int j = Mathf.Max(count - 1, 0); j < m_WinnerListRootGrid.transform.childCount; j++)
+                m_WinnerListRootGrid.transform.GetChild(j).gameObject.SetActive(false);
             if (count == 0)
             {
                 //無得獎資訊則顯示"無得獎紀錄"
                 m_NoWinnerLabel.gameObject.SetActive(true);
+                m_FirstWinnerBox.gameObject.SetActive(false);
             }
             else
             {
@@ -69,12 +72,9 @@ public class JPListRootControl : MonoBehaviour
                             a = tmpObj.AddComponent<UIDragScrollView>();
                         }
                         a.scrollView = sv;
-                        // With four or fewer entries scrolling is turned off. Nothing here turns
-                        // it back on for a later, longer list.
-                        if (count <= 4)
-                        {
-                            sv.enabled = false;
-                        }
+                        // With four or fewer entries scrolling is turned off; a longer list
+                        // turns it back on.
+                        sv.enabled = count > 4;
                     }
                 }
                 // Repositions after all rows are filled so the grid lays out the final set.

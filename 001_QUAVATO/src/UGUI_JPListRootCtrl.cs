@@ -74,6 +74,8 @@ public class UGUI_JPListRootCtrl : MonoBehaviour {
 			// Throws if JPWinnerListIndex is outside the list; the catch below only logs it, so
 			// the old entries stay shown.
 			int count = wininfolist[JPWinnerListIndex].Count;
+			for (int j = Mathf.Max(count - 1, 0); j < m_ContentTransform.childCount; j++)
+				m_ContentTransform.GetChild(j).gameObject.SetActive(false);
 			if(count == 0) {
 				m_FirstWinnerBox.gameObject.SetActive(false);
 				m_NoWinnerLabel.gameObject.SetActive(true);
@@ -83,8 +85,7 @@ public class UGUI_JPListRootCtrl : MonoBehaviour {
 				m_NoWinnerLabel.gameObject.SetActive(false);
 			}
 
-			// Rows left from a longer earlier list are never hidden here, so they still show their
-			// old data.
+			// Rows left from a longer earlier list were hidden above, so none shows old data.
 			m_ContentTransform.anchoredPosition = Vector2.zero;
 
 			m_FirstWinnerBox.gameObject.SetActive(true);
