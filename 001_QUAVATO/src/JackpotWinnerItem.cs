@@ -38,7 +38,7 @@ public class JackpotWinnerItem : MonoBehaviour {
 		get{return _IsInited;}
 	}
 
-    void Start()
+    void Awake()
     {
 		_IsInited = false;
     }

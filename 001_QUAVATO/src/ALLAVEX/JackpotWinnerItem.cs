@@ -35,10 +35,10 @@ namespace ALLAVEX
         public HeadBtnClick HeadBtnClickEvent;
 
         /// <summary>
-        /// Start runs after the first OnEnable, so a box filled before it was first enabled is
-        /// marked as not inited again here.
+        /// Awake runs as an active box is made, before Init can fill it, so a box starts not inited
+        /// and a filled box stays inited.
         /// </summary>
-        void Start()
+        void Awake()
         {
             _IsInited = false;
         }
