@@ -139,9 +139,9 @@ namespace JallaNia {
         }
 
         /// <summary>
-        /// Sends one request after the delay. The next request is scheduled from ShowRewardContent
-        /// only when the list is empty or a reward cannot be drawn, so the 300s poll stops while a
-        /// mission is pending.
+        /// Sends one request after the delay. The next request is scheduled only when the list
+        /// comes back empty or a reward cannot be drawn, so the 300s poll stops while a mission is
+        /// pending.
         /// </summary>
         private IEnumerator AskMissionContent(float fDelayTime) {
             yield return new WaitForSeconds(fDelayTime);
@@ -202,9 +202,12 @@ namespace JallaNia {
                 m_TogglePosition.OnActivityMissionSwitch(false);
             }
             // This still runs when the list is empty. ShowRewardContent then schedules the next
-            // ask, which keeps the polling loop alive.
+            // ask, which keeps the polling loop alive. Without auto-pop, an empty list schedules it here.
             if (m_bAutoPop) {
                 ShowRewardContentCoroutine();
+            }
+            else if (m_RewardContentList.Count == 0) {
+                ActiveAskMissionContentCoroutine();
             }
         }
 
