@@ -29,10 +29,11 @@ namespace JallaNia {
         /// <param name="IsFeature">是否為連線表演撞擊的飛行數字</param>
         /// <param name="isScale">是否撥放特寫彈跳效果</param>
         public void init (double Money, Vector3 Pos, bool _IsTop, bool Other, bool IsFeature = false, bool isScale = true) {
-            // A zero amount despawns the object, but execution continues, so the tween below still
-            // starts on the despawned object.
+            // A zero amount despawns the object and returns without starting the tween below.
             if (Money == 0) {
+                IsFinish = true;
                 SourceManager.Instance.EffectDespawn (this.gameObject);
+                return;
             }
             if (Other) {
                 GetComponent<Text>().font = OtherFont;
