@@ -107,8 +107,10 @@ namespace JallaNia
         // 檢查是否碰到爆炸範圍
         IEnumerator CheckExplodeBounding()
         {
-            // The explosion area is a box centred on the world origin spanning half the screen
-            // size on each axis, using pixel sizes compared against world positions.
+            // The explosion area is a box centred on the screen centre spanning half the screen
+            // size on each axis, with the drill's position converted to screen pixels.
+            if (null == m_MainCamera)
+                m_MainCamera = Camera.main;
             var explodeBoundingWidth  = Screen.width / 4f;
             var explodeBoundingHeight = Screen.height / 4f;
             var _IsArrived = false;
@@ -121,10 +123,11 @@ namespace JallaNia
                 #region 檢查是否到達爆炸區域
 
                 // 判斷是否碰到爆炸區域
-                if (BodySprite.transform.position.x > -explodeBoundingWidth &&
-                    BodySprite.transform.position.x <  explodeBoundingWidth &&
-                    BodySprite.transform.position.y > -explodeBoundingHeight &&
-                    BodySprite.transform.position.y <  explodeBoundingHeight)
+                var _ScreenPos = m_MainCamera.WorldToScreenPoint(BodySprite.transform.position) - new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+                if (_ScreenPos.x > -explodeBoundingWidth &&
+                    _ScreenPos.x <  explodeBoundingWidth &&
+                    _ScreenPos.y > -explodeBoundingHeight &&
+                    _ScreenPos.y <  explodeBoundingHeight)
                 {
                     _IsArrived = true;
                     break;

@@ -130,8 +130,10 @@ namespace JallaNia
         }
 		IEnumerator CheckExplodeBounding()
         {
-			// The arrival box is a quarter of the screen size on each side of the origin. A
-			// 1920-pixel width gives ±480.
+			// The arrival box is a quarter of the screen size on each side of the screen centre,
+			// with the drill's position converted to screen pixels. A 1920-pixel width gives ±480.
+			if (m_MainCamera == null)
+				m_MainCamera = Camera.main;
 			float explodeBoundingWidth = Screen.width / 4f;   // 引爆範圍
 			float explodeBoundingHeight = Screen.height / 4f; // 引爆範圍
 			bool _IsArrived = false;
@@ -139,10 +141,11 @@ namespace JallaNia
             while (_IsArrived == false)
             {
 
-                if (BodySprite.transform.position.x > -explodeBoundingWidth &&
-                    BodySprite.transform.position.x < explodeBoundingWidth &&
-                    BodySprite.transform.position.y > -explodeBoundingWidth &&
-                    BodySprite.transform.position.y < explodeBoundingWidth)
+                Vector3 _ScreenPos = m_MainCamera.WorldToScreenPoint(BodySprite.transform.position) - new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+                if (_ScreenPos.x > -explodeBoundingWidth &&
+                    _ScreenPos.x < explodeBoundingWidth &&
+                    _ScreenPos.y > -explodeBoundingWidth &&
+                    _ScreenPos.y < explodeBoundingWidth)
                 {
                     _IsArrived = true;
                     break;

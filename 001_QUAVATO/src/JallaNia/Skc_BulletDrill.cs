@@ -174,6 +174,8 @@ namespace JallaNia
         private IEnumerator CheckExplodeBounding()
         {
             //爆炸時彈頭所在範圍
+            if (m_MainCamera == null)
+                m_MainCamera = Camera.main;
             float _explosion_boundingW = Screen.width / 4f;
             float _explosion_boundingH = Screen.height / 4f;
         
@@ -181,10 +183,11 @@ namespace JallaNia
             float _FlyingTime = 0f;
             while (!_IsArrived)
             {
-                if (BodySprite.transform.position.x > -_explosion_boundingW &&
-                    BodySprite.transform.position.x < +_explosion_boundingW &&
-                    BodySprite.transform.position.y > -_explosion_boundingH &&
-                    BodySprite.transform.position.y < +_explosion_boundingH)
+                Vector3 _ScreenPos = m_MainCamera.WorldToScreenPoint(BodySprite.transform.position) - new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+                if (_ScreenPos.x > -_explosion_boundingW &&
+                    _ScreenPos.x < +_explosion_boundingW &&
+                    _ScreenPos.y > -_explosion_boundingH &&
+                    _ScreenPos.y < +_explosion_boundingH)
                 {
                     // 在爆炸判定範圍內
                     _IsArrived = true;
