@@ -67,9 +67,9 @@ namespace JallaNia
         }
         public override void Init(string BulletID, int BulletIndex, Vector3 Direction, int SeatID, float fBulletLifeTime, float SetSpeed = 17.7f, GameObject Target = null, string SetFeatureID = "")
         {
-            // The else branch only logs, because Target is dereferenced a few lines below, so a
-            // null Target still throws there.
-            if (Target != null || LockTarget.gameObject.activeInHierarchy)
+            // The else branch only logs; without a target the ball still initialises and flies
+            // unlocked.
+            if (Target != null || (LockTarget != null && LockTarget.gameObject.activeInHierarchy))
             {
                 isLock = true;
             }
@@ -87,18 +87,18 @@ namespace JallaNia
             // odds.
             m_irandomAddMoveDirection = _iRandomDirection < 1 ? 1 : -1;
 
-            // This must run before base.Init, because LockTarget still holds the previous target
-            // at this point; on a fresh object it is null and the axis stays at its last value.
-            CheckAddMoveDirection();
-            Fish2D m_Fish = Target.GetComponentInParent<Fish2D>();
+            Fish2D m_Fish = Target != null ? Target.GetComponentInParent<Fish2D>() : null;
             // The caller's speed is always replaced by the inspector start speed; Move later
             // raises it to m_fSpeedUPSpeed.
             SetSpeed = m_fStartSpeed;
             base.Init(BulletID, BulletIndex, Direction, SeatID, fBulletLifeTime, SetSpeed, Target, SetFeatureID);
             // Read after base.Init so LockTarget is the new Target.
-            TargetLastPos = LockTarget.transform.position;
+            TargetLastPos = LockTarget != null ? LockTarget.transform.position : transform.position;
             m_Mask = LayerMask.GetMask("FISH_ZORDER");
             m_SeatID = SeatID;
+            // Runs after the new target and seat are set; without a target the axis stays at its
+            // last value.
+            CheckAddMoveDirection();
             m_iExplosionType = BulletIndex;
             // The weave offset starts at zero, so the first frame moves along the straight path
             // only.
