@@ -183,7 +183,7 @@ namespace JallaNia
                     // With no target of its own, the bullet adopts the current lock target of its
                     // seat.
                     LockTarget = WeaponManager.Instance.m_LockTarget[m_iSeatID];
-                    m_Fish2D = LockTarget.GetComponentInParent<Fish2D>();
+                    m_Fish2D = LockTarget != null ? LockTarget.GetComponentInParent<Fish2D>() : null;
                 }
                 if (m_Fish2D != null && m_Fish2D.IsTargetable(m_SeatID))
                 {

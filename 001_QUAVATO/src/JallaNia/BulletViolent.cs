@@ -184,7 +184,7 @@ namespace JallaNia
 					// Re-reads the seat's current lock target each frame until one is set, so a
 					// retarget before impact is followed.
 					LockTarget = WeaponManager.Instance.m_LockTarget[m_iSeatID];
-					m_Fish2D = LockTarget.GetComponentInParent<Fish2D>();
+					m_Fish2D = LockTarget != null ? LockTarget.GetComponentInParent<Fish2D>() : null;
 				}
 
 
