@@ -68,7 +68,7 @@ namespace JallaNia
             Action responder,float SetSpeed = 17.7f, GameObject Target = null, string SetFeatureID = "")
 		{
 
-            if (Target != null || LockTarget.gameObject.activeInHierarchy)
+            if (Target != null || (LockTarget != null && LockTarget.gameObject.activeInHierarchy))
             {
                 isLock = true;
             }
@@ -86,10 +86,8 @@ namespace JallaNia
             // Integer Range(0,2) returns 0 or 1, so the curve bows to either side with equal odds.
             int rnd = UnityEngine.Random.Range(0, 2);
             m_irandomAddMoveDirection = rnd < 1 ? 1 : -1;
-            // Chooses which axis measures progress and which axis carries the sideways sway.
-            CheckAddMoveDirection();
             KillFishResponder = responder;
-            Fish2D TmpFish = Target.GetComponentInParent<Fish2D>();
+            Fish2D TmpFish = Target != null ? Target.GetComponentInParent<Fish2D>() : null;
             // The caller's speed is replaced by the serialized start speed.
             SetSpeed = m_fStartSpeed;
             if (TmpFish)
@@ -97,9 +95,12 @@ namespace JallaNia
                 TmpFish.FlashSharkMovingStop();
             }
             base.Init(BulletID, BulletIndex, Direction, SeatID, fBulletLifeTime, SetSpeed, Target, SetFeatureID);
-            TargetLastPos = LockTarget.transform.position;
+            if (LockTarget != null)
+                TargetLastPos = LockTarget.transform.position;
             m_Mask = LayerMask.GetMask("FISH_ZORDER");
             m_SeatID = SeatID;
+            // Chooses which axis measures progress and which axis carries the sideways sway.
+            CheckAddMoveDirection();
             m_iExplosionType = BulletIndex;
             // This is the curve's starting point. AddMove starts at zero so the first step has no
             // offset to remove.
