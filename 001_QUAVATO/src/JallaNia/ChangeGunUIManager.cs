@@ -334,7 +334,7 @@ namespace JallaNia
             m_WeaponSaleInfo = null;
             m_WeaponSaleInfo = BuyCtrl.Instance.GetFHWeaponSaleInfo();
             // Every sale entry's m_sWeaponID must be a numeric gun ID.
-            if (m_WeaponSaleInfo.product_content == null)
+            if (m_WeaponSaleInfo == null || m_WeaponSaleInfo.product_content == null)
             {
                 Debug.LogError("m_WeaponSaleInfo.product_content  is null!");
             }
@@ -694,6 +694,18 @@ namespace JallaNia
                 tempWeaponSaleInfo = BuyCtrl.Instance.GetFHWeaponSaleInfo();
                 if (tempWeaponSaleInfo != null)
                 {
+                    m_WeaponSaleInfo = tempWeaponSaleInfo;
+                    if (m_WeaponSaleInfo.product_content != null)
+                    {
+                        m_WeaponSaleInfoList = new List<WeaponSaleInfoStruct>();
+                        for (var i = 0; i < m_WeaponSaleInfo.product_content.Length; i++)
+                        {
+                            var tempSaleInfoStruct = new WeaponSaleInfoStruct();
+                            tempSaleInfoStruct.gunID = int.Parse(m_WeaponSaleInfo.product_content[i].m_sWeaponID);
+                            tempSaleInfoStruct.ProductContentInfo = m_WeaponSaleInfo.product_content[i];
+                            m_WeaponSaleInfoList.Add(tempSaleInfoStruct);
+                        }
+                    }
                     float tempLeftTime = m_WeaponSaleInfo.left_time;
                     if (tempLeftTime > 0)
                     {

@@ -818,7 +818,7 @@ namespace JallaNia
             m_WeaponSaleInfo = BuyCtrl.Instance.GetFHWeaponSaleInfo();
 
             //若伺服器無回傳資料 起始資料預設為ArkSalesInfo.product_content = null
-            if (m_WeaponSaleInfo.product_content == null)
+            if (m_WeaponSaleInfo == null || m_WeaponSaleInfo.product_content == null)
             {
                 Debug.LogError("m_WeaponSaleInfo.product_content  is null!");
             }
@@ -1245,8 +1245,19 @@ namespace JallaNia
                 _WeaponSaleInfo = BuyCtrl.Instance.GetFHWeaponSaleInfo();
                 if (_WeaponSaleInfo != null)
                 {
-                    // Reads left_time from the stored sale info, not from the reply fetched just
-                    // above.
+                    // The reply fetched just above replaces the stored sale info and its list.
+                    m_WeaponSaleInfo = _WeaponSaleInfo;
+                    if (m_WeaponSaleInfo.product_content != null)
+                    {
+                        m_WeaponSaleInfoList = new List<WeaponSaleInfoStruct>();
+                        for (int i = 0; i < m_WeaponSaleInfo.product_content.Length; i++)
+                        {
+                            WeaponSaleInfoStruct _tempData = new WeaponSaleInfoStruct();
+                            _tempData.gunID = int.Parse(m_WeaponSaleInfo.product_content[i].m_sWeaponID);
+                            _tempData.ProductContentInfo = m_WeaponSaleInfo.product_content[i];
+                            m_WeaponSaleInfoList.Add(_tempData);
+                        }
+                    }
                     float _WeaponSaleInfoLeftTime = (float)m_WeaponSaleInfo.left_time;
                     if (_WeaponSaleInfoLeftTime > 0)
                     {
