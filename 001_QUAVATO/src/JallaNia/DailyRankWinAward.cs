@@ -283,12 +283,13 @@ namespace JallaNia
                 }
             }
 
-            // Cards beyond the reward count are hidden. Shown cards are not reactivated here, so a
-            // card hidden earlier stays hidden.
+            // Cards beyond the reward count are hidden. Shown cards are reactivated here, so a
+            // card hidden earlier is shown again.
             for (int i = 0; i < m_ItemCardManager.Length; i++)
             {
                 if (i < m_ShowItemData.Count)
                 {
+                    m_ItemCardManager[i].gameObject.SetActive(true);
                     m_ItemCardManager[i].SetItemIcon(m_ShowItemData[i].m_strItemName, m_ShowItemData[i].m_strItemLevel, m_ShowItemData[i].m_iItemNum, m_ShowItemData[i].m_dItemBet);
                 }
                 else
