@@ -169,9 +169,9 @@ namespace JallaNia
                 }
                 SwitchBackGroundImmediately(m_BossBG, m_NormalBG, "09_bg5");
 
-                // Uses m_FishMaintainer, which is only set in Init, so it must not run before
-                // Init.
-                float _Alpha = m_FishMaintainer.HaveKingAngler() ? 0 : 0.8f;
+                // Uses m_FishMaintainer, which is only set in Init; without it the mask stays
+                // hidden.
+                float _Alpha = (m_FishMaintainer == null || m_FishMaintainer.HaveKingAngler()) ? 0 : 0.8f;
                 SetMaskAlpha(_Alpha);
 
             }
