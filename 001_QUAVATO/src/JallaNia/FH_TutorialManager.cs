@@ -60,8 +60,8 @@ namespace JallaNia
             m_TutorialSystem.getTutorialUI().Event_FinshAward           += FinshSharkAward;
             
 
-            // SceneLoading may be absent here, so it is checked for null. The exit and lobby paths
-            // below use it without that check.
+            // SceneLoading may be absent here, so it is checked for null, as on the exit and lobby
+            // paths below.
             if (SceneLoading.instance != null)
             {
                 SceneLoading.instance.Restriction = true;
@@ -244,7 +244,10 @@ namespace JallaNia
             m_bCanClickExit = false;
             // Resets timeScale in case the exit is clicked during the pause set in FinshSharkShot.
             Time.timeScale  = 1f;
-            SceneLoading.instance.gameObject.SetActive(true);
+            if (SceneLoading.instance != null)
+            {
+                SceneLoading.instance.gameObject.SetActive(true);
+            }
             SceneManager.LoadSceneAsync("Transition");
         }
 
@@ -280,7 +283,10 @@ namespace JallaNia
 
         private void ExitGame()
         {
-            SceneLoading.instance.gameObject.SetActive(true);
+            if (SceneLoading.instance != null)
+            {
+                SceneLoading.instance.gameObject.SetActive(true);
+            }
             StartCoroutine(ChangeSceneToLobby());
         }
         IEnumerator ChangeSceneToLobby()
