@@ -26,7 +26,6 @@ namespace JallaNia
 
         [SerializeField]
         private Animator m_BallAnimate;
-        private const string m_PrizeTweenKey = "ResultPrize";
         private double _TempScore;
         private bool b_IsMoveBall;
         private Vector3 v_GoalPos = Vector3.zero;
@@ -47,7 +46,7 @@ namespace JallaNia
         private void OnDestroy()
         {
             // Kills any running count tween by id so it cannot write to a destroyed Text.
-            DOTween.Kill(m_PrizeTweenKey);
+            DOTween.Kill(this);
         }
 
         public void SetData(int Mul, Vector3 Pos, double Scroe,bool IsTop = false,bool IsSelf=false)
@@ -153,14 +152,14 @@ namespace JallaNia
         private void ScrollingPrize(double _val, float duration, double _ResultVal)
         {
             // Pausing an earlier count stops two tweens from writing the text at the same time.
-            if (DOTween.IsTweening(m_PrizeTweenKey))
-                DOTween.Pause(m_PrizeTweenKey);
+            if (DOTween.IsTweening(this))
+                DOTween.Pause(this);
 
             SetCurrentPrize(_ResultVal);
 
             // The getter always returns the start value, so the tween relies only on its start and
             // end points.
-            DOTween.To(() => _ResultVal, SetCurrentPrize, _val, duration).SetId(m_PrizeTweenKey).OnComplete(() => {
+            DOTween.To(() => _ResultVal, SetCurrentPrize, _val, duration).SetId(this).OnComplete(() => {
                 if (b_IsSelf && AudioManager.Instance != null)
                 {
                     AudioManager.Instance.PlaySound("30_whale_countend", false, 1);
