@@ -67,6 +67,10 @@ namespace JallaNia
                 if (!this.isShowing && this.m_HitCount >= 3 && this.m_HitCount <= 10 && PlayerUIManager.Instance.m_DialogueManager != null)
                 {
                     this.isShowing = PlayerUIManager.Instance.m_DialogueManager.ShowDialogue(base.gameObject, "FISHHIT_", this.HIT_ODDS);
+                    if (this.isShowing)
+                    {
+                        this.m_Cooldown = 5.5f;
+                    }
                 }
             }
         }
