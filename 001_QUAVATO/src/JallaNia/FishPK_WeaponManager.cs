@@ -236,8 +236,8 @@ namespace JallaNia
 
         #region DelayCalllModule
         /// <summary>
-        /// Keeps retrying one frame later until four seat UI managers exist; each null slot starts
-        /// its own retry, so several coroutines can run at once.
+        /// Keeps retrying one frame later until four seat UI managers exist; only one retry is
+        /// started per check, however many slots are still null.
         /// </summary>
         IEnumerator DelayInitGun()
         {
@@ -253,6 +253,7 @@ namespace JallaNia
                     if (m_WeaponUIManager[i] == null)
                     {
                         StartCoroutine(DelayInitGun());
+                        break;
                     }
                 }
             }
@@ -498,7 +499,7 @@ namespace JallaNia
             }
 
 
-            if (m_WeaponUIManager.Length <= 0 || m_WeaponUIManager[0] == null)
+            if (m_WeaponUIManager.Length <= 0 || System.Array.Exists(m_WeaponUIManager, w => w == null))
             {
                 StartCoroutine(DelayGetWeaponUIManagers());
             }
@@ -513,7 +514,7 @@ namespace JallaNia
             while (count < 60)
             {
                 yield return null;
-                if (m_WeaponUIManager.Length<=0 || m_WeaponUIManager [0] == null)
+                if (m_WeaponUIManager.Length<=0 || System.Array.Exists(m_WeaponUIManager, w => w == null))
                 {
                     int num = 0;
                     for (int i = 0; i < m_MainGameHandler.GetUserInfoHandler().Length; ++i)

@@ -1449,7 +1449,7 @@ namespace JallaNia
 			{
 				this.m_WeaponUIManager[i] = this.m_MainGameHandler.GetUserInfoHandler(i).m_WeaponUIManager;
 			}
-			if (this.m_WeaponUIManager.Length > 0 && this.m_WeaponUIManager[0] != null)
+			if (this.m_WeaponUIManager.Length > 0 && !System.Array.Exists(this.m_WeaponUIManager, w => w == null))
 			{
 				return;
 			}
@@ -1467,7 +1467,7 @@ namespace JallaNia
 			while (count < 60)
 			{
 				yield return null;
-				if (this.m_WeaponUIManager.Length <= 0 || this.m_WeaponUIManager[0] == null)
+				if (this.m_WeaponUIManager.Length <= 0 || System.Array.Exists(this.m_WeaponUIManager, w => w == null))
 				{
 					int checkCount = 0;
 					for (int i = 0; i < this.m_MainGameHandler.GetUserInfoHandler().Length; i++)
