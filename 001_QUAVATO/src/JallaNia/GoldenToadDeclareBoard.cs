@@ -96,9 +96,9 @@ namespace JallaNia
                 if (GameClient.Instance.getSkillSystem().Event_StopThunderTwoSkillLoop != null)
                     GameClient.Instance.getSkillSystem().Event_StopThunderTwoSkillLoop();
 
-                // Starts the display at the full prize. ScrollingCoin then tweens from that value
-                // to the same target.
-                TweenValue(WinValue);
+                // Starts the display at zero. ScrollingCoin then tweens from that value
+                // to the target.
+                TweenValue(0);
                 ScrollingCoin(WinValue, m_FirstCountUpDuration);
 
                 AudioManager.Instance.SetTempSoundMute(true);
