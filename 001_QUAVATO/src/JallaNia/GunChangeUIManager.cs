@@ -309,8 +309,8 @@ namespace JallaNia
 
             // The icon at index 0 is written over as the array shifts left. This keeps a reference
             // to it so it can be placed in the last slot.
-            GameObject _tempGO = IconList[1];
-            GameObject _tempTimeGO = IconTimeList[1];
+            GameObject _tempGO = IconList[0];
+            GameObject _tempTimeGO = IconTimeList[0];
 
             for (int i = 0; i < IconList.Length; i++)
             {
@@ -383,8 +383,8 @@ namespace JallaNia
 
             _IsClickBtn = true;
 
-            GameObject _tempGO = IconList[IconList.Length -2];
-            GameObject _tempTimeGO = IconTimeList[IconTimeList.Length - 2];
+            GameObject _tempGO = IconList[IconList.Length -1];
+            GameObject _tempTimeGO = IconTimeList[IconTimeList.Length - 1];
 
             // Walks from the end, so each icon is copied one slot right before the slot it came
             // from is overwritten.
