@@ -38,6 +38,7 @@ namespace JallaNia
 
         public virtual void GunAppearAnim(bool IsPlayerSelf, bool HasLeaveAnim = false)
         {
+            transform.DOKill();
             transform.localRotation = Quaternion.identity;
             // Starts 150 units below its rest spot so the appear tween slides it up to local Y 0.
             transform.localPosition = new Vector3(0, -150, 0);
