@@ -143,13 +143,24 @@ namespace JallaNia
         /// 解開鎖
         /// </summary>
         public void ResetIdleState() {
-            // Called when a banner's intro animation ends; it starts at most one queued title.
-            // That title may lock the queue again.
+            // Called when a banner's intro animation ends; it starts queued titles in order until
+            // one of them locks the queue again.
             m_IsIdle = true;
-            if (m_WaitList.Count > 0) {
-                SpawnNewComingUpObj(m_WaitList[0]);
+            while (m_IsIdle && m_WaitList.Count > 0) {
+                ComingUpData _Next = m_WaitList[0];
                 m_WaitList.RemoveAt(0);
+                // Locks before the async spawn returns so newer titles keep their place in the queue.
+                m_IsIdle = !IsQueuedPrefab(_Next.m_PrefabName);
+                SpawnNewComingUpObj(_Next);
             }
+        }
+
+        private static bool IsQueuedPrefab(string prefabName) {
+            return prefabName.Equals("CakeFishComing")
+                || prefabName.Equals("SpecalFishComingUp")
+                || prefabName.Equals("ComingUp_TREASURE")
+                || prefabName.Equals("SKingComingUpPrefab")
+                || prefabName.Equals("ComingUp_FireStorm");
         }
 
         public void ComingUpEnd(GameObject comingUpObj) {
@@ -601,7 +612,10 @@ namespace JallaNia
             yield return new WaitForSecondsRealtime(0.5f);
 
             // 2021.02.24 在此做每幀更新套件
-            MaskMoveEffect maskEffect = gameObject.GetComponent<MaskMoveEffect>() ?? gameObject.AddComponent<MaskMoveEffect>();
+            MaskMoveEffect maskEffect = gameObject.GetComponent<MaskMoveEffect>();
+            if (maskEffect == null) {
+                maskEffect = gameObject.AddComponent<MaskMoveEffect>();
+            }
             maskEffect.enabled = true;
             maskEffect.Init( standStageBackGround,  maskIn,  imageIn,  maskOut,  imageOut,  wave,  waveSpeed);
             yield return true;
