@@ -66,9 +66,12 @@ namespace JallaNia
             {
                 PlayerUIManager.Instance.GetFBSprite(Info.FBID, (Sp, fbid) =>
                 {
-                    // The texture on the image's current material is destroyed before the new
-                    // sprite is set.
-                    GameObject.DestroyImmediate(m_HeadImage.material.mainTexture);
+                    // The texture of the image's current sprite is destroyed before the new
+                    // sprite is set, unless it is the shared default picture.
+                    if (m_HeadImage.sprite != null && m_HeadImage.sprite != Sp && m_HeadImage.sprite != PlayerUIManager.Instance.m_defaultPic)
+                    {
+                        GameObject.DestroyImmediate(m_HeadImage.sprite.texture);
+                    }
                     m_HeadImage.sprite = Sp;
                 });
             }

@@ -125,7 +125,7 @@ namespace UnityEngine
     {
         float pixelsPerUnit = 100f;
 
-        internal Texture2D texture { get; private set; }
+        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
 
