@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace JallaNia {
     /// <summary>
-    /// Jackpot screen for one seat: counts the prize up from whatever value was last shown, shakes
+    /// Jackpot screen for one seat: counts the prize up from zero, shakes
     /// the camera, loops music and hands the coins out once the dragon board ends.
     /// </summary>
     public class JackpotWinner : MonoBehaviour {
@@ -62,10 +62,10 @@ namespace JallaNia {
             if (m_Animator == null) {
                 m_Animator = gameObject.GetComponentInChildren<Animator>();
             }
-            // IsCountFinished is set true here and again when the second count-up ends; IsFinished
+            // IsCountFinished is cleared here and set true when the second count-up ends; IsFinished
             // false keeps the screen open until the collect button is pressed.
             m_Animator.SetBool("IsFinished", false);
-            m_Animator.SetBool("IsCountFinished", true);
+            m_Animator.SetBool("IsCountFinished", false);
 
             m_GetButtonTool.SetButtonDisable();
             m_CoinDownPrticle.SetActive(true);
@@ -78,9 +78,8 @@ namespace JallaNia {
             m_SeatID = Seat;
             m_TargetWinValue = WinValue;
 
-            // The text is set to the full value at once, so the count-up tween below starts from
-            // WinValue, not from zero.
-            TweenValue(WinValue);
+            // The text starts at zero, so the count-up tween below rises from zero to WinValue.
+            TweenValue(0);
             ScrollingCoin(WinValue);
 
             //相機震動
@@ -131,6 +130,7 @@ namespace JallaNia {
         //先把目前的Jackpot資訊停掉
         public void OnDragonBoardFinished() {
 
+            DOTween.Kill(m_JpDelayKey);
             AudioManager.Instance.StopSound("Jackpot_BGM02");
             AudioManager.Instance.SetTempSoundMute(false);
             // Goes back to the room's own music after the jackpot loop is stopped and temporary
