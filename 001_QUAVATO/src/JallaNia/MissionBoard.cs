@@ -76,8 +76,7 @@ namespace JallaNia
             }
 
             m_SpritesBundle = GetComponent<SpritesBundle>();
-            // Subscribed here and never removed in OnDestroy; only the KingInfoOpenEvent handler
-            // is removed there.
+            // Subscribed here and removed in OnDestroy, along with the KingInfoOpenEvent handler.
             ValriZo.GameClient.Instance.getMissionSystem().Event_MissionUpdate += UpdataMissionData;
             ValriZo.GameClient.Instance.getMissionSystem().Event_MissionRewardFinish += UpdataMissionDataFinish;
             mission_stage = 0;
@@ -194,6 +193,10 @@ namespace JallaNia
                 mission_type = _data.ToString("next_mission_type");
                 mission_time = _data.ToInt("next_mission_time");
                 mission_time_total = _data.ToInt("next_mission_time_total");
+                if (m_Animator == null)
+                {
+                    m_Animator = m_Lang.GetCurrentAnimator();
+                }
                 DOVirtual.DelayedCall(0.3f, () =>
                 {
                     m_Animator.SetInteger("MissionState", mission_stage);
@@ -495,6 +498,8 @@ namespace JallaNia
         {
             m_MissionBtnMultLang = null;
             PlayerUIManager.Instance.KingInfoOpenEvent -= KingOpenEvent;
+            ValriZo.GameClient.Instance.getMissionSystem().Event_MissionUpdate -= UpdataMissionData;
+            ValriZo.GameClient.Instance.getMissionSystem().Event_MissionRewardFinish -= UpdataMissionDataFinish;
             m_SpritesBundle = null;
         }
 
