@@ -388,6 +388,9 @@ namespace JallaNia
             for (int i = 0; i < m_CardAnimator.Length; i++)
             {
                 m_CardsImageBG[i].gameObject.transform.localPosition = Vector3.zero;
+                m_CardsImageBG[i].gameObject.transform.GetComponent<Graphic>().CrossFadeAlpha(1f, 0f, false);
+                m_CardsImage[i].gameObject.transform.GetComponent<Graphic>().CrossFadeAlpha(1f, 0f, false);
+                m_CardsImageText[i].gameObject.transform.GetComponent<Graphic>().CrossFadeAlpha(1f, 0f, false);
             }
             DOVirtual.DelayedCall(1.5f,delegate
             {
