@@ -94,7 +94,7 @@ namespace JallaNia
 
 		private void _OnClick(GameObject a)
 		{
-			initBG(false);
+			CloseWindow(a);
 		}
 
 		public void SetTweenActive(bool isopen)
