@@ -67,6 +67,7 @@ namespace JallaNia
 			// A message is dropped unless its type ranks above m_MsgType, where enum order gives
 			// Default < Normal < High. A Default message is always dropped.
 			if (_type <= m_MsgType) return;
+			m_MsgType = _type;
             // This stops an earlier message's countdown so it cannot auto-confirm this one.
             StopCoroutine("CountDownTime");
 			if (BtnText == string.Empty)
