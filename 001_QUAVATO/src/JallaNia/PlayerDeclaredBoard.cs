@@ -36,6 +36,7 @@ namespace JallaNia
         [SerializeField]
         protected Transform         m_AddMoneyPos;
         protected Vector3           m_OriginalAddMoney;
+        private bool                m_IsOriginalAddMoneySaved = false;
 
         [NonSerialized]
         public bool IsMainPlayer = false;
@@ -290,11 +291,12 @@ namespace JallaNia
                 OnSmallizeStart();
             }
 
-            if (m_AddMoneyPos != null)
+            if (m_AddMoneyPos != null && !m_IsOriginalAddMoneySaved)
             {
                 // Keeps the offset without sign; Show puts the sign back per seat so the add-money
                 // text faces the table centre.
                 m_OriginalAddMoney = new Vector3(Math.Abs(m_AddMoneyPos.transform.localPosition.x), Math.Abs(m_AddMoneyPos.transform.localPosition.y), m_AddMoneyPos.transform.localPosition.z);
+                m_IsOriginalAddMoneySaved = true;
             }
 
             m_AniEvents = GetComponentInChildren<AnimationEvents>();
@@ -761,11 +763,12 @@ namespace JallaNia
             bool didFind = false;
             for (int i = 0; i < m_UpdateDataList.Count; ++i)
             {
-                if (m_UpdateDataList[i].DataIsSmallFiah
+                if (IsSmaillFish && m_UpdateDataList[i].DataIsSmallFiah
                     && Mathf.Abs(m_UpdateDataList[i].UpdateDelayTime - DelayTime) < 0.1f)
                 {
                     m_UpdateDataList[i].UpdateMoney += money;
                     didFind = true;
+                    break;
                 }
             }
 
@@ -1229,9 +1232,9 @@ namespace JallaNia
                 {
                     m_UpdateDataList[i].UpdateDelayTime -= Time.deltaTime;
                 }
-                // An entry applies only once its delay has gone below zero, so an entry queued
-                // with delay 0 stays queued.
-                if (m_UpdateDataList[i].UpdateDelayTime < 0)
+                // An entry applies once its delay has run out, including an entry queued with
+                // delay 0.
+                if (m_UpdateDataList[i].UpdateDelayTime <= 0)
                 {
                     m_UpdateDataList[i].UpdateDelayTime = 0f;
 
