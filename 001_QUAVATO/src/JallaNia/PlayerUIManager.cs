@@ -478,13 +478,13 @@ public class PlayerUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The amount is added to the queue at once, so Update may pop and show it before the delay
-    /// ends. In that case the Remove below finds nothing.
+    /// The amount is added to the queue only after the delay ends, in the same frame as the Remove
+    /// below, so Update cannot pop and show it a second time.
     /// </summary>
     public IEnumerator DelayElectricCoin(double _GetCoin, int seat, float _Delaytime)
     {
-        m_PlayerUIInfo[seat].UpdateList.Add(_GetCoin);
         yield return new WaitForSeconds(_Delaytime);
+        m_PlayerUIInfo[seat].UpdateList.Add(_GetCoin);
         bool _other = (m_MySeatID != seat);
         m_PlayerUIInfo[seat].PlayerCtrl.JumpMoney(_GetCoin, _other);
         // Remove takes out the first entry with an equal value, which may be an entry queued by
@@ -659,16 +659,16 @@ public class PlayerUIManager : MonoBehaviour
 
     public void DecreaseMainPlayerBet(bool b = true, bool coinNotEnough = true)
     {
-        // The seat indexes m_PlayerUI directly, without the mirroring used in SetBet.
+        // The seat goes through the mapped panel, with the same mirroring used in SetBet.
         // coinNotEnough is unused.
         int mainPlayerSeat = m_GameSystem.getMainPlayerSeat();
         if (b)
         {
-            m_PlayerUI[mainPlayerSeat].OnBtnClickMinusBet();
+            m_PlayerUIInfo[mainPlayerSeat].PlayerCtrl.OnBtnClickMinusBet();
         }
         else
         {
-            m_PlayerUI[mainPlayerSeat].OnBtnClickAddBet();
+            m_PlayerUIInfo[mainPlayerSeat].PlayerCtrl.OnBtnClickAddBet();
         }
     }
     #endregion
@@ -1442,14 +1442,14 @@ public class PlayerUIManager : MonoBehaviour
     //---------------------------------------------------------Board------------------------------------------------------------
     public void SetNoticeBoardData(ValriZo.JackpotInfo UserInfo)
     {
-        // The two checks are separate, so an entry that meets both is queued twice.
+        // An entry that meets both checks is queued only once.
         if (!string.IsNullOrEmpty(UserInfo.UserID) && (UserInfo.Type == 1))
         {
             m_NoticeQueue.Enqueue(UserInfo);
             ShowNoticeBoard();
         }
 
-        if (!string.IsNullOrEmpty(UserInfo.UserID) && UserInfo.Award > 0)
+        else if (!string.IsNullOrEmpty(UserInfo.UserID) && UserInfo.Award > 0)
         {
             m_NoticeQueue.Enqueue(UserInfo);
             ShowNoticeBoard();
