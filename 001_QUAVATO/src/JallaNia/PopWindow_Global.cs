@@ -25,14 +25,15 @@ namespace JallaNia
 
         void Awake()
         {
-            // The last Awake wins. OnDestroy clears the instance even if another one has taken
+            // The last Awake wins. OnDestroy clears the instance only if no other one has taken
             // over since.
             inst = this;
         }
 
         void OnDestroy()
         {
-            inst = null;
+            if (inst == this)
+                inst = null;
         }
     }
 }
