@@ -490,7 +490,7 @@ namespace JallaNia
             }
             else
             {
-                PKTournament.FHPKTourCtrl.Instance.PKStage = PKTournament.LoadingStage.None_PK;
+                if (PKTournament.FHPKTourCtrl.Instance != null) PKTournament.FHPKTourCtrl.Instance.PKStage = PKTournament.LoadingStage.None_PK;
             }
             GameLogic_Lobby.Instance.GotoUnloadScene();
         }
