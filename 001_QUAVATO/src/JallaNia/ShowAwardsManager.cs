@@ -313,9 +313,10 @@ namespace JallaNia
                     pos = MainGameHandler.Instance.GetOtherPullBackPos(arg.PlaySeat, IsMoney: false);
                 }
                 FishDataList[i].Pos = pos;
-                // Started once per fish while the whole arg is passed, so with several fish the
-                // coin text of every fish is shown once per fish.
-                StartCoroutine(DelayShowMoneyAward(arg, IsOtherPlayer));
+                // Started once, after the last fish, because the whole arg is passed and covers
+                // the coin text of every fish.
+                if (i == FishDataList.Count - 1)
+                    StartCoroutine(DelayShowMoneyAward(arg, IsOtherPlayer));
                 int _Angle = m_GameSystem.getMainPlayerSeat() > 1 ? -1 : 1;
                 StartCoroutine(MoveFishToPerson(pos, FishDataList[i], _Angle, arg.PlaySeat, PullBackPos, isDoubleFish: NeedDouble, IsFeatureKill: IsFeatureKill, isQuickJump: arg.IsQuickJump));
             }
@@ -336,7 +337,8 @@ namespace JallaNia
             }
             bool isPlayerBottom = m_GameSystem.getMainPlayerSeat() > 1 ? true : false;
             double Sumwin = 0;
-            m_MultiHitFishArgs = new MultiHItFishArgs();
+            if (!IsOtherPlayer)
+                m_MultiHitFishArgs = new MultiHItFishArgs();
             int _Angle = m_GameSystem.getMainPlayerSeat() > 1 ? -1 : 1;
 
             for (int i = 0; i < arg.DieFishDataList.Count; ++i)
