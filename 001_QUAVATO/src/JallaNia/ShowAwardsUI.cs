@@ -103,16 +103,19 @@ namespace JallaNia
         }
 
         /// <summary>
-        /// This mirrors Start. m_ShowAwardsmanager is dereferenced without a null check here.
+        /// This mirrors Start. m_ShowAwardsmanager is checked for null here, as in Start.
         /// </summary>
         private void OnDestroy()
         {
-            m_ShowAwardsmanager.ShowNormalEvent -= ShowNormalAwards;
-            m_ShowAwardsmanager.ShowMultipleHitEvent -= ShowMultipleHitAwards;
-            m_ShowAwardsmanager.ShowBossEvent -= ShowBossAwards;
-            m_ShowAwardsmanager.ShowJumpMoneyLocalEvent -= ShowJumpMoneyLocalPos;
-            m_ShowAwardsmanager.ShowJumpMoneyEvent -= ShowJumpMoney;
-            m_ShowAwardsmanager.CreateSpecialDeclaredEvent -= ShowSpecialDeclared;
+            if (m_ShowAwardsmanager != null)
+            {
+                m_ShowAwardsmanager.ShowNormalEvent -= ShowNormalAwards;
+                m_ShowAwardsmanager.ShowMultipleHitEvent -= ShowMultipleHitAwards;
+                m_ShowAwardsmanager.ShowBossEvent -= ShowBossAwards;
+                m_ShowAwardsmanager.ShowJumpMoneyLocalEvent -= ShowJumpMoneyLocalPos;
+                m_ShowAwardsmanager.ShowJumpMoneyEvent -= ShowJumpMoney;
+                m_ShowAwardsmanager.CreateSpecialDeclaredEvent -= ShowSpecialDeclared;
+            }
             if (PlayerLvUp.Instance != null)
             {
                 PlayerLvUp.Instance.OnPlayerLevelUpEvent -= ShowPlayerUpdateReward;
