@@ -220,7 +220,8 @@ namespace JallaNia
             SkillCardLevel = string.Empty;
             // m_GunManager is cleared after its effect closes, so the gun effect is not closed a
             // second time.
-            m_GunManager.CloseGunEffect();
+            if (m_GunManager != null)
+                m_GunManager.CloseGunEffect();
             m_GunManager = null;
 
             m_Timer = null;
@@ -231,7 +232,7 @@ namespace JallaNia
         	}
             // The looping ready sound is stopped here because the card can end by timeout without
             // a shot.
-            ALLAVEX.AudioManager.Instance.StopSound("drill_ready_other");
+            ALLAVEX.AudioManager.Instance.StopSound(m_IsPlayerSelf ? "drill_ready" : "drill_ready_other");
             HideDeclaredBoard(true);
             base.UnuseSkill();
         }

@@ -92,7 +92,7 @@ namespace JallaNia
                 FishMaintainer.Instance.TransparentSpecialFish(false);
             }
             // 持續時間播放的音效, 要移除
-            AudioManager.Instance.StopSound("drill_ready_other");
+            AudioManager.Instance.StopSound(m_IsPlayerSelf ? "drill_ready" : "drill_ready_other");
 
             HideDeclaredBoard(true);
 
