@@ -267,7 +267,7 @@ namespace JallaNia
 
             int base_odds = JsonData.ToInt("base_odds");
 
-            float _y = JsonData.ToFloat("y");
+            float _y = JsonData.ToFloat("x");
             float _z = JsonData.ToFloat("y");
             int seat = JsonData.ToInt("seat");
 
@@ -425,9 +425,9 @@ namespace JallaNia
         }
         public void RemoveDrill(SkillModel Skill)
         {
-            // Only skills of type Drill are removed here. Any other skill type returns without
+            // Only skills of the drill-card type are removed here. Any other skill type returns without
             // change.
-            if (Skill.SkillType != ESkillType.Drill)
+            if (Skill.SkillType != ESkillType.Ts_skc_drill)
             {
                 return;
             }
