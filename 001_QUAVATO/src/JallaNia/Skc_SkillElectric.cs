@@ -81,8 +81,11 @@ namespace JallaNia
         {
             SkillCardLevel = string.Empty;
             // m_GunManager is only set after OnFinishChangeWeapon. If this runs before the gun has
-            // loaded, the call has nothing to act on.
-            m_GunManager.CloseGunEffect();
+            // loaded, the call is skipped.
+            if (m_GunManager != null)
+            {
+                m_GunManager.CloseGunEffect();
+            }
             m_GunManager = null;
 
             m_Timer = null;
