@@ -133,7 +133,8 @@ namespace JallaNia
                 if (_BombCarb == null)
                 {
                     PlayerUIManager.Instance.UpdateUIPlayerMoney(_KillerSeat, _TotalWin);
-                    m_GameSystem.getPlayer(_KillerSeat).coin += _TotalWin;
+                    if (_Player != null)
+                        _Player.coin += _TotalWin;
                     return;
                 }
 
