@@ -202,6 +202,7 @@ namespace JallaNia
             m_ReceiveExplosion = false;
             ServerSettleFlag = false;
             m_WinBoardShowFlag = false;
+            isSyn = false;
 
             //----剩餘操作時間
             m_TimeLeft = LiveTime;
@@ -210,7 +211,7 @@ namespace JallaNia
             m_Current_Bullet_Count = 0;
 
 
-            m_OtherShootData.Clear();
+            m_OtherShootData = new List<BulletFireStormData>();
 
             m_WeaponManager = WeaponManager.Instance;
 
