@@ -59,10 +59,11 @@ namespace JallaNia
                 return;
             }
             // m_time and m_Bet are fields shared by every seat, so the latest start message
-            // overwrites them; the AddSkill callback reads them when it runs, not when the message
-            // arrived.
+            // overwrites them; the AddSkill callback uses copies taken when this message arrived.
             m_time = JsonData.ToFloat(m_FireStormData.time_left);
             m_Bet = JsonData.ToInt(m_FireStormData.bet);
+            float _StartTime = m_time;
+            int _StartBet = m_Bet;
             int _FishID = JsonData.ToInt(m_FireStormData.fish_id);
             
             int m_bulletLimit = JsonData.ToInt(m_FireStormData.bullet_limit);
@@ -87,7 +88,7 @@ namespace JallaNia
                 }
                 SkillFireStorm _FireStorm = Skill as SkillFireStorm;
                 _FireStorm.SetObject(this);
-                _FireStorm.UseSkill(_Position ,m_time ,m_Bet , _KillerSeat,m_bulletLimit);
+                _FireStorm.UseSkill(_Position ,_StartTime ,_StartBet , _KillerSeat,m_bulletLimit);
                 m_Skills.Add(_FireStorm);
             });
             
@@ -121,9 +122,15 @@ namespace JallaNia
             int _Seat = JsonData.ToInt(m_FireStormData.seat);
             int _Bet = JsonData.ToInt(m_FireStormData.bet);
             JSON _DieFishes = JsonData.ToJSON(m_FireStormData.fish_dead_dict);
-            // _Drill is used without a null check here and in OnExplosionReceive; each key in
-            // fish_dead_dict is a fish sid as text, parsed with Convert.ToInt32.
+            // A message for a seat with no tracked storm is logged and skipped here and in
+            // OnExplosionReceive; each key in fish_dead_dict is a fish sid as text, parsed with
+            // Convert.ToInt32.
             SkillFireStorm _Drill = m_Skills.Find(s => { return s.SeatID == _Seat;});
+            if(_Drill == null)
+            {
+                Debug.LogError("[Skill][sk_storm_hit] SkillFireStorm" + _Seat + " is NULL!");
+                return;
+            }
             foreach (KeyValuePair<string, object> kp in _DieFishes.fields)
             {
                 int _FishSid = Convert.ToInt32(kp.Key);
@@ -146,6 +153,11 @@ namespace JallaNia
 
             
             SkillFireStorm _Drill = m_Skills.Find(s => { return s.SeatID == _Seat;});
+            if(_Drill == null)
+            {
+                Debug.LogError("[Skill][sk_storm_recovery] SkillFireStorm" + _Seat + " is NULL!");
+                return;
+            }
             _Drill.SetFireStormScoreWithExplosion(_Seat,_Score,_Multiple_all,_Odds_All);
         }    
 
