@@ -102,8 +102,9 @@ namespace JallaNia
             if (m_WaitForArmy != null)
             {
                 StopCoroutine(m_WaitForArmy);
+                m_WaitForArmy = null;
+                ShowingState(1);
             }
-            ShowingState(1);
         }
 
         public void SetDragon(int[] Dragon_id)
@@ -477,6 +478,7 @@ namespace JallaNia
             m_LuckyCatSystem.SendGetLuckyCatArmy(m_NowState);
             yield return new WaitForSeconds(time);
             Debug.LogError("WaitForArmy time out ");
+            m_WaitForArmy = null;
             ShowingState(1);
         }
 
