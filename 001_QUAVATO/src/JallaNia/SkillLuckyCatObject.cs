@@ -133,8 +133,12 @@ namespace JallaNia
                 Fish2D _LuckyCat = FishMaintainer.Instance.GetFishBySID(_FishID);
                 Player localPlayer = GameClient.Instance.getGameSystem().getPlayer(_KillerSeat);
                 // With no fish and no running skill the win is only added to the local player's
-                // coin and money display, and no animation plays. localPlayer is dereferenced
-                // here, so the seat must have a player.
+                // coin and money display, and no animation plays. With no fish and an empty seat
+                // there is nothing to show or pay.
+                if (_LuckyCat == null && localPlayer == null)
+                {
+                    return;
+                }
                 if (_LuckyCat == null && _Player_id == localPlayer.id)
                 {
                     PlayerUIManager.Instance.UpdateUIPlayerMoney(_KillerSeat, _TotalWin, false);
@@ -198,6 +202,11 @@ namespace JallaNia
             }
 
             SkillLuckyCat _Skill = this.m_Skills.Find((LuckyCat) => { return LuckyCat.SeatID == m_KillSeat && LuckyCat.IsTarget(_FishID); });
+            if (_Skill == null)
+            {
+                Debug.LogError(this.GetType().Name + "OnGetLuckyCatArmy skill for Fish ID:" + _FishID + " not exist!");
+                return;
+            }
             // The dragon list is optional; an empty array leaves the skill's dragons unchanged.
             if (_ARMY_DragonID.Length > 0)
             {
