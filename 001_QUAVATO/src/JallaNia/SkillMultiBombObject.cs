@@ -149,9 +149,11 @@ namespace JallaNia
                 {
                     // 加分
                     PlayerUIManager.Instance.UpdateUIPlayerMoney(KillerSeat, TotalWin, false);
-                    // getPlayer is used without a null check here, unlike the credit update above,
-                    // so a missing seat throws.
-                    m_GameSystem.getPlayer(KillerSeat).coin += TotalWin;
+                    // As with the credit update above, a seat with no player is skipped.
+                    if (player != null)
+                    {
+                        player.coin += TotalWin;
+                    }
                 }
 
                 return;
@@ -219,9 +221,12 @@ namespace JallaNia
             // Relies on the type's implicit bool conversion to test for a found bomb.
             if (MultiBomb)
             {
-                // For a found bomb the win is queued without checking the seat, and Finish
+                // For a found bomb the win is queued only for the local player's seat, and Finish
                 // receives the totals to settle the skill.
-                m_GameSystem.AddMoneyToList(TotalWin, false, CreditType.None, 0, ItemType.Coin);
+                if (KillerSeat == m_GameSystem.getMainPlayerSeat())
+                {
+                    m_GameSystem.AddMoneyToList(TotalWin, false, CreditType.None, 0, ItemType.Coin);
+                }
                 MultiBomb.Finish(TotalWin, TotalOdds);
             }
             else
@@ -229,7 +234,10 @@ namespace JallaNia
                 // 加分
                 PlayerUIManager.Instance.UpdateUIPlayerMoney(KillerSeat, TotalWin, false);
                 // A missing bomb still pays out so the displayed coins match the settled win.
-                m_GameSystem.getPlayer(KillerSeat).coin += TotalWin;
+                if (player != null)
+                {
+                    player.coin += TotalWin;
+                }
             }
         }
 
