@@ -501,7 +501,7 @@ namespace JallaNia
         private void RotaingToShootAngle()
         {
             // 射頻等待及角度轉移後開始射擊
-            SerialDrillCrab.DORotate(new Vector3(0, 0, SerialDrillCrab.rotation.eulerAngles.z + m_fShootTurnAngle), m_fRotateSpeed, RotateMode.LocalAxisAdd)
+            SerialDrillCrab.DORotate(new Vector3(0, 0, m_fShootTurnAngle), m_fRotateSpeed, RotateMode.LocalAxisAdd)
                 .OnComplete(() => {
                     // The previous coroutine is stopped before starting the next so a late
                     // rotation callback cannot leave two shot loops running in parallel.
