@@ -178,8 +178,9 @@ namespace JallaNia
             int _ARMYID = JsonData.ToInt("army_id");
             int _KillerSeat = JsonData.ToInt("seat");
             SkillSerialDrill _IsSelfSkill = m_Skills.Find(s => s.SeatID == _KillerSeat);
-            // Throws if no drill is tracked for this seat, since the result is used without a null
-            // check.
+            // Ignored if no drill is tracked for this seat.
+            if (_IsSelfSkill == null)
+                return;
             _IsSelfSkill.SetExplosiotnArmy(_ARMY, _ARMYID);
         }
         #endregion
