@@ -150,6 +150,14 @@ namespace JallaNia
                 _data.Angle = _Angle;
                 FishActive(_data);
             }
+
+            // Without a fire dragon the creation is done once every fish in the list is active;
+            // a fire dragon reports its own end after its entrance.
+            if (!m_FishList.Exists(f => f.Types == (int)Fish2D.enumFishType.FISH_10_FIRE_DRAGON))
+            {
+                m_bIsCreateFishEnd = true;
+                OnEnd();
+            }
         }
 
         private void FishActive(CreateFishData FishData)
@@ -161,12 +169,6 @@ namespace JallaNia
             else
             {
                 FishMaintainer.Instance.FishActive((Fish2D.enumFishType)FishData.Types, FishData.CocosPosX, FishData.CocosPosY, FishData.Angle, null, 0, FishData.ID, FishData.FishAmount,true);
-
-                // Set after the first non-dragon fish, so the skill can end while later fish in
-                // the list are still being created.
-                m_bIsCreateFishEnd = true;
-
-                OnEnd();
             }
 
         }
