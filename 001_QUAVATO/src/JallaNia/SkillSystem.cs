@@ -198,6 +198,7 @@ namespace JallaNia
 			// Skill
 			m_Lock = new SkillLockObject(this, m_GameClient);
 			m_Violent = new SkillViolentObject(this, m_GameClient);
+			m_Laser = new SkillLaserObject(this, m_GameClient);
 			m_Freeze = new SkillFreezeObject(this, m_GameClient);
 			m_Summon = new SkillSummonObject(this, m_GameClient);
 			m_thunder = new SkillThunderObject(this, m_GameClient);
@@ -377,15 +378,18 @@ namespace JallaNia
 						Event_Skc_SKillStart(Choice);
 					}
 
-					// In these levels there is no skill UI, so the method returns before
-					// OnSkillAdded. Callers in those levels never get the callback for the main
-					// player.
+					// In these levels there is no skill UI, so the icon pause is skipped and the
+					// method returns right after OnSkillAdded.
 					if (DropItemManager.Instance.m_SkillUIManager == null &&
 					    GameLogic_Lobby.Instance != null &&
 					    (GameLogic_Lobby.Instance.gameLevel == GameLogic_Lobby.GameLevel.king_taco
 					    || GameLogic_Lobby.Instance.gameLevel == GameLogic_Lobby.GameLevel.normal
 					    || GameLogic_Lobby.Instance.gameLevel == GameLogic_Lobby.GameLevel.vip))
 					{
+						if (OnSkillAdded != null)
+						{
+							OnSkillAdded(_Skill);
+						}
 						return;
 					}
 
