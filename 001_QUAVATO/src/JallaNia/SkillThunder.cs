@@ -208,7 +208,7 @@ namespace JallaNia
         {
             GameObject t = _thunderEffect.GetComponentInChildren<SkillThunderLine>().m_LockTarget[seat];
 
-            if (m_IsAuto[seat] && t != null)
+            if (seat == SeatID && m_IsAuto[seat] && t != null)
             {
                 OnChangeLockedFish(t); 
             }
