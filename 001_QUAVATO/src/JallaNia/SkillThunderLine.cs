@@ -85,6 +85,8 @@ namespace JallaNia
             }
             else
             {
+                m_TargetObj = null;
+                m_Fish2D = null;
                 m_FromObj.transform.localScale = new Vector3(1, 0, 1);
             }
         }
