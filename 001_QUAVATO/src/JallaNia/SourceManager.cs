@@ -245,11 +245,15 @@ namespace JallaNia
 		IEnumerator PreLoadFishBundle(string assetName, Action<bool> responder, bool isPool = false)
 		{
 			ValriZo.Global.DebugLog("Start to Preload " + assetName + " at frame " + Time.frameCount+"  isPool :"+isPool);
-            // This preload path has no KingTaco rule, so a KingTaco variant is looked up here in a
-            // bundle named after its own full lowercased name.
+            // This preload path uses the same bundle rules as LoadFishBundle, so a KingTaco
+            // variant is looked up in the shared KingTaco bundle.
             if (assetName.IndexOf(Twister) != -1)
             {
                 fishAssetBundleName = assetName.Replace(Twister, string.Empty).ToLower();
+            }
+            else if (assetName.IndexOf("KingTaco") != -1)
+            {
+                fishAssetBundleName = "KingTaco".ToLower();
             }
             else
             {
