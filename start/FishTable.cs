@@ -284,8 +284,8 @@ namespace Start
         }
 
         /// <summary>
-        /// A seat's sticker menu (its StickerManager): six sticker slots, the shown sticker, the sticker button with its
-        /// cooldown picture, and the emoji packs' sticker pictures ("pack_00i"), for the seat.
+        /// A seat's sticker menu (its StickerManager): a sticker slot for each of the packs' stickers, the shown sticker, the
+        /// sticker button with its cooldown picture, and the emoji packs' sticker pictures ("pack_00i"), for the seat.
         /// </summary>
         [Holds("JallaNia.PlayerUICtrl")]
         static void StickerMenu(Component seat)
@@ -293,7 +293,7 @@ namespace Start
             GameObject menu = NewObject("m_StickerMenu", seat.transform);
             SetField(seat, "m_StickerMenu", menu);
             Component stickers = menu.AddComponent(T("JallaNia.StickerManager"));
-            SetField(stickers, "stickerList", Enumerable.Range(0, 6).Select(i => NewObject("Sticker" + i, menu.transform).AddComponent<Image>().gameObject).ToArray());
+            SetField(stickers, "stickerList", Enumerable.Range(0, StickerPacks.Length * 6).Select(i => NewObject("Sticker" + i, menu.transform).AddComponent<Image>().gameObject).ToArray());
             SetField(stickers, "m_stircker", NewObject("m_stircker", menu.transform).AddComponent<Image>().gameObject);
             Image button = NewObject("m_StickerBtnImg", menu.transform).AddComponent<Image>();
             button.gameObject.AddComponent<Button>();

@@ -58,17 +58,18 @@ namespace JallaNia
             JSON EmojiJSON = data.ToJSON("emojis");
 
             List<string> StickerPackList = new List<string>();
+            int slot = 0;
             foreach (var Pack in EmojiJSON.fields.Keys)
             {
                 var range = EmojiJSON.ToInt(Pack.ToString());
 
-                // Each pack writes from slot 0, so a later pack overwrites an earlier one, and the
-                // count must not be more than stickerList.Length. Names are pack plus "_00" plus
+                // Each pack writes after the slots of the packs before it, and the total count
+                // must not be more than stickerList.Length. Names are pack plus "_00" plus
                 // index, which gives the right name only for indexes 0 to 9.
                 for (int i = 0; i < range; i++)
                 {
                     string Emoji = Pack.ToString() + "_00" + i;
-                    stickerList[i].GetComponent<Image>().sprite = m_SpritesBundle.SpriteDic[Emoji];
+                    stickerList[slot++].GetComponent<Image>().sprite = m_SpritesBundle.SpriteDic[Emoji];
                 }
             }
         }
