@@ -299,8 +299,7 @@ namespace JallaNia
                     {
                         SysMsg = m_MsgQueue.Peek();
                         m_MsgContent.text = SysMsg;
-                        // Uses the adjustable card stay time, but the hide still fires at a fixed
-                        // 31 seconds whatever that time is.
+                        // Uses the adjustable card stay time; the hide fires one second after it.
                         m_StayTimer = m_skillCardStayTime;
                         m_LastTime = (int)m_StayTimer;
                         string contextStr = LanguageManager.Instance.GetStaticString("Skill_Card_Count_Down").Replace("\\n", "\n");
@@ -320,7 +319,7 @@ namespace JallaNia
                         m_MsgContent.color = new Color(1, 1, 1, 1);
 
                         if (StopMsgTime != null) { StopCoroutine(StopMsgTime); }
-                        StopMsgTime = StartCoroutine(ShowTimeOut(31f));
+                        StopMsgTime = StartCoroutine(ShowTimeOut(m_skillCardStayTime + 1f));
                     }
                     break;
                 default:
