@@ -93,9 +93,8 @@ namespace JallaNia
             Init();
 
             Vector2 dir = new Vector2(Target.x - StartPos.x, Target.y - StartPos.y);
-            // The components are floored to whole numbers before Atan2, so the angle can shift a
-            // little for short lines. The sprite points along +Y.
-            RotateValue = Mathf.Atan2((int)Mathf.Floor(-1 * dir.x), (int)Mathf.Floor(dir.y)) * Mathf.Rad2Deg;
+            // The angle is taken from the exact components with Atan2. The sprite points along +Y.
+            RotateValue = Mathf.Atan2(-1 * dir.x, dir.y) * Mathf.Rad2Deg;
             float Lenth = Mathf.Sqrt(dir.x * dir.x + dir.y * dir.y);
             // A scale of 1 means the line is as long as the sprite; a distance twice that gives a
             // Y scale of 2.
