@@ -10,7 +10,7 @@ using UnityEngine.UI;
 namespace JallaNia {
 /// <summary>
 /// Slide-out tool panel. State is true while shown; opening starts a timer that closes it again
-/// unless the pointer is over it, and a left click anywhere closes it at once.
+/// unless the pointer is over it, and a left click outside it closes it at once.
 /// </summary>
 public class TogglePosition : MonoBehaviour, IPointerExitHandler, IPointerEnterHandler {
 	public bool State;
@@ -374,10 +374,10 @@ public class TogglePosition : MonoBehaviour, IPointerExitHandler, IPointerEnterH
 
             if (bInverse)
             {
-                btn_rect.localScale = vScale;
+                btn_rect.localScale = new Vector3(vScale.x, vScale.y, 1);
 				if (txt_rect != null)
 				{
-					txt_rect.localScale = vScale;
+					txt_rect.localScale = new Vector3(vScale.x, vScale.y, 1);
 				}
             }
         }
@@ -595,12 +595,12 @@ public class TogglePosition : MonoBehaviour, IPointerExitHandler, IPointerEnterH
         }
     }
 	/// <summary>
-	/// Any left click while the panel is open closes it on the next frame, because the delay is 0.
-	/// The panel's own buttons are expected to act before that.
+	/// Any left click outside the panel while it is open closes it on the next frame, because the
+	/// delay is 0. Clicks over the panel leave it open so its own buttons can act.
 	/// </summary>
 	private void OnMouseDown()
 	{
-        if(State)
+        if(State && !m_MouseEnter)
         {
             if (m_InitStateCoroutine != null)
             {
