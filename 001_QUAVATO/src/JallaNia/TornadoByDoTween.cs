@@ -67,9 +67,9 @@ public class TornadoByDoTween : MonoBehaviour {
         TornadoPosition.x = pos.x + offset;
         if (seat > 1)
         {
-            TornadoPS1.transform.localRotation = Quaternion.EulerAngles(new Vector3(90, 0, 0));
-            TornadoPS2.transform.localRotation = Quaternion.EulerAngles(new Vector3(90, 0, 0));
-            TornadoPS3.transform.localRotation = Quaternion.EulerAngles(new Vector3(90, 0, 0));
+            TornadoPS1.transform.localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
+            TornadoPS2.transform.localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
+            TornadoPS3.transform.localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
         }
         if (TornadoPS1 != null)
         {
@@ -114,7 +114,7 @@ public class TornadoByDoTween : MonoBehaviour {
     {
         go.transform.SetParent(DoTweenObjects[NowCanUseSlot].transform, false);
         go.transform.localPosition = Vector3.zero;
-        go.transform.localRotation = new Quaternion(0,0,0,0);
+        go.transform.localRotation = Quaternion.identity;
         NowCanUseSlot++;
         Play();
     }
