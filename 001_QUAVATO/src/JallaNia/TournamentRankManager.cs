@@ -187,10 +187,11 @@ namespace JallaNia
         {
             StopCoroutine(m_ErrDataEvent);
 
-            // This must run before m_contest_sn is overwritten below. On GameOver it keeps the
-            // serial of the contest that just ended, and WaitTimeForDelay then asks for that
-            // contest's result. Any other status clears it.
-            if (data.ToInt("status") == (int)TourStatus.GameOver)
+            // This must run before m_contest_sn is overwritten below. On GameOver, or on
+            // Wait_Prize straight after Gaming, it keeps the serial of the contest that just
+            // ended, and WaitTimeForDelay then asks for that contest's result. Any other status
+            // clears it.
+            if (data.ToInt("status") == (int)TourStatus.GameOver || (data.ToInt("status") == (int)TourStatus.Wait_Prize && NowGameStatus == TourStatus.Gaming))
             {
                 m_OverConset_sn = m_contest_sn;
             }
@@ -467,44 +468,6 @@ namespace JallaNia
                             m_PrizeDataObjs[nodeNum].gameObject.SetActive(true);
                             m_PrizeDataObjs[nodeNum].GetComponent<TournamentRankPrizeObj>().SetData((currentRank + 1).ToString(), prizeString, isMyRank);
                             nodeNum++;
-
-                            //last
-                            if (next1Rank + 1 == prizeArr.Length)
-                            {
-                                if (m_MainPlayerRank == (next1Rank + 1))
-                                {
-                                    isMyRank = true;
-                                }
-                                else
-                                {
-                                    isMyRank = false;
-                                }
-
-                                double next1Prize = prizeArr[next1Rank];
-
-                                string next1PrizeString = string.Empty;
-                                // The unit is chosen from this rank's prize but applied to the
-                                // next rank's value.
-                                if (iPrize >= 1e11)
-                                {
-                                    next1PrizeString = (next1Prize / 1000000).ToString("##,###") + "M";
-                                }
-                                else if (iPrize >= 1e9)
-                                {
-                                    next1PrizeString = (next1Prize / 1000).ToString("##,###") + "K";
-                                }
-                                else if (iPrize > 0)
-                                {
-                                    next1PrizeString = next1Prize.ToString("##,###");
-                                }
-                                else
-                                {
-                                    next1PrizeString = "0";
-                                }
-
-                                m_PrizeDataObjs[next1Rank].gameObject.SetActive(true);
-                                m_PrizeDataObjs[next1Rank].GetComponent<TournamentRankPrizeObj>().SetData((next1Rank+1).ToString(), next1PrizeString, isMyRank);
-                            }
                         }
                         else
                         {
@@ -522,6 +485,45 @@ namespace JallaNia
                             nodeNum++;
                         }
 
+                        //last
+                        if (next1Rank + 1 == prizeArr.Length)
+                        {
+                            if (m_MainPlayerRank == (next1Rank + 1))
+                            {
+                                isMyRank = true;
+                            }
+                            else
+                            {
+                                isMyRank = false;
+                            }
+
+                            double next1Prize = prizeArr[next1Rank];
+
+                            string next1PrizeString = string.Empty;
+                            // The unit is chosen from this rank's prize but applied to the
+                            // next rank's value.
+                            if (iPrize >= 1e11)
+                            {
+                                next1PrizeString = (next1Prize / 1000000).ToString("##,###") + "M";
+                            }
+                            else if (iPrize >= 1e9)
+                            {
+                                next1PrizeString = (next1Prize / 1000).ToString("##,###") + "K";
+                            }
+                            else if (iPrize > 0)
+                            {
+                                next1PrizeString = next1Prize.ToString("##,###");
+                            }
+                            else
+                            {
+                                next1PrizeString = "0";
+                            }
+
+                            m_PrizeDataObjs[nodeNum].gameObject.SetActive(true);
+                            m_PrizeDataObjs[nodeNum].GetComponent<TournamentRankPrizeObj>().SetData((next1Rank+1).ToString(), next1PrizeString, isMyRank);
+                            nodeNum++;
+                        }
+
                         // The next row begins at the rank after this one, in zero-based terms.
                         lastcurrentRank = i + 1;
                     }
@@ -532,7 +534,7 @@ namespace JallaNia
                         {
                             if (lastcurrentRank == currentRank)
                             {
-                                if (m_MainPlayerRank == (currentRank + 1))
+                                if (m_MainPlayerRank == (currentRank + 1) || m_MainPlayerRank == prizeArr.Length)
                                 {
                                     isMyRank = true;
                                 }
@@ -542,7 +544,7 @@ namespace JallaNia
                                 }
 
                                 m_PrizeDataObjs[nodeNum].gameObject.SetActive(true);
-                                m_PrizeDataObjs[nodeNum].GetComponent<TournamentRankPrizeObj>().SetData((currentRank + 1).ToString(), prizeString, isMyRank);
+                                m_PrizeDataObjs[nodeNum].GetComponent<TournamentRankPrizeObj>().SetData((currentRank + 1).ToString() + "-" + prizeArr.Length.ToString(), prizeString, isMyRank);
                                 nodeNum++;
                             }
                             else
