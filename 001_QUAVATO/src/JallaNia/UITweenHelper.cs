@@ -12,6 +12,7 @@ namespace JallaNia{
             gameObject.SetActive(true);
             // Starting from zero scale makes every open grow from nothing, even if a close was
             // halfway done.
+            gameObject.transform.DOKill();
             gameObject.transform.localScale = Vector3.zero;
             gameObject.transform.DOScale(Vector3.one,0.25f).SetEase(Ease.InOutQuad);
         }
