@@ -883,23 +883,24 @@ namespace JallaNia
         }
 
         /// <summary>
-        /// The current card is put away using the new tier button's level. The new card is equipped
+        /// The current card is put away using the equipped tier button's level. The new card is equipped
         /// later, once UnequipWeaponCard sees m_switchToSkill.
         /// </summary>
         private void ChangeWeaponCard(ESkillType switchToSkcType, WeaponCardTierBtn tierBtn)
         {
+            string sPutAwayLevel = m_curTierBtn != null ? m_curTierBtn.m_sLevel : tierBtn.m_sLevel;
             switch (m_curSKCType)
             {
                 case ESkillType.Ts_skc_electric:
                     m_switchToSkill = switchToSkcType;
-                    m_SkillSys.getSkcElectricObject().SendSwitchWeapon(tierBtn.m_sLevel, 0, 0);
+                    m_SkillSys.getSkcElectricObject().SendSwitchWeapon(sPutAwayLevel, 0, 0);
                     m_playerUICtrl.SendWeaponCardUICommand(ESkillType.Ts_skc_electric, WeaponCardUIAction.CountDownEnd);
                     SetButtonsClickable(false);
                     break;
 
                 case ESkillType.Ts_skc_drill:
                     m_switchToSkill = switchToSkcType;
-                    m_SkillSys.getSkcDrillObject().SendSwitchWeapon(tierBtn.m_sLevel, 0, 0);
+                    m_SkillSys.getSkcDrillObject().SendSwitchWeapon(sPutAwayLevel, 0, 0);
                     m_playerUICtrl.SendWeaponCardUICommand(ESkillType.Ts_skc_drill, WeaponCardUIAction.CountDownEnd);
                     SetButtonsClickable(false);
                     break;
@@ -1047,9 +1048,12 @@ namespace JallaNia
             m_curSKCType = ESkillType.None;
             m_curTierBtn = null;
             m_selectedTierBtn = null;
+            m_status = WeaponCardStatus.None;
+            m_switchToSkill = ESkillType.None;
 
             ResetTierButtons();
             StartCoolDown(m_fCoolDown);
+            CheckWeaponCardUsable();
         }
 
         /// <summary>
