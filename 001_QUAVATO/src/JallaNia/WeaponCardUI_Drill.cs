@@ -747,7 +747,7 @@ namespace JallaNia
             {
                 for(int i = 0; i < m_BetBtns.Length; i++)
                 {
-                    m_BetBtns[i].enabled = true;
+                    m_BetBtns[i].enabled = bEnable;
                 }
             }
         }

@@ -755,8 +755,7 @@ namespace JallaNia
         // 設定是否啟用按鈕
         private void SetUIButtonsEnable(bool bEnable)
         {
-            // Both buttons must be assigned here. Bet buttons are always set to enabled, whatever
-            // bEnable is.
+            // Both buttons must be assigned here. Bet buttons follow bEnable too.
             m_BtnShoot.enabled = bEnable;
             m_BtnClose.enabled = bEnable;
 
@@ -764,7 +763,7 @@ namespace JallaNia
             {
                 for (int i = 0; i < m_BetBtns.Length; i++)
                 {
-                    m_BetBtns[i].enabled = true;
+                    m_BetBtns[i].enabled = bEnable;
                 }
             }
         }
