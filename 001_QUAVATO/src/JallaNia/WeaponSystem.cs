@@ -492,7 +492,7 @@ namespace JallaNia
 					foreach (KeyValuePair<string, object> mapping in itemDict.fields) {
 						int itemID = 0;
 						int itemCount = 0;
-						itemID = System.Convert.ToInt16(mapping.Key);
+						itemID = System.Convert.ToInt32(mapping.Key);
 						itemCount = System.Convert.ToInt16(mapping.Value);
 						dieFishInfo.AddItem(itemID, itemCount);
 					}
@@ -502,8 +502,7 @@ namespace JallaNia
 					foreach (KeyValuePair<string, object> mapping in TokenDict.fields) {
 						int itemID = 0;
 						int itemCount = 0;
-						// Token keys are converted to Int32 while item keys use Int16, so item IDs
-						// above 32767 fail to convert here.
+						// Token keys are converted to Int32, the same as item keys.
 						itemID = System.Convert.ToInt32(mapping.Key);
 						itemCount = System.Convert.ToInt16(mapping.Value);
 						dieFishInfo.AddItem(itemID, itemCount);
@@ -578,7 +577,7 @@ namespace JallaNia
                                     m_GameSystem.AddMoneyToList(dieFishInfo.Wins, false, ValriZo.CreditType.None, credits);
                                 }
 
-                                HitFishRequestCallback(credits ,strBulletID, vecFishInfo, bet, seat, IsReward, PlayerId);
+                                HitFishRequestCallback(credits ,strBulletID, new List<ValriZo.DieFishData> { dieFishInfo }, bet, seat, IsReward, PlayerId);
                             }
                         });
                         break;
@@ -786,9 +785,9 @@ namespace JallaNia
 				{
 					if (IsCustomFeatureFish(die_fish))
 					{
-						// A feature fish stops the whole loop, so any fish after it in the list
-						// are also left unprocessed.
-						break;
+						// A feature fish is skipped here; fish after it in the list are still
+						// processed.
+						continue;
 					}
 
 					dieFishArray[i].Type = (int)die_fish.type;
@@ -835,10 +834,9 @@ namespace JallaNia
 				}
 				else
 				{
-						// The winnings-fish flag is always taken from the first catch, while odds
-						// are indexed by j from dieFishArray, which lines up with DieFishDataList
-						// only when no fish were skipped above.
-						curFishStayTime = FishMaintainer.Instance.GetFishStayTime (fishDieEventArgs.DieFishDataList [j].Kind, false, FishRules.IsWinningsFish ((Fish2D.enumFishKind)dieFishArray[0].Kind), dieFishArray [j].Odds);	
+						// The winnings-fish flag is always taken from the first catch; kind and
+						// odds are this fish's own.
+						curFishStayTime = FishMaintainer.Instance.GetFishStayTime (fishDieEventArgs.DieFishDataList [j].Kind, false, FishRules.IsWinningsFish ((Fish2D.enumFishKind)dieFishArray[0].Kind), fishDieEventArgs.DieFishDataList [j].Odds);	
 				}
 				fishDieEventArgs.DieFishDataList[j].ShowAwardsTime = curFishStayTime;
 				vecFishInfo[j].ShowAwardsTime = curFishStayTime;
