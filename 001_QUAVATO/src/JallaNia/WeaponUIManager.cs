@@ -30,6 +30,7 @@ namespace JallaNia
         bool m_bChangeWeapon;
         bool m_bIsPlayerSelf;
         GunStruct m_CurrentGun;
+        int m_iRequestedGunID;
         Coroutine m_ChangeGunCoroutine;
         #region manager funcs
         // Use this for initialization
@@ -141,6 +142,8 @@ namespace JallaNia
             Vector3 Tmp = new Vector3(0f, 0f, rotateValue * -1f);
             if (iSeatID > 1)
             {
+                if (m_GameSystem == null)
+                    m_GameSystem = GameClient.Instance.getGameSystem();
                 if (iSeatID == m_GameSystem.getMainPlayerSeat())
                     Tmp = new Vector3(0f, 0f, rotateValue);
                 else
@@ -261,6 +264,7 @@ namespace JallaNia
             }
             // The seat's default gun is set up the same way as a loaded one. The only difference
             // is that it is never instantiated or downloaded.
+            m_iRequestedGunID = _gunId;
             GunStruct tGunStruct = default(GunStruct);
             tGunStruct.GunID = _gunId;
             tGunStruct.GunObj = m_DefaultGun;
@@ -306,6 +310,7 @@ namespace JallaNia
             , bool UseLeavaAnim = false)
         {
             m_bIsPlayerSelf = IsPlayerSelf;
+            m_iRequestedGunID = ID;
             // This flag is cleared by whichever load callback finishes first. That callback then
             // calls Init on the new gun's manager once more.
             m_bChangeWeapon = true;
@@ -464,8 +469,8 @@ namespace JallaNia
                         Debug.LogError("Can't find gun prefab from id, fail to load gun");
                         return;
                     }
-                    // The callback runs whenever the asset arrives. It always sets m_CurrentGun,
-                    // so a late load can replace a gun chosen after it was requested.
+                    // The callback runs whenever the asset arrives. It sets m_CurrentGun only if
+                    // this id is still the most recently requested gun.
                     SourceManager.Instance.LoadWeapon(sGun, (GameObject obj) =>
                     {
                         GunStruct tGunStruct = default(GunStruct);
@@ -501,7 +506,8 @@ namespace JallaNia
                             m_bChangeWeapon = false;
                             tGunStruct.Manager.Init();
                         }
-                        m_CurrentGun = tGunStruct;
+                        if (m_iRequestedGunID == ID)
+                            m_CurrentGun = tGunStruct;
                     });
                     break;
             }
@@ -544,6 +550,8 @@ namespace JallaNia
 
             // Which normal gun to show or hide comes from the player's current weapon id, not from
             // m_CurrentGun.
+            if (m_GameSystem == null)
+                m_GameSystem = ValriZo.GameClient.Instance.getGameSystem();
             int _ID = m_GameSystem.getPlayer(iSeatID).weapon;
             for (int i = 0; i < m_GunObjList.Count; i++)
             {
