@@ -194,7 +194,8 @@ namespace LanlaRia
         {
             if (errorCode != 0)
             {
-                socketClient.closeSocket();
+                if (socketClient != null)
+                    socketClient.closeSocket();
                 socketClient = null;
                 isSocketConnected = false;
 
