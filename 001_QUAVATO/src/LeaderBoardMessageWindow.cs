@@ -218,7 +218,7 @@ public class LeaderBoardMessageWindow : PopUpMessageBase
         this.m_NormalRankGO.SetActive(false);
         this.m_LeagueRankGO.SetActive(false);
         this.m_NoDataGO.SetActive(false);
-        // TOTAL_* and NONE have no case here. They fall through with whatever indices are already
+        // NONE has no case here. It falls through with whatever indices are already
         // set, 0/0 on first open, which means today's league ranking.
         switch (s_DefaultState)
         {
@@ -244,6 +244,18 @@ public class LeaderBoardMessageWindow : PopUpMessageBase
                 break;
             case State.YESTERDAY_SINGLE_WIN:
                 this.m_iTabIndex = 1;
+                this.m_iWinTypeIndex = 2;
+                break;
+            case State.TOTAL_LEAGUE_POINT:
+                this.m_iTabIndex = 2;
+                this.m_iWinTypeIndex = 0;
+                break;
+            case State.TOTAL_TOTAL_WIN:
+                this.m_iTabIndex = 2;
+                this.m_iWinTypeIndex = 1;
+                break;
+            case State.TOTAL_SINGLE_WIN:
+                this.m_iTabIndex = 2;
                 this.m_iWinTypeIndex = 2;
                 break;
         }
