@@ -80,7 +80,7 @@ namespace League
 			if(iPrizeAryLen >= 1 && iDisplayRank != 0)
 			{
 				float fGap = (float)(m_iScrollBarMax - m_iScrollBarMin) / (float)iDisplayRank;
-				iBarLen = (int)(fGap * iPrizeAryLen);
+				iBarLen = (int)(fGap * Mathf.Min(iPrizeAryLen, iDisplayRank));
 			}
 			else
 			{
