@@ -73,7 +73,7 @@ public class LeaguePointRankingInsideMono : MonoBehaviour
         }
         else
         {
-            m_ArrowSp.ChangeSprite((int)LGPointRankArrowSp.UP);
+            m_ArrowSp.ChangeSprite((int)LGPointRankArrowSp.DOWN);
             UISprite aArrowSp = m_ArrowSp.GetComponent<UISprite>();
             if (aArrowSp != null)
             {
