@@ -291,7 +291,7 @@ public class LittleMarioCtrl {
 				{
 					OnMarioPlaySound (4);
 				}
-				else if( !m_isBonusTurn)
+				else if( !m_isBonusTurn && OnMarioPlaySound != null)
 				{
 					OnMarioPlaySound (3);
 				}
