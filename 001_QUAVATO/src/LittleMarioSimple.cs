@@ -70,8 +70,9 @@ public class LittleMarioSimple : MonoBehaviour
 
         if (_isEnable)
         {
-            // Repeat wins add duplicate entries, and turning off removes only one of them.
-            m_WinningLightList.Add(_idx);
+            // Each square is listed at most once, so turning off clears it.
+            if (!m_WinningLightList.Contains(_idx))
+                m_WinningLightList.Add(_idx);
             Color _color = m_SquareList[_idx].color;
             _color.r = 1;
             _color.g = 0;
