@@ -623,8 +623,9 @@ public class LoadSceneManager
         if (HasError(www, wwwList) == true)
         {
             Debug.Log(www.error, Debug.PrintLevel.all);
-            // On any error this exits without loading a scene or going back to the lobby, and no
+            // On any error this goes back to the lobby without loading the scene, and no
             // request is disposed.
+            LoadSceneManager.Instance.LoadScene(SceneState.Loading, SceneState.Lobby, true);
             yield break;
         }
 
