@@ -1705,7 +1705,7 @@ public class LoadingHost : MonoBehaviour
                 // Clearing the start flag lets FixedUpdate start LoadBundleData again on a later
                 // tick.
                 s_bIsLoadBundleDataStart = false;
-                continue;
+                yield break;
             }
 
            List<string> sBundleList = new List<string>(bundleInfo.fields.Keys);
@@ -1726,7 +1726,8 @@ public class LoadingHost : MonoBehaviour
 
                     if (!string.IsNullOrEmpty(sMD5))
                     {
-                        m_TempLoadingPageRoot.ShowUnzippingLabel(true);
+                        if (m_TempLoadingPageRoot != null)
+                            m_TempLoadingPageRoot.ShowUnzippingLabel(true);
                         DateTimer _DateTimer = new DateTimer();
                         string sFileMD5 = BaseFunc_Crypt.GetMD5HashFromFile(sPath);
                         // If the local file does not match the listed MD5, loading stops without
@@ -1735,10 +1736,12 @@ public class LoadingHost : MonoBehaviour
                         if(sFileMD5 != sMD5)
                         {
                             s_bIsLoadBundleDataStart = false;
-                            m_TempLoadingPageRoot.ShowUnzippingLabel(false);
+                            if (m_TempLoadingPageRoot != null)
+                                m_TempLoadingPageRoot.ShowUnzippingLabel(false);
                             yield break;
                         }
-                        m_TempLoadingPageRoot.ShowUnzippingLabel(false);
+                        if (m_TempLoadingPageRoot != null)
+                            m_TempLoadingPageRoot.ShowUnzippingLabel(false);
 
                     }
                     sList = oJson.ToArray<string>("list");
