@@ -494,7 +494,6 @@ public class LobbyHost : MonoBehaviour
                 {
                     ChangeState(LobbyState.CHECK_WORK);
                 }
-                ChangeState(LobbyState.CHECK_WORK);
                 break;
             case LobbyState.SUPER_DEAL:
                 if (!WorkOrderCtrl.Instance.m_isShowSuperDealBefore)
