@@ -369,12 +369,13 @@ public class LobbyMachineJackpotCtrl
 	                }
 	                else
 	                {
-						// With no history, the list holds only the high-roller grand winner built
-						// by AddChoySunToWinnerHistory.
-						_JPWinnerHistoryDataAry = new JPWinnerHistoryData[1];
-	                    AddChoySunToWinnerHistory();
+						// With no history, the list holds only the high-roller grand winner
+						// parsed above, when there is one.
+						if (m_HighRollerJackpotGrandWinner != null)
+						{
 	                    _JPWinnerHistoryDataAry = new JPWinnerHistoryData[1];
 	                    _JPWinnerHistoryDataAry[0] = m_HighRollerJackpotGrandWinner;
+						}
                         ResolveWinnerHUDData(winnerHistoryJSONAry);
 	                }
 				}
