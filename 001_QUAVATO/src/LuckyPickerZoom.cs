@@ -9,17 +9,30 @@ using UnityEngine;
 public class LuckyPickerZoom : MonoBehaviour
 {
     /// <summary>
-    /// Enter and exit coroutines are never stopped, so a quick exit can overlap a running enlarge
-    /// and the last write per frame wins.
+    /// Each collider's running enter or exit coroutine is stopped before the next one starts, so
+    /// a quick exit does not overlap a running enlarge.
     /// </summary>
+    private readonly Dictionary<Collider, Coroutine> running = new Dictionary<Collider, Coroutine>();
+
     private void OnTriggerEnter(Collider collision)
     {
-        StartCoroutine(PickerBig(collision));
+        StopRunning(collision);
+        running[collision] = StartCoroutine(PickerBig(collision));
     }
 
     private void OnTriggerExit(Collider collision)
     {
-       StartCoroutine(PickerSmall(collision));
+       StopRunning(collision);
+       running[collision] = StartCoroutine(PickerSmall(collision));
+    }
+
+    private void StopRunning(Collider collision)
+    {
+        Coroutine current;
+        if (running.TryGetValue(collision, out current) && current != null)
+        {
+            StopCoroutine(current);
+        }
     }
 
     IEnumerator PickerBig(Collider collision)
