@@ -656,7 +656,7 @@ public class MachineHost : MonoBehaviour
         m_PushTimer.Reset();
         m_bCheckedTacoThisRound = false;
         // The piggy bank is skipped for zero-bet spins, such as free spins.
-        if (dTotalBet != 0)
+        if (dTotalBet != 0 && ALLAVEX.InputHandler.MonoRef != null)
         {
             PiggyBankCtrl.s_monoRef.GetPiggyBankEnable(0, ALLAVEX.InputHandler.MonoRef.totalBetLabelUI.transform.position + new Vector3(-0.15f, 0.1f));
         }
@@ -952,7 +952,7 @@ public class MachineHost : MonoBehaviour
                 Invoke("LvUpShow", fShowInterval);
                 m_bShouldPresent = true;
             }
-            else if (dWager > 0 && BeginnersGuide.BeginnersGuideController.MonoRef.m_CurrentCollectionsName == "MachineIntro")
+            else if (dWager > 0 && BeginnersGuide.BeginnersGuideController.MonoRef != null && BeginnersGuide.BeginnersGuideController.MonoRef.m_CurrentCollectionsName == "MachineIntro")
             {
                 SetInputEnable(true);
                 Invoke("BeginnersGuideShow", fShowInterval);

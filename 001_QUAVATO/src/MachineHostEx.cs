@@ -1761,7 +1761,7 @@ public class MachineHostEx : MonoBehaviour {
             case MachineHostExState.BeginnersGuide:
                 // The guide step runs only while the "MachineIntro" collection is active.
                 // Otherwise it is skipped without delay.
-                if(BeginnersGuideController.MonoRef.m_CurrentCollectionsName == "MachineIntro") {
+                if(BeginnersGuideController.MonoRef != null && BeginnersGuideController.MonoRef.m_CurrentCollectionsName == "MachineIntro") {
                     Invoke("BeginnersGuideShow", fDelay);
                 }
                 else {
