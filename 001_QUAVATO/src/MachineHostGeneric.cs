@@ -168,7 +168,7 @@ public class MachineHostGeneric : MonoBehaviour
 				{
 					if (betInfo.fields.ContainsKey("bet_id") && sugBetID == betInfo.ToInt("bet_id"))
 					{
-						sugBetIndex = i;
+						sugBetIndex = betListData.TotalBetList.Count;
 					}
 					betListData.LineBetList.Add(lineBet);
 					betListData.TotalBetList.Add(totalBet);
@@ -177,11 +177,13 @@ public class MachineHostGeneric : MonoBehaviour
 		}
 		betListData.SugBetIndex = sugBetIndex;
 		betListDatas.Add(betListData);
-		// Picks the suggested entry by its index in m_BetInfoAry, but reads it from TotalBetList,
-		// which omits entries skipped for level or VIP. If entries are skipped before the match,
-		// the two indices differ. With no match, index 0 is used, and this throws if no entry
-		// passed the filters.
-		m_dCurrentTotalBet = betListDatas[0].TotalBetList[sugBetIndex];
+		// Picks the suggested entry by its index in TotalBetList, which omits entries skipped for
+		// level or VIP. With no match, index 0 is used. If no entry passed the filters, the
+		// current bet stays as it is.
+		if (betListDatas[0].TotalBetList.Count > 0)
+		{
+			m_dCurrentTotalBet = betListDatas[0].TotalBetList[sugBetIndex];
+		}
 		if (GenericGDK.Instance.Event_SetBetList != null)
 		{
 			GenericGDK.Instance.Event_SetBetList.Invoke(betListDatas);
@@ -856,9 +858,8 @@ public class MachineHostGeneric : MonoBehaviour
 
 	private void UpdateUserExpOnTopbar()
 	{
-		// m_SocialJsonData is read without a null check. It is null before any spin data has
-		// arrived and after ResetStatus.
-		if (m_SocialJsonData.fields.ContainsKey("user_status"))
+		// m_SocialJsonData is null before any spin data has arrived and after ResetStatus.
+		if (m_SocialJsonData != null && m_SocialJsonData.fields.ContainsKey("user_status"))
 		{
 			JSON userStatus = m_SocialJsonData.ToJSON("user_status");
 			if (userStatus.fields.ContainsKey("exp"))
