@@ -665,6 +665,10 @@ public class MachineIcon : MonoBehaviour
                 ConfigType = 1;
             }
         }
+        else
+        {
+            ConfigType = 1;
+        }
 
         // prev
         if( MachineIcon_prev != null && ConfigType == 1 )
