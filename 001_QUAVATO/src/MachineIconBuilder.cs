@@ -145,9 +145,8 @@ public class MachineIconBuilder : MonoBehaviour
             DragonProgressPoint[] ScrollBarPointry = m_MachineIconScrollView.m_IconScrollView.horizontalScrollBar.GetComponents<DragonProgressPoint>();
             if (ScrollBarPointry != null && ScrollBarPointry.Length > 0)
             {
-                // Integer division happens before CeilToInt, so it rounds down: 10 machines with 4
-                // steps gives 2, not 3. Zero numberOfSteps would throw.
-                ScrollBarPointry[0].SetupPoint(Mathf.CeilToInt(_MachineDataList.Count / ScrollBarPointry[0].numberOfSteps));
+                // Float division before CeilToInt rounds up: 10 machines with 4 steps gives 3.
+                ScrollBarPointry[0].SetupPoint(Mathf.CeilToInt((float)_MachineDataList.Count / ScrollBarPointry[0].numberOfSteps));
             }
         }
 
@@ -250,11 +249,11 @@ public class MachineIconBuilder : MonoBehaviour
             CreateHrcRootIcon();
         }
 
-        // A tile whose build failed leaves null here and this loop throws, stopping layout and
-        // centering.
+        // A tile whose build failed leaves null here; such slots are skipped.
         for (int a = 0; a < m_MachineIconAry.Length; ++a)
         {
-            m_MachineIconAry[a].gameObject.SetActive(true);
+            if (m_MachineIconAry[a] != null)
+                m_MachineIconAry[a].gameObject.SetActive(true);
         }
             
         SortMachineIcon(m_MachineIconAry);
@@ -321,6 +320,8 @@ public class MachineIconBuilder : MonoBehaviour
         for (int i = 0; i < _MachineIconAry.Length; i++)
         {
             MachineIcon _MachineIcon = _MachineIconAry[i];
+            if (_MachineIcon == null)
+                continue;
             //3 個排序策略
 
             if (_MachineIcon.m_MachineData.m_IconSizeType == MachineData.SizeType.HALF)
@@ -349,7 +350,7 @@ public class MachineIconBuilder : MonoBehaviour
                     SetIconSize(_MachineIcon);
 
                     RichTrueWidth = RichTrueWidth + _MachineIcon.Machine_Pic.m_MachineSprite.width + (int)m_CellSizeV2.x;
-                    if (i + 1 < _MachineIconAry.Length)
+                    if (i + 1 < _MachineIconAry.Length && _MachineIconAry[i + 1] != null)
                     {
 
                         // A top HALF tile with no partner below gets a taller collider covering
