@@ -33,6 +33,7 @@ public class MachineJackpotCounter_Atlantis : MachineJackpotCounter_Base
 
 	void OnDisable()
 	{
+		m_isMultiUpdateCoin = false;
 		DeRegisterEvent ();
 	}
 

@@ -17,6 +17,11 @@ public class MachineJackpotCounter_Multi : MachineJackpotCounter_Base
 	private double dGetCoinMajor;
 	private double dGetCoinMinor;
 
+	void OnDisable()
+	{
+		m_isMultiUpdateCoin = false;
+	}
+
 	public override void SetJackpotCounter (MachineIconJPData vData)
 	{
 		if(vData == null)
