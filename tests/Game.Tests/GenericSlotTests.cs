@@ -183,6 +183,31 @@ namespace Game.Tests
             Assert.Equal((1, 1), (opened, closed));
         }
 
+        // Older framework: G53 re-entered while its free spins are left starts in the free game's scene (START_GAME's
+        // free_game_multipiler), and the last free spin takes it back to the main game's scene.
+        [Fact]
+        public void OlderMachineReenteredInItsFreeSpinsReturnsToTheMainSceneAfterTheLast()
+        {
+            server.SlotStrips["dalverexHercules"] = StandInServer.DefaultStrips.Select((s, r) => r < 3 ? new[] { 2, 7, 7 } : s).ToArray();
+            var host = EnterG53(out _, out Action tapSpin);
+            tapSpin();
+            Assert.True(TestHost.Wait(() => host.IsReadyToSpin() && host.IsScatter));
+            TopBarManager.MonoRef.BackToLobby();
+            Assert.True(TestHost.Wait(() => LoadSceneManager.Instance.NowState == SceneState.Lobby && LobbyHost.MonoRef != null
+                && (LobbyHost.MonoRef.GetLobbyState() == LobbyHost.LobbyState.IDLE || PopUpMessageCtrl.IsNowShowMessage()))); // its start-up at a window or done
+            host = EnterG53(out _, out tapSpin);
+            var free = UnityEngine.Object.FindObjectOfType<G53_FreeGame>();
+            GameObject mainScene = TestHost.Field<GameObject>(free, "m_MGAnima"), freeScene = TestHost.Field<GameObject>(free, "m_FGAnima");
+            Assert.True(host.IsScatter && freeScene.activeSelf && !mainScene.activeSelf);
+            for (int spins = 0; host.IsScatter && spins < 10; spins++)
+            {
+                tapSpin();
+                Assert.True(TestHost.Wait(() => host.IsReadyToSpin()));
+            }
+            Assert.False(host.IsScatter);
+            Assert.True(mainScene.activeSelf && !freeScene.activeSelf);
+        }
+
         // Older framework, G53's fever: a wild on reel 0 makes the spin a fever; G53's fever game enters it
         // (ENTER_FEVER_GAME), plays its opening and the respins of ENTER_FEVER_NEXT_LEVEL's levels to the server's last,
         // shows the fever's win (which the server pays), and the machine starts its game again, ready to spin.
