@@ -73,6 +73,27 @@ namespace Game.Tests
             Assert.Contains(",", topBar.text);
         }
 
+        [Fact]
+        public void DailyBonusClosedUnrolledOnAGiftDayCloses()
+        {
+            var player = Boot();
+            // Two days on, the streak's third day is a gift day; the next start opens the daily bonus again.
+            player.CreateTime -= 2 * 86400;
+            Assert.True(Start.Program.Run("lobby"));
+            var window = GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>();
+            window.ClickXXBtn(); // closed before the dice are rolled
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") == null));
+        }
+
+        [Fact]
+        public void DailyBonusStreakPathFillsToTheDay()
+        {
+            Boot();
+            var combo = GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>().m_DailyBonusVer2LoginCombo;
+            // The streak's first day: its path fills to the first day's slot.
+            Assert.True(TestHost.Wait(() => Math.Abs(combo.m_DayPathUISprite.fillAmount - 0.081f) < 0.002f));
+        }
+
         /// <summary>The text of the string window shown now (the shipped text table's), once shown.</summary>
         static string Shown(string words)
         {
