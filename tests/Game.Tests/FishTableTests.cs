@@ -276,6 +276,25 @@ namespace Game.Tests
             }
         }
 
+        // The fish lobby's leaderboard counts down its round's time left; a tap on the tab already shown (the current round's)
+        // changes nothing and the count goes on.
+        [Fact]
+        public void FishLeaderboardKeepsCountingWhenTheShownTabIsTapped()
+        {
+            using (var run = new FishRun(run: "page"))
+            {
+                Assert.True(Start.Program.Run("lobby"));
+                UnityEngine.Object.FindObjectOfType<LobbyHost>().m_LobbyLeftPinWindow.ClickTreasureOfDeepSeaBtn();
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && TestHost.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                UnityEngine.Object.FindObjectOfType<FH_LeaderBoardBtn>().OnBtnCick();
+                FH_LeaderBoardControl board = null;
+                Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<FH_LeaderBoardControl>()) != null && System.Text.RegularExpressions.Regex.IsMatch(board.m_TimeLeftLabel.text, @"^\d\d:\d\d:\d\d$")));
+                board.OnTabButton(board.m_TabGO[0]);
+                string shown = board.m_TimeLeftLabel.text;
+                Assert.True(TestHost.Wait(() => board.m_TimeLeftLabel.text != shown, 3000), "the round's time left stays at " + shown);
+            }
+        }
+
         // The rookie room's end (an earlier level-up's popup shows the level's reward, credited once, and closes on its collect, the reward in the seat's money): the shot whose exp reaches the room's last level
         // (the server's rookie_finish) stops auto-fire and asks the level-up (RESOLVE_TABLE_GAME); its popup's collect opens the guide's
         // finish dialogue with the new level, whose button (FishHunter.RookieGoToNormal) leads to the fish lobby, no rookie room in it.
