@@ -405,6 +405,33 @@ namespace Game.Tests
             Assert.Contains(page.m_EndTimeCountDown.m_TimerLabel, page.GetComponentsInChildren<UILabel>(true));
         }
 
+        // The same player's next start when the announcement's reply holds no data object (its data an empty list: nothing
+        // to tell of): the lobby's GROUP_COMPETITION work ends and its start-up goes on to stand idle, with no announcement.
+        [Fact]
+        public void GroupCompetitionAnnouncementWithoutDataLetsTheLobbysStartUpGoOn()
+        {
+            log = TestHost.CatchLog();
+            server = TestHost.BootToLobby();
+            Find<TopBarManager>().PopupEventWindow();
+            Func<SolleZa.EventSystemEventMenuItem> item = () => UnityEngine.Object.FindObjectsOfType<SolleZa.EventSystemEventMenuItem>().SingleOrDefault(m => m.GetData.sCmd == "group_competition");
+            Assert.True(Wait(() => item() != null));
+            item().ClickMenuItem();
+            Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
+            bool asked = false;
+            server.CmdHandlers["GET_GROUP_COMPETITION_RANK"] = (p, d) => { asked = true; return new System.Text.Json.Nodes.JsonObject { ["data"] = new System.Text.Json.Nodes.JsonArray() }; };
+            DragonCtrl.s_bIsGroupCompetitionAlreadyPopUp = false; // the game started again: a new process (the flag is one per process)
+            try
+            {
+                Assert.True(Start.Program.Run("lobby"), log.ToString());
+                Assert.True(Wait(() => asked && LobbyHost.MonoRef.GetLobbyState() == LobbyHost.LobbyState.IDLE), log.ToString());
+                Assert.Null(Find<GroupCompetitionAnnouncement>());
+            }
+            finally
+            {
+                DragonCtrl.s_bIsGroupCompetitionAlreadyPopUp = false;
+            }
+        }
+
         // The group competition: a competition spin (DragonBoatCtrl) adds to the player's contribution and the
         // team's score; GroupCompetitionCtrl sends the last announcement's serial, so the next reply holds only
         // newer ones, and asks the contribution rank only once it knows the event.
