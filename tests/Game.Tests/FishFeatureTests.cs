@@ -62,7 +62,7 @@ namespace Game.Tests
                 TapSea();
                 JackpotWinner board = null;
                 Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
-                Assert.Equal(pool.ToString("N0"), TestHost.Field<Text>(board, "m_AwardText").text);
+                Assert.True(TestHost.Wait(() => TestHost.Field<Text>(board, "m_AwardText").text == pool.ToString("N0"), 3000), "the count-up to the win"); // counts up from zero
                 Assert.Equal(coin - 200 + pool, run.Me.Coin);
                 Assert.Equal(1000000, run.Server.FishJackpot);
                 JackpotListBox first = TestHost.Field<JackpotListBox>(jp, "m_FirstBox");
