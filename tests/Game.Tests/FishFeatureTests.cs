@@ -98,6 +98,31 @@ namespace Game.Tests
             }
         }
 
+        // The award board counts the win up from zero (not shown whole at once), the pooled board of a second win too.
+        [Fact]
+        public void JackpotAwardBoardCountsTheWinUpFromZero()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
+                PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
+                Assert.True(TestHost.Wait(() => !TestHost.Field<GameObject>(jp, "m_DisableObj").activeSelf));
+                for (int win = 1; win <= 2; win++)
+                {
+                    run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
+                    double pool = run.Server.FishJackpot + 2;
+                    TapSea();
+                    JackpotWinner board = null;
+                    Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == win && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
+                    Text award = TestHost.Field<Text>(board, "m_AwardText");
+                    Assert.True(double.Parse(award.text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture) < pool / 2, "the count's start: " + award.text);
+                    Assert.True(TestHost.Wait(() => award.text == pool.ToString("N0"), 3000), "the count's end: " + award.text);
+                    board.OnGetClick();
+                    Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotWinner>() == null, 3000));
+                }
+            }
+        }
+
         [Fact]
         public void EmojiFromThePacksTheVipLevelOpensShowsAtTheSeatOncePerServerCooldown()
         {
