@@ -251,6 +251,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BirthdayAskedAtTheStartHoldsTheQueueUntilItsWindowCloses()
+        {
+            var enter = server.CmdHandlers["ENTER_MAIN_LOBBY"];
+            server.CmdHandlers["ENTER_MAIN_LOBBY"] = (p, d) => { var r = enter(p, d); r["loading_order"].AsArray().Insert(0, "SET_BIRTHDAY"); return r; };
+            Boot();
+            // No birthday set: the lucky-day window opens first, and the daily bonus waits for it.
+            LuckyDayWindow window = null;
+            Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<LuckyDayWindow>()) != null));
+            EngineHost.RunFrames(120);
+            Assert.Equal(LobbyHost.LobbyState.SET_BIRTHDAY, LobbyHost.MonoRef.GetLobbyState());
+            Assert.Null(GameObject.Find("DAILY_BONUS_MESSAGE_VER2"));
+            window.ClickClose();
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null));
+            Assert.Equal(LobbyHost.LobbyState.DAILY_BONUS, LobbyHost.MonoRef.GetLobbyState());
+        }
+
+        [Fact]
         public void LobbyAdIconStaysHiddenWithNoAdAndItsTapShowsNoOffer()
         {
             var player = Boot();
