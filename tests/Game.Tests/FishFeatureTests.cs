@@ -160,6 +160,22 @@ namespace Game.Tests
             }
         }
 
+        // A VIP 3 player's menu holds both packs the server opens (get_emojis: "fish" and "vip"), each in its own slots.
+        [Fact]
+        public void StickerMenuOfAVipThreePlayerHoldsEveryPackTheServerOpens()
+        {
+            using (var run = new FishRun("normal", "lobby"))
+            {
+                run.Me.VipLevel = 3;
+                Assert.True(Start.Program.Run("fish"));
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                var stickers = TestHost.Field<GameObject>(seat, "m_StickerMenu").GetComponent<StickerManager>();
+                GameObject[] slots = TestHost.Field<GameObject[]>(stickers, "stickerList");
+                Assert.True(TestHost.Wait(() => slots[11].GetComponent<Image>().sprite != null));
+                Assert.Equal(new[] { "fish_000", "fish_005", "vip_000", "vip_005" }, new[] { 0, 5, 6, 11 }.Select(i => slots[i].GetComponent<Image>().sprite.name));
+            }
+        }
+
         [Fact]
         public void DailyRankingListsTheTablesWinsWithTheirRewards()
         {
