@@ -62,7 +62,7 @@ namespace Game.Tests
                 TapSea();
                 JackpotWinner board = null;
                 Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
-                Assert.Equal(pool.ToString("N0"), TestHost.Field<Text>(board, "m_AwardText").text);
+                Assert.True(TestHost.Wait(() => TestHost.Field<Text>(board, "m_AwardText").text == pool.ToString("N0"), 3000), "the count-up to the win"); // counts up from zero
                 Assert.Equal(coin - 200 + pool, run.Me.Coin);
                 Assert.Equal(1000000, run.Server.FishJackpot);
                 JackpotListBox first = TestHost.Field<JackpotListBox>(jp, "m_FirstBox");
@@ -95,6 +95,31 @@ namespace Game.Tests
                 Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == 3 && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the second board");
                 board.OnGetClick();
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotWinner>() == null && seat.GetUiMoney() == run.Me.Coin, 3000), "the seat's money: " + seat.GetUiMoney());
+            }
+        }
+
+        // The award board counts the win up from zero (not shown whole at once), the pooled board of a second win too.
+        [Fact]
+        public void JackpotAwardBoardCountsTheWinUpFromZero()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
+                PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
+                Assert.True(TestHost.Wait(() => !TestHost.Field<GameObject>(jp, "m_DisableObj").activeSelf));
+                for (int win = 1; win <= 2; win++)
+                {
+                    run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
+                    double pool = run.Server.FishJackpot + 2;
+                    TapSea();
+                    JackpotWinner board = null;
+                    Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == win && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
+                    Text award = TestHost.Field<Text>(board, "m_AwardText");
+                    Assert.True(double.Parse(award.text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture) < pool / 2, "the count's start: " + award.text);
+                    Assert.True(TestHost.Wait(() => award.text == pool.ToString("N0"), 3000), "the count's end: " + award.text);
+                    board.OnGetClick();
+                    Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotWinner>() == null, 3000));
+                }
             }
         }
 
@@ -132,6 +157,22 @@ namespace Game.Tests
                 stickers.ClickStickerMenuBtn();
                 stickers.StickerBtn(slots[4]);
                 Assert.True(TestHost.Wait(() => shown.sprite.name == "fish_004"));
+            }
+        }
+
+        // A VIP 3 player's menu holds both packs the server opens (get_emojis: "fish" and "vip"), each in its own slots.
+        [Fact]
+        public void StickerMenuOfAVipThreePlayerHoldsEveryPackTheServerOpens()
+        {
+            using (var run = new FishRun("normal", "lobby"))
+            {
+                run.Me.VipLevel = 3;
+                Assert.True(Start.Program.Run("fish"));
+                PlayerUICtrl seat = PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat());
+                var stickers = TestHost.Field<GameObject>(seat, "m_StickerMenu").GetComponent<StickerManager>();
+                GameObject[] slots = TestHost.Field<GameObject[]>(stickers, "stickerList");
+                Assert.True(TestHost.Wait(() => slots[11].GetComponent<Image>().sprite != null));
+                Assert.Equal(new[] { "fish_000", "fish_005", "vip_000", "vip_005" }, new[] { 0, 5, 6, 11 }.Select(i => slots[i].GetComponent<Image>().sprite.name));
             }
         }
 

@@ -73,6 +73,27 @@ namespace Game.Tests
             Assert.Contains(",", topBar.text);
         }
 
+        [Fact]
+        public void DailyBonusClosedUnrolledOnAGiftDayCloses()
+        {
+            var player = Boot();
+            // Two days on, the streak's third day is a gift day; the next start opens the daily bonus again.
+            player.CreateTime -= 2 * 86400;
+            Assert.True(Start.Program.Run("lobby"));
+            var window = GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>();
+            window.ClickXXBtn(); // closed before the dice are rolled
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") == null));
+        }
+
+        [Fact]
+        public void DailyBonusStreakPathFillsToTheDay()
+        {
+            Boot();
+            var combo = GameObject.Find("DAILY_BONUS_MESSAGE_VER2").GetComponent<DailyBonusVer2MessageWindow>().m_DailyBonusVer2LoginCombo;
+            // The streak's first day: its path fills to the first day's slot.
+            Assert.True(TestHost.Wait(() => Math.Abs(combo.m_DayPathUISprite.fillAmount - 0.081f) < 0.002f));
+        }
+
         /// <summary>The text of the string window shown now (the shipped text table's), once shown.</summary>
         static string Shown(string words)
         {
@@ -227,6 +248,23 @@ namespace Game.Tests
             Assert.Equal(4010, guide.m_FocusObjDic["SpecialBonus"].GetComponent<UIPanel>().depth);
             UnityEngine.Object.FindObjectOfType<DownBarManager>().ClickSpecialBonusBtn();
             Assert.Equal("StepSB-CollectCoinWaiting", lobbyIntro.CurrentStep.m_Name);
+        }
+
+        [Fact]
+        public void BirthdayAskedAtTheStartHoldsTheQueueUntilItsWindowCloses()
+        {
+            var enter = server.CmdHandlers["ENTER_MAIN_LOBBY"];
+            server.CmdHandlers["ENTER_MAIN_LOBBY"] = (p, d) => { var r = enter(p, d); r["loading_order"].AsArray().Insert(0, "SET_BIRTHDAY"); return r; };
+            Boot();
+            // No birthday set: the lucky-day window opens first, and the daily bonus waits for it.
+            LuckyDayWindow window = null;
+            Assert.True(TestHost.Wait(() => (window = UnityEngine.Object.FindObjectOfType<LuckyDayWindow>()) != null));
+            EngineHost.RunFrames(120);
+            Assert.Equal(LobbyHost.LobbyState.SET_BIRTHDAY, LobbyHost.MonoRef.GetLobbyState());
+            Assert.Null(GameObject.Find("DAILY_BONUS_MESSAGE_VER2"));
+            window.ClickClose();
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null));
+            Assert.Equal(LobbyHost.LobbyState.DAILY_BONUS, LobbyHost.MonoRef.GetLobbyState());
         }
 
         [Fact]

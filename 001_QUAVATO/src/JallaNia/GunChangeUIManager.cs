@@ -309,8 +309,8 @@ namespace JallaNia
 
             // The icon at index 0 is written over as the array shifts left. This keeps a reference
             // to it so it can be placed in the last slot.
-            GameObject _tempGO = IconList[1];
-            GameObject _tempTimeGO = IconTimeList[1];
+            GameObject _tempGO = IconList[0];
+            GameObject _tempTimeGO = IconTimeList[0];
 
             for (int i = 0; i < IconList.Length; i++)
             {
@@ -383,8 +383,8 @@ namespace JallaNia
 
             _IsClickBtn = true;
 
-            GameObject _tempGO = IconList[IconList.Length -2];
-            GameObject _tempTimeGO = IconTimeList[IconTimeList.Length - 2];
+            GameObject _tempGO = IconList[IconList.Length -1];
+            GameObject _tempTimeGO = IconTimeList[IconTimeList.Length - 1];
 
             // Walks from the end, so each icon is copied one slot right before the slot it came
             // from is overwritten.
@@ -818,7 +818,7 @@ namespace JallaNia
             m_WeaponSaleInfo = BuyCtrl.Instance.GetFHWeaponSaleInfo();
 
             //若伺服器無回傳資料 起始資料預設為ArkSalesInfo.product_content = null
-            if (m_WeaponSaleInfo.product_content == null)
+            if (m_WeaponSaleInfo == null || m_WeaponSaleInfo.product_content == null)
             {
                 Debug.LogError("m_WeaponSaleInfo.product_content  is null!");
             }
@@ -1245,8 +1245,19 @@ namespace JallaNia
                 _WeaponSaleInfo = BuyCtrl.Instance.GetFHWeaponSaleInfo();
                 if (_WeaponSaleInfo != null)
                 {
-                    // Reads left_time from the stored sale info, not from the reply fetched just
-                    // above.
+                    // The reply fetched just above replaces the stored sale info and its list.
+                    m_WeaponSaleInfo = _WeaponSaleInfo;
+                    if (m_WeaponSaleInfo.product_content != null)
+                    {
+                        m_WeaponSaleInfoList = new List<WeaponSaleInfoStruct>();
+                        for (int i = 0; i < m_WeaponSaleInfo.product_content.Length; i++)
+                        {
+                            WeaponSaleInfoStruct _tempData = new WeaponSaleInfoStruct();
+                            _tempData.gunID = int.Parse(m_WeaponSaleInfo.product_content[i].m_sWeaponID);
+                            _tempData.ProductContentInfo = m_WeaponSaleInfo.product_content[i];
+                            m_WeaponSaleInfoList.Add(_tempData);
+                        }
+                    }
                     float _WeaponSaleInfoLeftTime = (float)m_WeaponSaleInfo.left_time;
                     if (_WeaponSaleInfoLeftTime > 0)
                     {

@@ -81,8 +81,11 @@ namespace JallaNia
         {
             SkillCardLevel = string.Empty;
             // m_GunManager is only set after OnFinishChangeWeapon. If this runs before the gun has
-            // loaded, the call has nothing to act on.
-            m_GunManager.CloseGunEffect();
+            // loaded, the call is skipped.
+            if (m_GunManager != null)
+            {
+                m_GunManager.CloseGunEffect();
+            }
             m_GunManager = null;
 
             m_Timer = null;
@@ -92,7 +95,7 @@ namespace JallaNia
                 FishMaintainer.Instance.TransparentSpecialFish(false);
             }
             // 持續時間播放的音效, 要移除
-            AudioManager.Instance.StopSound("drill_ready_other");
+            AudioManager.Instance.StopSound(m_IsPlayerSelf ? "drill_ready" : "drill_ready_other");
 
             HideDeclaredBoard(true);
 
