@@ -41,9 +41,10 @@ namespace Game.Tests
             }
         }
 
-        // A shot at the gate's bet that fills the pool to the server's hit wins it: credited once on the server, its award board shows
-        // the win, and the winners' list (asked after the win, shown by the banner's tap) lists it with the winner's level and coins
-        // (its row's taps open, close and reopen the winner's board); a second win's board (the pooled one again) ends too.
+        // A shot at the gate's bet that fills the pool to the server's hit wins it: credited once on the server, its award board counts
+        // the win up from zero, and the winners' list (asked after the win, shown by the banner's tap) lists it with the winner's level and coins
+        // (its row's taps open, close and reopen the winner's board); a second win's board (the pooled one again) counts up
+        // from zero and ends too.
         [Fact]
         public void ShotFillingThePoolToTheServersHitWinsTheJackpotAndTheWinnersListShowsIt()
         {
@@ -62,7 +63,9 @@ namespace Game.Tests
                 TapSea();
                 JackpotWinner board = null;
                 Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
-                Assert.True(TestHost.Wait(() => TestHost.Field<Text>(board, "m_AwardText").text == pool.ToString("N0"), 3000), "the count-up to the win"); // counts up from zero
+                Func<Text, double, bool> countsFromZero = (award, win) => double.Parse(award.text, System.Globalization.NumberStyles.Number) < win / 2
+                    && TestHost.Wait(() => award.text == win.ToString("N0"), 3000);
+                Assert.True(countsFromZero(TestHost.Field<Text>(board, "m_AwardText"), pool), "the count-up to the win");
                 Assert.Equal(coin - 200 + pool, run.Me.Coin);
                 Assert.Equal(1000000, run.Server.FishJackpot);
                 JackpotListBox first = TestHost.Field<JackpotListBox>(jp, "m_FirstBox");
@@ -89,37 +92,14 @@ namespace Game.Tests
                 TestHost.Field<GridLayoutGroup>(jp, "m_Grid").GetComponentInChildren<JackpotListBox>().OnClickBox(); // the second row's tap: its own winner
                 Assert.True(TestHost.Wait(() => shown() == ("Rival", "7,000", "9")), "the second winner's board: " + shown());
 
-                // A second win at the table: its board (the pooled one again) ends on its collect too and counts into the seat.
+                // A second win at the table: its board (the pooled one again) counts up from zero, ends on its collect too and counts into the seat.
                 run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
+                pool = run.Server.FishJackpot + 2;
                 TapSea();
                 Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == 3 && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the second board");
+                Assert.True(countsFromZero(TestHost.Field<Text>(board, "m_AwardText"), pool), "the second count-up");
                 board.OnGetClick();
                 Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotWinner>() == null && seat.GetUiMoney() == run.Me.Coin, 3000), "the seat's money: " + seat.GetUiMoney());
-            }
-        }
-
-        // The award board counts the win up from zero (not shown whole at once), the pooled board of a second win too.
-        [Fact]
-        public void JackpotAwardBoardCountsTheWinUpFromZero()
-        {
-            using (var run = new FishRun("normal"))
-            {
-                var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
-                PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
-                Assert.True(TestHost.Wait(() => !TestHost.Field<GameObject>(jp, "m_DisableObj").activeSelf));
-                for (int win = 1; win <= 2; win++)
-                {
-                    run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
-                    double pool = run.Server.FishJackpot + 2;
-                    TapSea();
-                    JackpotWinner board = null;
-                    Assert.True(TestHost.Wait(() => run.Server.FishJackpotWins.Count == win && (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
-                    Text award = TestHost.Field<Text>(board, "m_AwardText");
-                    Assert.True(double.Parse(award.text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture) < pool / 2, "the count's start: " + award.text);
-                    Assert.True(TestHost.Wait(() => award.text == pool.ToString("N0"), 3000), "the count's end: " + award.text);
-                    board.OnGetClick();
-                    Assert.True(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotWinner>() == null, 3000));
-                }
             }
         }
 

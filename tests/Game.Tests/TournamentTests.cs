@@ -379,11 +379,8 @@ namespace Game.Tests
             Assert.True(Wait(() => Find<League.LGIngameRacingWindow>() == null));
         }
 
-        // A player on a team of the running group competition (he opened its page from the top bar's event window) is told of
-        // it at the game's next start: the lobby's start-up (its GROUP_COMPETITION work, after the day's dice are rolled) shows
-        // the announcement, which names the player's team, and its button opens the event window on the competition's page.
-        [Fact]
-        public void GroupCompetitionAnnouncementNamesTheTeamAndOpensItsPage()
+        /// <summary>Boots to the lobby, and the top bar's event window's group competition item opens its page.</summary>
+        void OpenGroupCompetitionPage()
         {
             log = TestHost.CatchLog();
             server = TestHost.BootToLobby();
@@ -392,6 +389,15 @@ namespace Game.Tests
             Assert.True(Wait(() => item() != null));
             item().ClickMenuItem();
             Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
+        }
+
+        // A player on a team of the running group competition (he opened its page from the top bar's event window) is told of
+        // it at the game's next start: the lobby's start-up (its GROUP_COMPETITION work, after the day's dice are rolled) shows
+        // the announcement, which names the player's team, and its button opens the event window on the competition's page.
+        [Fact]
+        public void GroupCompetitionAnnouncementNamesTheTeamAndOpensItsPage()
+        {
+            OpenGroupCompetitionPage();
             Assert.Null(Find<GroupCompetitionAnnouncement>());
             Assert.True(Start.Program.Run("lobby"), log.ToString()); // the game started again (the saved login signs in by itself)
             GroupCompetitionAnnouncement popup = null;
@@ -410,13 +416,7 @@ namespace Game.Tests
         [Fact]
         public void GroupCompetitionAnnouncementWithoutDataLetsTheLobbysStartUpGoOn()
         {
-            log = TestHost.CatchLog();
-            server = TestHost.BootToLobby();
-            Find<TopBarManager>().PopupEventWindow();
-            Func<SolleZa.EventSystemEventMenuItem> item = () => UnityEngine.Object.FindObjectsOfType<SolleZa.EventSystemEventMenuItem>().SingleOrDefault(m => m.GetData.sCmd == "group_competition");
-            Assert.True(Wait(() => item() != null));
-            item().ClickMenuItem();
-            Assert.True(Wait(() => Find<EventSystem_GroupCompetitionMainPage>() != null), log.ToString());
+            OpenGroupCompetitionPage();
             bool asked = false;
             server.CmdHandlers["GET_GROUP_COMPETITION_RANK"] = (p, d) => { asked = true; return new System.Text.Json.Nodes.JsonObject { ["data"] = new System.Text.Json.Nodes.JsonArray() }; };
             DragonCtrl.s_bIsGroupCompetitionAlreadyPopUp = false; // the game started again: a new process (the flag is one per process)
