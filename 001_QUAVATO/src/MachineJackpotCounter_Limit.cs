@@ -18,6 +18,7 @@ public class MachineJackpotCounter_Limit : MachineJackpotCounter_Base
 	void OnDisable()
 	{
 		DeRegisterEvent();
+		m_isLimitCount = false;
 	}
 	
 	void RegisterEvent()
@@ -34,7 +35,8 @@ public class MachineJackpotCounter_Limit : MachineJackpotCounter_Base
 	{
 		base.SetJackpotCounter (vData);
 
-        // Only LIMIT jackpots start the once-a-second countdown, and only once per component.
+        // Only LIMIT jackpots start the once-a-second countdown, and only once while enabled
+        // (OnDisable, which stops it, clears the flag).
         if (vData.m_EventType == JackpotEvent.LIMIT)
         {
 			if( !m_isLimitCount )
