@@ -68,6 +68,7 @@ public class MemberManager : MonoBehaviour
 	{
 		m_MemberTab = _MemberTab;
 		EnableMemberGroup(false);
+		GetCanUseInviteReward();
 	}
 
 	public void EnableMemberGroup(bool enable)
@@ -79,8 +80,8 @@ public class MemberManager : MonoBehaviour
 
 	public void ShowWindow()
 	{
-		// Only the first show requests data and shows loading. Later shows just reactivate the
-		// root without refetching.
+		// Only the first show, or the first one after a failed fetch, requests data and shows
+		// loading. Later shows just reactivate the root without refetching.
 		if (!m_isShowBefore) {
 			ShowLoading (true);
 			m_isShowBefore = true;
@@ -187,10 +188,15 @@ public class MemberManager : MonoBehaviour
 	private void GetRemommendInfoCallback(string arkType, ArkClient.ResultStatus status, JSON arkData, string sn, Ark.ArkConnModule connModule, JSON extraLocalData)
 	{
 		bool bError = CheckAndShowError (status, arkData, sn, connModule, extraLocalData, CMD.GET_RECOMMEND_INFO);
+		ShowLoading (false);
+		if (bError) {
+			m_isShowBefore = false;
+		}
 
 		if (!bError) {
 			JSON receiveData = arkData.ToJSON ("data");
 			if (receiveData.fields.Count == 0) {
+				m_isShowBefore = false;
 				return;
 			}
 
@@ -249,8 +255,7 @@ public class MemberManager : MonoBehaviour
 
 
 
-			// Loading is cleared here only after a successful reply with data. The early return
-			// above leaves it as it is.
+			// Loading is also cleared at the top of this callback, whatever the reply.
 			ShowLoading (false);
 		}
 	}
@@ -447,6 +452,7 @@ public class MemberManager : MonoBehaviour
 		m_MemberRewardButton.gameObject.GetComponentInChildren<UILabel> (true).text = MultLang.GetText (Txt.ALREADY_COLLECTED);
 
 		bool bError = CheckAndShowError (status, arkData, sn, connModule, extraLocalData, CMD.COLLECT_MEMBER_REWARD);
+		ShowLoading (false);
 		if (!bError) {
 			JSON receiveData = arkData.ToJSON ("data");
 			if (receiveData == null || receiveData.fields.Count == 0) {
