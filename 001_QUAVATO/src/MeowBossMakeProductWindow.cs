@@ -80,6 +80,13 @@ public class MeowBossMakeProductWindow : MonoBehaviour
             m_ValueLabel.text = m_Data.m_iMaxUnit.ToString();
             _sValue = m_Data.m_iMaxUnit.ToString();
         }
+        else if (m_iValue < 0)
+        {
+            m_iValue = 1;
+            m_ValueInputBox.value = "1";
+            m_ValueLabel.text = "1";
+            _sValue = "1";
+        }
 
         // Totals are amount times unit price, e.g. 3 units at 500 gems shows "1,500"; N0 rounds
         // off any decimals.
