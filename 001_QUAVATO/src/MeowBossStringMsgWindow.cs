@@ -29,13 +29,14 @@ public class MeowBossStringMsgWindow : MonoBehaviour
 
     public void ClickConfirmBtn()
     {
-        if (OnClickConfirmBtn != null)
-        {
-            OnClickConfirmBtn.Invoke();
-        }
-        // Invoked before hiding, so a callback that reopens this window has its new callback
-        // cleared right after.
+        Action callback = OnClickConfirmBtn;
+        // Hidden and cleared before invoking, so a callback that reopens this window keeps its new callback
+        // and stays shown.
         gameObject.SetActive(false);
         OnClickConfirmBtn = null;
+        if (callback != null)
+        {
+            callback.Invoke();
+        }
     }
 }
