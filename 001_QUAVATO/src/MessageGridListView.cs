@@ -138,6 +138,10 @@ public class MessageGridListView : MonoBehaviour
     {
         bool isNoMessage = _DataList == null || _DataList.Count == 0;
         m_NoMessageLabel.gameObject.SetActive(isNoMessage);
+        if (_DataList == null)
+        {
+            _DataList = new List<PlayerMessageListData>();
+        }
 
         m_ItemAry = new GameObject[_DataList.Count];
         if (m_Panel != null)
