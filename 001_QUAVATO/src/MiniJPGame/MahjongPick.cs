@@ -102,13 +102,17 @@ namespace MiniJPGame
 
         public void InitMahjongPosition()
         {
+            foreach (GameObject oldGO in m_mahjongGOList)
+            {
+                if (oldGO != null)
+                    Destroy(oldGO);
+            }
             m_mahjongGOList.Clear();
             gameObject.SetActive(true);
             // Put mahjong on the desk.
             for (int i = 0; i < MAHJONG_COUNT; i++)
             {
-                // Every call adds a new set of tiles without destroying earlier ones, as only the
-                // list is cleared.
+                // Every call adds a new set of tiles after the earlier ones have been destroyed.
                 GameObject mahjongGO = Instantiate(m_mahjongPrefab);
                 mahjongGO.transform.parent = transform;
                 mahjongGO.transform.localPosition = LocalPosition(i);
