@@ -714,9 +714,11 @@ namespace MiniJPGame
             m_CollectPanel.gameObject.SetActive(false);
             m_PickControll.gameObject.SetActive(false);
             m_PostviewPerform.gameObject.SetActive(false);
-            // m_TopBarJP is set only in InitUI; unlike in OpenTheDoor, there is no null check
-            // here.
-            m_TopBarJP.ForcedClose();
+            // m_TopBarJP is set only in InitUI, so it is checked for null as in OpenTheDoor.
+            if (m_TopBarJP != null)
+            {
+                m_TopBarJP.ForcedClose();
+            }
 
             yield return new WaitForSeconds(3);
             ClickCancelButton();
