@@ -18,20 +18,22 @@ namespace MiniJPGame{
         public Vector3[] m_Block4Pos;
 
         private TweenScale m_ts;
+        private string m_Block4Format;
         public delegate void ClickStart();
         public static event ClickStart OnClickStart;
         public void Start(){
             m_ts = GetComponent<TweenScale>();
         }
         public void EnterScene(double _ingotBonus, double _fuBonus){
-            // The label text is used as a format string and then overwritten, so a second call
+            // The Block1 label text is used as a format string and then overwritten, so a second call
             // finds no placeholders left.
             string _Block1Str = m_Block1Label.text;
             // The blank run fills the first placeholder, seemingly to leave space for the tile
             // graphic placed by SetLayerPosition.
             m_Block1Label.text = string.Format(_Block1Str, "       ");
 
-            string _Block4Str = m_Block4Label.text;
+            if (m_Block4Format == null) m_Block4Format = m_Block4Label.text;
+            string _Block4Str = m_Block4Format;
             m_Block4Label.text = string.Format(_Block4Str, _ingotBonus.ToString("N0"), _fuBonus.ToString("N0"));
             SetLayerPosition(); 
             StartCoroutine(ShowAnima());
