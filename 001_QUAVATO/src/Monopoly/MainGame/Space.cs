@@ -306,8 +306,8 @@ namespace Monopoly.MainGame
                             m_ItemObj = Instantiate(itemObj, m_ItemTrans).GetComponent<Items.ItemObjCtrl>();
                             if (m_ItemObj != null)
                             {
-                                // InitObject deactivates the item on every SetUI; only this
-                                // creation path turns it back on.
+                                // InitObject deactivates the item on every SetUI; this creation
+                                // path and the reuse path below turn it back on.
                                 m_ItemObj.gameObject.SetActive(true);
                                 // Reset the local transform so the instance sits exactly on
                                 // m_ItemTrans whatever the prefab's own transform is.
@@ -317,6 +317,11 @@ namespace Monopoly.MainGame
                                 m_ItemObj.SetItem(m_SpaceInfo.itemInfo.m_StaticData, m_SpaceInfo.itemInfo.m_DynamicData, Items.ItemObjCtrl.ClickEvent.DoNothing, false, null, true);
                             }
                         }
+                    }
+                    else
+                    {
+                        m_ItemObj.gameObject.SetActive(true);
+                        m_ItemObj.SetItem(m_SpaceInfo.itemInfo.m_StaticData, m_SpaceInfo.itemInfo.m_DynamicData, Items.ItemObjCtrl.ClickEvent.DoNothing, false, null, true);
                     }
                     m_bIsExistFeatureObj = true;
                     break;
