@@ -35,9 +35,9 @@ public class MultiSpriteFlicker : MonoBehaviour
 			}
 
 			m_Color.Add(color);
-			// The restore colours start as all-zero colours. They are only filled in once
+			// The restore colours start as the default colours. They are updated whenever
 			// Transparent runs.
-			m_TmpColor.Add(new Color());
+			m_TmpColor.Add(color);
 		}
 	}
 
