@@ -108,9 +108,9 @@ public class MultipleChoiseManager : MonoBehaviour {
 	//初始化選項
 	public bool AssignMultipleChoiseInfo( bool[] _AssignInfo)
 	{
-		// Size is checked against m_ButtonObjList, so buttons added with AddItemIntoList make
-		// every array assignment fail; e.g. 3 listed + 1 added needs 3 entries, not 4.
-		if( _AssignInfo.Length == m_ButtonObjList.Count)
+		// Size is checked against m_ButtonBoolList, so buttons added with AddItemIntoList
+		// count too; e.g. 3 listed + 1 added needs 4 entries.
+		if( _AssignInfo.Length == m_ButtonBoolList.Count)
 		{
 			for( int i = 0; i < _AssignInfo.Length; ++i)
 			{
@@ -155,9 +155,9 @@ public class MultipleChoiseManager : MonoBehaviour {
 	//清空
 	public void CleanAll()
 	{
-		bool[] _bAssignInfo = new bool[ m_ButtonObjList.Count];
+		bool[] _bAssignInfo = new bool[ m_ButtonBoolList.Count];
 
-		for( int i = 0; i < m_ButtonObjList.Count; ++i)
+		for( int i = 0; i < m_ButtonBoolList.Count; ++i)
 		{
 			_bAssignInfo[i] = false;
 		}
