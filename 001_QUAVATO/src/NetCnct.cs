@@ -1773,8 +1773,9 @@ public class NetCnct
                 else
                 {
                     // Only a transport error together with a server-side or unknown HTTP status is
-                    // retried silently. Other failures go straight to the message path.
-                    if (!string.IsNullOrEmpty(www.getConn().error) && bIsHttpServerError)
+                    // retried silently. Other failures, a missing request among them, go straight to the
+                    // message path.
+                    if (www != null && !string.IsNullOrEmpty(www.getConn().error) && bIsHttpServerError)
                     {
                         HandleResendAndReconnect(cmdData, sSN, status, www);
                     }
