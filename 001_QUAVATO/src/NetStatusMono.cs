@@ -70,14 +70,17 @@ public class NetStatusMono : MonoBehaviour  {
 
 		if(m_TextTweenAlphaAry != null )
 		{	
-			m_TextLabelRoot.gameObject.SetActive(bIsShow);
+			if(bIsShow)
+			{
+				m_TextLabelRoot.gameObject.SetActive(true);
+			}
 
 			for(int i = 0 ; i < m_TextTweenAlphaAry.Length ; ++i)
 			{
 				if(bIsShow)
 				{
-					// Forward fades in and reverse fades out; the objects are toggled active
-					// before the tween plays.
+					// Forward fades in and reverse fades out; the objects are activated
+					// before the fade-in plays.
 					m_TextTweenAlphaAry[i].PlayForward();
 				}
 				else
@@ -98,10 +101,9 @@ public class NetStatusMono : MonoBehaviour  {
 
 		if(m_BGTweenAlpha != null)
 		{
-			m_BGTweenAlpha.gameObject.SetActive(bIsShow);
-
 			if(bIsShow)
 			{
+				m_BGTweenAlpha.gameObject.SetActive(true);
 				m_BGTweenAlpha.PlayForward();
 			}
 			else
