@@ -320,6 +320,10 @@ public class NewTutorialMono : MonoBehaviour {
     /// </summary>
     void StepCallback(string strCallbackStepName) {
 
+        if (m_iNowSubStep == -1) {
+            return;
+        }
+
         if (m_NowSubSteps != null) {
             for (int i = 0; i < m_NowSubSteps.Length; i++) {
                 m_NowSubSteps[i].CancleForcusObj();
