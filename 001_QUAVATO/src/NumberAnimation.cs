@@ -256,6 +256,10 @@ public partial class NumberAnimation : MonoBehaviour {
 				m_dTargetNumber = m_dCurrentNumber;
 
             CancelInvoke ("NumberAnimationStart");
+
+            // The looping update clip stops with the count.
+            if (m_UpdateAudioObj != null)
+                m_UpdateAudioObj.GetComponent<AudioSource>().Stop();
 		}
 	}
 
@@ -376,6 +380,8 @@ public partial class NumberAnimation : MonoBehaviour {
                 Event_CountFinished(this);
 		}
         
+        PlayAudio(bIsStop);
+
         // Runs on every tick, including the finishing one, so the label ends on the exact target.
         SetNumberLabel();
     }
@@ -391,10 +397,10 @@ public partial class NumberAnimation : MonoBehaviour {
                 // not restart it from the beginning.
                 if (!m_FinishAudioObj.GetComponent<AudioSource>().isPlaying)
                     m_FinishAudioObj.GetComponent<AudioSource>().Play();
-
-                if (m_UpdateAudioObj != null)
-                    m_UpdateAudioObj.GetComponent<AudioSource>().Stop();
             }
+
+            if (m_UpdateAudioObj != null)
+                m_UpdateAudioObj.GetComponent<AudioSource>().Stop();
         }
         else     
         {
@@ -402,7 +408,7 @@ public partial class NumberAnimation : MonoBehaviour {
             {
                 if (!m_UpdateAudioObj.GetComponent<AudioSource>().isPlaying)
                 {
-                    // The update clip loops until the finish branch stops it.
+                    // The update clip loops until the count finishes or SetAnimation(false) cancels it.
                     m_UpdateAudioObj.GetComponent<AudioSource>().loop = true;
                     m_UpdateAudioObj.GetComponent<AudioSource>().Play();
                 }

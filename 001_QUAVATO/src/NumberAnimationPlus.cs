@@ -351,6 +351,8 @@ public class NumberAnimationPlus : MonoBehaviour {
             m_iNowCountTime = 0;
         }
 
+        PlayAudio(bIsStop);
+
         // Runs on every tick, including the finishing one, so the label and icon end on the exact
         // target.
         SetNumberLabel();
