@@ -62,6 +62,7 @@ public class NumberAnimationCurve : MonoBehaviour
 		// Sets all three values so a later Play(double) starts from this number, and disables the
 		// component to stop any running count.
 		m_dForm = m_dTo = m_dCurrentNumber = dNumber;
+		m_dDistance = 0;
 		m_ActionLabel.text = GetNumerStr(dNumber);
 		this.enabled = false;
 	}
