@@ -203,7 +203,7 @@ namespace OceanKing
         
         /// <summary>
         /// Returns server ids of moving, plain fish whose world position lies within blast_area of
-        /// the world origin. Leaving fish and other crab features are skipped.
+        /// the crab. Leaving fish and other crab features are skipped.
         /// </summary>
         public List<int> ExplosionHitFishes()
         {
@@ -229,7 +229,7 @@ namespace OceanKing
                 if (FishController.SubType != Fish2D.enumFishSubType.enumFish)
                     continue;
 
-                float target_counter = temp.transform.position.magnitude;
+                float target_counter = Vector3.Distance(temp.transform.position, GetFishGameObject().transform.position);
                 if (target_counter < blast_area)
                 {
                     iListID.Add(FishController.sid);
