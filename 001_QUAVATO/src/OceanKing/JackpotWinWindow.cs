@@ -30,6 +30,7 @@ namespace OceanKing
         public void Show(double dWin)
         {
             m_NumberAnimationCurve.SetNumber(0);
+            double dPrevWin = m_dWin;
             m_dWin = dWin;
 
             m_CollectBtn.SetActive(false);
@@ -45,6 +46,8 @@ namespace OceanKing
             if (m_CoroutineWaitFinish != null)
             {
                 StopCoroutine(m_CoroutineWaitFinish);
+                // Pays out the earlier collected win that the stopped WaitFinish had not dropped yet.
+                OceanKing_DropItemSystem.Instance.DropCoins(Vector3.zero, PlayerInfoManager.Instance.m_iPlayerBet, false, PlayerInfoManager.Instance.m_iSeatID, dPrevWin, true);
             }
             m_CoroutineWaitFinish = null;
         }
@@ -105,6 +108,7 @@ namespace OceanKing
             {
                 StopCoroutine(m_CoroutineWaitFinish);
             }
+            m_CoroutineWaitFinish = null;
 
             m_JpWindow.SetActive(false);
             gameObject.SetActive(false);
