@@ -555,9 +555,9 @@ namespace OceanKing
 		public void ReleaseFeatureBySeatID(int iSeat)
 		{
 			// End never removes entries synchronously when the object exists, so the enumeration
-			// stays valid. For a missing object, End removes the entry during the foreach, and the
-			// next MoveNext throws InvalidOperationException.
-			foreach(KeyValuePair<string,int> seat_pair in m_feature_seat)
+			// stays valid. For a missing object, End removes the entry during the foreach, which is
+			// why the loop walks a copy of the map.
+			foreach(KeyValuePair<string,int> seat_pair in new List<KeyValuePair<string,int>>(m_feature_seat))
 			{
 				if(seat_pair.Value == iSeat)
 				{
