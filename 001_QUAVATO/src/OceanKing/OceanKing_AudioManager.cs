@@ -181,6 +181,7 @@ namespace OceanKing
 		public void SyncMute(bool bMute)
 		{
 			m_bIsMute = bMute;
+			m_bIsSystemMute = bMute;
 
 			for(int i = 0; i < m_Sound_AudioSources.Length; i++)
 			{
