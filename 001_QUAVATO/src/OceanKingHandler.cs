@@ -762,7 +762,7 @@ public class OceanKingHandler : MonoBehaviour
 			{
 				m_HitFishs.Clear();
 				int randomFish = 0;
-				randomFish  = UnityEngine.Random.Range(0, dieFishList.Count -1);
+				randomFish  = UnityEngine.Random.Range(0, dieFishList.Count);
 				m_HitFishs.Add(dieFishList[randomFish]);
 			}
 			#endregion
