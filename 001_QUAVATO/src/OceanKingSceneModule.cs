@@ -323,14 +323,16 @@ public class OceanKingSceneModule : MonoBehaviour {
 
     public void SceneAlarm(int id)
     {
-        if (id > SceneAlarmPrefab.Length)
+        if (SceneAlarmPrefab == null || id >= SceneAlarmPrefab.Length)
         {
             Debug.LogWarning("[SceneModule] The id is out of range in scene alarm prefab array");
+            return;
         }
 
         if (SceneAlarmPrefab[id] == null)
         {
             Debug.LogWarning("[SceneModule] The scene alarm prefab is not exist. (Assign null)");
+            return;
         }
 
         m_BubbleTransitionEffectGO = GameObject.Instantiate(SceneAlarmPrefab[id]) as GameObject;
