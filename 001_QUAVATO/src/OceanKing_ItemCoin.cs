@@ -63,12 +63,12 @@ public class OceanKing_ItemCoin : MonoBehaviour
         {
             // t is eased with a sine, fast at the start and slowing near the seat.
             dt += Time.deltaTime;
-            t = dt / coin_flying_duration;
+            t = Mathf.Clamp01(dt / coin_flying_duration);
             t = Mathf.Sin(t * Mathf.PI * 0.5f);
             float x = Mathf.Lerp(drop_pos.x, collect_pos.x, t);
             float y = Mathf.Lerp(drop_pos.y, collect_pos.y, t);
             this.transform.position = new Vector3(x, y, 0);
-            if (t / coin_flying_duration > 1.0f)
+            if (dt >= coin_flying_duration)
             {
                 isCollectMove = false;
                 t = 0;
