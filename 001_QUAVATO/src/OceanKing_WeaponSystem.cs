@@ -317,9 +317,9 @@ public class OceanKing_WeaponSystem : MonoBehaviour
 
     private void UpdateLockState()
     {
-        // The loop stops at the first seat with no lock target, so a null entry hides every seat
-        // after it. A target set on seat 2 is not updated while seat 0 is empty.
-        for (int i = 0; i < m_LockFish.Count && m_LockFish[i] != null; ++i)
+        // Every seat is visited. A seat with no lock target is skipped, and a seat whose target
+        // is no longer hittable has its lock closed.
+        for (int i = 0; i < m_LockFish.Count; ++i)
         {
             if (m_LockFish[i] != null && m_LockFish[i].GetComponent<Collider2D>().enabled)
             {
@@ -340,10 +340,11 @@ public class OceanKing_WeaponSystem : MonoBehaviour
                 int local_Y = (int)ajustPos.y;
                 // The shot fires only while the lock is armed (a positive delay) and the delay has
                 // passed since m_fLastTime. CloseLockWeapon sets the delay to -1, which disarms
-                // the lock. m_fLastTime is never moved forward here, so once the delay has passed
-                // this fires on every FixedUpdate tick.
+                // the lock. m_fLastTime is moved forward on each shot, so this fires once per
+                // delay interval.
                 if (OnShootEvent != null && m_fLockDelayTime[i] > 0 && Time.time - m_fLastTime[i] > m_fLockDelayTime[i])
                 {
+                    m_fLastTime[i] = Time.time;
                     // The weapon type, bullet type and seat are taken from the local player, not
                     // from seat i. Whichever seat is being processed, the report goes out as the
                     // local player's lock shot.
@@ -351,7 +352,7 @@ public class OceanKing_WeaponSystem : MonoBehaviour
                     Debug.Log("Lock Weapon is shooting", Debug.PrintLevel.all);
                 }
             }
-            else
+            else if (m_LockFish[i] != null)
             {
                 CloseLockWeapon(i);
             }
