@@ -78,9 +78,9 @@ public class PKTourContestTopBarLeftButton : MonoBehaviour
 				
 				m_FinishButtonGO.transform.localScale = Vector3.Lerp(curScale, tarScale, m_fCountingTime / m_fIntervalTime);
 				// The magnitude test compares two constant vectors and is never below 0.01, so the
-				// loop ends on the time test; a frame step that jumps past the interval by more
-				// than 0.01 keeps the Lerp clamped at the target until it does.
-				if(Mathf.Abs(m_fIntervalTime - m_fCountingTime) < 0.01f || (curScale - tarScale).magnitude < 0.01f)
+				// loop ends on the time test, once the counted time is within 0.01 of the interval
+				// or past it.
+				if(m_fCountingTime > m_fIntervalTime - 0.01f || (curScale - tarScale).magnitude < 0.01f)
 				{
 					m_FinishButtonGO.transform.localScale = tarScale;
 					
@@ -136,7 +136,7 @@ public class PKTourContestTopBarLeftButton : MonoBehaviour
 				Vector3 tarScale = new Vector3(1.0f, 1.0f, 1.0f);
 				
 				m_FinishButtonGO.transform.localScale = Vector3.Lerp(curScale, tarScale, m_fCountingTime / m_fIntervalTime);
-				if(Mathf.Abs(m_fIntervalTime - m_fCountingTime) < 0.01f || (curScale - tarScale).magnitude < 0.01f)
+				if(m_fCountingTime > m_fIntervalTime - 0.01f || (curScale - tarScale).magnitude < 0.01f)
 				{
 					m_FinishButtonGO.transform.localScale = tarScale;
 					m_FinishButtonParticle.SetActive(true);
