@@ -896,6 +896,10 @@ namespace PKTournament
             JSON dataJson = arkData.ToJSON("data");
             if (iStatusCode != 0 || dataJson == null)
             {
+                if (m_UpdateBattleStatusTimeOutCoroutine != null)
+                {
+                    StopCoroutine(m_UpdateBattleStatusTimeOutCoroutine);
+                }
                 HandleErrorStatus(iStatusCode, sStatusMsg);
                 Debug.LogError("伺服器回傳異常,跳錯誤or返回大廳-" + sStatusMsg);
                 Debug.LogError("[ReqGetBattleStatusCallback] Server Response Error :" + iStatusCode + ", dataJson : " + dataJson);
@@ -1226,9 +1230,12 @@ namespace PKTournament
             ShowLoadingCircle(false);
 
 
-            // Every error clears the battle id and the getting-result flag. Code that runs after
-            // this uses the cleared values.
-            m_strBattleID = null;
+            // Every error clears the getting-result flag. Every error except 809 and 806 clears
+            // the battle id, which those two still need to ask for the result again.
+            if (iCode != 809 && iCode != 806)
+            {
+                m_strBattleID = null;
+            }
             m_bIsGettingBattleResult = false;
 
             //錯誤訊息
