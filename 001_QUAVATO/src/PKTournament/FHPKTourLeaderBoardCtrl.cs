@@ -41,8 +41,13 @@ namespace PKTournament
 
             m_EmptyTextGO.SetActive(false);
 
-            // Rows beyond the new data length are left as they were, so a shorter list after a
-            // longer one keeps the old extra rows visible.
+            // Rows beyond the new data length are closed, so a shorter list after a longer one
+            // shows no old extra rows.
+            for (int i = _leaderBoardPlayerData.Length; i < m_LeaderBoardItemList.Count; i++)
+            {
+                m_LeaderBoardItemList[i].Close();
+            }
+
             for (int i = 0; i < _leaderBoardPlayerData.Length; i++)
             {
                 if (i < m_LeaderBoardItemList.Count)
