@@ -201,9 +201,15 @@ namespace PKTournament
 
                         if (!string.IsNullOrEmpty(m_strCheckAppVersion))
                         {
-                            CheckAppVersion(m_strCheckAppVersion);
-                            // Hold here until the update window's callback sets m_bIsDone.
-                            m_WorkFlow = WorkFlow.Proccessing;
+                            if (CheckAppVersion(m_strCheckAppVersion))
+                            {
+                                GetNextFlow();
+                            }
+                            else
+                            {
+                                // Hold here until the update window's callback sets m_bIsDone.
+                                m_WorkFlow = WorkFlow.Proccessing;
+                            }
                         }
                         else
                         {
