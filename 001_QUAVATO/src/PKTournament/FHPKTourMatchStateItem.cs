@@ -152,6 +152,7 @@ namespace PKTournament
 
             // hide all state obj
             m_CupObj.SetActive(false);
+            m_ResultRewardObj.SetActive(false);
             // Message colour is set only in the lose paths and never reset, so a reused row keeps
             // the grey tint.
             m_ResultMsg.text = string.Empty;

@@ -144,6 +144,7 @@ namespace PKTournament
 			m_CurrentState = _state;
 			m_CurrentResultState = _resultState;
 			m_CupObj.SetActive(false);
+			m_ResultRewardObj.SetActive(false);
 			m_ResultMsg.text = string.Empty;
 
 			switch(m_CurrentState)
