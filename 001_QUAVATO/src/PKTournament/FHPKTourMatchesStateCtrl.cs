@@ -118,10 +118,11 @@ namespace PKTournament
             // delete match
             foreach (string strID in toDeleteIDArray)
             {
-                // The destroyed rows' keys stay in the dictionary, so a later update with the same
-                // ID finds a destroyed object.
+                // The destroyed rows' keys are removed from the dictionary, so a later update with
+                // the same ID creates a new row.
                 GameObject child = m_MatchStateItemData[strID];
                 GameObject.Destroy(child);
+                m_MatchStateItemData.Remove(strID);
             }
 
             if (_matchesData.Length == 0)
