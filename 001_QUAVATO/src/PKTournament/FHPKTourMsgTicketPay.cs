@@ -428,7 +428,7 @@ namespace PKTournament {
         /// <summary>
         /// With two extra rounds the frame is 774 wide and the rounds sit at x -235, 0 and 235.
         /// Otherwise it is 535 wide with two rounds at -120 and 120, and the third is hidden.
-        /// Nothing here reactivates the third one.
+        /// The two-round layout shows the third one again.
         /// </summary>
         private void WindowCtrl(int _entranceNum)
         {
@@ -440,6 +440,7 @@ namespace PKTournament {
                 this.m_RoundObjAry[0].transform.localPosition = new Vector3(-235f, -17.5f);
                 this.m_RoundObjAry[1].transform.localPosition = new Vector3(0f, -17.5f);
                 this.m_RoundObjAry[2].transform.localPosition = new Vector3(235f, -17.5f);
+                this.m_RoundObjAry[2].SetActive(true);
             }
             else
             {
