@@ -447,6 +447,11 @@ namespace PKTournament {
                         {
                             this.m_MsgPrefabList[index].transform.localScale = Vector3.one;
                         }
+                        PKTourMsgBase msgBase = this.m_MsgPrefabList[index].GetComponent<PKTourMsgBase>();
+                        if (msgBase != null)
+                        {
+                            msgBase.SetCloseInternalCallback(new MsgCallback(this.CloseCallback));
+                        }
                     }
                 }
                 this.MsgSetOpen((Msg) index, active, data, closeCallback);

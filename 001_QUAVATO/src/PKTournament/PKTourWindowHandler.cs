@@ -71,8 +71,8 @@ namespace PKTournament {
 		}
 
 		/// <summary>
-		/// Only windows already in the list get the internal close callback; windows loaded later
-		/// in TrySetActive are not wired here.
+		/// Windows already in the list get the internal close callback here; windows loaded later
+		/// get it in TrySetActive.
 		/// </summary>
 		private void SetupCloseCallback() {
 			for (int i = 0; i < m_MsgPrefabList.Length; i++) {
@@ -110,6 +110,9 @@ namespace PKTournament {
 						m_MsgPrefabList[msgType].transform.parent = m_MsgRoot;
 						m_MsgPrefabList[msgType].transform.localPosition = Vector3.zero;
 						m_MsgPrefabList[msgType].transform.localScale = Vector3.one;
+						if (m_MsgPrefabList[msgType].GetComponent<PKTourMsgBase>() != null) {
+							m_MsgPrefabList[msgType].GetComponent<PKTourMsgBase>().SetCloseInternalCallback(CloseCallback);
+						}
 					}
 				}
 				MsgSetOpen((Msg)msgType, active, data, closeCallback);
