@@ -276,6 +276,7 @@ namespace PKTournament
             if (!m_bIsInitPlayerData)
             {
                 UpdateMyInfo(_name, _thirdPartyID, _thirdPartyType, _strThirdPartyURL, _country, _vip);
+                SetMyScore(m_fPlayerTargetScore);
             }
 
             m_bIsInitPlayerData = true;
@@ -359,14 +360,13 @@ namespace PKTournament
                     m_fOpponentScore = dataJson.ToFloat("opponent_score");
                     UpdateOppoTopBar();
                     bool _opponent_done = dataJson.ToBoolean("opponent_done");
-                    // This checks the previous opponent_done flag before overwriting it, so the
-                    // opponent's done sign appears on the second finish message after the opponent
-                    // is done.
+                    // The opponent_done flag is stored first, so the opponent's done sign appears
+                    // on the first finish message that reports the opponent as done.
+                    m_bFinishRound = _opponent_done;
                     if(m_bFinishRound)
                     {
                         m_RGameState.ShowDoneSpinning();
                     }
-                    m_bFinishRound = _opponent_done;
                     m_FightingBar.FinishRound(m_bFinishRound);
                 }
             }    
