@@ -39,6 +39,9 @@ namespace PKTournament
         private FeatureSign m_CurFeatureSign;
         private FeatureSign m_CurFreeGameSign;
 
+        private Coroutine m_FeatureSlideOutRoutine;
+        private Coroutine m_FreeGameSlideOutRoutine;
+
         private enum Sound
         {
             OTHER_WIN = 6,
@@ -93,7 +96,9 @@ namespace PKTournament
                 // The slide-out is queued now with the stay time as a delay, so every win sign
                 // leaves by itself.
                 StartCoroutine(SlideInSign(targetSign));
-                StartCoroutine(SlideOutSign(targetSign, targetSign.m_fStayTime));
+                if (m_FeatureSlideOutRoutine != null)
+                    StopCoroutine(m_FeatureSlideOutRoutine);
+                m_FeatureSlideOutRoutine = StartCoroutine(SlideOutSign(targetSign, targetSign.m_fStayTime));
 
                 PKTourCtrl.Instance.PlaySound(PKTourDefine.SOUND.OTHER_WIN);
             }
@@ -111,6 +116,12 @@ namespace PKTournament
                 FeatureSign _targetSign = null;
                 m_FeatureSignDict.TryGetValue(FeatureSignType.FREE_GAME, out _targetSign);
 
+                if (m_FreeGameSlideOutRoutine != null)
+                {
+                    StopCoroutine(m_FreeGameSlideOutRoutine);
+                    m_FreeGameSlideOutRoutine = null;
+                }
+
                 m_CurFreeGameSign = _targetSign;
                 StartCoroutine(SlideInSign(m_CurFreeGameSign, true));
             }
@@ -119,7 +130,7 @@ namespace PKTournament
                 if (m_CurFreeGameSign == null)
                     return;
 
-                StartCoroutine(SlideOutSign(m_CurFreeGameSign, 0f, true));
+                m_FreeGameSlideOutRoutine = StartCoroutine(SlideOutSign(m_CurFreeGameSign, 0f, true));
                 // Cleared right away, even though the slide-out coroutine also clears it at its
                 // end, so a quick show again starts a new slide-in.
                 m_CurFreeGameSign = null;
@@ -168,8 +179,8 @@ namespace PKTournament
                 targetSign.m_FeatureSignGO.transform.localPosition = startPos + eva * (endPos - startPos);
                 yield return null;
             }
-            // Clearing the slot here can drop a newer sign of the same kind if it started while
-            // this one was still running.
+            // A newer sign stops the slot's tracked slide-out before it shows, so that one does
+            // not reach this point to hide it or clear its slot.
             targetSign.m_FeatureSignGO.SetActive(false);
 
             if (isFreeTag)
