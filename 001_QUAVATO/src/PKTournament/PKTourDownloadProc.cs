@@ -165,6 +165,9 @@ namespace PKTournament
                 // The queue is polled every 0.1 seconds until OnPatch reports completion.
                 yield return new WaitForSeconds(0.1f);
             }
+
+            if (m_Status == Status.DownloadNext)
+                m_Status = Status.Idle;
         }
     }
 }
