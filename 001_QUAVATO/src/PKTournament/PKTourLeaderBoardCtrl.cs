@@ -58,8 +58,7 @@ namespace PKTournament
 			
 			m_EmptyTextGO.SetActive(false);
 			
-			// Rows beyond the new data length are left as they were; only an empty update closes
-			// rows.
+			// Rows beyond the new data length are closed after the loop, but kept for reuse.
 			for(int Index = 0; Index < _leaderBoardPlayerData.Length; Index++)
 			{
 				if(Index < m_LeaderBoardItemList.Count)
@@ -81,6 +80,11 @@ namespace PKTournament
 					_LeaderPlayerItem.SetPlayerData(_leaderBoardPlayerData[Index]);
 					m_LeaderBoardItemList.Add(_LeaderPlayerItem);
 				}
+			}
+			
+			for(int Index = _leaderBoardPlayerData.Length; Index < m_LeaderBoardItemList.Count; Index++)
+			{
+				m_LeaderBoardItemList[Index].Close();
 			}
 			
 			m_Grid.Reposition();
