@@ -223,11 +223,12 @@ namespace PKTournament
                         // callback that would never come.
                         if (!string.IsNullOrEmpty(m_strCheckAppVersion))
                         {
-                            CheckAppVersion(m_strCheckAppVersion);
-                            // Waits for the message's close callback to set m_bIsDone; if the
-                            // version is current no message opens and the step ends only when
-                            // m_bIsDone is set elsewhere.
-                            m_WorkFlow = WorkFlow.Proccessing;
+                            // A current version opens no message, so the step ends at once;
+                            // otherwise it waits for the message's close callback to set m_bIsDone.
+                            if (CheckAppVersion(m_strCheckAppVersion))
+                                GetNextFlow();
+                            else
+                                m_WorkFlow = WorkFlow.Proccessing;
                         }
                         else
                         {
