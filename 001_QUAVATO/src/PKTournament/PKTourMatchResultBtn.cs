@@ -31,6 +31,11 @@ namespace PKTournament
 			isCounting = false;
 		}
 
+		private void OnDisable()
+		{
+			isCounting = false;
+		}
+
 
 		public void ShowNormalResultBtn(string _showText, MatchState _state)
 		{
