@@ -356,6 +356,7 @@ namespace PKTournament {
                 m_RoundObjAry[0].transform.localPosition = new Vector3(-235, -17.5f);
                 m_RoundObjAry[1].transform.localPosition = new Vector3(0, -17.5f);
                 m_RoundObjAry[2].transform.localPosition = new Vector3(235, -17.5f);
+                m_RoundObjAry[2].SetActive(true);
             } else {
                 m_BG1Obj.GetComponent<UISprite>().width = 535;
 
