@@ -155,15 +155,15 @@ namespace PKTournament
 
                 // When a step is blocked, step 0 falls through to the free-pass tips: the
                 // left-time tip at iLeftTimeRoomID + 7, the room tip at iFreePassRoomID + 1, or
-                // the next-get tip at iLeftTimeRoomID + 10. With iLeftTimeRoomID = 0 these are
-                // steps 7 and 10.
+                // the next-get tip at iLeftTimeRoomID + 10. With iLeftTimeRoomID = 0, or -1 (no
+                // room), these are steps 7 and 10.
                 if (m_tutorialStage == 0 && Local.GetInt(SaveType.FH_PK_FREE_PASS_SHOW_TIP) == 1)
                 {
                     if (iGetFreeTicketLeftTime > 0 || iLeftTimeRoomID >= 0)
                     {
                         // Recurses through ShowTutorialStep; the return stops the later branches
                         // from replacing this step.
-                        GoToStep(iLeftTimeRoomID + 7);
+                        GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + 7);
                         return;
                     }
                 }
@@ -174,7 +174,7 @@ namespace PKTournament
                 }
                 else if (m_tutorialStage == 0 && iGetFreeTicketLeftTime > 0 && UserData.Instance.m_iVIPLv == 1 && Local.GetInt(SaveType.FH_PK_FREE_PASS_NEXT_GET_SHOW) != 1)
                 {
-                    GoToStep(iLeftTimeRoomID + 10);
+                    GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + 10);
                 }
             }
         }
@@ -316,7 +316,7 @@ namespace PKTournament
                 {
                     if (iGetFreeTicketLeftTime > 0 || iLeftTimeRoomID >= 0)
                     {
-                        GoToStep(iLeftTimeRoomID + 7);
+                        GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + 7);
                         return;
                     }
                 }
@@ -327,7 +327,7 @@ namespace PKTournament
                 }
                 else if (iGetFreeTicketLeftTime > 0)
                 {
-                    GoToStep(iLeftTimeRoomID + 10);
+                    GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + 10);
                 }
             }
             else if (m_tutorialStage == 5)

@@ -131,8 +131,8 @@ namespace PKTournament
                         && Local.GetInt(SaveType.PK_FREE_PASS_SHOW_TIP) == 1)
                     {
                         // With iLeftTimeRoomID 0 this is STEP1, 1 is STEP2, 2 is STEP3. With -1 it
-                        // lands one step before STEP1.
-                        GoToStep(iLeftTimeRoomID + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_SHOW_TIP_STEP1);
+                        // also uses STEP1.
+                        GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_SHOW_TIP_STEP1);
                         return;
                     }
                 }
@@ -149,7 +149,7 @@ namespace PKTournament
                 {
                     // GoToStep reruns ShowCheck, which saves PK_FREE_PASS_NEXT_GET_SHOW as 1, so
                     // this countdown hint is offered only once.
-                    GoToStep(iLeftTimeRoomID + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_NEXT_GET_STEP1);
+                    GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_NEXT_GET_STEP1);
                 }
                 return;
             }
@@ -360,7 +360,7 @@ namespace PKTournament
                 {
                 	// Same routing as in ShowTutorialStep, but after how-to-play has closed.
                 	if(iGetFreeTicketLeftTime > 0 || iLeftTimeRoomID >= 0){
-                		GoToStep(iLeftTimeRoomID + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_SHOW_TIP_STEP1);
+                		GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_SHOW_TIP_STEP1);
                 		return;
 					}
                 }
@@ -371,7 +371,7 @@ namespace PKTournament
                 }
                 else if (iGetFreeTicketLeftTime > 0)
                 {
-                    GoToStep(iLeftTimeRoomID + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_NEXT_GET_STEP1);
+                    GoToStep(Mathf.Max(iLeftTimeRoomID, 0) + (int)PK_TUTORIAL_STEP.PK_FREE_PASS_NEXT_GET_STEP1);
                 }
 
 
