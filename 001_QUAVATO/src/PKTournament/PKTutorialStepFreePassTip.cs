@@ -22,6 +22,8 @@ namespace PKTournament
 
 		public void ActiveStepTip()
 		{
+			if (m_CloseTimer == null)
+				m_CloseTimer = new Timer();
 			m_CloseTimer.Reset();
 			this.gameObject.SetActive(true);
 		}
