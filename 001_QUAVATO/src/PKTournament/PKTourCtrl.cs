@@ -1621,8 +1621,8 @@ public class PKTourCtrl : PKTourBase
 
     public void GetPkProductList()
     {
-        // The listener is added after the request is made and removed only on the success path, so
-        // an error reply leaves it subscribed.
+        // The listener is added after the request is made and removed when the reply arrives,
+        // whatever its result.
         BuyCtrl.Instance.GetTicketProductList();
         BuyCtrl.s_ProductListCallback += GetPkProductListCallback;
         ShowLoadingCircle(true);
@@ -1630,6 +1630,7 @@ public class PKTourCtrl : PKTourBase
 
     private void GetPkProductListCallback(string arkType, ArkClient.ResultStatus status, JSON arkData, string sn, ArkConnModule www, JSON extraLocalData)
     {
+        BuyCtrl.s_ProductListCallback -= GetPkProductListCallback;
         if (status != ArkClient.ResultStatus.OK || arkData == null)
         {
             Debug.LogError("伺服器回傳異常,處理一下錯誤訊息");
@@ -1676,7 +1677,6 @@ public class PKTourCtrl : PKTourBase
         }
 
         ShowLoadingCircle(false);
-        BuyCtrl.s_ProductListCallback -= GetPkProductListCallback;
     }
 
     public void UpdateTopbarScore()

@@ -83,8 +83,7 @@ namespace PKTournament
         #region 購買門票
         public void ClickBuyTicket()
         {
-            // Removed only on success; any early return keeps the handler, so the next click adds
-            // a duplicate.
+            // Removed when the reply arrives, whatever its result.
             BuyCtrl.s_ProductListCallback += GetPkProductListCallback;
             BuyCtrl.Instance.GetTicketProductList();
             if (Action_OnSendBuyTicket != null)
@@ -97,6 +96,7 @@ namespace PKTournament
         public void GetPkProductListCallback(string arkType, ArkClient.ResultStatus status, JSON arkData,
             string sn, ArkConnModule www, JSON extraLocalData)
         {
+            BuyCtrl.s_ProductListCallback -= GetPkProductListCallback;
             Action_OnSendBuyTicket?.Invoke(false);
 
             if (status != ArkClient.ResultStatus.Success || arkData == null)
@@ -126,7 +126,6 @@ namespace PKTournament
                         UpdateTicketAmount);
                 }
             }
-            BuyCtrl.s_ProductListCallback -= GetPkProductListCallback;
         }
         #endregion
 
