@@ -9,9 +9,9 @@ public class PathsController : MonoBehaviour
 	public void Start()
 	{
 		// The end point is moved to the coin icon's world position, which is written into
-		// localPosition.
+		// position.
 		if (m_EndPath != null && MonoSingleton<TopBarMainRoot>.Instance != null)
-            m_EndPath.localPosition = MonoSingleton<TopBarMainRoot>.Instance.GetCoinSymbolTransform().position;
+            m_EndPath.position = MonoSingleton<TopBarMainRoot>.Instance.GetCoinSymbolTransform().position;
 	}
 
 	public Transform GetPathByIndex(int index)
