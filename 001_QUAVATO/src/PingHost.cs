@@ -151,6 +151,7 @@ public class PingHost : MonoBehaviour
 			else
 			{
 				int iHttpStatusCode = GetHttpStatusCode(pinger);
+				m_iErrorCnt++;
 				if (iHttpStatusCode == 500 && m_iErrorCnt == m_iPingCnt)
 				{
 					bIsShowDisconnect = true;
@@ -232,6 +233,7 @@ public class PingHost : MonoBehaviour
 			else
 			{
 				int iHttpStatusCode = GetHttpStatusCode(pinger);
+				m_iErrorCnt++;
 				if (iHttpStatusCode == 500 && m_iErrorCnt == m_iPingCnt)
 				{
 					bIsShowDisconnect = true;
