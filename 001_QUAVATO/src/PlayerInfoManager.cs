@@ -123,9 +123,9 @@ public class PlayerInfoManager : MonoBehaviour
 
 	public PlayerInfo GetPlayerInfoByIndex(int index)
 	{
-		// The index is used as a seat key, so a count check alone does not prove the key exists;
-		// with seats 0 and 2 filled, index 1 passes the check and throws.
-		if (index < m_PlayerData.Count)
+		// The index is used as a seat key, so the key itself is checked rather than the count;
+		// with seats 0 and 2 filled, index 1 returns null.
+		if (m_PlayerData.ContainsKey(index))
 			return m_PlayerData[index];
 
 		Debug.LogError("[PlayerInfoManager] Player ID is exceed the upper limit : " + index);
