@@ -105,11 +105,11 @@ public class PopUpMessageBase : MonoBehaviour {
         // The backdrop sits one below the lowest panel and the loading cover one above the
         // highest, so the cover hides every panel and the backdrop hides only what lies behind the
         // dialog.
-        if (m_BlackScreenBlock != null && m_BlackScreenBlock.GetComponent<UIPanel>() && m_UIPanelSortList[0] != null) {
+        if (m_BlackScreenBlock != null && m_BlackScreenBlock.GetComponent<UIPanel>() && m_UIPanelSortList.Count != 0 && m_UIPanelSortList[0] != null) {
             m_BlackScreenBlock.GetComponent<UIPanel>().depth = m_UIPanelSortList[0].depth - 1;
         }
 
-        if (m_LoadingScreenBlock != null && m_LoadingScreenBlock.GetComponent<UIPanel>() && m_UIPanelSortList[m_UIPanelSortList.Count -1] != null) {
+        if (m_LoadingScreenBlock != null && m_LoadingScreenBlock.GetComponent<UIPanel>() && m_UIPanelSortList.Count != 0 && m_UIPanelSortList[m_UIPanelSortList.Count -1] != null) {
             m_LoadingScreenBlock.GetComponent<UIPanel>().depth = m_UIPanelSortList[m_UIPanelSortList.Count -1].depth + 1;
         }
     }
