@@ -73,7 +73,7 @@ public class PopUpRewardMessageBase : PopUpMessageBase {
     public void PlayCoinFly()
     {
         Debug.Log("PlayCoinFly", Debug.PrintLevel.all);
-        if (m_CoinFlyBegin == null)
+        if (m_CoinFlyBegin == null || MonoSingleton<TopBarMainRoot>.Instance == null)
         {
             return;
         }
