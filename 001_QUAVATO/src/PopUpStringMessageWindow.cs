@@ -182,8 +182,7 @@ public class PopUpStringMessageWindow : PopUpMessageBase
     }
 
     /// <summary>
-    /// Unity only calls the lifecycle method OnDestroy, so this method, as spelled, runs only if
-    /// something calls it by name.
+    /// Run by OnDestroy: a window that goes without a button's callback sends the NO method.
     /// </summary>
     void OnDestory()
     {
@@ -194,6 +193,11 @@ public class PopUpStringMessageWindow : PopUpMessageBase
         {
             m_TargetObj.SendMessage(m_sNOfunction);
         }
+    }
+
+    void OnDestroy()
+    {
+        OnDestory();
     }
     #endregion
 }
