@@ -296,7 +296,7 @@ public class PreloadAssetBundleManager : MonoBehaviour
 
         yield return StartCoroutine(initrequest);
 
-        if (m_RoomName == "rookie")
+        if (RoomName == "rookie")
         {
             for (int i = 0; i < m_PreLoadRookieFish.Count; i++)
             {
@@ -313,7 +313,7 @@ public class PreloadAssetBundleManager : MonoBehaviour
 
             // Tako fish report to a separate counter, so their progress is kept apart from the
             // normal fish.
-            if (m_RoomName == "king_taco")
+            if (RoomName == "king_taco")
             {
                 for (int i = 0; i < m_PreLoadTakoFish.Count; i++)
                 {
