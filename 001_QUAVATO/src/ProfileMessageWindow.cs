@@ -264,7 +264,7 @@ public class ProfileMessageWindow : PopUpMessageBase
 			case 0:
 				m_ProfilePageObj.SetActive(true);
 				m_AchievementPageObj.SetActive(false);
-				BaseFunc.SetButtonEnble(m_EditCountry, true);
+				BaseFunc.SetButtonEnble(m_EditCountry, ProfileMessageCtrl.Instance.m_sThisProfileFriendCode == UserData.Instance.m_sArkID);
 				break;
 			case 1:
 				m_ProfilePageObj.SetActive(false);
