@@ -84,6 +84,7 @@ public class PurchaseJackpotWinnerListWindow : MonoBehaviour {
     }
 
     private void ParserData(JSON _JsData) {
+        m_WinnerDataAry = null;
         if (_JsData == null || _JsData.fields.Count==0 ) {
             return;
         }
