@@ -61,6 +61,7 @@ namespace QUAVATO
         public void UnlockAutoPlayMenu()
         {
             m_IsCanUseAutoPlay = true;
+            m_IsCanShowTimesMenu = true;
             m_TimesMenuRoot.UnLock();
         }
 

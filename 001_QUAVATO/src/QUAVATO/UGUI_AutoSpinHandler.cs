@@ -44,14 +44,14 @@ namespace QUAVATO
                 m_AutoSpinTimesAry = new int[Args.TimesAry.Length];
                 m_AutoSpinTimesAry = Args.TimesAry;
 
-                // Whether the menu can be shown follows IsCanAutoSpin; UnlockAutoPlayMenu sets
-                // only m_IsCanUseAutoPlay, not m_IsCanShowTimesMenu.
+                // Whether the menu can be shown follows IsCanAutoSpin until UnlockAutoPlayMenu.
                 m_TimesMenuRoot.SetupMenu(m_IsCanShowTimesMenu, Args.TimesAry, Args.UnlockLvAry, Args.EnableAry, Args.UnlockVip);
             }
         }
         public void UnlockAutoPlayMenu()
         {
             m_IsCanUseAutoPlay = true;
+            m_IsCanShowTimesMenu = true;
             m_TimesMenuRoot.UnLock();
         }
         public void ShowTimesMenu()
