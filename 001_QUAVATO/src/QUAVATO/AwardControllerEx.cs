@@ -306,6 +306,7 @@ namespace QUAVATO
                 if (args.ThisWin > 0 || MainGameHostEx.MonoRef.IsReadyToEnterSG())
                 {
                     m_AwardData = new AwardData();
+                    m_AwardData.m_BingoDataList = new List<BingoFrameData>();
 
                     // 得獎資料.
                     if (args.WheelResultArgsList != null && args.WheelResultArgsList.Count > 0)
