@@ -208,13 +208,14 @@ namespace QUAVATO
                         //橫向掃描
                         for (int iMarginLeftOffset = -searchSetting.m_iMarginLeft; iMarginLeftOffset <= searchSetting.m_iMarginRight; iMarginLeftOffset++)
                         {
-                            // Only the vertical range is bounds-checked. The horizontal offset
-                            // must stay inside the reel count.
+                            // Both the horizontal and the vertical range are bounds-checked,
+                            // the vertical one against the target reel's own height.
                             for (int iMarginTopOffset = -searchSetting.m_iMarginTop; iMarginTopOffset <= searchSetting.m_iMarginBottom; iMarginTopOffset++)
                             {
                                 //格式是直式的陣列
                                 //驗證，如果查超出邊界則不進行深度預存
-                                if(SlotBaseFunc.CheckOutOfRange(0, m_WheelBlockControllerEx.WheelAry[iLineIndex].SymbolAry.Length - 1, (iMarginTopOffset + iHighIndex)))
+                                if(SlotBaseFunc.CheckOutOfRange(0, m_WheelBlockControllerEx.WheelAry.Length - 1, (iMarginLeftOffset + iLineIndex)) ||
+                                    SlotBaseFunc.CheckOutOfRange(0, m_WheelBlockControllerEx.WheelAry[iMarginLeftOffset + iLineIndex].SymbolAry.Length - 1, (iMarginTopOffset + iHighIndex)))
                                 {
                                     continue;
                                 }
@@ -252,7 +253,7 @@ namespace QUAVATO
             if (CurrentWheelBigRectSymbolStatus.m_iSymbolID > 0)
             {
                 //判斷是否為比對恢復圖標
-                if(CurrentWheelBigRectSymbolStatus.m_iSymbolID == _SymbolEx.SymbolInfo.SymbolID)
+                if(CurrentWheelBigRectSymbolStatus.m_iSymbolID == _SymbolEx.SymbolInfo.SymbolID && CurrentWheelBigRectSymbolStatus.m_iNeedLength > 0)
                 {
                     // One fewer matching cell is still needed on this reel. When the count reaches
                     // 0, the reel's vertical run is complete.
@@ -274,7 +275,8 @@ namespace QUAVATO
                 }
                 else
                 {
-                    // A different symbol broke the run, so the hidden cells collected so far are
+                    // A different symbol, or a further match after the run was complete, broke
+                    // the run, so the hidden cells collected so far are
                     // redrawn with random IDs. This keeps a partial run from showing a gap. The
                     // new symbol may then start a run of its own.
                     RandomChangeToCurrentCheckSymbol(_iLineIndex);
@@ -391,9 +393,9 @@ namespace QUAVATO
                     continue;
                 }
 
-                //向右比對類同圖標
+                //向左右比對類同圖標
                 bool bIsAllSymbolMerger = true;
-                for (int j = 1; j <= searchSetting.m_iMarginRight; j++)
+                for (int j = -searchSetting.m_iMarginLeft; j <= searchSetting.m_iMarginRight; j++)
                 {
                     if(!CheckSymbolMergerBigSymbolRect(i + j))
                     {
