@@ -7,7 +7,7 @@ namespace QUAVATO
     /// <summary>
     /// Flies one object from a start position to an end position, either straight or along a
     /// quadratic Bezier curve. It then shows an optional end effect and calls the callback. Every
-    /// tween uses the same id, so OnDestroy kills them all at once.
+    /// tween takes this instance as its id, so OnDestroy kills only this instance's tweens.
     /// </summary>
     public class CollectMoveEffectCtrl : MonoBehaviour
     {
@@ -65,9 +65,6 @@ namespace QUAVATO
         // 結束位置
         private Vector3 m_EndPoint;
 
-        // Tween 儲存
-        private const string c_TweenKey = "FlyEffect";
-
         #region 新增音效相關
 
         [Header("Audio Key")]
@@ -98,7 +95,7 @@ namespace QUAVATO
 
         private void OnDestroy()
         {
-            DOTween.Kill(c_TweenKey);
+            DOTween.Kill(this);
         }
 
         /// <summary>
@@ -149,7 +146,7 @@ namespace QUAVATO
                     .OnComplete(OnFlyEnd)
                     .SetEase(this.m_MoveEaseType)
                     .SetUpdate(false)
-                    .SetId(c_TweenKey);
+                    .SetId(this);
             }
             #endregion
             #region 曲線型
@@ -188,7 +185,7 @@ namespace QUAVATO
                     .OnComplete(OnFlyEnd)
                     .SetEase(this.m_MoveEaseType)
                     .SetUpdate(false)
-                    .SetId(c_TweenKey);
+                    .SetId(this);
             }
             #endregion
         }
@@ -220,7 +217,7 @@ namespace QUAVATO
                 // A delay of -1 or less skips the hide, so the end effect stays visible.
                 if(this.m_DelayToHideAllTime > -1.0f)
                 {
-                    DOVirtual.DelayedCall(this.m_DelayToHideAllTime, this.OnNeedHideAll).SetId(c_TweenKey);
+                    DOVirtual.DelayedCall(this.m_DelayToHideAllTime, this.OnNeedHideAll).SetId(this);
                 }
             }
 
