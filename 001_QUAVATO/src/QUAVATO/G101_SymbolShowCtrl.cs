@@ -108,10 +108,9 @@ namespace QUAVATO
 											SymbolEx = this.m_WheelBlockControllerEx.WheelAry[iCloseWheelIndex].GetSymbolEx(iSymbolShowIndex);
 											SymbolEx.gameObject.SetActive(true);
 
-											// Clears the flag on wheel i, not on the wheel just
-											// checked, so the check below treats this row as
-											// plain.
-											this.m_FeatureList[i][j] = 0;
+											// Clears the flag on the wheel just checked, so the
+											// check below treats this row as plain.
+											this.m_FeatureList[iCloseWheelIndex][j] = 0;
 										}
 									}
 								}
