@@ -20,8 +20,8 @@ namespace QUAVATO
         private int m_iTipsHight;
 
         /// <summary>
-        /// All fly tweens share this id, so destroying any banknote kills the tweens of every
-        /// banknote.
+        /// All fly tweens share this id; each tween also targets its own banknote, so destroying
+        /// a banknote kills only that banknote's tweens.
         /// </summary>
         private const string c_TweenKey = "FlyEffect";
 
@@ -31,7 +31,7 @@ namespace QUAVATO
 
         private void OnDestroy()
         {
-            DOTween.Kill(c_TweenKey);
+            DOTween.Kill(this);
         }
 
         public void ShowFlyStart_AddPick()
@@ -55,6 +55,7 @@ namespace QUAVATO
             DOVirtual.Float(0, 1, m_FlyMoveTime, FlyEffect)
                .SetEase(Ease.Linear)
                .SetId(c_TweenKey)
+               .SetTarget(this)
                .OnComplete(OnFlyPickEffectComplete);
         }
 
@@ -88,6 +89,7 @@ namespace QUAVATO
             DOVirtual.Float(0, 1, m_FlyMoveTime, FlyEffect)
                .SetEase(Ease.Linear)
                .SetId(c_TweenKey)
+               .SetTarget(this)
                .OnComplete( () => 
                {
                    G102_GameManager.Instance.PickGameCtrl.UpdatePickBonusValue();
