@@ -206,6 +206,7 @@ namespace QUAVATO
             // On recovery the bonus total is read from key "4", as in process replies. A fresh
             // round reads it from key "0" instead.
             m_dCashBonusValue = sgMapJson.ToDouble("4");
+            m_iCurrentPickValue = sgMapJson.ToInt16("1");
             m_CashBonusValue.text = m_dCashBonusValue.ToString("N0");     
 
             ParseSpinValue(sgMapJson);
@@ -507,8 +508,7 @@ namespace QUAVATO
         /// <summary>
         /// When true, the special-game layer fades in while the main-game groups fade out and are
         /// then deactivated. When false, the groups are reactivated first so their fade-in can be
-        /// seen. The bonus roulette group is not reactivated on the way back, only its alpha is
-        /// tweened.
+        /// seen. The bonus roulette group is reactivated on the way back as well.
         /// </summary>
         private void TransBG(bool _bToCG)
         {
@@ -539,6 +539,7 @@ namespace QUAVATO
             {
                 m_JackpotAreaGroup.gameObject.SetActive(true);
                 m_CollectAreaGroup.gameObject.SetActive(true);
+                m_BonusRouletteGroup.gameObject.SetActive(true);
                 for (int i = 0; i < m_MGGroup.Length; i++)
                 {
                     m_MGGroup[i].gameObject.SetActive(true);
