@@ -667,12 +667,11 @@ namespace QUAVATO
 
             for (int i = 0; i < _data.WheelResultArgsList.Count; i++)
             {
-                // Reads feature 0 of wheel 0 whenever any wheel has a feature, so several feature
-                // wheels enqueue the same data several times.
+                // Reads feature 0 of the first wheel that has a feature, once per spin.
                 if (_data.WheelResultArgsList[i].FeaturList.Count > 0)
                 {
                     GameStatusArgs _statusData = _data.GameStatusData;
-                    FeatureData _featureData = _data.WheelResultArgsList[0].FeaturList[0];
+                    FeatureData _featureData = _data.WheelResultArgsList[i].FeaturList[0];
                     JSON _JSONData = _featureData.Value as JSON;
 
                     // Each featured spin queues one coin count and one special game ID;
@@ -701,6 +700,7 @@ namespace QUAVATO
                         }
                         m_CoinResult = _kk;
                     }
+                    break;
                 }
             }
             // false lets other handlers of the spin request keep processing it.
