@@ -48,6 +48,7 @@ namespace QUAVATO
             if (!m_bCoinWheelRotating)
             {
                 m_bCoinWheelRotating = true;
+                StartCoroutine(CoinWheelRotation());
             }
         }
 
