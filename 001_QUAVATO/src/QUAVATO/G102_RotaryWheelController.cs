@@ -230,7 +230,7 @@ namespace QUAVATO
             var _startAngle = m_CurrentRotaryWheel.eulerAngles.z;
             // The wheel's current z rotation becomes the starting point, so the curve only covers
             // the remaining sweep.
-            _maxAngle = _maxAngle - _startAngle;
+            _maxAngle = _maxAngle - m_iNumberValue * _startAngle;
 
             while (_timer < _rotationTime)
             {
@@ -238,9 +238,9 @@ namespace QUAVATO
                 // The curve maps 0..1 progress to 0..1 of the sweep. The curve index must be
                 // inside m_AnimationCurves.
                 float _angle = _maxAngle * m_AnimationCurves[AnimaCurvesIndex].Evaluate(_timer / _rotationTime);
-                // The start angle is added twice while the sweep is multiplied by the sign, so the
+                // The start angle is added once while the sweep is multiplied by the sign, so the
                 // pose at the end of the loop matches the one StopRotation sets.
-                m_CurrentRotaryWheel.eulerAngles = new Vector3(0, 0, m_iNumberValue * _angle + (_startAngle * 2));
+                m_CurrentRotaryWheel.eulerAngles = new Vector3(0, 0, m_iNumberValue * _angle + _startAngle);
 
                 // The sound fade starts once progress passes SourceOutValue, for example after 80%
                 // of the spin.
@@ -261,7 +261,7 @@ namespace QUAVATO
             StopRotationSourceBGM();
             // This uses the same formula as the loop with a curve value of 1, so the wheel ends
             // exactly on the prize.
-            m_CurrentRotaryWheel.eulerAngles = new Vector3(0, 0, m_iNumberValue * _maxAngle + (_startAngle * 2));
+            m_CurrentRotaryWheel.eulerAngles = new Vector3(0, 0, m_iNumberValue * _maxAngle + _startAngle);
 
             if (Event_RotaryWheelFinished != null)
             {
