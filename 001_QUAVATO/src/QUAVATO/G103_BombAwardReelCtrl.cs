@@ -63,7 +63,11 @@ namespace QUAVATO
             m_Pool.DespawnAll();
             Event_AllComplete = null;
 
-            m_SpinLoopAudio = null;
+            // The audio manager may already be gone during teardown.
+            if (SlotAudioManager.Instance != null)
+            {
+                StopSpiningAudio();
+            }
         }
 
         public void Hide()
