@@ -365,9 +365,9 @@ namespace QUAVATO
         /// </summary>
         protected void OnChangeBet()
         {
-            // Runs only when the total bet really changed; the stored bet is updated after the
-            // recalculation.
-            if (m_CurrentTotalBet!= SlotGameDataEx.s_dTotalBetValue)
+            // Runs only after the start-game data and when the total bet really changed; the
+            // stored bet is updated after the recalculation.
+            if (m_IsStarted && m_CurrentTotalBet!= SlotGameDataEx.s_dTotalBetValue)
             {
                 m_InGameJPCtrl.OnCloseClick();
                 CheckAllJackpotStatus();

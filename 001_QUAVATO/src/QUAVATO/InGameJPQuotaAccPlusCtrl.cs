@@ -253,8 +253,8 @@ namespace QUAVATO
 
 		protected void OnChangeBet()
         {
-			// Recomputes only on a real bet change, and closes open winner lists first.
-			if (m_CurrentTotalBet != SlotGameDataEx.s_dTotalBetValue)
+			// Recomputes only on a real bet change after start, and closes open winner lists first.
+			if (m_IsStarted && m_CurrentTotalBet != SlotGameDataEx.s_dTotalBetValue)
 			{
 				m_InGameJPCtrl.OnCloseClick();
 				CheckAllJackpotStatus();
