@@ -494,7 +494,7 @@ namespace QUAVATO
 
                 if (NowRotateInfo.WheelRotateSpeed > 0.001f)
                 {
-                    tmpRotationTime = (rotDistance / NowRotateInfo.WheelRotateSpeed) * Time.fixedDeltaTime + NowRotateInfo.BreakAndBoundTime;
+                    tmpRotationTime = (rotDistance / NowRotateInfo.WheelRotateSpeed) + NowRotateInfo.BreakAndBoundTime;
                 }
                 else
                 {
@@ -509,14 +509,14 @@ namespace QUAVATO
             for (int i = 0; i < _wheelAry.Length; i++)
             {
                 m_SymbolAryUGUI[i].ChangeSprite(_wheelAry[i]);
-                // Writes one row below the last wild's index, so a wild on the bottom row would
-                // index past the three flags.
+                // Writes one row below the wild's index; a wild on the bottom row sets no flag.
                 if (_wheelAry[i] == m_WildID)
                 {
                     m_bIsHaveWild = true;
                     m_SpecialWildAry[i].text = "x" + m_iWildResult;
                     m_SpecialWildAry[i].gameObject.SetActive(true);
-                    m_bCurrentObjPosY[i + 1] = true;
+                    if (i + 1 < m_bCurrentObjPosY.Length)
+                        m_bCurrentObjPosY[i + 1] = true;
                 }
             }
         }

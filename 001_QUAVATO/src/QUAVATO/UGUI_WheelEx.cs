@@ -680,9 +680,8 @@ namespace QUAVATO
                 if (NowRotateInfo.WheelRotateSpeed > 0.001f)
                 {
                     // The spinning distance spans Length-1 cells. For example, 4 cells with 100
-                    // spacing at speed 1000 with a 0.02s step gives 300/1000*0.02 = 0.006, plus
-                    // the bounce time.
-                    fTime = _Distance / NowRotateInfo.WheelRotateSpeed * Time.fixedDeltaTime + NowRotateInfo.BreakAndBoundTime;
+                    // spacing at speed 1000 a second gives 300/1000 = 0.3 s, plus the bounce time.
+                    fTime = _Distance / NowRotateInfo.WheelRotateSpeed + NowRotateInfo.BreakAndBoundTime;
                 }
                 else
                 {
