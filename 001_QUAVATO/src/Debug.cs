@@ -13,6 +13,8 @@ public static class Debug
 
     public static PrintLevel s_PrintLevel = PrintLevel.all;
 
+    public static bool isDebugBuild { get { return UnityEngine.Debug.isDebugBuild; } }
+
     public static void Log(object message)
     {
         UnityEngine.Debug.Log(message);

@@ -244,7 +244,7 @@ namespace QUAVATO
         /// </summary>
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Z))
+            if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Z))
             {
                 this.StartRotate(m_itemNumber);
             }

@@ -11,6 +11,15 @@ namespace UnityEngine
             var text = message == null ? "Null" : message.ToString();
             lock (s_Lock) Console.Out.WriteLine(prefix + text);
         }
+        /// <summary>As in a player build: true only in a development (Debug) build.</summary>
+        public static bool isDebugBuild
+        {
+#if DEBUG
+            get { return true; }
+#else
+            get { return false; }
+#endif
+        }
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
