@@ -357,6 +357,7 @@ namespace QUAVATO
                 dAward = dGrandJPNewBase = SlotGameEx.SlotGameDataEx.s_dTotalBetValue * m_dJpBaseRate * m_dCurrentSubRate;
                 m_JackpotPoolAry[0].SetBase(dGrandJPNewBase);
                 (m_JackpotPoolAry[0] as G110_InGameJpItem).m_bLowBetJp = true;
+                m_dLastSubRate = m_dCurrentSubRate;
             }
             m_JackpotPoolAry[0].SetAward(dAward, dAward > dGrandJPNewBase);
 
