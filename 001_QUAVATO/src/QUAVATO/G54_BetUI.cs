@@ -26,7 +26,7 @@ namespace QUAVATO
 
         /// <summary>要顯示的轉輪資訊</summary>
         private List<short[]> m_FakeWheelDataList;
-        private List<GoldBetItem> m_BetItemList;
+        private List<GoldBetItem> m_BetItemList = new List<GoldBetItem>();
         private int m_BetItemListLength;
         private const string c_WaitForHideBetBoardTweenKey = "WaitForHideBetBoardTween";
         [SerializeField]
