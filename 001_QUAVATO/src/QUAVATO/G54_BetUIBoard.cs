@@ -34,12 +34,12 @@ namespace QUAVATO
 
         public void ShowBoard()
         {
-            if(gameObject.activeSelf == true)
+            TweenScale Ts = GetComponent<TweenScale>();
+            if(gameObject.activeSelf == true && !(Ts.enabled == true && Ts.onFinished.Count > 0))
             {
                 return;
             }
             gameObject.SetActive(true);
-            TweenScale Ts = GetComponent<TweenScale>();
             Ts.enabled = false;
             Ts.Reset();
             // Clears finish callbacks so a deactivate left by an earlier HideBoard cannot fire
