@@ -81,6 +81,16 @@ namespace QUAVATO
                 return;
             }
             m_IsShowing = IsActive;
+            TweenAlpha Ts = gameObject.GetComponent<TweenAlpha>();
+            if (Ts != null)
+            {
+                Ts.enabled = false;
+                Ts.onFinished.Clear();
+                if (IsActive == true)
+                {
+                    Ts.value = 1f;
+                }
+            }
             gameObject.SetActive(IsActive);
             if (m_ShowParticle != null)
             {
