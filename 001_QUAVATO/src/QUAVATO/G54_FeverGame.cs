@@ -730,6 +730,7 @@ namespace QUAVATO
                 TweenBGMHigher();
             }
 
+            AwardControllerEx.s_StartShowBingoEvent -= TweenBGMLower;
             AwardControllerEx.s_StartShowBingoEvent += TweenBGMLower;
         }
 
