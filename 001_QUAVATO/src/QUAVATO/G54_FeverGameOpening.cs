@@ -120,11 +120,11 @@ namespace QUAVATO
                 if (item.TimesLabels == null)
                 {
                     item.TimesLabels = item.BoxSpinTimes.GetComponentsInChildren<UILabel>(true);
+                }
 
-                    for (int j = 0, max = item.TimesLabels.Length; j < max; ++j)
-                    {
-                        item.TimesLabels[j].text = count.ToString();
-                    }
+                for (int j = 0, max = item.TimesLabels.Length; j < max; ++j)
+                {
+                    item.TimesLabels[j].text = count.ToString();
                 }
 
                 item.ButtonCollider.enabled = false;
