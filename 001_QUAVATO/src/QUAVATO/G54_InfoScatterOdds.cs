@@ -33,7 +33,9 @@ namespace QUAVATO{
                     }
                 }
                 // This removes the trailing " / " separator.
-                tScatterString = tScatterString.Substring(0,tScatterString.Length-3);
+                if(tScatterString.Length >= 3){
+                    tScatterString = tScatterString.Substring(0,tScatterString.Length-3);
+                }
                 // The label text is used as the format template. Its placeholder is used up after
                 // formatting, so the handler detaches and runs once.
                 m_ScatterDecLabel.text = string.Format(m_ScatterDecLabel.text,tScatterString);
