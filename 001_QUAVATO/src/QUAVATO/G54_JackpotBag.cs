@@ -285,6 +285,9 @@ namespace QUAVATO
 				m_Animator.SetInteger("Status", 0);
 				m_Animator.SetBool("Recovery", false);
 			}
+
+			m_IsAnimatorNeedRecovery = false;
+			m_IsAnimatorNeedReset = false;
 		}
 		#endregion Coroutine method
 	}
