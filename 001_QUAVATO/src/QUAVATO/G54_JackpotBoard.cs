@@ -157,6 +157,7 @@ namespace QUAVATO
                 .SetEase(Ease.InBack).OnComplete(() => 
                 {
                     m_BonusBoard.SetActive(true);
+                    OnStartToWaitForHide();
                 }).SetId(c_ShowBonusTweenKey);
         }
         #endregion
@@ -169,8 +170,8 @@ namespace QUAVATO
         }
 
         /// <summary>
-        /// Starts a 5 s auto-hide and enables the close click after 1 s. A bonus round does not
-        /// reach this from ShowBonusBoard, so that path has no auto-hide or click-to-close.
+        /// Starts a 5 s auto-hide and enables the close click after 1 s. A bonus round reaches
+        /// this from ShowBonusBoard once the bonus board is shown.
         /// </summary>
         public void OnStartToWaitForHide()
         {
