@@ -49,12 +49,12 @@ namespace QUAVATO
 
         #region MonoBehaviour
 
-        void Awake()
+        void OnEnable()
         {
             //註冊事件: 停輪、換圖
             MainGameHostEx.s_Event_AfterStartGameRequest += OnAfterStartGame;
-            // These subscriptions are removed in OnDisable but only added in Awake, so a component
-            // disabled and re-enabled stops receiving these events.
+            // These subscriptions are added in OnEnable and removed in OnDisable, so a component
+            // disabled and re-enabled keeps receiving these events.
             for (int i = 0,iMax= m_WheelBlockController.WheelAry.Length; i < iMax; i++)
             {
                 m_WheelBlockController.WheelAry[i].Event_SymbolChanged += OnSymbolChanged;
