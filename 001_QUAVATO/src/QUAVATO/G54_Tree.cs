@@ -21,6 +21,8 @@ namespace QUAVATO
         bool m_NeedPrepareJp = false;
         //是否飛幣後已加成經驗值
         bool m_IsAddedExp = false;
+        //已撞到樹但尚未結束的飛幣數
+        int m_PendingHitCount = 0;
 
         //三顆樹目前的狀態
         int m_TreeLevel = 0;
@@ -67,6 +69,7 @@ namespace QUAVATO
         {
             // Cleared on each hit so the finish callback adds experience once for this flight.
             m_IsAddedExp = false;
+            m_PendingHitCount++;
             m_TreeAniAry[m_TreeLevel].SetBool("Hit", true);
             m_TreeCoinAni.SetBool("Hit", true);
         }
@@ -78,11 +81,18 @@ namespace QUAVATO
             m_TreeCoinAni.SetBool("Hit", false);
             m_TreeAniAry[m_TreeLevel].SetBool("Hit", false);
 
-            // Overlapping flights give one extra experience per flight whose hit fires before the
-            // previous finish.
+            // Each flight adds experience once, also when a hit fires before the previous finish.
             if (!m_IsAddedExp)
             {
                 AddExp();
+            }
+            if (m_PendingHitCount > 0)
+            {
+                m_PendingHitCount--;
+            }
+            if (m_PendingHitCount > 0)
+            {
+                m_IsAddedExp = false;
             }
         }
 
