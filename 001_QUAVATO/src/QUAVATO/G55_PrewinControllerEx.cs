@@ -17,13 +17,14 @@ namespace QUAVATO
 
         private AudioSource m_PlayingAudio;
 
-        private Coroutine DelayClosePreWinFrameCoroutine;
+        private Coroutine[] m_DelayCloseCoroutineAry;
 
         void Awake()
         {
             m_WheelController.Event_PrewinStart += OnPrewinStart;
             m_WheelController.Event_PrewinFinished += OnPrewinFinished;
 
+            m_DelayCloseCoroutineAry = new Coroutine[m_PrewinAnimationtAry.Length];
             for (int i = 0; i < m_PrewinAnimationtAry.Length; i++)
             {
                 m_PrewinAnimationtAry[i].gameObject.SetActive(false);
@@ -44,11 +45,12 @@ namespace QUAVATO
             m_PrewinAnimationtAry[_iWheelIndex].gameObject.SetActive(true);
             m_PrewinAnimationtAry[_iWheelIndex].state.SetAnimation(0, "animation", true);
 
-            // A new near-win must cancel a pending hide, or the hide started by an earlier finish
+            // A new near-win must cancel this reel's pending hide, or the hide started by an earlier finish
             // could switch this highlight off while it is still looping.
-            if (DelayClosePreWinFrameCoroutine != null)
+            if (m_DelayCloseCoroutineAry[_iWheelIndex] != null)
             {
-                StopCoroutine(DelayClosePreWinFrameCoroutine);
+                StopCoroutine(m_DelayCloseCoroutineAry[_iWheelIndex]);
+                m_DelayCloseCoroutineAry[_iWheelIndex] = null;
             }
         }
 
@@ -64,13 +66,13 @@ namespace QUAVATO
             // two-second delay below.
             m_PrewinAnimationtAry[_iWheelIndex].state.SetAnimation(0, "animation2", false);
 
-            // Only one hide is pending at a time; finishing a second reel cancels the first reel's
-            // hide, which leaves that reel's highlight visible.
-            if (DelayClosePreWinFrameCoroutine != null)
+            // One hide is pending per reel; finishing a reel again replaces only that reel's
+            // hide, so other reels' highlights still close.
+            if (m_DelayCloseCoroutineAry[_iWheelIndex] != null)
             {
-                StopCoroutine(DelayClosePreWinFrameCoroutine);
+                StopCoroutine(m_DelayCloseCoroutineAry[_iWheelIndex]);
             }
-            DelayClosePreWinFrameCoroutine = StartCoroutine(DelayClosePreWinFrame(_iWheelIndex));
+            m_DelayCloseCoroutineAry[_iWheelIndex] = StartCoroutine(DelayClosePreWinFrame(_iWheelIndex));
         }
 
         IEnumerator DelayClosePreWinFrame(int _iWheelIndex)
