@@ -1,4 +1,5 @@
 using System;
+using DG.Tweening;
 using QUAVATO;
 using UnityEngine;
 
@@ -178,6 +179,7 @@ namespace QUAVATO
         {
             for (int i = 0; i < m_GrowUpData.Length; i++)
             {
+                DG.Tweening.DOTween.Kill(m_AllWheelFrame[i]);
                 if (m_GrowUpData[i] <= 0)
                     continue;
 
@@ -392,7 +394,7 @@ namespace QUAVATO
                             }
                         }
                     }
-                });
+                }).SetId(_target);
         }
     }
 }
