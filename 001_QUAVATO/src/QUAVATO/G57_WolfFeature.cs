@@ -249,9 +249,11 @@ namespace QUAVATO
             m_WolfSym = null;
             IsWolfBlow = false;
 
-            // This is invoked without a null check. StopKill without an earlier Kill would throw
-            // here.
-            Event_SymbolAniComplete();
+            // StopKill may run without an earlier Kill, so the callback can be null here.
+            if (Event_SymbolAniComplete != null)
+            {
+                Event_SymbolAniComplete();
+            }
             Event_SymbolAniComplete = null;
         }
 
