@@ -52,7 +52,10 @@ namespace QUAVATO
             // Stops at item 0; calling it again leaves the last stage lit.
             if(m_ItemSelectIndex > 0 && (m_ItemSelectIndex - 1) >= 0)
             {
-                m_ItemAry[m_ItemSelectIndex].UnSelect();
+                if (m_ItemSelectIndex < m_ItemCount)
+                {
+                    m_ItemAry[m_ItemSelectIndex].UnSelect();
+                }
                 m_ItemSelectIndex--;
                 m_ItemAry[m_ItemSelectIndex].Select();
             }            
