@@ -160,7 +160,7 @@ namespace QUAVATO
 
                 var effectTransform = m_SymbolCtrl.GetTargetSymbolEffectTform((int)targetPos.x, (int)targetPos.y);
                 
-                if(effectTransform != null || _bTemp == true)
+                if(effectTransform != null)
                 {
                     // Ids above 10 fly as a pooled copy while the reel original is hidden; id 10
                     // moves its own effect object.
