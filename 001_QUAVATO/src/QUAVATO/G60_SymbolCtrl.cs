@@ -209,7 +209,10 @@ namespace QUAVATO
         /// </summary>
         private void OnDestroy()
         {
-            DespawnAndHideAnima(null);
+            if ( m_SymbolShowInfoAry != null )
+            {
+                DespawnAndHideAnima(null);
+            }
             MainGameHostEx.s_Event_AfterStartGameRequest -= OnAfterStartGame;
             m_WheelBlockControllerEx.Event_PrepareSpin -= OnPrepareSpin;
             m_WheelBlockControllerEx.Event_SingleWheelStopped -= OnSpawnWheelStopAnimaPrefab;
