@@ -177,6 +177,7 @@ namespace QUAVATO
         /// </summary>
         private void HideBoard()
         {
+            m_IsCanClick = false;
             StopBoardBGM();
             m_BoardAnimator.SetTrigger("exit");
 
