@@ -254,10 +254,16 @@ namespace QUAVATO
         /// <param name="DataArg"></param>
         public void ParserFeature(SlotGameEx.FeatureData DataArg)
         {
-            // Kills a walk still in progress from an earlier feature before the queue is rebuilt.
+            // Kills a walk still in progress from an earlier feature, and stops its music, before
+            // the queue is rebuilt.
             if (DOTween.IsTweening(m_HolmesDoTweenKey))
             {
                 DOTween.Kill(m_HolmesDoTweenKey);
+                if (m_FeatureBGM != null)
+                {
+                    SlotAudioManager.Instance.Stop(m_FeatureBGM);
+                    m_FeatureBGM = null;
+                }
             }
 
             m_FeatureDataList.Clear();
