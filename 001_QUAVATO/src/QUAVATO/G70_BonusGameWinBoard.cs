@@ -98,12 +98,13 @@ namespace QUAVATO
         private IEnumerator WinBoardCloseCallBack()
         {
             yield return new WaitForSeconds(m_WinBoardIntoAnimaClip.length * 13 + m_WinBoardExitAnimaClip.length);
-            if (m_CallBack != null)
-            {
-                m_CallBack();
-            }
-            // Cleared after the call so a later ShowWinBoard does not run these callbacks again.
+            System.Action callBack = m_CallBack;
+            // Cleared before the call so a later ShowWinBoard does not run these callbacks again.
             m_CallBack = null;
+            if (callBack != null)
+            {
+                callBack();
+            }
         }
         #endregion
         #region MonoBehaivor
