@@ -282,9 +282,9 @@ namespace QUAVATO
             int _iAmount = 0;
             if (_Direction == Direction.Bottom)
             {
-                // The Bottom scan stops at i > 0, so index 0 is never counted; the Top scan covers
-                // the whole array.
-                for (int i = _SymbolAry.Length - 1; i > 0; i--)
+                // The Bottom scan runs down to index 0; like the Top scan, it covers the whole
+                // array.
+                for (int i = _SymbolAry.Length - 1; i >= 0; i--)
                 {
                     // Id 0 is treated as unset, so a leading 0 is counted and the run then takes
                     // the next id.
@@ -321,9 +321,8 @@ namespace QUAVATO
                 }
             }
             // With a height of 3, a run of 1 gives 2, a run of 2 gives 1 and a run of 3 gives 0. A
-            // run longer than _iMaxAmount gives a negative value, since C# % keeps the sign of the
-            // dividend.
-            _LackData.m_iAmount = (_iMaxAmount - _iAmount) % _iMaxAmount;
+            // run longer than _iMaxAmount gives what its last partial block lacks.
+            _LackData.m_iAmount = (_iMaxAmount - _iAmount % _iMaxAmount) % _iMaxAmount;
             return _LackData;
         }
         /// <summary>
