@@ -16,13 +16,14 @@ namespace QUAVATO
 
         AudioSource m_PlayingAudio;
 
-        Coroutine DelayClosePreWinFrameCoroutine = null;
+        Coroutine[] m_DelayCloseCoroutineAry;
 
         void Awake()
         {
             m_WheelController.Event_PrewinStart += OnPrewinStart;
             m_WheelController.Event_PrewinFinished += OnPrewinFinished;
 
+            m_DelayCloseCoroutineAry = new Coroutine[m_PrewinAnimatortAry.Length];
             for (int i = 0; i < m_PrewinAnimatortAry.Length; i++)
             {
                 m_PrewinAnimatortAry[i].gameObject.SetActive(false);
@@ -47,9 +48,10 @@ namespace QUAVATO
 
             // Stops a pending close so an earlier finish cannot hide a frame that has just been
             // shown.
-            if(DelayClosePreWinFrameCoroutine != null)
+            if(m_DelayCloseCoroutineAry[_iWheelIndex] != null)
             {
-                StopCoroutine(DelayClosePreWinFrameCoroutine);
+                StopCoroutine(m_DelayCloseCoroutineAry[_iWheelIndex]);
+                m_DelayCloseCoroutineAry[_iWheelIndex] = null;
             }
         }
 
@@ -60,13 +62,13 @@ namespace QUAVATO
 
             m_PrewinAnimatortAry[_iWheelIndex].SetTrigger("Exit");
 
-            if (DelayClosePreWinFrameCoroutine != null)
+            if (m_DelayCloseCoroutineAry[_iWheelIndex] != null)
             {
-                StopCoroutine(DelayClosePreWinFrameCoroutine);
+                StopCoroutine(m_DelayCloseCoroutineAry[_iWheelIndex]);
             }
             // The one-second wait lets the Exit animation play before the frame is deactivated;
-            // only the latest close is tracked.
-            DelayClosePreWinFrameCoroutine = StartCoroutine(DelayClosePreWinFrame(_iWheelIndex));
+            // each wheel's close is tracked separately.
+            m_DelayCloseCoroutineAry[_iWheelIndex] = StartCoroutine(DelayClosePreWinFrame(_iWheelIndex));
         }
 
         IEnumerator DelayClosePreWinFrame(int _iWheelIndex)
