@@ -117,10 +117,15 @@ namespace QUAVATO
             if (m_ZeusBigWildAnimaAry[0] != null)
             {
                 m_ZeusBigWildAnimaAry[0].Disappear();
+                // Only one wild waits for despawn; another call before the delay ends despawns
+                // the earlier one at once and restarts the delay for the new one.
+                if (m_TempDespawnZeusBigWildAnima != null)
+                {
+                    CancelInvoke("DespawnFirstZeusBigWild");
+                    DespawnFirstZeusBigWild();
+                }
                 m_TempDespawnZeusBigWildAnima = m_ZeusBigWildAnimaAry[0];
                 m_ZeusBigWildAnimaAry[0] = null;
-                // Only one wild waits for despawn; another call before the delay ends overwrites
-                // it, and the earlier one is never despawned here.
                 Invoke("DespawnFirstZeusBigWild", m_ZeusDisAppearAnimaClip.length);
             }
             bool bPlayMoveSound = false;
