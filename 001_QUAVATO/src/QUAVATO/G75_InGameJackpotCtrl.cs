@@ -308,7 +308,7 @@ namespace QUAVATO
                 {
                     // A drop in the pool below the current target resets the start value, so the
                     // display does not count down.
-                    if (m_dJackpotPool[i] < m_JackpotPoolAry[i].JackpotTargetPool)
+                    if (AwardValue < m_JackpotPoolAry[i].JackpotTargetPool)
                     {
                         if (bIsEnoughBet)
                         {
