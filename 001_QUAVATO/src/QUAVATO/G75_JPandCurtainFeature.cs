@@ -238,9 +238,12 @@ namespace QUAVATO
                             
                             // Turning it off and back on restarts the Animator, so "Appear" plays
                             // from the start even if the object was already active.
-                            m_GemCollectList[m_sGemCollectIndex].gameObject.SetActive(false);
-                            m_GemCollectList[m_sGemCollectIndex].gameObject.SetActive(true);
-                            m_GemCollectList[m_sGemCollectIndex].Play("Appear");
+                            if (m_sGemCollectIndex < m_GemCollectList.Length)
+                            {
+                                m_GemCollectList[m_sGemCollectIndex].gameObject.SetActive(false);
+                                m_GemCollectList[m_sGemCollectIndex].gameObject.SetActive(true);
+                                m_GemCollectList[m_sGemCollectIndex].Play("Appear");
+                            }
                             SlotAudioManager.Instance.PlayOnce("jp_collect_anime_" + ((int)m_WinType).ToString(), null, true);
 
                         });
@@ -438,14 +441,18 @@ namespace QUAVATO
         /// <param name="_arg"></param>
         void Event_GetSpinResult(WheelBlockResultArgs _arg)
         {
-            // Looks for feature key "0"; if the list has entries but none has that key, Find
-            // returns null and the cast below fails.
+            // Looks for feature key "0"; if the list has entries but none has that key, the result
+            // is ignored.
             if (_arg.FeaturList.Count > 0)
             {
                 FeatureData jpFeature = _arg.FeaturList.Find((value) =>
                 {
                     return value.FeatureKey == "0";
                 });
+                if (jpFeature == null)
+                {
+                    return;
+                }
 
                 JSON data = (JSON)jpFeature.Value;
                 var gem_pos_list = (IList)data["gem_pos"];
