@@ -43,11 +43,11 @@ namespace QUAVATO
             }
             // Only one prewin loop plays at a time; a new start stops the one before it.
             m_PlayingAudio = SlotAudioManager.Instance.PlayLoop("prewin");
+            m_PrewinIndex = WheelIndex;
 
             if (WheelIndex < m_PrewinObjCount)
             {
                 m_PrewinObjectAry[WheelIndex].ShowPreWin(m_CurtainCtrl.Result[WheelIndex]);
-                m_PrewinIndex = WheelIndex;
             }
         }
 
