@@ -47,13 +47,9 @@ namespace QUAVATO
                         if (i != 0)
                         {
                             m_SymbolAryUGUI[i].ChangeSymbol(m_SymbolAryUGUI[i - 1].m_SymbolInfo);
-                            // A lit gem moves down one slot with its symbol; unlit gems are left
-                            // as they are, so slots can stay lit.
-                            if (m_RedGem[i - 1].activeSelf)
-                            {
-                                m_RedGem[i].SetActive(true);
-                                m_RedGem[i - 1].SetActive(false);
-                            }
+                            // Each gem state moves down one slot with its symbol, lit or unlit.
+                            m_RedGem[i].SetActive(m_RedGem[i - 1].activeSelf);
+                            m_RedGem[i - 1].SetActive(false);
 
                         }
                         else if (_info == null)
