@@ -445,6 +445,7 @@ namespace QUAVATO
         private void WheelAllStopped()
         {
             m_WheelManager.Event_Finished -= OnWheelAllFinished;
+            SlotGDK.Instance.Event_ClickStop -= OnQuickStop;
 
             CheckWildMultiple();
         }
