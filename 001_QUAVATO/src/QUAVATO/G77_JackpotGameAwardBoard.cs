@@ -51,8 +51,8 @@ namespace QUAVATO
         public void ShowBoard(int AwardIndex, double AwardValue)
         {
             m_AwardIndex = AwardIndex;
-            // The button is hidden here. Nothing in this class shows it again.
-            m_Button.gameObject.SetActive(false);
+            // The button is shown here so the panel can be closed with OnClick.
+            m_Button.gameObject.SetActive(true);
             m_ItemAry[m_AwardIndex].Show(AwardValue);
 
             PlayShowAwardAudio();
