@@ -78,7 +78,7 @@ namespace QUAVATO
         /// <param name="PlayTime"></param>
         public void PlayLoop(float PlayTime = 0f)
         {
-            if (m_Animator != null) { m_Animator.Play(m_LoopName, 0, PlayTime); }
+            if (m_Animator != null) { m_Animator.PlayInFixedTime(m_LoopName, 0, PlayTime); }
             if (m_SpineObj != null)
             {
                 CheckSpineInitialized();
