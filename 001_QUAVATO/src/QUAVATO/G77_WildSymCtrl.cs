@@ -84,7 +84,7 @@ namespace QUAVATO
             {
                 // Turning off looping on the current entry before setting "Empty" keeps a looping
                 // wild from carrying on.
-                if (m_SpineObj.state.GetCurrent(0).Animation != null && m_SpineObj.state.GetCurrent(0).Animation.Name != "Empty")
+                if (m_SpineObj.state.GetCurrent(0) != null && m_SpineObj.state.GetCurrent(0).Animation != null && m_SpineObj.state.GetCurrent(0).Animation.Name != "Empty")
                 {
                     m_SpineObj.state.GetCurrent(0).Loop = false;
                 }
