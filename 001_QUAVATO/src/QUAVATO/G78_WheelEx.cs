@@ -45,7 +45,6 @@ namespace QUAVATO
             }
         }
 
-        private Coroutine m_ExtraWildCoroutine;
         public void ShowOriginalWheel()
         {
             for (int i = OutOfTopSymbolAmount; i < OutOfTopSymbolAmount + VisibleSymbolAmount; i++)
@@ -61,14 +60,9 @@ namespace QUAVATO
 
         public void ExtraWild(int _iIndex, float _fDuration)
         {
-            // Only one extra-wild drop runs per reel. Starting a new one stops the previous
-            // coroutine, even if its animator is already out of the pool.
-            if (m_ExtraWildCoroutine != null)
-            {
-                StopCoroutine(m_ExtraWildCoroutine);
-            }
-
-            m_ExtraWildCoroutine = StartCoroutine(ExtraWild_Sub(_iIndex, _fDuration));
+            // Each extra-wild drop runs in its own coroutine, so two drops on one reel both land
+            // and keep their animators.
+            StartCoroutine(ExtraWild_Sub(_iIndex, _fDuration));
         }
 
         private IEnumerator ExtraWild_Sub(int _iIndex, float _fDuration)
@@ -136,6 +130,12 @@ namespace QUAVATO
             for (int i = 0; i < m_SymbolAryUGUI.Length; i++)
             {
                 m_SymbolAryUGUI[i].ChangeSymbol(_infoAry[i]);
+
+                if (m_SpecialWildPosDic[i] != null)
+                {
+                    m_SpecialWildPool.Receive(m_SpecialWildPosDic[i]);
+                    m_SpecialWildPosDic[i] = null;
+                }
 
                 if(m_SymbolAryUGUI[i].m_SymbolInfo.SymbolID == m_iSpecialWildSymbolId)
                 {
