@@ -699,7 +699,10 @@ namespace QUAVATO
                             {
                                 // SpinRabbitEffect reads m_UIAnimeAry at _index-1, so this must
                                 // not run for reel 0.
-                                m_UICtrl.SpinRabbitEffect(_index);
+                                if (_index > 0)
+                                {
+                                    m_UICtrl.SpinRabbitEffect(_index);
+                                }
                             }
 
                             SlotAudioManager.Instance.PlayOnce("rabbit_stop", null, true);
