@@ -43,6 +43,7 @@ namespace QUAVATO
             //RewardContorl的動畫， Cancel()後，會把 m_Anim 殺掉，並把k物件 active刪除，所以需要特別把位移問題補上
             //然後順便補 SetActive true
             m_HeaderObj.transform.localPosition = new Vector3(0, m_HeaderObj.transform.localPosition.y);
+            m_HeaderObj.SetActive(true);
 
             for (int i = 0; i < m_CanvasGroupLength; i++)
             {
