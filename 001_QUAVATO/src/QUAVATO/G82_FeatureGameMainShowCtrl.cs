@@ -580,7 +580,7 @@ namespace QUAVATO
 					effAry[i].PlayShowLight();
 					if (i == 0)
 					{
-						MoveText(flyTextCtrl, targetPos, false, 0.05f);
+						MoveText(flyTextCtrl, targetPos, effAry[i + 1] == null, 0.05f);
 					}
 					else if (i < 14)
 					{
@@ -592,6 +592,10 @@ namespace QUAVATO
 						{
 							MoveText(flyTextCtrl, targetPos, false, 0.025f);
 						}
+					}
+					else
+					{
+						MoveText(flyTextCtrl, targetPos, true, 0.025f);
 					}
 					yield return m_WaitForNextMoveTextSeconds;
 				}
