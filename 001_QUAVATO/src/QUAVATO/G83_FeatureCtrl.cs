@@ -124,6 +124,11 @@ namespace QUAVATO
 				}
 			}
 			RandomList(m_ChangeQueue);
+			if (m_ChangeQueue.Count == 0)
+			{
+				FakeJump();
+				return true;
+			}
          
          m_BallCtrl.SetStartPos(m_StartPosition.localPosition);
 			m_BallCtrl.gameObject.SetActive(true);
