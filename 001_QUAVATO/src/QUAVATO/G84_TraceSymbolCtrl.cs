@@ -145,25 +145,21 @@ namespace QUAVATO
             if (G84_GameManager.Instance.IsFreeGameOpening)
                 return;
 
-            int removeIndex = -1;
             DynamicList<G84_AnimSymCtrl> symAry = m_TraceSymbolAry[WheelIndex];
 
             for (int i = 0, size = symAry.Count; i < size; i++)
             {
                 symAry[i].transform.localPosition += new Vector3(0.0f, -Speed);
 
-                // Effects scrolled below m_DeadY are despawned after a delay, but only the last
-                // such index leaves the list per frame; the rest go on later frames.
+                // Effects scrolled below m_DeadY leave the list at once and are despawned after a
+                // delay.
                 if (symAry[i].transform.localPosition.y < m_DeadY)
                 {
-                    removeIndex = i;
                     StartCoroutine(DoWaitForStoppedAndRemove(symAry[i]));
+                    symAry.RemoveAt(i);
+                    i--;
+                    size--;
                 }
-            }
-
-            if (removeIndex > -1)
-            {
-                symAry.RemoveAt(removeIndex);
             }
         }
 
