@@ -362,6 +362,16 @@ namespace QUAVATO
                 if (hasIdx > -1)
                 {
                     var hasInst = m_ScatterList[hasIdx];
+                    hasInst.Event_StopAnimComplete -= OnScatterStopAnimComplete;
+                    var hasInfo = m_SymbolShowInfoAry[hasInst.GetWheelIndex][hasInst.GetSymbolIndex];
+                    if (hasInfo.m_WheelStopAnimaPrefabTform == hasInst.transform)
+                    {
+                        hasInfo.m_WheelStopAnimaPrefabTform = null;
+                    }
+                    if (hasInst.gameObject.activeInHierarchy)
+                    {
+                        m_SymbolShowSpawnPool.Despawn(hasInst.transform);
+                    }
                     Transform ScatterPrefab = m_SymbolShowSpawnPool.Spawn(m_ScatterBingoPrefab, m_AnimaPrefabTform);
                     ScatterPrefab.position = WheelInfo.m_SymbolEx.transform.position;
                     ScatterPrefab.localScale = Vector3.one;
