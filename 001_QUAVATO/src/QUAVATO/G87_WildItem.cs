@@ -92,6 +92,7 @@ namespace QUAVATO
         public void ShowX1Feature()
         {
             m_Level = 1;
+            m_RootCanvasGroup.DOKill();
             m_EffectAnimator.enabled = true;
             m_ImageChanger.ChangeSprite(1);
             m_WildImage.CrossFadeAlpha(1f, 0f, false);
@@ -103,6 +104,7 @@ namespace QUAVATO
         public void ShowX2()
         {
             m_Level = 2;
+            m_RootCanvasGroup.DOKill();
             m_EffectAnimator.enabled = true;
             m_ImageChanger.ChangeSprite(1);
             m_WildImage.CrossFadeAlpha(1f, 0f, false);
@@ -114,6 +116,7 @@ namespace QUAVATO
         public void ShowX3()
         {
             m_Level = 3;
+            m_RootCanvasGroup.DOKill();
             m_EffectAnimator.enabled = true;
             m_ImageChanger.ChangeSprite(1);
             m_WildImage.CrossFadeAlpha(1f, 0f, false);
@@ -123,18 +126,18 @@ namespace QUAVATO
         }
 
         /// <summary>
-        /// PlayTime is used as the normalized start time of the clip. Level 1 has no loop state and
+        /// PlayTime is the start time in seconds (GetLoopTime's). Level 1 has no loop state and
         /// is left unchanged.
         /// </summary>
         public void ShowLoop(float PlayTime)
         {
             if (m_Level == 2)
             {
-                m_EffectAnimator.Play("X2_Loop", 0, PlayTime);
+                m_EffectAnimator.PlayInFixedTime("X2_Loop", 0, PlayTime);
             }
             else if (m_Level == 3)
             {
-                m_EffectAnimator.Play("X3_Loop", 0, PlayTime);
+                m_EffectAnimator.PlayInFixedTime("X3_Loop", 0, PlayTime);
             }
         }
 
@@ -187,6 +190,7 @@ namespace QUAVATO
         {
             if (m_Level > 0)
             {
+                m_RootCanvasGroup.DOKill();
                 m_RootCanvasGroup.alpha = 1f;
             }
         }
