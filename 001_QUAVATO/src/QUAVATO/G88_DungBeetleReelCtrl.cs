@@ -412,8 +412,8 @@ namespace QUAVATO {
             {
                 // The change threshold is the spacing between the first two slots, so one
                 // threshold crossing equals one symbol.
-                this.m_SymbolChangingPos = (this.m_SymbolAry[0].transform.localPosition - this.m_SymbolAry[1].transform.localPosition);
-                this.m_DirectVector = Vector3.up;
+                this.m_SymbolChangingPos = (this.m_SymbolAry[1].transform.localPosition - this.m_SymbolAry[0].transform.localPosition);
+                this.m_DirectVector = Vector3.down;
             }
             else
             {
