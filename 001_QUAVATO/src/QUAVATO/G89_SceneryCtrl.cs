@@ -134,14 +134,19 @@ namespace QUAVATO
                 })
                          .SetId(c_TweenSceneryKey);
 
-                // Only free-game images need fading out; the free wheel canvas alpha is left as it
-                // is.
+                // Free-game images and the free wheel canvas fade out together.
                 if (m_Status == 1)
                 {
                     for (int i = 0; i < m_FGImageAry.Length; i++)
                     {
                         m_FGImageAry[i].CrossFadeAlpha(0f, 0.4f, false);
                     }
+
+                    DOVirtual.Float(1f, 0f, 0.4f, (float a) =>
+                    {
+                        m_FGWheelCanvasGroup.alpha = a;
+                    })
+                             .SetId("G89ProcessTween");
                 }
             }
             else
@@ -155,6 +160,7 @@ namespace QUAVATO
                     {
                         m_FGImageAry[i].CrossFadeAlpha(0f, 0f, false);
                     }
+                    m_FGWheelCanvasGroup.alpha = 0f;
                 }
             }
 
