@@ -468,6 +468,7 @@ namespace QUAVATO
                 {
                     if (m_Music != null)
                     {
+                        m_IsMusicLower = true;
                         SlotAudioManager.Instance.VolumeMoveTowards(m_Music, m_Music.volume, 0.1f, 0.2f);
                     }
                 }, false).SetId(c_DelayHideBGMTweenKey);
