@@ -23,7 +23,7 @@ namespace QUAVATO
 		[SerializeField] short[]                     m_NormalSymbolID  ;    // 非金框圖示
         [SerializeField] GameObject                  m_BetUIMask       ;    // 遮罩
 		// Logic
-		G90_Define.GoldSymbolLv      m_CurrentLv       = G90_Define.GoldSymbolLv.Lv_1;           // 當前狀態
+		G90_Define.GoldSymbolLv      m_CurrentLv       = (G90_Define.GoldSymbolLv)4;             // 當前狀態
         public G90_Define.GoldSymbolLv CurrentBetLv
         {
             get
@@ -309,8 +309,8 @@ namespace QUAVATO
                     return (G90_Define.GoldSymbolLv)i;
                 }
             }
-            // A bet below every threshold falls back to Lv_1.
-            return G90_Define.GoldSymbolLv.Lv_1;
+            // A bet below every threshold falls back to the highest level.
+            return (G90_Define.GoldSymbolLv)4;
         }
         #region Unity Callback
         private void Awake()
