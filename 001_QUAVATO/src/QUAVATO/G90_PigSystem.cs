@@ -111,7 +111,7 @@ namespace QUAVATO
             // threshold 5, totals of 1+2+2 reach 5 and stay, and a further coin makes 6 and levels
             // up. The level check stops growth at Lv_2, where the count keeps rising without
             // limit.
-            bool LvUpperRequired = m_iCurrentCoinCount > m_iCoinThreshold[(int)m_CurrentLv] && m_CurrentLv < G90_Define.PigLv.Lv_2;
+            bool LvUpperRequired = m_CurrentLv < G90_Define.PigLv.Lv_2 && m_iCurrentCoinCount > m_iCoinThreshold[(int)m_CurrentLv];
             //如果不到進化值，會增加到當前為進化值，但不會進化
             if(LvUpperRequired)
             {
