@@ -121,8 +121,8 @@ namespace QUAVATO
                 case SlotGameEx.RotateDirection.Up:
                     return m_ThisLocalPosition2.y > m_SymbolChangingPos2.y; //差異
                 case SlotGameEx.RotateDirection.Left:
-                    // Same comparison as Right, unlike the mirrored sign used for Up.
-                    return m_ThisLocalPosition2.x > m_SymbolChangingPos2.x; //差異
+                    // Mirrored comparison of Right, as the threshold lies at negative pitch.
+                    return m_ThisLocalPosition2.x < m_SymbolChangingPos2.x; //差異
                 default:
                     return false;
             }
@@ -178,10 +178,9 @@ namespace QUAVATO
                         _DistanceByVector = Mathf.Abs(m_RotationDistance2.x * (m_SymbolAryUGUI.Length - 1));
                         break;
                 }
-                // Frames to travel all but one symbol pitch, times the fixed step, plus the bounce
-                // time. With a pitch of 100, 4 symbols, speed 10 and a 0.02 step: 300 / 10 * 0.02
-                // = 0.6 s, plus the bounce.
-                _WheelRotateTime = _DistanceByVector / NowRotateInfo.WheelRotateSpeed * Time.fixedDeltaTime + NowRotateInfo.BreakAndBoundTime;
+                // Time to travel all but one symbol pitch at the per-second speed, plus the bounce
+                // time. With a pitch of 100, 4 symbols and speed 1000: 300 / 1000 = 0.3 s, plus the bounce.
+                _WheelRotateTime = _DistanceByVector / NowRotateInfo.WheelRotateSpeed + NowRotateInfo.BreakAndBoundTime;
             }
             return _WheelRotateTime;
         }
