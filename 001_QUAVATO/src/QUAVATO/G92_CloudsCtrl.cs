@@ -212,7 +212,7 @@ namespace QUAVATO
                 m_CloudsAry[WheelIndex].ScatterOut(OpenCount);
                 PlayScatterCloudDisappearAudio();
             }
-            else
+            else if (OpenCount + 1 < m_CloudsAry[WheelIndex].CloudAry.Length)
             {
                 ShowScatterCloudOut(WheelIndex, OpenCount + 1);
             }
