@@ -306,7 +306,7 @@ namespace QUAVATO
                                     m_SymbolShowSpawnPool.Despawn(_shinyPrefabTform);
 
                                 //G92的螢火蟲Symbol不會在Shiny撥放時撥放動畫，而是等Shiny撥放結束後再撥放。
-                                if (m_FirstScatter != null)
+                                if (symbol.m_SymbolInfo.SymbolID == 2 && symbolShowSetting.m_StopWheelAnimaPrefabArgs.m_AnimaPrefabTform != null)
                                 {
                                     // The loop starts at the first scatter's loop index, so later
                                     // scatters animate in step with it.
