@@ -114,12 +114,11 @@ namespace QUAVATO
             // Resets the board to its enter animation before it is hidden, so the next show starts
             // clean.
             ShowAppear();
-            // The callback runs before the board is deactivated, so it can show the board again;
-            // that would then be undone by SetActive(false).
-            if (Event_HideComplete != null)
-                Event_HideComplete();
-
+            // The board is deactivated before the callback runs, so the callback can show it again.
+            System.Action callBack = Event_HideComplete;
             gameObject.SetActive(false);
+            if (callBack != null)
+                callBack();
         }
 
         #region 音樂表現
