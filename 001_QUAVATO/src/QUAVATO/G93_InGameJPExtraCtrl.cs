@@ -274,9 +274,9 @@ namespace QUAVATO
         //玩家更改Bet
         private void OnChangeBet()
         {
-            // Ignores bet-change clicks that leave the total bet unchanged, so no animation or
-            // counter reset runs.
-            if (m_CurrentTotalBet != SlotGameDataEx.s_dTotalBetValue)
+            // Ignores bet-change clicks before start or that leave the total bet unchanged, so no
+            // animation or counter reset runs.
+            if (m_IsStarted && m_CurrentTotalBet != SlotGameDataEx.s_dTotalBetValue)
             {
                 //收回Coutner
                 m_InGameJPCtrl.OnCloseClick();

@@ -215,9 +215,9 @@ namespace QUAVATO
         }
         private void OnChangeBet()
         {
-            // Clicks that leave the bet unchanged are ignored. The in-game panel is closed before
-            // the pools are recomputed.
-            if (m_CurrentTotalBet != SlotGameDataEx.s_dTotalBetValue)
+            // Clicks before start or that leave the bet unchanged are ignored. The in-game panel
+            // is closed before the pools are recomputed.
+            if (m_IsStarted && m_CurrentTotalBet != SlotGameDataEx.s_dTotalBetValue)
             {
                 m_InGameJPCtrl.OnCloseClick();
                 CheckJPStatus();
