@@ -221,9 +221,9 @@ namespace QUAVATO
             {
                 var Shiny = CreatPrefab(Setting.m_SymbolShinyPrefabTform, m_DarumaRoot.transform, Sym.transform.position, Vector3.one);
                 var CGroup = Shiny.GetComponent<Image>();
-                // Alpha snaps to 0.8 within about one frame, then fades to 0 over 0.3 s. The
+                // Alpha snaps to 0.8 at once, then fades to 0 over 0.3 s. The
                 // despawn at 0.35 s comes just after the fade ends.
-                CGroup.CrossFadeAlpha(0.8f, Time.deltaTime, false);
+                CGroup.canvasRenderer.SetAlpha(0.8f);
                 CGroup.CrossFadeAlpha(0, 0.3f, false);
                 m_SymbolShowSpawnPool.Despawn(Shiny, 0.35f);
             }

@@ -26,11 +26,16 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
+        /// <summary>As Unity's: the CanvasRenderer that a graphic requires (added when missing).</summary>
+        public CanvasRenderer canvasRenderer
+        {
+            get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); }
+        }
+
         /// <summary>Fades the CanvasRenderer alpha; plain: the target alpha applies at once.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
-            var cr = GetComponent<CanvasRenderer>();
-            if (cr != null) cr.SetAlpha(alpha);
+            canvasRenderer.SetAlpha(alpha);
         }
 
         protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
