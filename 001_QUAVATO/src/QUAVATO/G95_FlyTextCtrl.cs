@@ -24,6 +24,8 @@ namespace QUAVATO {
 
         void OnEnable() {
             m_NormalText.transform.localScale = m_OriginScaleVect;
+            m_NormalText.canvasRenderer.SetAlpha(1.0f);
+            m_GlowText.canvasRenderer.SetAlpha(1.0f);
         }
 
         public void SetData(PathologicalGames.SpawnPool Pool, string Str) {
