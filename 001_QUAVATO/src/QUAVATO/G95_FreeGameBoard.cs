@@ -117,7 +117,7 @@ namespace QUAVATO
                     m_ExitAnimaKey = "Out_en";
                 }
                 m_SpineAnimCtrl.m_sAnimationName = m_ExitAnimaKey;
-                m_SpineAnimCtrl.IsLoop = true;
+                m_SpineAnimCtrl.IsLoop = false;
                 m_SpineAnimCtrl.ResetSpineAnima(-1f);
             }
             PlayAudioWithEnd();
