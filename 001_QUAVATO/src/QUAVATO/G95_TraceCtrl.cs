@@ -108,6 +108,7 @@ namespace QUAVATO
 
             // 重複使用到此功能，須將這個字條設為false，讓下次使用可以進來。
             m_HaveFeatureSymMoving = false;
+            m_HideCoroutine = null;
         }
 
         #endregion
@@ -124,6 +125,7 @@ namespace QUAVATO
                     if (m_HideCoroutine != null)
                     {
                         StopCoroutine(m_HideCoroutine);
+                        m_HideCoroutine = null;
                     }
 
                     GameObject FeatureMovingObj = CheckFeatureObj(SymbolAry[i].m_SymbolInfo.SymbolID);
@@ -155,10 +157,10 @@ namespace QUAVATO
                 m_FGFeatureMovingObj.transform.localPosition += new Vector3(0, -Speed);
 
                 // 當圖示物件死線小於一定程度時，不重現
-                if (m_FGFeatureMovingObj.transform.localPosition.y < m_DeadLineY)
+                if (m_FGFeatureMovingObj.transform.localPosition.y < m_DeadLineY && m_HideCoroutine == null)
                 {
-                    // After crossing the dead line, this starts a new hide coroutine every step
-                    // and keeps only the latest handle, so earlier ones can still run.
+                    // After crossing the dead line, this starts a hide coroutine only when none
+                    // is already pending, so every running one stays tracked by the handle.
                     m_HideCoroutine = StartCoroutine(DoWaitForStoppedAndHide(m_FGFeatureMovingObj));
                 }
             }
@@ -168,7 +170,7 @@ namespace QUAVATO
                 m_MGFeatureMovingObj.transform.localPosition += new Vector3(0, -Speed);
 
                 // 當圖示物件死線小於一定程度時，不重現
-                if (m_MGFeatureMovingObj.transform.localPosition.y < m_DeadLineY)
+                if (m_MGFeatureMovingObj.transform.localPosition.y < m_DeadLineY && m_HideCoroutine == null)
                 {
                     m_HideCoroutine = StartCoroutine(DoWaitForStoppedAndHide(m_MGFeatureMovingObj));
                 }
@@ -211,6 +213,10 @@ namespace QUAVATO
                     }
                     GameObject obj = CheckFeatureObj(SymbolAry[i].m_SymbolInfo.SymbolID);
                     obj.transform.position = SymbolAry[i].transform.position;
+                    if (m_HideCoroutine != null)
+                    {
+                        StopCoroutine(m_HideCoroutine);
+                    }
                     m_HideCoroutine = StartCoroutine(DoWaitForStoppedAndHide(obj));
 
                     break;
