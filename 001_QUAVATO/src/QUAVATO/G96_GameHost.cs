@@ -673,7 +673,10 @@ namespace QUAVATO
             temSendCmdArgs.TotalBet = 0;
             temSendCmdArgs.EBStatus = G96_SendCmdArgs.ExtraBuyStatus.collect;
 
-            m_ProtocolProcessor.SendGameProcess(temSendCmdArgs);
+            if (!m_ProtocolProcessor.SendGameProcess(temSendCmdArgs))
+            {
+                StatusJumpTo(GameStatus.ExtraBuyIdle);
+            }
         }
 
         private void CollectWinStatus()
