@@ -358,22 +358,21 @@ namespace QUAVATO
                 SlotAudioManager.Instance.PlayOnce("add_bet");
             }
 
-            // Scans from the highest bet down to the first one the coin covers. If none fits, the
-            // index stays 0. The checker event is called without a null check.
+            // Scans from the highest bet down to the first one the coin covers. If none fits, or
+            // no checker is subscribed, the index stays 0.
             m_iCurrentBetIndex = 0;
             for (int i = m_dLineBetList.Count - 1; i >= 0; i--)
             {
-                if (GenericGDK.Instance.Event_CheckUserCoinBiggerBet(m_dLineBetList[i] * m_iMaxLine))
+                if (GenericGDK.Instance.Event_CheckUserCoinBiggerBet != null && GenericGDK.Instance.Event_CheckUserCoinBiggerBet(m_dLineBetList[i] * m_iMaxLine))
                 {
-                    // When the chosen bet is index 0, SetBetInfo is not called here.
                     if (i != m_iCurrentBetIndex)
                     {
                         m_iCurrentBetIndex = i;
-                        CheckAndChangeBetInfo();
                     }
                     break;
                 }
             }
+            CheckAndChangeBetInfo();
 
             DownBarInputUIArgs DownbarArg = new DownBarInputUIArgs();
             DownbarArg.InputType = InputType.DownBar_MaxBetBtn;
