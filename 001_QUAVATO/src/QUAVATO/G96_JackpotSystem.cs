@@ -38,6 +38,7 @@ namespace QUAVATO
         private double m_dCurrentLineBet;
         private double m_dLastLineBet;
         private double m_dTargetJpPool;
+        private double[] m_TargetJpPoolAry;
 
         private string[] m_OriginHaveJpText;
 
@@ -201,10 +202,11 @@ namespace QUAVATO
 
             for (int i = 0; i < m_PoolLength; i++)
             {
+                double TargetPool = (m_TargetJpPoolAry != null && i < m_TargetJpPoolAry.Length) ? m_TargetJpPoolAry[i] : m_dTargetJpPool;
                 if (m_bCanGetJp)
                 {
                     // Pool scales linearly with bet, e.g. target 1,000,000 × (5 / 10) = 500,000.
-                    JpAward = m_dTargetJpPool * (m_dCurrentLineBet / m_dMaxBet);
+                    JpAward = TargetPool * (m_dCurrentLineBet / m_dMaxBet);
                     if (_first)
                     {
                         FakeAward = SetFakeBaseAward(JpAward);
@@ -223,7 +225,7 @@ namespace QUAVATO
                 }
                 else
                 {
-                    JpAward = m_dTargetJpPool * (m_dMinBet / m_dMaxBet);
+                    JpAward = TargetPool * (m_dMinBet / m_dMaxBet);
                     if (_first)
                     {
                         FakeAward = SetFakeBaseAward(JpAward);
@@ -238,8 +240,8 @@ namespace QUAVATO
         }
 
         /// <summary>
-        /// Each pool i reads key i.ToString() from "data". m_dTargetJpPool ends holding the last
-        /// pool's value, and ChangeJpByBet later uses that value for every pool.
+        /// Each pool i reads key i.ToString() from "data". Each pool's value is also kept in
+        /// m_TargetJpPoolAry, which ChangeJpByBet later uses per pool.
         /// </summary>
         protected override void RecieveJackpotData(JSON JsonData, float CounterTime)
         {
@@ -264,6 +266,11 @@ namespace QUAVATO
 
                 m_JackpotPoolAry[i].SetCounterTime(CounterTime);
                 m_dTargetJpPool = JPPoolData.ToDouble(i.ToString());
+                if (m_TargetJpPoolAry == null || m_TargetJpPoolAry.Length != m_PoolLength)
+                {
+                    m_TargetJpPoolAry = new double[m_PoolLength];
+                }
+                m_TargetJpPoolAry[i] = m_dTargetJpPool;
 
                 if (m_bCanGetJp)
                 {
@@ -293,7 +300,7 @@ namespace QUAVATO
                 {
                     // A lower server value than the current target means the pool dropped, so the
                     // base is reset instead of letting the count run backward.
-                    if (m_dTargetJpPool < m_JackpotPoolAry[i].JackpotTargetPool)
+                    if (JpAward < m_JackpotPoolAry[i].JackpotTargetPool)
                     {
                         if (m_bCanGetJp)
                         {
