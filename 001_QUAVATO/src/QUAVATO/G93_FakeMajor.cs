@@ -54,8 +54,8 @@ namespace QUAVATO
             m_PlayDeltaTime = 0.0f;
             // Seconds per frame; at 30 FPS this is about 0.033 s.
             m_Rate = 1.0f / m_FPS;
-            // Each call starts a new coroutine, so calling Play while one is still running makes
-            // two coroutines advance the same frame index.
+            // Play stops any running DoPlay first, so only one loop advances frames.
+            StopAllCoroutines();
             StartCoroutine(DoPlay());
         }
 
@@ -113,13 +113,16 @@ namespace QUAVATO
         {
             if (!pause)
             {
-                // Resuming restarts the loop, which runs only if m_Playing is true again; a pause
-                // has already cleared it, so nothing plays until Play is called.
-                StartCoroutine(DoPlay());
+                if (m_Playing)
+                {
+                    StopAllCoroutines();
+                    StartCoroutine(DoPlay());
+                }
             }
             else
             {
-                m_Playing = false;
+                // Pausing the app ends the play loop; it restarts on resume if it was playing.
+                StopAllCoroutines();
             }
         }
     }

@@ -61,6 +61,7 @@ namespace QUAVATO
             m_PlayDeltaTime = 0;
             m_Rate = 1/ (float)m_FPS;
 
+            StopAllCoroutines();
             StartCoroutine(DoPlay());
         }
 
@@ -115,12 +116,16 @@ namespace QUAVATO
         {
             if (!pause)
             {
-                StartCoroutine(DoPlay());
+                if (m_Playing)
+                {
+                    StopAllCoroutines();
+                    StartCoroutine(DoPlay());
+                }
             }
             else
             {
-                // Pausing the app ends the play loop at its next step.
-                m_Playing = false;
+                // Pausing the app ends the play loop; it restarts on resume if it was playing.
+                StopAllCoroutines();
             }
         }
     }
