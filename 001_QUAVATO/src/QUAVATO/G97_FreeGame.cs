@@ -638,15 +638,15 @@ namespace QUAVATO
 			m_PoseidonAtionCount = MoveDataAry.Length;
 			short nextWheelID;
 			short nextSymbolID;
-			for(int _a = 0; _a < m_PoseidonAtionCount; _a++)
+			for(int _a = 0; _a < MoveDataAry.Length; _a++)
 			{
 				JSON actionData = MoveDataAry[_a];
 				id = actionData.ToInt16("id");
 				nextWheelID = actionData.ToInt16("next_x");
 				nextSymbolID = actionData.ToInt16("next_y");
 
-				// A wild whose id is not in the list is not moved, and its pending count is still
-				// included in the total.
+				// A wild whose id is not in the list is not moved, and its pending count is taken
+				// off the total at once.
 				G97_PoseidonWildCtrl tempFindCtrl = m_PoseidonNormalWildList.Find((G97_PoseidonWildCtrl w) =>
 				{
 					return w.WildID == id;
@@ -661,8 +661,23 @@ namespace QUAVATO
 					// and rows run 1 to 3.
 					tempFindCtrl.transform.DOMove(m_SymbolsPosList[nextWheelID][nextSymbolID - 1], m_PoseidonWildMoveDuration).SetUpdate(false).SetId(c_PoseidonTweenKey);
 				}
+				else
+				{
+					m_PoseidonAtionCount--;
+				}
 			}
 			PlayAudioWithWildMove();
+			if(m_PoseidonAtionCount == 0)
+			{
+				if(m_PoseidonMergeJsonAry.Length == 0)
+				{
+					PoseidonWildShowEnd();
+				}
+				else
+				{
+					PoseidonWildMerging();
+				}
+			}
 		}
 
 		/// <summary>
