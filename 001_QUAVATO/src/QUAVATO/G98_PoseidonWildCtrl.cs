@@ -21,6 +21,7 @@ namespace QUAVATO {
 
         public void Show()
         {
+            StopAllCoroutines();
             this.gameObject.SetActive(true);
             PlaySpineAnim("Empty");
         }
