@@ -673,20 +673,20 @@ namespace QUAVATO
             m_iCurrentBetIndex = 0;
             // The scan starts at the highest bet and stops at the first one the coins cover. The
             // index is reset to 0 first, so if no bet is affordable the lowest bet is chosen. The
-            // display is refreshed only when the chosen index is not 0.
+            // display is refreshed after the scan.
             for (int i = m_dTotalBetList.Count - 1; i >= 0; --i)
             {
-                int bDidCash = GenericGDK.Instance.Event_CheckUserCoinBiggerBet(m_dTotalBetList[i]) ? 1 : 0;
+                int bDidCash = (GenericGDK.Instance.Event_CheckUserCoinBiggerBet != null && GenericGDK.Instance.Event_CheckUserCoinBiggerBet(m_dTotalBetList[i])) ? 1 : 0;
                 if (bDidCash == 1)
                 {
                     if (i != m_iCurrentBetIndex)
                     {
                         m_iCurrentBetIndex = i;
-                        CheckAndChangeBetInfo();
                     }
                     break;
                 }
             }
+            CheckAndChangeBetInfo();
 
             GenericGameDataSet.DownBarInputUIArgs args = new GenericGameDataSet.DownBarInputUIArgs();
             args.InputType = GenericGameDataSet.InputType.DownBar_MaxBetBtn;
