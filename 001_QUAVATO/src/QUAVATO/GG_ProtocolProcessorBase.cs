@@ -129,9 +129,9 @@ namespace QUAVATO
                 int[] _tempAryChild = new int[_aryJsonChild.Count];
                 for (int j = 0; j < _aryJsonChild.Count; j++)
                 {
-                    // Values go through Convert.ToInt16, so anything outside the short range
-                    // throws even though the result is int.
-                    _tempAryChild[j] = Convert.ToInt16(_aryJsonChild[j]);
+                    // Values go through Convert.ToInt32, so anything outside the int range
+                    // throws.
+                    _tempAryChild[j] = Convert.ToInt32(_aryJsonChild[j]);
                 }
                 _tempAry[i] = _tempAryChild;
             }
