@@ -70,12 +70,13 @@ namespace QUAVATO
         protected abstract void GameProcessCallBack(GameProcessArgs _args);
 
         /// <summary>
-        /// Unlike Init, this does not check m_SlotAudioManager for null, so a host without an audio
-        /// manager must not receive a sound-switch event.
+        /// Like Init, this checks m_SlotAudioManager for null, so a host without an audio
+        /// manager ignores a sound-switch event.
         /// </summary>
         protected virtual void SetAudioMute(bool _active)
         {
-            m_SlotAudioManager.SetMute(_active);
+            if( m_SlotAudioManager != null)
+                m_SlotAudioManager.SetMute(_active);
         }
     }
 }
