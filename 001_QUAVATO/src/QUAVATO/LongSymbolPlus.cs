@@ -183,7 +183,7 @@ namespace QUAVATO
                         //要確認是否超過最大那圖
                         if (FindIndex >= m_Wheel.SymbolAmount)
                         {
-                            FindIndex = 0;
+                            FindIndex = FindIndex % m_Wheel.SymbolAmount;
                         }
                         SymbolEx item = m_Wheel.SymbolAry[FindIndex];
                         m_MemoSymbolList.Add(item);
