@@ -201,7 +201,7 @@ namespace QUAVATO
         protected virtual void SwitchStatus(FallingStatus _status)
         {
             // The status is stored before the Do* handler runs. DoStop switches on to Idle, so a
-            // single Stop call ends in Idle.
+            // single Stop call ends in Idle unless an Event_Fallen listener starts a new fall.
             m_Status = _status;
 
             switch (m_Status)
@@ -284,7 +284,8 @@ namespace QUAVATO
                 Event_Fallen(this);
             }
 
-            SwitchStatus(FallingStatus.Idle);
+            if (m_Status == FallingStatus.Stop)
+                SwitchStatus(FallingStatus.Idle);
         }
         #endregion
 
