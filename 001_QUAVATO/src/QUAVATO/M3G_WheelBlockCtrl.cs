@@ -202,8 +202,8 @@ namespace QUAVATO
             m_iWheelStopCount = 0;
             for (int curWheelIndex = 0; curWheelIndex < m_FallSequence.Length; curWheelIndex++)
             {
-                // m_FallSequence entries are compared against the active index range, but the
-                // wheel that falls is picked by loop position, not by the sequence value.
+                // m_FallSequence entries are compared against the active index range, and the
+                // wheel that falls is picked by the sequence value.
                 if (m_FallSequence[curWheelIndex] < m_iWheelIndexMin || m_FallSequence[curWheelIndex] > m_iWheelIndexMax)
                 {
                     continue;
@@ -211,8 +211,8 @@ namespace QUAVATO
 
                 // Each falling wheel subscribes here. WheelStopEvent removes the subscription when
                 // that wheel reports.
-                m_WheelAry[curWheelIndex].Event_SymbolAllFallen += WheelStopEvent;
-                m_WheelAry[curWheelIndex].SpinFallSymbol(_param, m_fSymbolFallInterval);
+                m_WheelAry[m_FallSequence[curWheelIndex]].Event_SymbolAllFallen += WheelStopEvent;
+                m_WheelAry[m_FallSequence[curWheelIndex]].SpinFallSymbol(_param, m_fSymbolFallInterval);
                 yield return new WaitForSeconds(m_fWheelFallIntervel);
             }
         }
