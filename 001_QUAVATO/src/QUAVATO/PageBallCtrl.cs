@@ -106,6 +106,11 @@ namespace QUAVATO
         #region 遊戲邏輯
         public void Init(int Amount)
         {
+            if (m_BallObj != null)
+            {
+                Refresh(Amount);
+                return;
+            }
             this.ForcePageAmt = Amount;
             this.m_iBallAmount = ForcePageAmt;
             Create();
@@ -136,7 +141,7 @@ namespace QUAVATO
         /// </summary>
         public void Create()
         {
-            // Create runs only once. A later Init with a new amount does not rebuild the dots.
+            // Create runs only once. A later Init refreshes the dots to its amount instead.
             if (m_BallObj != null)
                 return;
 
@@ -239,6 +244,9 @@ namespace QUAVATO
 
             ForcePageAmt = newAmount;
             m_iBallAmount = newAmount;
+
+            if (m_BallObj == null)
+                return;
 
             foreach (PageBallItem item in m_BallObj)
             {

@@ -60,6 +60,10 @@ namespace QUAVATO
 		//初始化小球數量
 		public void Init(int Amount)
 		{
+			if (m_BallObj != null) {
+				Refresh (Amount);
+				return;
+			}
 			ForcePageAmt = Amount;
 			m_iBallAmount = ForcePageAmt;
 			Create ();
@@ -95,8 +99,8 @@ namespace QUAVATO
 		/// </summary>
 		public void Create()
 		{
-			// Create runs only once; a second call, from Awake or Init, is ignored while the list
-			// exists.
+			// Create runs only once; a second call is ignored while the list exists (a later
+			// Init refreshes the balls instead).
 			if (m_BallObj != null) {
 				return;
 			}
