@@ -49,6 +49,8 @@ namespace QUAVATO
 
 		private Coroutine m_nowShowFlow;
 
+		private Coroutine m_waitRollingFlow;
+
 		private WaitForSeconds m_CoroutineBingoStayTime;
 
 		/// <summary>
@@ -230,6 +232,11 @@ namespace QUAVATO
 			{
 				base.StopCoroutine(this.m_nowShowFlow);
 			}
+			if (this.m_waitRollingFlow != null)
+			{
+				base.StopCoroutine(this.m_waitRollingFlow);
+				this.m_waitRollingFlow = null;
+			}
 			this.HideBingoFrame();
 			if (this.m_WheelBlocksCtrl != null)
 			{
@@ -389,7 +396,7 @@ namespace QUAVATO
 			// again.
 			if (!this.m_bisShowSingleLoop)
 			{
-				base.StartCoroutine(this.WaitGameRollingFinish());
+				this.m_waitRollingFlow = base.StartCoroutine(this.WaitGameRollingFinish());
 			}
 			// Looping needs at least two lines; a single line would just stay lit.
 			if (this.m_isSingleLoopFlag && this.m_BingoArgsList.Count >= 2)
