@@ -32,11 +32,18 @@ namespace QUAVATO
         [SerializeField]
         private ParticleSystemClipper[] m_ParticleSystemClipperAry;
 
+        /// <summary>
+        /// 是否已經重設過
+        /// </summary>
+        private bool m_HasResized;
+
         private void OnEnable()
         {
             // 有需要重設才做事
-            if (this.CheckSizeChange())
+            if (!this.m_HasResized && this.CheckSizeChange())
             {
+                this.m_HasResized = true;
+
                 // 共用重設
                 this.Resize();
 
@@ -50,8 +57,8 @@ namespace QUAVATO
         /// </summary>
         protected virtual void Resize()
         {
-            // Every enable that passes the check adds these offsets to the current transform
-            // again, not to a stored baseline.
+            // These offsets are added to the current transform, not to a stored baseline,
+            // so OnEnable calls this only once.
             this.transform.localPosition += this.m_RelativePosition;
             // Multiplying on the right applies the extra rotation in the object's own local frame.
             this.transform.localRotation *= this.m_RelativeRotation;
