@@ -187,7 +187,10 @@ namespace QUAVATO
             if (_bUsePool)
                 _AudioSource = m_AudioSourcePool.Use(); //从AudioSource池子里获取一个空的
             else
+            {
                 _AudioSource = UseNonPoolAudioSource(AudioKey);
+                Stop(_AudioSource);
+            }
 
             if (_fVolume < 0)
                 _fVolume = m_fVolume;
@@ -202,7 +205,7 @@ namespace QUAVATO
                 _AudioExData.m_AutoRecoverCoroutine = StartCoroutine(AutoRecoverAudioSource(_AudioSource));
 
             // Add throws if this source is already tracked. A non-pool source is keyed by
-            // AudioKey, so playing the same non-pool key again before it stops hits this.
+            // AudioKey, so it is stopped above before being reused for the same key.
             m_PlayingAudioSourceExDataDic.Add(_AudioSource, _AudioExData);
 
 
