@@ -275,7 +275,7 @@ namespace QUAVATO
         {
             if (EffectPrefabs!=m_EffectObj)
             {
-                m_EffectObj = NGUITools.AddChild(EffectPrefabs);
+                m_EffectObj = NGUITools.AddChild(gameObject, EffectPrefabs);
             }
             m_EffectObj.transform.localPosition = EffectLocalPosition;
 
