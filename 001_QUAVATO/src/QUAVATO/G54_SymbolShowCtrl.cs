@@ -118,7 +118,7 @@ namespace QUAVATO
                 {
                     WheelEx wheel = m_WheelBlockCtrl.WheelAry[WheelIndex];
                     //符號有顯示出來 需要每縮不然下面陰影的Symbol會當掉
-                    if (m_ShowPosAry[SymbolIndex - wheel.OutOfTopSymbolAmount] == 1)
+                    if (SymbolIndex - wheel.OutOfTopSymbolAmount < m_ShowPosAry.Length && m_ShowPosAry[SymbolIndex - wheel.OutOfTopSymbolAmount] == 1)
                     {
                         if (SymbolObj.SymbolInfo.Type == SlotGameEx.SymbolType.Wild)
                         {

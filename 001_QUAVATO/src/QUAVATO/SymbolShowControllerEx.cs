@@ -320,7 +320,7 @@ namespace QUAVATO
                         }
                         // The flag array can only add effects: it is read only when the rule or
                         // event said no, and only when flags were given.
-                        if (!isShowEffect && isNeedCheckStopPos)
+                        if (!isShowEffect && isNeedCheckStopPos && j - WheelObj.OutOfTopSymbolAmount < ShowPosAry.Length)
                         {
                             isShowEffect = ShowPosAry[j - WheelObj.OutOfTopSymbolAmount] == 1;
                         }
@@ -369,7 +369,7 @@ namespace QUAVATO
                         // when given, then the event, then m_Rule.
                         if (isNeedCheckStopPos)
                         {
-                            isShowEffect = ShowPosAry[j - WheelObj.OutOfTopSymbolAmount] == 1;
+                            isShowEffect = j - WheelObj.OutOfTopSymbolAmount < ShowPosAry.Length && ShowPosAry[j - WheelObj.OutOfTopSymbolAmount] == 1;
                         }
                         else if (Event_SpecialRuleWhenStop != null)
                         {
@@ -471,7 +471,16 @@ namespace QUAVATO
 
             if (!AniData.DontPlayAnimation)
             {
-                PlaySymbolAnimation(SymbolObj, AniData, false, PlayBingoAniLoop);
+                // A symbol already tracked (the copy playing at this position) is replayed in
+                // place rather than copied again.
+                if (m_PlaySymbolList.Contains(SymbolObj))
+                {
+                    RePlaySymbolAnimation(SymbolObj, AniData, PlayBingoAniLoop);
+                }
+                else
+                {
+                    PlaySymbolAnimation(SymbolObj, AniData, false, PlayBingoAniLoop);
+                }
             }
         }
 
