@@ -708,6 +708,7 @@ namespace QUAVATO
             {
                 m_SymbolShowSpawnPool.Despawn(_SymbolShowInfo.m_OffClippingTform);
                 _SymbolShowInfo.m_OffClippingTform = null;
+                _SymbolShowInfo.m_SymbolEx.Show();
             }
 
             SymbolShowSetting _SymbolShowSetting = m_SymbolShowSettingList.Find(

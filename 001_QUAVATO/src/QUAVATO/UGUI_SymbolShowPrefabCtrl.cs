@@ -625,6 +625,7 @@ namespace QUAVATO
             if(TargetInfo.m_OffClippingTform != null){
                 m_SymbolShowSpawnPool.Despawn(TargetInfo.m_OffClippingTform);
                 TargetInfo.m_OffClippingTform = null;
+                TargetInfo.m_SymbolEx.Show();
             }
             // If no symbol is given, it is looked up from the wheel controller.
             if(_SymbolEx == null){
