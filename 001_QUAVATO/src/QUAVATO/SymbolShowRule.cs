@@ -167,10 +167,10 @@ namespace QUAVATO
                         int ShinyCount = ResaultInfo.ShinyWheelList.Count;
                         int LastShinyWheel_Index = ShinyCount == 0 ? -1 : ResaultInfo.ShinyWheelList[ShinyCount - 1];
                         // Only counts when no reel has been counted yet and this reel is listed,
-                        // or when this reel's position is one past the last entry. That entry is a
-                        // wheel index compared against a position, so the two line up only when
-                        // DisplayWheelAry starts at 0 and counts up.
-                        bool IsCanBeCounted = (LastShinyWheel_Index == -1 && TargetReel_Fix != -1) || (LastShinyWheel_Index > -1 && TargetReel_Fix == LastShinyWheel_Index + 1);
+                        // or when the listed reel just before this one is the last entry. That
+                        // entry is a wheel index, so it is compared against the wheel index
+                        // listed at the previous position of DisplayWheelAry.
+                        bool IsCanBeCounted = (LastShinyWheel_Index == -1 && TargetReel_Fix != -1) || (LastShinyWheel_Index > -1 && TargetReel_Fix > 0 && SettingInfoObj.DisplayWheelAry[TargetReel_Fix - 1] == LastShinyWheel_Index);
                         if (IsCanBeCounted)
                         {
                             if (!ResaultInfo.ShinyWheelList.Contains(TargetWheelIndex))
