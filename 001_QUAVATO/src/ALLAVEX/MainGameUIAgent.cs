@@ -72,6 +72,7 @@ namespace ALLAVEX
 		[SerializeField] UIComboButton m_TenBBetButtonR;
 		[SerializeField] UIComboButton m_TenBBetButtonL;
 		[SerializeField] UILabel[] m_TenBillionTipTexts;
+		string[] m_TenBillionTipFormats;
 		[SerializeField] UISprite m_MaxBetTextSprite;
 
 		private Coroutine m_WaitStopDialogCoroutine = null;
@@ -391,11 +392,17 @@ namespace ALLAVEX
 				m_TenBBetButtonL.sTargetBGImg[i] = "InGameUI_DownBar_Btn(Golden)_01";
 				m_TenBBetButtonR.sTargetBGImg[i] = "InGameUI_DownBar_Btn(Golden)_01";
 			}
+			if (m_TenBillionTipFormats == null)
+			{
+				m_TenBillionTipFormats = new string[m_TenBillionTipTexts.Length];
+				for (int i = 0; i < m_TenBillionTipTexts.Length; i++)
+					m_TenBillionTipFormats[i] = m_TenBillionTipTexts[i].text;
+			}
 			for (int i = 0; i < m_TenBillionTipTexts.Length; i++)
 			{
-				// The label text is used as the format string and is overwritten, so a second call
-				// finds no placeholders left and the numbers stay from the first call.
-				m_TenBillionTipTexts[i].text = string.Format(m_TenBillionTipTexts[i].text, totalbet.ToString("N0"), condition.ToString("N0"));
+				// The label's original text, kept from the first call, is the format string, so
+				// every call fills the placeholders.
+				m_TenBillionTipTexts[i].text = string.Format(m_TenBillionTipFormats[i], totalbet.ToString("N0"), condition.ToString("N0"));
 			}
 			m_MaxBetTextSprite.spriteName = "MaxBet(Golden)";
 			// The tip is shown only if it is not already active in the hierarchy, and it hides

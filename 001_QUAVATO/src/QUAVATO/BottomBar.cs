@@ -59,6 +59,7 @@ namespace QUAVATO
 		private UIComboButton m_TenBBetButtonL;
 		[SerializeField]
 		private UILabel[] m_TenBillionTipTexts;
+		private string[] m_TenBillionTipFormats;
 		[SerializeField]
 		private UISprite m_MaxBetTextSprite;
 
@@ -321,10 +322,15 @@ namespace QUAVATO
 				m_TenBBetButtonR.sTargetBGImg[i] = "InGameUI_DownBar_Btn(Golden)_01";
 			}
 
+			if (m_TenBillionTipFormats == null) {
+				m_TenBillionTipFormats = new string[m_TenBillionTipTexts.Length];
+				for (int i = 0; i < m_TenBillionTipTexts.Length; i++)
+					m_TenBillionTipFormats[i] = m_TenBillionTipTexts[i].text;
+			}
 			for (int i = 0; i < m_TenBillionTipTexts.Length; i++) {
-				// The label text is used as its own format string, so after the first call its
-				// placeholders are gone and later calls leave the numbers unchanged.
-				m_TenBillionTipTexts[i].text = string.Format(m_TenBillionTipTexts[i].text, totalbet.ToString("N0"), condition.ToString("N0"));
+				// The label's original text, kept from the first call, is the format string, so
+				// every call fills the placeholders.
+				m_TenBillionTipTexts[i].text = string.Format(m_TenBillionTipFormats[i], totalbet.ToString("N0"), condition.ToString("N0"));
 			}
 			m_MaxBetTextSprite.spriteName = "MaxBet(Golden)";
 

@@ -60,6 +60,7 @@ namespace QUAVATO
 
         [SerializeField] private GameObject m_TenBillionTip;
         [SerializeField] private Text[] m_TenBillionTipTexts;
+        private string[] m_TenBillionTipFormats;
 
         [SerializeField] private GameObject m_TenBillionMaxObj;
         [SerializeField] private GameObject m_NormalMaxObj;
@@ -191,11 +192,17 @@ namespace QUAVATO
             m_NormalMaxObj.SetActive(false);
 
             //顯示文字
+            if (m_TenBillionTipFormats == null)
+            {
+                m_TenBillionTipFormats = new string[m_TenBillionTipTexts.Length];
+                for (int i = 0; i < m_TenBillionTipTexts.Length; i++)
+                    m_TenBillionTipFormats[i] = m_TenBillionTipTexts[i].text;
+            }
             for (int i = 0; i < m_TenBillionTipTexts.Length; i++)
             {
-                // Uses the label's current text as the format string, so placeholders are filled
-                // only the first time; later calls find them gone.
-                m_TenBillionTipTexts[i].text = string.Format(m_TenBillionTipTexts[i].text, totalbet.ToString("N0"), condition.ToString("N0"));
+                // Uses the label's original text, kept from the first call, as the format string,
+                // so every call fills the placeholders.
+                m_TenBillionTipTexts[i].text = string.Format(m_TenBillionTipFormats[i], totalbet.ToString("N0"), condition.ToString("N0"));
             }
             //show message
             if (m_TenBillionTip != null && !m_TenBillionTip.activeInHierarchy)
