@@ -119,7 +119,7 @@ namespace QUAVATO
 
                 WaitContinueDrag();
             }
-            else if (!IsNext && m_PageIndex > 0)
+            else if (Delta > 0 && m_PageIndex > 0)
             {
                 m_IsChangePage = true;
                 m_Indicator.ChangePage(m_PageIndex, m_PageIndex - 1);

@@ -154,7 +154,7 @@ namespace QUAVATO
                 // OnDestroy to stop.
                 WaitContinueDrag();
             }
-            else if (!isNext && m_PageIndex > 0)
+            else if (Delta > 0 && m_PageIndex > 0)
             {
                 m_IsChangePage = true;
                 m_Indicator.ChangePage(m_PageIndex, m_PageIndex - 1);
