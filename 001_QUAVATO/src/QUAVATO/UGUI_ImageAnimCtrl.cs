@@ -33,6 +33,7 @@ namespace QUAVATO
         private UnityEvent m_CompleteEvent;
 
         private bool m_Playing;
+        private bool m_ResumeOnUnpause;
         private int m_FrameIndex;
         private int m_TotalFrameAmount;
         private float m_PlayDeltaTime;
@@ -90,8 +91,8 @@ namespace QUAVATO
             m_PlayDeltaTime = 0;
             // m_FPS of 0 gives an infinite rate, so no frame is ever shown.
             m_Rate = 1f / m_FPS;
-            // Play does not stop a running DoPlay, so calling it twice runs two loops and advances
-            // frames twice as fast.
+            // Play stops any running DoPlay first, so only one loop advances frames.
+            StopAllCoroutines();
             StartCoroutine(DoPlay());
         }
 
@@ -173,14 +174,20 @@ namespace QUAVATO
 
         private void OnApplicationPause(bool pause)
         {
-            // On resume this starts a coroutine with m_Playing still false after the pause, so the
-            // loop exits at once.
+            // On resume this restarts the loop only if it was playing when paused.
             if (!pause)
             {
-                StartCoroutine(DoPlay());
+                if (m_ResumeOnUnpause)
+                {
+                    m_ResumeOnUnpause = false;
+                    m_Playing = true;
+                    StopAllCoroutines();
+                    StartCoroutine(DoPlay());
+                }
             }
             else
             {
+                m_ResumeOnUnpause = m_Playing;
                 m_Playing = false;
             }
         }
