@@ -193,6 +193,9 @@ namespace QUAVATO
 
 			this.ForcePageAmt = newAmount;
 			m_iBallAmount = newAmount;
+			if (m_BallObj == null) {
+				return;
+			}
 			// Every ball is reset to scale zero, and all are hidden when only one page remains.
 			foreach ( var obj in m_BallObj )
 			{
