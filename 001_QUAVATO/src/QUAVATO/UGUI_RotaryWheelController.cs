@@ -156,7 +156,7 @@ namespace QUAVATO
             float _startAngle = m_CurrentRotaryWheel.eulerAngles.z;
             // The target becomes relative to the wheel's current angle, so the curve interpolates
             // the distance still to travel.
-            _maxAngle = _maxAngle - _startAngle;
+            _maxAngle = _maxAngle - m_iNumberValue * _startAngle;
             // The loop can end before the curve reaches 1, so StopRotation places the wheel on the
             // exact final angle.
             while (_timer < _rotationTime)
