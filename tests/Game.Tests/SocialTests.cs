@@ -295,6 +295,21 @@ namespace Game.Tests
             Assert.DoesNotContain("Flag", Resources.Load<GameObject>("BlackScreenBlock").GetComponent<UISprite>().spriteName ?? "");
         }
 
+        // A friend's profile offers no flag button: its profile tab, tapped back to from the achievements tab, keeps it off.
+        [Fact]
+        public void FriendsProfileKeepsItsFlagButtonOffOnItsProfileTab()
+        {
+            var me = Boot();
+            var bob = server.AddPlayer("Bob");
+            Ask(me, bob, true);
+            ProfileMessageWindow profile = Profile(1, 0, "Bob");
+            Assert.False(profile.m_EditCountry.isEnabled);
+            profile.m_TabButtonManager.m_TabButtonList[1].SendMessage("OnClick"); // the achievements tab
+            profile.m_TabButtonManager.m_TabButtonList[0].SendMessage("OnClick"); // back to the profile
+            Assert.True(profile.m_ProfilePageObj.activeSelf);
+            Assert.False(profile.m_EditCountry.isEnabled);
+        }
+
         [Fact]
         public void OwnProfilesAchievementsTabListsTheServersProgressAndPaysAReachedOnesRewardOnce()
         {
