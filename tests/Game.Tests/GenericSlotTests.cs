@@ -320,6 +320,33 @@ namespace Game.Tests
             Assert.Equal(10, rounds);
         }
 
+        // A generic game's max bet (G96 bingo, G94 match-3) takes the highest bet the coins cover: with coins for only the
+        // lowest, it goes back to that one from a higher bet, the down bar shows it and the next round takes it.
+        [Theory]
+        [InlineData("dalverexBingoBingo", "BINGO_MG_FALL_BALL")]
+        [InlineData("dalverexGummyParty", "M3G_MG_SPIN")]
+        public void GenericMaxBetWithCoinsForTheLowestBetShowsAndPlaysTheLowest(string machine, string command)
+        {
+            Player.Level = 3; // line bets 5, 10 and 25 open
+            Player.Coin = 4 * 5; // the lowest total bet (4 lines), no more
+            server.M3SgScatters = StandInServer.M3Cols * StandInServer.M3Rows + 1; // match-3 rounds with no special game
+            if (machine == "dalverexBingoBingo") EnterBingo(4, 0); // bingo rounds that complete no line
+            else Lobby.Enter(machine);
+            var host = (MonoBehaviour)UnityEngine.Object.FindObjectOfType<G96_GameHost>() ?? UnityEngine.Object.FindObjectOfType<G94_GameHost>();
+            var bar = UnityEngine.Object.FindObjectOfType<GG_DownBarCtrlBase>();
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            Assert.Equal("20", bar.TotalBetLabelUI.text);
+            bar.AddBetButton.onClick.Invoke();
+            Assert.Equal("40", bar.TotalBetLabelUI.text);
+            bar.MaxBetButton.onClick.Invoke();
+            Assert.Equal("20", bar.TotalBetLabelUI.text);
+            string bet = null;
+            var answer = server.CmdHandlers["GG_PROCESS"];
+            server.CmdHandlers["GG_PROCESS"] = (p, d) => { bet ??= d["total_bet"].ToString(); return answer(p, d); };
+            Round(bar.m_PlayBtnEvent, command);
+            Assert.Equal(20, double.Parse(bet, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         // G96: a draw that leaves a card one ball short of a line offers extra balls (next_extra_cost): balls 1-60 leave each card's
         // line 0 one ball short, and the 15 balls left pay 29 line bets a card in all (39 a ball). The down bar's extra-buy button buys
         // one: from the coins (taken once, the ball drawn), or, while the coins fall short, through the pay-from-win board (hidden from
