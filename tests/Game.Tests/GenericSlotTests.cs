@@ -412,6 +412,14 @@ namespace Game.Tests
             Assert.True(board.gameObject.activeSelf);
             var three = board.GetComponentsInChildren<UGUI_GameInfoOddBox>(true).Single(b => b.OddIndex == 3); // on the second page
             Assert.StartsWith("x3. 0.9\nx4. 1.2\nx5. 1.5\n", three.ValueLabel.text);
+            // A leftward drag turns to the odds page; a drag with no sideways move (an upward one) leaves it there.
+            var drag = board.GetComponent<UnityEngine.EventSystems.EventTrigger>().triggers.First(t => t.eventID == UnityEngine.EventSystems.EventTriggerType.Drag).callback;
+            var page = three.GetComponentInParent<UGUI_GameInfoPage>(true).gameObject;
+            drag.Invoke(new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(-20, 0) });
+            Assert.True(page.activeSelf);
+            EngineHost.RunFrames(60);
+            drag.Invoke(new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(0, 20) });
+            Assert.True(page.activeSelf);
             board.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "CloseButton").onClick.Invoke();
             Assert.True(TestHost.Wait(() => !board.gameObject.activeSelf));
         }
