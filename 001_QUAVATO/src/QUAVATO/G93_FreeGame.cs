@@ -144,8 +144,8 @@ namespace QUAVATO
 
             //0:主場次, 1:總場次
             ParseSpinTimes(SgData);
-            // No spins are used at INIT, so with the bar's +1 the display starts at 1 left; for 10
-            // spins that is 10 − 10 + 1 = 1.
+            // No spins are used at INIT: all are left, so the bar shows spin 1; for 10 spins
+            // that is 10 − 10 + 1 = 1.
             m_CurrentSpinTimes = m_TotalSpinTimes;
             SetFreeGameBar(m_CurrentSpinTimes, m_TotalSpinTimes);
 
@@ -282,7 +282,7 @@ namespace QUAVATO
 
         protected override void SetFreeGameBar(int CurrentTimes, int TotalTimes)
         {
-            // Turns a current spin number into spins left; spin 3 of 10 gives 10 − 3 + 1 = 8.
+            // Turns the spins left into the spin number shown; 8 of 10 left gives 10 − 8 + 1 = 3.
             int LeftTimes = TotalTimes - CurrentTimes + 1;
             base.SetFreeGameBar(LeftTimes, TotalTimes);
         }
