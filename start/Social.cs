@@ -22,6 +22,71 @@ namespace Start
             SetField(window, "m_FriendListWindow", list);
         }
 
+        /// <summary>The friends window's member page (the recommend program). Under its root: the leader area (his code, the
+        /// new-reward dot, a details button that opens his reward list, whose rows are copies of a prefab carrying a label), the
+        /// bind area (the code input whose label the page reads, the bind button), the reward area (the VIP-limit label, the
+        /// collect button with its label) and the confirm box (the leader's id, nickname and picture, OK and cancel). Beside it: the
+        /// reward panel (its animation, the coin or gem sprite, the value, the message with its close button) and the loading
+        /// screen. The list, the box, the panel and the loading screen start hidden. A tap on a button calls the page's method.</summary>
+        [Holds("MemberManager")]
+        static void MemberPage(Component page)
+        {
+            Transform Child(string name, Transform parent, bool shown = true)
+            {
+                GameObject go = NewObject(name, parent);
+                go.SetActive(shown);
+                if (name.StartsWith("m_")) SetField(page, name, FieldOf(page.GetType(), name).FieldType == typeof(GameObject) ? go : (object)go.transform);
+                return go.transform;
+            }
+            Component Widget(string name, Transform parent, string type)
+            {
+                Component c = NewObject(name, parent).AddComponent(T(type));
+                if (name.StartsWith("m_")) SetField(page, name, c);
+                return c;
+            }
+            void Button(string name, Transform parent, string method)
+            {
+                Component b = Widget(name, parent, "UIButton");
+                b.gameObject.AddComponent<BoxCollider>();
+                Widget("Label", b.transform, "UILabel");
+                ((System.Collections.IList)Field(b, "onClick")).Add(New("EventDelegate", "mTarget", page, "mMethodName", method));
+            }
+            Transform root = Child("m_UIRoot", page.transform);
+            Child("m_LoadingScreen", page.transform, false);
+            Transform leader = Child("m_LeaderArea", root);
+            Widget("m_LeaderCode", leader, "UILabel");
+            Child("m_RedPointHint", leader);
+            Button("DetailsButton", leader, "ClickQueryLeaderRewardList");
+            Transform list = Child("m_LeaderRewardMsg", root, false);
+            Component rewards = list.gameObject.AddComponent(T("LeaderRewardListMsg"));
+            SetField(rewards, "m_ItemPrefab", Prefab("LeaderRewardListItem", "UILabel").gameObject);
+            Fill(rewards, 0);
+            Button("CloseButton", list, "ClickCloseLeaderRewardMsg");
+            Transform bind = Child("m_MemberBindArea", root);
+            Component input = Widget("CodeInput", bind, "UIInput");
+            input.gameObject.AddComponent<BoxCollider>();
+            SetField(input, "label", Widget("m_BindLeaderCodeLabel", input.transform, "UILabel"));
+            Button("m_BindLeaderButton", bind, "ClickBindLeader");
+            Transform reward = Child("m_MemberRewardArea", root);
+            Widget("m_RewardVipLimitLabel", reward, "UILabel");
+            Button("m_MemberRewardButton", reward, "ClickCollectMemberReward");
+            Transform box = Child("m_WantBindInfoMsg", root, false);
+            Widget("m_WantBindIDLabel", box, "UILabel");
+            Widget("m_WantBindNicknameLabel", box, "UILabel");
+            Fill(Widget("m_WantBindUserPic", box, "UserFBPic"), 0);
+            Button("OKButton", box, "ClickBindLeaderOK");
+            Button("CancelButton", box, "ClickCancelBindLeader");
+            Transform panel = Child("m_BindRewardPanel", page.transform, false);
+            Child("m_BindRewardAnimator", panel, false);
+            Widget("m_BindRewardValue", panel, "UILabel");
+            GameObject sprite = NewObject("m_BindRewardSprite", panel);
+            sprite.AddComponent(T("UISprite"));
+            Component sprites = sprite.AddComponent(T("NGUISpriteChange"));
+            foreach (string s in new[] { "coin", "gem" }) ((System.Collections.IList)Field(sprites, "m_sprites")).Add(s); // by the reward's type
+            SetField(page, "m_BindRewardSprite", sprites);
+            Button("CloseButton", Child("m_BindRewardMsg", panel, false), "CloseRewardMsg");
+        }
+
         /// <summary>The down bar collect button's window: its coupon page (its own roots), whose list's rows are copies of a prefab
         /// carrying CouponShareItem.</summary>
         [Holds("CollectMessageWindow")]

@@ -47,6 +47,7 @@
 //        third_party{type, id, pic_url}}; GET_SOCIAL_NOTICE's coupon_count counts them.
 //   COLLECT_COUPON {coupon_id} -> credits such a coupon once: {coin (its coins; 0 for a coupon not his to collect or
 //        collected), coupon_id, user_balance}
+//   The friends window's member tab (the recommend program): RecommendCommands.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -144,6 +145,7 @@ namespace GameServer
 				}
 				return new JsonObject { ["coin"] = coupon != null ? coupon.Coins : 0, ["coupon_id"] = id, ["user_balance"] = p.Coin };
 			};
+			AddRecommendHandlers(); // the friends window's member tab (RecommendCommands.cs)
 		}
 
 		/// <summary>Another player, a device account of that nickname (as made by its own login).</summary>
