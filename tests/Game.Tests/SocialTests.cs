@@ -12,7 +12,8 @@ namespace Game.Tests
     // bar's mail box pulls gifts and messages; the add page finds a player by the friend code his settings show; a
     // friend's profile sends a gift through the gift windows (the slot table's red envelopes: SlotTableTests); the own
     // profile's achievements tab lists the server's achievements and pays a reached one's reward once; the down bar's
-    // collect button lists a friend's shared coupon and credits it once. NetCnct and the server stand-in throughout.
+    // collect button lists a friend's shared coupon and credits it once; the friends window's member tab binds another
+    // player's leader code and pays the member reward once. NetCnct and the server stand-in throughout.
     public class SocialTests : IDisposable
     {
         StandInServer server = TestHost.StartServer();
@@ -247,6 +248,43 @@ namespace Game.Tests
             profile.ClickAddFriendButton();
             Assert.True(TestHost.Wait(() => FriendListCtrl.Instance.FriendsCount == 1));
             Assert.Equal(1, server.CmdHandlers["GET_FRIENDS"](ann, new JsonObject())["user_friend_count"].GetValue<int>());
+        }
+
+        // The friends window's member tab (the recommend program), shown once the server offers it: another player's leader
+        // code typed and bound (her id and nickname shown to confirm), then the member reward collected once.
+        [Fact]
+        public void MemberTabBindsAnotherPlayersLeaderCodeAndCollectsTheMemberRewardOnce()
+        {
+            var me = Boot();
+            var ann = server.AddPlayer("Ann");
+            string code = (string)server.CmdHandlers["GET_RECOMMEND_INFO"](ann, new JsonObject())["leader_data"]["code"];
+
+            TestHost.Answered(server, "GET_RECOMMEND_INFO", DownBarManager.MonoRef.ClickFriendButton); // the window asks whether to show the tab
+            var friends = Shown<FriendMessageWindow>();
+            var tab = friends.m_TabButtonManager.m_TabButtonList[2];
+            Assert.True(tab.gameObject.activeSelf);
+            tab.SendMessage("OnClick");
+            MemberManager page = friends.m_MemberWindow;
+            UIButton bind = TestHost.Field<UIButton>(page, "m_BindLeaderButton"), collect = TestHost.Field<UIButton>(page, "m_MemberRewardButton");
+            Assert.True(TestHost.Wait(() => TestHost.Field<UILabel>(page, "m_LeaderCode").text.Length > 0)); // his own code
+            Assert.False(collect.isEnabled); // no leader bound yet
+
+            page.GetComponentInChildren<UIInput>().value = code;
+            TestHost.Answered(server, "GET_LEADER_USER_INFO", () => bind.SendMessage("OnClick"));
+            Transform box = TestHost.Field<Transform>(page, "m_WantBindInfoMsg");
+            Assert.Equal((true, "ID:" + ann.ArkId, "Ann"), (box.gameObject.activeSelf, TestHost.Field<UILabel>(page, "m_WantBindIDLabel").text, TestHost.Field<UILabel>(page, "m_WantBindNicknameLabel").text));
+            TestHost.Answered(server, "BIND_LEADER", () => box.Find("OKButton").SendMessage("OnClick"));
+            Assert.Equal((false, false, true), (box.gameObject.activeSelf, bind.isEnabled, collect.isEnabled)); // bound: no second bind
+
+            double coin = me.Coin;
+            TestHost.Answered(server, "COLLECT_MEMBER_REWARD", () => collect.SendMessage("OnClick"));
+            Assert.Equal((coin + StandInServer.RecommendCoins, coin + StandInServer.RecommendCoins), (me.Coin, UserData.Instance.m_dCoinNum));
+            Assert.Equal(StandInServer.RecommendCoins.ToString("N0"), TestHost.Field<UILabel>(page, "m_BindRewardValue").text);
+            Assert.False(collect.isEnabled);
+            Transform message = TestHost.Field<Transform>(page, "m_BindRewardMsg");
+            Assert.True(TestHost.Wait(() => message.gameObject.activeSelf)); // after the reward's animation
+            message.Find("CloseButton").SendMessage("OnClick");
+            Assert.False(TestHost.Field<Transform>(page, "m_BindRewardPanel").gameObject.activeSelf);
         }
 
         [Fact]
