@@ -393,8 +393,8 @@ namespace QUAVATO
                             return _SearchSymbolShowSetting.m_iSymbolID == _iReplaceSymbolId;
                         });
                         // When a symbol is replaced, the stop audio comes from the replacement's
-                        // setting; this assumes that setting exists in the list.
-                        _bIsHaveShowAnim = CheckStopAudio(_ReplaceSymbolShowSetting);
+                        // setting; without one in the list, no stop sound is queued.
+                        _bIsHaveShowAnim = _ReplaceSymbolShowSetting != null && CheckStopAudio(_ReplaceSymbolShowSetting);
                     }
                     else
                     {

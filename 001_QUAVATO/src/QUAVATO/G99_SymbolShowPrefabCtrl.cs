@@ -209,7 +209,7 @@ namespace QUAVATO
                         });
                         // Every non-skipped symbol overwrites checkResult, so the return value
                         // reflects the last symbol handled on the wheel.
-                        checkResult = CheckStopAudio(_ReplaceSymbolShowSetting);
+                        checkResult = _ReplaceSymbolShowSetting != null && CheckStopAudio(_ReplaceSymbolShowSetting);
                     }
                     else
                     {

@@ -298,8 +298,8 @@ namespace QUAVATO
                         (_SearchSymbolShowSetting) => { return (_SearchSymbolShowSetting.m_iSymbolID == _SymbolEx.SymbolInfo.SymbolID); });
 
                 // A symbol ID that has no setting is skipped. If the rule says the symbol is
-                // replaced, the replacement's setting chooses the stop sound. That setting is not
-                // null-checked, so every replacement ID needs an entry in the list.
+                // replaced, the replacement's setting chooses the stop sound; a replacement ID
+                // with no entry in the list queues none.
                 if (_SymbolShowSetting != null)
                 {
                     m_SymbolShowPrefabRule.GetReplaceSymbolData(_SymbolShowSetting.m_iSymbolID,
@@ -313,7 +313,7 @@ namespace QUAVATO
 
                         // _IsPlaySound keeps only the result for the last matching symbol on the
                         // wheel; it is not an OR over all of them.
-                        _IsPlaySound = CheckStopAudio(_ReplaceSymbolShowSetting);
+                        _IsPlaySound = _ReplaceSymbolShowSetting != null && CheckStopAudio(_ReplaceSymbolShowSetting);
                     }
                     else
                     {

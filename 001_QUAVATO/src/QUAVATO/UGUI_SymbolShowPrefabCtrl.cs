@@ -213,9 +213,8 @@ namespace QUAVATO
                         SymbolShowSetting OffsetSymbolShowSetting = m_SymbolShowSettingList.Find((SymbolShowSetting _SearchSymbolShowSetting) => {
                             return _SearchSymbolShowSetting.m_iSymbolID == iReplaceSymbolId; });
                         
-                        // If no setting exists for the replacement ID, OffsetSymbolShowSetting is
-                        // null when it is passed here.
-                        bIsStopSymbolAudio = CheckStopAudio(OffsetSymbolShowSetting);
+                        // If no setting exists for the replacement ID, no stop sound is queued.
+                        bIsStopSymbolAudio = OffsetSymbolShowSetting != null && CheckStopAudio(OffsetSymbolShowSetting);
                     }else{
                         bIsStopSymbolAudio = CheckStopAudio(TargetSymbolShowSetting);
                     }
