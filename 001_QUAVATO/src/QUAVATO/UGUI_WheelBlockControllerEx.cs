@@ -660,13 +660,15 @@ namespace QUAVATO
             {
                 return;
             }
+            List<WheelSortItem> sortedStopList = new List<WheelSortItem>(m_SortStopWheelList);
+            sortedStopList.Sort((a, b) => a.SortIndex != b.SortIndex ? a.SortIndex.CompareTo(b.SortIndex) : a.WheelIndex.CompareTo(b.WheelIndex));
             for (int i = 0; i < m_WheelAmount; i++)
             {
                 // Each pass sets m_StopIndex to that wheel's sort index, so a later DoWheelsStop
                 // call resumes stop scheduling from the first teaser wheel that quick stop does
                 // not cut short.
-                int index = m_SortStopWheelList[i].WheelIndex;
-                m_StopIndex = m_SortStopWheelList[i].SortIndex;
+                int index = sortedStopList[i].WheelIndex;
+                m_StopIndex = sortedStopList[i].SortIndex;
                 bool isViewPrewinWheelAni = m_IsPrewin ? m_PrewinAry[index] == 1 : false;
                 UGUI_WheelEx.Status status = WheelAry[index].WheelStatus;
                 if (status == UGUI_WheelEx.Status.Stopping
@@ -690,10 +692,8 @@ namespace QUAVATO
                 }
                 else
                 {
-                    // The result row is taken by loop position i, not by the wheel index, so this
-                    // only matches when the sorted list keeps wheel order. SortWheelStop always
-                    // adds entries in wheel order.
-                    QuickStopSingleWheel(index, m_ResultAry[i]);
+                    // The result row is taken by the wheel index.
+                    QuickStopSingleWheel(index, m_ResultAry[index]);
                 }
             }
         }

@@ -678,13 +678,15 @@ namespace QUAVATO
                 return;
             }
 
-            // The wheels are walked in list order, which is wheel index order, and each one is set
-            // as the current stop group in turn. The walk halts at the first near-win wheel, so
-            // wheels after it stop one by one through the normal chain.
+            // The wheels are walked in stop order, and each one is set as the current stop group
+            // in turn. The walk halts at the first near-win wheel, so wheels after it stop one by
+            // one through the normal chain.
+            List<WheelSortItem> sortedStopList = new List<WheelSortItem>(m_SortStopWheelList);
+            sortedStopList.Sort((a, b) => a.SortIndex != b.SortIndex ? a.SortIndex.CompareTo(b.SortIndex) : a.WheelIndex.CompareTo(b.WheelIndex));
             for (int i = 0; i < m_WheelAmount; ++i)
             {
-                int curWheelIndex = m_SortStopWheelList[i].WheelIndex;
-                m_StopIndex = m_SortStopWheelList[i].SortIndex;
+                int curWheelIndex = sortedStopList[i].WheelIndex;
+                m_StopIndex = sortedStopList[i].SortIndex;
 
 
                 WheelEx.Status curWheelStatus = WheelAry[curWheelIndex].WheelStatus;
