@@ -66,12 +66,14 @@ namespace QUAVATO
             {
                 return;
             }
+            int iActiveCount = 0;
             for(int i = 0; i < m_UIWidgetAry.Length; ++i)
             {
                 if((m_UIWidgetAry[i] == null) || (!m_UIWidgetAry[i].gameObject.activeInHierarchy))
                 {
                     continue;
                 }
+                ++iActiveCount;
                 //把有效的Icon個數都算上,總長度才會正確
                 m_fUIWidgetContentTotalWidth += m_UIWidgetAry[i].width * m_UIWidgetAry[i].transform.localScale.x;
                 if (m_UIWidgetBGUISprite != null)
@@ -81,9 +83,9 @@ namespace QUAVATO
                 }
             }
 
-            // Spacing is counted for every array slot, including null or inactive ones. With 3
-            // slots and spacing 10, 20 is added even if one slot is inactive.
-            m_fUIWidgetContentTotalWidth += m_fUIWidgetSpacing * (m_UIWidgetAry.Length - 1);
+            // Spacing is counted only between active widgets. With 3 active widgets and spacing
+            // 10, 20 is added.
+            m_fUIWidgetContentTotalWidth += m_fUIWidgetSpacing * Mathf.Max(0, iActiveCount - 1);
 
             float fiCurrentX = 0;
 
@@ -135,6 +137,10 @@ namespace QUAVATO
                 else if (m_UIWidgetAry[i].pivot == UIWidget.Pivot.Center)
                 {
                     fiCurrentX += (m_UIWidgetAry[i].width * m_UIWidgetAry[i].transform.localScale.x * c_fHalf + m_fUIWidgetSpacing);
+                }
+                else if (m_UIWidgetAry[i].pivot == UIWidget.Pivot.Right)
+                {
+                    fiCurrentX += m_fUIWidgetSpacing;
                 }
             }
         }
