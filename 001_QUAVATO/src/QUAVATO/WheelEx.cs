@@ -746,10 +746,10 @@ namespace QUAVATO
         /// <returns></returns>
         public int GetSymbolPositionIndex(int ObjectIndex)
         {
-            // Gives ObjectIndex + (ObjectIndex - first index); any negative becomes the last
-            // index.
+            // Gives (ObjectIndex - first index) wrapped into the symbol count; any negative
+            // becomes the last index.
             int tBreakPoint = ObjectIndex - m_ChangeToFirstSymbolIndex;
-            int tDirByObjectIdx = ObjectIndex + tBreakPoint;
+            int tDirByObjectIdx = (tBreakPoint + SymbolAmount) % SymbolAmount;
             if (tDirByObjectIdx < 0)
             {
                 tDirByObjectIdx = SymbolAmount - 1;
@@ -878,7 +878,7 @@ namespace QUAVATO
         }
 
         /// <summary>
-        /// Up and Right flip the spacing so the recycled symbol goes on the near side of the start
+        /// Up and Left flip the spacing so the recycled symbol goes on the near side of the start
         /// point.
         /// </summary>
         protected Vector3 GetRealSymbolDistancePoint()
@@ -886,10 +886,10 @@ namespace QUAVATO
             switch (m_Direction)
             {
                 case RotateDirection.Up:
-                case RotateDirection.Right:
+                case RotateDirection.Left:
                     return -m_SymbolDistancePoint;
                 case RotateDirection.Down:
-                case RotateDirection.Left:
+                case RotateDirection.Right:
                     return m_SymbolDistancePoint;
                 default:
                     return m_SymbolDistancePoint;
