@@ -275,7 +275,7 @@ namespace QUAVATO
         /// <summary>
         /// Same group walk as the spin sequence, but each block is polled every fixed update until
         /// it reports Rotate, so a stop is never sent before the spin has actually begun. An
-        /// inactive block in a group is waited on indefinitely.
+        /// inactive block in a group is skipped.
         /// </summary>
         IEnumerator DoStopSequence()
         {
@@ -286,7 +286,7 @@ namespace QUAVATO
                 var item = WheelControllerList[i];
                 if (item.SpinIndex == nowSpinIndex)
                 {
-                    var isSendRequest = false;
+                    var isSendRequest = !item.ActiveOnStart;
                     while (!isSendRequest)
                     {
                         if (item.ActiveOnStart && item.WheelBlock.GameStatus == SlotGameEx.WheelStatus.Rotate)
