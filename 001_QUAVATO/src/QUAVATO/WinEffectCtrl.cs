@@ -36,6 +36,8 @@ namespace QUAVATO
 
         private Coroutine m_StopEffectCor;
 
+        private bool m_bFinishReported;
+
 		void Awake()
 		{
 			// Parks the delayed object far off screen instead of disabling it;
@@ -84,12 +86,14 @@ namespace QUAVATO
                     Event_WinNumberAnimFinish(this);
 
                 m_bCheckWinAnim = false;
+                m_bFinishReported = true;
 
             }
         }
 
         public override void PlayEffect(double dWinNum, float fWinLabelAniTime, float fDelayStopEffectDuration, SlotGameEx.WinType winType, bool bIsSpecialMode)
         {
+            m_bFinishReported = false;
 
             //===動態慾蓋過其他平台物件
             if (CustomSettingData.s_PlatformUIDepthSettingData.m_iDepth >= 0 && (int)winType >= (int)CustomSettingData.s_PlatformUIDepthSettingData.m_TriggerWinTypeAbove && m_CanCoverDynamicUIObj != null)
@@ -169,9 +173,10 @@ namespace QUAVATO
             if (m_StopEffectCor != null)
                 StopCoroutine(m_StopEffectCor);
 
-            if (Event_WinNumberAnimFinish != null)
+            if (!m_bFinishReported && Event_WinNumberAnimFinish != null)
                 Event_WinNumberAnimFinish(this);
 
+            m_bFinishReported = true;
             m_bCheckWinAnim = false;
         }
 
@@ -181,6 +186,7 @@ namespace QUAVATO
 
             if (Event_WinNumberAnimFinish != null)
                 Event_WinNumberAnimFinish(this);
+            m_bFinishReported = true;
         }
 
         IEnumerator ActiveDelayToShowObj(float fDelay)
