@@ -264,8 +264,7 @@ namespace QUAVATO
         }
 
         /// <summary>
-        /// Subscribes to skip clicks only when activating. Deactivation relies on OnSkipBtnClick
-        /// having already unsubscribed itself.
+        /// Subscribes to skip clicks when activating and unsubscribes when deactivating.
         /// </summary>
         private IEnumerator ActiveSkipBtn(bool bActive, float fWaitTime)
         {
@@ -274,6 +273,10 @@ namespace QUAVATO
             if (bActive)
             {
                 SlotGDK.Instance.Event_ClickSkipButton += OnSkipBtnClick;
+            }
+            else
+            {
+                SlotGDK.Instance.Event_ClickSkipButton -= OnSkipBtnClick;
             }
 
             if (SlotGDK.Instance.Event_ActiveSkipBtn != null)
@@ -365,11 +368,12 @@ namespace QUAVATO
 
         /// <summary>
         /// Guards against the instance being destroyed mid-stay while still subscribed to the
-        /// force-stop event.
+        /// force-stop or skip event.
         /// </summary>
         private void OnDestroy()
         {
             SlotGDK.Instance.Event_ForceStopBigWinEffect -= OnForceStopBigWinEffect;
+            SlotGDK.Instance.Event_ClickSkipButton -= OnSkipBtnClick;
         }
 
         [System.Serializable]
