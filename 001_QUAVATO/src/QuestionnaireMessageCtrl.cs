@@ -141,7 +141,7 @@ public class QuestionnaireMessageCtrl {
             _Data.m_Texture2D = www.texture;
             DownloadPicFin(_Data);
         } else {
-            ShowNextQuestionnaire();
+            PassQuestionnaire();
         }
     }
 
@@ -186,11 +186,13 @@ public class QuestionnaireMessageCtrl {
 
     /// <summary>
     /// Surveys are shown only in the lobbies; one reached elsewhere is dropped from the queue
-    /// without a window.
+    /// without a window, and the next is tried.
     /// </summary>
     private void PopUpMessage(QuestionnaireData _Data) {
         if (DragonCtrl.State == DragonCtrl.DragonState.LOBBY || DragonCtrl.State == DragonCtrl.DragonState.RICH_LOBBY) {
             PopUpMessageCtrl.ShowQuestionnaireMessage(PopUpMessageCtrl.SocialPanelMessageType.QUESTIONNAIRE_MESSAGE, _Data, true);
+        } else {
+            PassQuestionnaire();
         }
     }
 
