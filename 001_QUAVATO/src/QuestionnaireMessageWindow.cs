@@ -177,14 +177,14 @@ public class QuestionnaireMessageWindow : PopUpMessageBase {
     }
 
     /// <summary>
-    /// Closing by any route sends an X answer if none was given, then moves to the next survey;
+    /// Closing by any route sends an X answer for given data if none was given, then moves to the next survey;
     /// handlers are cleared so a late press cannot answer again.
     /// </summary>
     private void OnDisable() {
         EfficacyControler.SetLobbyBarPanelStatic(false);
         DeRegisterEvent();
 
-        if (!m_isSubmitQuestionnaire) {
+        if (!m_isSubmitQuestionnaire && m_Data != null) {
             WriteAnswer(X_BUTTON_INDEX);
         }
 
