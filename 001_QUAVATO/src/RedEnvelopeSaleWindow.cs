@@ -82,9 +82,11 @@ public class RedEnvelopeSaleWindow : PopUpMessageBaseData {
                 }
             }
 
-            // With no picture url the loading block stays up and the deal never appears.
+            // With no picture url the deal cannot be shown, so the popup closes.
             if (!string.IsNullOrEmpty(m_SuperDealInfo.m_sBgUrl)) {
                 StartCoroutine(LoadAllPic());
+            } else {
+                ClickXButton();
             }
         }
         catch (Exception e) {
