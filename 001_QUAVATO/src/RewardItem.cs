@@ -31,11 +31,11 @@ public class RewardItem : MonoBehaviour
             SetObjActive(m_VpAmountLabel, false);
 
             nWidgetPosX = m_CoinAmountLabel.printedSize.x / 2f;
-            // The label is placed left-aligned at m_fBetweenValue from the icon before the icon is
-            // resized, so the spacing uses the icon's size from before this call.
-            BaseFunc.ResetWidgetPosition(UIWidget.Pivot.Left, m_fBetweenValue, uiSprite, m_CoinAmountLabel);
+            // The label is placed left-aligned at m_fBetweenValue from the icon after the icon is
+            // resized, so the spacing uses the icon's new size.
             uiSprite.width = 78;
             uiSprite.height = 78;
+            BaseFunc.ResetWidgetPosition(UIWidget.Pivot.Left, m_fBetweenValue, uiSprite, m_CoinAmountLabel);
         }
         else if (_Data.m_type == RewardPackage.RewardType.VP)
         {
@@ -57,9 +57,9 @@ public class RewardItem : MonoBehaviour
             SetObjActive(m_VpAmountLabel, false);
 
             nWidgetPosX = m_CoinAmountLabel.printedSize.x / 2f;
-            BaseFunc.ResetWidgetPosition(UIWidget.Pivot.Left, m_fBetweenValue, uiSprite, m_CoinAmountLabel);
             uiSprite.width = 124;
             uiSprite.height = 62;
+            BaseFunc.ResetWidgetPosition(UIWidget.Pivot.Left, m_fBetweenValue, uiSprite, m_CoinAmountLabel);
 
         }
         else if (_Data.m_type == RewardPackage.RewardType.GEM)
@@ -71,9 +71,9 @@ public class RewardItem : MonoBehaviour
             SetObjActive(m_VpAmountLabel, false);
 
             nWidgetPosX = m_CoinAmountLabel.printedSize.x / 2f;
-            BaseFunc.ResetWidgetPosition(UIWidget.Pivot.Left, m_fBetweenValue, uiSprite, m_CoinAmountLabel);
             uiSprite.width = 101;
             uiSprite.height = 84;
+            BaseFunc.ResetWidgetPosition(UIWidget.Pivot.Left, m_fBetweenValue, uiSprite, m_CoinAmountLabel);
         }
         else
         {
@@ -94,8 +94,8 @@ public class RewardItem : MonoBehaviour
     // 設定UI  active
     private void SetObjActive(UIWidget _Obj, bool _isActive)
     {
-        // Activation is only changed when the state differs, comparing against activeInHierarchy.
-        if (_Obj != null && _Obj.gameObject.activeInHierarchy != _isActive)
+        // Activation is only changed when the state differs, comparing against activeSelf.
+        if (_Obj != null && _Obj.gameObject.activeSelf != _isActive)
             _Obj.gameObject.SetActive(_isActive);
     }
 
