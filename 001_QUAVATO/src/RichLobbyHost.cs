@@ -348,7 +348,7 @@ public class RichLobbyHost : MonoBehaviour
             {
                 WorkOrderCtrl.WorkName _WorkName = m_WorkOrderCtrl.m_LoadingOrder[0];
                 m_WorkOrderCtrl.m_LoadingOrder.RemoveRange(0, 1);
-                // Names with no case here, such as STORAGE_RECEIPT, are removed without running
+                // Names with no case here are removed without running
                 // and leave the lobby in its previous state.
                 switch (_WorkName)
                 {
@@ -366,6 +366,9 @@ public class RichLobbyHost : MonoBehaviour
                         break;
                     case WorkOrderCtrl.WorkName.WEB_OBTAIN:
                         ChangeState(LobbyState.WEB_OBTAIN);
+                        break;
+                    case WorkOrderCtrl.WorkName.STORAGE_RECEIPT:
+                        ChangeState(LobbyState.STORAGE_RECEIPT);
                         break;
                     case WorkOrderCtrl.WorkName.TIGERSHARK_LV_UP:
                         ChangeState(LobbyState.TIGERSHARK_LV_UP);
