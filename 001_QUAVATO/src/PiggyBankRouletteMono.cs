@@ -297,11 +297,13 @@ public class PiggyBankRouletteMono : PopUpMessageBase
         // parse so it cannot overwrite them.
         m_resultProduct.m_dCoin = m_resultProduct.m_RouletteData.GetProduct().m_dBaseCoins;
 
-        // Only a reply that carries a result spins the wheel; otherwise the player sees an error
-        // and the buttons stay disabled.
+        // Only a reply that carries a result spins the wheel; otherwise both buttons unlock again
+        // and the player sees an error.
         if (m_resultData.IsResult()) {
             Invoke("SpinWheel", 0.5f);
         } else {
+            BaseFunc.SetButtonEnble(m_SpinBtn, true);
+            BaseFunc.SetButtonEnble(m_XBtn, true);
             PopUpMessageCtrl.ShowStringPopUpMessage(PopUpMessageCtrl.StringMessageType.STRING_MESSAGE, Txt.ERROR_UNEXPECTED, Txt.OK);
         }
     }

@@ -488,8 +488,10 @@ public class RouletteMono : PopUpMessageBase {
             if (m_resultData.IsResult()) {
                 Invoke("SpinWheel", 0.5f);
             } else {
-                // A reply with no wheel result leaves both buttons disabled; the user only gets
-                // the error message.
+                // A reply with no wheel result unlocks both buttons again and shows the error
+                // message.
+                BaseFunc.SetButtonEnble(m_SpinBtn, true);
+                BaseFunc.SetButtonEnble(m_XBtn, true);
                 PopUpMessageCtrl.ShowStringPopUpMessage(PopUpMessageCtrl.StringMessageType.STRING_MESSAGE
                 , Txt.ERROR_UNEXPECTED
                 , Txt.OK);
