@@ -33,6 +33,8 @@ public class SS_SpriteAnimationCom : MonoBehaviour
 
     private int mIndex = 0;
     private float mUpdate = 0f;
+    // Number of list entries that hold PreOnceFrames positions.
+    private int m_iPreOnceCount = 0;
 
     private cbFunc m_callback = null;
 
@@ -95,10 +97,10 @@ public class SS_SpriteAnimationCom : MonoBehaviour
         {
             m_callback = null;
         }
-        if (PreOnceFrames != null && PreOnceFrames.Length > 0)
+        if (PreOnceFrames != null && mIndex < m_iPreOnceCount)
         {
-            // Shows the first frame at once, preferring the one-shot frames. The frame list must
-            // already be built in Awake.
+            // Shows the first frame at once, from the array its list entry belongs to. The frame
+            // list must already be built in Awake.
             mUnitySprite.sprite = PreOnceFrames[m_vecSpriteNum[mIndex]];
         }
         else if (LoopFrames != null && LoopFrames.Length > 0)
@@ -242,9 +244,13 @@ public class SS_SpriteAnimationCom : MonoBehaviour
         }
         else
         {
-            // Looping resumes after the one-shot frames. For example, with 3 one-shot and 5 loop
-            // frames, playback restarts at entry 3.
-            mIndex = PreOnceFrames.Length;
+            // Looping resumes after the one-shot frames, kept within the play range. For example,
+            // with 3 one-shot and 5 loop frames, playback restarts at entry 3. A backward range,
+            // or one without loop entries, restarts at its start.
+            if (m_iStartIndex <= m_iEndIndex && m_iPreOnceCount <= m_iEndIndex)
+            {
+                mIndex = Mathf.Max(m_iPreOnceCount, m_iStartIndex);
+            }
         }
 
         if (m_fLoopDelayTime > 0)
@@ -279,6 +285,7 @@ public class SS_SpriteAnimationCom : MonoBehaviour
                 }
             }
         }
+        m_iPreOnceCount = m_vecSpriteNum.Count;
 
         if (m_vecSpriteNum != null && LoopFrames.Length > 0)
         {
@@ -314,9 +321,9 @@ public class SS_SpriteAnimationCom : MonoBehaviour
 
         if (mUnitySprite != null)
         {
-            // Entries below PreOnceFrames.Length come from the one-shot array. All later entries
-            // come from LoopFrames.
-            if (PreOnceFrames != null && mIndex < PreOnceFrames.Length)
+            // Entries below the one-shot entry count come from the one-shot array. All later
+            // entries come from LoopFrames.
+            if (PreOnceFrames != null && mIndex < m_iPreOnceCount)
             {
                 mUnitySprite.sprite = PreOnceFrames[m_vecSpriteNum[mIndex]];
             }
