@@ -90,6 +90,7 @@ namespace ScratchLottory
 					// The winner list is requested only on the first opening; later openings just
 					// show the already built list.
 					if (!m_bisLoad) {
+						SLCtrl.Instance.OnGetSLCardWinnerListCallBack -= HonorWindowCallBack;
 						SLCtrl.Instance.OnGetSLCardWinnerListCallBack += HonorWindowCallBack;
 						SLCtrl.Instance.SendGetSLCardWinnerList(m_strCardID);
 					} else {
