@@ -368,13 +368,15 @@ namespace ScratchLottory {
 
                 //因為沒有繼續進行的理由所以錯誤訊息中斷查詢
                 PopUpMessageCtrl.ShowErrorMessage(PopUpMessageCtrl.ErrorMessageType.ERROR_STRING_MESSAGE, new ErrorInfo(ErrorType.CLIENT_PROTECT, 18, null, CMD.DEFAULT), true);
-                // This exit leaves the loading block on screen; the only thing shown is the error
-                // message.
+                // This exit hides the loading block and closes the window after the error message.
+                ShowLoadingScreenBlock(false);
+                m_CardInfoCtrl.ClickXButton(null);
                 yield break;
             }
             #endregion
 
             #region 開始刮刮樂
+            m_bIsForceResult = false;
             //單張
             if (m_iActuallyBuyNum == 1) {
                 ShowLoadingScreenBlock(false);
@@ -430,10 +432,12 @@ namespace ScratchLottory {
         }
 
         /// <summary>
-        /// The pay fields keep their old value (-1 at first) when the key is missing. Callers use
+        /// The pay fields are -1 when the key is missing. Callers use
         /// -1 to mean "not charged in this currency".
         /// </summary>
         private void ParserData(JSON _JsonData) {
+            m_dActuallyPayCoins = -1;
+            m_dActuallyPayGems = -1;
             m_iUserBuyNum = _JsonData.ToInt("user_buy_num");
             m_iActuallyBuyNum = _JsonData.ToInt("actually_buy_num");
             m_dTotalPrize = _JsonData.ToDouble("total_prize");
