@@ -186,6 +186,7 @@ namespace ScratchLottory
 				m_CreateListCo = null;
 			}
 			Clean();
+			SLCtrl.Instance.OnGetSLCardWinnerListCallBack -= HonorWindowCallBack;
 		}
 		void Clean()
 		{

@@ -354,6 +354,7 @@ namespace ScratchLottory
 			}
 			m_LuckyWindowCtrl = null;
 			Clean();
+			SLCtrl.Instance.OnGetSLCardWinnerListCallBack -= LuckyWindowCallBack;
 		}
 		#endregion
 	}
