@@ -111,6 +111,7 @@ namespace ScratchLottory
 				m_CreateWindowCo = null;
 			}
 			m_SelectWindowCallBack = null;
+			SLCtrl.Instance.OnGetSLCardHistoryCallBack -= GetSLCardHistoryCallBack;
 		}
 	}
 }
