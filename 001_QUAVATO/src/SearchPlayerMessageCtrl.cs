@@ -53,9 +53,8 @@ public class SearchPlayerMessageCtrl
 	}
 
 	/// <summary>
-	/// On a failed status this only logs, so listeners are never called and any loading screen
-	/// stays up. A parse error is caught after the list has been cleared, which can leave it partly
-	/// filled.
+	/// On a failed status or a parse error the list is left empty and listeners are still called,
+	/// so any loading screen can close.
 	/// </summary>
 	public void GetRandomUserCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
 	{
@@ -70,6 +69,11 @@ public class SearchPlayerMessageCtrl
 				" error=",
 				www.error
 			}));
+			this.m_RandomFriendDataList.Clear();
+			if (this.OnGetRandomUser != null)
+			{
+				this.OnGetRandomUser(this.m_RandomFriendDataList);
+			}
 			return;
 		}
 		try
@@ -122,14 +126,15 @@ public class SearchPlayerMessageCtrl
 				}
 				this.m_RandomFriendDataList.Add(friendData);
 			}
-			if (this.OnGetRandomUser != null)
-			{
-				this.OnGetRandomUser(this.m_RandomFriendDataList);
-			}
 		}
 		catch (Exception ex)
 		{
 			Debug.LogError(ex.ToString());
+			this.m_RandomFriendDataList.Clear();
+		}
+		if (this.OnGetRandomUser != null)
+		{
+			this.OnGetRandomUser(this.m_RandomFriendDataList);
 		}
 	}
 }
