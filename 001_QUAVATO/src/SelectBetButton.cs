@@ -57,10 +57,10 @@ public class SelectBetButton : MonoBehaviour {
              * 未解鎖
              * */
             if (bJackPot) {
-                // A jackpot bet shows the jackpot "on" state whether or not it is locked. Only the
+                // A locked jackpot bet shows the jackpot "off" state. Only the
                 // locked case repositions the jackpot lock icon.
-                SetBtnState(false, false, false, true);
-                MultLang.SetLabel(m_JackpotBetInfoLabel, string.Format(MultLang.GetText(MultLangSet.Comm, Txt.GAME_BET_CHOISE_TOTAL_BET), _iTotalBet.ToString("N0")));
+                SetBtnState(false, false, true, false);
+                MultLang.SetLabel(m_JackpotLockInfoLabel, string.Format(MultLang.GetText(MultLangSet.Comm, Txt.GAME_BET_CHOISE_TOTAL_BET), _iTotalBet.ToString("N0")));
                 SetLockPos(m_JackpotLockInfoLabel, m_JackpotLockSprite);
             } else {
                 SetBtnState(true, false, false, false);
@@ -85,11 +85,11 @@ public class SelectBetButton : MonoBehaviour {
     }
 
     private void SetBtnState(bool _isOff, bool _isOn, bool _isKackpotOff, bool _isJackpotOn) {
-        // Only toggles objects whose active state differs, and compares against activeInHierarchy.
-        if (m_Off.activeInHierarchy != _isOff) m_Off.SetActive(_isOff);
-        if (m_On.activeInHierarchy != _isOn) m_On.SetActive(_isOn);
-        if (m_JackPotOff.activeInHierarchy != _isKackpotOff) m_JackPotOff.SetActive(_isKackpotOff);
-        if (m_JackPotOn.activeInHierarchy != _isJackpotOn) m_JackPotOn.SetActive(_isJackpotOn);
+        // Only toggles objects whose active state differs, and compares against activeSelf.
+        if (m_Off.activeSelf != _isOff) m_Off.SetActive(_isOff);
+        if (m_On.activeSelf != _isOn) m_On.SetActive(_isOn);
+        if (m_JackPotOff.activeSelf != _isKackpotOff) m_JackPotOff.SetActive(_isKackpotOff);
+        if (m_JackPotOn.activeSelf != _isJackpotOn) m_JackPotOn.SetActive(_isJackpotOn);
     }
 
     private void SetJackpotTag(){
