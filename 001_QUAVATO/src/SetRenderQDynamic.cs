@@ -71,10 +71,10 @@ public class SetRenderQDynamic : MonoBehaviour
 
 		foreach (RenderJob curRDJob in m_RenderJobs) 
 		{
-			// One incomplete job ends the pass, so jobs after it are not updated this frame.
+			// An incomplete job is skipped; jobs after it are still updated this frame.
 			if (curRDJob.m_GapTarget == null || curRDJob.m_GapTarget.drawCall == null ||
 				(curRDJob.m_ParticleSystem == null && curRDJob.m_MeshRenderer == null && curRDJob.m_SkinnedMeshRenderer == null))
-				break;
+				continue;
 
 			int renderQ = curRDJob.m_GapTarget.drawCall.renderQueue;
 			// Example: draw call queue 3000 gives 3001 for FRONT, 2999 for BACK.

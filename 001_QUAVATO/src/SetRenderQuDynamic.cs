@@ -45,8 +45,8 @@ public class SetRenderQuDynamic : MonoBehaviour {
 
 	public void FixedRQueue()
 	{
-		// Any job that has no target or draw call yet, or nothing to drive, stops the whole loop,
-		// so the jobs after it are not updated this step.
+		// Any job that has no target or draw call yet, or nothing to drive, is skipped; the jobs
+		// after it are still updated this step.
 		if (m_RenderJobs == null || m_RenderJobs.Length == 0)
 			return;
 		
@@ -54,7 +54,7 @@ public class SetRenderQuDynamic : MonoBehaviour {
 		{
             if (job.m_GapTarget == null || job.m_GapTarget.drawCall == null || (job.m_ParticleSystem == null && job.m_MeshRenderer == null && job.m_SkinnedMeshRenderer == null && job.m_WidgetRenderer == null))
 			{
-				break;
+				continue;
 			}
 			
 			int nRenderQueue = job.m_GapTarget.drawCall.renderQueue;
