@@ -87,8 +87,8 @@ public class SliceControl : MonoBehaviour {
 				type = SliceType.RIGHT;
 				if (m_isWeight)
 				{
-					// E.g. fMoveX 5, smooth 1, weight 8 gives 0.5; this is capped at 1 below but
-					// can go negative.
+					// E.g. fMoveX 5, smooth 1, weight 8 gives 0.5; this is kept within 0 to 1
+					// below.
 					fWeight = (fMoveX - m_fSmooth) / m_fWeight;
 				}
 			}
@@ -127,6 +127,10 @@ public class SliceControl : MonoBehaviour {
 					if (fWeight > 1f)
 					{
 						fWeight = 1f;
+					}
+					else if (fWeight < 0f)
+					{
+						fWeight = 0f;
 					}
 
 					// The start event fires once per press, and only while OnEventHappening is
