@@ -80,6 +80,7 @@ public class SlotAwardManager : MonoBehaviour
     void OnDestroy()
     {
         SlotGDK.Instance.Event_ForceStopBigWinEffect -= OnForceStopBigWinEffect;
+        SlotGDK.Instance.Event_ClickSkipButton -= OnSkipBtnClick;
     }
     #endregion
     public void Init()
@@ -220,8 +221,8 @@ public class SlotAwardManager : MonoBehaviour
                 {
                     m_ExtraReward.Close(m_fBigWinFinishStayDuration);
                 }
-                // The skip button is hidden after one frame. A subscription made by an earlier
-                // show is not removed here.
+                // The skip button is hidden after one frame, and its click subscription is
+                // removed then.
                 StartCoroutine(ActiveSkipBtn(false, Time.deltaTime));
                 // The handle is kept so a forced stop can cancel the delayed despawn and avoid a
                 // second finish event.
@@ -352,10 +353,11 @@ public class SlotAwardManager : MonoBehaviour
     {
         yield return new WaitForSeconds(fWaitTime);
 
+        SlotGDK.Instance.Event_ClickSkipButton -= OnSkipBtnClick;
         if (bActive)
         {
-            // This subscribes on every activation. OnSkipBtnClick removes one subscription per
-            // click.
+            // Any earlier subscription is removed first, so at most one is held while active.
+            // OnSkipBtnClick removes it on click.
             SlotGDK.Instance.Event_ClickSkipButton += OnSkipBtnClick;
         }
 
