@@ -93,6 +93,8 @@ namespace SolleZa
 
             SetName();
 
+            SetFillBar();
+
             SetStatus(_Data._Status);
 
             CreateReward(_Data);
@@ -272,6 +274,13 @@ namespace SolleZa
             //Clear Original Reward
             if (m_RewardTfList != null)
             {
+                for (int i = 0; i < m_RewardTfList.Count; i++)
+                {
+                    if (m_RewardTfList[i].m_RootTf != null)
+                    {
+                        Destroy(m_RewardTfList[i].m_RootTf.gameObject);
+                    }
+                }
                 m_RewardTfList.Clear();
             }
             m_RewardTfList = new List<RewardTf>();
