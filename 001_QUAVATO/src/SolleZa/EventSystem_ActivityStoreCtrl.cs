@@ -189,7 +189,7 @@ namespace SolleZa
                 m_iMaxBuyValue = _JsData.ToInt("max_buy_value");
                 m_iCanBuyValue = _JsData.ToInt("can_buy_value");
 
-                JSON _FinalBalanceJs = _JsData.ToJSON("final_balance");
+                JSON _FinalBalanceJs = _JsData.ToJSON("final_balance") ?? new JSON();
 
                 if (_FinalBalanceJs.fields.ContainsKey("coin"))
                 {
