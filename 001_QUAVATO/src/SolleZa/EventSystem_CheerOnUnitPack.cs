@@ -60,7 +60,7 @@ namespace SolleZa
         }
         public void PurchaseCallback(bool _isSuccess)
         {
-            if (this.gameObject == null) { return; }
+            if (this == null) { return; }
             // 購買成功執行特效
             if (_isSuccess)
             {
