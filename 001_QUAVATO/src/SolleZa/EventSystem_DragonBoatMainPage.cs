@@ -122,7 +122,11 @@ namespace SolleZa
             m_MyTeamSymbolSpriteChange.ChangeSprite(MyGroupIndex);
 
             //下次定期更新的時間間隔(秒)「sent_time_gap」
-            m_iRefreshTime = _jsData.ToInt("sent_time_gap");
+            var RefreshTimeGap = _jsData.ToInt("sent_time_gap");
+            if (RefreshTimeGap > 0)
+            {
+                m_iRefreshTime = RefreshTimeGap;
+            }
 
             //定期刷新時間
             if (m_RefreshTimeCoroutine != null)
