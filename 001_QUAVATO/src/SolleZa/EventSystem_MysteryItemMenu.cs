@@ -60,10 +60,9 @@ namespace SolleZa
 
             for(int i = 0; i < m_MysteryItemAry.Length; i++)
             {
-                // Assumes every slot is filled; calling this while CreateItemAryCor is still
-                // building cards reaches a null slot. If two cards share an ID, only the first is
-                // returned.
-                if (m_MysteryItemAry[i].GetFlashSaleID == _sFlashSaleID)
+                // Slots that CreateItemAryCor has not filled yet are skipped. If two cards share
+                // an ID, only the first is returned.
+                if (m_MysteryItemAry[i] != null && m_MysteryItemAry[i].GetFlashSaleID == _sFlashSaleID)
                 {
                     return m_MysteryItemAry[i];
                 }
