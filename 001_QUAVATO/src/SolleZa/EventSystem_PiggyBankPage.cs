@@ -131,6 +131,10 @@ namespace SolleZa
             else
             {
 
+                if (m_PicTexture.mainTexture != null)
+                {
+                    UnityEngine.GameObject.Destroy(m_PicTexture.mainTexture);
+                }
                 m_PicTexture.mainTexture = _www.texture;
                 m_PicTexture.enabled = true;
             }
