@@ -92,7 +92,7 @@ public class SpecialEventSaleWindow : PopUpMessageBaseData
                 }
             }
             // Without a banner URL, the image is never loaded and the popup is not reported to the
-            // server, so the window stays behind the loading block.
+            // server, so the window closes.
             if (!string.IsNullOrEmpty(m_SuperDealInfo.m_sBgUrl))
             {
                 StartCoroutine(LoadAllPic());
@@ -106,6 +106,10 @@ public class SpecialEventSaleWindow : PopUpMessageBaseData
                 // Only the first product's flash sale ID is reported. An empty product list throws
                 // here, and the catch below logs it.
                 BuyCtrl.Instance.SendFlashSalePopUp(m_SuperDealInfo.m_ProductInfoAry[0].m_sFlashSaleID, _eventKind, 0);
+            }
+            else
+            {
+                ClickXButton();
             }
         }
         catch (System.Exception e)
