@@ -96,10 +96,9 @@ public class SpecialRewardMessage : PopUpRewardMessageBase
 			{
 				if (this.m_RewardData.m_RewardPackageList[i].m_type == RewardPackage.RewardType.COIN || this.m_RewardData.m_RewardPackageList[i].m_type == RewardPackage.RewardType.GEM || this.m_RewardData.m_RewardPackageList[i].m_type == RewardPackage.RewardType.TICKET || this.m_RewardData.m_RewardPackageList[i].m_type == RewardPackage.RewardType.VP)
 				{
-					this.m_StateType = SpecialRewardMessage.RewardType.NORMALTYPE;
+					this.m_StateType = (this.m_StateType == SpecialRewardMessage.RewardType.ITEMTYPE || this.m_StateType == SpecialRewardMessage.RewardType.MIXTYPE) ? SpecialRewardMessage.RewardType.MIXTYPE : SpecialRewardMessage.RewardType.NORMALTYPE;
 				}
-				// This depends on order. An item followed by currency ends as NORMALTYPE, because
-				// the currency branch overwrites ITEMTYPE. Only currency seen before an item
+				// This does not depend on order. Currency seen either before or after an item
 				// produces MIXTYPE.
 				if (this.m_RewardData.m_RewardPackageList[i].m_type == RewardPackage.RewardType.ITEMS)
 				{
