@@ -119,6 +119,7 @@ public class SuperDealWindow : PopUpMessageBase {
             if (m_OnWindowClose != null)
             {
                 m_OnWindowClose();
+                m_OnWindowClose = null;
             }
             return;
         }
@@ -186,6 +187,7 @@ public class SuperDealWindow : PopUpMessageBase {
             if (m_OnWindowClose != null)
             {
                 m_OnWindowClose();
+                m_OnWindowClose = null;
             }
         }
     }
@@ -232,6 +234,7 @@ public class SuperDealWindow : PopUpMessageBase {
                 if (m_OnWindowClose != null)
                 {
                     m_OnWindowClose();
+                    m_OnWindowClose = null;
                 }
                 m_isLoading = false;
                 yield break;
