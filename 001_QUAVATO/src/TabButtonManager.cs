@@ -292,8 +292,23 @@ public class TabButtonManager : MonoBehaviour
                 tempObj.GetComponent<TabButton>().SetUILabel(_sTabString[i]);
             }
         }
+        if (m_isInit && m_SortType != m_LayerType.NONE && m_TabButtonList.Count > 0)
+        {
+            // Give the first tab back its starting depth, so Init reads the same anchor again.
+            m_TabButtonList[0].SetSpriteDepth(m_iDepthAnchor);
+        }
+        ReleaseInit();
         // Init builds the button lists and subscriptions from the collected objects.
         Init();
+    }
+
+    private void ReleaseInit()
+    {
+        for (int i = 0; i < m_TabButtonList.Count; ++i)
+        {
+            m_TabButtonList[i].OnTabSelectEvent -= PressTabButton;
+        }
+        m_isInit = false;
     }
 
     public void AddObjToTabList(GameObject _obj, int _iIndex)
@@ -327,6 +342,7 @@ public class TabButtonManager : MonoBehaviour
 
     public void Clear()
     {
+        ReleaseInit();
         m_ObjTabButtonList.Clear();
         m_TabButtonList.Clear();
         m_isTabOnSelectList.Clear();
