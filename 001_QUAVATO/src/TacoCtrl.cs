@@ -272,7 +272,7 @@ public class TacoCtrl
 		}
 		/// Taco Package
 		// Bet below taco sale
-		if(IsTacoBetBelowTimerAbove(ArgsCtrl.Instance.m_fTacoBetBelowWaitTime)  && BuyCtrl.s_TacoSaleInfo.enable && BuyCtrl.s_TacoSaleInfo.product_content[0].m_bIsTacoPackage){
+		if(BuyCtrl.s_TacoSaleInfo.enable && BuyCtrl.s_TacoSaleInfo.product_content[0].m_bIsTacoPackage && IsTacoBetBelowTimerAbove(ArgsCtrl.Instance.m_fTacoBetBelowWaitTime)){
 			CreateTacoPopMessage(ProductInfo.EventKind.Fish_Hunter_Taco);
 			return true;
 		}
