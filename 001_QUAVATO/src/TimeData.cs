@@ -19,10 +19,9 @@ public class TimeData
 
     public static double GetTimestamp_10_Decimal_AddSec(float fSec)
     {
-        DateTime targetNow = DateTime.Now.AddSeconds(fSec);
-        // Shifts local time back 8 hours rather than using UTC, so the result is true UTC only on
-        // a device set to UTC+8.
-        double timestamp = (int)(targetNow.AddHours(-8) - new System.DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds;
+        DateTime targetNow = DateTime.UtcNow.AddSeconds(fSec);
+        // Uses UTC, so the result does not depend on the device's time zone.
+        double timestamp = (targetNow - new System.DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds;
         return timestamp;
     }
 
@@ -33,7 +32,7 @@ public class TimeData
 
     public void NowAddSec(float fSec)
     {
-        DateTime targetNow = DateTime.Now.AddSeconds(fSec);
+        DateTime targetNow = DateTime.UtcNow.AddSeconds(fSec);
         Reset(targetNow);
     }
 
@@ -71,9 +70,7 @@ public class TimeData
 
     public double Timestamp_10_Decimal
     {
-        // Integer division happens before the conversion to double, so the fraction is always
-        // dropped.
-        get { return m_lTimestamp / 1000000; }
+        get { return m_lTimestamp / 1e6; }
     }
     public int Date
     {
