@@ -60,9 +60,9 @@ public class TopBarMainRoot : MonoSingleton<TopBarMainRoot> //為了目前的遊
             if (m_TopBarManager != null)
             {
                 m_TopBarObj = m_TopBarManager.gameObject;
-                // This assumes an object tagged TopBarRoot exists whenever a TopBar is found.
-                // Without one, Awake throws before the initial values below are pushed.
-                m_TopBarObj.transform.parent = GameObject.FindWithTag("TopBarRoot").transform;
+                GameObject tRoot = GameObject.FindWithTag("TopBarRoot");
+                // Without a TopBarRoot the bar stays under its current parent.
+                if (tRoot != null) m_TopBarObj.transform.parent = tRoot.transform;
             }
         }
 
@@ -135,7 +135,7 @@ public class TopBarMainRoot : MonoSingleton<TopBarMainRoot> //為了目前的遊
             {
                 m_TopBarObj = m_TopBarManager.gameObject;
                 GameObject tRoot = GameObject.FindWithTag("TopBarRoot");
-                // Unlike Awake, this path tolerates a missing TopBarRoot and leaves the bar under
+                // Like Awake, this path tolerates a missing TopBarRoot and leaves the bar under
                 // its current parent.
                 if(tRoot != null)
                 {
