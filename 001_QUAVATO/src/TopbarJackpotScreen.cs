@@ -432,6 +432,11 @@ public class TopbarJackpotScreen : MonoBehaviour
         if (_dJackPotCoin <= 0d)
         {
             ShowWinner();
+
+            if (IsInvoking("ShowCarousel") == false)
+            {
+                Invoke("ShowCarousel", 0.05f);
+            }
             return;
         }
 
