@@ -234,7 +234,7 @@ namespace TorvoVel
                 // sees the failure.
                 if (TableIDList.Count > 0 && errorCode != -1)
                 {
-                    ArkUtility.Inst.Invoke("TryTableJoin", 1.0f);
+                    DOVirtual.DelayedCall(1.0f, TryTableJoin);
                 }
 
                 else
