@@ -373,6 +373,11 @@ public class TreasureBowlCtrl
 		{
 			// On a download error the auto popup and broadcast are skipped.
 			Debug.LogError(www.error);
+			if (m_isAutoPopUp)
+			{
+				m_isAutoPopUp = false;
+				Finish();
+			}
 			return;
 		}
 
