@@ -72,6 +72,7 @@ public class TreatureMap : MonoBehaviour
 
 		if (!free)
 		{
+			node.FreeTag.SetActive(false);
 			//關卡是產品時的產品訊息 
 			node.Product = new ProductInfo(data.ToString("flash_sale_id"),
 											data.ToString("pay_id"),
