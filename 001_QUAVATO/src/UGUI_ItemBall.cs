@@ -46,7 +46,7 @@ public class UGUI_ItemBall : MonoBehaviour
 
 		// The background sprite index is the count of digits after the '.', so 2 picks entry 0,
 		// 1.5 picks entry 1 and 1.25 picks entry 2.
-		string[] strTemp = numb.ToString().Split(new char[]{'.'});
+		string[] strTemp = numb.ToString(System.Globalization.CultureInfo.InvariantCulture).Split(new char[]{'.'});
 		if(strTemp.Length <= 1)
 		{
 			for(int i = 0 ;i < m_iBallBG.Length ; i++)
