@@ -123,8 +123,7 @@ public class UIWidgetGrid : MonoBehaviour
             }
             if(m_CHILD_ALIGN_PIVOT == ALIGN_PIVOT.RIGHT)
             {
-                // With a right pivot the width is added before placing and nothing after, so
-                // spacing is never added between right-pivot children.
+                // With a right pivot the width is added before placing and the spacing after.
                 fPosCount += (m_UIWidgetAry[i].width * m_UIWidgetAry[i].transform.localScale.x);
             }
 
@@ -159,6 +158,10 @@ public class UIWidgetGrid : MonoBehaviour
             else if(m_CHILD_ALIGN_PIVOT == ALIGN_PIVOT.CENTER)
             {
                 fPosCount += ((m_UIWidgetAry[i].width * m_UIWidgetAry[i].transform.localScale.x) * c_fHalf) + m_fUIWidgetSpacing;
+            }
+            else if(m_CHILD_ALIGN_PIVOT == ALIGN_PIVOT.RIGHT)
+            {
+                fPosCount += m_fUIWidgetSpacing;
             }
         }
     }
