@@ -1083,7 +1083,7 @@ namespace UnitySteer2D.Behaviors
                             break;
 
                         case enumFishType.enumType_InkFish:
-                            if (tick == 3)
+                            if (tick >= 3 && tick - ti < 3)
                             {
                                 craft.SetAddForce(3000.0f);
                             }
