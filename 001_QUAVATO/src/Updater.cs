@@ -27,6 +27,8 @@ public class Updater : IDisposable
 
 	private Timer m_timer = new Timer();
 
+	private IEnumerator m_updateRoutine;
+
 	public Updater( float _fTriggerTime, OnTriggerEvent _event, bool _bIsRepeat = false )
 	{
 		m_fTriggerTime = _fTriggerTime;
@@ -76,6 +78,8 @@ public class Updater : IDisposable
 			var fLeftTime = m_fTriggerTime - m_timer.GetTime();
 			if( fLeftTime > 0.0f )
 				yield return new WaitForSeconds( fLeftTime );
+			else
+				yield return null;
 
 		}
 	}
@@ -90,7 +94,8 @@ public class Updater : IDisposable
 	public void Pause()
 	{
 		m_bIsUpdating = false;
-		ArkUtility.StopAsync( Update() );
+		if( m_updateRoutine != null )
+			ArkUtility.StopAsync( m_updateRoutine );
 	}
 
 	public void Resume()
@@ -98,8 +103,10 @@ public class Updater : IDisposable
 		if( !m_bIsUpdating )
 		{
 			m_bIsUpdating = true;
-			ArkUtility.StopAsync( Update() );
-			ArkUtility.StartAsync( Update() );
+			if( m_updateRoutine != null )
+				ArkUtility.StopAsync( m_updateRoutine );
+			m_updateRoutine = Update();
+			ArkUtility.StartAsync( m_updateRoutine );
 		}
 	}
 
@@ -130,8 +137,8 @@ public class Updater : IDisposable
 			OnTrigger = null;
 
 			// StopAsync is skipped when called from the finalizer.
-			if( _bDispossing )
-				ArkUtility.StopAsync( Update() );
+			if( _bDispossing && m_updateRoutine != null )
+				ArkUtility.StopAsync( m_updateRoutine );
 		}
 		m_bDispossed = true;
 	}
