@@ -151,9 +151,9 @@ namespace ValriZo
                     int status = data.ToInt("status");
                     GameLogic_Lobby.Instance.LogServerError("Server", status.ToString());
                     Global.Instance.GameClient().ExitGame(status);
-                    // The server status indexes MSG_content, so a status missing from
-                    // InitMSGContentDict throws KeyNotFoundException.
-                    SceneLoading.instance.ShowErrorMsg(MSG_content[status]);
+                    // The server status indexes MSG_content; a status missing from
+                    // InitMSGContentDict shows the general error message instead.
+                    SceneLoading.instance.ShowErrorMsg(MSG_content.ContainsKey(status) ? MSG_content[status] : MSG_content[97]);
                 }
             }
             else if (callback == 1)
@@ -243,6 +243,8 @@ namespace ValriZo
             GameClient.Instance.getWeaponSystem().NetworkErrorEvent -= OnNetworkErrorEvent;
             GameClient.Instance.getGameSystem().OnJoinTableFail -= OnJoinTableFail;
             preloadhandler.OnPreloadFinish -= OnPreloadFinish;
+            if (UnitySteer2D.Behaviors.FishMaintainer.Instance != null)
+                UnitySteer2D.Behaviors.FishMaintainer.Instance.InitFishScripDone -= OnFishsyncProcess;
             GameClient.Instance.getWeaponSystem().ClearTimeoutMap();
 
             if (PopWindow_Global.Instance != null && PopWindow_Global.Instance.SignalPanel != null)
