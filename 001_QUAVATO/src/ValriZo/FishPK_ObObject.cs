@@ -23,6 +23,13 @@ namespace ValriZo
             GameClient.Instance.getPKGameSystem().Close_Ob += CloseOB;
         }
 
+        private void OnDestroy()
+        {
+            GameClient.Instance.getPKGameSystem().Event_GameEnd -= ShowFinishObj;
+            GameClient.Instance.getPKGameSystem().Event_Ob -= OpneOB;
+            GameClient.Instance.getPKGameSystem().Close_Ob -= CloseOB;
+        }
+
         private void ShowFinishObj(int seat)
         {
             GameClient.Instance.getPKGameSystem().Event_GameEnd -= ShowFinishObj;
