@@ -245,8 +245,8 @@ namespace ValriZo
                     {
                         PlayerUIManager.Instance.AddPK_Coin(dieFish.Wins, seat, 0.1f);
                     }
-                    // Item is only created when the reply had an item table, so this line throws
-                    // for a fish with none.
+                    // Item starts empty and is filled from the reply's item table, so a fish with
+                    // none drops nothing.
                     if (dieFish.Item.Count > 0)
                         DropItemManager.Instance.DropItem(dieFish, seat);
                     continue;
@@ -476,10 +476,10 @@ namespace ValriZo
                 // A bet of zero skips every fish, so nothing dies or pays out on this client.
                 if (fish2D != null && iBet != 0)
                 {
-                    // The first special fish ends the loop: it and every fish after it are left
-                    // out of this kill, and left for their own feature handling.
+                    // A special fish is left out of this kill, and left for its own feature
+                    // handling; the fish after it are still processed.
                     if (IsCustomFeatureFish(fish2D))
-                        break;
+                        continue;
 
                     dieFishArray[i].Type = (int)fish2D.type;
                     dieFishArray[i].SubType = (int)fish2D.SubType;
