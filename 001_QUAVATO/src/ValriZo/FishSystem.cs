@@ -195,6 +195,9 @@ namespace ValriZo
 				
 				// This count must match the fish createFish actually spawns with catch-up: type 24
 				// with positive lag is not spawned at all, so it is left out.
+				if (fish_data.ToInt (m_FishData.teleport) == 1) {
+					syncTime -= SkillSummonObject.DelayCreateFishTime;
+				}
 				if (syncTime > 0 && type != 24) {
 					syncCount += 1;
 				}
