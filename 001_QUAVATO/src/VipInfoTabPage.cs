@@ -55,9 +55,9 @@ public class VipInfoTabPage : MonoBehaviour
         s_vipInfo.m_iVIPLv = user.m_VIPInfo.m_iVIPNextLv;
         m_NextVipMono.InitUI(s_vipInfo);
 
-        // At the tier one past the list length the index is Count+1, beyond the list; every other
+        // At the tier one past the list length the index is the last row, Count-1; every other
         // tier uses the zero-based row level-1.
-        int fixlv = user.m_iVIPLv == (m_Ctrl.VipInfoJSList.Count + 1) ? m_Ctrl.VipInfoJSList.Count + 1 : user.m_iVIPLv - 1;
+        int fixlv = user.m_iVIPLv == (m_Ctrl.VipInfoJSList.Count + 1) ? m_Ctrl.VipInfoJSList.Count - 1 : user.m_iVIPLv - 1;
         double dMin, dValue, dMax;
         // Tier 6 shows a full bar (10 of 10) and zero points still needed.
         if (user.m_iVIPLv == 6)
@@ -73,8 +73,8 @@ public class VipInfoTabPage : MonoBehaviour
             dMin = 0;
             // Bar is relative to the current tier: with need 1000, next 5000 and 3000 points, it
             // fills 2000 of 4000.
-            dValue = user.m_iVPNum - m_Ctrl.VipInfoJSList[(int)(user.m_iVIPLv - 1)].ToInt("need_vip_point");
-            dMax = m_Ctrl.VipInfoJSList[(int)(user.m_iVIPLv - 1)].ToInt("next_vip_point") - m_Ctrl.VipInfoJSList[(int)(user.m_iVIPLv - 1)].ToInt("need_vip_point");
+            dValue = user.m_iVPNum - m_Ctrl.VipInfoJSList[fixlv].ToInt("need_vip_point");
+            dMax = m_Ctrl.VipInfoJSList[fixlv].ToInt("next_vip_point") - m_Ctrl.VipInfoJSList[fixlv].ToInt("need_vip_point");
             m_VipPointLabel.text = user.m_iVPNum.ToString("N0") + " / " + m_Ctrl.VipInfoJSList[fixlv].ToInt("next_vip_point").ToString("N0");
             // Points still needed up to the current tier's next threshold; goes negative if points
             // already exceed it.
