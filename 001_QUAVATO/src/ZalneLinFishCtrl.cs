@@ -126,32 +126,32 @@ public class ZalneLinFishCtrl : MonoBehaviour
         switch (m_Level)
         {
             case 0:
-                m_fish2D.ColliderHandler.CloseCollider(1);
+                m_fish2D.ColliderHandler.CloseCollider(0);
                 m_fish2D.ColliderHandler.CloseCollider(2);
                 OddsText.color = OddsTextLv1Color;
                 break;
             case 1:
-                m_fish2D.ColliderHandler.OpenCollider(1);
+                m_fish2D.ColliderHandler.OpenCollider(0);
                 m_fish2D.ColliderHandler.CloseCollider(2);
                 OddsText.color = OddsTextLv2Color;
                 break;
             case 2:
-                m_fish2D.ColliderHandler.OpenCollider(1);
+                m_fish2D.ColliderHandler.OpenCollider(0);
                 m_fish2D.ColliderHandler.OpenCollider(2);
                 OddsText.color = OddsTextLv3Color;
                 break;
             case 3:
-                m_fish2D.ColliderHandler.OpenCollider(1);
+                m_fish2D.ColliderHandler.OpenCollider(0);
                 m_fish2D.ColliderHandler.OpenCollider(2);
                 OddsText.color = OddsTextLv3Color;
                 break;
             case 4:
-                m_fish2D.ColliderHandler.OpenCollider(1);
+                m_fish2D.ColliderHandler.OpenCollider(0);
                 m_fish2D.ColliderHandler.OpenCollider(2);
                 OddsText.color = OddsTextLv4Color;
                 break;
             case 5:
-                m_fish2D.ColliderHandler.OpenCollider(1);
+                m_fish2D.ColliderHandler.OpenCollider(0);
                 m_fish2D.ColliderHandler.OpenCollider(2);
                 OddsText.color = OddsTextLv4Color;
                 break;
