@@ -349,11 +349,11 @@ namespace FishCore{
 		}
 		
 		public FishNode2D Interp( List<FishNode2D> pts, float dt, bool bStraightLine = false ){
-			int numSections =( pts.Count  );
-			int currPt = (int)(numSections*dt);
+			int numSections =( pts.Count  ) -1;
+			int currPt = Mathf.Min( Mathf.FloorToInt(dt* numSections), numSections - 1 );
 			FishNode2D p0 = pts[currPt];
 			FishNode2D p1 = pts[currPt+1];
-			float u = dt;  
+			float u = dt* numSections - currPt;  
 			FishNode2D c=(-p0+p1)*u+p0;
 			return c;
 		}
@@ -384,9 +384,9 @@ namespace FishCore{
 			return curve;
 		}
 		public FishNode2D Interp( List<FishNode2D> pts, float dt, bool bStraightLine = false ){
-			int numSections =( pts.Count  ) -1;
-			int currPt = Mathf.Min(Mathf.FloorToInt(dt * numSections), numSections - 3);
-			float u = dt;  
+			int numSections =(( pts.Count  ) -1)/3;
+			int currPt = Mathf.Min(Mathf.FloorToInt(dt * numSections), numSections - 1) * 3;
+			float u = dt * numSections - currPt / 3;  
 			FishNode2D p0 = pts[currPt];
 			FishNode2D p1 = pts[currPt+1];
 			FishNode2D p2 = pts[currPt+2];
