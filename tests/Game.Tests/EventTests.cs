@@ -113,6 +113,7 @@ namespace Game.Tests
             Func<string, EventSystem_ActivityMissionItem> row = id => All<EventSystem_ActivityMissionItem>().Single(r => r.Data.sMissionID == id);
             Assert.Equal(ActivityMissionItemData.Status.CAN_COLLECT, row("am1").Data._Status);
             Assert.Equal(ActivityMissionItemData.Status.CAN_NOT_COLLECT, row("am2").Data._Status);
+            Assert.Equal(0.2f, TestHost.Field<UISprite>(row("am2"), "m_FillBarSp").fillAmount); // its progress bar: 3 of 15 spins
 
             // The row not done yet is refused; the done one pays its 3000 coins once.
             double coin = Player.Coin;
@@ -291,6 +292,10 @@ namespace Game.Tests
             bool spun = false;
             NetCnct.Instance.SendCmd(CMD.GROUP_COMPETITION_FAKE_SPIN, new JSON(), (t, s, d, sn, w, e) => spun = true);
             Assert.True(Wait(() => spun));
+            // The race's replies carry no refresh gap: the page keeps its own, asking again only after it, not each frame.
+            int asked = 0;
+            var rank = server.CmdHandlers["GET_GROUP_COMPETITION_RANK"];
+            server.CmdHandlers["GET_GROUP_COMPETITION_RANK"] = (p, d) => { asked++; return rank(p, d); };
             page.ClickViewTheRaceBtn();
             DragonBoatRacing.DragonBoat[] boats = null;
             Assert.True(Wait(() => (boats = All<DragonBoatRacing.DragonBoat>()).Length == 3 && boats.Any(b => b.CurrentScore > 0)));
@@ -298,6 +303,7 @@ namespace Game.Tests
             DragonBoatRacing.DragonBoat mine = boats.Single(b => b.CurrentScore > 0);
             Assert.All(boats.Where(b => b != mine), b => Assert.True(b.transform.localPosition.x < mine.transform.localPosition.x));
             Assert.Equal("100", Find<DragonBoatRacingWindow>().m_TeamAcculatedRewardLabel.text); // the teams' accumulated reward
+            Assert.InRange(asked, 1, 3);
         }
 
         [Fact]
