@@ -133,8 +133,10 @@ public class UGUI_JPListRootCtrl : MonoBehaviour {
 				//強制刷新更改後的StackView 因為兩邊 Scrollrect 的關係他會直接把下方的Layout同時刷新。
 				VLG.enabled = true;
 			}
-			// Runs after all boxes are filled and overrides the positions set inside the loop.
-			m_ContentTransform.anchoredPosition = Vector2.one;
+			// Runs after all boxes are filled; short lists keep the position set inside the loop.
+			if (m_RootScrollView == null || count >= NoScrollWinnerAmount) {
+				m_ContentTransform.anchoredPosition = Vector2.one;
+			}
 		}
 		catch(Exception e) {
 			Debug.LogError(e.ToString());
