@@ -268,6 +268,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TreasureBowlWhosePictureFailsToDownloadLetsTheQueueGoOn()
+        {
+            var enter = server.CmdHandlers["ENTER_MAIN_LOBBY"];
+            server.CmdHandlers["ENTER_MAIN_LOBBY"] = (p, d) => { var r = enter(p, d); r["loading_order"].AsArray().Insert(0, "TREASURE_BOWL"); return r; };
+            var info = server.CmdHandlers["GET_TREASURE_BOWL_INFO"];
+            server.CmdHandlers["GET_TREASURE_BOWL_INFO"] = (p, d) => { var r = info(p, d); r["background_pic"] = server.HttpBaseUrl + "/missing/bowl_bg.png"; return r; };
+            Boot();
+            // No bowl window without its picture: the daily bonus comes next.
+            Assert.True(TestHost.Wait(() => GameObject.Find("DAILY_BONUS_MESSAGE_VER2") != null));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<TreasureBowlWindow>());
+        }
+
+        [Fact]
         public void LobbyAdIconStaysHiddenWithNoAdAndItsTapShowsNoOffer()
         {
             var player = Boot();

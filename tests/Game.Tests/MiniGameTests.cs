@@ -94,6 +94,7 @@ namespace Game.Tests
                 return window == null ? null : window.GetComponentsInChildren<TreatureNode>().FirstOrDefault(n => n.name == "m_Nodes" + i && !string.IsNullOrEmpty(n.campaign_id));
             };
             Assert.True(Wait(() => stage(0)?.Free == true && stage(0).Collider.enabled && stage(1)?.Collider.enabled == false)); // only the current stage
+            Assert.False(stage(1).FreeTag.activeSelf); // the bought stage after it shows no free tag
 
             // The free stage pays its coins (the reward window shows them); collected, the map is shown again with it done and
             // shut, the bought stage next. That one unpaid: nothing, and its map closes.
