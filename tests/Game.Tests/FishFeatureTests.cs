@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 11, the table's other parts, from the start's fish run to the normal room (the rookie room has no jackpot,
+    // The table's other parts, from the start's fish run to the normal room (the rookie room has no jackpot,
     // ranking or stickers): the jackpot pool and its bet gate, emoji stickers, the daily ranking of the table's wins.
     public class FishFeatureTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 11: a fish table from the start's fish run (the rookie room): server fish where the server puts them, the
+    // A fish table from the start's fish run (the rookie room): server fish where the server puts them, the
     // seat's bet button through the bets the server grants, a shot withheld until the server echoes it and a catch
     // paid from the fish's odds and the bet; the skill bar's items and the system message banner.
     public class FishTableTests

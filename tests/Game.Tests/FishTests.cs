@@ -6,7 +6,7 @@ using Kind = UnitySteer2D.Behaviors.Fish2D.enumFishKind;
 
 namespace Game.Tests
 {
-    // Job 12: fish rules, path curves, room records, and a fish swimming on its own.
+    // Fish rules, path curves, room records, and a fish swimming on its own.
     public class FishTests : System.IDisposable
     {
         public FishTests() { EngineHost.Reset(); }

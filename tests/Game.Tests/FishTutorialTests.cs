@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 11, the offline tutorial: its two lessons, picked on the fish lobby's tutorial board (FH_LobbyTutorial), run
+    // The offline tutorial: its two lessons, picked on the fish lobby's tutorial board (FH_LobbyTutorial), run
     // by FH_TutorialManager in the tutorial's scene with fake fish and shots on the player's taps. Nothing goes to the
     // server: the progress is kept in PlayerPrefs, which LoadingHost reports in the fish lobby's next ENTER_FH_LOBBY
     // (tutorial_id_list), and the board shows the lesson finished.

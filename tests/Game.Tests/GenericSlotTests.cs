@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 9: the older slot framework and the generic games, entered from the lobby: the machine's icon and its bet
+    // The older slot framework and the generic games, entered from the lobby: the machine's icon and its bet
     // window's bet (Lobby.Enter), the machine's scene as the start builds it, its own buttons. Older framework
     // (G53 Hercules): LoadingHost's START_GAME goes through GDKLinker to the grid host, whose reels stop on each
     // SPIN's view_reels (its spin button's press through the input handler); G53's fever game. Generic games

@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 3: the Login scene's config download and the guest login that fills UserData;
-    // job 5: third-party sign-in and account binding; job 21: the developer's resource check panel; issue 37: the login page's
+    // The Login scene's config download and the guest login that fills UserData;
+    // third-party sign-in and account binding; the developer's resource check panel; the login page's
     // texts (the Login scene's text-table loader).
     // Each runs the start (TestHost.Boot: "page" stops on the login page, before the start's own Guest tap), then the
     // login page's or the lobby's buttons.

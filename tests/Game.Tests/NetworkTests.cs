@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 4: server commands through NetCnct (resend, ban, token gate), the table socket, and request signing.
+    // Server commands through NetCnct (resend, ban, token gate), the table socket, and request signing.
     public class NetworkTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 6: scene switching through Loading, the bundle catalogue and downloads, download retries.
+    // Scene switching through Loading, the bundle catalogue and downloads, download retries.
     public class SceneTests : IDisposable
     {
         readonly StandInServer server = TestHost.StartServer();

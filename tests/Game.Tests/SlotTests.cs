@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 8: a SlotGameEx machine (SlotGDK + MainGameHostEx, its wheels, award and special-game agent) entered from the
+    // A SlotGameEx machine (SlotGDK + MainGameHostEx, its wheels, award and special-game agent) entered from the
     // start's slot run (the lobby's machine through its bet window, one spin), played through its down bar's buttons
     // (MachineHostEx's InputControllerEx) against the server stand-in's START_GAME_EX / SPIN_EX / NEXT_FEVER_EX.
     public class SlotTests : IDisposable
@@ -81,7 +81,7 @@ namespace Game.Tests
             Assert.Single(replies["SPIN_EX"]);
         }
 
-        // Job 45: a spin whose win passes the big-win multiple (10 times the total bet: SPIN_EX's social_data.big_win_info)
+        // A spin whose win passes the big-win multiple (10 times the total bet: SPIN_EX's social_data.big_win_info)
         // opens the share-win window after the round with its type and amount, and counts toward the big-win goal; its close
         // takes the window's coupon (SHARE_COUPON). A small win (5 times the bet) opens none and counts nothing.
         [Fact]
@@ -171,7 +171,7 @@ namespace Game.Tests
             Assert.True(TestHost.Wait(() => !board.gameObject.activeSelf));
         }
 
-        // Job 10: the machine's start brings the player's goals (the BET goal this client bans is never reported); the
+        // The machine's start brings the player's goals (the BET goal this client bans is never reported); the
         // run's spin reached "000101", which synced at once and moved it to its next level. Each spin through the down bar
         // counts toward the SPIN goal and its win toward the WIN goal, and the syncs come at the server's update rate, each
         // carrying all progress since the last (also a spin just before it), in a signed pack.

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 2: static tables loaded from their binary streams and looked up by key.
+    // Static tables loaded from their binary streams and looked up by key.
     public class TableTests
     {
         static MemoryStream BetStream(params (uint index, uint bet)[] rows)
@@ -59,7 +59,7 @@ namespace Game.Tests
         }
     }
 
-    // Job 15, the slot table: a level-2 player entering a machine from the lobby is seated at a slot table (the machine's
+    // The slot table: a level-2 player entering a machine from the lobby is seated at a slot table (the machine's
     // table content, the together system over the lobby socket); a seat mate (another device, seated through its own
     // socket) is seen, and an emoji and a gift go each way through the table's own handlers; his big win's red envelope is
     // grabbed by its tap.
