@@ -285,10 +285,10 @@ namespace ALLAVEX
             //播放動畫
             PlayUIAnimation(UIShowPane, 0.2f, TweenType, true);
             //播放碰撞器
-            GameObject go2 = AddColliderBg(UIShowPane, ColliderType);
+            GameObject colliderBg = AddColliderBg(UIShowPane, ColliderType);
             if (ColliderType != UIColliderType.None)
             {
-                if (DataList.Count > 0 && go2 != null)
+                if (DataList.Count > 0 && colliderBg != null)
                 {
                     // Only the newest window that has a collider loses its background, and only if
                     // it is active. Its collider is turned back on by the reverse scan in CloseUI
@@ -337,7 +337,7 @@ namespace ALLAVEX
                 tempData.m_iMinDepth = MinDepth;
                 tempData.m_iMaxDepth = MaxDepth;
                 tempData.m_CloseType = CloseType;
-                tempData.m_UICollider = go2;
+                tempData.m_UICollider = colliderBg;
                 //暫存視窗
                 DataList.Add(tempData);
             }
@@ -576,45 +576,45 @@ namespace ALLAVEX
 
             return null;
         }
-        private int SetTargetPanelDepth(GameObject obj, int depth)
+        private int SetTargetPanelDepth(GameObject window, int depth)
         {
-            List<UIPanel> AllChildPanel = GetPanelChildren(obj, true);
+            List<UIPanel> AllChildPanel = GetPanelChildren(window, true);
 
             if (AllChildPanel != null)
             {
-                int num;
-                for (num = 0; num < AllChildPanel.Count; num++)
+                int i;
+                for (i = 0; i < AllChildPanel.Count; i++)
                 {
-                    AllChildPanel[num].depth = depth + num;
+                    AllChildPanel[i].depth = depth + i;
                 }
 
-                return depth = depth + num;
+                return depth = depth + i;
             }
             return depth;
         }
         /// <summary>
         /// 設定視窗的深度與丟回視窗自己位置
         /// </summary>
-        /// <param name="obj">要排的視窗</param>
+        /// <param name="window">要排的視窗</param>
         /// <param name="depth">先前視窗最大層</param>
         /// <returns></returns>
-        private int SetTargetPanelMaxDepth(GameObject obj, int depth)
+        private int SetTargetPanelMaxDepth(GameObject window, int depth)
         {
-            UIPanel[] childPans = obj.transform.GetComponentsInChildren<UIPanel>(true);
+            UIPanel[] childPans = window.transform.GetComponentsInChildren<UIPanel>(true);
             if (childPans.Length > 0)
             {
                 int evenBP = 0;
-                int num;
-                for (num = 0; num < childPans.Length; num++)
+                int i;
+                for (i = 0; i < childPans.Length; i++)
                 {
                     // Depths are shifted by the base rather than overwritten, so panels keep their
                     // relative order inside the window. Example: panels at 0 and 2 with base 3001
                     // become 3001 and 3003, and 3004 is returned as the next free depth for the
                     // layer.
-                    childPans[num].depth += depth;
-                    if (childPans[num].depth > evenBP)
+                    childPans[i].depth += depth;
+                    if (childPans[i].depth > evenBP)
                     {
-                        evenBP = childPans[num].depth;
+                        evenBP = childPans[i].depth;
                     }
                 }
                 // Returns one above the highest panel depth, which becomes the layer's next base.
