@@ -236,13 +236,13 @@ public class DialogBox : MonoBehaviour
     {
         Color color1 = this.GetComponentInChildren<UILabel>().color;
         Color color2 = this.GetComponentInChildren<UISprite>().color;
-        float val = 1f;
+        float alpha = 1f;
 
         if (!isVisible)
         {
-            val = 0f;
+            alpha = 0f;
         }
-        this.GetComponentInChildren<UILabel>().color = new Color(color1.r, color1.g, color1.b, val);
-        this.GetComponentInChildren<UISprite>().color = new Color(color2.r, color2.g, color2.b, val);
+        this.GetComponentInChildren<UILabel>().color = new Color(color1.r, color1.g, color1.b, alpha);
+        this.GetComponentInChildren<UISprite>().color = new Color(color2.r, color2.g, color2.b, alpha);
     }
 }
