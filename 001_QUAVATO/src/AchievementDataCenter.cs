@@ -161,12 +161,12 @@ public class AchievementDataCenter
     private IEnumerator InitDic( TextAsset textData )
     {
         string sJson = textData.text;
-        object obj = MiniJSON.Json.Deserialize(sJson);
+        object parsed = MiniJSON.Json.Deserialize(sJson);
         // If the JSON is not an object, or is empty, this stays not ready, so each later ready
         // check starts a new parse.
-        if (obj is IDictionary)
+        if (parsed is IDictionary)
         {
-            m_itemDic = (IDictionary)obj;
+            m_itemDic = (IDictionary)parsed;
             if (m_itemDic != null && m_itemDic.Count > 0)
             {
                 m_isReady = true;
