@@ -43,8 +43,8 @@ namespace ALLAVEX
 					if (m_TextList[i] != null)
 					{
 						LanguageObject langObj = m_TextList[i];
-						string text = MultLang.GetText(m_MultLangSet, langObj.LanguageID);
-						MultLang.SetLabel(langObj.Label, text);
+						string localized = MultLang.GetText(m_MultLangSet, langObj.LanguageID);
+						MultLang.SetLabel(langObj.Label, localized);
 						MultLang.SetWidgetPos(langObj.Label, m_MultLangSet, MultLang.WidgetType.Label, langObj.LanguageID);
 						MultLang.SetWidgetSize(langObj.Label, m_MultLangSet, MultLang.WidgetType.Label, langObj.LanguageID);
 					}
