@@ -763,9 +763,9 @@ namespace Ark
                                     {
                                         try
                                         {
-                                            JSON obj = new JSON();
-                                            obj.serialized = eventItem.m_data;
-                                            JSON retData = obj.ToJSON("data");
+                                            JSON eventJson = new JSON();
+                                            eventJson.serialized = eventItem.m_data;
+                                            JSON retData = eventJson.ToJSON("data");
                                             ArkDebug.Log("event open:" + retData.serialized);
                                             if (retData.ToInt("status") != 0)
                                             {
