@@ -312,10 +312,10 @@ public class ArkSystem_Handler : MonoBehaviour {
 	void sendCreateAccount(){
 		Ark.ArkLog.API.Inst.SetUserId(arkclient.AutoId);
 
-		JSON obj = Ark.ArkLog.API.Inst.GetAccountCreateData(Ark.ArkLog.GetOpenType(arkclient.FromType),
+		JSON createData = Ark.ArkLog.API.Inst.GetAccountCreateData(Ark.ArkLog.GetOpenType(arkclient.FromType),
 			arkclient.FromId, string.Empty, string.Empty, Ark.ArkLog.Gender.Unknown, 19000101, null);
 
-		arkclient.SendCmd("log","send_account_create",obj,sendCreateAccountCallback);
+		arkclient.SendCmd("log","send_account_create",createData,sendCreateAccountCallback);
 		arkclient.SavePlayerData ();
 	}
 
