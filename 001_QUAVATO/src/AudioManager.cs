@@ -66,12 +66,12 @@ public class AudioManager : MonoBehaviour {
 		_nGameState = -1;
 	}
 
-    public void SyncMute( bool b)
+    public void SyncMute( bool bMute)
     {
-        this.GetComponent<AudioSource>().mute = b;
+        this.GetComponent<AudioSource>().mute = bMute;
         foreach(GameObject audioSource in AudioList)
         {
-            audioSource.GetComponent<AudioSource>().mute = b;
+            audioSource.GetComponent<AudioSource>().mute = bMute;
         }
     }
 
