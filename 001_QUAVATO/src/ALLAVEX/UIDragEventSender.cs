@@ -21,9 +21,9 @@ public class UIDragEventSender : MonoBehaviour
     public class OnPressArgs : EventArgs
     {
         public bool isPressed;
-        public OnPressArgs( bool b )
+        public OnPressArgs( bool pressed )
         {
-            isPressed = b;
+            isPressed = pressed;
         }
     }
     // Events that should be hooked up to delegates
