@@ -453,14 +453,14 @@ public static class BaseFunc
 
     public static bool IsPNG(WWW www)
     {
-        byte[] b = www.bytes;
-        return b != null && b.Length > 8 && b[0] == 0x89 && b[1] == 0x50 && b[2] == 0x4E && b[3] == 0x47;
+        byte[] bytes = www.bytes;
+        return bytes != null && bytes.Length > 8 && bytes[0] == 0x89 && bytes[1] == 0x50 && bytes[2] == 0x4E && bytes[3] == 0x47;
     }
 
     public static bool IsJPG(WWW www)
     {
-        byte[] b = www.bytes;
-        return b != null && b.Length > 3 && b[0] == 0xFF && b[1] == 0xD8 && b[2] == 0xFF;
+        byte[] bytes = www.bytes;
+        return bytes != null && bytes.Length > 3 && bytes[0] == 0xFF && bytes[1] == 0xD8 && bytes[2] == 0xFF;
     }
 
     // ---- AES for values kept on the device ----
