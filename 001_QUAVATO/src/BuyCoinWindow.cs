@@ -1059,14 +1059,14 @@ public class BuyCoinWindow : PopUpMessageBase
     /// <summary>點選神秘商店的按鈕</summary>
     public void ClickMysteryStoreBtn()
     {
-        GameObject obj = PopUpMessageCtrl.FindTheSmaePopUpWindow(PopUpMessageCtrl.ToolPanelType.EVENT_SYSTEM_MESSAGE.ToString());
+        GameObject eventWindow = PopUpMessageCtrl.FindTheSmaePopUpWindow(PopUpMessageCtrl.ToolPanelType.EVENT_SYSTEM_MESSAGE.ToString());
         JSON json = new JSON();
-        if (obj != null)
+        if (eventWindow != null)
         {
             //new message or refresh
             json["event"] = "mystery_store";
             json["force"] = true;
-            obj.SendMessage("ExtraMessage", json);
+            eventWindow.SendMessage("ExtraMessage", json);
         }
         else
         {
