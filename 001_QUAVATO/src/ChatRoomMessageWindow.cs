@@ -77,16 +77,16 @@ public class ChatRoomMessageWindow : PopUpMessageBase
     {
         if (m_MessagePrefab == null)
             return;
-        GameObject obj = Instantiate(m_MessagePrefab) as GameObject;
-        obj.transform.parent = m_Grid != null ? m_Grid.transform : transform;
-        obj.transform.localScale = Vector3.one;
-        UILabel label = obj.GetComponentInChildren<UILabel>();
+        GameObject messageObj = Instantiate(m_MessagePrefab) as GameObject;
+        messageObj.transform.parent = m_Grid != null ? m_Grid.transform : transform;
+        messageObj.transform.localScale = Vector3.one;
+        UILabel label = messageObj.GetComponentInChildren<UILabel>();
         if (label != null)
         {
             label.text = _sMsg;
             label.pivot = _isSelf ? UIWidget.Pivot.Right : UIWidget.Pivot.Left;
         }
-        m_MessageObjList.Add(obj);
+        m_MessageObjList.Add(messageObj);
         if (m_Grid != null)
             m_Grid.Reposition();
     }
