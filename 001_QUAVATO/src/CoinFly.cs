@@ -60,13 +60,13 @@ public class CoinFly : MonoBehaviour
 
         if (prefab != null)
         {
-            var obj = Instantiate(prefab) as GameObject;
-            if (obj != null)
+            var clone = Instantiate(prefab) as GameObject;
+            if (clone != null)
             {
                 // Direct parent assignment keeps the prefab's world transform.
-                obj.transform.parent = target.transform;
+                clone.transform.parent = target.transform;
 
-                CoinFly ray = obj.GetComponent<CoinFly>();
+                CoinFly ray = clone.GetComponent<CoinFly>();
                 if (ray != null)
                 {
                     ray.Pos1 = start;
@@ -76,7 +76,7 @@ public class CoinFly : MonoBehaviour
                     ray.m_FireworkManager.spriteRoot = target.transform;
                     ray.PlayCoinEffect(coinAmount, randFly);
                 }
-                return obj;
+                return clone;
             }
         }
         return null;
