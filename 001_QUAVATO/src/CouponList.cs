@@ -15,11 +15,11 @@ public class CouponList : MonoBehaviour
         Transform root = m_Grid != null ? m_Grid.transform : transform;
         for (int i = 0; i < _DataList.Count; i++)
         {
-            GameObject obj = Instantiate(m_ItemPrefab) as GameObject;
-            obj.transform.parent = root;
-            obj.transform.localScale = Vector3.one;
-            obj.GetComponent<CouponShareItem>().Init(_DataList[i]);
-            m_ItemList.Add(obj);
+            GameObject itemObj = Instantiate(m_ItemPrefab) as GameObject;
+            itemObj.transform.parent = root;
+            itemObj.transform.localScale = Vector3.one;
+            itemObj.GetComponent<CouponShareItem>().Init(_DataList[i]);
+            m_ItemList.Add(itemObj);
         }
         if (m_Grid != null)
             m_Grid.Reposition();
