@@ -99,15 +99,15 @@ namespace Arena
             //-------------- 排列物件
             for (int i = 0; i < m_TargetObjList.Count; i++)
             {
-                GameObject obj = m_TargetObjList[i];
+                GameObject targetObj = m_TargetObjList[i];
 
-                Vector3 vecPos = obj.transform.localPosition;
+                Vector3 vecPos = targetObj.transform.localPosition;
                 // Centred stacking. With 3 items and spacing 40, the y values are 40, 0 and -40. A
                 // single item sits at 0.
                 vecPos.y = m_fVerticalSpacing * ( ( m_TargetObjList.Count - 1f ) / 2f - i );
-                obj.transform.localPosition = vecPos;
+                targetObj.transform.localPosition = vecPos;
 
-                UIWidgetGrid grid = obj.GetComponent<UIWidgetGrid>();
+                UIWidgetGrid grid = targetObj.GetComponent<UIWidgetGrid>();
                 if (grid != null)
                 {
                     // Size is recalculated after the move so each row fits its new label text.
