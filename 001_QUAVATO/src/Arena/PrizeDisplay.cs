@@ -101,12 +101,12 @@ namespace Arena
             //-------------- 排列物件
             for ( int i = 0; i < m_TargetObjList.Count; i++ )
             {
-                GameObject obj = m_TargetObjList[ i ];
+                GameObject targetObj = m_TargetObjList[ i ];
 
-                Vector3 vecPos = obj.transform.localPosition;
+                Vector3 vecPos = targetObj.transform.localPosition;
                 // With 2 items and spacing 40, y is 20 then -20. Grid sizes are left untouched.
                 vecPos.y = m_fVerticalSpacing * ( ( m_TargetObjList.Count - 1f ) / 2f - i );
-                obj.transform.localPosition = vecPos;
+                targetObj.transform.localPosition = vecPos;
             }
 
         }
