@@ -198,11 +198,11 @@ public class DailyBonusVer2GiftWindow : PopUpMessageBase
         {
             for (int i = 0; i < ItemInfoList.Count; i++)
             {
-                ItemObjCtrl obj = GameObject.Instantiate(ColorPatternObj, m_Grid.transform).GetComponent<ItemObjCtrl>();
-                obj.transform.localScale = Vector3.one;
-                obj.transform.localPosition = Vector3.zero;
-                obj.SetItem(ItemInfoList[i].m_StaticData, ItemInfoList[i].m_DynamicData, ItemObjCtrl.ClickEvent.ShowPopUpHint);
-                m_ItemObjList.Add(obj);
+                ItemObjCtrl itemCtrl = GameObject.Instantiate(ColorPatternObj, m_Grid.transform).GetComponent<ItemObjCtrl>();
+                itemCtrl.transform.localScale = Vector3.one;
+                itemCtrl.transform.localPosition = Vector3.zero;
+                itemCtrl.SetItem(ItemInfoList[i].m_StaticData, ItemInfoList[i].m_DynamicData, ItemObjCtrl.ClickEvent.ShowPopUpHint);
+                m_ItemObjList.Add(itemCtrl);
             }
         }
     }
