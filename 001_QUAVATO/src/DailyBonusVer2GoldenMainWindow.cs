@@ -213,10 +213,10 @@ public class DailyBonusVer2GoldenMainWindow : PopUpMessageBaseData
 		{
 			return;
 		}
-		GameObject obj = BundleCtrl.Instance.GetResObject("Item") as GameObject;
-		if( obj != null )
+		GameObject itemPrefab = BundleCtrl.Instance.GetResObject("Item") as GameObject;
+		if( itemPrefab != null )
 		{
-			m_BagItemGoTemp = GameObject.Instantiate(obj, m_TempGoCreateTf) as GameObject;
+			m_BagItemGoTemp = GameObject.Instantiate(itemPrefab, m_TempGoCreateTf) as GameObject;
 			m_BagItemGoTemp.transform.localPosition = Vector3.zero;
 			m_BagItemGoTemp.transform.localScale = Vector3.one;
 
@@ -748,9 +748,9 @@ public class DailyBonusVer2GoldenMainWindow : PopUpMessageBaseData
     {
         if( m_GiftDataList != null && m_GiftDataList.Count > 0 )
         {
-            GameObject obj = PopUpMessageCtrl.ShowPopupMessageFromBundle(PopUpMessageCtrl.ToolPanelType.DAILY_BONUS_GIFT_WINDOW, null);
-            obj.transform.localScale = Vector3.zero;
-            obj.GetComponent<DailyBonusVer2GiftWindow>().InitUI(m_GiftDataList, CloseGiftWindow);
+            GameObject giftWindow = PopUpMessageCtrl.ShowPopupMessageFromBundle(PopUpMessageCtrl.ToolPanelType.DAILY_BONUS_GIFT_WINDOW, null);
+            giftWindow.transform.localScale = Vector3.zero;
+            giftWindow.GetComponent<DailyBonusVer2GiftWindow>().InitUI(m_GiftDataList, CloseGiftWindow);
             m_BottonBar.SetTotalPointParticleEnable(false);
         }
         else
@@ -768,10 +768,10 @@ public class DailyBonusVer2GoldenMainWindow : PopUpMessageBaseData
 	{
 		if( m_GuessRewardData != null )
 		{
-			GameObject obj = PopUpMessageCtrl.ShowRewardMessage(PopUpMessageCtrl.RewardMessageType.REWARD_MESSAGE);
-			if( obj != null )
+			GameObject rewardWindow = PopUpMessageCtrl.ShowRewardMessage(PopUpMessageCtrl.RewardMessageType.REWARD_MESSAGE);
+			if( rewardWindow != null )
 			{
-				obj.GetComponent<RewardMessageWindow>().Init(m_GuessRewardData);
+				rewardWindow.GetComponent<RewardMessageWindow>().Init(m_GuessRewardData);
 			}
 			else
 			{
