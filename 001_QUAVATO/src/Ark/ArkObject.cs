@@ -13,16 +13,16 @@ namespace Ark
 		/// Returns false without reparenting if a child with the same name already exists under
 		/// ArkObject.
 		/// </summary>
-		public static bool AddGameObject(GameObject obj)
+		public static bool AddGameObject(GameObject go)
 		{
 			ensureArkObjExist();
 
-			var child = arkTransform.Find(obj.name);
+			var child = arkTransform.Find(go.name);
 			if (child != null) {
 				return false; // fail
 			}
 
-			obj.transform.parent = arkTransform;
+			go.transform.parent = arkTransform;
 			return true;
 		}
 
