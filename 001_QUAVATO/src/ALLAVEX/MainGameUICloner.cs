@@ -478,7 +478,7 @@ namespace ALLAVEX
             _pkTopBarPrefab = BundleCtrl.Instance.GetResObject("PKTopBar2017") as GameObject;
             if (_pkTopBarPrefab != null)
             {
-                GameObject pkTopBarClone = (GameObject)Instantiate(_pkTopBarPrefab);
+                GameObject pkTopBarClone = Instantiate(_pkTopBarPrefab);
 
                 // for machine animators to show information directly
                 pkTopBarClone.transform.parent = gameObject.transform;
@@ -539,7 +539,7 @@ namespace ALLAVEX
             }
             if (_arenaTopBarPrefab != null)
             {
-                GameObject arenaTopBarClone = (GameObject)Instantiate(_arenaTopBarPrefab);
+                GameObject arenaTopBarClone = Instantiate(_arenaTopBarPrefab);
 
                 // for machine animators to show information directly
                 arenaTopBarClone.transform.parent = gameObject.transform;
