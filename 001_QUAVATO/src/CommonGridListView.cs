@@ -38,7 +38,7 @@ public class CommonGridListView<TItem, TData> : MonoBehaviour where TItem : Comp
     public TItem AppendListItem(TData _data, int _iIndex)
     {
         Transform parent = m_Grid != null ? m_Grid.transform : transform;
-        GameObject newObj = (GameObject)Object.Instantiate(m_ItemPrefab, parent);
+        GameObject newObj = Object.Instantiate(m_ItemPrefab, parent);
         newObj.name = m_ItemPrefab.name + "_" + _iIndex;
         TItem item = InitData(newObj, _data);
         if (item == null)
