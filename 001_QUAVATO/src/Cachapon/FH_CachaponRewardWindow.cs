@@ -184,7 +184,7 @@ namespace Cachapon
                 JSON[] _ItemJsAry = _OuterJsAry[i].ToArray<JSON>("item_list");
                 for (int j = 0; j < _ItemJsAry.Length; j++)
                 {
-                    GameObject _RewardItemObj = (GameObject)GameObject.Instantiate(m_RewardItemPrefab);
+                    GameObject _RewardItemObj = GameObject.Instantiate(m_RewardItemPrefab);
                     _RewardItemObj.transform.parent = m_RewardRootGrid.transform;
                     _RewardItemObj.transform.localPosition = Vector3.zero;
                     _RewardItemObj.transform.localScale = Vector3.one;
@@ -231,7 +231,7 @@ namespace Cachapon
             this.ShowBlackScreenBlock(false);
             for (int i = 0; i < _RewardJsAry.Length; i++)
             {
-                GameObject _RewardItemObj = (GameObject)GameObject.Instantiate(m_RewardItemPrefab);
+                GameObject _RewardItemObj = GameObject.Instantiate(m_RewardItemPrefab);
                 _RewardItemObj.transform.parent = m_RewardRootGrid.transform;
                 _RewardItemObj.transform.localPosition = Vector3.zero;
                 _RewardItemObj.transform.localScale = Vector3.one;
@@ -304,7 +304,7 @@ namespace Cachapon
 
             for (int _iItemIndex = 0; _iItemIndex < m_RewardItemList.Count; _iItemIndex++)
             {
-                m_RewardItemList[_iItemIndex].SetToPosition(_StartPos + new Vector3((float)(_iColumeIndex * m_fCellWidth), (float)(-1 * _iRowIndex * m_fCellHeight), 0));
+                m_RewardItemList[_iItemIndex].SetToPosition(_StartPos + new Vector3(_iColumeIndex * m_fCellWidth, -1 * _iRowIndex * m_fCellHeight, 0));
                 if (m_RewardItemList.Count > m_RewardRootGrid.maxPerLine)
                 {
                     m_RewardItemList[_iItemIndex].SetToScale(m_fSmallScale);
