@@ -54,7 +54,7 @@ public class DailyBonusVer2GoldenSpecialOddsManager : MonoBehaviour
         GameObject prefab = BundleCtrl.Instance.GetResObject("PurchaseGameJackpot") as GameObject;
         if (prefab != null)
         {
-            GameObject jackpotGo = (GameObject)Instantiate(prefab, m_JackpotCreateRootTf);
+            GameObject jackpotGo = Instantiate(prefab, m_JackpotCreateRootTf);
             jackpotGo.transform.localScale      = Vector3.one;
             jackpotGo.transform.localPosition   = Vector3.zero;
 
@@ -142,7 +142,7 @@ public class DailyBonusVer2GoldenSpecialOddsManager : MonoBehaviour
                 continue;
             }
 
-            Items.ItemObjCtrl prop = ((GameObject)Instantiate(m_BagItemGoTemp, m_ItemCreateTfAry[i])).GetComponent<Items.ItemObjCtrl>();
+            Items.ItemObjCtrl prop = Instantiate(m_BagItemGoTemp, m_ItemCreateTfAry[i]).GetComponent<Items.ItemObjCtrl>();
             if (prop != null)
             {
                 prop.transform.localScale       = Vector3.one;
