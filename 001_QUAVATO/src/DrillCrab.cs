@@ -84,7 +84,7 @@ public class DrillCrab : FeatureFish
             // so a new one is made per feature.
             if (drill_gun_totem_obj == null)
             {
-                drill_gun_totem_obj = (GameObject)Instantiate(DrillGunTotemPrefabObj, _crab_obj.transform.position, Quaternion.identity);
+                drill_gun_totem_obj = Instantiate(DrillGunTotemPrefabObj, _crab_obj.transform.position, Quaternion.identity);
             }
             drill_gun_totem_obj.transform.rotation = GetRotation(iTriggerSeatID);
             // The totem flies from the crab to 60 units above the given player position; 4 is
@@ -243,7 +243,7 @@ public class DrillCrab : FeatureFish
         // init sign obj
         if (m_drill_crab_sign_obj == null)
         {
-            m_drill_crab_sign_obj = (GameObject)Instantiate(DrillCrabSignPrefabObj, Vector3.zero, Quaternion.identity);
+            m_drill_crab_sign_obj = Instantiate(DrillCrabSignPrefabObj, Vector3.zero, Quaternion.identity);
             m_drill_crab_sign_obj.transform.parent = UICameraObj.transform;
             // Hidden until TriggerSign; parented under the UI camera so it draws in UI space.
             m_drill_crab_sign_obj.SetActive(false);
