@@ -75,7 +75,7 @@ public class ElecCrab : FeatureFish
             if (electic_gun_totem_obj == null)
             {
                 // Spawned at the origin and moved onto the crab in the next line.
-                electic_gun_totem_obj = (GameObject)GameObject.Instantiate(ElecticGunTotemPrefabObj);
+                electic_gun_totem_obj = GameObject.Instantiate(ElecticGunTotemPrefabObj);
             }
             electic_gun_totem_obj.transform.position = m_crab_obj.transform.position;
             electic_gun_totem_obj.transform.rotation = GetRotation(iTriggerSeatID);
@@ -233,7 +233,7 @@ public class ElecCrab : FeatureFish
         // init sign obj
         if (m_electic_crab_sign_obj == null)
         {
-            m_electic_crab_sign_obj = (GameObject)Instantiate(ElecticCrabSignPrefabObj, Vector3.zero, Quaternion.identity);
+            m_electic_crab_sign_obj = Instantiate(ElecticCrabSignPrefabObj, Vector3.zero, Quaternion.identity);
             m_electic_crab_sign_obj.transform.parent = UICameraObj.transform;
             // Stays hidden until TriggerSign turns it on.
             m_electic_crab_sign_obj.SetActive(false);
