@@ -432,7 +432,7 @@ namespace Arena
             {
                 _accTime += Time.deltaTime;
 
-                float _fxPos = Mathf.Lerp(_fromX, _toX, (float)(_accTime / m_fRankRollingDuration));
+                float _fxPos = Mathf.Lerp(_fromX, _toX, _accTime / m_fRankRollingDuration);
                 SetGridXPos(_fxPos);
 
                 yield return new WaitForEndOfFrame();
