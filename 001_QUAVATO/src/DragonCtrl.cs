@@ -626,7 +626,7 @@ public class DragonCtrl {
 
         int[] iRtn = new int[7] { 14, 13, 12, 11, 10, 9, 8 };
 
-        for (int i = 0; i < (int)iRtn.Length; i++)
+        for (int i = 0; i < iRtn.Length; i++)
         {
             if (dCoin > d15mil[i])
             {
@@ -649,7 +649,7 @@ public class DragonCtrl {
 
         int[] iRtn = new int[7] { 14, 13, 12, 11, 10, 9, 8 };
 
-        for (int i = 0; i < (int)iRtn.Length; i++)
+        for (int i = 0; i < iRtn.Length; i++)
         {
             if (dCoin > d6w[i])
             {
