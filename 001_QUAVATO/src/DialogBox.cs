@@ -234,15 +234,15 @@ public class DialogBox : MonoBehaviour
 
     private void SetVisible(bool isVisible)
     {
-        Color color1 = this.GetComponentInChildren<UILabel>().color;
-        Color color2 = this.GetComponentInChildren<UISprite>().color;
+        Color labelColor = this.GetComponentInChildren<UILabel>().color;
+        Color spriteColor = this.GetComponentInChildren<UISprite>().color;
         float alpha = 1f;
 
         if (!isVisible)
         {
             alpha = 0f;
         }
-        this.GetComponentInChildren<UILabel>().color = new Color(color1.r, color1.g, color1.b, alpha);
-        this.GetComponentInChildren<UISprite>().color = new Color(color2.r, color2.g, color2.b, alpha);
+        this.GetComponentInChildren<UILabel>().color = new Color(labelColor.r, labelColor.g, labelColor.b, alpha);
+        this.GetComponentInChildren<UISprite>().color = new Color(spriteColor.r, spriteColor.g, spriteColor.b, alpha);
     }
 }
