@@ -518,7 +518,7 @@ public class ArkSystem_Handler : MonoBehaviour {
 	void SocketServerReturnError (int status, string msg = "") {
 		// Every 901 (TIME_OUT) counts one delay in LogCtrl, and is still passed to
 		// ServerReturnErrorEvent.
-		if (901 == status) {
+		if ((int)FishStatusCode.TIME_OUT == status) {
 			this.AddFishDelayTimes ();
 		}
 		//ignore gameserver的失敗 因為無法要求gameserver提供特定error只ignore這些
@@ -1197,7 +1197,7 @@ public class ArkSystem_Handler : MonoBehaviour {
 					Debug.LogError ("Feature Hit Request Call Back error (response) : " + re.serialized);
 					// For another seat's feature hit, only status 3 (BALANCE_NOT_ENOUGH) is
 					// reported. Other failures are only logged.
-					if(status == 3){
+					if(status == (int)FishStatusCode.BALANCE_NOT_ENOUGH){
 						this.SocketServerReturnError (status);
 					}
 					return;
@@ -1548,7 +1548,7 @@ public class ArkSystem_Handler : MonoBehaviour {
 		if (status != Ark.ArkClient.ResultStatus.SUCCESS) {
 			Debug.LogError ("KeepGameServerAlive error=" + (www != null ? www.error : "www null"));
 			// 902 is GET_KEY_FAIL. It goes through the int overload, so it reaches the UI.
-			this.SocketServerReturnError(902);
+			this.SocketServerReturnError((int)FishStatusCode.GET_KEY_FAIL);
 		} else {
 			Debug.Log("[ArkSystem_Handler].KeepGameServerAlive 成功");
 		}
