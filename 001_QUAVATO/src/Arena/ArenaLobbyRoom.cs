@@ -304,8 +304,8 @@ namespace Arena
             m_dEndTimeStamp = jsonData.ToDouble("entry_end_time");
             // The timestamp counts seconds from 1970-01-01, with 8 hours added before comparing to
             // server time. For example, stamp 0 becomes 1970-01-01 08:00.
-            System.DateTime dateTime = new System.DateTime(1970, 1, 1, 0, 0, 0).AddHours(8).AddSeconds(m_dEndTimeStamp);
-            m_EndTimeCoroutine = StartCoroutine(Co_UpdateTime(m_CountDownTimeLabel, dateTime, m_WarningColorString, m_NormalColorString));
+            System.DateTime endTime = new System.DateTime(1970, 1, 1, 0, 0, 0).AddHours(8).AddSeconds(m_dEndTimeStamp);
+            m_EndTimeCoroutine = StartCoroutine(Co_UpdateTime(m_CountDownTimeLabel, endTime, m_WarningColorString, m_NormalColorString));
 
             // The revival countdown runs only for rooms that arrive in RECOVERY status. When it
             // ends, the tile moves on to JOIN or CLOSED.
