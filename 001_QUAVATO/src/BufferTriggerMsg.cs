@@ -34,9 +34,9 @@ public class BufferTriggerMsg : PopUpMessageBaseData
             // Treats the timestamp as Unix seconds shifted to UTC+8; the result is a local date
             // with no time zone attached.
             DateTime origin = new DateTime(1970, 1, 1, 8, 0, 0);
-            DateTime dateTime = origin.AddSeconds(expiredTimestamp);
+            DateTime expiredTime = origin.AddSeconds(expiredTimestamp);
 
-            m_ExpiredTimeMultLangB.SetLabelString("expired_time", dateTime.ToString("d, MMM, yyyy"));
+            m_ExpiredTimeMultLangB.SetLabelString("expired_time", expiredTime.ToString("d, MMM, yyyy"));
             // The label is hidden and shown 0.1 s later, giving NGUI time to lay out the new text
             // before it appears.
             m_ExpiredTimeMultLangB.gameObject.SetActive(false);
