@@ -11,17 +11,17 @@ namespace ALLAVEX {
 			// Example: 1234567 has 7 characters, 7 / 3 = 2 commas, inserted at index 4 then 1,
 			// giving 1,234,567.
 			if( i >= per ) {
-				int tmp = i / per;
-				int tmp2 = i % per;
+				int commaCount = i / per;
+				int remainder = i % per;
 				// An exact multiple of three needs one comma fewer, so 123456 becomes 123,456.
-				if( tmp2 == 0 )
-					tmp--;
-				addCount = tmp;
+				if( remainder == 0 )
+					commaCount--;
+				addCount = commaCount;
 			}
 			for( int j = 0;j<addCount;j++ ) {
-				int tmp4 = (j + 1) * per;
-				tmp4 = i - tmp4;
-				tmpStr = tmpStr.Insert( tmp4,"," );
+				int insertIndex = (j + 1) * per;
+				insertIndex = i - insertIndex;
+				tmpStr = tmpStr.Insert( insertIndex,"," );
 			}
 			return tmpStr;
 		}
