@@ -47,31 +47,30 @@ namespace JallaNia
 			}
 		}
 
-		public void BlockPopItem(bool b)
+		public void BlockPopItem(bool isBlocked)
 		{
 			this.SetPlayerSeat();
 			// No length check here, so m_PopItem must hold at least two entries.
-			this.m_PopItem[this.playerSeat].SetActive(b);
+			this.m_PopItem[this.playerSeat].SetActive(isBlocked);
 		}
 
-		public void BlockChangeBet(bool b)
+		public void BlockChangeBet(bool isBlocked)
 		{
             Global.DebugLog(this.playerSeat.ToString());
             this.SetPlayerSeat();
 			// A seat past the array end is logged rather than thrown.
-			bool flag = this.playerSeat >= this.m_ChangeBet.Length;
-			if (flag)
+			if (this.playerSeat >= this.m_ChangeBet.Length)
 			{
 				Debug.LogError("BlockChangeBet: Length ERROR!!" + this.playerSeat);
 			}
 			else
 			{
-				this.m_ChangeBet[this.playerSeat].SetActive(b);
+				this.m_ChangeBet[this.playerSeat].SetActive(isBlocked);
 			}
 		}
-        public void BlockBetUpgrade(bool b)
+        public void BlockBetUpgrade(bool isBlocked)
         {
-            this.m_BetUpgrade.SetActive(b);
+            this.m_BetUpgrade.SetActive(isBlocked);
         }
     }
 }
