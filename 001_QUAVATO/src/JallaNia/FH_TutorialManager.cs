@@ -219,8 +219,7 @@ namespace JallaNia
         public void ClickAddBet()
         {
             // The next step appears only when AddBet reports that the bet changed.
-            bool bo = m_TutorialSystem.getTutorialUI().AddBet();
-            if (bo)
+            if (m_TutorialSystem.getTutorialUI().AddBet())
             {
                 AudioManager.Instance.PlayOneShot("02_betswitch", 1f);
                 StartCoroutine(WaitForAddBet());
