@@ -159,16 +159,16 @@ namespace JallaNia
         /// </summary>
         void LoadAudio()
         {
-            SourceManager.Instance.Load("games", "InGameAudio", (obj) =>
+            SourceManager.Instance.Load("games", "InGameAudio", (prefab) =>
             {
-                GameObject _obj = Instantiate(obj);
-                if (_obj == null)
+                GameObject audioObj = Instantiate(prefab);
+                if (audioObj == null)
                 {
                     return;
                 }
 
                 //取得 AudioStocker
-                AudioStocker audioStocker = _obj.GetComponent<AudioStocker>();
+                AudioStocker audioStocker = audioObj.GetComponent<AudioStocker>();
                 if (audioStocker != null)
                 {
                     // The dictionaries are replaced by the stocker's own instances, not copied, so
@@ -609,9 +609,9 @@ namespace JallaNia
         /// <summary>
         /// 是否靜音
         /// </summary>
-        public void SetSoundMute(bool b)
+        public void SetSoundMute(bool isMute)
         {
-            m_bSoundIsMute = b;
+            m_bSoundIsMute = isMute;
             PlayerPrefs.SetString("SoundMute", m_bSoundIsMute ? "true" : "false");
             if (m_bSoundIsMute)
             {
@@ -622,15 +622,15 @@ namespace JallaNia
         /// <summary>
         /// 是否靜音
         /// </summary>
-        public void SetBGMMute(bool b)
+        public void SetBGMMute(bool isMute)
         {
-            m_bBGMIsMute = b;
+            m_bBGMIsMute = isMute;
             PlayerPrefs.SetString("MusicMute", m_bBGMIsMute ? "true" : "false");
 
             // Unmuting resumes the current music. If there is none, it plays the game's stored
             // music, then the lobby's default by level, then a fixed default, and stores the
             // choice.
-            if (b == false)
+            if (isMute == false)
             {
                 if (m_PlayingBGM != null)
                 {
@@ -671,9 +671,9 @@ namespace JallaNia
             }
         }
 
-        public void SetVoiceMute(bool b, bool UpdateRecord = true)
+        public void SetVoiceMute(bool isMute, bool UpdateRecord = true)
         {
-            m_bVoiceIsMute = b;
+            m_bVoiceIsMute = isMute;
 
             if (UpdateRecord)
             {
