@@ -251,9 +251,9 @@ namespace JallaNia
             RectTransform temp_rec = m_YellowBar.GetComponent<RectTransform>();
             float _BarWidth = temp_rec.rect.width;
 
-            if ((float)ally != 0.5f)
+            if (ally != 0.5f)
             {
-                m_EnergyParticle.transform.DOLocalMove(new Vector3(_BarWidth * ((float)ally - 0.5f), 0, 0), 0.2f);
+                m_EnergyParticle.transform.DOLocalMove(new Vector3(_BarWidth * (ally - 0.5f), 0, 0), 0.2f);
             }
             else
             {
