@@ -60,7 +60,7 @@ namespace InGameCommunity
 						m_EmojiSprite.transform.localPosition = new Vector3(57.5f, -2.5f, 0f);
 						m_EmojiBG.transform.localPosition = new Vector3(50f, 0f, 0f);
 						m_EmojiSprite.transform.localScale = new Vector3(1f, 1f, 1f);
-						m_EmojiBG.ChangeSprite((int)0);
+						m_EmojiBG.ChangeSprite(0);
 						break;
 					}
 				case Side.RIGHT :
@@ -69,7 +69,7 @@ namespace InGameCommunity
 						m_EmojiSprite.transform.localPosition = new Vector3(57.5f, -2.5f, 0f);
 						m_EmojiBG.transform.localPosition = new Vector3(50f, 0f, 0f);
 						m_EmojiSprite.transform.localScale = new Vector3(-1f, 1f, 1f);
-						m_EmojiBG.ChangeSprite((int)0);
+						m_EmojiBG.ChangeSprite(0);
 						break;
 					}
 				case Side.TOP :
@@ -78,7 +78,7 @@ namespace InGameCommunity
 						m_EmojiSprite.transform.localPosition = new Vector3(0f, -36.31f, 0f);
 						m_EmojiBG.transform.localPosition = new Vector3(0f, -30f, 0f);
 						m_EmojiSprite.transform.localScale = new Vector3(1f, 1f, 1f);
-						m_EmojiBG.ChangeSprite((int)1);
+						m_EmojiBG.ChangeSprite(1);
 						break;
 					}
 				case Side.BOTTOM :
@@ -87,7 +87,7 @@ namespace InGameCommunity
 						m_EmojiSprite.transform.localPosition = new Vector3(0f, -36.31f, 0f);
 						m_EmojiBG.transform.localPosition = new Vector3(0f, -30f, 0f);
 						m_EmojiSprite.transform.localScale = new Vector3(1f, -1f, 1f);
-						m_EmojiBG.ChangeSprite((int)1);
+						m_EmojiBG.ChangeSprite(1);
 						break;
 					}
 				}
