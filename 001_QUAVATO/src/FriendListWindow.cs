@@ -144,12 +144,12 @@ public class FriendListWindow : MonoBehaviour
 
 				if (m_iAllreadyCreat < m_Ctrl.m_FriendDataList.Count)
 				{
-					GameObject obj = (GameObject)(UnityEngine.Object.Instantiate(m_FriendPrefab) as GameObject);
-					obj.transform.parent = m_ListRoot;
-					obj.transform.localScale = Vector3.one;
+					GameObject friendObj = UnityEngine.Object.Instantiate(m_FriendPrefab) as GameObject;
+					friendObj.transform.parent = m_ListRoot;
+					friendObj.transform.localScale = Vector3.one;
 					// Placed off screen until Reposition puts it in the grid.
-					obj.transform.localPosition = new Vector3(1000f, 1000f, 0f);
-					PersonalSocialBox fl = obj.GetComponent<PersonalSocialBox>();
+					friendObj.transform.localPosition = new Vector3(1000f, 1000f, 0f);
+					PersonalSocialBox fl = friendObj.GetComponent<PersonalSocialBox>();
 					fl.Init(m_Ctrl.m_FriendDataList[m_iAllreadyCreat]);
 
 				    if ( i == iForTime - 1 )
@@ -178,11 +178,11 @@ public class FriendListWindow : MonoBehaviour
 		{
 			while (m_iAllreadyCreat < m_Ctrl.m_FriendDataList.Count) 
 			{
-				GameObject obj = (GameObject)(UnityEngine.Object.Instantiate(m_FriendPrefab) as GameObject);
-				obj.transform.parent = m_ListRoot;
-				obj.transform.localScale = Vector3.one;
-				obj.transform.localPosition = new Vector3(1000f, 1000f, 0f);
-				PersonalSocialBox fl = obj.GetComponent<PersonalSocialBox>();
+				GameObject friendObj = UnityEngine.Object.Instantiate(m_FriendPrefab) as GameObject;
+				friendObj.transform.parent = m_ListRoot;
+				friendObj.transform.localScale = Vector3.one;
+				friendObj.transform.localPosition = new Vector3(1000f, 1000f, 0f);
+				PersonalSocialBox fl = friendObj.GetComponent<PersonalSocialBox>();
 				fl.Init(m_Ctrl.m_FriendDataList[m_iAllreadyCreat]);
 
 				m_iAllreadyCreat++;
