@@ -70,7 +70,7 @@ public class JackpotSill : MonoBehaviour
     public void CreatJackpotSill()
     {
         if (m_isCreated) { return; }
-        m_JackpotSillV = (GameObject)Instantiate(m_JackpotSillV);
+        m_JackpotSillV = Instantiate(m_JackpotSillV);
         Transform transV = m_JackpotSillV.transform;
         transV.parent = m_JackpitSillRoot;        
         // Portrait scales each badge by the shared 1920x1080 factor on all three axes; landscape
@@ -80,7 +80,7 @@ public class JackpotSill : MonoBehaviour
         m_YUI = transV.GetComponent<UIWidget>();
         m_VTween = transV.GetComponent<UITweener>();
 
-        m_JackpotSillX = (GameObject)Instantiate(m_JackpotSillX);
+        m_JackpotSillX = Instantiate(m_JackpotSillX);
         Transform transX = m_JackpotSillX.transform;
         transX.parent = m_JackpitSillRoot;
         transX.localScale = ScreenCtrl.Instance.IsScreenLandscape ? Vector3.one : new Vector3(BaseFunc.s_f1920x1080ScaleSize, BaseFunc.s_f1920x1080ScaleSize, BaseFunc.s_f1920x1080ScaleSize);
@@ -88,7 +88,7 @@ public class JackpotSill : MonoBehaviour
         m_XUI = transX.GetComponent<UIWidget>();
         m_XTween = transX.GetComponent<UITweener>();
 		
-		m_JackpotLimit = (GameObject)Instantiate(m_JackpotLimit);
+		m_JackpotLimit = Instantiate(m_JackpotLimit);
         Transform transLimit = m_JackpotLimit.transform;
         transLimit.parent = m_JackpitSillRoot;
         transLimit.localScale = ScreenCtrl.Instance.IsScreenLandscape ? Vector3.one : new Vector3(BaseFunc.s_f1920x1080ScaleSize, BaseFunc.s_f1920x1080ScaleSize, BaseFunc.s_f1920x1080ScaleSize);
