@@ -49,7 +49,7 @@ namespace Items
             //道具布局
             for (int i = 0; i < BUFF_MAX_COUNT; i++)
             {
-                GameObject _BuffObjCtrl = (GameObject)Instantiate(_BuffObjCtrlPrefab);
+                GameObject _BuffObjCtrl = Instantiate(_BuffObjCtrlPrefab);
                 _BuffObjCtrl.SetActive(true);
                 _BuffObjCtrl.transform.parent = transform;
                 _BuffObjCtrl.transform.localScale = Vector3.one;
