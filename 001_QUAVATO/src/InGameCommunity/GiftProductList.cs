@@ -45,11 +45,11 @@ namespace InGameCommunity
             for (int i = 0; i < dataLen; ++i)
             {
                 GameObject preFab = m_ProductItemPrefab.gameObject;
-                GameObject val = Instantiate(preFab) as GameObject;            
-                GiftProductItem item = val.GetComponent<GiftProductItem>();
-                val.transform.parent = m_GiftsListGrid.transform;
-                val.transform.localPosition = Vector3.zero;
-                val.transform.localScale = Vector3.one;
+                GameObject itemObj = Instantiate(preFab) as GameObject;            
+                GiftProductItem item = itemObj.GetComponent<GiftProductItem>();
+                itemObj.transform.parent = m_GiftsListGrid.transform;
+                itemObj.transform.localPosition = Vector3.zero;
+                itemObj.transform.localScale = Vector3.one;
                 item.SetGift(this, _data[i]);
                 m_GiftList.Add(item);
                 // The first entry starts selected so the window has a gift and price before any
