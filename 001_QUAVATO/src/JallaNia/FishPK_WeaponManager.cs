@@ -516,14 +516,14 @@ namespace JallaNia
                 yield return null;
                 if (m_WeaponUIManager.Length<=0 || System.Array.Exists(m_WeaponUIManager, w => w == null))
                 {
-                    int num = 0;
+                    int filledSeats = 0;
                     for (int i = 0; i < m_MainGameHandler.GetUserInfoHandler().Length; ++i)
                     {
                         m_WeaponUIManager[i] = m_MainGameHandler.GetUserInfoHandler(i).m_WeaponUIManager;
                         if (m_WeaponUIManager[i] != null)
-                            num++;
+                            filledSeats++;
                     }
-                    if (num == 4)
+                    if (filledSeats == 4)
                     {
                         getWeaponUI = true;
                         break;
