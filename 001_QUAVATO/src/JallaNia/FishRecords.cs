@@ -18,11 +18,11 @@ namespace JallaNia
         public int m_iItemNum;
         public double m_dItemBet;
 
-        public ItemCardData(string name, string level, int num, double bet)
+        public ItemCardData(string name, string level, int amount, double bet)
         {
             m_strItemName = name;
             m_strItemLevel = level;
-            m_iItemNum = num;
+            m_iItemNum = amount;
             m_dItemBet = bet;
         }
     }
@@ -34,7 +34,7 @@ namespace JallaNia
         [SerializeField] Text m_LevelText;
         [SerializeField] Text m_NumText;
 
-        public void SetItemIcon(string name, string level, int num, double bet)
+        public void SetItemIcon(string name, string level, int amount, double bet)
         {
             if (m_Icon != null && DropItemManager.Instance != null)
             {
@@ -50,7 +50,7 @@ namespace JallaNia
             }
             if (m_NumText != null)
             {
-                m_NumText.text = "x" + num;
+                m_NumText.text = "x" + amount;
             }
         }
     }
