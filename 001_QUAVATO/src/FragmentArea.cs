@@ -113,12 +113,12 @@ public class FragmentArea : MonoBehaviour
     }
 
     // Gem Value
-    public void SetGemValue(int val)
+    public void SetGemValue(int gemCost)
     {
         // A zero cost shows the no-gem object instead of the gem object. Random therefore always
         // shows as free.
-        EnableGemObj(val != 0);
-        m_GemLabel.text = val.ToString("N0");
+        EnableGemObj(gemCost != 0);
+        m_GemLabel.text = gemCost.ToString("N0");
     }
 
     //Event Handler.
