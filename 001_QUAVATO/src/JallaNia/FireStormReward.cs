@@ -83,10 +83,10 @@ namespace JallaNia
             {
                 // A top seat bounces the ball down 130 units, any other seat bounces it up 130
                 // units.
-                int flag = IsTop ?  -1:1;
+                int direction = IsTop ?  -1:1;
                 m_MultiplierBall.SetActive(true);
                 Sequence sqc = DOTween.Sequence();
-                sqc.Append(m_MultiplierBall.transform.DOLocalMoveY(m_MultiplierBall.transform.localPosition.y + (130 * flag), 1f).SetEase(Ease.OutElastic)).
+                sqc.Append(m_MultiplierBall.transform.DOLocalMoveY(m_MultiplierBall.transform.localPosition.y + (130 * direction), 1f).SetEase(Ease.OutElastic)).
                 AppendInterval(1f).AppendCallback(() => {
                     m_BallAnimate.SetTrigger("move");
                 }).Append(m_MultiplierBall.transform.DOLocalMove(v_GoalPos, .5f).SetEase(Ease.InQuint))
