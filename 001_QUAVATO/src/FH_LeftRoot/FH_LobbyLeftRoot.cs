@@ -406,12 +406,12 @@ namespace FH_LeftRoot
             {
                 m_WebViewData.Clear();
             }
-            JSON[] array = _Data.ToArray<JSON>("act_board_info");
-            for (int i = 0; i < array.Length; i++)
+            JSON[] boardInfos = _Data.ToArray<JSON>("act_board_info");
+            for (int i = 0; i < boardInfos.Length; i++)
             {
                 WebViewData data = new WebViewData();
-                data.m_sPicURL = array[i].ToString("pic_url");
-                data.m_sWebURL = array[i].ToString("content_url");
+                data.m_sPicURL = boardInfos[i].ToString("pic_url");
+                data.m_sWebURL = boardInfos[i].ToString("content_url");
                 m_WebViewData.Add(data);
             }
             
