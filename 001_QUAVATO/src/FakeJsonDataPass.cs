@@ -37,15 +37,15 @@ public class FakeJsonDataPass: MonoBehaviour
         {
             string filePath = m_FakeCommandList[_idx].m_JsonLoadFilePath;
 
-            string text = File.ReadAllText( filePath );
+            string jsonText = File.ReadAllText( filePath );
 
             // Line breaks and tabs are stripped before the text goes to the JSON parser, which
             // also removes them inside string values.
-            text = text.Replace( "\n", string.Empty );
-            text = text.Replace( "\r", string.Empty );
-            text = text.Replace( "\t", string.Empty );
+            jsonText = jsonText.Replace( "\n", string.Empty );
+            jsonText = jsonText.Replace( "\r", string.Empty );
+            jsonText = jsonText.Replace( "\t", string.Empty );
 
-            m_FakeCommandList[_idx].m_JsonData.serialized = text;
+            m_FakeCommandList[_idx].m_JsonData.serialized = jsonText;
         }
 
         // In array mode the handler receives a JSON[] taken from the named root field instead of
