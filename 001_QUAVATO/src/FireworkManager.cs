@@ -63,10 +63,10 @@ public class FireworkManager : MonoBehaviour
 
     private IEnumerator Fly(float _fDelay)
     {
-        GameObject obj = Instantiate(sprite) as GameObject;
-        obj.transform.SetParent(spriteRoot != null ? spriteRoot : transform, false);
-        obj.SetActive(false);
-        m_FlyingList.Add(obj);
+        GameObject flyingObj = Instantiate(sprite) as GameObject;
+        flyingObj.transform.SetParent(spriteRoot != null ? spriteRoot : transform, false);
+        flyingObj.SetActive(false);
+        m_FlyingList.Add(flyingObj);
         if (_fDelay > 0f)
             yield return new WaitForSeconds(_fDelay);
 
@@ -81,23 +81,23 @@ public class FireworkManager : MonoBehaviour
             }
         }
 
-        if (obj != null)
+        if (flyingObj != null)
         {
-            obj.SetActive(true);
-            obj.transform.position = points[0];
+            flyingObj.SetActive(true);
+            flyingObj.transform.position = points[0];
         }
         float t = 0f;
-        while (obj != null && t < 1f)
+        while (flyingObj != null && t < 1f)
         {
             t = flyTime > 0f ? Mathf.Min(1f, t + Time.deltaTime / flyTime) : 1f;
-            obj.transform.position = PathPoint(points, Ease(t));
+            flyingObj.transform.position = PathPoint(points, Ease(t));
             if (t < 1f)
                 yield return null;
         }
 
-        m_FlyingList.Remove(obj);
-        if (obj != null)
-            Destroy(obj);
+        m_FlyingList.Remove(flyingObj);
+        if (flyingObj != null)
+            Destroy(flyingObj);
         if (m_FlyingList.Count == 0)
             SendCallback();
     }
