@@ -584,7 +584,7 @@ namespace Items
         {
             ItemInfo _ItemInfo = new ItemInfo(m_ItemInfoStatic, m_ItemInfoDynamic);
             JSON _data = _ItemInfo.GetJsonData();
-            GameObject obj = PopUpMessageCtrl.ShowMessage(PopUpMessageCtrl.SocialPanelMessageType.ITEM_INFO_MESSAGE, _data, true, true, false);
+            GameObject infoWindow = PopUpMessageCtrl.ShowMessage(PopUpMessageCtrl.SocialPanelMessageType.ITEM_INFO_MESSAGE, _data, true, true, false);
         }
 
 
