@@ -207,13 +207,13 @@ public class JackpotHUDManager : MonoBehaviour
         {
             if (m_Root != null && m_HUDObj != null)
             {
-                GameObject obj = GameObject.Instantiate(m_HUDObj) as GameObject;
-                obj.transform.parent = m_Root;
-                obj.name = "JackpotWinner";
-                obj.transform.localScale = new Vector3(1, 1, 1);
-                obj.transform.localPosition = new Vector3(0, -1.0f, 0);
+                GameObject hudObj = GameObject.Instantiate(m_HUDObj) as GameObject;
+                hudObj.transform.parent = m_Root;
+                hudObj.name = "JackpotWinner";
+                hudObj.transform.localScale = new Vector3(1, 1, 1);
+                hudObj.transform.localPosition = new Vector3(0, -1.0f, 0);
 
-                JackpotHUD ujhud = obj.GetComponent<JackpotHUD>();
+                JackpotHUD ujhud = hudObj.GetComponent<JackpotHUD>();
                 ujhud.SetUI(_Data);
                 ujhud.SetDestroyTime(m_fHUDDisappearTime);
                 // The head entry is removed only after a banner was made or passed on. If no
