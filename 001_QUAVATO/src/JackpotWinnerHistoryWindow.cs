@@ -370,12 +370,12 @@ public class JackpotWinnerHistoryWindow : MonoBehaviour
             return;
         }
 
-        GameObject obj = GameObject.Instantiate(m_JackpotWinnerHistortItemPrefab) as GameObject;
-        _ts = obj.transform;
+        GameObject itemObj = GameObject.Instantiate(m_JackpotWinnerHistortItemPrefab) as GameObject;
+        _ts = itemObj.transform;
         _ts.parent = m_ItemRoot;
         _ts.transform.localScale = Vector3.one;
         _ts.transform.localPosition = Vector3.zero;
-        JackpotWinnerHistoryItem item = obj.GetComponent<JackpotWinnerHistoryItem>();
+        JackpotWinnerHistoryItem item = itemObj.GetComponent<JackpotWinnerHistoryItem>();
         item.Init(m_JPWinnerHistoryDataAry[m_iCount]);
         // The grid is repositioned after every new row so rows stack as they arrive.
         m_Grid.Reposition();
