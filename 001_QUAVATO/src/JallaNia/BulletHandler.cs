@@ -54,9 +54,9 @@ namespace JallaNia
         {
             int _BulletIndex = GetBulletIndex(iBulletType);
             
-            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject obj) =>
+            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject bulletObj) =>
             {
-                BulletModel bullet = obj.GetComponent<BulletModel>();
+                BulletModel bullet = bulletObj.GetComponent<BulletModel>();
 
                 if (bullet != null)
                 {
@@ -82,8 +82,8 @@ namespace JallaNia
                 _fAngle = (Mathf.Atan2(vShootDirection.x, vShootDirection.y) * Mathf.Rad2Deg);
                 // The position and rotation are set after Init, so Init must not depend on the
                 // spawn transform.
-                obj.transform.position = m_WeaponManager.GetBulletRespawns(iSeatID).transform.position;
-                obj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
+                bulletObj.transform.position = m_WeaponManager.GetBulletRespawns(iSeatID).transform.position;
+                bulletObj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
             });
         }
 
@@ -91,9 +91,9 @@ namespace JallaNia
         {
             int _BulletIndex = GetBulletIndex(iBulletType);
             
-            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject obj) =>
+            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject bulletObj) =>
             {
-                BulletModel bullet = obj.GetComponent<BulletModel>();
+                BulletModel bullet = bulletObj.GetComponent<BulletModel>();
 
                 if (bullet != null)
                 {
@@ -113,8 +113,8 @@ namespace JallaNia
 
                 float _fAngle = 0;
                 _fAngle = (Mathf.Atan2(vShootDirection.x, vShootDirection.y) * Mathf.Rad2Deg);
-                obj.transform.position = m_WeaponManager.GetBulletRespawns(iSeatID).transform.position;
-                obj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
+                bulletObj.transform.position = m_WeaponManager.GetBulletRespawns(iSeatID).transform.position;
+                bulletObj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
             });
         }
         public void CreateBullet(Vector3 vShootDirection, int iSeatID, List<string> sBulletID, int iBulletType, float fBulletLifeTime, string sFeatureID = "", GameObject Target = null)
@@ -123,9 +123,9 @@ namespace JallaNia
             
             // The ID-list overload of Init is used here; that list is what makes thunder balls
             // report hits.
-            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject obj) =>
+            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject bulletObj) =>
             {
-                BulletModel bullet = obj.GetComponent<BulletModel>();
+                BulletModel bullet = bulletObj.GetComponent<BulletModel>();
 
                 if (bullet != null)
                 {
@@ -145,8 +145,8 @@ namespace JallaNia
 
                 float _fAngle = 0;
                 _fAngle = (Mathf.Atan2(vShootDirection.x, vShootDirection.y) * Mathf.Rad2Deg);
-                obj.transform.position = m_WeaponManager.GetBulletRespawns(iSeatID).transform.position;
-                obj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
+                bulletObj.transform.position = m_WeaponManager.GetBulletRespawns(iSeatID).transform.position;
+                bulletObj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
             });
         }
 
@@ -154,9 +154,9 @@ namespace JallaNia
         {
             int _BulletIndex = GetBulletIndex(iBulletType);
             
-            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject obj) =>
+            SourceManager.Instance.SpawnBullet(BulletPrefabsName[_BulletIndex], (GameObject bulletObj) =>
             {
-                BulletModel bullet = obj.GetComponent<BulletModel>();
+                BulletModel bullet = bulletObj.GetComponent<BulletModel>();
 
                 if (bullet != null)
                 {
@@ -171,8 +171,8 @@ namespace JallaNia
                 _fAngle = (Mathf.Atan2(vShootDirection.x, vShootDirection.y) * Mathf.Rad2Deg);
                 // Serial drill shots start at the given position instead of the seat's respawn
                 // point.
-                obj.transform.position = fFirePos;
-                obj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
+                bulletObj.transform.position = fFirePos;
+                bulletObj.transform.localRotation = Quaternion.Euler(0, 0, _fAngle * -1);
             });
         }
 
