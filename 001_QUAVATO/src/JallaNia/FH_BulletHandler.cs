@@ -33,10 +33,10 @@ namespace JallaNia
         {
             int index = 0;
 
-            SourceManager.Instance.SpawnBullet("Bullet_Gun001", (obj) =>
+            SourceManager.Instance.SpawnBullet("Bullet_Gun001", (bulletObj) =>
             {
 
-                BulletModel bulletModel = obj.GetComponent<BulletModel>();
+                BulletModel bulletModel = bulletObj.GetComponent<BulletModel>();
                 if (bulletModel != null)
                 {
                     if (Target != null)
@@ -59,7 +59,7 @@ namespace JallaNia
                 // up. Negating it gives Unity's counter-clockwise Z rotation, so (1,0) gives -90
                 // degrees.
                 rotate = Mathf.Atan2(vShootDirection.x, vShootDirection.y) * 180 / 3.14159265f;
-                obj.transform.localRotation = Quaternion.Euler(0, 0, rotate * -1);
+                bulletObj.transform.localRotation = Quaternion.Euler(0, 0, rotate * -1);
             });
         }
     }
