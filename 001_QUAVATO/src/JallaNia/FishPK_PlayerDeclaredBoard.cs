@@ -91,9 +91,9 @@ namespace JallaNia
             if (!IsFeature)
                 return;
 
-            SourceManager.Instance.SpawnEffect("AddMoneyText", Vector3.zero, transform.rotation, delegate (GameObject obj)
+            SourceManager.Instance.SpawnEffect("AddMoneyText", Vector3.zero, transform.rotation, delegate (GameObject moneyTextObj)
             {
-                obj.GetComponent<AddMoneyText>().init(Money, m_AddMoneyPos.position, false, IsOther, IsFeature, false);
+                moneyTextObj.GetComponent<AddMoneyText>().init(Money, m_AddMoneyPos.position, false, IsOther, IsFeature, false);
             }, m_AddMoneyPos);
 
             #endregion
@@ -248,14 +248,14 @@ namespace JallaNia
             // board spawns, so the board is registered about 1.2 s later than for the opponent.
             if (_Args.IsMainPlayer)
             {
-                SourceManager.Instance.SpawnPKObj("PK" + _Args.EffectType, new Vector3(0f, 0f), Quaternion.identity, (obj) =>
+                SourceManager.Instance.SpawnPKObj("PK" + _Args.EffectType, new Vector3(0f, 0f), Quaternion.identity, (effectObj) =>
                 {
-                    obj.transform.localScale = Vector3.one;
+                    effectObj.transform.localScale = Vector3.one;
                     DOVirtual.DelayedCall(1f, () =>
                     {
-                        obj.transform.DOScale(0, 0.2f).OnComplete(() =>
+                        effectObj.transform.DOScale(0, 0.2f).OnComplete(() =>
                         {
-                            SourceManager.Instance.PKDespawn(obj, false);
+                            SourceManager.Instance.PKDespawn(effectObj, false);
                             SourceManager.Instance.SpawnPKObj(_SpecialObjName, new Vector3(0f, 0f), Quaternion.identity, (pkobj) => {
                                 int ChildCount = pkobj.transform.childCount;
                                 // The sibling index is set from the spawned object's own child
@@ -277,11 +277,11 @@ namespace JallaNia
             }
             else
             {
-                SourceManager.Instance.SpawnPKObj(_SpecialObjName, new Vector3(0f, 0f), Quaternion.identity, (obj) =>
+                SourceManager.Instance.SpawnPKObj(_SpecialObjName, new Vector3(0f, 0f), Quaternion.identity, (boardObj) =>
                 {
-                    FishPK_PlayerDeclaredBoard _FatDeclaredBoard = obj.GetComponent<FishPK_PlayerDeclaredBoard>();
-                    int ChildCount = obj.transform.childCount;
-                    obj.transform.SetSiblingIndex(ChildCount - 1);
+                    FishPK_PlayerDeclaredBoard _FatDeclaredBoard = boardObj.GetComponent<FishPK_PlayerDeclaredBoard>();
+                    int ChildCount = boardObj.transform.childCount;
+                    boardObj.transform.SetSiblingIndex(ChildCount - 1);
                     _FatDeclaredBoard.IsMainPlayer = _Args.IsMainPlayer;
                     _FatDeclaredBoard.Event_HideFinished += HideSpecialDeclare;
                     _FatDeclaredBoard.Show(_Args.Seat, _Args.LangID, _Args.AudioName, _Args.NarrowDelay, _Args.SkillType);
