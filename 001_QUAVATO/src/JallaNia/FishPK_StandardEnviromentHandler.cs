@@ -137,7 +137,7 @@ namespace JallaNia
             {
                 // The callback may run after another load for the same id already finished. The
                 // ContainsKey check there stops a duplicate Add.
-                SourceManager.Instance.Load("games", ((FishRules.EFishEventType)bgname).ToString(), (obj) =>
+                SourceManager.Instance.Load("games", ((FishRules.EFishEventType)bgname).ToString(), (bgPrefab) =>
                 {
                     if (m_KingBG.ContainsKey(bgname))
                     {
@@ -145,7 +145,7 @@ namespace JallaNia
                     }
 
                     //進老闆BG
-                    GameObject _BG = GameObject.Instantiate(obj) as GameObject;
+                    GameObject _BG = GameObject.Instantiate(bgPrefab) as GameObject;
                     _BG.SetActive(false);
                     _BG.transform.SetParent(transform, true);
                     _BG.transform.localPosition = Vector3.zero;
