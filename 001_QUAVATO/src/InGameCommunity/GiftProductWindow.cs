@@ -96,12 +96,12 @@ namespace InGameCommunity
             // Both buttons are disabled together so a second send can't start from either one.
             m_SendOneBtn.isEnabled = false;
             m_SendAllBtn.isEnabled = false;
-            List<string> list = new List<string>();
+            List<string> targetUserIDs = new List<string>();
             // A one-element list lets single and all sends share the same socket call.
-            list.Add(m_sTargetUserID);
+            targetUserIDs.Add(m_sTargetUserID);
 
             InGameRoomSystem.Instance.GetTableController().OnClickBGBlock();
-            InGameRoomSystem.Instance.SendGiftToSocket(m_sTargetGiftID, list);
+            InGameRoomSystem.Instance.SendGiftToSocket(m_sTargetGiftID, targetUserIDs);
         }
 
         public void ClickSendAll()
