@@ -154,10 +154,10 @@ public class FacebookInviteRewardsWindow : MonoBehaviour {
         if (iTime < 0) iTime = 0;
 
         int sec, min, hour, day;
-        sec = (int)iTime % 60;
-        min = ((int)iTime / 60) % 60;
-        hour = ((int)iTime / 3600) % 24;
-        day = (int)iTime / 86400;
+        sec = iTime % 60;
+        min = (iTime / 60) % 60;
+        hour = (iTime / 3600) % 24;
+        day = iTime / 86400;
 
         return string.Format("{0:0}d:{1:00}h:{2:00}m:{3:00}s", day, hour, min, sec);
     }
