@@ -79,7 +79,7 @@ public class FriendListCtrl
     {
         // On a failed reply the old list and counts stay as they were, and subscribers are not
         // notified.
-        if( status != 0 )
+        if( status != Ark.ArkClient.ResultStatus.SUCCESS )
         {
             return;
         }
@@ -347,7 +347,7 @@ public class FriendListCtrl
     public void DeleteFriendCallback( string sArkType, Ark.ArkClient.ResultStatus status, JSON cmdData, string sSN, Ark.ArkConnModule www, JSON extraLocalData )
     {
         // Listeners are told only on success, so a failed delete leaves the list unchanged.
-        if ( status != 0 )
+        if ( status != Ark.ArkClient.ResultStatus.SUCCESS )
         {
             return;
         }
