@@ -51,7 +51,7 @@ public class ExpressionManager : MonoBehaviour
 
 		OnClickExpressionBtn();
 
-		m_SpriteChange.ChangeSprite((int)_index);
+		m_SpriteChange.ChangeSprite(_index);
 		
 		if (m_ShowIconRootTween != null)
 		{
