@@ -79,7 +79,7 @@ namespace InGameCommunity
 			OnClickExpressionBtn();
 
 			// The emoji is shown on the local seat and also sent to the table.
-			m_SeatCtrl.ShowEmoji((int)_index);
+			m_SeatCtrl.ShowEmoji(_index);
 
 			m_tableCtrl.SendEmoji(_index);
 
