@@ -531,8 +531,8 @@ namespace JallaNia
             // For example, 3725 seconds gives 01:02:05. Hours are not wrapped at 24, so 90000
             // gives 25:00:00.
             int ss = sec % 60;
-            int mm = (int)((sec / 60) % 60);
-            int hh = (int)(sec / 3600);
+            int mm = (sec / 60) % 60;
+            int hh = sec / 3600;
 
             return string.Format("{0:00}:{1:00}:{2:00}", hh, mm, ss);
         }
