@@ -243,8 +243,8 @@ namespace JallaNia
             }
 
             int ss = sec % 60;
-            int mm = (int)((sec / 60) % 60);
-            int hh = (int)(sec / 3600);
+            int mm = (sec / 60) % 60;
+            int hh = sec / 3600;
 
             return string.Format("{0:00}:{1:00}:{2:00}", hh, mm, ss);
         }
