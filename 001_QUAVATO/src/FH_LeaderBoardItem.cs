@@ -261,7 +261,7 @@ public class FH_LeaderBoardItem : MonoBehaviour {
 			if(m_BagItemRoot != null && itemPrefab != null)
 			{
                 // The instance is kept in m_ItemData so the next OnSetData can destroy it.
-                m_ItemData = Instantiate(itemPrefab, m_BagItemRoot) as GameObject;
+                m_ItemData = Instantiate(itemPrefab, m_BagItemRoot);
                 ItemObjCtrl itemClass = m_ItemData.GetComponent<ItemObjCtrl>();
 				//Initialize
 				itemClass.transform.localScale = Vector3.one;
