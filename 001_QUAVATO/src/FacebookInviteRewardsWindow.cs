@@ -92,7 +92,7 @@ public class FacebookInviteRewardsWindow : MonoBehaviour {
         for (int i = 0; i < _FBFriendDataList.Count; i++)
         {
             FaceBookInviteRewardsFriendItem tmpItem = null;
-            tmpItem = Instantiate(m_ListItem) as FaceBookInviteRewardsFriendItem; //复制出一个实例
+            tmpItem = Instantiate(m_ListItem); //复制出一个实例
             tmpItem.transform.parent = m_ItemRoot.transform;
             tmpItem.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             tmpItem.Init(_FBFriendDataList[i]);
@@ -391,7 +391,7 @@ public class FacebookInviteRewardsWindow : MonoBehaviour {
         for (int i = 0; i < _DataList.Count; i++)
         {
             FaceBookInviteRewardsFriendItem tmpItem = null;
-            tmpItem = Instantiate(m_ListItem) as FaceBookInviteRewardsFriendItem; //复制出一个实例
+            tmpItem = Instantiate(m_ListItem); //复制出一个实例
             tmpItem.transform.parent = m_ItemRoot.transform;
             tmpItem.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             tmpItem.Init(_DataList[i]);
