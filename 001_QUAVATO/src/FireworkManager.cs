@@ -63,7 +63,7 @@ public class FireworkManager : MonoBehaviour
 
     private IEnumerator Fly(float _fDelay)
     {
-        GameObject flyingObj = Instantiate(sprite) as GameObject;
+        GameObject flyingObj = Instantiate(sprite);
         flyingObj.transform.SetParent(spriteRoot != null ? spriteRoot : transform, false);
         flyingObj.SetActive(false);
         m_FlyingList.Add(flyingObj);
