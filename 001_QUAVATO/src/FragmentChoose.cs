@@ -44,7 +44,7 @@ public class FragmentChoose : PopUpMessageBaseData {
                 continue;
             }
 
-            var icon = Instantiate(m_DefaultGameIcon) as FragmentGameIcon;
+            var icon = Instantiate(m_DefaultGameIcon);
             icon.transform.parent = m_IconAreaRoot;
             icon.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             icon.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
