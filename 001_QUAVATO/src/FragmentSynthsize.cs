@@ -88,7 +88,7 @@ public class FragmentSynthsize : PopUpMessageBaseData {
                 }
             }
 
-            FragmentSynthsizeItem _Machineicon = Instantiate(m_Defaut) as FragmentSynthsizeItem;
+            FragmentSynthsizeItem _Machineicon = Instantiate(m_Defaut);
             _Machineicon.transform.parent = m_Root;
             _Machineicon.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             _Machineicon.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
