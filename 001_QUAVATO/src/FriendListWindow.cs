@@ -144,7 +144,7 @@ public class FriendListWindow : MonoBehaviour
 
 				if (m_iAllreadyCreat < m_Ctrl.m_FriendDataList.Count)
 				{
-					GameObject friendObj = UnityEngine.Object.Instantiate(m_FriendPrefab) as GameObject;
+					GameObject friendObj = UnityEngine.Object.Instantiate(m_FriendPrefab);
 					friendObj.transform.parent = m_ListRoot;
 					friendObj.transform.localScale = Vector3.one;
 					// Placed off screen until Reposition puts it in the grid.
@@ -178,7 +178,7 @@ public class FriendListWindow : MonoBehaviour
 		{
 			while (m_iAllreadyCreat < m_Ctrl.m_FriendDataList.Count) 
 			{
-				GameObject friendObj = UnityEngine.Object.Instantiate(m_FriendPrefab) as GameObject;
+				GameObject friendObj = UnityEngine.Object.Instantiate(m_FriendPrefab);
 				friendObj.transform.parent = m_ListRoot;
 				friendObj.transform.localScale = Vector3.one;
 				friendObj.transform.localPosition = new Vector3(1000f, 1000f, 0f);
