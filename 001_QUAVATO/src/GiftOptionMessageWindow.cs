@@ -57,7 +57,7 @@ public class GiftOptionMessageWindow : PopUpMessageBase
 	{
 		// Clones the gem label as a floating delta that rises 20 units in 1 s and is destroyed
 		// when the tween ends.
-		UILabel _label = Instantiate(m_GemLabel) as UILabel;
+		UILabel _label = Instantiate(m_GemLabel);
 		_label.transform.SetParent(m_GemLabel.transform.parent, false);
 		_label.text = dCostCnt.ToString();
 		// Deltas of zero or more are white; negative ones are orange.
