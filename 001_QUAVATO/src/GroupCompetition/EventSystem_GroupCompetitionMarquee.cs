@@ -86,7 +86,7 @@ namespace GroupCompetition
         {
             // The label's original text is kept once as the format template, before PlayMarquee
             // overwrites the label.
-            m_defualtText = (m_TextMultLang as MultLangBehaviour).FindLabel("MarqueeText").text;
+            m_defualtText = m_TextMultLang.FindLabel("MarqueeText").text;
         }
 
         public void AddData(MarqueeData[] _data)
@@ -142,7 +142,7 @@ namespace GroupCompetition
                 int _cheerUpTime = _marqueeData.m_iCheerUpTime;
                 // The text ID is offset by group number. Example: group 2 reads ID 602.
                 string _team = MultLang.GetText(MultLangSet.Comm, 600 + _marqueeData.m_iGroup);
-                (m_TextMultLang as MultLangBehaviour).FindLabel("MarqueeText").text = string.Format(m_defualtText, _name, _team, _cheerUpTime);
+                m_TextMultLang.FindLabel("MarqueeText").text = string.Format(m_defualtText, _name, _team, _cheerUpTime);
 
                 m_fDuration = 0;
                 while (true)
