@@ -45,7 +45,7 @@ namespace InGameCommunity
             for (int i = 0; i < dataLen; ++i)
             {
                 GameObject preFab = m_ProductItemPrefab.gameObject;
-                GameObject itemObj = Instantiate(preFab) as GameObject;            
+                GameObject itemObj = Instantiate(preFab);            
                 GiftProductItem item = itemObj.GetComponent<GiftProductItem>();
                 itemObj.transform.parent = m_GiftsListGrid.transform;
                 itemObj.transform.localPosition = Vector3.zero;
