@@ -116,7 +116,7 @@ namespace Items
             }
 
             GameObject _obj = GameObject.Instantiate(m_ItemPrefab);
-            _obj.transform.parent = m_ItemParent as Transform;
+            _obj.transform.parent = m_ItemParent;
             _obj.transform.localPosition = m_ItemObjectPosition;
             _obj.transform.localScale = Vector3.one;
 
