@@ -35,7 +35,7 @@ namespace Items
             }
             for (int i = 0; i < m_iCreateInstanceCount; ++i)
             {
-                GameObject skinItemObj = Instantiate(m_SkinItemPrefab) as GameObject;
+                GameObject skinItemObj = Instantiate(m_SkinItemPrefab);
                 // create skin Item ;
                 skinItemObj.transform.parent            = transform;
                 skinItemObj.transform.localPosition     = Vector3.zero;
