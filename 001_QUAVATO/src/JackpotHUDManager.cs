@@ -207,7 +207,7 @@ public class JackpotHUDManager : MonoBehaviour
         {
             if (m_Root != null && m_HUDObj != null)
             {
-                GameObject hudObj = GameObject.Instantiate(m_HUDObj) as GameObject;
+                GameObject hudObj = GameObject.Instantiate(m_HUDObj);
                 hudObj.transform.parent = m_Root;
                 hudObj.name = "JackpotWinner";
                 hudObj.transform.localScale = new Vector3(1, 1, 1);
