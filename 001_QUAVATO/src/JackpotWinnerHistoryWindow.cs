@@ -370,7 +370,7 @@ public class JackpotWinnerHistoryWindow : MonoBehaviour
             return;
         }
 
-        GameObject itemObj = GameObject.Instantiate(m_JackpotWinnerHistortItemPrefab) as GameObject;
+        GameObject itemObj = GameObject.Instantiate(m_JackpotWinnerHistortItemPrefab);
         _ts = itemObj.transform;
         _ts.parent = m_ItemRoot;
         _ts.transform.localScale = Vector3.one;
