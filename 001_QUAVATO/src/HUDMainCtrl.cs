@@ -256,7 +256,7 @@ public class HUDMainCtrl
 
     private bool IsNeedToShow(string _sID)
     {
-        if( (object)m_AlreadyShowIDAry == null )
+        if( m_AlreadyShowIDAry == null )
             return true;
 
         if (m_AlreadyShowIDAry.Count <= 0)
@@ -273,7 +273,7 @@ public class HUDMainCtrl
 
     private void LoadFromLocal()
     {
-        if ((object)m_AlreadyShowIDAry == null)
+        if (m_AlreadyShowIDAry == null)
             m_AlreadyShowIDAry = new List<string>();
 
         m_AlreadyShowIDAry.Clear();
@@ -299,7 +299,7 @@ public class HUDMainCtrl
 
     private void SaveToLocal(string _sID)
     {
-        if ((object)m_AlreadyShowIDAry == null)
+        if (m_AlreadyShowIDAry == null)
             m_AlreadyShowIDAry = new List<string>();
 
         // Stored history holds at most 5 ids, newest first. When full, the oldest at the end is
@@ -341,7 +341,7 @@ public class HUDMainCtrl
             return false;
         }
 
-        if( (object)m_HUDDataList == null )
+        if( m_HUDDataList == null )
             m_HUDDataList = new List<HUDData>();
 
         //add to the end if achivemnet or add to the head if jackpot
@@ -359,7 +359,7 @@ public class HUDMainCtrl
 
     public void ShowNextHUD()
     {
-        if( (object)m_HUDDataList == null ||
+        if( m_HUDDataList == null ||
             m_HUDDataList.Count <= 0 )
             return;
 
@@ -425,7 +425,7 @@ public class HUDMainCtrl
 
     public void ShowAcievementHUDByID(List<string> _sIDList)
     {
-        if( (object)_sIDList == null || _sIDList.Count <= 0)
+        if( _sIDList == null || _sIDList.Count <= 0)
         {
             return;
         }
