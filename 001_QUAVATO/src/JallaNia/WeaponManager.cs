@@ -441,8 +441,8 @@ namespace JallaNia
 				ValriZo.Player mainPlayer = this.m_GameSystem.getMainPlayer();
 				// Positive means fire. The negative codes only tell the reasons apart; the caller
 				// checks nothing beyond the sign.
-				int num = this.CheckFireRequirements(mainPlayer);
-				if (num > 0)
+				int fireCheck = this.CheckFireRequirements(mainPlayer);
+				if (fireCheck > 0)
 				{
 					if (mainPlayer != null)
 					{
@@ -695,10 +695,10 @@ namespace JallaNia
 		/// </summary>
 		public virtual void PlayerShoot(Vector2 vShootPos, int iBulletType = -1)
 		{
-			int num = this.m_GameSystem.getMainPlayerSeat();
+			int seat = this.m_GameSystem.getMainPlayerSeat();
 			this.m_fCurrShootDelay = this.m_fShootGap;
-			int num2 = this.m_GameSystem.getMainPlayer().weapon;
-			if (num2 != 50001)
+			int weaponId = this.m_GameSystem.getMainPlayer().weapon;
+			if (weaponId != 50001)
 			{
 				this.m_fCurrShootDelay = this.m_fSpecialGunShootGap;
 			}
@@ -711,11 +711,11 @@ namespace JallaNia
 				}
 				if (iBulletType == -1)
 				{
-					num2 = iBulletType;
+					weaponId = iBulletType;
 				}
 				else
 				{
-					num2 = mainPlayer.weapon;
+					weaponId = mainPlayer.weapon;
 				}
 			}
 			else
@@ -727,43 +727,43 @@ namespace JallaNia
 			if (this.m_bThunderSkill)
 			{
 				this.m_fCurrShootDelay = this.m_thunderspeed;
-				base.StartCoroutine(this.ShootInThunder(num2 + m_iThunderBullet, this.m_thunderbulletsum, num, -1));
+				base.StartCoroutine(this.ShootInThunder(weaponId + m_iThunderBullet, this.m_thunderbulletsum, seat, -1));
 				return;
 			}
 			if (this.m_bThunderTwoSkill)
 			{
 				this.m_fCurrShootDelay = this.m_fThunderTwoSpeed;
-				base.StartCoroutine(this.ShootInThunderTwo(num2 + m_iThunderBullet, this.m_iThunderTwoBulletSum, num, -1));
+				base.StartCoroutine(this.ShootInThunderTwo(weaponId + m_iThunderBullet, this.m_iThunderTwoBulletSum, seat, -1));
 				return;
 			}
 			if (this.m_bViolentSkill)
 			{
 				// Example: gap 0.22 with 2 bullets for the seat gives a 0.11-second delay.
-				this.m_fCurrShootDelay = this.m_fShootGap / (float)this.m_iViolentBulletNumber[num];
-				if (num2 != 50001)
+				this.m_fCurrShootDelay = this.m_fShootGap / (float)this.m_iViolentBulletNumber[seat];
+				if (weaponId != 50001)
 				{
 					this.m_fCurrShootDelay = this.m_fSpecialGunViolentShootGap;
 				}
 				// A new volley starts only after the previous one has shown all its bullets.
 				if (this.m_lViolentBullet <= 0)
 				{
-					base.StartCoroutine(this.ShootInViolent(num2 + 1000, new string[this.m_iViolentBulletNumber[num]], num, -1));
+					base.StartCoroutine(this.ShootInViolent(weaponId + 1000, new string[this.m_iViolentBulletNumber[seat]], seat, -1));
 				}
 				return;
 			}
 			// The ID is created before the lock branch, so a failed lock still uses up one serial
 			// number.
-			string text = this.CreateBulletID(num);
+			string bulletId = this.CreateBulletID(seat);
 			if (this.m_bLockSkill)
 			{
 				this.m_fCurrShootDelay = this.m_fLockShootGap;
-				if (num2 != 50001)
+				if (weaponId != 50001)
 				{
 					this.m_fCurrShootDelay = this.m_fSpecialGunLockShootGap;
 				}
 				// A lock shot that finds no target fires nothing and does not raise the live
 				// count, but the lock gap still applies.
-				if (this.ShootInLock(text, iBulletType, num, -1))
+				if (this.ShootInLock(bulletId, iBulletType, seat, -1))
 				{
 					this.m_iLiveBulletNum++;
 					if (AudioManager.Instance != null)
@@ -774,8 +774,8 @@ namespace JallaNia
 			}
 			else
 			{
-				this.VisualEffects(num, text, num2, iBulletType, vShootPos, 0f);
-				this.HandleShootNetwork(vShootPos, text, -1);
+				this.VisualEffects(seat, bulletId, weaponId, iBulletType, vShootPos, 0f);
+				this.HandleShootNetwork(vShootPos, bulletId, -1);
 				this.m_iLiveBulletNum++;
 				if (AudioManager.Instance != null)
 				{
@@ -822,16 +822,16 @@ namespace JallaNia
 		public virtual void VisualEffects(int iSeatID, string sBulletID, int iGunType, int iBulletType, Vector2 vShootPos, float fBulletLifeTime = 0f)
 		{
 			float rotateAngle = this.GetRotateAngle(vShootPos, iSeatID);
-			Vector3 vector = this.GetShootDirection(vShootPos, iSeatID);
+			Vector3 direction = this.GetShootDirection(vShootPos, iSeatID);
 			if (rotateAngle == 90f)
 			{
-				vector.x = 1f;
-				vector.y = 0f;
+				direction.x = 1f;
+				direction.y = 0f;
 			}
 			else if (rotateAngle == -90f)
 			{
-				vector.x = -1f;
-				vector.y = 0f;
+				direction.x = -1f;
+				direction.y = 0f;
 			}
 			if (iSeatID == this.m_GameSystem.getMainPlayerSeat())
 			{
@@ -841,7 +841,7 @@ namespace JallaNia
 			{
 				this.m_WeaponUIManager[iSeatID].TurnWeaponDirection(rotateAngle, iSeatID);
 			}
-			this.m_BulletHandler.CreateBullet(vector, iSeatID, sBulletID, iBulletType, fBulletLifeTime, string.Empty, null);
+			this.m_BulletHandler.CreateBullet(direction, iSeatID, sBulletID, iBulletType, fBulletLifeTime, string.Empty, null);
 			this.m_WeaponUIManager[iSeatID].ShootSparkles();
 			if (this.ShootCallbackEvent != null)
 			{
@@ -863,34 +863,34 @@ namespace JallaNia
 				global::Debug.Log("Data not init yet, iSeatID = " + iSeatID, global::Debug.PrintLevel.all);
 				return 0f;
 			}
-			float num = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().x;
-			float num2 = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().y;
-			float num3 = Mathf.Atan2(Mathf.Floor(vShootPos.x + num), Mathf.Floor(vShootPos.y + num2)) * 57.29578f;
+			float offsetX = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().x;
+			float offsetY = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().y;
+			float angle = Mathf.Atan2(Mathf.Floor(vShootPos.x + offsetX), Mathf.Floor(vShootPos.y + offsetY)) * 57.29578f;
 			int mainPlayerSeat = this.m_GameSystem.getMainPlayerSeat();
-			bool flag = mainPlayerSeat >= 2;
-			bool flag2 = iSeatID >= 2;
-			float num4 = 90f;
-			if (flag)
+			bool isMainPlayerTopRow = mainPlayerSeat >= 2;
+			bool isSeatTopRow = iSeatID >= 2;
+			float maxAngle = 90f;
+			if (isMainPlayerTopRow)
 			{
-				if (flag2)
+				if (isSeatTopRow)
 				{
 					if (mainPlayerSeat == iSeatID)
 					{
 						// The local player on the top row sees the view flipped. Mirroring by 180
 						// degrees and wrapping into (-180, 180] turns, for example, 170 into 10.
-						num3 = num3 * -1f + 180f;
-						num3 %= 360f;
-						if (num3 > 180f)
+						angle = angle * -1f + 180f;
+						angle %= 360f;
+						if (angle > 180f)
 						{
-							num3 -= 360f;
+							angle -= 360f;
 						}
-						if (num3 > num4)
+						if (angle > maxAngle)
 						{
-							num3 = num4;
+							angle = maxAngle;
 						}
-						if (num3 < -num4)
+						if (angle < -maxAngle)
 						{
-							num3 = -num4;
+							angle = -maxAngle;
 						}
 					}
 					else
@@ -898,51 +898,51 @@ namespace JallaNia
 						// A seat on the other row than the local player must point to the far
 						// side, so angles in (0, 90) snap to 90 and angles in (-90, 0) snap to
 						// -90.
-						if (num3 > 0f && num3 < num4)
+						if (angle > 0f && angle < maxAngle)
 						{
-							num3 = num4;
+							angle = maxAngle;
 						}
-						if (num3 < 0f && num3 > -num4)
+						if (angle < 0f && angle > -maxAngle)
 						{
-							num3 = -num4;
+							angle = -maxAngle;
 						}
 					}
 				}
 				else
 				{
-					if (num3 > num4)
+					if (angle > maxAngle)
 					{
-						num3 = num4;
+						angle = maxAngle;
 					}
-					if (num3 < -num4)
+					if (angle < -maxAngle)
 					{
-						num3 = -num4;
+						angle = -maxAngle;
 					}
 				}
 			}
-			else if (flag2)
+			else if (isSeatTopRow)
 			{
-				if (num3 > 0f && num3 < num4)
+				if (angle > 0f && angle < maxAngle)
 				{
-					num3 = num4;
+					angle = maxAngle;
 				}
-				if (num3 < 0f && num3 > -num4)
+				if (angle < 0f && angle > -maxAngle)
 				{
-					num3 = -num4;
+					angle = -maxAngle;
 				}
 			}
 			else
 			{
-				if (num3 > num4)
+				if (angle > maxAngle)
 				{
-					num3 = num4;
+					angle = maxAngle;
 				}
-				if (num3 < -num4)
+				if (angle < -maxAngle)
 				{
-					num3 = -num4;
+					angle = -maxAngle;
 				}
 			}
-			return num3;
+			return angle;
 		}
 
 		/// <summary>
@@ -952,46 +952,46 @@ namespace JallaNia
 		private float GetRotateAngleForKeyBoard(int isRight)
 		{
 			int mainPlayerSeat = this.m_GameSystem.getMainPlayerSeat();
-			bool flag = mainPlayerSeat >= 2;
-			float num = 90f;
-			float num2 = this.m_fRotateAngle;
-			if (flag)
+			bool isMainPlayerTopRow = mainPlayerSeat >= 2;
+			float maxAngle = 90f;
+			float angle = this.m_fRotateAngle;
+			if (isMainPlayerTopRow)
 			{
-				num2 -= (float)isRight;
-				num2 %= 360f;
-				if (num2 > 180f)
+				angle -= (float)isRight;
+				angle %= 360f;
+				if (angle > 180f)
 				{
-					num2 -= 360f;
+					angle -= 360f;
 				}
-				if (num2 > num)
+				if (angle > maxAngle)
 				{
-					num2 = num;
+					angle = maxAngle;
 				}
-				if (num2 < -num)
+				if (angle < -maxAngle)
 				{
-					num2 = -num;
+					angle = -maxAngle;
 				}
 			}
 			else
 			{
-				num2 += (float)isRight;
-				if (num2 > num)
+				angle += (float)isRight;
+				if (angle > maxAngle)
 				{
-					num2 = num;
+					angle = maxAngle;
 				}
-				if (num2 < -num)
+				if (angle < -maxAngle)
 				{
-					num2 = -num;
+					angle = -maxAngle;
 				}
 			}
-			return num2;
+			return angle;
 		}
 
 		private Vector2 GetShootDirection(Vector2 vShootPos, int iSeatID)
 		{
-			float num = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().x;
-			float num2 = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().y;
-			return new Vector2(vShootPos.x + num, vShootPos.y + num2);
+			float offsetX = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().x;
+			float offsetY = -this.m_WeaponUIManager[iSeatID].GetGunBasePos().y;
+			return new Vector2(vShootPos.x + offsetX, vShootPos.y + offsetY);
 		}
 
 		public Vector3 GetTurnWeaponDegree(int iSeatID, float rotateValue)
@@ -1102,8 +1102,8 @@ namespace JallaNia
 			{
 				return false;
 			}
-			GameObject gameObject = lockedTarget.GetLockableCollider(null).gameObject;
-			float num = this.GetRotateAngle(gameObject.transform.position, iSeatID);
+			GameObject targetObject = lockedTarget.GetLockableCollider(null).gameObject;
+			float angle = this.GetRotateAngle(targetObject.transform.position, iSeatID);
 			int mainPlayerSeat = this.m_GameSystem.getMainPlayerSeat();
 			if (iSeatID != mainPlayerSeat)
 			{
@@ -1115,7 +1115,7 @@ namespace JallaNia
 				// Each candidate is added to the exclusion list, so the search ends when
 				// FishMaintainer returns null. The last fish tried is kept even when it still
 				// fails the side check.
-				while (!this.CheckWeaponTurnDirection(num, iSeatID, mainPlayerSeat))
+				while (!this.CheckWeaponTurnDirection(angle, iSeatID, mainPlayerSeat))
 				{
 					Fish2D targetableOddsFish = this.m_FishMaintainer.GetTargetableOddsFish(this.m_Bounds, list, iSeatID);
 					if (null == targetableOddsFish)
@@ -1123,32 +1123,32 @@ namespace JallaNia
 						break;
 					}
 					list.Add(targetableOddsFish);
-					gameObject = targetableOddsFish.GetLockableCollider(null).gameObject;
-					num = this.GetRotateAngle(gameObject.transform.position, iSeatID);
+					targetObject = targetableOddsFish.GetLockableCollider(null).gameObject;
+					angle = this.GetRotateAngle(targetObject.transform.position, iSeatID);
 				}
 			}
-			this.m_LockTarget[iSeatID] = gameObject;
-			Vector3 vector = this.GetShootDirection(gameObject.transform.position, iSeatID);
-			this.m_BulletHandler.CreateBullet(vector, iSeatID, sBulletID, iBulletType, this.m_fBulletLifeTime, string.Empty, gameObject);
+			this.m_LockTarget[iSeatID] = targetObject;
+			Vector3 direction = this.GetShootDirection(targetObject.transform.position, iSeatID);
+			this.m_BulletHandler.CreateBullet(direction, iSeatID, sBulletID, iBulletType, this.m_fBulletLifeTime, string.Empty, targetObject);
 			this.m_WeaponUIManager[iSeatID].ShootSparkles();
 			if (iSeatID == mainPlayerSeat)
 			{
-				this.m_WeaponUIManager[iSeatID].TurnWeaponDirection(num);
+				this.m_WeaponUIManager[iSeatID].TurnWeaponDirection(angle);
 			}
 			else
 			{
-				this.m_WeaponUIManager[iSeatID].TurnWeaponDirection(num, iSeatID);
+				this.m_WeaponUIManager[iSeatID].TurnWeaponDirection(angle, iSeatID);
 			}
 			if (iSeatID != mainPlayerSeat)
 			{
 				return true;
 			}
-			int target2 = -1;
+			int targetSid = -1;
 			if (null != lockedTarget)
 			{
-				target2 = lockedTarget.sid;
+				targetSid = lockedTarget.sid;
 			}
-			this.HandleShootNetwork(gameObject.transform.position, sBulletID, target2);
+			this.HandleShootNetwork(targetObject.transform.position, sBulletID, targetSid);
 			return true;
 		}
 
@@ -1354,7 +1354,7 @@ namespace JallaNia
 					ilockTarget = _Fish.sid;
 				}
 				// The bet is charged on the client as each visual bullet leaves.
-				this.m_GameSystem.AddMoneyToList((double)(-(double)ValriZo.Global.Instance.GameClient().getGameSystem().getMainPlayer().bet_value), true, ValriZo.CreditType.lockShoot, 0.0, ValriZo.ItemType.Coin);
+				this.m_GameSystem.AddMoneyToList(-(double)ValriZo.Global.Instance.GameClient().getGameSystem().getMainPlayer().bet_value, true, ValriZo.CreditType.lockShoot, 0.0, ValriZo.ItemType.Coin);
 				this.m_iLiveBulletNum++;
 				this.m_BulletHandler.CreateBullet(_ShootDirection, iSeatID, _lBulletID, iBulletType, this.m_fBulletLifeTime, string.Empty, _LockTarget);
 				if (AudioManager.Instance != null)
@@ -1401,9 +1401,9 @@ namespace JallaNia
 		{
 			this.m_lViolentBullet--;
 			int mainPlayerSeat = this.m_GameSystem.getMainPlayerSeat();
-			Vector3 vector = this.GetShootDirection(this.m_LockTarget[mainPlayerSeat].transform.position, mainPlayerSeat);
-			this.m_GameSystem.AddMoneyToList((double)(-(double)ValriZo.Global.Instance.GameClient().getGameSystem().getMainPlayer().bet_value), true, ValriZo.CreditType.lockShoot, 0.0, ValriZo.ItemType.Coin);
-			this.m_BulletHandler.CreateBullet(vector, mainPlayerSeat, this.m_EmptyList, iBulletID, this.m_fBulletLifeTime, string.Empty, this.m_LockTarget[mainPlayerSeat]);
+			Vector3 direction = this.GetShootDirection(this.m_LockTarget[mainPlayerSeat].transform.position, mainPlayerSeat);
+			this.m_GameSystem.AddMoneyToList(-(double)ValriZo.Global.Instance.GameClient().getGameSystem().getMainPlayer().bet_value, true, ValriZo.CreditType.lockShoot, 0.0, ValriZo.ItemType.Coin);
+			this.m_BulletHandler.CreateBullet(direction, mainPlayerSeat, this.m_EmptyList, iBulletID, this.m_fBulletLifeTime, string.Empty, this.m_LockTarget[mainPlayerSeat]);
 			if (AudioManager.Instance != null)
 			{
 				AudioManager.Instance.PlayOneShot("violent_shoot", 1f);
@@ -1613,8 +1613,8 @@ namespace JallaNia
 				Vector3 pos = this.GetBulletRespawns(seat).transform.position;
 				LineObj.transform.position = pos;
 				SourceManager.Instance.EffectForceDespawn(LineObj, 1f, true);
-				ThunderLine component = LineObj.GetComponent<ThunderLine>();
-				component.PlayThunder(this.GetBulletRespawns(seat), fish.gameObject, true);
+				ThunderLine thunderLine = LineObj.GetComponent<ThunderLine>();
+				thunderLine.PlayThunder(this.GetBulletRespawns(seat), fish.gameObject, true);
 			});
 		}
 
@@ -1740,12 +1740,12 @@ namespace JallaNia
 		/// </summary>
 		public bool GetSkillType(ESkillType sk, int iSeatID = -1)
 		{
-			int num = iSeatID;
-			if (num == -1)
+			int seat = iSeatID;
+			if (seat == -1)
 			{
-				num = ValriZo.GameClient.Instance.getGameSystem().getMainPlayerSeat();
+				seat = ValriZo.GameClient.Instance.getGameSystem().getMainPlayerSeat();
 			}
-			WeaponUIManager weaponUIManager = this.m_WeaponUIManager[num];
+			WeaponUIManager weaponUIManager = this.m_WeaponUIManager[seat];
 			for (int i = 0; i < weaponUIManager.UsingSkills.Count; i++)
 			{
 				if (weaponUIManager.UsingSkills[i].SkillType == sk)
@@ -1828,19 +1828,18 @@ namespace JallaNia
 			{
 				this.m_BonusFishList.Add(Seat, bonusFish);
 			}
-			string text = string.Empty;
+			string fishIds = string.Empty;
 			for (int i = 0; i < this.m_BonusFishList[Seat].Count; i++)
 			{
-				string text2 = text;
-				text = string.Concat(new object[]
+				fishIds = string.Concat(new object[]
 				{
-					text2,
+					fishIds,
 					"ID = ",
 					this.m_BonusFishList[Seat][i],
 					" "
 				});
 			}
-			global::Debug.LogError("SetBonusFishList Seat = " + Seat + " | " + text);
+			global::Debug.LogError("SetBonusFishList Seat = " + Seat + " | " + fishIds);
 		}
 
 		/// <summary>
@@ -1879,14 +1878,14 @@ namespace JallaNia
 		{
 			JSON ijson = new JSON();
 			// Example: AFK_Time 60 with 15.5 left gives 44 seconds added.
-			int num = (int)(this.AFK_Time - this.m_AFK_TimeCoolDown);
+			int elapsedSeconds = (int)(this.AFK_Time - this.m_AFK_TimeCoolDown);
 			if (this.isAFK_Flag)
 			{
-				this.m_AFKCountTime += (float)num;
+				this.m_AFKCountTime += (float)elapsedSeconds;
 			}
 			else
 			{
-				this.m_NoAFKCountTime += (float)num;
+				this.m_NoAFKCountTime += (float)elapsedSeconds;
 			}
 			ijson["afk_time"] = this.m_AFKCountTime;
 			ijson["no_afk_time"] = this.m_NoAFKCountTime;
