@@ -49,10 +49,10 @@ namespace JallaNia
             {
                 // The sprite bundle loads through a callback. GetSpecialFishSprite fails if it is
                 // called before the bundle arrives.
-                m_SourceManager.Load("games", "SmallAwardWordsBundle", delegate(Object obj)
+                m_SourceManager.Load("games", "SmallAwardWordsBundle", delegate(Object asset)
                 {
-                    GameObject gameObject = obj as GameObject;
-                    m_SpritesBundle = gameObject.GetComponent<SpritesBundle>();
+                    GameObject bundleObject = asset as GameObject;
+                    m_SpritesBundle = bundleObject.GetComponent<SpritesBundle>();
                 });
             }
             m_ShowAwardsmanager = ShowAwardsManager.Instance;
@@ -136,7 +136,7 @@ namespace JallaNia
         public Sprite GetSpecialFishSprite(int Type)
         {
             string awardPicName = TableManager.GetFishAwardTemplate((uint)Type).AwardPicName;
-            string text = awardPicName;
+            string fallbackKey = awardPicName;
             // The sprite key is the picture name plus "_" plus the language. If that key is
             // missing, the "_EN" key is used, and a missing "_EN" key throws KeyNotFoundException.
             awardPicName = awardPicName + "_" + LanguageManager.Instance.GetLanguage();
@@ -144,25 +144,24 @@ namespace JallaNia
             {
                 return m_SpritesBundle.SpriteDic[awardPicName];
             }
-            text += "_EN";
-            return m_SpritesBundle.SpriteDic[text];
+            fallbackKey += "_EN";
+            return m_SpritesBundle.SpriteDic[fallbackKey];
         }
 
         public void ShowNormalAwards(double win, Vector3 pos, bool isOtherPlayer, bool IsFeatureKill = false, bool IsMoneyFlyEffect = false, float StayTime = 0.5f)
         {
             Transform parent = (!(AddMoneyTextRoot != null)) ? base.transform : AddMoneyTextRoot;
-            m_SourceManager.SpawnEffect("AwardMoneyText", pos, base.transform.rotation, delegate(GameObject obj)
+            m_SourceManager.SpawnEffect("AwardMoneyText", pos, base.transform.rotation, delegate(GameObject textObject)
             {
-                GameObject gameObject = obj;
                 // The spawned text's font is cached so that CorrectUIPos can measure glyph widths.
-                _font = gameObject.GetComponent<Text>().font;
-                AwardMoneyText component = gameObject.GetComponent<AwardMoneyText>();
-                component.SetFeatureKill(IsFeatureKill);
-                component.SetStayTime(StayTime);
-                component.init(win, CorrectUIPos(WorldToUI(pos), win.ToString()), isOtherPlayer, null);
+                _font = textObject.GetComponent<Text>().font;
+                AwardMoneyText awardMoneyText = textObject.GetComponent<AwardMoneyText>();
+                awardMoneyText.SetFeatureKill(IsFeatureKill);
+                awardMoneyText.SetStayTime(StayTime);
+                awardMoneyText.init(win, CorrectUIPos(WorldToUI(pos), win.ToString()), isOtherPlayer, null);
                 if (IsMoneyFlyEffect)
                 {
-                    component.SetFlyUp();
+                    awardMoneyText.SetFlyUp();
                 }
             }, parent);
         }
@@ -174,25 +173,25 @@ namespace JallaNia
         private Vector3 CorrectUIPos(Vector3 _Pos, string _text)
         {
             Vector3 result = _Pos;
-            float num = 0f;
+            float textWidth = 0f;
             // Width is the sum of glyph advances. Characters with no glyph info add the advance of
             // a default CharacterInfo.
             for (int i = 0; i < _text.Length; i++)
             {
                 CharacterInfo info;
                 _font.GetCharacterInfo(_text[i], out info);
-                num += (float)info.advance;
+                textWidth += (float)info.advance;
             }
-            float num2 = num / 2f;
+            float halfWidth = textWidth / 2f;
             // Only one horizontal side is corrected. A text wider than the bounds is pinned to the
             // right edge.
-            if (_Pos.x + num2 > m_UIBounds.max.x)
+            if (_Pos.x + halfWidth > m_UIBounds.max.x)
             {
-                result = new Vector3(m_UIBounds.max.x - num2, result.y, result.z);
+                result = new Vector3(m_UIBounds.max.x - halfWidth, result.y, result.z);
             }
-            else if (_Pos.x - num2 < m_UIBounds.min.x)
+            else if (_Pos.x - halfWidth < m_UIBounds.min.x)
             {
-                result = new Vector3(m_UIBounds.min.x + num2, result.y, result.z);
+                result = new Vector3(m_UIBounds.min.x + halfWidth, result.y, result.z);
             }
             // Y is clamped at its centre point, not at the text height.
             if (_Pos.y > m_UIBounds.max.y)
@@ -221,29 +220,29 @@ namespace JallaNia
             Vector2 UIZeroPos = WorldToUI(Vector3.zero);
             Vector3 AwardPos = (!IsOther) ? new Vector3(UIZeroPos.x, UIZeroPos.y, 0f) : playerUI.OtherHitsPos.transform.position;
             Vector3 AwardScale = (!IsOther) ? (Vector3.one * 1.3f) : new Vector3(0.5f, 0.5f, 0.5f);
-            SourceManager.Instance.SpawnEffect("2HITS", Vector3.zero, base.transform.rotation, delegate(GameObject obj)
+            SourceManager.Instance.SpawnEffect("2HITS", Vector3.zero, base.transform.rotation, delegate(GameObject hitsEffect)
             {
-                if (obj == null)
+                if (hitsEffect == null)
                 {
                     Debug.LogError("MegaAwardPrefab = null");
                 }
                 else
                 {
-                    obj.transform.localScale = Vector3.one;
-                    ShowAwardHits componentInChildren2 = obj.GetComponentInChildren<ShowAwardHits>();
-                    if (componentInChildren2 == null)
+                    hitsEffect.transform.localScale = Vector3.one;
+                    ShowAwardHits hits = hitsEffect.GetComponentInChildren<ShowAwardHits>();
+                    if (hits == null)
                     {
                         Debug.LogError("MegaAwardPrefab.GetComponentInChildren<ShowAwardHits>() fail");
                     }
                     else
                     {
                         // Two hits use award template 1001, and any other count uses 1008.
-                        int num = (count != 2) ? 1008 : 1001;
-                        componentInChildren2.SetHitsText(count);
-                        componentInChildren2.SetAmazingTextImage(GetSpecialFishSprite(num));
-                        componentInChildren2.SetTargetPosition(playerUI.OtherHitsPos.transform.position);
-                        componentInChildren2.transform.localScale = AwardScale;
-                        componentInChildren2.init(win, AwardPos, IsOther, obj);
+                        int awardType = (count != 2) ? 1008 : 1001;
+                        hits.SetHitsText(count);
+                        hits.SetAmazingTextImage(GetSpecialFishSprite(awardType));
+                        hits.SetTargetPosition(playerUI.OtherHitsPos.transform.position);
+                        hits.transform.localScale = AwardScale;
+                        hits.init(win, AwardPos, IsOther, hitsEffect);
                     }
                 }
             }, base.transform);
@@ -261,27 +260,27 @@ namespace JallaNia
             Vector2 UIZeroPos = WorldToUI(Vector3.zero);
             Vector3 AwardPos = (!IsOther) ? new Vector3(UIZeroPos.x, UIZeroPos.y, 0f) : PlayerUIManager.Instance.GetPlayerUICtrl(SeatID).OtherHitsPos.transform.position;
             Vector3 AwardScale = (!IsOther) ? (Vector3.one * 1.3f) : new Vector3(0.5f, 0.5f, 0.5f);
-            SourceManager.Instance.SpawnEffect("SmallKingAwardPrefab", Vector3.zero, base.transform.rotation, delegate(GameObject obj)
+            SourceManager.Instance.SpawnEffect("SmallKingAwardPrefab", Vector3.zero, base.transform.rotation, delegate(GameObject bossEffect)
             {
-                if (obj == null)
+                if (bossEffect == null)
                 {
                     Debug.LogError("SmallKingAwardPrefab = null");
                 }
                 else
                 {
-                    obj.transform.localScale = Vector3.one;
-                    ShowAwardBoss componentInChildren2 = obj.GetComponentInChildren<ShowAwardBoss>();
-                    if (componentInChildren2 == null)
+                    bossEffect.transform.localScale = Vector3.one;
+                    ShowAwardBoss bossAward = bossEffect.GetComponentInChildren<ShowAwardBoss>();
+                    if (bossAward == null)
                     {
                         Debug.LogError("SmallKingAwardPrefab.GetComponentInChildren<ShowAwardBoss>() fail");
                     }
                     else
                     {
-                        componentInChildren2.SetIsfeatureKill(IsFeatuerKill);
-                        componentInChildren2.SetBossImage((enumFishType)BossFishType);
-                        componentInChildren2.SetTargetPosition(PlayerUIManager.Instance.GetPlayerUICtrl(SeatID).OtherHitsPos.transform.position);
-                        componentInChildren2.transform.localScale = AwardScale;
-                        componentInChildren2.init(AwardPos, IsOther);
+                        bossAward.SetIsfeatureKill(IsFeatuerKill);
+                        bossAward.SetBossImage((enumFishType)BossFishType);
+                        bossAward.SetTargetPosition(PlayerUIManager.Instance.GetPlayerUICtrl(SeatID).OtherHitsPos.transform.position);
+                        bossAward.transform.localScale = AwardScale;
+                        bossAward.init(AwardPos, IsOther);
                     }
                 }
             }, base.transform);
@@ -296,9 +295,8 @@ namespace JallaNia
 
         private void KillSpecialDeclared(int SeatID)
         {
-            PlayerDeclaredBoard[] componentsInChildren = GetComponentsInChildren<PlayerDeclaredBoard>();
-            PlayerDeclaredBoard[] array = componentsInChildren;
-            foreach (PlayerDeclaredBoard playerDeclaredBoard in array)
+            PlayerDeclaredBoard[] boards = GetComponentsInChildren<PlayerDeclaredBoard>();
+            foreach (PlayerDeclaredBoard playerDeclaredBoard in boards)
             {
                 if (playerDeclaredBoard.SeatID == SeatID)
                 {
@@ -317,9 +315,8 @@ namespace JallaNia
 
         private void KillPKSpecialDeclared(int SeatID)
         {
-            FishPK_PlayerDeclaredBoard[] componentsInChildren = GetComponentsInChildren<FishPK_PlayerDeclaredBoard>();
-            FishPK_PlayerDeclaredBoard[] array = componentsInChildren;
-            foreach (FishPK_PlayerDeclaredBoard fishPK_PlayerDeclaredBoard in array)
+            FishPK_PlayerDeclaredBoard[] boards = GetComponentsInChildren<FishPK_PlayerDeclaredBoard>();
+            foreach (FishPK_PlayerDeclaredBoard fishPK_PlayerDeclaredBoard in boards)
             {
                 if (fishPK_PlayerDeclaredBoard.SeatID == SeatID)
                 {
@@ -338,21 +335,20 @@ namespace JallaNia
                 // Stacks are offset 30.732 vertically per index around index 2. Index 0 sits
                 // 61.464 below and index 4 sits 61.464 above.
                 Vector3 pos = WorldToUI(uiPos) + new Vector2(0f, 30.732f * (float)(_index - 2));
-                m_SourceManager.SpawnEffect("JumpMoney", pos, base.transform.rotation, delegate(GameObject obj)
+                m_SourceManager.SpawnEffect("JumpMoney", pos, base.transform.rotation, delegate(GameObject jumpMoneyObject)
                 {
-                    GameObject gameObject = obj;
                     // Sibling order follows pullbackPos, so stacks draw in slot order. Slot 3
                     // always goes on top.
                     if (pullbackPos == 3)
                     {
-                        gameObject.transform.SetAsLastSibling();
+                        jumpMoneyObject.transform.SetAsLastSibling();
                     }
                     else
                     {
-                        gameObject.transform.SetSiblingIndex(pullbackPos);
+                        jumpMoneyObject.transform.SetSiblingIndex(pullbackPos);
                     }
-                    JumpMoney component = gameObject.GetComponent<JumpMoney>();
-                    component.Init(win, odds, kind, pos, seat, stayTime, pullbackPos, isDoubleFish, IsFeatureKill, isQuickJump);
+                    JumpMoney jumpMoney = jumpMoneyObject.GetComponent<JumpMoney>();
+                    jumpMoney.Init(win, odds, kind, pos, seat, stayTime, pullbackPos, isDoubleFish, IsFeatureKill, isQuickJump);
                 }, base.transform);
             }
         }
@@ -361,12 +357,11 @@ namespace JallaNia
         {
             Debug.LogError("ShowJumpMoneyLocalPos");
             Vector3 pos = WorldToUI(_pos);
-            m_SourceManager.SpawnEffect("JumpMoney", pos, base.transform.rotation, delegate(GameObject obj)
+            m_SourceManager.SpawnEffect("JumpMoney", pos, base.transform.rotation, delegate(GameObject jumpMoneyObject)
             {
-                GameObject gameObject = obj;
-                JumpMoney component = gameObject.GetComponent<JumpMoney>();
+                JumpMoney jumpMoney = jumpMoneyObject.GetComponent<JumpMoney>();
                 // The local-position variant always passes slot 0 as the pull-back position.
-                component.Init(win, odds, kind, pos, seat, stayTime, 0, isDoubleFish, IsFeatureKill, isQuickJump);
+                jumpMoney.Init(win, odds, kind, pos, seat, stayTime, 0, isDoubleFish, IsFeatureKill, isQuickJump);
             }, base.transform);
         }
 
@@ -383,17 +378,17 @@ namespace JallaNia
 
         public void ShowPlayerUpdateReward(PlayerUpData _data)
         {
-            SourceManager.Instance.SpawnEffect("InGameLVUP", Vector3.zero, base.transform.rotation, delegate(GameObject obj)
+            SourceManager.Instance.SpawnEffect("InGameLVUP", Vector3.zero, base.transform.rotation, delegate(GameObject levelUpEffect)
             {
                 InGameLevelUp inGameLevelUp = null;
-                if (obj == null)
+                if (levelUpEffect == null)
                 {
                     Debug.LogError("InGameLevelUp = null");
                 }
                 else
                 {
-                    obj.transform.localPosition = Vector3.zero;
-                    inGameLevelUp = obj.GetComponentInChildren<InGameLevelUp>();
+                    levelUpEffect.transform.localPosition = Vector3.zero;
+                    inGameLevelUp = levelUpEffect.GetComponentInChildren<InGameLevelUp>();
                     if (inGameLevelUp == null)
                     {
                         Debug.LogError("InGameLevelUp fail");
