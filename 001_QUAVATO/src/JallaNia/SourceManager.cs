@@ -132,9 +132,9 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			UnityEngine.Object obj = request.GetAsset<UnityEngine.Object> ();
+			UnityEngine.Object asset = request.GetAsset<UnityEngine.Object> ();
 
-			responder (obj);
+			responder (asset);
 		}
 
         //-----------------
@@ -160,9 +160,9 @@ namespace JallaNia
 
             yield return StartCoroutine(request);
 
-            GameObject obj = request.GetAsset<GameObject>();
+            GameObject prefab = request.GetAsset<GameObject>();
 
-            responder(obj);
+            responder(prefab);
         }
 
         //-----------------
@@ -211,12 +211,12 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 
 			if (FishObjs.ContainsKey (assetName)) {
-				FishObjs [assetName] = obj;
+				FishObjs [assetName] = prefab;
 			} else {
-				FishObjs.Add (assetName, obj);
+				FishObjs.Add (assetName, prefab);
 			}
 			responder (PoolManagerAssistant.Spawn (FishObjs [assetName], FishPoolName, Vector3.one * 999999, Quaternion.identity, null));
 		}
@@ -273,12 +273,12 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 
 			if (FishObjs.ContainsKey (assetName)) {
-				FishObjs [assetName] = obj;
+				FishObjs [assetName] = prefab;
 			} else {
-				FishObjs.Add (assetName, obj);
+				FishObjs.Add (assetName, prefab);
 			}
 			if (isPool) {
 				GameObject _go = PoolManagerAssistant.Spawn (FishObjs [assetName], FishPoolName, Vector3.one * 999999, Quaternion.identity, null);
@@ -316,12 +316,12 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 
 			if (BulletObjs.ContainsKey (assetName)) {
-				BulletObjs [assetName] = obj;
+				BulletObjs [assetName] = prefab;
 			} else {
-				BulletObjs.Add (assetName, obj);
+				BulletObjs.Add (assetName, prefab);
 			}
 			responder (PoolManagerAssistant.Spawn (BulletObjs [assetName], BulletPoolName, Vector3.zero, Quaternion.identity, null));
 		}
@@ -358,14 +358,14 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 			if (WeaponObjs.ContainsKey (assetName)) {
-				WeaponObjs [assetName] = obj;
+				WeaponObjs [assetName] = prefab;
 			} else {
-				WeaponObjs.Add (assetName, obj);
+				WeaponObjs.Add (assetName, prefab);
 			}
 
-			responder (obj);
+			responder (prefab);
 		}
 
 		//--------------------
@@ -413,12 +413,12 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 
 			if (WeaponObjs.ContainsKey (assetName)) {
-				WeaponObjs [assetName] = obj;
+				WeaponObjs [assetName] = prefab;
 			} else {
-				WeaponObjs.Add (assetName, obj);
+				WeaponObjs.Add (assetName, prefab);
 			}
 
 			// The responder here is called without a null check, unlike the other preload methods.
@@ -457,12 +457,12 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 
 			if (EffectObjs.ContainsKey (assetName)) {
-				EffectObjs [assetName] = obj;
+				EffectObjs [assetName] = prefab;
 			} else {
-				EffectObjs.Add (assetName, obj);
+				EffectObjs.Add (assetName, prefab);
 			}
 
 			GameObject _go = PoolManagerAssistant.Spawn (EffectObjs [assetName], EffectPoolName, Vector3.zero, Quaternion.identity, null);
@@ -498,12 +498,12 @@ namespace JallaNia
 
 			yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 
 			if (EffectObjs.ContainsKey (assetName)) {
-				EffectObjs [assetName] = obj;
+				EffectObjs [assetName] = prefab;
 			} else {
-				EffectObjs.Add (assetName, obj);
+				EffectObjs.Add (assetName, prefab);
 			}
 			responder (PoolManagerAssistant.Spawn (EffectObjs [assetName], EffectPoolName, Vector3.zero, Quaternion.identity, null));
 		}
@@ -532,19 +532,19 @@ namespace JallaNia
 
             yield return StartCoroutine (request);
 
-			GameObject obj = request.GetAsset<GameObject> ();
+			GameObject prefab = request.GetAsset<GameObject> ();
 
             // A missing asset is logged and the responder is skipped, so nothing is cached under
             // that name and the next call tries again.
-            if (obj == null)
+            if (prefab == null)
             {
                 Debug.LogError("LoadEffectBundle AssetName:" + assetName + " is not Exist!!!!");
                 yield break;
             }
 			if (EffectObjs.ContainsKey (assetName)) {
-				EffectObjs [assetName] = obj;
+				EffectObjs [assetName] = prefab;
 			} else {
-				EffectObjs.Add (assetName, obj);
+				EffectObjs.Add (assetName, prefab);
 			}
 			responder (PoolManagerAssistant.Spawn (EffectObjs [assetName], EffectPoolName, Pos, Rotation, Parent));
 		}
@@ -577,20 +577,20 @@ namespace JallaNia
 
             yield return StartCoroutine(request);
 
-            GameObject obj = request.GetAsset<GameObject>();
+            GameObject prefab = request.GetAsset<GameObject>();
 
-            if (obj == null)
+            if (prefab == null)
             {
                 Debug.LogError("LoadPKBundle AssetName:" + assetName + " is not Exist!!!!");
                 yield break;
             }
             if (PKObjs.ContainsKey(assetName))
             {
-                PKObjs[assetName] = obj;
+                PKObjs[assetName] = prefab;
             }
             else
             {
-                PKObjs.Add(assetName, obj);
+                PKObjs.Add(assetName, prefab);
             }
             responder(PoolManagerAssistant.Spawn(PKObjs[assetName], FishPKName, Pos, Rotation, Parent));
         }
@@ -687,15 +687,15 @@ namespace JallaNia
 
             yield return StartCoroutine(request);
 
-            GameObject obj = request.GetAsset<GameObject>();
+            GameObject prefab = request.GetAsset<GameObject>();
 
             if (TriggerObjs.ContainsKey(assetName))
             {
-                TriggerObjs[assetName] = obj;
+                TriggerObjs[assetName] = prefab;
             }
             else
             {
-                TriggerObjs.Add(assetName, obj);
+                TriggerObjs.Add(assetName, prefab);
             }
 
 
@@ -748,15 +748,15 @@ namespace JallaNia
 
             yield return StartCoroutine(request);
 
-            GameObject obj = request.GetAsset<GameObject>();
+            GameObject prefab = request.GetAsset<GameObject>();
 
             if (TriggerObjs.ContainsKey(assetName))
             {
-                TriggerObjs[assetName] = obj;
+                TriggerObjs[assetName] = prefab;
             }
             else
             {
-                TriggerObjs.Add(assetName, obj);
+                TriggerObjs.Add(assetName, prefab);
             }
             responder(PoolManagerAssistant.Spawn(TriggerObjs[assetName], TriggerPoolName, Vector3.zero, Quaternion.identity, null));
         }
