@@ -1865,8 +1865,8 @@ public class LoadingHost : MonoBehaviour
 
     private void SetLoading(string strLoadingObjName)
     {
-        UnityEngine.Object obj = BundleCtrl.Instance.GetResObject(strLoadingObjName);
-        if (obj == null)
+        UnityEngine.Object loadingPrefab = BundleCtrl.Instance.GetResObject(strLoadingObjName);
+        if (loadingPrefab == null)
         {
             return;
         }
@@ -1875,7 +1875,7 @@ public class LoadingHost : MonoBehaviour
             return;
         }
 
-        m_LoadingGO = Instantiate(obj) as GameObject;
+        m_LoadingGO = Instantiate(loadingPrefab) as GameObject;
         // The overlay goes under the same parent as the loading page and is scaled by 1.5.
         m_LoadingGO.transform.parent = m_TempLoadingPageRoot != null ? m_TempLoadingPageRoot.transform.parent : LoadingPageRoot.transform.parent;
         m_LoadingGO.transform.localPosition = Vector3.zero;
@@ -1925,13 +1925,13 @@ public class LoadingHost : MonoBehaviour
         {
             return;
         }
-        UnityEngine.Object obj = BundleCtrl.Instance.GetResObject("LoadingPage_Tournament");
-        if (obj == null)
+        UnityEngine.Object loadingPrefab = BundleCtrl.Instance.GetResObject("LoadingPage_Tournament");
+        if (loadingPrefab == null)
         {
             return;
         }
 
-        m_LoadingGO = Instantiate(obj) as GameObject;
+        m_LoadingGO = Instantiate(loadingPrefab) as GameObject;
         m_LoadingGO.transform.parent = m_TempLoadingPageRoot != null ? m_TempLoadingPageRoot.transform.parent : LoadingPageRoot.transform.parent;
         m_LoadingGO.transform.localPosition = Vector3.zero;
         m_LoadingGO.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
@@ -2024,20 +2024,20 @@ public class LoadingHost : MonoBehaviour
         }
         string strObjName = "ArenaLoading";
 
-        UnityEngine.Object obj = null;
+        UnityEngine.Object loadingPrefab = null;
 
-        obj = BundleCtrl.Instance.GetResObject(strObjName);
-        if (obj == null)
+        loadingPrefab = BundleCtrl.Instance.GetResObject(strObjName);
+        if (loadingPrefab == null)
         {
             // If the bundle has no arena overlay, the copy in Resources is used.
-            obj = Resources.Load(strObjName);
+            loadingPrefab = Resources.Load(strObjName);
         }
 
-        if (obj == null)
+        if (loadingPrefab == null)
         {
             return;
         }
-        m_LoadingGO = Instantiate(obj) as GameObject;
+        m_LoadingGO = Instantiate(loadingPrefab) as GameObject;
         m_LoadingGO.transform.parent = m_TempLoadingPageRoot != null ? m_TempLoadingPageRoot.transform.parent : LoadingPageRoot.transform.parent;
         m_LoadingGO.transform.localPosition = Vector3.zero;
         m_LoadingGO.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
