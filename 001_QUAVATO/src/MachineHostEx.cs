@@ -552,10 +552,10 @@ public class MachineHostEx : MonoBehaviour {
         }
     }
 
-    private void OnCreatePiggyBankObj(GameObject obj) {
-        obj.transform.SetParent(m_InputCtrlEx.m_NGUIBottomBar.TotalBetLabelUI.transform);
-        obj.transform.localPosition = new Vector3(0, 77, 0);
-        obj.transform.localScale = Vector3.one;
+    private void OnCreatePiggyBankObj(GameObject piggyBank) {
+        piggyBank.transform.SetParent(m_InputCtrlEx.m_NGUIBottomBar.TotalBetLabelUI.transform);
+        piggyBank.transform.localPosition = new Vector3(0, 77, 0);
+        piggyBank.transform.localScale = Vector3.one;
     }
 
     private void OnPiggyBankGetReward() {
@@ -1246,7 +1246,7 @@ public class MachineHostEx : MonoBehaviour {
         }
     }
 
-    private void OnFreeGameTriggerCB(GameObject obj, float mulit, int vip, int amount) {
+    private void OnFreeGameTriggerCB(GameObject multiLabelPrefab, float mulit, int vip, int amount) {
 
         if(SlotGDK.Instance.Event_ClickItemInfoBtn != null) {
             SlotGDK.Instance.Event_ClickItemInfoBtn();
@@ -1261,18 +1261,18 @@ public class MachineHostEx : MonoBehaviour {
             m_ItemFreeCardInUse = null;
         }
 
-        if(obj != null) {
+        if(multiLabelPrefab != null) {
             if(m_InputCtrlEx.m_UGUIBottomBar != null &&
                 m_InputCtrlEx.m_UGUIBottomBar.m_ItemBall != null) {
                 // On the UGUI bar the bottom bar's own item ball is used and the passed prefab is
                 // ignored. On NGUI the prefab is cloned above the max-bet button.
-                obj = null;
+                multiLabelPrefab = null;
                 m_ItemBall = m_InputCtrlEx.m_UGUIBottomBar.m_ItemBall.GetComponent<UGUI_ItemBall>();
                 m_ItemBall.SetMultiData(mulit, vip);
                 m_ItemBall.Show();
             }
             else {
-                m_ItemMultiLabel = (GameObject)Instantiate(obj, m_InputCtrlEx.m_NGUIBottomBar.MaxBetButton.transform);
+                m_ItemMultiLabel = (GameObject)Instantiate(multiLabelPrefab, m_InputCtrlEx.m_NGUIBottomBar.MaxBetButton.transform);
                 m_ItemMultiLabel.transform.localPosition = new Vector3(-91.5f, 18f, 0f);
                 m_ItemMultiLabel.transform.localScale = Vector3.one;
                 m_ItemMultiLabel.GetComponent<SlotWinPlusBall>().SetPlusSprte(mulit, vip);
@@ -2017,8 +2017,8 @@ public class MachineHostEx : MonoBehaviour {
         }
     }
     #region Animat相關
-    public void SetSlotAwardEffect(GameObject obj) {
-        m_SlotAwardManager = obj.GetComponent<SlotAwardManager>();
+    public void SetSlotAwardEffect(GameObject awardEffect) {
+        m_SlotAwardManager = awardEffect.GetComponent<SlotAwardManager>();
     }
 
     private void OnSetUseCustomWinManager() {
@@ -2271,8 +2271,8 @@ public class MachineHostEx : MonoBehaviour {
     }
     #endregion
 
-    public void UpdateArenaBalanceLabelUI(string val) {
-        m_InputCtrlEx.m_BottomBar.UpdateArenaBalanceLabelUI(val);
+    public void UpdateArenaBalanceLabelUI(string balance) {
+        m_InputCtrlEx.m_BottomBar.UpdateArenaBalanceLabelUI(balance);
     }
 
     public double GetMiniTotalBet() {
@@ -2462,11 +2462,11 @@ public class MachineHostEx : MonoBehaviour {
         if(JackpotNumberCount.MonoRef.GetJackpotType(DragonCtrl.s_sNowMachineID) == JackpotType.GRAND) {
             GameObject prefab = BundleCtrl.Instance.GetResObject("MachineMultiJP") as GameObject;
             if(prefab != null && m_MultiJPRoot != null) {
-                GameObject obj = (GameObject)Instantiate(prefab);
-                obj.transform.parent = m_MultiJPRoot;
-                obj.transform.localScale = Vector3.one;
-                obj.transform.localPosition = new Vector3(0f, -153f, 0f);
-                multiJPTopBar = obj.GetComponent<Machine.JP.TopBarJP>();
+                GameObject multiJP = (GameObject)Instantiate(prefab);
+                multiJP.transform.parent = m_MultiJPRoot;
+                multiJP.transform.localScale = Vector3.one;
+                multiJP.transform.localPosition = new Vector3(0f, -153f, 0f);
+                multiJPTopBar = multiJP.GetComponent<Machine.JP.TopBarJP>();
                 int _BetMin = (int)JackpotNumberCount.MonoRef.GetMinBet(DragonCtrl.s_sNowMachineID);
                 if(multiJPTopBar != null) {
                     multiJPTopBar.SetMinBetRequired(_BetMin);
