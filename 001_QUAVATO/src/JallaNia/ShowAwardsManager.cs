@@ -1223,9 +1223,8 @@ namespace JallaNia
         /// </summary>
         public void ShowBurst(string EFString, Vector3 Pos, int ShackLv)
         {
-            SourceManager.Instance.SpawnEffect(EFString, Pos, this.transform.rotation, (obj) =>
+            SourceManager.Instance.SpawnEffect(EFString, Pos, this.transform.rotation, (bubbleBreak) =>
             {
-                GameObject bubbleBreak = obj;
                 SourceManager.Instance.EffectDespawn(bubbleBreak, 2, false);
                 Vector3 _Strngth = new Vector3(ShackLv, ShackLv);
                 // Camera.main is looked up lazily and cached on first use.
@@ -1262,9 +1261,8 @@ namespace JallaNia
         {
             SpecialDeclareEventArgs _Args = e as SpecialDeclareEventArgs;
 
-            SourceManager.Instance.SpawnEffect(_Args.EffectType, new Vector3(0, 0), Quaternion.identity, (obj) =>
+            SourceManager.Instance.SpawnEffect(_Args.EffectType, new Vector3(0, 0), Quaternion.identity, (go) =>
             {
-                var go = obj;
                 PlayerDeclaredBoard m_DeclaredBoard = go.GetComponent<PlayerDeclaredBoard>();
                 if (m_DeclaredBoard == null)
                 {
@@ -1300,9 +1298,8 @@ namespace JallaNia
         {
             SpecialDeclareEventArgs _Args = e as SpecialDeclareEventArgs;
 
-            SourceManager.Instance.SpawnEffect(_Args.EffectType, new Vector3(0, 0), Quaternion.identity, (obj) =>
+            SourceManager.Instance.SpawnEffect(_Args.EffectType, new Vector3(0, 0), Quaternion.identity, (go) =>
             {
-                var go = obj;
                 PlayerDeclaredBoard m_DeclaredBoard = go.GetComponent<PlayerDeclaredBoard>();
                 if (m_DeclaredBoard == null)
                 {
@@ -1346,9 +1343,8 @@ namespace JallaNia
         {
             SpecialDeclareEventArgs _Args = e as SpecialDeclareEventArgs;
 
-            SourceManager.Instance.SpawnEffect(_Args.EffectType, new Vector3(0, 0), Quaternion.identity, (obj) =>
+            SourceManager.Instance.SpawnEffect(_Args.EffectType, new Vector3(0, 0), Quaternion.identity, (go) =>
             {
-                var go = obj;
                 PlayerDeclaredBoard m_DeclaredBoard = go.GetComponent<PlayerDeclaredBoard>();
                 if (m_DeclaredBoard == null)
                 {
@@ -1552,9 +1548,9 @@ namespace JallaNia
             return null;
         }
 
-        public void AddToDeclaredInfoList(DeclaredInfo obj)
+        public void AddToDeclaredInfoList(DeclaredInfo info)
         {
-            m_DeclaredInfoList.Add(obj);
+            m_DeclaredInfoList.Add(info);
         }
 
         /// <summary>
