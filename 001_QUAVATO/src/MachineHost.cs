@@ -1809,15 +1809,15 @@ public class MachineHost : MonoBehaviour
     /// The piggy bank is attached under the total-bet label. Without an input handler it is hidden
     /// instead.
     /// </summary>
-    void OnCreatePiggyBankObj(GameObject obj)
+    void OnCreatePiggyBankObj(GameObject piggyBank)
     {
         if (ALLAVEX.InputHandler.MonoRef == null)
         {
-            obj.SetActive(false);
+            piggyBank.SetActive(false);
             return;
         }
-        obj.transform.SetParent(ALLAVEX.InputHandler.MonoRef.totalBetLabelUI.transform);
-        obj.transform.localPosition = new Vector3(0f, 77f, 0f);
-        obj.transform.localScale = Vector3.one;
+        piggyBank.transform.SetParent(ALLAVEX.InputHandler.MonoRef.totalBetLabelUI.transform);
+        piggyBank.transform.localPosition = new Vector3(0f, 77f, 0f);
+        piggyBank.transform.localScale = Vector3.one;
     }
 }
