@@ -1837,11 +1837,11 @@ public class LobbyHost : MonoBehaviour
         {
             // Parented under m_BgRoot and reset to the centre at unit scale, so it sits where the
             // normal background was.
-            GameObject obj = Instantiate(_BjResource, m_BgRoot) as GameObject;
+            GameObject background = Instantiate(_BjResource, m_BgRoot) as GameObject;
 
             //置中並關掉原始背景
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
+            background.transform.localPosition = Vector3.zero;
+            background.transform.localScale = Vector3.one;
 
             for (int i = 0; i < m_NormalBgObj.Length; i++)
                 if (m_NormalBgObj[i] != null) m_NormalBgObj[i].localPosition = new Vector3(0, 9000, 0);
