@@ -742,7 +742,7 @@ namespace JallaNia
 					// Only a rejected skill with a lower diamond cost is replaced. One of equal or
 					// higher cost keeps running, and CheckNotRejectSkill blocks the new one only
 					// when the running one costs strictly more.
-					int index = m_IconList.FindIndex(obj => obj.SkillID == (int)item && obj.Diamond < SkillData.Diamond);
+					int index = m_IconList.FindIndex(icon => icon.SkillID == (int)item && icon.Diamond < SkillData.Diamond);
 					if (index > -1)
 					{
 						SkillIconData skillIcon = m_IconList[index];
@@ -772,7 +772,7 @@ namespace JallaNia
 					var item = _SkillData.RejectList[i];
 					// Strictly greater cost blocks the tap, so an equal-cost rejected skill
 					// neither blocks nor gets stopped.
-					int index = m_IconList.FindIndex(obj => obj.SkillID == (int)item && obj.Diamond > _SkillData.Diamond);
+					int index = m_IconList.FindIndex(icon => icon.SkillID == (int)item && icon.Diamond > _SkillData.Diamond);
 					if (index > -1)
 					{
 						SkillIconData skillIcon = m_IconList[index];
@@ -868,10 +868,10 @@ namespace JallaNia
 			string typeString = Cmd.Replace("sk_", string.Empty);
 			// Enum.Parse throws on an unknown name instead of returning null, so ESkillType.None
 			// is reached only if the cast returns null.
-			object obj = Enum.Parse(typeof(ESkillType), typeString, true);
-			if (obj != null)
+			object parsed = Enum.Parse(typeof(ESkillType), typeString, true);
+			if (parsed != null)
 			{
-				return (ESkillType)obj;
+				return (ESkillType)parsed;
 			}
 			return ESkillType.None;
 		}
