@@ -751,24 +751,24 @@ namespace LanlaRia
         //表情，文字框，對話框
         void ShowDialogue(int playerindex, string Types, string id, int money = 0)
         {
-            GameObject obj = Instantiate(m_DialoguePrefab, m_goDialogueScrollView.transform);
+            GameObject dialogue = Instantiate(m_DialoguePrefab, m_goDialogueScrollView.transform);
             // Each new line sits DialogueNewline (160) lower than the last: the third message
             // (textorder 2) is at y = 215 - 320 = -105. textorder is never reset, so lines keep
             // going down.
-            obj.transform.localPosition = new Vector3(-42, DialogueinitPosY - (DialogueNewline * textorder), 0);
-            obj.GetComponent<UIDragScrollView>().scrollView = m_goDialogueScrollView.GetComponent<UIScrollView>();
-            obj.transform.Find("PlayerName").GetComponent<UILabel>().text = m_I17AvatorInfoExampleList[playerindex].PlayerNickname;
+            dialogue.transform.localPosition = new Vector3(-42, DialogueinitPosY - (DialogueNewline * textorder), 0);
+            dialogue.GetComponent<UIDragScrollView>().scrollView = m_goDialogueScrollView.GetComponent<UIScrollView>();
+            dialogue.transform.Find("PlayerName").GetComponent<UILabel>().text = m_I17AvatorInfoExampleList[playerindex].PlayerNickname;
 
             UserFBPic.ThirdPartyPicInfo userpicinfo = new UserFBPic.ThirdPartyPicInfo(m_I17AvatorInfoExampleList[playerindex].PlayerID, m_I17AvatorInfoExampleList[playerindex].UserTexture_id, m_I17AvatorInfoExampleList[playerindex].UserTexture_type);
-            obj.transform.Find("UserTexture").GetComponent<UserFBPic>().SetUserPic(userpicinfo);
+            dialogue.transform.Find("UserTexture").GetComponent<UserFBPic>().SetUserPic(userpicinfo);
             if (Types == "award")
             {
                 // The amount is joined with no space before it.
-                obj.transform.Find("DialogueFrame/Text").GetComponent<UILabel>().text = "BIG WIN!!\nYA!I'm get a big award about"+money.ToString();
+                dialogue.transform.Find("DialogueFrame/Text").GetComponent<UILabel>().text = "BIG WIN!!\nYA!I'm get a big award about"+money.ToString();
             }
             else
             {
-                obj.transform.Find("DialogueFrame/Text").GetComponent<UILabel>().text = id;
+                dialogue.transform.Find("DialogueFrame/Text").GetComponent<UILabel>().text = id;
             }
             textorder++;
         }
