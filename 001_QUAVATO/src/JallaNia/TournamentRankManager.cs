@@ -587,16 +587,16 @@ namespace JallaNia
 
             if (topList.Length != 0)
             {
-                ValriZo.JackpotInfo obj = new ValriZo.JackpotInfo();
+                ValriZo.JackpotInfo jackpotInfo = new ValriZo.JackpotInfo();
 
                 JSON webObjData = new JSON();
 
                 webObjData["type"] = 1;
                 webObjData["user_info"] = topList[0];
 
-                obj.Set(webObjData);
+                jackpotInfo.Set(webObjData);
 
-                PlayerUIManager.Instance.SetNoticeBoardData(obj);
+                PlayerUIManager.Instance.SetNoticeBoardData(jackpotInfo);
             }
         }
 
