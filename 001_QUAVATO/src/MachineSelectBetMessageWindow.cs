@@ -169,10 +169,10 @@ public class MachineSelectBetMessageWindow : PopUpMessageBase {
                     }
                 }
                 else if (type == JackpotType.ATLANTIS_GRAND || type == JackpotType.ATLANTIS_MAJOR) {
-                    GameObject obj = BundleCtrl.Instance.GetResObject(m_AtlantisJpName) as GameObject;
-                    if (obj == null) return;
+                    GameObject jpPrefab = BundleCtrl.Instance.GetResObject(m_AtlantisJpName) as GameObject;
+                    if (jpPrefab == null) return;
 
-                    GameObject ins = Instantiate(obj) as GameObject;
+                    GameObject ins = Instantiate(jpPrefab) as GameObject;
                     ins.transform.parent = m_JPUITrans;
                     // Places the loaded widget 160 units up and at 1.8 times scale inside
                     // m_JPUITrans.
