@@ -134,15 +134,14 @@ namespace JallaNia
                 m_CanvasCamera = GameObject.FindGameObjectWithTag("CanvasCamera").GetComponent<Camera>();
             }
 
-            SourceManager.Instance.SpawnEffect("burst_coin_small", m_LuckyCat.gameObject.transform.position, transform.rotation, (obj) =>
+            SourceManager.Instance.SpawnEffect("burst_coin_small", m_LuckyCat.gameObject.transform.position, transform.rotation, (effect) =>
             {
-                GameObject effect = obj;
                 SourceManager.Instance.EffectDespawn(effect, 2, false);
 
-                Vector3 sss = new Vector3(15, 15f, 0);
+                Vector3 shakeStrength = new Vector3(15, 15f, 0);
                 if (m_MainCamera == null)
                     m_MainCamera = Camera.main;
-                m_MainCamera.DOShakePosition(0.4f, sss, 22, 90, false).SetEase(Ease.OutQuint).OnComplete(UnityExtensionMethods.ResetMainCameraPositionXY);
+                m_MainCamera.DOShakePosition(0.4f, shakeStrength, 22, 90, false).SetEase(Ease.OutQuint).OnComplete(UnityExtensionMethods.ResetMainCameraPositionXY);
 
             });
 
@@ -422,9 +421,8 @@ namespace JallaNia
         }
         void ShowLuckyCatMoney(int state)
         {
-            SourceManager.Instance.SpawnEffect("LuckyCat_Money", m_LuckyCat.gameObject.transform.position, transform.rotation, (obj) =>
+            SourceManager.Instance.SpawnEffect("LuckyCat_Money", m_LuckyCat.gameObject.transform.position, transform.rotation, (MoneyShow) =>
             {
-                GameObject MoneyShow = obj;
                 Animator _Animator = null;
                 _Animator = MoneyShow.GetComponent<Animator>();
                 _Animator.SetInteger("State", state);
