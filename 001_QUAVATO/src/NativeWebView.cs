@@ -83,13 +83,13 @@ public class NativeWebView
     }
 
     //開啟或關閉Javascript功能
-    public void SetEnableJavaScripts_View0(bool flag)
+    public void SetEnableJavaScripts_View0(bool enable)
     {
         // The Java side takes an int, so the bool is sent as 1 or 0.
-        jo.Call("SetWebView0_EnableJavaScripts", new object[] { flag == true ? 1 : 0 });
+        jo.Call("SetWebView0_EnableJavaScripts", new object[] { enable == true ? 1 : 0 });
     }
-    public void SetEnableJavaScripts_View1(bool flag)
+    public void SetEnableJavaScripts_View1(bool enable)
     {
-        jo.Call("SetWebView1_EnableJavaScripts", new object[] { flag == true ? 1 : 0 });
+        jo.Call("SetWebView1_EnableJavaScripts", new object[] { enable == true ? 1 : 0 });
     }
 }
