@@ -150,10 +150,10 @@ public class MessageGridListView : MonoBehaviour
         }
         for (int i = 0; i < _DataList.Count; i++)
         {
-            GameObject obj = Instantiate(m_ItemPrefab, m_ItemRoot) as GameObject;           
-            obj.transform.localScale = Vector3.one;
-            obj.GetComponent<MessageListItem>().Init(_DataList[i], m_iPanelBase, m_isEdit, m_Ctrl);
-            m_ItemAry[i] = obj;
+            GameObject listItem = Instantiate(m_ItemPrefab, m_ItemRoot) as GameObject;           
+            listItem.transform.localScale = Vector3.one;
+            listItem.GetComponent<MessageListItem>().Init(_DataList[i], m_iPanelBase, m_isEdit, m_Ctrl);
+            m_ItemAry[i] = listItem;
         }
 
         // Asks UIGrid to lay out the new children on its next update rather than now.
