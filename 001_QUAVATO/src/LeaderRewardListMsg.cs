@@ -23,13 +23,13 @@ public class LeaderRewardListMsg : MonoBehaviour
         JSON[] rewards = _Data.ToArray<JSON>("reward_list");
         for (int i = 0; i < rewards.Length && m_ItemPrefab != null; i++)
         {
-            GameObject obj = Instantiate(m_ItemPrefab) as GameObject;
-            obj.transform.parent = m_Grid != null ? m_Grid.transform : transform;
-            obj.transform.localScale = Vector3.one;
-            UILabel label = obj.GetComponentInChildren<UILabel>();
+            GameObject rewardItem = Instantiate(m_ItemPrefab) as GameObject;
+            rewardItem.transform.parent = m_Grid != null ? m_Grid.transform : transform;
+            rewardItem.transform.localScale = Vector3.one;
+            UILabel label = rewardItem.GetComponentInChildren<UILabel>();
             if (label != null)
                 label.text = BaseFunc.SubName(rewards[i].ToString("nickname")) + "  " + rewards[i].ToDouble("coin").ToString("N0");
-            m_ItemList.Add(obj);
+            m_ItemList.Add(rewardItem);
         }
         if (m_NoDataObj != null)
             m_NoDataObj.SetActive(rewards.Length == 0);
