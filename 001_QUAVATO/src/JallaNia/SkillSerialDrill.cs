@@ -277,9 +277,8 @@ namespace JallaNia
                             "burst_coin_small",
                             m_SerialDrillCarb.gameObject.transform.position,
                             transform.rotation,
-                            (obj) => {
-                                var _obj = obj;
-                                SourceManager.Instance.EffectDespawn(_obj, 1f, false);
+                            (burst) => {
+                                SourceManager.Instance.EffectDespawn(burst, 1f, false);
 
                                 // 抖動相機
                                 Vector3 strength = new Vector3(15, 15, 0);
