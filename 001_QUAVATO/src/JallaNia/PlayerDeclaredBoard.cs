@@ -949,10 +949,9 @@ namespace JallaNia
                 return;
             }
 
-            SourceManager.Instance.SpawnEffect("AddMoneyText", Vector3.zero, this.transform.rotation, (GameObject obj) =>
+            SourceManager.Instance.SpawnEffect("AddMoneyText", Vector3.zero, this.transform.rotation, (GameObject moneyText) =>
                {
-                   GameObject _obj = obj;
-                   _obj.GetComponent<AddMoneyText>().init(Money, m_AddMoneyPos.position, m_AddMoneyPos.transform.localPosition.y < 0, IsOther, IsFeature);
+                   moneyText.GetComponent<AddMoneyText>().init(Money, m_AddMoneyPos.position, m_AddMoneyPos.transform.localPosition.y < 0, IsOther, IsFeature);
                }, m_AddMoneyPos);
         }
         /// <summary>
