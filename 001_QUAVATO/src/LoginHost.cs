@@ -1084,8 +1084,8 @@ public class LoginHost : MonoBehaviour
                 m_sTermsOfServiceMultiLangUrl[1] = url.ToString("zh-Hant");
                 m_sTermsOfServiceMultiLangUrl[2] = url.ToString("zh-Hans");
 
-                GameObject obj = PopUpMessageCtrl.ShowToolPanelPopUpMessage(PopUpMessageCtrl.ToolPanelType.TERMS_OF_SERVICE);
-                obj.GetComponentInChildren<TermsOfServiceWindow>().Init(m_sTermsOfServiceMultiLangUrl, m_iTermsVersion);
+                GameObject termsPopup = PopUpMessageCtrl.ShowToolPanelPopUpMessage(PopUpMessageCtrl.ToolPanelType.TERMS_OF_SERVICE);
+                termsPopup.GetComponentInChildren<TermsOfServiceWindow>().Init(m_sTermsOfServiceMultiLangUrl, m_iTermsVersion);
 
                 WaitCtrl.MonoRef.CancelWait();
                 WaitCtrl.MonoRef.CancelWaitForCreateMachine();
@@ -1125,8 +1125,8 @@ public class LoginHost : MonoBehaviour
             }
         }
 
-        GameObject obj = PopUpMessageCtrl.ShowToolPanelPopUpMessage(PopUpMessageCtrl.ToolPanelType.TERMS_OF_SERVICE);
-        obj.GetComponentInChildren<TermsOfServiceWindow>().Init(m_sTermsOfServiceMultiLangUrl,
+        GameObject termsPopup = PopUpMessageCtrl.ShowToolPanelPopUpMessage(PopUpMessageCtrl.ToolPanelType.TERMS_OF_SERVICE);
+        termsPopup.GetComponentInChildren<TermsOfServiceWindow>().Init(m_sTermsOfServiceMultiLangUrl,
                 m_iTermsVersion);
 
 
