@@ -125,16 +125,16 @@ namespace JallaNia
         public void OnReceiveFishParalysis(JSON data)
         {
             var time = data.ToFloat("paralysis_time");
-            var array = data.ToArray<int>("fishes");
-            for (int i = 0; i < array.Length; i++)
+            var fishIds = data.ToArray<int>("fishes");
+            for (int i = 0; i < fishIds.Length; i++)
             {
-                var _targetFish = FishMaintainer.Instance.GetFishBySID(array[i]);
+                var _targetFish = FishMaintainer.Instance.GetFishBySID(fishIds[i]);
                 if (_targetFish == null)
                 {
-                    UnityEngine.Debug.LogError("_targetFish = null Id = " + array[i]);
+                    UnityEngine.Debug.LogError("_targetFish = null Id = " + fishIds[i]);
                     continue;
                 }
-                _targetFish.SetParalysisState((float)time);
+                _targetFish.SetParalysisState(time);
             }
         }
 
