@@ -102,12 +102,12 @@ namespace JallaNia
             for (int i = 0 ; i < Fishes.Length ; i ++)
             {
                 int sid = Fishes[i];
-                UnityEngine.GameObject obj = FishMaintainer.Instance.GetFishObjectBySID(sid);
+                UnityEngine.GameObject fishObject = FishMaintainer.Instance.GetFishObjectBySID(sid);
             
  
-                if (obj != null)
+                if (fishObject != null)
                 {
-                    Fish2D fish = obj.GetComponent<Fish2D>();
+                    Fish2D fish = fishObject.GetComponent<Fish2D>();
                     fish.RemoveFrozenState();
                     fish.RemoveParalysisState();
                     // The flash fish is placed first in the list; the others keep server order.
