@@ -219,26 +219,24 @@ namespace JallaNia
 
         public void JumpMoney(double Money, bool IsOther)
         {
-            SourceManager.Instance.SpawnEffect("AddMoneyText", Vector3.zero, this.transform.rotation, (obj) =>
+            SourceManager.Instance.SpawnEffect("AddMoneyText", Vector3.zero, this.transform.rotation, (moneyText) =>
             {
-                GameObject obj_gameObject = obj;
                 // The spawned effect is initialized only while the seat panel is visible;
                 // otherwise it is left uninitialized.
                 if (m_main.activeInHierarchy)
                 {
-                    obj_gameObject.GetComponent<AddMoneyText>().init(Money, m_JumpPos.position, IsTop, IsOther);
+                    moneyText.GetComponent<AddMoneyText>().init(Money, m_JumpPos.position, IsTop, IsOther);
                 }
             }, m_JumpPos);
         }
 
         public void JumpGem(double count)
         {
-            SourceManager.Instance.SpawnEffect("AddGemText", Vector3.zero, this.transform.rotation, (obj) =>
+            SourceManager.Instance.SpawnEffect("AddGemText", Vector3.zero, this.transform.rotation, (gemText) =>
             {
-                GameObject obj_gameObject = obj;
                 if (m_main.activeInHierarchy)
                 {
-                    obj_gameObject.GetComponent<AddGemText>().init(count, m_JumpPos.position, IsTop);
+                    gemText.GetComponent<AddGemText>().init(count, m_JumpPos.position, IsTop);
                 }
             }, m_JumpPos);
         }
