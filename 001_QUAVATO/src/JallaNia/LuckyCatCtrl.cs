@@ -201,10 +201,9 @@ namespace JallaNia
                      .OnComplete(() => {
                          AudioManager.Instance.PlayOneShot("11_FortuneCat_Bounce");
                          m_JumpMoney = null;
-                         SourceManager.Instance.SpawnEffect("burst_coin_large", transform.position, transform.rotation, (obj) =>
+                         SourceManager.Instance.SpawnEffect("burst_coin_large", transform.position, transform.rotation, (burst) =>
                          {
-                             GameObject ins = obj;
-                             SourceManager.Instance.EffectDespawn(ins, 4f);
+                             SourceManager.Instance.EffectDespawn(burst, 4f);
                          });
 
                          if (m_MainCamera == null)
@@ -359,10 +358,9 @@ namespace JallaNia
                             .SetEase(Ease.OutCubic)
                             .OnComplete(() => { LuckyCatBody.transform.DOScale(0.8f, 0.45f).SetEase(Ease.OutQuad); });
 
-                            SourceManager.Instance.SpawnEffect("burst_coin_large_luckyCat", transform.position, transform.rotation, (obj) =>
+                            SourceManager.Instance.SpawnEffect("burst_coin_large_luckyCat", transform.position, transform.rotation, (burst) =>
                             {
-                                GameObject ins = obj;
-                                SourceManager.Instance.EffectDespawn(ins, 4f);
+                                SourceManager.Instance.EffectDespawn(burst, 4f);
                             });
                         });
 
