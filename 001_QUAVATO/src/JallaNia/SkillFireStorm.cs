@@ -350,10 +350,10 @@ namespace JallaNia
             Player player = m_GameSystem.getPlayer(SeatID);
             if (player != null)
             {
-                SourceManager.Instance.Load("games", "FireStorm_Board", (UnityEngine.Object obj) =>
+                SourceManager.Instance.Load("games", "FireStorm_Board", (UnityEngine.Object boardPrefab) =>
                 {
                     PlayerUICtrl pUICtrl = m_PlayerUI.GetPlayerUICtrl(SeatID);
-                    m_PlayerScoringBoard = Instantiate(obj, pUICtrl.gameObject.transform) as GameObject;
+                    m_PlayerScoringBoard = Instantiate(boardPrefab, pUICtrl.gameObject.transform) as GameObject;
                     m_PlayerScoringBoard.transform.localScale = new Vector3(1, 1, 1);
 
                     if (AudioManager.Instance != null)
@@ -770,10 +770,10 @@ namespace JallaNia
                     {
                         currentLanguage = "EN";
                     }
-                    SourceManager.Instance.Load("games", "FireStormYouWin_" + currentLanguage, (UnityEngine.Object obj) =>
+                    SourceManager.Instance.Load("games", "FireStormYouWin_" + currentLanguage, (UnityEngine.Object resultPrefab) =>
                     {
                         PlayerUICtrl pUICtrl = m_PlayerUI.GetPlayerUICtrl(SeatID);
-                        m_FireStormResult = Instantiate(obj, pUICtrl.gameObject.transform) as GameObject;
+                        m_FireStormResult = Instantiate(resultPrefab, pUICtrl.gameObject.transform) as GameObject;
                         m_FireStormResult.transform.localPosition = new Vector3(0, 0, 0);
                         if (!m_IsPlayerSelf)
                         {
