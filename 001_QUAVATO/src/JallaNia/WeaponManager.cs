@@ -571,16 +571,16 @@ namespace JallaNia
 				this.m_PlayerUIManager = PlayerUIManager.Instance;
 			}
 			int mainPlayerSeat = this.m_GameSystem.getMainPlayerSeat();
-			Vector2 b = this.m_MainGameHandler.GetWeaponPos(mainPlayerSeat);
+			Vector2 aimPos = this.m_MainGameHandler.GetWeaponPos(mainPlayerSeat);
 			if (mainPlayerSeat < 2)
 			{
-				b.y += 100f;
+				aimPos.y += 100f;
 			}
 			else
 			{
-				b.y -= 100f;
+				aimPos.y -= 100f;
 			}
-			this.m_vShootPos = b;
+			this.m_vShootPos = aimPos;
 			this.m_fRotateAngle = this.GetRotateAngle(this.m_vShootPos, mainPlayerSeat);
 		}
 
@@ -1577,8 +1577,8 @@ namespace JallaNia
 				global::Debug.LogError("ThunderBall Target = null sid = " + dieFishData.Sid);
 				return;
 			}
-			GameObject gameObject = targetFish.gameObject;
-			this.m_BulletHandler.CreateBullet(pos, seat, string.Empty, this.ThunderBallID, this.m_fBulletLifeTime, responder, string.Empty, gameObject);
+			GameObject targetObject = targetFish.gameObject;
+			this.m_BulletHandler.CreateBullet(pos, seat, string.Empty, this.ThunderBallID, this.m_fBulletLifeTime, responder, string.Empty, targetObject);
 		}
 
 		public void ShootFakeThunderTwoEletricBall(int seat, GameObject Target)
@@ -1781,12 +1781,12 @@ namespace JallaNia
 		/// Starting a self skill hides the auto-fire icon. Ending it restores the icon from the
 		/// current auto-fire state.
 		/// </summary>
-		public void RentWeaponManager(bool b)
+		public void RentWeaponManager(bool isSelfUsingSkill)
 		{
-			this.m_bIsSelfUsingSK = b;
-			if (b)
+			this.m_bIsSelfUsingSK = isSelfUsingSkill;
+			if (isSelfUsingSkill)
 			{
-				this.SetAutoShootImage(b, !b);
+				this.SetAutoShootImage(isSelfUsingSkill, !isSelfUsingSkill);
 			}
 			else
 			{
