@@ -123,10 +123,8 @@ namespace JallaNia
                 if (!_IsOtherPlayer)
                 {
                     SourceManager.Instance.SpawnEffect("burst_coin_small", m_MultiBombCarb.gameObject.transform.position,
-                    this.transform.rotation, obj =>
+                    this.transform.rotation, _BurstGold =>
                     {
-                        GameObject _BurstGold = obj;
-
                         SourceManager.Instance.EffectDespawn(_BurstGold, 1f);
                         Vector3 mvector = new Vector3(15f, 15f, 0f);
                         if (m_MainCamera == null)
@@ -568,10 +566,10 @@ namespace JallaNia
             {
                 if (_BombCrabExp != null)    // 確認特效有正常產生
                 {
-                    Transform[] transform = _BombCrabExp.GetComponentsInChildren<Transform>();
-                    for (int i = 0; i < transform.Length; i++)
+                    Transform[] parts = _BombCrabExp.GetComponentsInChildren<Transform>();
+                    for (int i = 0; i < parts.Length; i++)
                     {
-                        transform[i].localScale = rangeSize;
+                        parts[i].localScale = rangeSize;
                     }
                     //  生產出來的爆炸特效放到CanvasText中去 
                     _BombCrabExp.transform.SetParent(GameObject.Find("CanvasText").transform);
