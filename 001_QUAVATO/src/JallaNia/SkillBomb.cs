@@ -101,9 +101,9 @@ namespace JallaNia
                     FishMaintainer.Instance.TransparentAssignationFish(Fish2D.enumFishType.enumType_BombCrab, true, Crab.sid);
 
 
-                SourceManager.Instance.SpawnEffect("burst_coin_small", m_BombCarb.gameObject.transform.position, transform.rotation, obj =>
+                SourceManager.Instance.SpawnEffect("burst_coin_small", m_BombCarb.gameObject.transform.position, transform.rotation, burst =>
                 {
-                    SourceManager.Instance.EffectDespawn(obj, 2f, false);
+                    SourceManager.Instance.EffectDespawn(burst, 2f, false);
 
                     Vector3 _Strength = new Vector3(15.0f, 15f);
                     if (m_MainCamera == null)
