@@ -471,11 +471,11 @@ namespace JallaNia
                     }
                     // The callback runs whenever the asset arrives. It sets m_CurrentGun only if
                     // this id is still the most recently requested gun.
-                    SourceManager.Instance.LoadWeapon(sGun, (GameObject obj) =>
+                    SourceManager.Instance.LoadWeapon(sGun, (GameObject gunPrefab) =>
                     {
                         GunStruct tGunStruct = default(GunStruct);
                         tGunStruct.GunID = ID;
-                        tGunStruct.GunObj = Instantiate(obj) as GameObject;
+                        tGunStruct.GunObj = Instantiate(gunPrefab) as GameObject;
                         // If instantiation fails, the struct still gets assigned to m_CurrentGun,
                         // with a null GunObj and a null Manager.
                         if (tGunStruct.GunObj == null)
