@@ -447,8 +447,8 @@ namespace League
 
 					if(m_Ctrl.State == LGState.CONTEST)
 					{
-						bool b = SetGameFinishedLabelEnabled(true);
-						if(b == true)
+						bool labelChanged = SetGameFinishedLabelEnabled(true);
+						if(labelChanged == true)
 						{
 							PlaySound(SoundIndex.RACING_END_ALARM_FIN);
 						}
