@@ -387,9 +387,9 @@ public class MachineIcon : MonoBehaviour
     {
         if( m_sMachineID == _machineID )
         {
-            BeginnersGuide.BGuideFocusObj obj = gameObject.AddComponent<BeginnersGuide.BGuideFocusObj>();
-            obj.m_sName = "Machine";
-            obj.Register();
+            BeginnersGuide.BGuideFocusObj focusObj = gameObject.AddComponent<BeginnersGuide.BGuideFocusObj>();
+            focusObj.m_sName = "Machine";
+            focusObj.Register();
         }
     }
 
