@@ -608,8 +608,8 @@ namespace JallaNia
         {
             onSetTop1(data);
 
-            JSON jsonData2 = data.ToJSON("data");
-            JSON[] resultList = jsonData2.ToArray<JSON>("result_list");
+            JSON settleData = data.ToJSON("data");
+            JSON[] resultList = settleData.ToArray<JSON>("result_list");
 
             if (resultList.Length != 0)
             {
