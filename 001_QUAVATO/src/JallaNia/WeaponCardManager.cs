@@ -479,7 +479,7 @@ namespace JallaNia
         /// </summary>
         private void SetButtonData(JSON Data)
         {
-            JSON[] itemsArray = (JSON[])Data.ToArray<JSON>("items");
+            JSON[] itemsArray = Data.ToArray<JSON>("items");
 
             for (int i = 0; i < itemsArray.Length; i++)
             {
