@@ -463,7 +463,7 @@ namespace League
 					SetGameFinishedLabelEnabled(false);
 				}
 
-				SetLabelText(m_TipLabel, BaseFunc.getTimeString_ms((int)m_iLocalTime));				
+				SetLabelText(m_TipLabel, BaseFunc.getTimeString_ms(m_iLocalTime));				
 
                 yield return new WaitForSeconds(1);
             }
