@@ -119,7 +119,7 @@ namespace League
 				float fGap = (fTotal == 1) ? 0 : 350 / fTotal;
 
 				int iY = (_iRank <= 0) ? 175 * (-1) : 175 - (int)(fGap * (_iRank - 1));
-				iY = (int)Mathf.Clamp(iY, -175, 175);
+				iY = Mathf.Clamp(iY, -175, 175);
 				Vector3 _fromPosition = m_YourRankTweenPosition.transform.localPosition;
 				Vector3 _ToPosition = new Vector3(30, iY);
 				m_YourRankTweenPosition.ResetToBeginning(true);
