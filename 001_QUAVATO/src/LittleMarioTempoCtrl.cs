@@ -380,15 +380,15 @@ public class LittleMarioTempoCtrl : MonoBehaviour {
     private void SetLight(int _idx, float _value) {
         if(_value <= 0) {
             if(OnSquareLightUp != null) {
-                OnSquareLightUp((int)_idx, false);
+                OnSquareLightUp(_idx, false);
             }
         } else if(_value >= 0.95f) {
             if (OnSquareLightUp != null) {
-                OnSquareLightUp((int)_idx, true);
+                OnSquareLightUp(_idx, true);
             }
         } else {
             if (OnSquareLightUpAlpha != null) {
-                OnSquareLightUpAlpha((int)_idx, _value);
+                OnSquareLightUpAlpha(_idx, _value);
             }
         }
     }
