@@ -1522,7 +1522,7 @@ public class LobbyHost : MonoBehaviour
         Debug.Log("bundle done", Debug.PrintLevel.all);
         if (bundle.error == null)
         {
-            s_Object = (UnityEngine.Object)bundle.assetBundle.mainAsset;
+            s_Object = bundle.assetBundle.mainAsset;
             Debug.Log("mainAsset Done", Debug.PrintLevel.all);
             // Unload(false) releases the bundle but keeps the main asset already loaded into
             // s_Object.
