@@ -239,7 +239,7 @@ namespace OceanKing
                         DieFishData _return = fish_obj[i];
                         int fish_id = System.Convert.ToInt32(_return.Sid);
                         int win = System.Convert.ToInt32(_return.Wins);
-                        int OddsWinRate = (int)_return.Odds;
+                        int OddsWinRate = _return.Odds;
                         GameObject __fish_go = FishMaintainer.Instance.GetFishByServerID(fish_id);
                         // Fish the server reports but that no longer exist on this client are
                         // skipped.
