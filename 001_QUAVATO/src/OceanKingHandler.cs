@@ -91,7 +91,7 @@ public class OceanKingHandler : MonoBehaviour
     void Awake() {
         Application.targetFrameRate = 30;
         Application.runInBackground = true;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // add multLan pictures
         GameObject multLanPicManager = Resources.Load("MultLanPicManager_forOC") as GameObject;
