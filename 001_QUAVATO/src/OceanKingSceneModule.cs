@@ -295,7 +295,7 @@ public class OceanKingSceneModule : MonoBehaviour {
         {
             for (var i = 0; i < _cameraArray.Length; i++)
             {
-                GameObject _cameraObj = (GameObject)_cameraArray[i];
+                GameObject _cameraObj = _cameraArray[i];
                 // The offset flips sign each frame (through shakingParam) and falls linearly to
                 // zero; for example, with intensity 10, halfway through the shake the offset is
                 // ±5.
@@ -312,7 +312,7 @@ public class OceanKingSceneModule : MonoBehaviour {
         {
             for (var i = 0; i < _cameraArray.Length; i++)
             {
-                GameObject _cameraObj = (GameObject)_cameraArray[i];
+                GameObject _cameraObj = _cameraArray[i];
                 float newPosZ = _cameraObj.transform.localPosition.z;
                 // The final reset puts x,y back to 0, so the camera's rest position is assumed to
                 // be at the origin.
