@@ -214,7 +214,7 @@ namespace JallaNia
             // is took update?
             RadiusChecker _lockableCollider = m_LockTarget.GetLockableCollider();
             // Same collider as before means nothing to do.
-            if (_lockableCollider != null && m_LockPivot == ((RadiusChecker)_lockableCollider))
+            if (_lockableCollider != null && m_LockPivot == _lockableCollider)
             {
                 return;
             }
