@@ -108,7 +108,7 @@ namespace JallaNia
             //移除Event的監聽
             if (m_AnimationEvent != null)
             {
-                ((UnityEngine.Events.UnityEvent)m_AnimationEvent.AnimationEnd).RemoveAllListeners();
+                m_AnimationEvent.AnimationEnd.RemoveAllListeners();
             }
 
             if (m_DelayFishDead != null)
