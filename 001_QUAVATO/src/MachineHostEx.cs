@@ -2348,7 +2348,7 @@ public class MachineHostEx : MonoBehaviour {
                                          Ark.ArkConnModule www,
                                          JSON extralocalData) {
 
-        if((int)status != 0) {
+        if(status != Ark.ArkClient.ResultStatus.SUCCESS) {
             Debug.LogError("GetInGameJPStatusCallBack: arkType=" + sArkType
                            + " arkStatus=" + status.ToString()
                            + " error=" + www.error);
