@@ -725,7 +725,7 @@ public class OceanKingHandler : MonoBehaviour
 				{
 					// If any fish in the hit list has a sub type or is a dragon, multi-hit is
 					// ruled out for the whole explosion and a single fish is chosen.
-					if((int)FishGameObj.GetComponent<Fish2D>().SubType != 0 || 
+					if(FishGameObj.GetComponent<Fish2D>().SubType != Fish2D.enumFishSubType.SpecialFish_None || 
 						FishGameObj.GetComponent<Fish2D>().type == Fish2D.enumFishType.enumType_Dragon)
 					{
 						isSpecialFish = true;
