@@ -657,12 +657,12 @@ public class PlayerUIManager : MonoBehaviour
         ValriZo.GameClient.Instance.getPlayerSystem().sendUpdateBetRequest(default(ValriZo.CaptainType));
     }
 
-    public void DecreaseMainPlayerBet(bool b = true, bool coinNotEnough = true)
+    public void DecreaseMainPlayerBet(bool isDecrease = true, bool coinNotEnough = true)
     {
         // The seat goes through the mapped panel, with the same mirroring used in SetBet.
         // coinNotEnough is unused.
         int mainPlayerSeat = m_GameSystem.getMainPlayerSeat();
-        if (b)
+        if (isDecrease)
         {
             m_PlayerUIInfo[mainPlayerSeat].PlayerCtrl.OnBtnClickMinusBet();
         }
@@ -1048,7 +1048,7 @@ public class PlayerUIManager : MonoBehaviour
     }
     #endregion
 
-    public void HandleAutoShoot(bool b)
+    public void HandleAutoShoot(bool isOn)
     {
         // When the panel hides auto-shoot, requests to show its image are ignored.
         if (m_PlayerUIInfo[m_MySeatID].PlayerCtrl.GetHideAuto())
@@ -1056,7 +1056,7 @@ public class PlayerUIManager : MonoBehaviour
             return;
         }
 
-        m_PlayerUIInfo[m_MySeatID].PlayerCtrl.ActiveAutoShootImage(b);
+        m_PlayerUIInfo[m_MySeatID].PlayerCtrl.ActiveAutoShootImage(isOn);
     }
 
     public void AutoShoot()
