@@ -314,9 +314,9 @@ namespace JallaNia
         /// <summary>
         /// While hidden, the auto-shoot state passed in is ignored; un-hiding applies isAutoShoot.
         /// </summary>
-        public void SetHideAuto(bool b, bool isAutoShoot = false)
+        public void SetHideAuto(bool isHide, bool isAutoShoot = false)
         {
-            IsTempHideAutoBtn = b;
+            IsTempHideAutoBtn = isHide;
             if (IsTempHideAutoBtn)
                 HideAutoShootImage();
             else
@@ -717,15 +717,15 @@ namespace JallaNia
         /// <summary>
         /// On and off indicators are shown as opposites.
         /// </summary>
-        public void ActiveAutoShootImage(bool b)
+        public void ActiveAutoShootImage(bool isOn)
         {
             if (m_AutoShootOn)
             {
-                m_AutoShootOn.SetActive(b);
+                m_AutoShootOn.SetActive(isOn);
             }
             if (m_AutoShootOff)
             {
-                m_AutoShootOff.SetActive(!b);
+                m_AutoShootOff.SetActive(!isOn);
             }
         }
         public void HideAutoShootImage()
