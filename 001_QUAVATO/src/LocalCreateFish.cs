@@ -16,11 +16,11 @@ public class LocalCreateFish : MonoBehaviour
     public void LocalInitFishScript()
     {
         int type = int.Parse(inputType.text);
-        int num = int.Parse(inputNum.text);
+        int fishCount = int.Parse(inputNum.text);
 
         int SyncCount = 0;
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < fishCount; i++)
         {
             // Random.Range with ints excludes the max, so positions are 0 to 99 and rotation 0 to
             // 358.
@@ -33,7 +33,7 @@ public class LocalCreateFish : MonoBehaviour
             float tmp_t = 0;
             idCounter++;
 
-            Debug.Log("Create Fish "+type+" "+num+" "+posX+" "+posY+" "+rotateZ+" "+id, Debug.PrintLevel.all);
+            Debug.Log("Create Fish "+type+" "+fishCount+" "+posX+" "+posY+" "+rotateZ+" "+id, Debug.PrintLevel.all);
 
             FishMaintainer.Instance.FishActive((Fish2D.enumFishType)type,
                         posX,
