@@ -48,12 +48,12 @@ public class LoginHost : MonoBehaviour
         set
         {
             m_LoadingbarSP.fillAmount = value;
-            string str = MultLang.GetText(MultLangSet.Comm, Txt.LOADING);
-            if (string.IsNullOrEmpty(str))
+            string loadingText = MultLang.GetText(MultLangSet.Comm, Txt.LOADING);
+            if (string.IsNullOrEmpty(loadingText))
             {
-                str = "Loading ";
+                loadingText = "Loading ";
             }
-            MultLang.SetLabel(m_LoadingLabel, str + (value * 100f).ToString("N2") + "%");
+            MultLang.SetLabel(m_LoadingLabel, loadingText + (value * 100f).ToString("N2") + "%");
         }
     }
 
