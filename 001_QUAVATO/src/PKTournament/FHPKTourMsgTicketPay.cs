@@ -153,27 +153,27 @@ namespace PKTournament {
             this.m_iStartRoundOneNeedTickets = this.m_data.ToInt("start_round_one_need_tickets");
             this.m_iStartRoundOneNeedFreePass = this.m_data.ToInt("start_round_one_need_freepass");
             this.m_iPlayerCurrentTickets = this.m_data.ToInt("player_current_tickets_count");
-            int num = 0;
+            int extendRoundIndex = 0;
             this.m_iExtendRoundNeedTickets = new List<int>();
             this.m_iExtendRoundNum = new List<int>();
             this.m_bExtendRoundIsSale = new List<bool>();
             // Extra rounds are read as consecutive indexes from 0 and stop at the first missing
             // ticket or round key. A gap at index 1 hides every later round. The sale flag is read
             // without a presence check.
-            while (this.m_data.fields.ContainsKey("extend_round_ticket_" + num) && this.m_data.fields.ContainsKey("extend_round_" + num))
+            while (this.m_data.fields.ContainsKey("extend_round_ticket_" + extendRoundIndex) && this.m_data.fields.ContainsKey("extend_round_" + extendRoundIndex))
             {
-                this.m_iExtendRoundNeedTickets.Add(this.m_data.ToInt("extend_round_ticket_" + num));
-                this.m_iExtendRoundNum.Add(this.m_data.ToInt("extend_round_" + num));
-                this.m_bExtendRoundIsSale.Add(this.m_data.ToBoolean("extend_round_sale_" + num));
-                num++;
+                this.m_iExtendRoundNeedTickets.Add(this.m_data.ToInt("extend_round_ticket_" + extendRoundIndex));
+                this.m_iExtendRoundNum.Add(this.m_data.ToInt("extend_round_" + extendRoundIndex));
+                this.m_bExtendRoundIsSale.Add(this.m_data.ToBoolean("extend_round_sale_" + extendRoundIndex));
+                extendRoundIndex++;
             }
             this.m_strRoomID = this.m_data.ToString("room_id");
-            string str = this.m_data.ToString("room_type");
-            if (str == "SLOTS")
+            string roomType = this.m_data.ToString("room_type");
+            if (roomType == "SLOTS")
             {
                 this.m_BattleType = BattleType.SLOTS;
             }
-            else if (str == "TABLE")
+            else if (roomType == "TABLE")
             {
                 this.m_BattleType = BattleType.TABLE;
             }
