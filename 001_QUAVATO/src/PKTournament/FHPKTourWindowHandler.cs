@@ -74,18 +74,18 @@ namespace PKTournament {
         /// </summary>
         private void DarkSetActive(bool active)
         {
-            string str;
+            string blockerName;
             if (this.m_Dark == null)
             {
                 if (DragonCtrl.State == DragonCtrl.DragonState.FISH_HUNTER)
                 {
-                    str = "FHPKDarkScreenBlocker";
+                    blockerName = "FHPKDarkScreenBlocker";
                 }
                 else
                 {
-                    str = "LobbyDarkScreenBlocker";
+                    blockerName = "LobbyDarkScreenBlocker";
                 }
-                GameObject resObject = BundleCtrl.Instance.GetResObject(str) as GameObject;
+                GameObject resObject = BundleCtrl.Instance.GetResObject(blockerName) as GameObject;
                 if (resObject != null)
                 {
                     this.m_Dark = UnityEngine.Object.Instantiate<GameObject>(resObject);
@@ -139,22 +139,22 @@ namespace PKTournament {
             int index = (int) msg;
             if (index < this.m_MsgPrefabList.Length)
             {
-                GameObject obj2 = this.m_MsgPrefabList[index];
+                GameObject msgObject = this.m_MsgPrefabList[index];
                 if (closeCallback != null)
                 {
-                    obj2.GetComponent<PKTourMsgBase>().SetCloseExternalCallback(closeCallback);
+                    msgObject.GetComponent<PKTourMsgBase>().SetCloseExternalCallback(closeCallback);
                 }
                 // The scale-in tween replays only for pop-ups that were hidden and receive data,
                 // so refreshing an open pop-up does not bounce it.
                 if (data != null)
                 {
-                    TweenScale component = obj2.GetComponent<TweenScale>();
-                    if ((component != null) && !obj2.activeInHierarchy)
+                    TweenScale tweenScale = msgObject.GetComponent<TweenScale>();
+                    if ((tweenScale != null) && !msgObject.activeInHierarchy)
                     {
-                        component.ResetToBeginning(true);
-                        component.PlayForward();
+                        tweenScale.ResetToBeginning(true);
+                        tweenScale.PlayForward();
                     }
-                    obj2.GetComponent<PKTourMsgBase>().SetOpen(data);
+                    msgObject.GetComponent<PKTourMsgBase>().SetOpen(data);
                 }
                 // Opening without data shows only the overlay. The pop-up itself is activated by
                 // SetOpen.
@@ -164,7 +164,7 @@ namespace PKTournament {
                 }
                 else
                 {
-                    obj2.GetComponent<PKTourMsgBase>().OnClose();
+                    msgObject.GetComponent<PKTourMsgBase>().OnClose();
                     // The overlay is hidden only after OnClose, so the closing pop-up is already
                     // inactive when HaveMsgOpen runs.
                     if (!this.HaveMsgOpen())
@@ -464,16 +464,16 @@ namespace PKTournament {
         /// </summary>
         private bool HaveMsgOpen()
         {
-            bool flag = false;
+            bool isOpen = false;
             for (int i = 0; i < this.m_MsgPrefabList.Length; i++)
             {
                 if ((this.m_MsgPrefabList[i] != null) && this.m_MsgPrefabList[i].activeSelf)
                 {
-                    flag = true;
+                    isOpen = true;
                     break;
                 }
             }
-            return flag;
+            return isOpen;
         }
 
         /// <summary>
