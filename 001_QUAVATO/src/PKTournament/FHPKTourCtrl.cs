@@ -1488,9 +1488,9 @@ namespace PKTournament
             FHPKTourWindowHandler.Instance.UpdateTicketNum((int)dAmount);
         }
 
-        public void SetLobbyToPKLobbyTag(bool b)
+        public void SetLobbyToPKLobbyTag(bool isLobbyToPKLobby)
         {
-            m_bIsLobbyToPKLobby = b;
+            m_bIsLobbyToPKLobby = isLobbyToPKLobby;
         }
 
         public bool GetLobbyToPKLobbyTag()
