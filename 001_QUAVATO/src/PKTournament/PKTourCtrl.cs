@@ -2142,9 +2142,9 @@ public class PKTourCtrl : PKTourBase
         PKTourWindowHandler.Instance.UpdateTicketNum((int)dAmount);
     }
 
-    public void SetLobbyToPKLobbyTag(bool b)
+    public void SetLobbyToPKLobbyTag(bool isLobbyToPKLobby)
     {
-        m_bIsLobbyToPKLobby = b;
+        m_bIsLobbyToPKLobby = isLobbyToPKLobby;
     }
 
     public bool GetLobbyToPKLobbyTag()
