@@ -86,21 +86,21 @@ namespace PKTournament
 
 		void InitEffetObjects()
 		{
-			foreach( GameObject obj in m_EffectTowerAry )
+			foreach( GameObject effectTower in m_EffectTowerAry )
 			{
 				// Active effects have their animator reset to -1 and children hidden before being
 				// disabled, so they restart cleanly.
-				if(obj.activeSelf)
+				if(effectTower.activeSelf)
 				{
-					obj.GetComponent<Animator>().SetInteger("Status", -1);
+					effectTower.GetComponent<Animator>().SetInteger("Status", -1);
 				
-					foreach (Transform child in obj.transform)
+					foreach (Transform child in effectTower.transform)
 					{
 						child.gameObject.SetActive(false);	
 					}
 				}
 					
-				obj.gameObject.SetActive(false);
+				effectTower.gameObject.SetActive(false);
 			}
 		}
 
