@@ -22,9 +22,9 @@ namespace PKTournament
         private void Awake()
         {
             // All styles start hidden so that only the one chosen afterwards is visible.
-            foreach (var obj in m_BuyButtonDic.Values)
+            foreach (var buyButton in m_BuyButtonDic.Values)
             {
-                obj.SetActive(false);
+                buyButton.SetActive(false);
             }
             SetBuyTicketButtonStyle(m_BuyButtonNormalStyleName);
         }
