@@ -64,14 +64,14 @@ namespace QUAVATO
         private void AllocateMore()
         {
             // Capacity grows as null → 32, 10 → 32, 32 → 64, 64 → 128. The minimum is always 32.
-            T[] array = (Buffer != null) ? new T[Mathf.Max(Buffer.Length << 1, 32)] : new T[32];
+            T[] newBuffer = (Buffer != null) ? new T[Mathf.Max(Buffer.Length << 1, 32)] : new T[32];
             if(Buffer != null && Count > 0)
             {
                 // The whole old buffer is copied. Count only skips the copy when the list is
                 // empty.
-                Buffer.CopyTo(array, 0);
+                Buffer.CopyTo(newBuffer, 0);
             }
-            Buffer = array;
+            Buffer = newBuffer;
         }
 
         /// <summary>
@@ -85,12 +85,12 @@ namespace QUAVATO
             {
                 if(Count < Buffer.Length)
                 {
-                    T[] array = new T[Count];
+                    T[] newBuffer = new T[Count];
                     for(int i = 0; i < Count; ++i)
                     {
-                        array[i] = Buffer[i];
+                        newBuffer[i] = Buffer[i];
                     }
-                    Buffer = array;
+                    Buffer = newBuffer;
                 }
             }
             else
@@ -213,9 +213,9 @@ namespace QUAVATO
             // An empty list returns default(T), which looks the same as a stored default value.
             if(Buffer != null && Count != 0)
             {
-                T val = Buffer[--Count];
+                T last = Buffer[--Count];
                 Buffer[Count] = default(T);
-                return val;
+                return last;
             }
             return default(T);
         }
@@ -227,8 +227,8 @@ namespace QUAVATO
         {
             if(Buffer != null && Count != 0)
             {
-                T val = Buffer[Count - 1];
-                return val;
+                T last = Buffer[Count - 1];
+                return last;
             }
             return default(T);
         }
