@@ -240,10 +240,10 @@ namespace QUAVATO
 			int dInMax = dOutI + m_WheelBlockController.WheelAry[WheelIndex].VisibleSymbolAmount - 1;
 			for (int i = dOutI; i <= dInMax; i++)
 			{
-				SymbolEx obj = SymbolAry[i];
-				if (obj.SymbolInfo.Type == SlotGameEx.SymbolType.Scatter)
+				SymbolEx symbol = SymbolAry[i];
+				if (symbol.SymbolInfo.Type == SlotGameEx.SymbolType.Scatter)
 				{
-					GameObject newSymbol = m_SymbolShowCtrl.CreateUpSymbolInPool(obj, 1, false);
+					GameObject newSymbol = m_SymbolShowCtrl.CreateUpSymbolInPool(symbol, 1, false);
                     //params behavior
                     newSymbol.GetComponent<UIMultiAtlasAnimation>().ResetList();
                     newSymbol.GetComponent<UIMultiAtlasAnimation>().SetOriginSpriteIsNull();
@@ -262,10 +262,10 @@ namespace QUAVATO
                     }
 				}
 				// Each visible wild launches its own coin flight and tree-hit timers.
-				if (obj.SymbolInfo.Type == SlotGameEx.SymbolType.Wild)
+				if (symbol.SymbolInfo.Type == SlotGameEx.SymbolType.Wild)
 				{
 					//WildSymbol 做出飛幣
-					m_Tree.PlayFlyCoin(WheelIndex, i, obj.transform);
+					m_Tree.PlayFlyCoin(WheelIndex, i, symbol.transform);
 				}
 			}
         }
