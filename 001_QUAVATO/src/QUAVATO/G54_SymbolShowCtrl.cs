@@ -85,11 +85,11 @@ namespace QUAVATO
             //如果這格有中獎，播放動畫
             if (ShowPosList[wheelI][showI] == 1)
             {
-                SymbolEx obj = m_WheelBlockCtrl.WheelAry[wheelI].GetSymbolBySortedIndex(symI);
+                SymbolEx symbol = m_WheelBlockCtrl.WheelAry[wheelI].GetSymbolBySortedIndex(symI);
                 // Find yields null if no show entry has ID 4, and reading BingoAnimationArgs then
                 // throws.
                 SymbolShowAnimationArgs data = SymbolShowList.Find(s => s.SymbolID == 4).BingoAnimationArgs;
-                PlayTargetSymbolShowWhenBingo(wheelI, symI, obj, data, false);
+                PlayTargetSymbolShowWhenBingo(wheelI, symI, symbol, data, false);
             }
         }
 
