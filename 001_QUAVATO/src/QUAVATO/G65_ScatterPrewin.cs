@@ -119,9 +119,9 @@ namespace QUAVATO
                 // The seed is the same as at the top whenever it is still the same second, so this
                 // side pick can repeat the first roll's sequence.
                 Random.InitState((int)Time.realtimeSinceStartup);
-                int num = Random.Range(0, 2);
+                int firstSide = Random.Range(0, 2);
 
-                if (num == 0)
+                if (firstSide == 0)
                 {
                     PlayRightPanda();
                     // The second mascot follows half a second after the first.
