@@ -87,13 +87,13 @@ namespace QUAVATO
 
         public override void PlayBingoAnimaPrefab(int _iSymbolId, Transform _PrefabTform, int _iWheelIndex, int _iSortedIndex)
         {
-            bool b = m_iHideWheelIndex.Exists(
+            bool isHiddenWheel = m_iHideWheelIndex.Exists(
                             (int _SearchWheelIndex) =>
                             {
                                 return _SearchWheelIndex == _iWheelIndex;
                             }
                             );
-            if (b)
+            if (isHiddenWheel)
             {
                 HideAnimaPrefab(_iWheelIndex, _iSortedIndex);
             }
