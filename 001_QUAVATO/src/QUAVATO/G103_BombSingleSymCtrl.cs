@@ -138,7 +138,7 @@ namespace QUAVATO
 
         #region - SpineEvents - 
 
-        private void SpineRespinAnimComplete(string str)
+        private void SpineRespinAnimComplete(string animationName)
         {
             m_SpineCtrl.SetCompleteEvent(null);
             SetDepth(1);
