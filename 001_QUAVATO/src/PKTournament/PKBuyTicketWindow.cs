@@ -129,12 +129,12 @@ namespace PKTournament
             {
                 JSON tempJSON = productJson.ToJSON(keyAry[i]);
                 JSON total_item = tempJSON.ToJSON("total_item");
-                int iTikcet = (int)total_item.ToInt("ticket");
+                int iTikcet = total_item.ToInt("ticket");
                 double dVPPotin = total_item.ToDouble("vip_point");
                 int baseTicket = -1;
                 JSON base_item = tempJSON.ToJSON("base_item");
                 if (base_item.fields.ContainsKey("ticket"))
-                    baseTicket = (int)base_item.ToInt("ticket");
+                    baseTicket = base_item.ToInt("ticket");
                 // A base amount equal to the total is not a sale, so it becomes -1 like a missing
                 // one.
                 if (baseTicket == iTikcet)
@@ -261,7 +261,7 @@ namespace PKTournament
 
                 // A missing ticket field gives -1, which leaves the shown balance unchanged. The
                 // name holds the new ticket balance, not a price.
-                int iPrice = afterUserData.fields.ContainsKey("ticket") ? (int)afterUserData.ToInt("ticket") : -1;
+                int iPrice = afterUserData.fields.ContainsKey("ticket") ? afterUserData.ToInt("ticket") : -1;
                 if (iPrice != -1)
                 {
                     PKTourCtrl.Instance.UpdateTicketAmount(iPrice);
