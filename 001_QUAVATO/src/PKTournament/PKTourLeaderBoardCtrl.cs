@@ -68,7 +68,7 @@ namespace PKTournament
 				}
 				else
 				{
-					GameObject _Item = (GameObject)GameObject.Instantiate(m_LeaderPlayerPrefab);
+					GameObject _Item = GameObject.Instantiate(m_LeaderPlayerPrefab);
 					// Rows are parented under the grid so Reposition lays them out; scale and
 					// position reset after parenting.
 					_Item.transform.parent = m_Grid.transform;	
