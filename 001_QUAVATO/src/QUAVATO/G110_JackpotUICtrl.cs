@@ -273,7 +273,7 @@ namespace QUAVATO
             // 1/6.
             if (fReturnFrac == 0 && _num > 0)
             {
-                fReturnFrac = fSinglePer * ((float)_num / m_aCollectAmountThreshold[m_aCollectAmountThreshold.Length - 1]);
+                fReturnFrac = fSinglePer * (_num / m_aCollectAmountThreshold[m_aCollectAmountThreshold.Length - 1]);
             }
 
             return fReturnFrac;
