@@ -47,14 +47,14 @@ namespace QUAVATO
             yield return m_WaitSeconds;
             if (!m_IsComeback)//如果spin沒有回來 顯示ErrorMsg
             {
-                ((Component)m_Animator).gameObject.SetActive(true);
+                m_Animator.gameObject.SetActive(true);
             }
         }
 
         //關閉spin請求時間過長的提示
         private void StopErrorMsg()
         {
-            ((Component)m_Animator).gameObject.SetActive(false);
+            m_Animator.gameObject.SetActive(false);
         }
 
         //當收到spin的response
