@@ -176,7 +176,7 @@ namespace QUAVATO
 		public override void ShowSymbolAnim(List<short[]> AnimPosList, WheelblockCtrlExBase WheelBlockCtrl, bool bIsSpecialSymbol)
 		{
 			int count = AnimPosList.Count;
-			bool flag = false;
+			bool anyFramed = false;
 			if (bIsSpecialSymbol)
 			{
 				// A special-symbol show takes over the reels, so the running line flow is halted
@@ -197,12 +197,12 @@ namespace QUAVATO
 					if (AnimPosList[i][j] >= 1)
 					{
 						this.ShowBingoFrame(i, j);
-						flag = true;
+						anyFramed = true;
 					}
 				}
 			}
 			// Darkens the rest only when something was actually framed.
-			if (flag && bIsSpecialSymbol && this.m_SymbolDarkCtrl != null)
+			if (anyFramed && bIsSpecialSymbol && this.m_SymbolDarkCtrl != null)
 			{
 				this.m_SymbolDarkCtrl.DarkAllSymbol();
 				this.m_SymbolDarkCtrl.LightBingoSymbol(AnimPosList);
@@ -362,7 +362,7 @@ namespace QUAVATO
 				}
 				if (SlotGDK.Instance.Event_ShowBingoLine != null && this.m_BingoArgsList[i].LineID != 0)
 				{
-					SlotGDK.Instance.Event_ShowBingoLine((int)this.m_BingoArgsList[i].LineID, (double)this.m_BingoArgsList[i].WinAmount, m_isNowShowOfKind);
+					SlotGDK.Instance.Event_ShowBingoLine(this.m_BingoArgsList[i].LineID, this.m_BingoArgsList[i].WinAmount, m_isNowShowOfKind);
 				}
 				if (this.m_vecBingoLine.Length > 0 && this.m_BingoArgsList[i].LineID != 0)
 				{
@@ -464,17 +464,17 @@ namespace QUAVATO
 		private void ShowBingoFrame(int WheelIndex, int FrameIndex)
 		{
 			// Frames are pooled under the frame root and all returned at once by HideBingoFrame.
-			Transform transform = this.m_BingoFramePool.Spawn(this.m_BingoFramePrefab, this.m_TFFrameRoot);
-			transform.gameObject.SetActive(true);
-			SS_SpriteAnimationCom component = transform.GetComponent<SS_SpriteAnimationCom>();
-			if (component != null)
+			Transform frame = this.m_BingoFramePool.Spawn(this.m_BingoFramePrefab, this.m_TFFrameRoot);
+			frame.gameObject.SetActive(true);
+			SS_SpriteAnimationCom spriteAnim = frame.GetComponent<SS_SpriteAnimationCom>();
+			if (spriteAnim != null)
 			{
-				component.ResetToBeginningAndPlay(false);
+				spriteAnim.ResetToBeginningAndPlay(false);
 			}
 			// Indices are reel and visible row, matching the layout of BingoPosList.
-			Transform transform2 = this.m_WheelBlocksCtrl.GetSymbolTransByVisibleSortedIndex(WheelIndex, FrameIndex);
-			transform.transform.position = transform2.position;
-			transform.transform.localScale = transform2.localScale;
+			Transform symbolTrans = this.m_WheelBlocksCtrl.GetSymbolTransByVisibleSortedIndex(WheelIndex, FrameIndex);
+			frame.transform.position = symbolTrans.position;
+			frame.transform.localScale = symbolTrans.localScale;
 		}
 
 		private void HideBingoFrame()
@@ -502,12 +502,12 @@ namespace QUAVATO
 			{
 				return;
 			}
-			int num = 0;
+			int markedCount = 0;
 			int count = bingoList.Count;
 			this.m_vecBingoLineNumOfKindType = new SS_ResultControllerEx.NumOfKindType[count];
 			for (int i = 0; i < count; i++)
 			{
-				num = 0;
+				markedCount = 0;
 				this.m_vecBingoLineNumOfKindType[i] = SS_ResultControllerEx.NumOfKindType.NONE;
 				SlotGameEx.BingoArgs bingoArgs = bingoList[i];
 				for (int j = 0; j < bingoArgs.BingoPosList.Count; j++)
@@ -516,14 +516,14 @@ namespace QUAVATO
 					{
 						if (bingoArgs.BingoPosList[j][k] > 0)
 						{
-							num++;
+							markedCount++;
 							// Counts marked cells across the whole line: 4 gives four-of-a-kind, 5
 							// or more gives five-of-a-kind, fewer stay NONE.
-							if (num >= 5)
+							if (markedCount >= 5)
 							{
 								this.m_vecBingoLineNumOfKindType[i] = SS_ResultControllerEx.NumOfKindType.FIVE_5_OF_KIND;
 							}
-							else if (num >= 4)
+							else if (markedCount >= 4)
 							{
 								this.m_vecBingoLineNumOfKindType[i] = SS_ResultControllerEx.NumOfKindType.FOUR_4_OF_KIND;
 							}
