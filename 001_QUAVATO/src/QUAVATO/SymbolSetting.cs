@@ -26,8 +26,7 @@ namespace QUAVATO
 		public int CheckSymbolSpriteIndex(int SymbolIndex)
 		{
 			// Returns -1 for an unknown ID; the position in the array is used as the sprite index.
-			int num = Array.FindIndex<SymbolSetting.SymbolSettingItem>(this.m_SymbolIDAry, (SymbolSetting.SymbolSettingItem i) => i.SymbolID == SymbolIndex);
-			return num;
+			return Array.FindIndex<SymbolSetting.SymbolSettingItem>(this.m_SymbolIDAry, (SymbolSetting.SymbolSettingItem i) => i.SymbolID == SymbolIndex);
 		}
 
 		public int CheckSymbolDepth(int SymbolIndex)
@@ -43,20 +42,20 @@ namespace QUAVATO
 
 		public SlotGameEx.SymbolInfomation CreateSymbolInfo(int SymbolID, int SymbolAmount = 0)
 		{
-			int num = Array.FindIndex<SymbolSetting.SymbolSettingItem>(this.m_SymbolIDAry, (SymbolSetting.SymbolSettingItem i) => i.SymbolID == SymbolID);
-			if (num > -1)
+			int spriteIndex = Array.FindIndex<SymbolSetting.SymbolSettingItem>(this.m_SymbolIDAry, (SymbolSetting.SymbolSettingItem i) => i.SymbolID == SymbolID);
+			if (spriteIndex > -1)
 			{
-				SymbolSetting.SymbolSettingItem symbolSettingItem = this.m_SymbolIDAry[num];
+				SymbolSetting.SymbolSettingItem symbolSettingItem = this.m_SymbolIDAry[spriteIndex];
 				if (symbolSettingItem != null)
 				{
-					int num2 = 0;
+					int symbolDepth = 0;
 					// Depth is multiplied by the amount, e.g. 3 symbols at depth 2 give 6; an
 					// amount of 0 gives 0.
 					if (SymbolAmount != 0)
 					{
-						num2 = SymbolAmount * symbolSettingItem.SymbolDepth;
+						symbolDepth = SymbolAmount * symbolSettingItem.SymbolDepth;
 					}
-					return new SlotGameEx.SymbolInfomation(symbolSettingItem.SymbolType, num, SymbolID, num2);
+					return new SlotGameEx.SymbolInfomation(symbolSettingItem.SymbolType, spriteIndex, SymbolID, symbolDepth);
 				}
 			}
 			// Returns null for an unknown ID, so callers must check.
