@@ -227,7 +227,7 @@ namespace QUAVATO
                     {
                         SymbolEx symbol = targetWheel.GetSymbolBySortedIndex(j);
 
-                        SymbolShowItem target = SymbolShowList.Find(obj => obj.SymbolID == symbol.SymbolInfo.SymbolID);
+                        SymbolShowItem target = SymbolShowList.Find(showItem => showItem.SymbolID == symbol.SymbolInfo.SymbolID);
 
                         if (target != null && !string.IsNullOrEmpty(target.BingoAnimationArgs.AnimationKey))
                         {
@@ -301,7 +301,7 @@ namespace QUAVATO
             for (int j = WheelObj.OutOfTopSymbolAmount; j < ErrLimitIndex; j++)
             {
                 SymbolEx symbol = SymbolAry[j];
-                SymbolShowItem target = SymbolShowList.Find(obj => obj.SymbolID == symbol.SymbolInfo.SymbolID);
+                SymbolShowItem target = SymbolShowList.Find(showItem => showItem.SymbolID == symbol.SymbolInfo.SymbolID);
 
                 if (target != null)
                 {
@@ -358,7 +358,7 @@ namespace QUAVATO
             {
                 SymbolEx symbol = SymbolAry[j];
 
-                SymbolShowItem target = SymbolShowList.Find(obj => obj.SymbolID == symbol.SymbolInfo.SymbolID);
+                SymbolShowItem target = SymbolShowList.Find(showItem => showItem.SymbolID == symbol.SymbolInfo.SymbolID);
 
                 if (target != null)
                 {
@@ -651,10 +651,10 @@ namespace QUAVATO
 
             // Parented to the effect panel so the glow draws above the reels; scale is set to one
             // because the pool may keep the scale from an earlier use.
-            Transform obj = m_SpawnPool.Spawn(Prefabs, Position, Quaternion.identity, m_SpecialShowPanel.transform);
-            obj.transform.localScale = Vector3.one;
+            Transform shiny = m_SpawnPool.Spawn(Prefabs, Position, Quaternion.identity, m_SpecialShowPanel.transform);
+            shiny.transform.localScale = Vector3.one;
 
-            UIWidget widget = obj.GetComponent<UIWidget>();
+            UIWidget widget = shiny.GetComponent<UIWidget>();
 
             if (widget != null)
             {
@@ -665,16 +665,16 @@ namespace QUAVATO
             // IsSpawned check covers a DespawnAll that already ran.
             DOVirtual.Float(1.0f, 0.0f, 0.3f, (a) =>
             {
-                TweenAlphaCallBack(obj, a);
+                TweenAlphaCallBack(shiny, a);
             }).SetId(Key).OnComplete(() =>
             {
-                if (m_SpawnPool.IsSpawned(obj))
+                if (m_SpawnPool.IsSpawned(shiny))
                 {
-                    m_SpawnPool.Despawn(obj);
+                    m_SpawnPool.Despawn(shiny);
                 }
             });
 
-            return obj.gameObject;
+            return shiny.gameObject;
         }
 
         #region Show Animation Syste
@@ -687,19 +687,19 @@ namespace QUAVATO
             // pool is looked up by its name.
             GameObject prefab = m_SymbolTempPrefabs == null ? SymbolObj.gameObject : m_SymbolTempPrefabs;
             bool havePool = m_SpawnPool.prefabs.ContainsKey(prefab.name);
-            Transform obj = null;
+            Transform symbolCopy = null;
 
             if (havePool)
             {
-                obj = m_SpawnPool.Spawn(prefab.name, m_SpecialShowPanel.transform);
+                symbolCopy = m_SpawnPool.Spawn(prefab.name, m_SpecialShowPanel.transform);
             }
             else
             {
-                obj = m_SpawnPool.Spawn(prefab, m_SpecialShowPanel.transform);
+                symbolCopy = m_SpawnPool.Spawn(prefab, m_SpecialShowPanel.transform);
             }
 
-            obj.localScale = Vector3.one;
-            UISprite sprite = obj.GetComponent<UISprite>();
+            symbolCopy.localScale = Vector3.one;
+            UISprite sprite = symbolCopy.GetComponent<UISprite>();
 
             UISprite targetSprite = SymbolObj.GetComponent<UISprite>();
             sprite.atlas = targetSprite.atlas;
@@ -708,10 +708,10 @@ namespace QUAVATO
             // the animation starts.
             sprite.MakePixelPerfect();
 
-            obj.position = SymbolObj.transform.position;
+            symbolCopy.position = SymbolObj.transform.position;
 
             sprite.depth = Depth;
-            SymbolEx symbol = obj.GetComponent<SymbolEx>();
+            SymbolEx symbol = symbolCopy.GetComponent<SymbolEx>();
             if (symbol != null)
             {
                 symbol.Init();
@@ -722,10 +722,10 @@ namespace QUAVATO
             // settles.
             if (IsNeedUpdatePosition)
             {
-                StartCoroutine(DoUpdateNewChildPosition(SymbolObj.gameObject, obj.gameObject));
+                StartCoroutine(DoUpdateNewChildPosition(SymbolObj.gameObject, symbolCopy.gameObject));
             }
 
-            return obj.gameObject;
+            return symbolCopy.gameObject;
         }
 
         protected IEnumerator DoUpdateNewChildPosition(GameObject TargetObj, GameObject NewChild)
