@@ -116,9 +116,9 @@ namespace QUAVATO
         private void OnGetWheelResult(int WheelIndex, SlotGameEx.SymbolInfomation[] ResultAry)
         {
             // Only the first result cell is checked for a big symbol.
-            BigSymbolItem BigSymbol = BigSymbolList.Find((BigSymbolItem obj) =>
+            BigSymbolItem BigSymbol = BigSymbolList.Find((BigSymbolItem bigSymbolItem) =>
             {
-                return (obj.SymbolID == ResultAry[0].SymbolID);
+                return (bigSymbolItem.SymbolID == ResultAry[0].SymbolID);
             });
             if (BigSymbol != null)
             {
@@ -163,9 +163,9 @@ namespace QUAVATO
 
         private void OnSymbolChange(int WheelIndex, int SymbolIndex, SymbolEx SymbolObj)
         {
-            BigSymbolItem BigSymbol = BigSymbolList.Find((BigSymbolItem obj) =>
+            BigSymbolItem BigSymbol = BigSymbolList.Find((BigSymbolItem bigSymbolItem) =>
             {
-                return (obj.SymbolID == SymbolObj.SymbolInfo.SymbolID);
+                return (bigSymbolItem.SymbolID == SymbolObj.SymbolInfo.SymbolID);
             });
             //要放大Symbol
             if (BigSymbol != null)
