@@ -38,8 +38,8 @@ namespace QUAVATO
         /// </summary>
         public SymbolSettingInfo CreateSymbolInfoByID(int _id)
         {
-            SymbolSettingInfo tmpInfo = System.Array.Find(m_ItemAry, (obj) => {
-                return obj.SymbolID == _id;
+            SymbolSettingInfo tmpInfo = System.Array.Find(m_ItemAry, (info) => {
+                return info.SymbolID == _id;
             });
 
             SymbolSettingInfo returnInfo = null;
