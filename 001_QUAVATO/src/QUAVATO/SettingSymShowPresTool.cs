@@ -15,13 +15,13 @@ namespace QUAVATO
 
         public void ReplaceCtrl()
         {
-            UIPanel obj = OriginSymShowPresCtrl.GetType().GetField("m_OffClippingSymbolPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OriginSymShowPresCtrl) as UIPanel;
+            UIPanel panel = OriginSymShowPresCtrl.GetType().GetField("m_OffClippingSymbolPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OriginSymShowPresCtrl) as UIPanel;
             FieldInfo fInfo = OverrideSymShowPresCtrl.GetType().GetField("m_OffClippingSymbolPanel", BindingFlags.NonPublic | BindingFlags.Instance);
-            fInfo.SetValue(OverrideSymShowPresCtrl, obj);
+            fInfo.SetValue(OverrideSymShowPresCtrl, panel);
 
-            obj = OriginSymShowPresCtrl.GetType().GetField("m_AnimaPrefabPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OriginSymShowPresCtrl) as UIPanel;
+            panel = OriginSymShowPresCtrl.GetType().GetField("m_AnimaPrefabPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OriginSymShowPresCtrl) as UIPanel;
             fInfo = OverrideSymShowPresCtrl.GetType().GetField("m_AnimaPrefabPanel", BindingFlags.NonPublic | BindingFlags.Instance);
-            fInfo.SetValue(OverrideSymShowPresCtrl, obj);
+            fInfo.SetValue(OverrideSymShowPresCtrl, panel);
 
             WheelBlockControllerEx wheelCtrl = OriginSymShowPresCtrl.GetType().GetField("m_WheelBlockControllerEx", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OriginSymShowPresCtrl) as WheelBlockControllerEx;
             fInfo = OverrideSymShowPresCtrl.GetType().GetField("m_WheelBlockControllerEx", BindingFlags.NonPublic | BindingFlags.Instance);
