@@ -211,13 +211,13 @@ namespace QUAVATO
                     {
                         DOTween.Kill(c_TraceTweenKey);
                     }
-                    GameObject obj = CheckFeatureObj(SymbolAry[i].m_SymbolInfo.SymbolID);
-                    obj.transform.position = SymbolAry[i].transform.position;
+                    GameObject featureObj = CheckFeatureObj(SymbolAry[i].m_SymbolInfo.SymbolID);
+                    featureObj.transform.position = SymbolAry[i].transform.position;
                     if (m_HideCoroutine != null)
                     {
                         StopCoroutine(m_HideCoroutine);
                     }
-                    m_HideCoroutine = StartCoroutine(DoWaitForStoppedAndHide(obj));
+                    m_HideCoroutine = StartCoroutine(DoWaitForStoppedAndHide(featureObj));
 
                     break;
                 }
