@@ -463,8 +463,8 @@ namespace QUAVATO
                 Vector3 delta = m_TotalWinNumberAnime.transform.position - from;
                 // One moving text per win, by order, so m_MoveWinNumAry needs at least as many
                 // entries as winning items.
-                var obj = m_MoveWinNumAry[i].transform;
-                obj.position = from;
+                var winNumTrans = m_MoveWinNumAry[i].transform;
+                winNumTrans.position = from;
                 m_MoveWinNumAry[i].text = m_aItemWinAry[index];
                 m_MoveWinNumAry[i].gameObject.SetActive(true);
                 Action end = null;
@@ -474,7 +474,7 @@ namespace QUAVATO
                     SlotAudioManager.Instance.PlayOnce("bonus_multimove");
                     end = delegate {
                         SlotAudioManager.Instance.PlayOnce("bonus_multiresult");
-                        obj.gameObject.SetActive(false);
+                        winNumTrans.gameObject.SetActive(false);
                         m_TotalWinNumEffect.Play();
                         m_TotalWinNumberAnime.SetTargetNumberAnimationEx(m_CurrentData.BonusWin, numCountTime);
                     };
@@ -483,11 +483,11 @@ namespace QUAVATO
                 {
                     end = delegate {
                         SlotAudioManager.Instance.PlayOnce("bonus_multiresult");
-                        obj.gameObject.SetActive(false);
+                        winNumTrans.gameObject.SetActive(false);
                         m_TotalWinNumEffect.Play();
                     };
                 }
-                FlyObj(obj, m_fFlyTime, from, delta, end);
+                FlyObj(winNumTrans, m_fFlyTime, from, delta, end);
                 yield return new WaitForSeconds(m_fFlyWinInterval);
             }
             // Waits for the last flight to land plus the display delay before the end board.
