@@ -112,8 +112,8 @@ namespace QUAVATO
                 // s.
                 float playTime = animatorInfo.normalizedTime - (float)Math.Truncate(animatorInfo.normalizedTime);//自动取余
                 //乘以动画总秒数得到动画当前播放的秒数
-                float info = currClipInfo[0].clip.length * playTime;
-                return  info;
+                float playSeconds = currClipInfo[0].clip.length * playTime;
+                return  playSeconds;
             }
             if (m_SpineObj != null)
             {
