@@ -88,7 +88,7 @@ namespace QUAVATO
             m_StatusQueue = new Queue<GameStatus>();
             // The queue starts at index 2, skipping Wait and StartGame, so a normal round cycles
             // Standby through PlatformTime and never re-enters the two start states.
-            for (int i = 2; i < (int)GameStatus.StatusAmount; i++)
+            for (int i = (int)GameStatus.Standby; i < (int)GameStatus.StatusAmount; i++)
             {
                 m_StatusQueue.Enqueue((GameStatus)i);
             }
@@ -285,7 +285,7 @@ namespace QUAVATO
             // 2) starts the next round.
             if (m_StatusQueue.Count == 0)
             {
-                for (int i = 2; i < (int)GameStatus.StatusAmount; i++)
+                for (int i = (int)GameStatus.Standby; i < (int)GameStatus.StatusAmount; i++)
                 {
                     m_StatusQueue.Enqueue((GameStatus)i);
                 }
