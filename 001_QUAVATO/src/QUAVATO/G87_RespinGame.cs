@@ -155,7 +155,7 @@ namespace QUAVATO
                 //1.5秒後完成
                 DOVirtual.DelayedCall(1.5f, FinishSG).SetId(c_DelayProcessTweenKey);
             }
-            else if ((int)m_WinType <= 4)
+            else if ((int)m_WinType <= (int)WinType.BigWin)
             {
                 //1秒後完成
                 DOVirtual.DelayedCall(1f, FinishSG).SetId(c_DelayProcessTweenKey);
