@@ -417,7 +417,7 @@ namespace QUAVATO
 			}
 			// Win types of 4 and above end through the skip path, stopping all effects and ending
 			// the frame after a short delay.
-			if ((int)this.m_AwardData.m_WinType >= 4)
+			if ((int)this.m_AwardData.m_WinType >= (int)SlotGameEx.WinType.BigWin)
 			{
 				// Cleared so no further loop pass begins.
 				this.m_isSingleLoopFlag = false;
