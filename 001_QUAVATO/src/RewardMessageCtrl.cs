@@ -72,8 +72,8 @@ public class RewardMessageCtrl
 		}
 		else if (m_LevelUpData != null && m_UserStatusForLevelUp != null)
 		{
-			JSON jSON = new JSON();
-			jSON["game_level_info"] = m_LevelUpData;
+			JSON levelUpJS = new JSON();
+			levelUpJS["game_level_info"] = m_LevelUpData;
 			// Level, experience bounds and max bet are applied to UserData before the pop-up so
 			// the top bar shows the new level right away.
 			UserData.Instance.m_iLv = m_UserStatusForLevelUp.ToInt("game_level");
@@ -85,7 +85,7 @@ public class RewardMessageCtrl
 			TopBarMainRoot.Instance.UpdateExpBarExp(UserData.Instance.m_dExpMin, UserData.Instance.m_dExpMin, UserData.Instance.m_dExpNum, UserData.Instance.m_dExpMax);
 			// ShowAwardFinish runs when this pop-up closes, which clears the level-up data and
 			// reloads the Login scene.
-			PopUpMessageCtrl.ShowMachineEffectPopUpMessage(PopUpMessageCtrl.MachineEffectMessageType.LEVEL_UP_MESSAGE, jSON, _bIsLock: true, _bIsDarkCover: true, ShowAwardFinish);
+			PopUpMessageCtrl.ShowMachineEffectPopUpMessage(PopUpMessageCtrl.MachineEffectMessageType.LEVEL_UP_MESSAGE, levelUpJS, _bIsLock: true, _bIsDarkCover: true, ShowAwardFinish);
 		}
 		else
 		{
@@ -173,8 +173,8 @@ public class RewardMessageCtrl
 
 	public void SeneGetTsContestResult(ArkClient.ArkCallback _CallBackFunc)
 	{
-		JSON jSON = new JSON();
-		m_NetCnct.SendCmd(CMD.GET_TS_CONTEST_RESULT, jSON, _CallBackFunc);
+		JSON requestJS = new JSON();
+		m_NetCnct.SendCmd(CMD.GET_TS_CONTEST_RESULT, requestJS, _CallBackFunc);
 	}
 
 	/// <summary>
@@ -183,23 +183,23 @@ public class RewardMessageCtrl
 	/// </summary>
 	public void SeneGetPromoInfo()
 	{
-		JSON jSON = new JSON();
+		JSON requestJS = new JSON();
 		List<Dictionary<string, string>> pushData = GetPushData();
 		if (pushData != null && pushData.Count > 0)
 		{
-			jSON["push_info"] = pushData;
+			requestJS["push_info"] = pushData;
 		}
 		string qCode = DeviceInfo.GetQCode();
 		if (!string.IsNullOrEmpty(qCode))
 		{
-			jSON["gift_code"] = qCode;
+			requestJS["gift_code"] = qCode;
 		}
 		else if (!string.IsNullOrEmpty(ArgsCtrl.Instance.m_strDeepLinkGiftCode))
 		{
-			jSON["gift_code"] = ArgsCtrl.Instance.m_strDeepLinkGiftCode;
+			requestJS["gift_code"] = ArgsCtrl.Instance.m_strDeepLinkGiftCode;
 		}
-		jSON["lang"] = LanguageCtrl.Instance.GetDeviceLangCodeForServer();
-		m_NetCnct.SendCmd(CMD.GET_ALL_REWARD, jSON, SeneGetAllRewardCallback);
+		requestJS["lang"] = LanguageCtrl.Instance.GetDeviceLangCodeForServer();
+		m_NetCnct.SendCmd(CMD.GET_ALL_REWARD, requestJS, SeneGetAllRewardCallback);
 		// Push data is cleared right after the request is sent, without waiting for the reply, so
 		// a failed request does not resend it.
 		DeviceInfo.CleanPushData();
@@ -219,26 +219,26 @@ public class RewardMessageCtrl
 		}
 		try
 		{
-			List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
+			List<Dictionary<string, string>> pushInfoList = new List<Dictionary<string, string>>();
 			for (int i = 0; i < pushData.Length; i++)
 			{
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
-				string[] array = pushData[i].Split(',');
-				if (array.Length > 1)
+				Dictionary<string, string> pushInfo = new Dictionary<string, string>();
+				string[] idParts = pushData[i].Split(',');
+				if (idParts.Length > 1)
 				{
-					dictionary["msg_id"] = array[0];
-					dictionary["reward_id"] = array[1];
+					pushInfo["msg_id"] = idParts[0];
+					pushInfo["reward_id"] = idParts[1];
 				}
-				else if (array.Length > 0 && !string.IsNullOrEmpty(array[0]))
+				else if (idParts.Length > 0 && !string.IsNullOrEmpty(idParts[0]))
 				{
-					dictionary["msg_id"] = array[0];
+					pushInfo["msg_id"] = idParts[0];
 				}
-				if (dictionary.Count > 0)
+				if (pushInfo.Count > 0)
 				{
-					list.Add(dictionary);
+					pushInfoList.Add(pushInfo);
 				}
 			}
-			return list;
+			return pushInfoList;
 		}
 		catch (Exception ex)
 		{
@@ -254,65 +254,65 @@ public class RewardMessageCtrl
 	/// </summary>
 	public void SeneGetAllRewardCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
 	{
-		if (status != 0)
+		if (status != ArkClient.ResultStatus.SUCCESS)
 		{
 			ArkDebug.LogError("SeneGetAllRewardCallback callback: sArkType=" + sArkType + " arkStatus=" + status.ToString() + " error=" + www.error);
 			return;
 		}
 		try
 		{
-			JSON[] array = cmdData.ToArray<JSON>("data");
-			for (int i = 0; i < array.Length; i++)
+			JSON[] rewardArray = cmdData.ToArray<JSON>("data");
+			for (int i = 0; i < rewardArray.Length; i++)
 			{
-				JSON jSON = array[i];
-				if (jSON == null)
+				JSON rewardJS = rewardArray[i];
+				if (rewardJS == null)
 				{
 					continue;
 				}
 				RewardInfoData rewardInfoData = new RewardInfoData();
 				// A view_type that matches no enum name leaves the type as DEFAULT, which is
 				// queued and later skipped when shown.
-				string text = Convert.ToString(jSON["view_type"]);
+				string viewType = Convert.ToString(rewardJS["view_type"]);
 				string[] names = Enum.GetNames(typeof(RewardInfoData.RewardType));
 				for (int j = 0; j < names.Length; j++)
 				{
-					if (text == names[j])
+					if (viewType == names[j])
 					{
 						// Casts the name index to the enum, relying on values matching declaration
 						// order.
 						rewardInfoData.m_AwardType = (RewardInfoData.RewardType)j;
 					}
 				}
-				JSON jSON2 = (JSON)jSON["data"];
+				JSON rewardDataJS = (JSON)rewardJS["data"];
 				switch (rewardInfoData.m_AwardType)
 				{
 				case RewardInfoData.RewardType.NORMAL_REWARD:
-					rewardInfoData = ResolveNormalReward(rewardInfoData, jSON2);
+					rewardInfoData = ResolveNormalReward(rewardInfoData, rewardDataJS);
 					break;
 				case RewardInfoData.RewardType.SPECIAL_REWARD:
-					rewardInfoData = ResolveNormalReward(rewardInfoData, jSON2);
+					rewardInfoData = ResolveNormalReward(rewardInfoData, rewardDataJS);
 					break;
 				case RewardInfoData.RewardType.RANK_REWARD_SINGLE_WIN:
 				case RewardInfoData.RewardType.RANK_REWARD_TOTAL_WIN:
 				case RewardInfoData.RewardType.SPECIAL_RANK_REWARD:
-					rewardInfoData = ResolveRankReward(rewardInfoData, jSON2);
+					rewardInfoData = ResolveRankReward(rewardInfoData, rewardDataJS);
 					break;
 				case RewardInfoData.RewardType.GROUP_COMPETITION_REWARD:
-					rewardInfoData = ResolveGroupCompetitionReward(rewardInfoData, jSON2);
+					rewardInfoData = ResolveGroupCompetitionReward(rewardInfoData, rewardDataJS);
 					break;
 				case RewardInfoData.RewardType.TIGERSHARK_RANK_REWARD:
-					rewardInfoData = ResolveOceanKingRankReward(rewardInfoData, jSON2);
+					rewardInfoData = ResolveOceanKingRankReward(rewardInfoData, rewardDataJS);
 					break;
 				case RewardInfoData.RewardType.RANK_REWARD_LEAGUE:
-					rewardInfoData = ResolveLeaguePointReward(rewardInfoData, jSON2);
+					rewardInfoData = ResolveLeaguePointReward(rewardInfoData, rewardDataJS);
 					break;
 				case RewardInfoData.RewardType.PIGGY_BANK_REWARD:
-					rewardInfoData = ResolvePiggyBankReward(rewardInfoData, jSON2);
+					rewardInfoData = ResolvePiggyBankReward(rewardInfoData, rewardDataJS);
 					break;
 				}
 				// Entries whose type has no parser here are still queued with only the type set.
 				m_AwardList.Add(rewardInfoData);
-				HUDCtrl.Instance.ResolveAcievementDataDirect(jSON);
+				HUDCtrl.Instance.ResolveAcievementDataDirect(rewardJS);
 			}
 		}
 		catch (Exception ex)
@@ -332,8 +332,8 @@ public class RewardMessageCtrl
 
 	public void SendGetGroupCompetitionResult()
 	{
-		JSON jSON = new JSON();
-		m_NetCnct.SendCmd(CMD.GET_GROUP_COMPETITION_RESULT, jSON, SendGetGroupCompetitionResultCallback);
+		JSON requestJS = new JSON();
+		m_NetCnct.SendCmd(CMD.GET_GROUP_COMPETITION_RESULT, requestJS, SendGetGroupCompetitionResultCallback);
 	}
 
 	/// <summary>
@@ -342,23 +342,23 @@ public class RewardMessageCtrl
 	/// </summary>
 	public void SendGetGroupCompetitionResultCallback(string sArkType, ArkClient.ResultStatus status, JSON cmdData, string sSN, ArkConnModule www, JSON extraLocalData)
 	{
-		if (status != 0)
+		if (status != ArkClient.ResultStatus.SUCCESS)
 		{
 			ArkDebug.LogError("SendGetGroupCompetitionResultCallback callback: sArkType=" + sArkType + " arkStatus=" + status.ToString() + " error=" + www.error);
 			return;
 		}
 		try
 		{
-			JSON[] array = cmdData.ToArray<JSON>("data");
-			if (array == null || array.Length <= 0)
+			JSON[] resultArray = cmdData.ToArray<JSON>("data");
+			if (resultArray == null || resultArray.Length <= 0)
 			{
 				return;
 			}
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < resultArray.Length; i++)
 			{
 				RewardInfoData rewardInfoData = new RewardInfoData();
 				rewardInfoData.m_AwardType = RewardInfoData.RewardType.GROUP_COMPETITION_REWARD;
-				rewardInfoData = ResolveGroupCompetitionReward(rewardInfoData, array[i]);
+				rewardInfoData = ResolveGroupCompetitionReward(rewardInfoData, resultArray[i]);
 				m_AwardList.Add(rewardInfoData);
 			}
 		}
@@ -381,55 +381,55 @@ public class RewardMessageCtrl
 		_Data.m_sText = _DataJS.ToString("msg");
 		_Data.m_sBtnText = _DataJS.ToString("btn");
 		_Data.m_sTitle = _DataJS.ToString("title");
-		JSON jSON = _DataJS.ToJSON("reward");
-		if (jSON.ToDouble("coin") != 0.0)
+		JSON rewardJS = _DataJS.ToJSON("reward");
+		if (rewardJS.ToDouble("coin") != 0.0)
 		{
-			RewardPackage rewardPackage = new RewardPackage();
-			rewardPackage.m_type = RewardPackage.RewardType.COIN;
-			rewardPackage.m_dRewardAmount = jSON.ToDouble("coin");
-			_Data.m_RewardPackageList.Add(rewardPackage);
+			RewardPackage coinPackage = new RewardPackage();
+			coinPackage.m_type = RewardPackage.RewardType.COIN;
+			coinPackage.m_dRewardAmount = rewardJS.ToDouble("coin");
+			_Data.m_RewardPackageList.Add(coinPackage);
 		}
-		if (jSON.ToDouble("gem") != 0.0)
+		if (rewardJS.ToDouble("gem") != 0.0)
 		{
-			RewardPackage rewardPackage2 = new RewardPackage();
-			rewardPackage2.m_type = RewardPackage.RewardType.GEM;
-			rewardPackage2.m_dRewardAmount = jSON.ToDouble("gem");
-			_Data.m_RewardPackageList.Add(rewardPackage2);
+			RewardPackage gemPackage = new RewardPackage();
+			gemPackage.m_type = RewardPackage.RewardType.GEM;
+			gemPackage.m_dRewardAmount = rewardJS.ToDouble("gem");
+			_Data.m_RewardPackageList.Add(gemPackage);
 		}
-		if (jSON.ToDouble("ticket") != 0.0)
+		if (rewardJS.ToDouble("ticket") != 0.0)
 		{
-			RewardPackage rewardPackage3 = new RewardPackage();
-			rewardPackage3.m_type = RewardPackage.RewardType.TICKET;
-			rewardPackage3.m_dRewardAmount = jSON.ToDouble("ticket");
-			_Data.m_RewardPackageList.Add(rewardPackage3);
+			RewardPackage ticketPackage = new RewardPackage();
+			ticketPackage.m_type = RewardPackage.RewardType.TICKET;
+			ticketPackage.m_dRewardAmount = rewardJS.ToDouble("ticket");
+			_Data.m_RewardPackageList.Add(ticketPackage);
 		}
-		if (jSON.ToDouble("vip_point") != 0.0)
+		if (rewardJS.ToDouble("vip_point") != 0.0)
 		{
-			RewardPackage rewardPackage4 = new RewardPackage();
-			rewardPackage4.m_type = RewardPackage.RewardType.VP;
-			rewardPackage4.m_dRewardAmount = jSON.ToDouble("vip_point");
-			_Data.m_RewardPackageList.Add(rewardPackage4);
+			RewardPackage vipPointPackage = new RewardPackage();
+			vipPointPackage.m_type = RewardPackage.RewardType.VP;
+			vipPointPackage.m_dRewardAmount = rewardJS.ToDouble("vip_point");
+			_Data.m_RewardPackageList.Add(vipPointPackage);
 		}
 		// Level-up data is held on the controller rather than the entry, so a later level-up in
 		// the same batch replaces an earlier one; it is shown only once the whole queue is empty.
 		if (_DataJS.ToBoolean("game_level_up"))
 		{
-			JSON jSON2 = _DataJS.ToJSON("game_level_info");
-			JSON jSON3 = _DataJS.ToJSON("user_status");
-			m_LevelUpData = jSON2;
-			m_UserStatusForLevelUp = jSON3;
+			JSON levelInfoJS = _DataJS.ToJSON("game_level_info");
+			JSON userStatusJS = _DataJS.ToJSON("user_status");
+			m_LevelUpData = levelInfoJS;
+			m_UserStatusForLevelUp = userStatusJS;
 		}
 		if (_DataJS.fields.ContainsKey("bag_item"))
 		{
-			JSON[] array = _DataJS.ToArray<JSON>("bag_item");
-			if (array != null)
+			JSON[] bagItems = _DataJS.ToArray<JSON>("bag_item");
+			if (bagItems != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < bagItems.Length; i++)
 				{
-					RewardPackage rewardPackage5 = new RewardPackage();
-					rewardPackage5.m_type = RewardPackage.RewardType.ITEMS;
-					rewardPackage5.m_ItemData = new ItemInfo(array[i].ToString("name"), new ItemInfoDynamic(array[i]));
-					_Data.m_RewardPackageList.Add(rewardPackage5);
+					RewardPackage itemPackage = new RewardPackage();
+					itemPackage.m_type = RewardPackage.RewardType.ITEMS;
+					itemPackage.m_ItemData = new ItemInfo(bagItems[i].ToString("name"), new ItemInfoDynamic(bagItems[i]));
+					_Data.m_RewardPackageList.Add(itemPackage);
 				}
 			}
 		}
@@ -445,44 +445,43 @@ public class RewardMessageCtrl
 	{
 		_Data.m_sRankName = Convert.ToString(_DataJS["rank_name"]);
 		_Data.m_iRank = Convert.ToInt32(_DataJS["rank"]);
-		RewardPackage rewardPackage = new RewardPackage();
-		rewardPackage.m_type = RewardPackage.RewardType.COIN;
-		rewardPackage.m_dRewardAmount = Convert.ToDouble(_DataJS["reward"]);
-		_Data.m_RewardPackageList.Add(rewardPackage);
-		JSON[] array = _DataJS.ToArray<JSON>("leader");
+		RewardPackage coinPackage = new RewardPackage();
+		coinPackage.m_type = RewardPackage.RewardType.COIN;
+		coinPackage.m_dRewardAmount = Convert.ToDouble(_DataJS["reward"]);
+		_Data.m_RewardPackageList.Add(coinPackage);
+		JSON[] leaders = _DataJS.ToArray<JSON>("leader");
 		_Data.m_AwardLeaderDataList = new List<RewardLeaderBlock>();
-		JSON[] array2 = array;
-		foreach (JSON jSON in array2)
+		foreach (JSON leaderJS in leaders)
 		{
 			RewardLeaderBlock rewardLeaderBlock = new RewardLeaderBlock();
-			rewardLeaderBlock.m_iReward = Convert.ToInt32(jSON["reward"]);
-			rewardLeaderBlock.m_sFriendCode = Convert.ToString(jSON["user_id"]);
-			rewardLeaderBlock.m_sName = Convert.ToString(jSON["nickname"]);
-			rewardLeaderBlock.m_iRank = Convert.ToInt32(jSON["rank"]);
-			JSON jSON2 = jSON.ToJSON("third_party_info");
-			string text = jSON2.ToString("type");
-			rewardLeaderBlock.m_sThirdPartyID = Convert.ToString(jSON2["id"]);
+			rewardLeaderBlock.m_iReward = Convert.ToInt32(leaderJS["reward"]);
+			rewardLeaderBlock.m_sFriendCode = Convert.ToString(leaderJS["user_id"]);
+			rewardLeaderBlock.m_sName = Convert.ToString(leaderJS["nickname"]);
+			rewardLeaderBlock.m_iRank = Convert.ToInt32(leaderJS["rank"]);
+			JSON thirdPartyJS = leaderJS.ToJSON("third_party_info");
+			string loginType = thirdPartyJS.ToString("type");
+			rewardLeaderBlock.m_sThirdPartyID = Convert.ToString(thirdPartyJS["id"]);
 			// Unknown login types fall back to GUEST. Twitter and WeChat fill m_sPicUrl, while QQ
 			// fills m_sThirdPartyPicUrl.
-			switch (text)
+			switch (loginType)
 			{
 			case "facebook":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.FACEBOOK;
 				break;
 			case "twitter":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.TWITTER;
-				rewardLeaderBlock.m_sPicUrl = jSON2.ToString("pic_url");
+				rewardLeaderBlock.m_sPicUrl = thirdPartyJS.ToString("pic_url");
 				break;
 			case "guest":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.GUEST;
 				break;
 			case "qq":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.QQ;
-				rewardLeaderBlock.m_sThirdPartyPicUrl = Convert.ToString(jSON2["pic_url"]);
+				rewardLeaderBlock.m_sThirdPartyPicUrl = Convert.ToString(thirdPartyJS["pic_url"]);
 				break;
 			case "wechat":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.WECHAT;
-				rewardLeaderBlock.m_sPicUrl = jSON2.ToString("pic_url");
+				rewardLeaderBlock.m_sPicUrl = thirdPartyJS.ToString("pic_url");
 				break;
 			case "dalverex":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.DALVEREX;
@@ -505,46 +504,46 @@ public class RewardMessageCtrl
 		_RewardInfoData.m_sText = dataJS.ToString("msg");
 		_RewardInfoData.m_sBtnText = dataJS.ToString("btn");
 		_RewardInfoData.m_sTitle = dataJS.ToString("title");
-		JSON jSON = dataJS.ToJSON("reward");
-		if (jSON.ToDouble("coin") != 0.0)
+		JSON rewardJS = dataJS.ToJSON("reward");
+		if (rewardJS.ToDouble("coin") != 0.0)
 		{
-			RewardPackage rewardPackage = new RewardPackage();
-			rewardPackage.m_type = RewardPackage.RewardType.COIN;
-			rewardPackage.m_dRewardAmount = jSON.ToDouble("coin");
-			_RewardInfoData.m_RewardPackageList.Add(rewardPackage);
+			RewardPackage coinPackage = new RewardPackage();
+			coinPackage.m_type = RewardPackage.RewardType.COIN;
+			coinPackage.m_dRewardAmount = rewardJS.ToDouble("coin");
+			_RewardInfoData.m_RewardPackageList.Add(coinPackage);
 		}
-		if (jSON.ToDouble("gem") != 0.0)
+		if (rewardJS.ToDouble("gem") != 0.0)
 		{
-			RewardPackage rewardPackage2 = new RewardPackage();
-			rewardPackage2.m_type = RewardPackage.RewardType.GEM;
-			rewardPackage2.m_dRewardAmount = jSON.ToDouble("gem");
-			_RewardInfoData.m_RewardPackageList.Add(rewardPackage2);
+			RewardPackage gemPackage = new RewardPackage();
+			gemPackage.m_type = RewardPackage.RewardType.GEM;
+			gemPackage.m_dRewardAmount = rewardJS.ToDouble("gem");
+			_RewardInfoData.m_RewardPackageList.Add(gemPackage);
 		}
-		if (jSON.ToDouble("ticket") != 0.0)
+		if (rewardJS.ToDouble("ticket") != 0.0)
 		{
-			RewardPackage rewardPackage3 = new RewardPackage();
-			rewardPackage3.m_type = RewardPackage.RewardType.TICKET;
-			rewardPackage3.m_dRewardAmount = jSON.ToDouble("ticket");
-			_RewardInfoData.m_RewardPackageList.Add(rewardPackage3);
+			RewardPackage ticketPackage = new RewardPackage();
+			ticketPackage.m_type = RewardPackage.RewardType.TICKET;
+			ticketPackage.m_dRewardAmount = rewardJS.ToDouble("ticket");
+			_RewardInfoData.m_RewardPackageList.Add(ticketPackage);
 		}
-		if (jSON.ToDouble("vip_point") != 0.0)
+		if (rewardJS.ToDouble("vip_point") != 0.0)
 		{
-			RewardPackage rewardPackage4 = new RewardPackage();
-			rewardPackage4.m_type = RewardPackage.RewardType.VP;
-			rewardPackage4.m_dRewardAmount = jSON.ToDouble("vip_point");
-			_RewardInfoData.m_RewardPackageList.Add(rewardPackage4);
+			RewardPackage vipPointPackage = new RewardPackage();
+			vipPointPackage.m_type = RewardPackage.RewardType.VP;
+			vipPointPackage.m_dRewardAmount = rewardJS.ToDouble("vip_point");
+			_RewardInfoData.m_RewardPackageList.Add(vipPointPackage);
 		}
 		if (dataJS.fields.ContainsKey("bag_item"))
 		{
-			JSON[] array = dataJS.ToArray<JSON>("bag_item");
-			if (array != null)
+			JSON[] bagItems = dataJS.ToArray<JSON>("bag_item");
+			if (bagItems != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < bagItems.Length; i++)
 				{
-					RewardPackage rewardPackage5 = new RewardPackage();
-					rewardPackage5.m_type = RewardPackage.RewardType.ITEMS;
-					rewardPackage5.m_ItemData = new ItemInfo(array[i].ToString("name"), new ItemInfoDynamic(array[i]));
-					_RewardInfoData.m_RewardPackageList.Add(rewardPackage5);
+					RewardPackage itemPackage = new RewardPackage();
+					itemPackage.m_type = RewardPackage.RewardType.ITEMS;
+					itemPackage.m_ItemData = new ItemInfo(bagItems[i].ToString("name"), new ItemInfoDynamic(bagItems[i]));
+					_RewardInfoData.m_RewardPackageList.Add(itemPackage);
 				}
 			}
 		}
@@ -560,60 +559,59 @@ public class RewardMessageCtrl
 		_Data.m_sTitle = _DataJS.ToString("title");
 		_Data.m_sText = _DataJS.ToString("msg");
 		_Data.m_sBtnText = _DataJS.ToString("btn");
-		RewardPackage rewardPackage = new RewardPackage();
-		rewardPackage.m_type = RewardPackage.RewardType.COIN;
-		rewardPackage.m_dRewardAmount = Convert.ToDouble(_DataJS.ToJSON("reward").ToDouble("coin"));
-		_Data.m_RewardPackageList.Add(rewardPackage);
+		RewardPackage coinPackage = new RewardPackage();
+		coinPackage.m_type = RewardPackage.RewardType.COIN;
+		coinPackage.m_dRewardAmount = Convert.ToDouble(_DataJS.ToJSON("reward").ToDouble("coin"));
+		_Data.m_RewardPackageList.Add(coinPackage);
 		if (_DataJS.fields.ContainsKey("reward"))
 		{
-			JSON jSON = _DataJS.ToJSON("reward");
-			if (jSON.fields.ContainsKey("bag_item"))
+			JSON rewardJS = _DataJS.ToJSON("reward");
+			if (rewardJS.fields.ContainsKey("bag_item"))
 			{
-				JSON[] array = jSON.ToArray<JSON>("bag_item");
-				if (array != null && array.Length > 0)
+				JSON[] bagItems = rewardJS.ToArray<JSON>("bag_item");
+				if (bagItems != null && bagItems.Length > 0)
 				{
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < bagItems.Length; i++)
 					{
-						RewardPackage rewardPackage2 = new RewardPackage();
-						rewardPackage2.m_type = RewardPackage.RewardType.ITEMS;
+						RewardPackage itemPackage = new RewardPackage();
+						itemPackage.m_type = RewardPackage.RewardType.ITEMS;
 						// Item names here are read from "named", not "name" as in the other
 						// parsers.
-						rewardPackage2.m_ItemData = new ItemInfo(array[i].ToString("named"), new ItemInfoDynamic(array[i]));
-						_Data.m_RewardPackageList.Add(rewardPackage2);
+						itemPackage.m_ItemData = new ItemInfo(bagItems[i].ToString("named"), new ItemInfoDynamic(bagItems[i]));
+						_Data.m_RewardPackageList.Add(itemPackage);
 					}
 				}
 			}
 		}
-		JSON[] array2 = _DataJS.ToArray<JSON>("leader");
+		JSON[] leaders = _DataJS.ToArray<JSON>("leader");
 		_Data.m_AwardLeaderDataList = new List<RewardLeaderBlock>();
-		JSON[] array3 = array2;
-		foreach (JSON jSON2 in array3)
+		foreach (JSON leaderJS in leaders)
 		{
 			RewardLeaderBlock rewardLeaderBlock = new RewardLeaderBlock();
-			rewardLeaderBlock.m_sFriendCode = jSON2.ToString("user_id");
-			rewardLeaderBlock.m_sName = jSON2.ToString("nickname");
-			JSON jSON3 = jSON2.ToJSON("third_party_info");
-			string text = jSON3.ToString("type");
-			rewardLeaderBlock.m_sThirdPartyID = jSON3.ToString("id");
-			switch (text)
+			rewardLeaderBlock.m_sFriendCode = leaderJS.ToString("user_id");
+			rewardLeaderBlock.m_sName = leaderJS.ToString("nickname");
+			JSON thirdPartyJS = leaderJS.ToJSON("third_party_info");
+			string loginType = thirdPartyJS.ToString("type");
+			rewardLeaderBlock.m_sThirdPartyID = thirdPartyJS.ToString("id");
+			switch (loginType)
 			{
 			case "facebook":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.FACEBOOK;
 				break;
 			case "twitter":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.TWITTER;
-				rewardLeaderBlock.m_sPicUrl = jSON3.ToString("pic_url");
+				rewardLeaderBlock.m_sPicUrl = thirdPartyJS.ToString("pic_url");
 				break;
 			case "guest":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.GUEST;
 				break;
 			case "qq":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.QQ;
-				rewardLeaderBlock.m_sThirdPartyPicUrl = jSON3.ToString("pic_url");
+				rewardLeaderBlock.m_sThirdPartyPicUrl = thirdPartyJS.ToString("pic_url");
 				break;
 			case "wechat":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.WECHAT;
-				rewardLeaderBlock.m_sPicUrl = jSON3.ToString("pic_url");
+				rewardLeaderBlock.m_sPicUrl = thirdPartyJS.ToString("pic_url");
 				break;
 			case "dalverex":
 				rewardLeaderBlock.m_ThirdPartyType = ThirdPartyType.DALVEREX;
@@ -646,12 +644,12 @@ public class RewardMessageCtrl
 	/// </summary>
 	public void PopupCoinRewardMessage(double _dCoin, string _sTitle = "", string _sContent = "", Action CB = null)
 	{
-		JSON jSON = new JSON();
-		jSON["type"] = "coin";
-		jSON["value"] = _dCoin;
+		JSON coinRewardJS = new JSON();
+		coinRewardJS["type"] = "coin";
+		coinRewardJS["value"] = _dCoin;
 		RewardMessageWindow.RewardMessageData rewardMessageData = new RewardMessageWindow.RewardMessageData();
 		rewardMessageData.m_RewardJsList = new List<JSON>();
-		rewardMessageData.m_RewardJsList.Add(jSON);
+		rewardMessageData.m_RewardJsList.Add(coinRewardJS);
 		rewardMessageData.m_Callback = CB;
 		switch (LanguageCtrl.Instance._LanguageType)
 		{
@@ -699,11 +697,11 @@ public class RewardMessageCtrl
 		{
 			rewardMessageData.m_sContentMsg = _sContent;
 		}
-		GameObject gameObject = PopUpMessageCtrl.ShowRewardMessage(PopUpMessageCtrl.RewardMessageType.REWARD_MESSAGE, _bIsNeedAnchor: true);
+		GameObject messageObj = PopUpMessageCtrl.ShowRewardMessage(PopUpMessageCtrl.RewardMessageType.REWARD_MESSAGE, _bIsNeedAnchor: true);
 		// The window is set up only if the pop-up was actually created.
-		if ((bool)gameObject)
+		if ((bool)messageObj)
 		{
-			gameObject.GetComponent<RewardMessageWindow>().Init(rewardMessageData);
+			messageObj.GetComponent<RewardMessageWindow>().Init(rewardMessageData);
 		}
 	}
 }
