@@ -79,10 +79,10 @@ public class SearchPlayerMessageCtrl
 		try
 		{
 			this.m_RandomFriendDataList.Clear();
-			JSON dictionary = (JSON)cmdData["data"];
-			this.m_iFriendsCount = dictionary.ToInt("user_friend_count");
-			this.m_iMaxFriends = dictionary.ToInt("user_max_friend");
-			foreach (JSON item in dictionary.ToArray<JSON>("user_list"))
+			JSON dataJS = (JSON)cmdData["data"];
+			this.m_iFriendsCount = dataJS.ToInt("user_friend_count");
+			this.m_iMaxFriends = dataJS.ToInt("user_max_friend");
+			foreach (JSON item in dataJS.ToArray<JSON>("user_list"))
 			{
 				FriendData friendData = new FriendData();
 				friendData.m_sName = Convert.ToString(item["nickname"]);
@@ -92,31 +92,31 @@ public class SearchPlayerMessageCtrl
 				// carry a picture URL.
 				JSON json = item.ToJSON("third_party_info");
 				friendData.m_sThirdPartyID = json.ToString("id");
-				string text = json.ToString("type");
-				if (text == "facebook")
+				string loginType = json.ToString("type");
+				if (loginType == "facebook")
 				{
 					friendData.m_ThirdPartyType = ThirdPartyType.FACEBOOK;
 				}
-				else if (text == "twitter")
+				else if (loginType == "twitter")
 				{
 					friendData.m_ThirdPartyType = ThirdPartyType.TWITTER;
 					friendData.m_sPicUrl = Convert.ToString(json["pic_url"]);
 				}
-				else if (text == "guest")
+				else if (loginType == "guest")
 				{
 					friendData.m_ThirdPartyType = ThirdPartyType.GUEST;
 				}
-				else if (text == "qq")
+				else if (loginType == "qq")
 				{
 					friendData.m_ThirdPartyType = ThirdPartyType.QQ;
 					friendData.m_sPicUrl = Convert.ToString(json["pic_url"]);
 				}
-				else if (text == "wechat")
+				else if (loginType == "wechat")
 				{
 					friendData.m_ThirdPartyType = ThirdPartyType.WECHAT;
 					friendData.m_sPicUrl = Convert.ToString(json["pic_url"]);
 				}
-				else if (text == "dalverex")
+				else if (loginType == "dalverex")
 				{
 					friendData.m_ThirdPartyType = ThirdPartyType.DALVEREX;
 				}
