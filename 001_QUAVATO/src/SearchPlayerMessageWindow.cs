@@ -27,12 +27,12 @@ public class SearchPlayerMessageWindow : MonoBehaviour
 	/// </summary>
 	public void ClickSearchButton()
 	{
-		string text = this.m_FriendCodeInputLabel.text;
-		if (text != string.Empty && text.Length == 8)
+		string friendCode = this.m_FriendCodeInputLabel.text;
+		if (friendCode != string.Empty && friendCode.Length == 8)
 		{
 			FriendData param = new FriendData
 			{
-				m_sFriendCode = text
+				m_sFriendCode = friendCode
 			};
 			PopUpMessageCtrl.ShowSocialPanelMessage(PopUpMessageCtrl.SocialPanelMessageType.PROFILE_MESSAGE, param, true);
 		}
@@ -44,9 +44,9 @@ public class SearchPlayerMessageWindow : MonoBehaviour
 
 	private void InitLebal()
 	{
-		string @text = MultLang.GetText(MultLangSet.Comm, Txt.FRIENDS_LIMIT);
-		string text2 = @text + this.m_Ctrl.iFriendsCount.ToString() + " / " + this.m_Ctrl.iMaxFriends.ToString();
-		MultLang.SetLabel(this.m_FriendLimitLabel, text2);
+		string limitText = MultLang.GetText(MultLangSet.Comm, Txt.FRIENDS_LIMIT);
+		string limitLabelText = limitText + this.m_Ctrl.iFriendsCount.ToString() + " / " + this.m_Ctrl.iMaxFriends.ToString();
+		MultLang.SetLabel(this.m_FriendLimitLabel, limitLabelText);
 	}
 
 	/// <summary>
