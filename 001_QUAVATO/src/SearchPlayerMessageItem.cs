@@ -19,8 +19,8 @@ public class SearchPlayerMessageItem : MonoBehaviour
 	{
 		this.m_Data = _data;
 		MultLang.SetLabel(this.m_PlayerLevel, "Lvl " + _data.m_iLv.ToString());
-		string text = (!(_data.m_sName != string.Empty)) ? _data.m_sFriendCode : _data.sName;
-		MultLang.SetLabel(this.m_PlayerName, text);
+		string shownName = (!(_data.m_sName != string.Empty)) ? _data.m_sFriendCode : _data.sName;
+		MultLang.SetLabel(this.m_PlayerName, shownName);
 		if (_data.m_ThirdPartyType != ThirdPartyType.GUEST)
 		{
 			this._FBPic.SetUserPic(_data.m_sThirdPartyID, _data.m_ThirdPartyType, _data.m_sPicUrl, true, false, null);
