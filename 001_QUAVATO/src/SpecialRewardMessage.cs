@@ -69,15 +69,15 @@ public class SpecialRewardMessage : PopUpRewardMessageBase
 		this.SortPanelDepth();
 		this.ShowBlackScreenBlock(true);
 		this.m_AudioCtrlManager.PlaySound("RewardPopUpOpen", true, false);
-		string text = this.m_RewardData.m_sText;
+		string messageText = this.m_RewardData.m_sText;
 		// The name is only substituted when a "{0}" placeholder is present. Any other brace
 		// pattern in the text would still reach string.Format only if "{0}" is also there.
-		if (text.IndexOf("{0}") != -1)
+		if (messageText.IndexOf("{0}") != -1)
 		{
-			text = string.Format(text, UserData.Instance.sName);
+			messageText = string.Format(messageText, UserData.Instance.sName);
 		}
 		this.m_TitleContent.SetLabelString("titlecontent", this.m_RewardData.m_sTitle);
-		this.m_TextContent.SetLabelString("textcontent", text);
+		this.m_TextContent.SetLabelString("textcontent", messageText);
 		this.m_BtnTextContent.SetLabelString("BtnText", this.m_RewardData.m_sBtnText);
 		this.SetState();
 		this.SetReward();
@@ -277,13 +277,13 @@ public class SpecialRewardMessage : PopUpRewardMessageBase
 					rewardPackage = this.m_RewardData.m_RewardPackageList[i];
 					if (rewardPackage.m_ItemData != null)
 					{
-						Items.ItemObjCtrl component = UnityEngine.Object.Instantiate<GameObject>(this.m_RewardItemPrefab, this.m_RewardItemParent).GetComponent<Items.ItemObjCtrl>();
-						component.transform.localScale = Vector3.one;
-						component.transform.localPosition = Vector3.zero;
-						component.SetItem(rewardPackage.m_ItemData.m_StaticData, rewardPackage.m_ItemData.m_DynamicData, Items.ItemObjCtrl.ClickEvent.DoNothing, false, null, false);
+						Items.ItemObjCtrl itemCtrl = UnityEngine.Object.Instantiate<GameObject>(this.m_RewardItemPrefab, this.m_RewardItemParent).GetComponent<Items.ItemObjCtrl>();
+						itemCtrl.transform.localScale = Vector3.one;
+						itemCtrl.transform.localPosition = Vector3.zero;
+						itemCtrl.SetItem(rewardPackage.m_ItemData.m_StaticData, rewardPackage.m_ItemData.m_DynamicData, Items.ItemObjCtrl.ClickEvent.DoNothing, false, null, false);
 						// Any single unknown item switches the buttons to the update tip plus
 						// collect. A mystery product still takes priority over this.
-						if (!hasUnknownItem && component.IsUnknowItem())
+						if (!hasUnknownItem && itemCtrl.IsUnknowItem())
 						{
 							hasUnknownItem = true;
 						}
@@ -473,14 +473,14 @@ public class SpecialRewardMessage : PopUpRewardMessageBase
 
 	public void OnClickGoCheckBtn()
 	{
-		GameObject gameObject = PopUpMessageCtrl.FindTheSmaePopUpWindow(PopUpMessageCtrl.ToolPanelType.EVENT_SYSTEM_MESSAGE.ToString());
-		if (gameObject != null)
+		GameObject eventWindow = PopUpMessageCtrl.FindTheSmaePopUpWindow(PopUpMessageCtrl.ToolPanelType.EVENT_SYSTEM_MESSAGE.ToString());
+		if (eventWindow != null)
 		{
 			JSON message = new JSON();
 			JSON extraData = new JSON();
 			extraData["page"] = "in_used_item";
 			message["extra_data"] = extraData;
-			gameObject.SendMessage("ExtraMessage", message);
+			eventWindow.SendMessage("ExtraMessage", message);
 		}
 		this.CloseWindow();
 	}
