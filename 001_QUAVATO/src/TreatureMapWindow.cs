@@ -102,28 +102,28 @@ public class TreatureMapWindow : PopUpMessageBase
         }
 
 
-        int num = 0;
+        int midMapCount = 0;
         TreatureMap mid_map = null;
         for (int i = onNodeIndex; i < rewardCount; i++)
         {
             if (onNodeIndex % MAP_MAX_NODE == 0)
             {
-                if (m_MidMapPool.Count > num)
+                if (m_MidMapPool.Count > midMapCount)
                 {
-                    mid_map = m_MidMapPool[num];
+                    mid_map = m_MidMapPool[midMapCount];
                 }
                 else 
                 {
                     // New middle maps alternate between the two templates and are kept in the pool
                     // for reuse when the window is opened again.
-                    mid_map = Instantiate(m_MidMap[num % 2].gameObject, MapRoot).GetComponent<TreatureMap>();
+                    mid_map = Instantiate(m_MidMap[midMapCount % 2].gameObject, MapRoot).GetComponent<TreatureMap>();
                     m_MidMapPool.Add(mid_map);
                 }
-                num++;
+                midMapCount++;
 
-                mid_map.SetDepth(num);
+                mid_map.SetDepth(midMapCount);
                 // Middle map n sits n*958 to the right; for example, map 2 is at x=1916.
-                mid_map.transform.localPosition = new Vector3(MAPSIZE * num, 0, 0);
+                mid_map.transform.localPosition = new Vector3(MAPSIZE * midMapCount, 0, 0);
                 mid_map.transform.localScale = Vector3.one;
                 mid_map.SetMapStageID(m_MapStage_ID, m_Map_id, m_Campaign_id, rewardCount);
                 mid_map.Clear();
@@ -135,7 +135,7 @@ public class TreatureMapWindow : PopUpMessageBase
             onNodeIndex++;
         }
         // For example, with two middle maps the end map sits at 2*958+555 = 2471.
-        m_EndMap.transform.localPosition = new Vector3(MAPSIZE * num + MAP_END_SIZE, 0, 0);
+        m_EndMap.transform.localPosition = new Vector3(MAPSIZE * midMapCount + MAP_END_SIZE, 0, 0);
         float endPos = 0;
         if (mid_map != null)
         {
