@@ -15,13 +15,13 @@ public class SynLabel : MonoBehaviour
 			return;
 		}
 
-		string text = m_LabelList[0].text;
+		string sourceText = m_LabelList[0].text;
         for (int i = 1; i < m_LabelList.Count; ++i)
 		{
-			if (m_LabelList[i].text != text)
+			if (m_LabelList[i].text != sourceText)
 			{
 				// Assigns only on change, so unchanged labels are not rebuilt.
-				m_LabelList[i].text = text;
+				m_LabelList[i].text = sourceText;
 			}
 		}
 
