@@ -48,8 +48,8 @@ public class SetLabelMultLang : MonoBehaviour {
                     // An ID of 0 means no text, so that label is left untouched.
                     if (m_TextLabelList[i] != null && m_TextIDList[i] != 0)
                     {
-                        string text = MultLang.GetText(m_MultLangSet, m_TextIDList[i]);
-                        MultLang.SetLabel(m_TextLabelList[i], text);
+                        string labelText = MultLang.GetText(m_MultLangSet, m_TextIDList[i]);
+                        MultLang.SetLabel(m_TextLabelList[i], labelText);
 
                         //PosX, PosY
                         MultLang.SetWidgetPos(m_TextLabelList[i], m_MultLangSet, MultLang.WidgetType.Label, m_TextIDList[i]);
