@@ -52,10 +52,10 @@ public class RankGridView : MonoBehaviour
     {
         if (m_ItemPrefab == null)
             return;
-        GameObject obj = Instantiate(m_ItemPrefab) as GameObject;
-        obj.transform.parent = m_Grid != null ? m_Grid.transform : transform;
-        obj.transform.localScale = Vector3.one;
-        obj.GetComponent<LeaderBlock>().InitUI(_Block);
-        m_ItemList.Add(obj);
+        GameObject rowObj = Instantiate(m_ItemPrefab);
+        rowObj.transform.parent = m_Grid != null ? m_Grid.transform : transform;
+        rowObj.transform.localScale = Vector3.one;
+        rowObj.GetComponent<LeaderBlock>().InitUI(_Block);
+        m_ItemList.Add(rowObj);
     }
 }
