@@ -58,11 +58,11 @@ namespace ScratchLottory
             {
                 return false;
             }
-            GameObject obj = (GameObject)Instantiate(prefab, m_ModuleRoot != null ? m_ModuleRoot : transform);
-            m_Module = obj.GetComponent<ScratchCardTypeBase>();
+            GameObject moduleObj = Instantiate(prefab, m_ModuleRoot != null ? m_ModuleRoot : transform);
+            m_Module = moduleObj.GetComponent<ScratchCardTypeBase>();
             if (m_Module == null)
             {
-                Destroy(obj);
+                Destroy(moduleObj);
                 return false;
             }
             m_Module.ReceiveNumberData(_cardResult);
