@@ -272,12 +272,12 @@ public class UIComboButton : MonoBehaviour
 			// loses its press offset.
 			resetButton();
 			
-			Color enabled = isEnabled ? targetBGDefaultColor : targetBGDisabledColor;
-			Color enabled2 = isEnabled ? targetFGDefaultColor : targetFGDisabledColor;
+			Color bgColor = isEnabled ? targetBGDefaultColor : targetBGDisabledColor;
+			Color fgColor = isEnabled ? targetFGDefaultColor : targetFGDisabledColor;
 			if(targetBG)
-				TweenColor.Begin(targetBG.gameObject, 0.15f, enabled);
+				TweenColor.Begin(targetBG.gameObject, 0.15f, bgColor);
 			if(targetFG)
-				TweenColor.Begin(targetFG.gameObject, 0.15f, enabled2);
+				TweenColor.Begin(targetFG.gameObject, 0.15f, fgColor);
 			
 			if (targetWidgetAry != null)
 			{
@@ -285,12 +285,12 @@ public class UIComboButton : MonoBehaviour
 				{
 					// Widgets at zero alpha are skipped so hidden ones stay hidden.
 					if (targetWidgetAry[i].alpha > 0)
-						TweenColor.Begin(targetWidgetAry[i].gameObject, 0.15f, enabled2);
+						TweenColor.Begin(targetWidgetAry[i].gameObject, 0.15f, fgColor);
 				}
 			}
 			
 			if (CheckFg != null)
-				TweenColor.Begin(CheckFg.gameObject, 0.15f, enabled2);
+				TweenColor.Begin(CheckFg.gameObject, 0.15f, fgColor);
 			
 			if (buttonLabel != null)
 			{
