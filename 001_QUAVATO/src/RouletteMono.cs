@@ -96,14 +96,14 @@ public class RouletteMono : PopUpMessageBase {
     }
 
     void OnTimerCountDownOverCallback() {
-        UISprite[] tAry = m_SpinBtn.GetComponentsInChildren<UISprite>();
-        for (int i = 0; i < tAry.Length; i++) {
-            tAry[i].color = Color.gray;
+        UISprite[] spriteAry = m_SpinBtn.GetComponentsInChildren<UISprite>();
+        for (int i = 0; i < spriteAry.Length; i++) {
+            spriteAry[i].color = Color.gray;
         }
 
-        UILabel[] tAry2 = m_SpinBtn.GetComponentsInChildren<UILabel>();
-        for (int i = 0; i < tAry2.Length; i++) {
-            tAry2[i].color = Color.gray;
+        UILabel[] labelAry = m_SpinBtn.GetComponentsInChildren<UILabel>();
+        for (int i = 0; i < labelAry.Length; i++) {
+            labelAry[i].color = Color.gray;
         }
 
         // Turning off the collider is what blocks taps; the grey tint only signals it.
