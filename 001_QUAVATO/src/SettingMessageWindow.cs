@@ -732,9 +732,9 @@ public class SettingMessageWindow:PopUpMessageBase
 
             string hashStr = UserData.Instance.GetUserDataHashString();
 
-            string url1 = string.Empty;
-            url1 = "Ver.R.";
-            jsonSetting["view_version"] = url1 + DeviceInfo.GameRealVersion();
+            string versionPrefix = string.Empty;
+            versionPrefix = "Ver.R.";
+            jsonSetting["view_version"] = versionPrefix + DeviceInfo.GameRealVersion();
         }
         catch (System.Exception e)
         {
