@@ -208,10 +208,10 @@ namespace ValriZo
                 Int32 sid = System.Convert.ToInt32(item.Key);
                 int odds = 0, coin = 0;
                 JSON itemDict = null;
-                JSON data2 = (JSON)item.Value;
-                odds = data2.ToInt(m_WeaponData.odds);
-                coin = data2.ToInt(m_WeaponData.coin);
-                itemDict = data2.ToJSON(m_WeaponData.item_dict);
+                JSON fishData = (JSON)item.Value;
+                odds = fishData.ToInt(m_WeaponData.odds);
+                coin = fishData.ToInt(m_WeaponData.coin);
+                itemDict = fishData.ToJSON(m_WeaponData.item_dict);
 
                 DieFishData dieFish = new DieFishData();
                 dieFish.Sid = sid;
