@@ -24,10 +24,10 @@ namespace FishCore
 			pathIndex=p;
 			dispearTime=dt;
 		}
-		private static int FindPathId(int num,List<int> pathIndexList){
+		private static int FindPathId(int pathKey,List<int> pathIndexList){
 			int id=0;
 			for(int i=0;i<pathIndexList.Count;i++){
-				if(pathIndexList[i]==num){
+				if(pathIndexList[i]==pathKey){
 					id=i;
 					break;
 				}
@@ -66,10 +66,10 @@ namespace FishCore
 			for(int i=0;i<core.fishGroup.Count;i++){//foreach group
 				for(int j=0;j<core.fishGroup[i].loopCount;j++){//loopCount
 					
-					float delay1=0.0f;
-					float delay2=0.0f;
-					delay1=core.fishGroup[i].loopIntervalTime;
-					delay2=core.fishGroup[i].delayTime;
+					float groupLoopInterval=0.0f;
+					float groupDelay=0.0f;
+					groupLoopInterval=core.fishGroup[i].loopIntervalTime;
+					groupDelay=core.fishGroup[i].delayTime;
 					for(int k=0;k<core.fishGroup[i].fishPaths.Count;k++){//foreach fishpath
 
 						// Returns 0 when the key is absent, so a missing key would silently point
@@ -79,24 +79,24 @@ namespace FishCore
 
 						for(int l=0;l<core.fishGroup[i].fishPaths[k].loopCount;l++){//path loopCount
 							
-							float delay3=0.0f;
-							float delay4=0.0f;
-							delay3=core.fishGroup[i].fishPaths[k].loopIntervalTime;
-							delay4=core.fishGroup[i].fishPaths[k].delayTime;
+							float pathLoopInterval=0.0f;
+							float pathDelay=0.0f;
+							pathLoopInterval=core.fishGroup[i].fishPaths[k].loopIntervalTime;
+							pathDelay=core.fishGroup[i].fishPaths[k].delayTime;
 							for(int m=0;m<core.fishGroup[i].fishPaths[k].fishCount;m++){//fishCount
 								float fishTime=0.0f;
 
 								if(j==0){
-									fishTime+=delay2;
+									fishTime+=groupDelay;
 								}else{
 									// Repeat j of the group starts after j full group spans plus
 									// gaps, e.g. delay 2, end time 10, gap 1, j=2 gives
 									// 2+2*(10+1)=24.
-									fishTime+=delay2+j*(core.fishGroup[i].absoluteEndTime+delay1);
+									fishTime+=groupDelay+j*(core.fishGroup[i].absoluteEndTime+groupLoopInterval);
 								}
 
 								// Repeat l starts after l runs (absoluteTime less the delay) and l gaps.
-								fishTime+=delay4+l*(core.fishGroup[i].fishPaths[k].absoluteTime-delay4+delay3);
+								fishTime+=pathDelay+l*(core.fishGroup[i].fishPaths[k].absoluteTime-pathDelay+pathLoopInterval);
 									
 								fishTime+=m*core.fishGroup[i].fishPaths[k].fishIntervalTime;
 								// Disappear time is start plus the path's run time
