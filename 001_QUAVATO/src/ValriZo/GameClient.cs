@@ -433,9 +433,9 @@ namespace ValriZo
         }
 
         //内部原因关闭
-        public void ExitGame(int flag = 0)
+        public void ExitGame(int closeFlag = 0)
         {
-            this.m_CloseFlag = flag;
+            this.m_CloseFlag = closeFlag;
             this.Close();
         }
 
