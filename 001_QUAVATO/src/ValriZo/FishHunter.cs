@@ -161,8 +161,8 @@ namespace ValriZo
             }
             else if (callback == 2)
             {
-                int flag = msg.ToInt("data");
-                Global.DebugLog("GameClientCallback SOCKET_CLOSE_GAME flag:" + flag);
+                int closeFlag = msg.ToInt("data");
+                Global.DebugLog("GameClientCallback SOCKET_CLOSE_GAME flag:" + closeFlag);
             }
             else if (callback == 4)
             {
