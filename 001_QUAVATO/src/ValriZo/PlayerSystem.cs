@@ -250,12 +250,12 @@ namespace ValriZo
         void onGetWeaponSkins(JSON data)
         {
             Dictionary<int, int> skins = new Dictionary<int, int>();
-            JSON list = data.ToJSON("skins");
-            if (list != null)
+            JSON skinsJS = data.ToJSON("skins");
+            if (skinsJS != null)
             {
-                foreach (string key in list.fields.Keys)
+                foreach (string key in skinsJS.fields.Keys)
                 {
-                    skins[int.Parse(key)] = list.ToInt(key);
+                    skins[int.Parse(key)] = skinsJS.ToInt(key);
                 }
             }
             if (OnGetWeaponSkinEvent != null)
