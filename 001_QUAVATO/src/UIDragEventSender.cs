@@ -70,9 +70,9 @@ public class UIDragEventSender : MonoBehaviour
 	public class OnPressArgs : EventArgs
 	{
 		public bool isPressed;
-		public OnPressArgs( bool b )
+		public OnPressArgs( bool pressed )
 		{
-			isPressed = b;
+			isPressed = pressed;
 		}
 	}
 }
