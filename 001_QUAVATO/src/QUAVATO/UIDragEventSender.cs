@@ -80,8 +80,8 @@ namespace QUAVATO
         public class OnPressArgs : EventArgs
         {
             public bool isPressed;
-            public OnPressArgs(bool b){
-                isPressed = b;
+            public OnPressArgs(bool pressed){
+                isPressed = pressed;
             }
         }
     }
