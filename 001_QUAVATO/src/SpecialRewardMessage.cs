@@ -157,11 +157,11 @@ public class SpecialRewardMessage : PopUpRewardMessageBase
 					// m_bHaveCoin is still set, though.
 					if (this.m_RewardData.m_RewardPackageList[i].m_dRewardAmount > 0.0)
 					{
-						this.m_CoinFlyBegin = (this.m_RewardItemNormal[0].m_IconSprite.gameObject as GameObject);
+						this.m_CoinFlyBegin = this.m_RewardItemNormal[0].m_IconSprite.gameObject;
 					}
 					else
 					{
-						this.m_CoinFlyBegin = (null as GameObject);
+						this.m_CoinFlyBegin = null;
 					}
 					this.m_bHaveCoin = true;
 					this.GetGobjInChildren(this.m_RewardItemNormal[0].gameObject);
@@ -194,10 +194,10 @@ public class SpecialRewardMessage : PopUpRewardMessageBase
 	/// </summary>
 	private void GetGobjInChildren(GameObject ParentGobj)
 	{
-		SpecialRewardMessage.SortType item = new SpecialRewardMessage.SortType();
-		item.m_SpriteGobj = ParentGobj.GetComponentInChildren<UISprite>().gameObject;
-		item.m_LabelGobj = ParentGobj.GetComponentInChildren<UILabel>().gameObject;
-		this.m_SortGobjList.Add(item);
+		SpecialRewardMessage.SortType sortEntry = new SpecialRewardMessage.SortType();
+		sortEntry.m_SpriteGobj = ParentGobj.GetComponentInChildren<UISprite>().gameObject;
+		sortEntry.m_LabelGobj = ParentGobj.GetComponentInChildren<UILabel>().gameObject;
+		this.m_SortGobjList.Add(sortEntry);
 	}
 
 	/// <summary>
