@@ -165,7 +165,7 @@ public class TopBarExpManager : MonoBehaviour
 
         // Always refresh the level text, even when the layout is skipped, because its "level"
         // prefix depends on m_bHasGiftBag and orientation.
-        SetLevel((int)UserData.Instance.m_iLv);
+        SetLevel(UserData.Instance.m_iLv);
     }
 
     private void OriginalSetting()
