@@ -53,7 +53,7 @@ namespace QUAVATO
             // arrays must be at least as long.
             for (int i = 0; i < iTimesList.Length; i++)
             {
-                GameObject TimesItem = Instantiate(m_TimesItemBase) as GameObject;
+                GameObject TimesItem = Instantiate(m_TimesItemBase);
                 TimesItem.SetActive(true);
                 TimesItem.transform.parent = m_Grid.transform;
                 // Each new item goes first in the grid, so the last entry shows at the top; the
