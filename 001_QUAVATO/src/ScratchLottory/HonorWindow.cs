@@ -136,10 +136,10 @@ namespace ScratchLottory
 				// Entries belonging to the current player use the highlighted prefab and are
 				// remembered for moving to the top.
 				if (WinnerJsonAry[i].ToString("user_id") == UserData.Instance.m_sArkID) {
-					TempGobj = Instantiate(m_WinnerItemGobjNo1) as GameObject;
+					TempGobj = Instantiate(m_WinnerItemGobjNo1);
 					iTopPlayerList.Add(i);
 				} else {
-					TempGobj = Instantiate(m_WinnerItemGobj) as GameObject;                    
+					TempGobj = Instantiate(m_WinnerItemGobj);                    
 				}               
 				TempGobj.transform.parent = m_WinnerGrid.gameObject.transform;
 				TempGobj.transform.localScale = Vector3.one;
