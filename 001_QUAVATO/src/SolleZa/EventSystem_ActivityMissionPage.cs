@@ -109,7 +109,7 @@ namespace SolleZa
 
             if (temp != null)
             {
-                m_BagItemGoTemp = UnityEngine.Object.Instantiate(temp, m_TempGoCreateTf) as GameObject;
+                m_BagItemGoTemp = UnityEngine.Object.Instantiate(temp, m_TempGoCreateTf);
                 m_BagItemGoTemp.transform.localPosition = Vector3.zero;
                 m_BagItemGoTemp.transform.localScale = Vector3.one;
             }
@@ -233,7 +233,7 @@ namespace SolleZa
 
                     // Clones the prefab made in InitTempGo; if that prefab failed to load, this
                     // clone has no source.
-                    GameObject go = UnityEngine.Object.Instantiate(m_BagItemGoTemp, m_CollectionItemCreateRootTf) as GameObject;
+                    GameObject go = UnityEngine.Object.Instantiate(m_BagItemGoTemp, m_CollectionItemCreateRootTf);
 
                     if (go != null)
                     {
