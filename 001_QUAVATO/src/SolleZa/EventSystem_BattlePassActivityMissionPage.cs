@@ -120,7 +120,7 @@ namespace SolleZa
            GameObject res = BundleCtrl.Instance.GetResObject("Item") as GameObject;
            if (res != null)
            {
-               m_BagItemGoTemp = Instantiate(res, m_TempGoCreateTf) as GameObject;
+               m_BagItemGoTemp = Instantiate(res, m_TempGoCreateTf);
                m_BagItemGoTemp.transform.localPosition = Vector3.zero;
                m_BagItemGoTemp.transform.localScale = Vector3.one;
            }
