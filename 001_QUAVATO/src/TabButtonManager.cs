@@ -265,7 +265,7 @@ public class TabButtonManager : MonoBehaviour
         }
         for (int i = 0; i < _iAmount; ++i)
         {
-            GameObject tempObj = Instantiate(m_AutoSetTabObj) as GameObject;
+            GameObject tempObj = Instantiate(m_AutoSetTabObj);
 
             if (m_TabPositionAnchor != null)
             {
