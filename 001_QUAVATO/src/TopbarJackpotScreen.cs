@@ -227,7 +227,7 @@ public class TopbarJackpotScreen : MonoBehaviour
 
             if (_loadObj != null)
             {
-                m_EffectObj = GameObject.Instantiate(_loadObj, m_EffectCreateRoot) as GameObject;
+                m_EffectObj = GameObject.Instantiate(_loadObj, m_EffectCreateRoot);
                 // In portrait the effect is shifted and squashed to fit the narrower bar.
                 m_EffectObj.transform.localPosition = ScreenCtrl.Instance.IsScreenLandscape ? Vector3.zero : new Vector3(-26.5f, 5f, 0f);
                 m_EffectObj.transform.localScale = ScreenCtrl.Instance.IsScreenLandscape ? Vector3.one : new Vector3(0.7f, 0.59f, 1f);
@@ -482,7 +482,7 @@ public class TopbarJackpotScreen : MonoBehaviour
 
 	private GameObject OpenWinnerHistory()
 	{
-		GameObject _JackpotWinnerHistoryWindowObj = GameObject.Instantiate(m_JackpotWinnerHistoryWindowObj, m_JackpotWinnerHistoryWindowRoot) as GameObject;
+		GameObject _JackpotWinnerHistoryWindowObj = GameObject.Instantiate(m_JackpotWinnerHistoryWindowObj, m_JackpotWinnerHistoryWindowRoot);
 
 		Transform tf = _JackpotWinnerHistoryWindowObj.transform;
 		tf.localPosition = Vector3.zero;
