@@ -30,7 +30,7 @@ public class UIGridWrapContent : UIWrapContent {
 
 	override protected void Start() {
 		for(int i = 0; i < m_TargetNumber; i++) {
-			GameObject go = Object.Instantiate(m_TargetItem) as GameObject;
+			GameObject go = Object.Instantiate(m_TargetItem);
 			m_InstantObj.Add(go);
 			go.transform.parent = this.transform;
 			go.transform.localScale = Vector3.one;
