@@ -143,12 +143,12 @@ public class Render : MonoBehaviour
                 {
                     if( touch.phase == TouchPhase.Began )
                     {
-                        instance.OnStartTouch( (float)touch.position.x, (float)touch.position.y );
+                        instance.OnStartTouch( touch.position.x, touch.position.y );
 
                     }
                     else if( touch.phase == TouchPhase.Ended )
                     {
-                        instance.OnEndTouch( (float)touch.position.x, (float)touch.position.y );
+                        instance.OnEndTouch( touch.position.x, touch.position.y );
                     }
 
                     // At most one touch goes to the engine per frame: the first non-cancelled
