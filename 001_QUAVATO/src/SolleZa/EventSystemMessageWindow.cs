@@ -761,7 +761,7 @@ namespace SolleZa
         //
         public void JumpGemNumber(double dCostCnt)
         {
-            UILabel NumberBoard = Instantiate(m_GemLabel.m_ActionLabel) as UILabel;
+            UILabel NumberBoard = Instantiate(m_GemLabel.m_ActionLabel);
 
             NumberBoard.transform.SetParent(m_GemLabel.transform.parent, false);
 
@@ -790,7 +790,7 @@ namespace SolleZa
         /// </summary>
         public void JumpCoinNumber(double dCostCnt)
         {
-            UILabel NumberBoard = Instantiate(m_CoinLabel.m_ActionLabel) as UILabel;
+            UILabel NumberBoard = Instantiate(m_CoinLabel.m_ActionLabel);
             NumberBoard.transform.SetParent(m_CoinLabel.transform.parent, false);
 
             NumberBoard.text = dCostCnt.ToString();
@@ -815,7 +815,7 @@ namespace SolleZa
         /// </summary>
         public void JumpTicketNumber(double dCostCnt)
         {
-            UILabel NumberBoard = Instantiate(m_TicketLabel.m_ActionLabel) as UILabel;
+            UILabel NumberBoard = Instantiate(m_TicketLabel.m_ActionLabel);
             NumberBoard.transform.SetParent(m_TicketLabel.transform.parent, false);
 
             NumberBoard.text = dCostCnt.ToString();
