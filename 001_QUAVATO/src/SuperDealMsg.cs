@@ -35,7 +35,7 @@ public class SuperDealMsg : MonoBehaviour {
 	{
 		m_bIsTimeUp = false;
 
-		int iLayoutType = (int)_SuperDealInfo.m_LayoutType;
+		int iLayoutType = _SuperDealInfo.m_LayoutType;
 
 		CloseAllLayout();
 		// The layout type's integer value is used directly as an index into m_SuperDealObjInfoAry,
