@@ -632,8 +632,8 @@ namespace SolleZa
         {
             get
             {
-                string s1 = m_NowShowingData.m_iMachineName;
-                bool isContain = s1.Contains("_high");
+                string machineName = m_NowShowingData.m_iMachineName;
+                bool isContain = machineName.Contains("_high");
                 if (isContain) { return true; }
                 return false;
             }
