@@ -301,7 +301,7 @@ namespace ValriZo
             StartCoroutine(ChangeSceneToLobby());
         }
 
-        private void UnLoadScene(Scene arg0)
+        private void UnLoadScene(Scene unloadedScene)
         {
             SceneManager.sceneUnloaded -= UnLoadScene;
         }
