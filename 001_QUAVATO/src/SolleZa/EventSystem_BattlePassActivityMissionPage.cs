@@ -464,7 +464,7 @@ namespace SolleZa
            m_MainWindow.SetLoadingScreenBlock(false);
            // Status 0 together with success counts as bought. Any other result turns the purchase
            // buttons back on so the player can retry.
-           if (_isSuccess && _iStatusID == 0)
+           if (_isSuccess && _iStatusID == (int)ErrorCode.SUCCESS)
            {
                if (BuyCtrl.Instance.ObtainProductData != null)
                {
