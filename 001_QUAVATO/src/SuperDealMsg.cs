@@ -58,7 +58,7 @@ public class SuperDealMsg : MonoBehaviour {
 		// Layouts 7 and 8 are the buy-all variants; the running total restarts at zero only when
 		// the sum label exists, otherwise the total is left untouched and the buy-all object is
 		// hidden.
-		if((iLayoutType == 8 || iLayoutType == 7) && m_lAllBuySum != null)
+		if((iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Item || iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Coin_Item) && m_lAllBuySum != null)
 		{
 			m_dAllBuyPrice = 0;
 			if(m_AllBuyObj != null)
@@ -114,7 +114,7 @@ public class SuperDealMsg : MonoBehaviour {
 					if (!string.IsNullOrEmpty(m_LocalCurrency) && m_LocalCurrency == "RMB")
 					{
 						ProductObjGroupAry[ProductGroupIdx].m_PriceLabel.text = m_LocalCurrency + " " + m_LocalAmount.ToString();
-						if(iLayoutType == 8 || iLayoutType == 7)
+						if(iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Item || iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Coin_Item)
 						{
 							// The last product group is left out of the total, so with groups
 							// priced 6, 12 and 30 the sum label shows 18. The label is rewritten
@@ -131,7 +131,7 @@ public class SuperDealMsg : MonoBehaviour {
 					{
 						ProductObjGroupAry[ProductGroupIdx].m_PriceLabel.text = SDProductInfoAry[ProductGroupIdx].m_CurrencyId + " " + SDProductInfoAry[ProductGroupIdx].m_dPrice.ToString();
 
-						if(iLayoutType == 8 || iLayoutType == 7)
+						if(iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Item || iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Coin_Item)
 						{
 							if (m_lAllBuySum != null && ProductGroupIdx < ProductObjGroupAry.Length - 1)
 							{
@@ -145,7 +145,7 @@ public class SuperDealMsg : MonoBehaviour {
 				{
 					ProductObjGroupAry[ProductGroupIdx].m_PriceLabel.text = SDProductInfoAry[ProductGroupIdx].m_CurrencyId + " " + SDProductInfoAry[ProductGroupIdx].m_dPrice.ToString();
 
-					if(iLayoutType == 8 || iLayoutType == 7)
+					if(iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Item || iLayoutType == (int)LAYOUT_TYPE.Double_AllBuy_Coin_Item)
 					{
 						if (m_lAllBuySum != null && ProductGroupIdx < ProductObjGroupAry.Length - 1)
 						{
