@@ -22,15 +22,15 @@ namespace SolleZa
         {
             switch (_iStatus)
             {
-                case 0:
+                case (int)Status.Locked:
                     m_CollectedTf.gameObject.SetActive(false);
                     m_LockTf.gameObject.SetActive(false);
                     break;
-                case 1:
+                case (int)Status.Unlock:
                     m_CollectedTf.gameObject.SetActive(true);
                     m_LockTf.gameObject.SetActive(false);
                     break;
-                case 2:
+                case (int)Status.IsBlocked:
                     m_CollectedTf.gameObject.SetActive(false);
                     m_LockTf.gameObject.SetActive(true);
                     break;
