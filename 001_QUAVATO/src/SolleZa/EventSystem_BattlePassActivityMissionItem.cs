@@ -245,7 +245,7 @@ namespace SolleZa {
 
                 Transform _BagItemTf = null;
                 //一般獎勵創建
-                int iStatus = _MissionData.IsBasicRewardCollected ? 1 : 0;
+                int iStatus = _MissionData.IsBasicRewardCollected ? (int)EventSystem_BattlePassActivityMissionRewardItemDeco.Status.Unlock : (int)EventSystem_BattlePassActivityMissionRewardItemDeco.Status.Locked;
                 for (int i = 0; i < _MissionData.RewardItemList.Count; i++) {
                     _Rtf = null;
                     // Reward types other than coin, gem, ticket and bag_item get no icon and no
@@ -269,10 +269,10 @@ namespace SolleZa {
                 }
                 //BP獎勵創建
                 if (_MissionData.m_isBattlePassActive) {
-                    iStatus = _MissionData.IsBattlePassRewardCollected ? 1 : 0;
+                    iStatus = _MissionData.IsBattlePassRewardCollected ? (int)EventSystem_BattlePassActivityMissionRewardItemDeco.Status.Unlock : (int)EventSystem_BattlePassActivityMissionRewardItemDeco.Status.Locked;
                 } else  //沒開啟BP直接設置鎖住
                 {
-                    iStatus = 2;
+                    iStatus = (int)EventSystem_BattlePassActivityMissionRewardItemDeco.Status.IsBlocked;
                 }
                 for (int i = 0; i < _MissionData.BattlePassRewardList.Count; i++) {
                     _Rtf = null;
