@@ -233,19 +233,19 @@ namespace ScratchLottory
             // outside 0 to 4 only reposition the shared one.
             switch (m_iMultiLanIndex)
             {
-                case 0:
+                case (int)LanguageCtrl.LanguageType.ENGLISH:
                     m_EnTable.Reposition();
                     break;
-                case 1:
+                case (int)LanguageCtrl.LanguageType.CHINESE_T:
                     m_HantTable.Reposition();
                     break;
-                case 2:
+                case (int)LanguageCtrl.LanguageType.CHINESE_S:
                     m_HansTable.Reposition();
                     break;
-                case 3:
+                case (int)LanguageCtrl.LanguageType.JP:
                     m_JaTable.Reposition();
                     break;
-                case 4:
+                case (int)LanguageCtrl.LanguageType.TH:
                     m_ThTable.Reposition();
                     break;
             }
