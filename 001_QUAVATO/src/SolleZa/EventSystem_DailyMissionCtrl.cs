@@ -43,7 +43,7 @@ namespace SolleZa
             JSON _JStatus = arkData.ToJSON("status");
             switch (_JStatus.ToInt("id"))
             {
-                case 0: //NORMAL
+                case (int)ErrorCode.SUCCESS: //NORMAL
                     JSON _JData = arkData.ToJSON("data");
                     if (_JData != null)
                     {
