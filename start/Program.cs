@@ -108,10 +108,10 @@ namespace Start
             // A new start: the Loading scene loads the game's text tables again (MultLang keeps the last ones within a process).
             PropertyInfo loaded = T("MultLang").GetProperty("OnLoadLangType");
             loaded.SetValue(null, Enum.ToObject(loaded.PropertyType, -1));
-            // The game's Resources (Unity packs them into the player): 001_QUAVATO/src/Resources of this checkout.
+            // The game's Resources (Unity packs them into the player): src/Resources of this checkout.
             string repo = AppContext.BaseDirectory;
-            while (repo != null && !Directory.Exists(Path.Combine(repo, "001_QUAVATO"))) repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
-            string resources = repo != null ? Path.Combine(repo, "001_QUAVATO", "src", "Resources") : null;
+            while (repo != null && !Directory.Exists(Path.Combine(repo, "src", "Resources"))) repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
+            string resources = repo != null ? Path.Combine(repo, "src", "Resources") : null;
             if (resources != null && !EngineHost.ResourceFolders.Contains(resources)) EngineHost.ResourceFolders.Add(resources);
             RegisterScenes();
             FishBundles();

@@ -1,4 +1,4 @@
-// Stand-in for the parts of Unity's AssetBundleManager sample that 001_QUAVATO/src/AssetBundles lacks:
+// Stand-in for the parts of Unity's AssetBundleManager sample that src/AssetBundles lacks:
 // AssetBundleManager, AssetBundleLoadAssetOperationFull and AssetBundleLoadLevelOperation. Plain: a
 // bundle is the local file <source URL>/<bundle name> (a "file://" prefix is dropped; nothing is
 // downloaded). A missing file is a download error (onDownLoadFail); a loaded one reports 100 %

@@ -66,7 +66,7 @@ namespace GameServer
 		readonly List<FriendLink> m_friendLinks = new List<FriendLink>();
 		readonly List<Gift> m_gifts = new List<Gift>();
 		readonly Dictionary<Player, int> m_renames = new Dictionary<Player, int>();
-		/// <summary>The flag config (FlagCtrl.InitFlagData's text): the countries a player may show, keyed by country (the game's 001_QUAVATO/src/Config/flag.sc).</summary>
+		/// <summary>The flag config (FlagCtrl.InitFlagData's text): the countries a player may show, keyed by country (the game's src/Config/flag.sc).</summary>
 		public static readonly byte[] FlagConfig = ReadResource("flag.sc");
 
 		static byte[] ReadResource(string name)

@@ -12,7 +12,7 @@
 //   GET  /config/asset.sc              -> {"bundle_url": HttpBaseUrl + "/bundle", "assets": [{id, type, kb,
 //        files: [{name, md5}]}]}, one asset per entry of Bundles (file name from BundleFiles or the name);
 //        GET /bundle/<file> -> its bytes. GET /pic/<name> -> a blank picture (a sale's picture).
-//   GET  /config/flag.sc               -> the flag config (SocialCommands' FlagConfig: 001_QUAVATO/src/Config/flag.sc).
+//   GET  /config/flag.sc               -> the flag config (SocialCommands' FlagConfig: src/Config/flag.sc).
 //   FailNext > 0: that many next requests get HTTP 503 (an outage).
 //   POST /ark/login    from_type, from_id, from_token, device_id
 //                      -> {ark_id, ark_token, auto_id, from_id, from_token, is_new, block (Player.Blocked)}

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Fish-tide data (002_FishCore): a tide's end time and the fish records built from it.
+    // Fish-tide data (src/FishCore): a tide's end time and the fish records built from it.
     public class FishCoreTests
     {
         static FishPath2D LinePath()
