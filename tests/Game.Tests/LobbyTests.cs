@@ -32,6 +32,7 @@ namespace Game.Tests
         /// <summary>The README's start to the lobby, against this test's server; returns the player.</summary>
         StandInServer.Player Boot()
         {
+            TestHost.NewDataFolder(); // no picture an earlier run downloaded is in the cache
             Assert.True(Start.Program.Run("lobby"));
             return server.FindPlayer(NetCnct.Instance.ArkID);
         }

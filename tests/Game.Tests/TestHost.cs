@@ -75,13 +75,18 @@ namespace Game.Tests
             return server;
         }
 
-        /// <summary>The README's start up to the run ("login", "loading", "lobby", "slot", "fish"), as a player runs it, against a fresh server.</summary>
-        public static StandInServer Boot(string run = "lobby")
+        /// <summary>A fresh data folder (PlayerPrefs, downloads) as the start's run has; the last one is deleted.</summary>
+        public static void NewDataFolder()
         {
-            // A fresh data folder (PlayerPrefs, downloads) as the start's run has; the last one is deleted.
             string last = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("quavato-test-").FullName);
             if (Path.GetFileName(last).StartsWith("quavato-test-")) Directory.Delete(last, true);
+        }
+
+        /// <summary>The README's start up to the run ("login", "loading", "lobby", "slot", "fish"), as a player runs it, against a fresh server.</summary>
+        public static StandInServer Boot(string run = "lobby")
+        {
+            NewDataFolder();
             var server = StartServer();
             Xunit.Assert.True(Start.Program.Run(run), "the start's run '" + run + "' not reached");
             return server;
