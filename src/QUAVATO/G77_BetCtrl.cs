@@ -43,8 +43,8 @@ namespace QUAVATO
 		private void OnStartGameRequest(System.EventArgs Args)
 		{
 			SlotGameEx.StartGameExArgs tArgs = Args as SlotGameEx.StartGameExArgs;
-			// Thresholds come from the start-game reply; OnChangeBet needs them, so changing the
-			// bet before the first start fails on a null array.
+			// Thresholds come from the start-game reply; until it arrives OnChangeBet has none to
+			// compare and leaves the lights to this first setting.
 			m_BetLineAry = tArgs.ExtraInfo.ToArray<double>("gold_sym");
 
 			double tBetValue = SlotGameEx.SlotGameDataEx.s_dBetValue;
@@ -69,6 +69,11 @@ namespace QUAVATO
 
 		private void OnChangeBet()
 		{
+			if (m_BetLineAry == null)
+			{
+				return;
+			}
+
 			double tBetValue = SlotGameEx.SlotGameDataEx.s_dBetValue;
 			for (int i = 3; i >= 0; i--)
 			{

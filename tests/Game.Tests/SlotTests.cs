@@ -285,4 +285,31 @@ namespace Game.Tests
             Assert.Equal(coins - 2 * bet, player.Coin);
         }
     }
+
+    // Parts of SlotGameEx machines the start's machines don't hold, built on their own with the engine stand-in and
+    // driven by the calls their machine makes.
+    public class SlotPartTests : IDisposable
+    {
+        public SlotPartTests() { EngineHost.Reset(); }
+        public void Dispose() { EngineHost.Reset(); }
+
+        // G77's bet lights take their thresholds from the first start reply: a bet change before it (the bet event,
+        // or the jackpot pools' recount) leaves the lights to that reply, and the bet event's later listeners still run.
+        [Fact]
+        public void G77BetLightsWaitForTheirThresholdsOnABetChangeBeforeTheStart()
+        {
+            var bets = new GameObject("G77_BetCtrl").AddComponent<G77_BetCtrl>();
+            bool heard = false;
+            Action listener = () => heard = true;
+            SlotGDK.Instance.Event_ClickChangeBet += listener;
+            try
+            {
+                SlotGDK.Instance.Event_ClickChangeBet();
+                bets.ReverBetStatus();
+            }
+            finally { SlotGDK.Instance.Event_ClickChangeBet -= listener; }
+            Assert.True(heard);
+            Assert.Null(bets.GetBetLineAry());
+        }
+    }
 }
