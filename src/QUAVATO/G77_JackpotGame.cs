@@ -41,7 +41,7 @@ namespace QUAVATO
         /// <summary>
         /// True when a process or end message carries no clicked index ("1"). The pick and reveal
         /// animations are skipped, the award panel is shown straight away, and the exit skips the
-        /// fade-out.
+        /// fade-out unless the board was shown (the reels hidden).
         /// </summary>
         private bool m_JustShowAwardBoard = false;
         /// <summary>
@@ -206,9 +206,9 @@ namespace QUAVATO
 
             StopBGM();
 
-            // The short path only showed the award panel and never faded in, so there is nothing
-            // to fade out.
-            if (!m_JustShowAwardBoard)
+            // A short path whose round never faded in (the reels still show) has nothing to fade
+            // out; a recovered or faded-in one hid the reels, so its board fades out as well.
+            if (!m_JustShowAwardBoard || !m_WheelRoot.activeSelf)
             {
                 HideBackgroundWithFade();
             }
