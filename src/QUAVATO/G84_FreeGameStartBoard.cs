@@ -114,12 +114,8 @@ namespace QUAVATO
                 return;
             }
 
-            // Only the first callback is kept. Later entries reuse it and ignore the new
-            // EnterCallBack.
-            if (Event_ClickEnterGameStartButton == null)
-            {
-                Event_ClickEnterGameStartButton = EnterCallBack;
-            }
+            // Each entry keeps its own callback, called once its board hides.
+            Event_ClickEnterGameStartButton = EnterCallBack;
 
             JSON mgData = SGData.ToJSON("sg_map");
             ShowStartBoard(mgData.ToInt("1"));

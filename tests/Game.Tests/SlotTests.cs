@@ -311,5 +311,24 @@ namespace Game.Tests
             Assert.True(heard);
             Assert.Null(bets.GetBetLineAry());
         }
+
+        // G84's free game start board: each time the server asks to enter special game 0, the board's hide (its start
+        // button, then its hide clip's end) calls that entry's own enter callback.
+        [Fact]
+        public void G84StartBoardEntersEachEntryThroughItsOwnCallback()
+        {
+            new GameObject("SlotAudioManager").AddComponent<SlotAudioManager>().Init();
+            var prefab = (GameObject)Resources.Load("G84_FreeGameStartBoard");
+            prefab.AddComponent<G84_FreeGameStartBoard>();
+            var board = UnityEngine.Object.Instantiate(prefab).GetComponent<G84_FreeGameStartBoard>();
+            var entered = new List<int>();
+            foreach (int entry in new[] { 1, 2 })
+            {
+                SpecialGameAgent.s_CustomEnterSGMessage(0, new JSON { serialized = "{\"sg_map\":{\"1\":8}}" }, () => entered.Add(entry));
+                board.OnClickHide();
+                board.OnHideComplete();
+            }
+            Assert.Equal(new[] { 1, 2 }, entered);
+        }
     }
 }
