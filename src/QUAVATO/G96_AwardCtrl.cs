@@ -307,11 +307,11 @@ namespace QUAVATO
                     //演出完再顯示下顆球的獎項
                     m_FallBallAwardEnd = DOVirtual.DelayedCall(_waiting, () =>
                     {
+                        m_FallBallAwardEnd = null;
                         DisappearSkipBtn();
                         m_CardSystem.StopAllWinEffect();
                         StopAwardSound();
                         FallBallShowAward();
-                        m_FallBallAwardEnd = null;
                     }, false);
                 }
                 else

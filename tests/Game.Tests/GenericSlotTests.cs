@@ -399,6 +399,33 @@ namespace Game.Tests
             }
         }
 
+        // G96: four like cards (the first card's numbers) take their awards on one ball, each shown 2 seconds: balls 1-60 pay line 8
+        // on all four at its last number (the draw's awards), and a bought extra ball, the first number of their last column,
+        // lines 0, 4 and 6 (its awards). The first award ends by its time; the skip button's press during the second ends that
+        // one at once and shows the next.
+        [Theory]
+        [InlineData("m_FallBallAwardList")]
+        public void BingoSkipDuringTheSecondAwardOnOneBallEndsItAtOnce(string list)
+        {
+            var (host, bar) = EnterBingo(60, 3);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            var cards = UnityEngine.Object.FindObjectOfType<G96_CardSystem>();
+            cards.AssignCardNumber(Enumerable.Repeat(cards.AllCardNumber[0], 4).ToArray());
+            var award = UnityEngine.Object.FindObjectOfType<G96_AwardCtrl>();
+            Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
+            if (list == "m_ExtraBuyAwardList")
+            {
+                Assert.True(TestHost.Wait(() => Stage(host) == "ExtraBuyIdle"));
+                bar.ExtraBuyButton.onClick.Invoke();
+            }
+            System.Collections.Generic.List<G96_AwardCtrl.ShowBallAwardInfo> awards = null;
+            Assert.True(TestHost.Wait(() => (awards = TestHost.Field<System.Collections.Generic.List<G96_AwardCtrl.ShowBallAwardInfo>>(award, list))?.Count >= 4));
+            int count = awards.Count;
+            Assert.True(TestHost.Wait(() => awards.Count == count - 2)); // the second award shown by the first one's end
+            bar.SkipButton.onClick.Invoke();
+            Assert.Equal(count - 3, awards.Count);
+        }
+
         // G94's info button opens its paytable, whose odds page shows the server's pays (GG_START_GAME's odds: a run of 3 or
         // more of a symbol pays its cells times its id over 10, times the total bet); its close button shuts it.
         [Fact]
