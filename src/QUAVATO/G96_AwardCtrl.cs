@@ -394,11 +394,11 @@ namespace QUAVATO
                     //演出完再顯示下顆球的獎項
                     m_ExtraBuyAwardEnd = DOVirtual.DelayedCall(_waiting, () => 
                     {
+                        m_ExtraBuyAwardEnd = null;
                         DisappearSkipBtn(true);
                         m_CardSystem.StopAllWinEffect();
                         StopAwardSound();
                         ExtraBuyShowAward();
-                        m_ExtraBuyAwardEnd = null;
                     }, false);
                 }
                 else

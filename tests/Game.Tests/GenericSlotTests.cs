@@ -405,6 +405,7 @@ namespace Game.Tests
         // one at once and shows the next.
         [Theory]
         [InlineData("m_FallBallAwardList")]
+        [InlineData("m_ExtraBuyAwardList")]
         public void BingoSkipDuringTheSecondAwardOnOneBallEndsItAtOnce(string list)
         {
             var (host, bar) = EnterBingo(60, 3);
