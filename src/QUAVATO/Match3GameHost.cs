@@ -564,12 +564,11 @@ namespace QUAVATO
         #region 平台換局結束事件
         protected virtual void PlatformTimeEndEvent(GenericGDK.PlatformTimeType _type)
         {
-            GenericGDK.Instance.Event_PlatformBackToGame -= PlatformTimeEndEvent;
-
-            // Any other platform event only unsubscribes; the next round starts only after a full
+            // Any other platform event is ignored; the next round starts only after a full
             // cycle finishes.
             if (_type != GenericGDK.PlatformTimeType.OneCycleFinish)
                 return;
+            GenericGDK.Instance.Event_PlatformBackToGame -= PlatformTimeEndEvent;
 
             // The win number is reset to 0 and the queue advances only after the board fade
             // completes.
