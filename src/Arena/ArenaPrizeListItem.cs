@@ -9,7 +9,7 @@ namespace Arena
         [SerializeField] protected UISprite m_MyPrizeTipSprite;
         [SerializeField] protected UISprite m_CoinSprite;
 
-        public void SetUI(PrizeData _Data)
+        public virtual void SetUI(PrizeData _Data)
         {
             m_RankLabel.text = _Data.m_iRank.ToString();
             m_PrizeLabel.text = _Data.m_dPrizeData.m_dCoin.ToString("N0");

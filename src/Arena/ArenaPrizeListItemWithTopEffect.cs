@@ -8,10 +8,10 @@ namespace Arena
         [SerializeField] private UISprite m_RankNumSprit;
 
         /// <summary>
-        /// Hides the base SetUI, so it only runs through a reference of this type;
-        /// OnInitializePrizeItem calls through the base type.
+        /// Overrides the base SetUI, so it also runs through a reference of the base type, as
+        /// ArenaPrizeListWindow.OnInitializePrizeItem calls it.
         /// </summary>
-        public new void SetUI(PrizeData _Data)
+        public override void SetUI(PrizeData _Data)
         {
             m_PrizeLabel.text = _Data.m_dPrizeData.m_dCoin.ToString("N0");
             // Rank must be 1 or more, or OpenRankEffect indexes below the arrays.

@@ -347,6 +347,35 @@ namespace Game.Tests
             }
         }
 
+        // The arena bar's prize list on rows of the top-effect kind (the room window's row): the wrap content's row set-up shows
+        // the top three's cup and place sprites instead of the rank label, and the rank label from the fourth on.
+        [Fact]
+        public void ArenaPrizeListRowsWithTopEffectShowTheTopThreesCups()
+        {
+            EngineHost.Reset();
+            var wrapObj = new GameObject("wrap");
+            wrapObj.SetActive(false);
+            var wrap = wrapObj.AddComponent<UIGridWrapContent>();
+            var listObj = new GameObject("prizes");
+            listObj.SetActive(false);
+            var list = listObj.AddComponent<ArenaPrizeListWindow>();
+            TestHost.SetField(list, "m_GridWrapContent", wrap);
+            listObj.SetActive(true);
+            var rowObj = new GameObject("row");
+            var row = rowObj.AddComponent<ArenaPrizeListItemWithTopEffect>();
+            foreach (string f in new[] { "m_RankLabel", "m_PrizeLabel" }) TestHost.SetField(row, f, new GameObject(f).AddComponent<UILabel>());
+            foreach (string f in new[] { "m_CoinSprite", "m_RankCupSprit", "m_RankNumSprit" }) TestHost.SetField(row, f, new GameObject(f).AddComponent<UISprite>());
+            var prizes = TestHost.Field<System.Collections.Generic.List<PrizeData>>(list, "m_PrizeDataAry");
+            for (int rank = 1; rank <= 4; rank++) { var coin = new JSON(); coin["coin"] = 1000 * (5 - rank); prizes.Add(new PrizeData(rank, coin)); }
+
+            wrap.onInitializeItem(rowObj, 0, 0);
+            UILabel rankLabel = TestHost.Field<UILabel>(row, "m_RankLabel");
+            Assert.Equal(("room_cup_1", "room_1st", false, "4,000"), (TestHost.Field<UISprite>(row, "m_RankCupSprit").spriteName,
+                TestHost.Field<UISprite>(row, "m_RankNumSprit").spriteName, rankLabel.enabled, TestHost.Field<UILabel>(row, "m_PrizeLabel").text));
+            wrap.onInitializeItem(rowObj, 0, 3);
+            Assert.Equal(("4", true, false), (rankLabel.text, rankLabel.enabled, TestHost.Field<UISprite>(row, "m_RankCupSprit").enabled));
+        }
+
         // In a machine (for a player past level 1) the league window shows the round's state and the player's rank among
         // the league's players by the day's wins (its rank label counts up to it), the round's time left in minutes and
         // seconds; the hour before a round it shows the levels' prizes; out of the league's hours it goes offline.
