@@ -182,7 +182,7 @@ public class FH_VIPTourRankControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only recomputes the remaining seconds; once it reaches zero every coroutine is stopped,
+    /// Recomputes the remaining seconds and shows them; once it reaches zero every coroutine is stopped,
     /// pending refresh included, and a retry loop fetches the next round.
     /// </summary>
     void _UpdateLeftTimeText()
@@ -193,6 +193,7 @@ public class FH_VIPTourRankControl : MonoBehaviour {
             // else branch.
             TimeSpan ts = m_dTimeDt.Subtract(System.DateTime.Now);
             m_dTimeLeft = ts.TotalSeconds;
+            m_TimeLeftLabel.text = BaseFunc.GetTimeCountFormat(m_dTimeDt);
         }
         else
         {

@@ -6,7 +6,7 @@ using Kind = UnitySteer2D.Behaviors.Fish2D.enumFishKind;
 
 namespace Game.Tests
 {
-    // Fish rules, path curves, room records, and a fish swimming on its own.
+    // Fish rules, path curves, room records, a fish swimming on its own, and the VIP tournament board's countdown.
     public class FishTests : System.IDisposable
     {
         public FishTests() { EngineHost.Reset(); }
@@ -70,6 +70,19 @@ namespace Game.Tests
             Assert.Equal(90f, fish.craft.fOrientation, 2);
             Assert.Equal(400f, fish.craft.vPosition.y, 1);
             Assert.InRange(fish.craft.vPosition.x, 300f, 500f);
+        }
+
+        // The fish VIP tournament board: a good rank reply (GET_FH_TOP3, as its net hands it on) starts the countdown, whose
+        // label shows the time left.
+        [Fact]
+        public void VipTourBoardCountsDownTheReplysTimeLeft()
+        {
+            var board = new GameObject("VIPTourRank").AddComponent<FH_VIPTourRankControl>();
+            board.m_TimeLeftLabel = new GameObject("m_TimeLeftLabel").AddComponent<UILabel>();
+            EngineHost.RunFrame();
+            TestHost.Field<FH_VIPTourNet>(board, "m_SystemNet").ReceiveTourRank(new FH_TourData { time_left = 3600 });
+            EngineHost.RunFrame();
+            Assert.StartsWith("00:59:5", board.m_TimeLeftLabel.text);
         }
     }
 }
