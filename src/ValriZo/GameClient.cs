@@ -139,10 +139,11 @@ namespace ValriZo
             }
             m_CallBack = callback;
             // Resets echo state so the first echo is sent ECHO_TIME after the socket opens, and a
-            // stale pending echo cannot raise a warning.
+            // stale pending echo or the last socket's timeouts cannot raise a warning or a close.
             m_CloseFlag = 0;
             m_EchoUpdateTime = 0f;
             m_EchoFinish = true;
+            m_EchoTimeOutCount = 0;
 
             JSON json = new JSON();
             //仅传3位版本号
@@ -198,6 +199,7 @@ namespace ValriZo
             m_CloseFlag = 0;
             m_EchoUpdateTime = 0f;
             m_EchoFinish = true;
+            m_EchoTimeOutCount = 0;
 
             JSON json = new JSON();
             //仅传3位版本号

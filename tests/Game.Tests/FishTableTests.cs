@@ -276,6 +276,27 @@ namespace Game.Tests
             }
         }
 
+        // Six unanswered echoes close the table's socket; the lost link's message leads to the fish lobby, whose rookie room
+        // joins a table again that keeps its socket open.
+        [Fact]
+        public void TableJoinedAgainAfterALostLinkStaysConnected()
+        {
+            using (var run = new FishRun())
+            {
+                run.Server.SocketHandlers["/echo"] = (s, d) => null; // the server stops answering the echo
+                Assert.True(TestHost.Wait(() => GameClient.Instance.getSocketClient() == null), "six echo timeouts close the socket");
+                run.Server.SocketHandlers.Remove("/echo");
+                Assert.True(TestHost.Wait(() => !string.IsNullOrEmpty(PopWindow_Global.Instance.MSGPanel.MSGText.text)));
+                PopWindow_Global.Instance.MSGPanel.PlayBtnSound(); // the message's button
+                Assert.True(TestHost.Wait(() => FishHunterLobbyMain.Instance != null && TestHost.Field<bool>(FishHunterLobbyMain.Instance, "m_bStartUpDone")));
+                UnityEngine.Object.FindObjectsOfType<FishHunterRoomMenuItem>().First(t => t.RoomInfo.m_RoomType.ToString() == "rookie").SendMessage("EnterRoomBtnClick"); // the tile's button
+                Assert.True(TestHost.Wait(() => run.Me.TableId != null && SceneLoading.instance != null && SceneLoading.instance.Restriction, 10000), "the table open again");
+                EngineHost.RunFrames(300);
+                Assert.NotNull(GameClient.Instance.getSocketClient());
+                Assert.NotNull(run.Me.TableId);
+            }
+        }
+
         // The fish lobby's leaderboard counts down its round's time left; a tap on the tab already shown (the current round's)
         // changes nothing and the count goes on.
         [Fact]
