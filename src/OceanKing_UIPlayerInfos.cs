@@ -61,11 +61,11 @@ public class OceanKing_UIPlayerInfos : MonoBehaviour
 
         if (!IsFull)
         {
+            // Set before the partner's InitPlayer, so that call takes the full branch and does not
+            // call back here.
+            SwitchObject.GetComponent<OceanKing_UIPlayerInfos>().IsFull = true;
             SwitchObject.GetComponent<OceanKing_UIPlayerInfos>().InitPlayer(iLv, iVip, name, money, strContry, strArkID);
             SwitchObject.GetComponent<OceanKing_UIPlayerInfos>().SwitchObject = gameObject;
-            // This is set only after the partner's InitPlayer returns, so that call still sees the
-            // partner's previous IsFull.
-            SwitchObject.GetComponent<OceanKing_UIPlayerInfos>().IsFull = true;
             SwitchObject.SetActive(false);
         }
     }

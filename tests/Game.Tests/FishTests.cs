@@ -58,6 +58,31 @@ namespace Game.Tests
             Assert.True(room.m_bSpecialRoom);
         }
 
+        // A seat's compact profile panel passes its player to its full panel (not yet marked full), marks it full and hides it.
+        [Fact]
+        public void CompactProfilePanelFillsItsFullPanelOnce()
+        {
+            OceanKing_UIPlayerInfos Panel(string name)
+            {
+                var p = new GameObject(name).AddComponent<OceanKing_UIPlayerInfos>();
+                p.PlayerName = new GameObject("name").AddComponent<UILabel>();
+                p.Gold = new GameObject("gold").AddComponent<UILabel>();
+                p.LvLabel = new GameObject("lv").AddComponent<UILabel>();
+                p.FlagSp = new GameObject("flag").AddComponent<UISprite>();
+                p.VIPSprite = new GameObject("vip").AddComponent<UISprite>();
+                p.VIPSpriteName = new[] { "vip1", "vip2" };
+                p.VIPDiamondBlingEffect = new GameObject("bling");
+                return p;
+            }
+            OceanKing_UIPlayerInfos compact = Panel("compact"), full = Panel("full");
+            compact.SwitchObject = full.gameObject;
+            compact.InitPlayer(3, 2, "Rival", 1500, "FA", "00000002");
+            Assert.Equal("Rival 3 vip2 00000002", full.PlayerName.text + " " + full.LvLabel.text + " " + full.VIPSprite.spriteName + " " + full.m_strArkID);
+            Assert.True(full.IsFull);
+            Assert.False(full.gameObject.activeSelf);
+            Assert.Same(compact.gameObject, full.SwitchObject);
+        }
+
         [Fact]
         public void FishSwimsAlongItsHeadingWhenTicked()
         {
