@@ -12,8 +12,9 @@ namespace JallaNia
         }
 
         // Use this for initialization
-        void Start()
+        protected override void Start()
         {
+            base.Start();
         }
 
         // Update is called once per frame

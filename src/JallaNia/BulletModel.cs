@@ -39,7 +39,7 @@ namespace JallaNia
         Bounds _Bound;
         float m_BaseTime = 0.02f;
 		// Use this for initialization
-		void Start()
+		protected virtual void Start()
 		{
             // The bounds are read once in Start, so bounce edges do not follow later layout
             // changes.

@@ -83,6 +83,15 @@ namespace Game.Tests
             Assert.Same(compact.gameObject, full.SwitchObject);
         }
 
+        // A machine-gun bullet reads the table's bounds at its start as every bullet does: it flies on to the edge (x 568).
+        [Fact]
+        public void MachineGunBulletFliesOnToTheTablesEdge()
+        {
+            var bullet = new GameObject("bullet").AddComponent<JallaNia.BulletMachineGun>();
+            bullet.Init("1", 0, Vector3.right, 0, 10f, 10f);
+            Assert.True(EngineHost.RunUntil(() => bullet.transform.localPosition.x > 500f, 600), "the bullet at x " + bullet.transform.localPosition.x);
+        }
+
         [Fact]
         public void FishSwimsAlongItsHeadingWhenTicked()
         {
