@@ -112,8 +112,8 @@ public class MultLanPicManager : MonoBehaviour
         LanguageCtrl.LanguageType vLangType = LanguageCtrl.Instance._LanguageType;
         string sLanguageName = _Job.m_sEn;
 
-        // An empty affix falls back to the English one. Languages without a case here, including
-        // Thai even though m_sTh exists, also use English.
+        // An empty affix falls back to the English one. Languages without a case here also use
+        // English.
         switch (vLangType)
         {
             case LanguageCtrl.LanguageType.ENGLISH:
@@ -127,6 +127,9 @@ public class MultLanPicManager : MonoBehaviour
                 break;
             case LanguageCtrl.LanguageType.JP:
                 sLanguageName = string.IsNullOrEmpty(_Job.m_sJp) ? _Job.m_sEn : _Job.m_sJp;
+                break;
+            case LanguageCtrl.LanguageType.TH:
+                sLanguageName = string.IsNullOrEmpty(_Job.m_sTh) ? _Job.m_sEn : _Job.m_sTh;
                 break;
             case LanguageCtrl.LanguageType.VN://You add follow case and default is same
                 sLanguageName = string.IsNullOrEmpty(_Job.m_sVn) ? _Job.m_sEn : _Job.m_sVn;

@@ -318,6 +318,32 @@ namespace Game.Tests
             lang._LanguageType = LanguageCtrl.LanguageType.ENGLISH; // the game's language is kept across tests
         }
 
+        // The machine logos' atlas manager names each atlas by the game's language: Thai takes its own affix, an empty
+        // one the English affix.
+        [Fact]
+        public void LogoAtlasNameTakesTheThaiAffix()
+        {
+            var go = new GameObject("MultLanPicManager");
+            go.SetActive(false);
+            var manager = go.AddComponent<MultLanPicManager>();
+            manager.m_MultLanPicJob = new[]
+            {
+                new MultLanPicManager.MultLanPicJob { m_sAtlasName = "LobbyMachineLogo", m_sEn = "_en", m_sTh = "_th" },
+                new MultLanPicManager.MultLanPicJob { m_sAtlasName = "Common", m_sEn = "_en" },
+            };
+            LanguageCtrl.Instance._LanguageType = LanguageCtrl.LanguageType.TH;
+            try
+            {
+                go.SetActive(true);
+                Assert.Equal("LobbyMachineLogo_th", manager.m_MultLanPicJob[0].MultAtlasName);
+                Assert.Equal("Common_en", manager.m_MultLanPicJob[1].MultAtlasName);
+            }
+            finally
+            {
+                LanguageCtrl.Instance._LanguageType = LanguageCtrl.LanguageType.ENGLISH; // the game's language is kept across tests
+            }
+        }
+
         [Fact]
         public void MachineJackpotsAreReadFromTheServersPools()
         {
