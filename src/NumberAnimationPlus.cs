@@ -82,9 +82,9 @@ public class NumberAnimationPlus : MonoBehaviour {
         get
         {
             if (m_dCurrentNumber != m_dTargetNumber)
-                return false;
-            else
                 return true;
+            else
+                return false;
         }
     }
     /// <summary>

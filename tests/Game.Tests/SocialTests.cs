@@ -385,6 +385,24 @@ namespace Game.Tests
             Assert.False(Rows<AchievementDetail>(window.m_DetailRoot, 1)[0].m_CollectButton.activeSelf);
         }
 
+        // The achievement summary bar's number (NumberAnimationPlus) counts to its rate: playing while it counts, not before
+        // or after.
+        [Fact]
+        public void SummaryBarsNumberPlaysOnlyWhileItCounts()
+        {
+            var go = new GameObject("rate");
+            go.AddComponent<UILabel>();
+            var number = go.AddComponent<NumberAnimationPlus>();
+            EngineHost.RunFrame();
+            number.SetNowNumber(0);
+            Assert.False(number.IsPlaying);
+            number.SetTargetNumberWithAnumation(0, 50);
+            EngineHost.RunFrames(30);
+            Assert.True(number.IsPlaying);
+            Assert.True(TestHost.Wait(() => number.dCurrentNumber == 50, 300));
+            Assert.False(number.IsPlaying);
+        }
+
         [Fact]
         public void GiftFromAFriendsProfileCostsGemsOnceADayAndReachesHisMailBox()
         {
