@@ -80,17 +80,18 @@ namespace ALLAVEX
 
 		void OnDestroy()
 		{
-			// Arena-only handlers are removed only in the arena lobby state, matching Awake, which
-			// adds them only in that state.
+			// The arena score number is cleared only in the arena lobby state, matching Awake, which
+			// sets it only in that state. The arena-only handlers are removed in any state, since the
+			// state may have left the arena lobby before this object is destroyed.
 			if (DragonCtrl.MachineState == DragonCtrl.DragonState.ARENA_LOBBY)
 			{
 				if (Arena.ArenaCtrl.s_monoRef != null)
 				{
 					Arena.ArenaCtrl.s_monoRef.ClearScoreNumAni();
 				}
-				AwardDisplayControl.UpdateWinNumberEvent -= OnUpdateWin;
-				AwardDisplayControl.ForceStopWinNumberEvent -= OnForceStopWinAni;
 		    }
+			AwardDisplayControl.UpdateWinNumberEvent -= OnUpdateWin;
+			AwardDisplayControl.ForceStopWinNumberEvent -= OnForceStopWinAni;
 			
 			SlotGDK.Instance.Event_ClickItemInfoBtn -= OnItemInfoClick;
 

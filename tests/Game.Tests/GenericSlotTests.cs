@@ -80,6 +80,27 @@ namespace Game.Tests
             }
         }
 
+        // Older framework in an arena room: its down bar takes the award display's wins for the arena's score. Destroyed after
+        // the player has left the arena lobby, it takes no more (the award display's events hold no handler of it).
+        [Fact]
+        public void OlderMachinesArenaDownBarLeftBehindTakesNoMoreWins()
+        {
+            EnterG53(out _, out _);
+            var bar = UnityEngine.Object.FindObjectOfType<MainGameUIAgent>();
+            var state = DragonCtrl.State;
+            DragonCtrl.State = DragonCtrl.DragonState.ARENA_LOBBY;
+            var arenaBar = UnityEngine.Object.Instantiate(bar); // the arena room's down bar
+            DragonCtrl.State = DragonCtrl.DragonState.LOBBY; // the player leaves the arena
+            DragonCtrl.State = state;
+            Func<string, Delegate[]> handlers = name => ((Delegate)typeof(AwardDisplayControl).GetField(name, System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.Static).GetValue(null))?.GetInvocationList() ?? new Delegate[0];
+            Assert.Contains(handlers("UpdateWinNumberEvent"), h => h.Target == (object)arenaBar);
+            UnityEngine.Object.Destroy(arenaBar.gameObject);
+            EngineHost.RunFrame();
+            Assert.DoesNotContain(handlers("UpdateWinNumberEvent"), h => h.Target == (object)arenaBar);
+            Assert.DoesNotContain(handlers("ForceStopWinNumberEvent"), h => h.Target == (object)arenaBar);
+        }
+
         // Older framework: the down bar shows the bet window's bet; its bet buttons step through the bets the player's level
         // opens (bet - stops at the first, max bet takes the highest), and the next spin takes the bet shown.
         [Fact]
