@@ -231,7 +231,7 @@ namespace ALLAVEX
                 Debug.LogError("UIManager Error:Dont Have LayerType" + LayerType);
             }
             //先判別在我要開此視窗前先判斷視窗要不要加入清單，再判斷何時的視窗其清單最後一個為這個視窗，再將這視窗打開
-            GameObject go = OpenHideUI(TargetList, LayerType, ColliderType, CloseType,TweenType,DataList);
+            GameObject go = OpenHideUI(TargetList, LayerType, ColliderType, CloseType,TweenType,DataList,PrefabUI);
             if (go != null)
             {
                 if (TargetList > UIList.CheckStopSpin && m_CheckSpinList.Find(m_GO => m_GO == go) == null)
@@ -338,6 +338,7 @@ namespace ALLAVEX
                 tempData.m_iMaxDepth = MaxDepth;
                 tempData.m_CloseType = CloseType;
                 tempData.m_UICollider = colliderBg;
+                tempData.m_PrefabUI = PrefabUI;
                 //暫存視窗
                 DataList.Add(tempData);
             }
@@ -354,7 +355,7 @@ namespace ALLAVEX
             return UIShowPane;
         }
         //先判別在我要開此視窗前先判斷視窗要不要加入清單，再判斷何時的視窗其清單最後一個為這個視窗，再將這視窗打開
-        GameObject OpenHideUI(UIList TargetList, UILayerType LayerType, UIColliderType ColliderType, UICloseType CloseType, UITweenType TweenType, DynamicList<UIManagerData> DataList)
+        GameObject OpenHideUI(UIList TargetList, UILayerType LayerType, UIColliderType ColliderType, UICloseType CloseType, UITweenType TweenType, DynamicList<UIManagerData> DataList, GameObject PrefabUI)
         {
             //檢查UICloseType.WaitThisWindow、UICloseType.MoveThisWindow是不是唯一的
             if (CloseType == UICloseType.WaitThisWindow || CloseType == UICloseType.MoveThisWindow)
@@ -364,8 +365,9 @@ namespace ALLAVEX
                 {
                     // Reuse only applies to WaitThisWindow and MoveThisWindow windows, since only
                     // those stay in the list after closing. DestroyThisWindow entries are removed
-                    // on close, so they are never revived here.
-                    UIManagerData tempData = DataList.FindLast(TypeList => TypeList.m_UIItemList == TargetList);
+                    // on close, so they are never revived here. Windows opened from a prefab share
+                    // the list value None, so they are revived only for their own prefab.
+                    UIManagerData tempData = DataList.FindLast(TypeList => TypeList.m_UIItemList == TargetList && (TargetList != UIList.None || TypeList.m_PrefabUI == PrefabUI));
                     
                     //檢查其中是不是全部是停止狀態沒有，如果沒有則直接下去產生新的視窗，如果有則直接打開視窗(回覆),播放對應 UI 的動畫，並記錄當前 UI 的狀態為顯示狀態
                     if (tempData != null)
@@ -765,6 +767,8 @@ namespace ALLAVEX
         public UICloseType m_CloseType;
         //保留視窗碰撞器
         public GameObject m_UICollider;
+        //視窗的Prefab (清單值為None時)
+        public GameObject m_PrefabUI;
     }
 
     //改名為UIManager 如果上版有用舊名字請用 Ctrl+h 直接轉換

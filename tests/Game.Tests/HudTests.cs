@@ -203,5 +203,26 @@ namespace Game.Tests
             Assert.False(TestHost.Wait(() => UnityEngine.Object.FindObjectOfType<JackpotHUD>() != null, 60 * 25));
             Assert.Equal(new[] { ("Dee", "80,000") }, banners.Select(b => (b.Item1, b.Item2)));
         }
+
+        // The window manager (ALLAVEX.UIManager, which opens a jackpot winner's player info) opens a window from its prefab
+        // (OnAddUI) kept on close: another prefab opened after it in the same layer is that prefab, not the hidden window;
+        // the same prefab opened again is its hidden window.
+        [Fact]
+        public void WindowManagerOpensTheRequestedPrefabAfterAnotherClosedOne()
+        {
+            EngineHost.Reset();
+            new GameObject("UI Root").AddComponent<UICamera>();
+            var tool = ALLAVEX.UIManagerTool.s_UIManageTool;
+            var firstPrefab = new GameObject("FirstWindow");
+            GameObject first = tool.OnAddUI(firstPrefab, ALLAVEX.UILayerType.Normal, true, null, ALLAVEX.UIColliderType.None, ALLAVEX.UICloseType.WaitThisWindow);
+            tool.OnCloseUI(first);
+            EngineHost.RunFrame();
+            Assert.False(first.activeSelf);
+            GameObject second = tool.OnAddUI(new GameObject("SecondWindow"), ALLAVEX.UILayerType.Normal, true, null, ALLAVEX.UIColliderType.None, ALLAVEX.UICloseType.WaitThisWindow);
+            Assert.StartsWith("SecondWindow", second.name);
+            Assert.False(first.activeSelf);
+            Assert.Same(first, tool.OnAddUI(firstPrefab, ALLAVEX.UILayerType.Normal, true, null, ALLAVEX.UIColliderType.None, ALLAVEX.UICloseType.WaitThisWindow));
+            Assert.True(first.activeSelf);
+        }
     }
 }
