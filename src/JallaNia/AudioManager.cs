@@ -45,6 +45,10 @@ namespace JallaNia
         /// </summary>
         [NonSerialized]
         public bool m_bTempSoundIsMute = false;
+        /// <summary>
+        /// The music mute from before the temporary mute, which ending it brings back.
+        /// </summary>
+        private bool m_bBGMMuteBeforeTemp = false;
         [NonSerialized]
         public bool m_bVoiceIsMute;
 
@@ -687,6 +691,10 @@ namespace JallaNia
         }
         public void SetTempSoundMute(bool isMute)
         {
+            if (isMute && !m_bTempSoundIsMute)
+            {
+                m_bBGMMuteBeforeTemp = m_bBGMIsMute;
+            }
             this.m_bTempSoundIsMute = isMute;
 
             if (m_bTempSoundIsMute)
@@ -695,11 +703,11 @@ namespace JallaNia
             }
             else
             {
-                // Ending the temporary mute also clears the regular sound mute. Music mute then
-                // always follows the temporary state.
-                SetSoundMute(m_bTempSoundIsMute);
+                // Ending the temporary mute keeps the user's own sound mute. Music stays muted
+                // while the temporary mute lasts, then goes back to the user's own mute.
+                SetSoundMute(m_bSoundIsMute);
             }
-            SetBGMMute(m_bTempSoundIsMute);
+            SetBGMMute(m_bTempSoundIsMute || m_bBGMMuteBeforeTemp);
         }
     }
 

@@ -103,6 +103,29 @@ namespace Game.Tests
             }
         }
 
+        // The table's sound and music buttons mute both; a jackpot win's board mutes the table while it shows, and its end
+        // leaves the player's own mutes as they were.
+        [Fact]
+        public void JackpotBoardsEndKeepsThePlayersSoundAndMusicMute()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
+                PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
+                Assert.True(TestHost.Wait(() => !TestHost.Field<GameObject>(jp, "m_DisableObj").activeSelf));
+                PlayerUIManager.Instance.MuteSound();
+                PlayerUIManager.Instance.MuteBGM();
+                run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
+                TapSea();
+                JackpotWinner board = null;
+                Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
+                Assert.True(JallaNia.AudioManager.Instance.m_bTempSoundIsMute);
+                board.OnGetClick();
+                Assert.True(TestHost.Wait(() => !JallaNia.AudioManager.Instance.m_bTempSoundIsMute, 3000), "the board's end");
+                Assert.Equal((true, true), (JallaNia.AudioManager.Instance.m_bSoundIsMute, JallaNia.AudioManager.Instance.m_bBGMIsMute));
+            }
+        }
+
         [Fact]
         public void EmojiFromThePacksTheVipLevelOpensShowsAtTheSeatOncePerServerCooldown()
         {
