@@ -11,7 +11,7 @@ namespace SolleZa
         public System.Action<string> OnClickDetailBtn;
 
         /// <summary>
-        /// Passes only the data on; the menu keeps the card itself as m_CollectingItem.
+        /// Passes only the data on; the reply's flash sale ID finds the card again.
         /// </summary>
         public System.Action<MysteryItemInUsedData> OnClickCollectBtn;
 
@@ -48,20 +48,18 @@ namespace SolleZa
         /// </summary>
         private Coroutine m_CreateCor;
 
-        private EventSystem_MysteryInUsedItem m_CollectingItem;
-
         /// <summary>
         /// 刷新已使用道具
         /// </summary>
         /// <param name="_Data"></param>
         public void RefreshInUsedItem(MysteryItemInUsedData _Data)
         {
-            // Only the card whose collect button was last pressed is updated, and just once; later
-            // refreshes do nothing until another collect is pressed.
-            if (m_CollectingItem != null)
+            // The card is found by the reply's flash sale ID, so each reply updates the card it
+            // was sent for.
+            EventSystem_MysteryInUsedItem _Item = GetItemByFlashSaleID(_Data.sFlashSaleId);
+            if (_Item != null)
             {
-                m_CollectingItem.SetBtnStatus(_Data);
-                m_CollectingItem = null;
+                _Item.SetBtnStatus(_Data);
             }
         }
 
@@ -193,9 +191,6 @@ namespace SolleZa
             if (OnClickCollectBtn != null)
             {
                 OnClickCollectBtn(_MysteryItemInUsedData);
-                // The item is recorded only when a listener exists, so RefreshInUsedItem has a
-                // target only for collects that were actually sent on.
-                m_CollectingItem = _Item;
             }
         }
     }

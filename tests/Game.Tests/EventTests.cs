@@ -336,6 +336,30 @@ namespace Game.Tests
             Assert.Equal((at, left), (token.currentIdx, Player.Coin));
         }
 
+        // The mystery store's owned-items menu (no run opens it: the stand-in serves no mystery store), built as its page's part:
+        // collect pressed on two cards before the first reply; each reply turns the card it names to collected.
+        [Fact]
+        public void MysteryStoreCollectRepliesTurnTheCardsTheyNameToCollected()
+        {
+            EngineHost.Reset();
+            Resources.Load<GameObject>("MysteryStorePage").AddComponent<EventSystem_MysteryStoreMainPage>(); // the cards' page
+            GameObject card = Resources.Load<GameObject>("MysteryInUsedItem");
+            card.AddComponent<EventSystem_MysteryInUsedItem>();
+            Resources.Load<GameObject>("MysteryInUsedMenu").AddComponent<EventSystem_MysteryInUsedItemMenu>();
+            var menu = UObject.Instantiate(Resources.Load<GameObject>("MysteryInUsedMenu")).GetComponent<EventSystem_MysteryInUsedItemMenu>();
+            TestHost.SetField(menu, "m_MysteryItemTemp", card);
+            Func<string, string, MysteryItemInUsedData> item = (id, status) => new MysteryItemInUsedData(new JSON { ["flash_sale_id"] = id, ["status"] = status, ["expiration_time"] = 2e9, ["next_collect_time"] = 3600 });
+            menu.CreateItemAry(new[] { item("a", "collect"), item("b", "collect") });
+            Assert.True(Wait(() => All<EventSystem_MysteryInUsedItem>().Length == 2 && All<EventSystem_MysteryInUsedItem>().All(c => c.GetFlashSaleID != "")));
+            menu.OnClickCollectBtn = d => { };
+            Func<string, EventSystem_MysteryInUsedItem> cardOf = id => All<EventSystem_MysteryInUsedItem>().Single(c => c.GetFlashSaleID == id);
+            cardOf("a").ClickCollectBtn();
+            cardOf("b").ClickCollectBtn();
+            foreach (string id in new[] { "a", "b" }) // the replies, as the collect's reply builds them
+                menu.RefreshInUsedItem(new MysteryItemInUsedData { sFlashSaleId = id, sStatus = "collected", dNextCollectTime = 3600 });
+            Assert.All(new[] { "a", "b" }, id => Assert.Equal((false, true), (TestHost.Field<UIButton>(cardOf(id), "m_CollectBtn").gameObject.activeSelf, TestHost.Field<Transform>(cardOf(id), "m_CollectedBtnTf").gameObject.activeSelf)));
+        }
+
         [Fact]
         public void PiggyButtonInAMachineShowsTheBanksSavings()
         {
