@@ -50,6 +50,7 @@ public class NoticeInGameManager : MonoBehaviour
         // Stored as vip_lv + 1, so a player at vip_lv 0 is passed on as 1; the notice window
         // branches on these shifted values.
         m_iViplevel = ValriZo.GameClient.Instance.getGameSystem().getMainPlayer().vip_lv+1;
+        m_NowGameLevel = JallaNia.GameLogic_Lobby.Instance.gameLevel;
         SetNoticeText();
     }
 

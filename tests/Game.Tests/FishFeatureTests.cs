@@ -126,6 +126,24 @@ namespace Game.Tests
             }
         }
 
+        // The tournament notice at a table (no code of the run holds it), started and told the contest is ready: the
+        // panel of the table's room (normal) slides in, the VIP room's stays.
+        [Fact]
+        public void TournamentNoticeSlidesInThePanelOfTheTablesRoom()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                Resources.Load<GameObject>("NoticeInGame").AddComponent<NoticeInGameManager>();
+                var notice = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("NoticeInGame")).GetComponent<NoticeInGameManager>();
+                Action<string, object[]> call = (name, args) => typeof(NoticeInGameManager).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(notice, args);
+                call("OnInit", null);
+                call("onSetNotice", new object[] { new JSON { ["status"] = (int)TourStatus.Game_Ready, ["contest_sn"] = "c1" } });
+                EngineHost.RunFrames(60);
+                Func<string, float> x = panel => TestHost.Field<GameObject>(notice, panel).transform.localPosition.x;
+                Assert.Equal((-485f, 0f), (x("m_NoramlNoticeObj"), x("m_VipNoticeObj")));
+            }
+        }
+
         [Fact]
         public void EmojiFromThePacksTheVipLevelOpensShowsAtTheSeatOncePerServerCooldown()
         {
