@@ -149,12 +149,8 @@ namespace QUAVATO
         #region UI事件
         private void OnCustomEnterSGMessage(int SGID, JSON SGData, Action EnterCallBack)
         {
-            // Only the first callback handed in is kept. Later entries reuse it and do not replace
-            // it.
-            if (Event_HideComplete == null)
-            {
-                Event_HideComplete = EnterCallBack;
-            }
+            // Each entry keeps its own callback, called once its board hides.
+            Event_HideComplete = EnterCallBack;
 
             // SGID 0 is the first entry. Any other value is recovery and skips the board, going
             // straight to the enter callback.

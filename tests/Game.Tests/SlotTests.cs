@@ -330,5 +330,27 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { 1, 2 }, entered);
         }
+
+        // G87's special game start: each recovered entry (a special game other than 0) goes straight to its own enter
+        // callback.
+        [Fact]
+        public void G87StartEntersEachRecoveredEntryThroughItsOwnCallback()
+        {
+            var prefab = (GameObject)Resources.Load("G87_SGStartCtrl");
+            prefab.AddComponent<G87_SGStartCtrl>();
+            UnityEngine.Object.Instantiate(prefab);
+            var entered = new List<int>();
+            Action<bool> spinButton = active => { };
+            SlotGDK.Instance.Event_ActiveSpinBtn += spinButton;
+            try
+            {
+                foreach (int entry in new[] { 1, 2 })
+                {
+                    SpecialGameAgent.s_CustomEnterSGMessage(1, new JSON(), () => entered.Add(entry));
+                }
+            }
+            finally { SlotGDK.Instance.Event_ActiveSpinBtn -= spinButton; }
+            Assert.Equal(new[] { 1, 2 }, entered);
+        }
     }
 }
