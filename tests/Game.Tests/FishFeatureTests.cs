@@ -103,6 +103,47 @@ namespace Game.Tests
             }
         }
 
+        // The table's sound and music buttons mute both; a jackpot win's board mutes the table while it shows, and its end
+        // leaves the player's own mutes as they were.
+        [Fact]
+        public void JackpotBoardsEndKeepsThePlayersSoundAndMusicMute()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                var jp = UnityEngine.Object.FindObjectOfType<JackpotManager>();
+                PlayerUIManager.Instance.GetPlayerUICtrl(GameClient.Instance.getGameSystem().getMainPlayerSeat()).OnBtnClickAddBet(); // bet 200, the gate
+                Assert.True(TestHost.Wait(() => !TestHost.Field<GameObject>(jp, "m_DisableObj").activeSelf));
+                PlayerUIManager.Instance.MuteSound();
+                PlayerUIManager.Instance.MuteBGM();
+                run.Server.FishJackpotHit = run.Server.FishJackpot + 1;
+                TapSea();
+                JackpotWinner board = null;
+                Assert.True(TestHost.Wait(() => (board = UnityEngine.Object.FindObjectOfType<JackpotWinner>()) != null, 5000), "the award board");
+                Assert.True(JallaNia.AudioManager.Instance.m_bTempSoundIsMute);
+                board.OnGetClick();
+                Assert.True(TestHost.Wait(() => !JallaNia.AudioManager.Instance.m_bTempSoundIsMute, 3000), "the board's end");
+                Assert.Equal((true, true), (JallaNia.AudioManager.Instance.m_bSoundIsMute, JallaNia.AudioManager.Instance.m_bBGMIsMute));
+            }
+        }
+
+        // The tournament notice at a table (no code of the run holds it), started and told the contest is ready: the
+        // panel of the table's room (normal) slides in, the VIP room's stays.
+        [Fact]
+        public void TournamentNoticeSlidesInThePanelOfTheTablesRoom()
+        {
+            using (var run = new FishRun("normal"))
+            {
+                Resources.Load<GameObject>("NoticeInGame").AddComponent<NoticeInGameManager>();
+                var notice = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("NoticeInGame")).GetComponent<NoticeInGameManager>();
+                Action<string, object[]> call = (name, args) => typeof(NoticeInGameManager).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(notice, args);
+                call("OnInit", null);
+                call("onSetNotice", new object[] { new JSON { ["status"] = (int)TourStatus.Game_Ready, ["contest_sn"] = "c1" } });
+                EngineHost.RunFrames(60);
+                Func<string, float> x = panel => TestHost.Field<GameObject>(notice, panel).transform.localPosition.x;
+                Assert.Equal((-485f, 0f), (x("m_NoramlNoticeObj"), x("m_VipNoticeObj")));
+            }
+        }
+
         [Fact]
         public void EmojiFromThePacksTheVipLevelOpensShowsAtTheSeatOncePerServerCooldown()
         {

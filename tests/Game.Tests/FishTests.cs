@@ -6,7 +6,7 @@ using Kind = UnitySteer2D.Behaviors.Fish2D.enumFishKind;
 
 namespace Game.Tests
 {
-    // Fish rules, path curves, room records, and a fish swimming on its own.
+    // Fish rules, path curves, room records, a fish swimming on its own, and the VIP tournament board's countdown.
     public class FishTests : System.IDisposable
     {
         public FishTests() { EngineHost.Reset(); }
@@ -58,6 +58,40 @@ namespace Game.Tests
             Assert.True(room.m_bSpecialRoom);
         }
 
+        // A seat's compact profile panel passes its player to its full panel (not yet marked full), marks it full and hides it.
+        [Fact]
+        public void CompactProfilePanelFillsItsFullPanelOnce()
+        {
+            OceanKing_UIPlayerInfos Panel(string name)
+            {
+                var p = new GameObject(name).AddComponent<OceanKing_UIPlayerInfos>();
+                p.PlayerName = new GameObject("name").AddComponent<UILabel>();
+                p.Gold = new GameObject("gold").AddComponent<UILabel>();
+                p.LvLabel = new GameObject("lv").AddComponent<UILabel>();
+                p.FlagSp = new GameObject("flag").AddComponent<UISprite>();
+                p.VIPSprite = new GameObject("vip").AddComponent<UISprite>();
+                p.VIPSpriteName = new[] { "vip1", "vip2" };
+                p.VIPDiamondBlingEffect = new GameObject("bling");
+                return p;
+            }
+            OceanKing_UIPlayerInfos compact = Panel("compact"), full = Panel("full");
+            compact.SwitchObject = full.gameObject;
+            compact.InitPlayer(3, 2, "Rival", 1500, "FA", "00000002");
+            Assert.Equal("Rival 3 vip2 00000002", full.PlayerName.text + " " + full.LvLabel.text + " " + full.VIPSprite.spriteName + " " + full.m_strArkID);
+            Assert.True(full.IsFull);
+            Assert.False(full.gameObject.activeSelf);
+            Assert.Same(compact.gameObject, full.SwitchObject);
+        }
+
+        // A machine-gun bullet reads the table's bounds at its start as every bullet does: it flies on to the edge (x 568).
+        [Fact]
+        public void MachineGunBulletFliesOnToTheTablesEdge()
+        {
+            var bullet = new GameObject("bullet").AddComponent<JallaNia.BulletMachineGun>();
+            bullet.Init("1", 0, Vector3.right, 0, 10f, 10f);
+            Assert.True(EngineHost.RunUntil(() => bullet.transform.localPosition.x > 500f, 600), "the bullet at x " + bullet.transform.localPosition.x);
+        }
+
         [Fact]
         public void FishSwimsAlongItsHeadingWhenTicked()
         {
@@ -70,6 +104,19 @@ namespace Game.Tests
             Assert.Equal(90f, fish.craft.fOrientation, 2);
             Assert.Equal(400f, fish.craft.vPosition.y, 1);
             Assert.InRange(fish.craft.vPosition.x, 300f, 500f);
+        }
+
+        // The fish VIP tournament board: a good rank reply (GET_FH_TOP3, as its net hands it on) starts the countdown, whose
+        // label shows the time left.
+        [Fact]
+        public void VipTourBoardCountsDownTheReplysTimeLeft()
+        {
+            var board = new GameObject("VIPTourRank").AddComponent<FH_VIPTourRankControl>();
+            board.m_TimeLeftLabel = new GameObject("m_TimeLeftLabel").AddComponent<UILabel>();
+            EngineHost.RunFrame();
+            TestHost.Field<FH_VIPTourNet>(board, "m_SystemNet").ReceiveTourRank(new FH_TourData { time_left = 3600 });
+            EngineHost.RunFrame();
+            Assert.StartsWith("00:59:5", board.m_TimeLeftLabel.text);
         }
     }
 }

@@ -80,6 +80,27 @@ namespace Game.Tests
             }
         }
 
+        // Older framework in an arena room: its down bar takes the award display's wins for the arena's score. Destroyed after
+        // the player has left the arena lobby, it takes no more (the award display's events hold no handler of it).
+        [Fact]
+        public void OlderMachinesArenaDownBarLeftBehindTakesNoMoreWins()
+        {
+            EnterG53(out _, out _);
+            var bar = UnityEngine.Object.FindObjectOfType<MainGameUIAgent>();
+            var state = DragonCtrl.State;
+            DragonCtrl.State = DragonCtrl.DragonState.ARENA_LOBBY;
+            var arenaBar = UnityEngine.Object.Instantiate(bar); // the arena room's down bar
+            DragonCtrl.State = DragonCtrl.DragonState.LOBBY; // the player leaves the arena
+            DragonCtrl.State = state;
+            Func<string, Delegate[]> handlers = name => ((Delegate)typeof(AwardDisplayControl).GetField(name, System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.Static).GetValue(null))?.GetInvocationList() ?? new Delegate[0];
+            Assert.Contains(handlers("UpdateWinNumberEvent"), h => h.Target == (object)arenaBar);
+            UnityEngine.Object.Destroy(arenaBar.gameObject);
+            EngineHost.RunFrame();
+            Assert.DoesNotContain(handlers("UpdateWinNumberEvent"), h => h.Target == (object)arenaBar);
+            Assert.DoesNotContain(handlers("ForceStopWinNumberEvent"), h => h.Target == (object)arenaBar);
+        }
+
         // Older framework: the down bar shows the bet window's bet; its bet buttons step through the bets the player's level
         // opens (bet - stops at the first, max bet takes the highest), and the next spin takes the bet shown.
         [Fact]
@@ -397,6 +418,34 @@ namespace Game.Tests
                 Assert.Equal(coins - 4 * 5 - (pay != "" ? 39 : 0) + (double)extra["total_win"], Player.Coin);
                 Assert.Equal(Player.Coin, UserData.Instance.m_dCoinNum);
             }
+        }
+
+        // G96: four like cards (the first card's numbers) take their awards on one ball, each shown 2 seconds: balls 1-60 pay line 8
+        // on all four at its last number (the draw's awards), and a bought extra ball, the first number of their last column,
+        // lines 0, 4 and 6 (its awards). The first award ends by its time; the skip button's press during the second ends that
+        // one at once and shows the next.
+        [Theory]
+        [InlineData("m_FallBallAwardList")]
+        [InlineData("m_ExtraBuyAwardList")]
+        public void BingoSkipDuringTheSecondAwardOnOneBallEndsItAtOnce(string list)
+        {
+            var (host, bar) = EnterBingo(60, 3);
+            Assert.True(TestHost.Wait(() => Stage(host) == "Standby"));
+            var cards = UnityEngine.Object.FindObjectOfType<G96_CardSystem>();
+            cards.AssignCardNumber(Enumerable.Repeat(cards.AllCardNumber[0], 4).ToArray());
+            var award = UnityEngine.Object.FindObjectOfType<G96_AwardCtrl>();
+            Round(bar.m_PlayBtnEvent, "BINGO_MG_FALL_BALL");
+            if (list == "m_ExtraBuyAwardList")
+            {
+                Assert.True(TestHost.Wait(() => Stage(host) == "ExtraBuyIdle"));
+                bar.ExtraBuyButton.onClick.Invoke();
+            }
+            System.Collections.Generic.List<G96_AwardCtrl.ShowBallAwardInfo> awards = null;
+            Assert.True(TestHost.Wait(() => (awards = TestHost.Field<System.Collections.Generic.List<G96_AwardCtrl.ShowBallAwardInfo>>(award, list))?.Count >= 4));
+            int count = awards.Count;
+            Assert.True(TestHost.Wait(() => awards.Count == count - 2)); // the second award shown by the first one's end
+            bar.SkipButton.onClick.Invoke();
+            Assert.Equal(count - 3, awards.Count);
         }
 
         // G94's info button opens its paytable, whose odds page shows the server's pays (GG_START_GAME's odds: a run of 3 or

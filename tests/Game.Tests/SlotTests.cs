@@ -285,4 +285,72 @@ namespace Game.Tests
             Assert.Equal(coins - 2 * bet, player.Coin);
         }
     }
+
+    // Parts of SlotGameEx machines the start's machines don't hold, built on their own with the engine stand-in and
+    // driven by the calls their machine makes.
+    public class SlotPartTests : IDisposable
+    {
+        public SlotPartTests() { EngineHost.Reset(); }
+        public void Dispose() { EngineHost.Reset(); }
+
+        // G77's bet lights take their thresholds from the first start reply: a bet change before it (the bet event,
+        // or the jackpot pools' recount) leaves the lights to that reply, and the bet event's later listeners still run.
+        [Fact]
+        public void G77BetLightsWaitForTheirThresholdsOnABetChangeBeforeTheStart()
+        {
+            var bets = new GameObject("G77_BetCtrl").AddComponent<G77_BetCtrl>();
+            bool heard = false;
+            Action listener = () => heard = true;
+            SlotGDK.Instance.Event_ClickChangeBet += listener;
+            try
+            {
+                SlotGDK.Instance.Event_ClickChangeBet();
+                bets.ReverBetStatus();
+            }
+            finally { SlotGDK.Instance.Event_ClickChangeBet -= listener; }
+            Assert.True(heard);
+            Assert.Null(bets.GetBetLineAry());
+        }
+
+        // G84's free game start board: each time the server asks to enter special game 0, the board's hide (its start
+        // button, then its hide clip's end) calls that entry's own enter callback.
+        [Fact]
+        public void G84StartBoardEntersEachEntryThroughItsOwnCallback()
+        {
+            new GameObject("SlotAudioManager").AddComponent<SlotAudioManager>().Init();
+            var prefab = (GameObject)Resources.Load("G84_FreeGameStartBoard");
+            prefab.AddComponent<G84_FreeGameStartBoard>();
+            var board = UnityEngine.Object.Instantiate(prefab).GetComponent<G84_FreeGameStartBoard>();
+            var entered = new List<int>();
+            foreach (int entry in new[] { 1, 2 })
+            {
+                SpecialGameAgent.s_CustomEnterSGMessage(0, new JSON { serialized = "{\"sg_map\":{\"1\":8}}" }, () => entered.Add(entry));
+                board.OnClickHide();
+                board.OnHideComplete();
+            }
+            Assert.Equal(new[] { 1, 2 }, entered);
+        }
+
+        // G87's special game start: each recovered entry (a special game other than 0) goes straight to its own enter
+        // callback.
+        [Fact]
+        public void G87StartEntersEachRecoveredEntryThroughItsOwnCallback()
+        {
+            var prefab = (GameObject)Resources.Load("G87_SGStartCtrl");
+            prefab.AddComponent<G87_SGStartCtrl>();
+            UnityEngine.Object.Instantiate(prefab);
+            var entered = new List<int>();
+            Action<bool> spinButton = active => { };
+            SlotGDK.Instance.Event_ActiveSpinBtn += spinButton;
+            try
+            {
+                foreach (int entry in new[] { 1, 2 })
+                {
+                    SpecialGameAgent.s_CustomEnterSGMessage(1, new JSON(), () => entered.Add(entry));
+                }
+            }
+            finally { SlotGDK.Instance.Event_ActiveSpinBtn -= spinButton; }
+            Assert.Equal(new[] { 1, 2 }, entered);
+        }
+    }
 }
