@@ -519,8 +519,8 @@ namespace ValriZo
                     }
                 }
 
-                // Close() stops further echoes and later triggers onSocketClose, but
-                // m_EchoTimeOutCount itself is not reset here.
+                // Close() stops further echoes and later triggers onSocketClose;
+                // m_EchoTimeOutCount is reset by the next table join, not here.
                 if (m_EchoTimeOutCount >= ECHO_TIMEOUT_ERROR)   //通信异常
                 {
                     Debug.LogError("[Alive] Close  " + m_EchoTimeOutCount);
