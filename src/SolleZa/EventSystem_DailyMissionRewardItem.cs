@@ -173,9 +173,9 @@ namespace SolleZa
             {
                 return;
             }
-            // This compares against activeInHierarchy. An object whose parent is inactive
-            // therefore still gets SetActive(true) called on it.
-            if (_gameobject.activeInHierarchy != _isActive)
+            // This compares against activeSelf, so an object under an inactive parent is still
+            // hidden or shown as asked and keeps that state when the parent is shown.
+            if (_gameobject.activeSelf != _isActive)
             {
                 _gameobject.SetActive(_isActive);
             }

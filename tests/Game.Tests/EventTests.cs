@@ -69,6 +69,23 @@ namespace Game.Tests
             Assert.Equal(coin + 5000, Player.Coin);
         }
 
+        // A box showing a coin reward, given a gem reward while its page is hidden, shows the gem alone when the page shows.
+        [Fact]
+        public void DailyRewardBoxGivenAnotherRewardWhileHiddenShowsOnlyItsIcon()
+        {
+            var page = Page<EventSystem_DailyMissionMainPage>("daily_mission");
+            var box = All<EventSystem_DailyMissionRewardItem>().Single(b => b.Data?.iRewardNo == 1);
+            Func<string, GameObject> icon = n => box.GetComponentsInChildren<Transform>(true).Single(t => t.name == n).gameObject;
+            Assert.True(icon("m_RewardCoinTf").activeSelf);
+            var gem = new JSON();
+            gem["reward_no"] = 1; gem["type"] = "gem"; gem["status"] = 0; gem["value"] = "10"; gem["tag"] = string.Empty;
+            page.gameObject.SetActive(false);
+            box.Root(new DailyMissionRewardData(gem));
+            page.gameObject.SetActive(true);
+            Assert.True(icon("m_RewardGemTf").activeInHierarchy);
+            Assert.False(icon("m_RewardCoinTf").activeInHierarchy);
+        }
+
         // The item tile prefab loaded first (the treasure map's free stage shows its coins), the daily page's boxes hide tiles of
         // their own, not it: the battle pass page after it builds each mission row with its reward tiles.
         [Fact]
