@@ -121,11 +121,11 @@ public class FlashSaleRoot : MonoBehaviour
         _refreshFlashSaleCanBuyNumInterval = args.update_frequency;
         _canBuyNumber = args.left_number;
 
-        // A positive total_number takes priority over left_number for what the buttons show;
-        // left_number is used only when total_number is zero or negative.
+        // A limited-number sale (positive total_number) shows the stock left that this poll found,
+        // not its total.
         if (args.total_number >0)
         {
-            _canBuyNumber = args.total_number;
+            _canBuyNumber = args.left_number;
         }
 
         // Restarting the poll timer here means the next poll waits a full interval after this

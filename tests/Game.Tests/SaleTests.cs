@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -117,6 +118,20 @@ namespace Game.Tests
             Assert.True(Wait(() => Find<BuyCoinWindow>() != null));
             Assert.Null(Find<FlashSalePage>());
             Assert.Equal(coin + 1298700, Player.Coin);
+        }
+
+        [Fact]
+        public void LobbyFlashSaleButtonShowsTheStockLeftThatItsPollFinds()
+        {
+            server = TestHost.BootToLobby();
+            var button = (LimitNumberSaleButton)FlashSaleRoot.Instance.LimitCanBuyNumberBtn;
+            Assert.True(Wait(() => FlashSaleRoot.Instance.FlashSaleButtonCtrl == button && button.gameObject.activeSelf && button.CanBuyNumberLabel.text == "1"));
+            // Bought on another device meanwhile: the button's next poll (every 10 s) finds none left; it shows 0 and hides.
+            ProductInfo sale = BuyCtrl.s_FlashSaleInfo.product_content[0];
+            var order = server.CmdHandlers["MAKE_ORDER"](Player, new JsonObject { ["flash_sale_id"] = sale.m_sFlashSaleID, ["pay_id"] = sale.m_sPayID })["order_id"];
+            server.CmdHandlers["COMMIT_PURCHASE"](Player, new JsonObject { ["receipt"] = new JsonObject { ["order_id"] = order.DeepClone() }.ToJsonString() });
+            Assert.True(Wait(() => !button.gameObject.activeSelf));
+            Assert.Equal("0", button.CanBuyNumberLabel.text);
         }
 
         [Fact]
