@@ -1730,11 +1730,18 @@ public class LoadingHost : MonoBehaviour
                             m_TempLoadingPageRoot.ShowUnzippingLabel(true);
                         DateTimer _DateTimer = new DateTimer();
                         string sFileMD5 = BaseFunc_Crypt.GetMD5HashFromFile(sPath);
-                        // If the local file does not match the listed MD5, loading stops without
-                        // marking the data done. The start flag is cleared, so the next tick will
-                        // retry the whole read.
+                        // If the local file does not match the listed MD5, it is deleted and every
+                        // listed bundle whose files are gone is downloaded again. The start flag is
+                        // cleared, so once those downloads end a later tick reads the config again.
                         if(sFileMD5 != sMD5)
                         {
+                            Downloader.DeleteFromLocal(Downloader.FileType.Bundle, sBundleList[b]);
+                            foreach (string sID in GetDownloadBundleList())
+                            {
+                                if (!AstHandler.Instance.GetBundleAssetFileExists(sID))
+                                    AstHandler.Instance.DeleteAsset(sID);
+                            }
+                            m_BundleDownloader.TriggerCommonAstDownload(GetDownloadBundleList());
                             s_bIsLoadBundleDataStart = false;
                             if (m_TempLoadingPageRoot != null)
                                 m_TempLoadingPageRoot.ShowUnzippingLabel(false);

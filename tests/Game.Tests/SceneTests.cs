@@ -90,6 +90,25 @@ namespace Game.Tests
             Assert.Equal("ui bundle v2", File.ReadAllText(Downloader.GetLocalPath(Downloader.FileType.Bundle, "bundle_common_ui")));
         }
 
+        // A bundle file the bundle config lists with its MD5, found damaged when the Loading scene reads the config at the
+        // next login: it is fetched again and the loading goes on to the lobby.
+        [Fact]
+        public void DamagedBundleFileIsFetchedAgainAndLoadingReachesTheLobby()
+        {
+            byte[] pk = server.Bundles["bundle_pk_lobby"].Data;
+            var config = System.Text.Json.Nodes.JsonNode.Parse(server.Bundles["bundle_bundle_config"].Data).AsObject();
+            config["pk_lobby.assetbundle"] = new System.Text.Json.Nodes.JsonObject { ["md5"] = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(pk)).ToLowerInvariant(), ["list"] = new System.Text.Json.Nodes.JsonArray() };
+            server.Bundles["bundle_bundle_config"] = ("Common_Lobby", Encoding.UTF8.GetBytes(config.ToJsonString()));
+            TestHost.NewDataFolder();
+            Assert.True(Start.Program.Run("loading"));
+            string file = Downloader.GetLocalPath(Downloader.FileType.Bundle, "pk_lobby.assetbundle");
+            Assert.Equal(pk, File.ReadAllBytes(file));
+
+            File.WriteAllText(file, "damaged");
+            Assert.True(Start.Program.Run("loading")); // the player logs in again
+            Assert.Equal(pk, File.ReadAllBytes(file));
+        }
+
         [Fact]
         public void ConfigDownloadIsTriedThreeTimesBeforeItFails()
         {
